@@ -1,0 +1,221 @@
+using InvoiceOne.DI.ApiRest;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
+using InvoiceOne.Service.Configuration;
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.ServiceProcess;
+using System.Threading;
+using TaxOne.Tipos;
+using TaxOne.Tipos.Log;
+
+namespace InvoiceOne.Service.Servicos.Autorizacao
+{
+    internal class ServicoDoWindowsDeEnvioDeNfe6 : ServiceBase
+    {
+        private static readonly ILog Log = LogFactory.GetLog<ServicoDoWindowsDeEnvioDeNfe6>();
+        public static readonly DefinicaoDeServico DefinicaoDeServico = new DefinicaoDeServico
+        {
+            NomeDoServico = "TaxPlusNfeEnvioAutFila6",
+            ClasseDoServico = typeof(ServicoDoWindowsDeEnvioDeNfe6),
+            Commando = "--send6_nfe",
+            NomeDeExibicao = "TaxPlus NF-e [Envio de Notas - 06]",
+            NomeDeUsuario = "Envio de Notas - Fila 06",
+            ServicoDependencia = InvoiceOneServiceMonitor.DefinicaoDeServico.NomeDoServico,
+            ServicoDeAutorizacao = true
+        };
+        private readonly BackgroundWorker _backgroundWorker;
+        private readonly SettingService _settingService;
+        private readonly ServicoDeValidacaoDeComunicacaoSefaz _servicoDeValidacao;
+        private readonly ProcessService _processService;
+        private readonly FabricaDeServicosDaSefaz _fabricaDeServicos;
+        private readonly ServicoAuxiliarDoProcesso _servicoAuxiliar;
+
+        public ProcessStatusEnum[] StatusDeEnvio;
+        private System.ComponentModel.IContainer components = null;
+
+        private void _backgroundWorker_RunWorkerCompleted(object sender,
+                                                          RunWorkerCompletedEventArgs e)
+        {
+            try
+            {
+                Log.Info("Serviço de envio de notas 06 [Completed]");
+            }
+            catch (Exception ex)
+            {
+                Log.Fatal("Erro ao finalizar", ex);
+            }
+        }
+
+        protected override void OnStart(string[] args)
+        {
+            try
+            {
+                Log.Info("Serviço de envio de notas 06 [INICIANDO]");
+
+                _backgroundWorker.RunWorkerAsync();
+
+                Log.Info("Serviço de envio de notas 06 [INICIADO]");
+            }
+            catch (Exception ex)
+            {
+                Log.Fatal("Erro ao iniciar serviço", ex);
+            }
+            base.OnStart(args);
+        }
+
+        protected override void OnStop()
+        {
+            try
+            {
+                Log.Info("Serviço de envio de notas 06 [PARANDO]");
+
+                _backgroundWorker.CancelAsync();
+
+                do
+                {
+                    Thread.Sleep(200);
+                }
+                while (_backgroundWorker.IsBusy);
+
+                Log.Info("Serviço de envio de notas 06 [PARADO]");
+            }
+            catch (Exception ex)
+            {
+                Log.Fatal("Erro ao parar o serviço", ex);
+            }
+            base.OnStop();
+        }
+        private void _backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                ProcessoDoServico.ExecutarInfinitamente(this._backgroundWorker,
+                                                        DefinicaoDeServico,
+                                                        ExecutarEnvioDeNota);
+            }
+            catch (Exception ex)
+            {
+                Log.Fatal("Erro ao executar os processos", ex);
+            }
+        }
+
+        private void ExecutarEnvioDeNota()
+        {
+            if (AtingiuConsumo())
+            {
+                Log.DebugFormat("Aguardando análise do Consumo de Memória");
+                return;
+            }
+
+            var balancearEnvio = ServiceConfig.BalancearEnvio;
+            var processes =
+                !balancearEnvio ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.F6, StatusDeEnvio) :
+                                  _servicoAuxiliar.ObterEReservarDocumentos(ServiceName, FilaDeAutorizacaoNfeEnum.F6.To<int>());
+            
+            if(processes == null)
+            {
+                return;
+            }
+
+            if (processes.Any())
+            {
+                processes = processes.Where(c => !c.NaoEnviarAutomaticamente).ToList();
+            }
+
+            if (processes.Any())
+            {
+                Log.DebugFormat("Quantidade de notas à enviar [{0}].", processes.Count);
+            }
+
+            foreach (var process in processes)
+            {
+                if (_backgroundWorker.CancellationPending)
+                {
+                    Log.Debug("Parado envio por que há um cancelamento.");
+                    break;
+                }
+
+                if (!balancearEnvio && _servicoAuxiliar.ReservarDocumentoParaEnvio(process.BatchId) == null)
+                {
+                    Log.Debug($"Documento {process.BatchId} já está em transmissão.");
+                    continue;
+                }
+
+                var settings = _settingService.GetSettingByCompanyId(process.CompanyId);
+
+                try
+                {
+                    if (StatusDeEnvio.Contains(process.StatusIdEnum))
+                    {
+                        Log.DebugFormat($"Enviano o Lote [{process.BatchId}]");
+
+                        settings.EnvioViaServico = true;
+
+                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, settings, InteracaoSefazEnum.Autorizacao))
+                        {
+                            Log.DebugFormat($"Documento [{process.KeyNfe}] atingiu o limite máximo de {settings.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
+                            continue;
+                        }
+
+                        var servicoDeSefaz = this._fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(settings);
+
+                        if (balancearEnvio)
+                        {
+                            _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.DocumentoAlocado, "Documento alocado para transmissão.\n" + ServiceName);
+                        }
+
+                        servicoDeSefaz.EnvioParaSefaz(process.BatchId, settings);
+                    }
+                    else
+                    {
+                        Log.DebugFormat($"Lote {process.BatchId} não possui Status de envio.");
+                    }
+                }
+                catch (Exception e)
+                {
+                    Log.Error($"Houve um erro ao tentar processar o Lote {process.BatchId}", e);
+                }
+                finally
+                {
+                    _servicoAuxiliar.DesalocarDocumento(process.BatchId);
+                }
+            }
+
+            DefinicaoDeServico.UltimaExecucao = DateTime.Now;
+        }
+
+        private bool AtingiuConsumo()
+        {
+            var limite = Convert.ToInt64(ServiceConfig.LimiteDeConsumo);
+
+            ProcessoDoServico.AtualizarConsumoDoServico(ServicoDoWindowsDeEnvioDeNfe6.DefinicaoDeServico.NomeDoServico);
+
+            var consumoDeMemoriaDosServicos = ProcessoDoServico.ObterConsumoDoServico(ServicoDoWindowsDeEnvioDeNfe6.DefinicaoDeServico.NomeDoServico);
+
+            return consumoDeMemoriaDosServicos > limite;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            components = new System.ComponentModel.Container();
+            this.ServiceName = "ServicoDoWindowsDeEnvioDeNfe6";
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using System.ComponentModel;
+using System.ServiceProcess;
+using System.Threading;
+using InvoiceOne.DI.Events;
+using InvoiceOne.DI.Settings;
+using InvoiceOne.Service.Configuration;
+using TaxOne.Tipos;
+using TaxOne.Tipos.Log;
+
+namespace InvoiceOne.Service.Servicos
+{
+    internal class ServicoDoWindowsDoRetornoDeEvento : ServiceBase
+    {
+        private static readonly ILog Log = LogFactory.GetLog("ServicoDoWindowsDoRetornoDeEvento");
+
+        private IContainer components;
+
+        private readonly BackgroundWorker _backgroundWorker = new BackgroundWorker
+        {
+            WorkerSupportsCancellation = true
+        };
+
+        private readonly EventProcessService _processService = new EventProcessService();
+
+        public static readonly DefinicaoDeServico DefinicaoDeServico = new DefinicaoDeServico
+        {
+            NomeDoServico = "TaxPlusNfeReturnEventService",
+            ClasseDoServico = typeof(ServicoDoWindowsDoRetornoDeEvento),
+            Commando = "--return_event",
+            NomeDeExibicao = "TaxPlus NF-e [Retorno de Evento]",
+            ServicoDependencia = InvoiceOneServiceMonitor.DefinicaoDeServico.NomeDoServico
+        };
+
+        public ServicoDoWindowsDoRetornoDeEvento()
+        {
+            InitializeComponent();
+
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
+
+        private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            try
+            {
+                Log.Info($"Serviço de retorno de eventos [Completed]");
+            }
+            catch (Exception ex)
+            {
+                Log.Fatal("ERROR", ex);
+            }
+        }
+
+        protected override void OnStart(string[] args)
+        {
+            try
+            {
+                Log.Info("Serviço de retorno de eventos [INICIANDO]");
+                _backgroundWorker.RunWorkerAsync();
+                Log.Info($"Serviço de retorno de eventos [INICIADO]");
+            }
+            catch (Exception ex)
+            {
+                Log.Fatal("Erro ao iniciar serviço", ex);
+            }
+            base.OnStart(args);
+        }
+
+        private void _backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                ProcessoDoServico.ExecutarInfinitamente(_backgroundWorker, DefinicaoDeServico, ExecutarProcessoDeRetornoDeEvento);
+            }
+            catch (Exception ex)
+            {
+                Log.Fatal("Erro ao executar os processos", ex);
+            }
+        }
+
+        protected override void OnStop()
+        {
+            try
+            {
+                Log.Info($"Serviço de envio de eventos [PARANDO]");
+                _backgroundWorker.CancelAsync();
+                do
+                    Thread.Sleep(200);
+                while (_backgroundWorker.IsBusy);
+                Log.Info($"Serviço de envioa de eventos [PARADO]");
+            }
+            catch (Exception ex)
+            {
+                Log.Fatal("Erro ao iniciar serviço", ex);
+            }
+            base.OnStop();
+        }
+
+        private void ExecutarProcessoDeRetornoDeEvento()
+        {
+            if (AtingiuConsumo())
+            {
+                Log.DebugFormat("Aguardando análise do Consumo de Memória");
+                return;
+            }
+
+            var companies = _processService.GetSettingCompanies();
+            if (companies.Count > 0)
+                Log.DebugFormat("Quantidade de arquivos de retorno [{0}].", companies.Count);
+
+            foreach (SettingCompany settingCompany in companies)
+            {
+                if (_backgroundWorker.CancellationPending)
+                {
+                    Log.Debug("Parado retorno por que há um cancelamento da fila.");
+                    break;
+                }
+                try
+                {
+                    _processService.TryProcessReturn(settingCompany); 
+                }
+                catch (Exception ex)
+                {
+                    Log.Error($"Houve um erro ao tentar processar o retorno do evento [{settingCompany.CompanyId}:{settingCompany.CompanyName}]", ex);
+                }
+            }
+            GC.Collect(0);
+            DefinicaoDeServico.UltimaExecucao = DateTime.Now;
+        }
+
+        private static bool AtingiuConsumo()
+        {
+            long limiteConsumo = Convert.ToInt64(ServiceConfig.LimiteDeConsumo);
+            ProcessoDoServico.AtualizarConsumoDoServico(DefinicaoDeServico.NomeDoServico);
+            return ProcessoDoServico.ObterConsumoDoServico(DefinicaoDeServico.NomeDoServico) > limiteConsumo;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            components = new System.ComponentModel.Container();
+            ServiceName = "ServicoDoWindowsDoRetornoDeEvento";
+        }
+    }
+}

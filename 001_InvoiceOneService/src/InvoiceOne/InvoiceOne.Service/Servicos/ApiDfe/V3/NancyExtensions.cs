@@ -1,0 +1,13 @@
+using Nancy;
+using Nancy.Routing;
+
+namespace InvoiceOne.Service.Servicos.ApiDfe.V3
+{
+    public static class NancyExtensions
+    {
+        public static void EnableCors(this NancyModule module)
+        {
+            module.After.AddItemToEndOfPipeline(x => x.Response.WithHeader("Access-Control-Allow-Origin", "*"));
+        }
+    }
+}

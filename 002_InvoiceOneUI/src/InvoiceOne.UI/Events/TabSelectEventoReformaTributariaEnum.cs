@@ -1,0 +1,8 @@
+namespace InvoiceOne.UI.Events
+{
+    public enum TabSelectEventoReformaTributariaEnum
+    {
+        None,
+        PagamentoIntegralCreditoPresumido
+    }
+}

@@ -1,0 +1,16 @@
+using Nampula.DI.B1.Documents;
+using Nampula.DI.B1.Forms.Documents;
+
+namespace InvoiceOne.UI.SboForms
+{
+    public class CreditNotesForm : DocumentFormSystem
+    {
+        public CreditNotesForm()
+               : base(eDocumentObjectType.odoCreditNotes, DocumentUniqueIDType.CreditNoteFormID)
+        {
+            AddComplement(eDocumentObjectType.odoReturns);
+            AddComplement(eDocumentObjectType.odoInvoices);
+            WhitoutDraft = true;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Nampula.DI.B1.Documents;
+using Nampula.DI.B1.Forms.Documents;
+
+namespace InvoiceOne.UI.SboForms
+{
+    public class ReturnForm : DocumentFormSystem
+    {
+        public ReturnForm()
+               : base(eDocumentObjectType.odoReturns, DocumentUniqueIDType.invoiceNfeFormID)
+        {
+            AddComplement(eDocumentObjectType.odoCreditNotes);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Data;
+using TaxOne.Tipos;
+
+namespace InvoiceOne.UI.Services
+{
+    public class ItemImportacaoAlcZfmWizard
+    {
+        public long ProcessBatchId { get; set; }
+        public int Serial { get; set; }
+
+        public int NItem { get; set; }
+        public string Descricao { get; set; }
+
+        public decimal VIBS { get; set; }
+        public decimal VCBS { get; set; }
+        public decimal Qtde { get; set; }
+        public string Unidade { get; set; }
+
+        public decimal VIBSNota { get; set; }
+        public decimal VCBSNota { get; set; }
+        public decimal QtdeNota { get; set; }
+        public string UnidadeNota { get; set; }
+
+        public static ItemImportacaoAlcZfmWizard FromDataRow(System.Data.DataRow row)
+        {
+            return new ItemImportacaoAlcZfmWizard
+            {
+                ProcessBatchId = row.Field<long>("ProcessBatchId"),
+                Serial = row.Field<int>("Serial"),
+                NItem = row.Field<int>("NItem"),
+                Descricao = row["Descricao"].To<string>(),
+                VIBS = row.Field<decimal>("VIBS"),
+                VCBS = row.Field<decimal>("VCBS"),
+                Qtde = row.Field<decimal>("Qtde"),
+                Unidade = row["Unidade"].To<string>(),
+                VIBSNota = row.Field<decimal>("VIBSNota"),
+                VCBSNota = row.Field<decimal>("VCBSNota"),
+                QtdeNota = row.Field<decimal>("QtdeNota"),
+                UnidadeNota = row["UnidadeNota"].To<string>()
+            };
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Nampula.DI;
+
+namespace InvoiceOne.DI.Scripts
+{
+    public class UpdateStatusDocReceived : StoredProcedure
+    {
+        public UpdateStatusDocReceived() : base("UpdateStatusDocReceived", new string[] { "UpdateStatusDocReceived" }) { }
+    }
+}

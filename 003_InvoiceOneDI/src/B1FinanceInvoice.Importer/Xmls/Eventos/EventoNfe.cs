@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using TaxOne.Nfe.Sefaz.PL_009;
+using TaxOne.Tipos;
+using TaxOne.Tipos.Log;
+
+namespace SynoNor.DI.Importers.Xmls.Eventos
+{
+    public class EventoNfe : IXml
+    {
+        private procEventoNFe _eventProc;
+        public decimal VCargaAverb { get => 0; set { }}
+        public XmlTypeEnum XmlType => XmlTypeEnum.EventNfe;
+
+        public string XmlString { get; set; }
+
+        public string RootTag => "procEventoNFe";
+
+        public string ChNFe
+        {
+            get => _eventProc.evento.infEvento.chNFe;
+
+            set { }
+        }
+
+        public string TipoEvento
+        {
+            get => _eventProc.evento.infEvento.tpEvento;
+            set { }
+        }
+
+        public string Stat
+        {
+            get => _eventProc.retEvento.infEvento.cStat;
+
+            set { }
+        }
+
+        public string TpAmb
+        {
+            get => TaxOne.Tipos.EnumExtention.ParseEnumToString(_eventProc.retEvento.infEvento.tpAmb);
+            set { }
+        }
+        public string indFinal { get => string.Empty; set { } }
+        public string DestIndIe { get => string.Empty; set { } }
+
+        public bool IsValidXml()
+        {
+            try
+            {
+                Log.DebugFormat("Lendo XML Document : {0}", this);
+
+                var xmlDoc = new XmlDocument();
+                var fix = XmlString.RemoverNameSpaces();
+                xmlDoc.LoadXml(fix);
+
+                if (xmlDoc.GetElementsByTagName("procEventoNFe").Count <= 0)
+                    return false;
+
+                if (xmlDoc.GetElementsByTagName("procEventoNFe").Count > 1)
+                    throw new InvalidOperationException("A tag procEventoNFe está duplicada no xml");
+
+                return xmlDoc.DocumentElement?.Attributes["versao"].Value == "1.00";
+            }
+            catch (Exception ex)
+            {
+                Log.InfoFormat("{0} não é um arquivo Xml", XmlString);
+                Log.Fatal("Erro: {0}".Fmt(ex.Message), ex);
+                return false;
+            }
+        }
+        public void Deserializer()
+        {
+            Log.DebugFormat("[INICIO] DESERIALIZANDO {0}", this);
+
+            var serializer = new SynoNor.DI.Processes.XmlSerializer<procEventoNFe>();
+
+            var fix = XmlString.RemoverNameSpaces();
+            _eventProc = serializer.Deserialize(fix);
+
+            Log.DebugFormat("[FIM] DESERIALIZANDO {0}", this);
+        }
+
+        public DateTime DhRecbto { get; set; }
+        public DateTime DhEmi { get; set; }
+        public string Cfop { get; set; }
+        public string Prot { get; set; }
+        public string DestCnpj { get; set; }
+        public string DestIe { get; set; }
+        public string DestName { get; set; }
+        public string DestFone { get; set; }
+        public string DestLgr { get; set; }
+        public string DestCpl { get; set; }
+        public string DestBairro { get; set; }
+        public string DestcMun { get; set; }
+        public string DestxMun { get; set; }
+        public string DestNro { get; set; }
+        public string DestCep { get; set; }
+        public string DestUf { get; set; }
+        public bool DestPaisSpecified { get; set; }
+        public string DestcPais { get; set; }
+        public string DestxPais { get; set; }
+        public string DestEmail { get; set; }
+        public string DestCpf { get; set; }
+        public string Nf { get; set; }
+        public string InfCpl { get; set; }
+        public decimal TotalNf { get; set; }
+        public string InfAdFisco { get; set; }
+        public List<(string xTexto, string xCampo)> ObsCont { get; set; }
+        public int Serial { get; set; }
+        public string SeriesStr { get; set; }
+
+        public int Model { get; set; }
+        public int ModFrete { get; set; }
+        public object[] Items { get; set; }
+        public IXmlDet[] Det { get; set; }
+        public IXmlVol[] Vol { get; set; }
+        public IXmlCobranca[] Cob { get; set; }
+        public IXmlInfDoc[] InfDocRef { get; set; }
+        public IXmlVPrest VPrest { get; set; }
+        public string EmitterCnpj { get; set; }
+        public string EmitterName { get; set; }
+        public string EmitterFant { get; set; }
+        public string EmitterFone { get; set; }
+        public string EmitterLgr { get; set; }
+        public string EmitterCpl { get; set; }
+        public string EmitterBairro { get; set; }
+        public string EmittercMun { get; set; }
+        public string EmitterxMun { get; set; }
+        public string EmitterNro { get; set; }
+        public string EmitterCep { get; set; }
+        public string EmitterUf { get; set; }
+        public string EmittercPais { get; set; }
+        public string EmitterxPais { get; set; }
+        public string EmitterCnae { get; set; }
+        public string EmitterIe { get; set; }
+        public string EmitterIm { get; set; }
+        public string EmitterIest { get; set; }
+        public string EmitterCpf { get; set; }
+        public string RemCnpj { get; set; }
+        public string ExpedCnpj { get; set; }
+        public string TranspCpfCnpj { get; set; }
+        public IXmlReference[] NFref { get => new IXmlReference[0]; set { } }
+
+        public IXmRetTrib RetTrib { get => new RetTribXml(); set { } }
+        public decimal ValorIssRet { get => 0; set { } }
+        public bool Nfse { get => false; set { } }
+        public bool IsNfce { get => false; set { } }
+        public bool TemDestinatario { get => true; set { } }
+        public string CodigoLayout { get => string.Empty; set { } }
+        public string TpCTe { get => string.Empty; set { } }
+        public string NatOp { get => string.Empty; set { } }
+        public string CstForIcms { get => string.Empty; set { } }
+        public string CodigoExportador { get => string.Empty; set { } }
+
+        public static readonly ILog Log = LogFactory.GetLog<EventoNfe>();
+    }
+}

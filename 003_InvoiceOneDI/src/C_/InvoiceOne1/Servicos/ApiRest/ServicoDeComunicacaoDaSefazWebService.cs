@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Dynamic;
+using System.Xml;
+using System.Xml.Serialization;
+using InvoiceOne.Corporativo.BackgroundService;
+using InvoiceOne.Corporativo;
+using InvoiceOne.Corporativo.Process.Financeiro.EnviarBoleto;
+using InvoiceOne.Corporativo.SoftwareHouse;
+using InvoiceOne.Corporativo.Events;
+using InvoiceOne.Corporativo.ExtensibilityCenter.Extension.CenterProcess;
+using InvoiceOne.Corporativo.Monitor.CancelClientDocument;
+using InvoiceOne.Corporativo.Monitor.CancelProvider;
+using InvoiceOne.Corporativo.Process;
+using InvoiceOne.Corporativo.Process.Cancel;
+using InvoiceOne.Corporativo.Process.Correction;
+using InvoiceOne.Corporativo.Process.Disabling;
+using InvoiceOne.Corporativo.Process.Environment;
+using InvoiceOne.Corporativo.Process.Fisco;
+using InvoiceOne.Corporativo.Process.Fisco.AjusteApuracao;
+using InvoiceOne.Corporativo.Process.Fisco.Dice;
+using InvoiceOne.Corporativo.Process.Fisco.Mensal.Apuracao;
+using InvoiceOne.Corporativo.Process.Fisco.Obrigacoes;
+using InvoiceOne.Corporativo.Process.Fisco.ProtocoloUpdate;
+using InvoiceOne.Corporativo.Process.StocktakingProducts;
+using InvoiceOne.Corporativo.Settings;
+using InvoiceOne.Corporativo.Settings.Procurations;
+using Nampula.DI;
+using Nampula.DI.B1;
+using Nampula.Util;
+using InvoiceOne.Corporativo.Process.Financeiro.OrdemBancaria;
+using InvoiceOne.Corporativo.Process.Sugestoes;
+using InvoiceOne.Corporativo.Process.Fisco.Efd.RegistroApuracao;
+using InvoiceOne.Corporativo.SAPb.GenericBusiness;
+using InvoiceOne.Corporativo.SAPb.AtualizarMensagem;
+using InvoiceOne.Corporativo.SAPb.PurchaseRequest;
+using InvoiceOne.DI.Models;
+using InvoiceOne.Corporativo.ViewModels.Financeiro;
+using InvoiceOne.Corporativo.Process.Financeiro.OrdemBancaria.Demostrativo;
+using InvoiceOne.Corporativo.SAPb.CreateOrder;
+using InvoiceOne.CronJob.Serivco;
+using SAPbobsCOM;
+using TaxOne.Cte.Sefaz;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Fazenda;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
+using TaxOne.Nfe.Sefaz.Info;
+using TaxOne.Nfe.Sefaz.Infrastructure.Response;
+using TaxOne.Sefaz;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.SefazValidador;
+using TaxOne.Nfe.Sefaz.Conversores;
+using TaxOne.Tipos;
+using Ninject;
+using Ninject.Modules;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Events;
+using TaxOne.Nfe.Sefaz;
+using System.Security.Cryptography.X509Certificates;
+using InvoiceOne.DI.Nfe;
+using InvoiceOne.DI;
+using InvoiceOne.DI.FilialFunc;
+using InvoiceOne.Corporativo.PDFConvertion.Conversion;
+using Newtonsoft.Json;
+using System.Net.NetworkInformation;
+using System.Collections.Concurrent;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Eletricidade.Sefaz;
+using TaxOne.Eletricidade.Sefaz.Conversores;
+using TaxOne.Nfe.Sefaz.Conversores.Impostos;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Impostos;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.Paf;
+using InvoiceOne.DI.Settings;
+using System.Linq;
+using Nampula.Core.Data;
+using InvoiceOne.Corporativo.Monitor.BigPassInvoice;
+using InvoiceOne.Corporativo.Monitor.LoadInvoice;
+using AutoMapper.Configuration.Conventions;
+using System.Timers;
+
+using TaxOne.Tipos.Utilities;
+using TaxOne.CorpUtilitarios.Json.Varejo;
+using Quartz;
+using OfficeOpenXml.FormulaParsing.Utilities;
+using Newtonsoft.Json.Linq;
+using static System.DateTime;
+using SchemaVersao = TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.SchemaVersao;
+using InvoiceOne.Corporativo.Monitor.ImportErps;
+using InvoiceOne.Corporativo.Process.Invoice;
+using OpenPop.Mime;
+
+namespace InvoiceOne.DI.ApiRest
+{
+    public partial class ServicoDeComunicacaoDaSefazWebService : IServicoDeComunicacaoDaSefaz
+    {
+        private ProcessHist ObterUltimoHistorico(long batchId, ProcessStatusEnum status)
+        {
+            var history = DBInvOne.CreateObject<ProcessHist>();
+            var query = new TableQuery(history)
+            {
+                Where =
+                {
+                    new QueryParam(history.Collumns[ProcessHist.FieldsName.BatchId], batchId),
+                    new QueryParam(history.Collumns[ProcessHist.FieldsName.StatusId], status)
+                }
+            };
+            var historico = history.FillCollection<ProcessHist>(query);
+
+            ProcessHist result = historico.OrderBy(c => c.DateAdd).LastOrDefault(c => !string.IsNullOrWhiteSpace(c.ProtocolNumber) && !string.IsNullOrWhiteSpace(c.KeyNfe)) ?? null;
+
+            if (result == null)
+            {
+                result = new ProcessHist()
+                {
+                    KeyNfe = string.Empty
+                };
+            }
+
+            return result;
+        }
+
+        private string ObterUltimoProtocolo(long batchId, ProcessStatusEnum status)
+        {
+            var history = DBInvOne.CreateObject<ProcessHist>();
+            var query = new TableQuery(history)
+            {
+                Where =
+                {
+                    new QueryParam(history.Collumns[ProcessHist.FieldsName.BatchId], batchId),
+                    new QueryParam(history.Collumns[ProcessHist.FieldsName.StatusId], status)
+                }
+            };
+            var historico = history.FillCollection<ProcessHist>(query);
+            if (!historico.Any())
+            {
+                return string.Empty;
+            }
+            var processo = historico.OrderBy(c => c.DateAdd).LastOrDefault(c => !string.IsNullOrWhiteSpace(c.ProtocolNumber)) ?? new ProcessHist();
+            return processo.ProtocolNumber ?? string.Empty;
+        }
+
+        public string ConsultarRetornoXmlCartaCorrecao(int eventId, SettingCompany setting)
+        {
+            var eventProcess = DBInvOne.GetByKey<EventProcessNfe>(eventId, "Processo");
+            var eventHistory = DBInvOne.CreateObject<EventProcessHistNfe>();
+
+            var query = new TableQuery(eventHistory)
+            {
+                Where =
+                {
+                    new QueryParam(eventHistory.Collumns[EventProcessHistNfe.FieldsName.EventId],
+                        eventProcess.Id),
+                    new QueryParam(eventHistory.Collumns[EventProcessHistNfe.FieldsName.StatusId],
+                        ProcessStatusEnum.Authorized),
+                    new QueryParam(eventHistory.Collumns[EventProcessHistNfe.FieldsName.XmlDeRetorno],
+                        eCondition.IsNotNull)
+                }
+            };
+
+            var eventHistoryXmlRetorno = eventHistory.FillCollection<EventProcessHistNfe>(query);
+            if (!eventHistoryXmlRetorno.Any())
+            {
+                return string.Empty;
+            }
+
+            var eventHistoryOrdered = eventHistoryXmlRetorno.OrderByDescending(c => c.DateAdd).FirstOrDefault();
+            if (eventHistoryOrdered == null)
+            {
+                return string.Empty;
+            }
+
+            return eventHistoryOrdered.XmlDeRetorno.UnZipStr();
+        }
+
+        private EventProcessHistNfe ObterHistoricoInsucessoEntrega(EventProcessNfe processEvent, RetornoInsucessoEntrega retornoInsucessoEntrega, EventProcessFailureDelivery eventProcessFailure, bool cancelamento = false)
+        {
+            var retorno = retornoInsucessoEntrega.RetornosDosEventos.FirstOrDefault();
+            var eventHistory = DBInvOne.CreateObject<EventProcessHistNfe>();
+            eventHistory.EventId = processEvent.Id;
+            eventHistory.BatchId = processEvent.BatchId;
+            eventHistory.ProvedorSefazId = 1;
+            var nprot = retorno?.nProt;
+            eventHistory.ReturnId = retorno?.cStat ?? retornoInsucessoEntrega.cStat;
+            eventHistory.Hist = $"{retorno?.cStat ?? retornoInsucessoEntrega.cStat} - {retornoInsucessoEntrega?.xMotivo} - {retorno?.xMotivo} - \n{retornoInsucessoEntrega.url}";
+            eventHistory.DateHourRegEvent = retorno?.dhRegEvento ?? DateTime.Now;
+            eventHistory.DateAdd = DateTime.Now;
+            eventProcessFailure.NProt = eventHistory.ProtocolNumber = nprot ?? eventProcessFailure?.NProt ?? string.Empty;
+            eventHistory.StatusIdEnum = ObterStatusDeRetornoParaEvento(nprot, cancelamento);
+
+            if (!string.IsNullOrEmpty(retornoInsucessoEntrega.XmlEnvio))
+            {
+                eventHistory.XmlDeEnvio = retornoInsucessoEntrega.XmlEnvio.ZipStr();
+            }
+
+            if (!string.IsNullOrEmpty(retornoInsucessoEntrega.XmlRetorno))
+            {
+                eventHistory.XmlDeRetorno = retornoInsucessoEntrega.XmlRetorno.ZipStr();
+            }
+
+            if (!string.IsNullOrEmpty(retornoInsucessoEntrega.XmlProcEvento))
+            {
+                eventHistory.XmlProcEvento = retornoInsucessoEntrega.XmlProcEvento.ZipStr();
+            }
+
+            eventProcessFailure.Update();
+
+            return eventHistory;
+        }
+
+        private ProcessStatusEnum ObterStatusDeRetornoParaEvento(string nprot, bool cancel = false)
+        {
+            if (!string.IsNullOrEmpty(nprot))
+            {
+                if (cancel)
+                {
+                    return ProcessStatusEnum.Canceled;
+                }
+
+                return ProcessStatusEnum.Authorized;
+            }
+
+            return ProcessStatusEnum.Rejected;
+        }
+
+
+        private EventProcessHistNfe ObterHistoricoEconf(EventProcessNfe processEvent, RetornoEconf retornoEconf, List<EventProcessEconfPag> ListProcessPag, bool cancelamento = false)
+        {
+            var retorno = retornoEconf.RetornoDoEvento;
+            var processPag = ListProcessPag.FirstOrDefault();
+            var eventHistory = DBInvOne.CreateObject<EventProcessHistNfe>();
+            eventHistory.EventId = processEvent.Id;
+            eventHistory.BatchId = processEvent.BatchId;
+            eventHistory.ProvedorSefazId = 1;
+            var nprot = retorno?.nProt;
+            eventHistory.ReturnId = retorno?.cStat ?? default;
+            eventHistory.Hist = $"{retorno?.cStat} - {retorno?.xMotivo}";
+            eventHistory.DateHourRegEvent = retorno?.dhRegEvento ?? DateTime.Now;
+            eventHistory.DateAdd = DateTime.Now;
+            ListProcessPag.ForEach(x =>
+            {
+                x.ProtocolNumber = nprot ?? x.ProtocolNumber;
+                x.StateRecord = eState.Update;
+            });
+            eventHistory.ProtocolNumber = nprot ?? processPag?.ProtocolNumber ?? string.Empty;
+            eventHistory.StatusIdEnum = ObterStatusDeRetornoParaEvento(nprot, cancelamento);
+
+            if (!string.IsNullOrEmpty(retornoEconf.XmlEnvio))
+            {
+                eventHistory.XmlDeEnvio = retornoEconf.XmlEnvio.ZipStr();
+            }
+
+            if (!string.IsNullOrEmpty(retornoEconf.XmlRetorno))
+            {
+                eventHistory.XmlDeRetorno = retornoEconf.XmlRetorno.ZipStr();
+            }
+
+            DBInvOne.Save(ListProcessPag);
+
+            return eventHistory;
+        }
+
+        private static readonly XmlDocument _xmlDoc = new XmlDocument();
+        private static readonly XmlDocument _xmlItem = new XmlDocument();
+
+        public void LeiaORetornoDaCartaDeCorrecaoDaSefaz(int eventId, SettingCompany setting)
+        {
+        }
+
+        private void LoadServices()
+        {
+            _kernel = new StandardKernel(new ModuloDeConversorDeXml());
+
+            _kernel.Bind<IAssinador>().To<Assinador>();
+            _kernel.Bind<IComunicadorDaSefazDaNotaFiscal>().To<ComunicadorDaSefazDaNotaFiscal>();
+            _kernel.Bind<IComunicadorBaseDaSefaz>().To<ComunicadorBaseDaSefaz>();
+            _kernel.Bind<IValidadorDeXmlDaNotaFiscal>().To<ValidadorDeXmlDaNotaFiscal>();
+            _kernel.Bind<IUrlDosServicos>().To<UrlDoServicos>();
+            _kernel.Bind<TaxOne.Dominio.Nfe.Impressoes.IImpressaoDeDanfeDaNfe>().To<TaxOne.Nfe.Sefaz.Danfe.ImpressaoDeDanfeDaNfe>();
+
+            _kernel.Bind<IComunicadorReceitaWS>().To<ComunicadorReceitaWS>();
+            _kernel.Bind<IValidadorDeSchema>().To<ValidadorDeSchema>();
+            _kernel.Bind<IGeradorDeChaveDeAcesso>().To<GeradorDeChaveDeAcesso>();
+            _kernel.Bind<IServicoDeAutorizacaoDeNotaFiscalEletronica>().To<TaxOne.Nfe.Sefaz.Servicos.ServicoDeAutorizacaoDeNotaFiscalEletronica>();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Transactions;
+
+namespace InvoiceOne.DI.Importers
+{
+    public class DocTransactionScope
+    {
+        public TransactionScope GetTransactionScope()
+        {
+            var transactionOptions = new TransactionOptions
+            {
+                IsolationLevel = IsolationLevel.ReadCommitted,
+                Timeout = System.TimeSpan.FromTicks(int.MaxValue)
+            };
+            return new TransactionScope(TransactionScopeOption.Required, transactionOptions);
+        }
+    }
+}

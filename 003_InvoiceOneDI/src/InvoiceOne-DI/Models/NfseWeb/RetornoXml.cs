@@ -1,0 +1,8 @@
+namespace InvoiceOne.DI.Importers.NfseWeb.InfraApi
+{
+    public class RetornoXml
+    {
+        public Erro erro { get; set; }
+     
+    }
+}

@@ -1,0 +1,8 @@
+namespace InvoiceOne.DI.ApiRestDfe
+{
+    public class ArquivoDeRecebimento
+    {
+        public string xml { get; set; }
+        public string Ambiente { get; set; }
+    }
+}

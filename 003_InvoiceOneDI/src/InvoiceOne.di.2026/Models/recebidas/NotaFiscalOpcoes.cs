@@ -1,0 +1,95 @@
+namespace InvoiceOne.DI.Models
+{
+    /// <summary>
+    ///    Opcoes de impressao da Nota Fiscal.
+    /// </summary>
+    public class NotaFiscalOpcoes
+    {
+        public int decimalForQuantity { get; set; }
+        public int decimalForPrice { get; set; }
+        public int decimalForTotal { get; set; }
+        public bool IsImporter { get; set; }
+        public bool IsExporter { get; set; }
+        public bool IsReservedInvoice { get; set; }
+        public bool DestacarIpiNaNfeFutura { get; set; }
+        public bool IsEntregaVinculadaNfFutura { get; set; }
+        public bool IsNfeConjugada { get; set; }
+        public bool IsTaxComplOrTransf { get; set; }
+        public bool IsTaxTransf { get; set; }
+        public bool IsDiferencialIcms { get; set; }
+        public bool CreateDateOutTag { get; set; }
+        public bool IsContingencia { get; set; }
+        public bool IsNotaFiscalReserva { get; set; }
+        public bool IsDescUtilizacaoNatOp { get; set; }
+        public bool IsChargeBack { get; set; }
+        public bool IsSendMailToContact { get; set; }
+        public bool UseDecimalFromSbo { get; set; }
+        public bool IsStateIsDf { get; set; }
+        public bool UseDocForPartner { get; set; }
+        public bool NotCreateCobrTag { get; set; }
+        public bool GerarTagCobrEmDevol { get; set; }
+        public bool UseClientAsTransporter { get;  set; }
+        public bool IsRessarcimentoIcmsSt { get; set; }
+        public bool IsFinancial { get; set; }
+        public bool IsNfDevolucao { get; set; }
+        public bool IsNfDevolucaoEntrada { get; set; }
+        public bool IsLeiTransparencia { get; set; }
+        public bool HighlightTaxForAllCustomers { get; set; }
+        public string TaxExtensionTableName { get; set; }
+        public string ExporterTableName { get; set; }
+        public string ImporterTableName { get; set; }
+        public bool IsNfce { get; set; }
+        public bool IsReferenteProdutorRural { get; set; }
+        public bool IsReferenteModelo1Ou1A { get; set; }
+        public bool IsReferenteModelo4 { get; set; }
+        public bool IsReferentEcf { get; set; }
+        public bool InformarApenasImpostosInclusosNoPrecoParaEntregaVinculadaNFFutura { get; set; }
+        public bool InformarIpiStvOutroEntregaNfFutura { get; set; }
+        public bool IsNfeAjuste { get; set; }
+        public bool IsNfeAjusteSimbolico { get; set; }
+        public bool IsNfeComplemento { get; set; }
+        public bool IsNfeComplementoDeQuantidade { get; set; }
+        public bool IsNfeComplementoDeValor { get; set; }
+        public bool InformarIcmsOperacaoInterestadual { get; set; }
+        public bool InformarCodigoCestEIcmsDePartilhaNt0032015 { get; set; }
+        public bool InformarLocalDeRetirada { get; set; }
+        public bool InformarVendasVeiculosNovos { get; set; }
+        public bool IsNfeAjusteCiapOuDifal { get; set; }
+        public bool IsNfeEstornoAvulso { get; set; }
+        public bool ConsiderarNatOperacaoManual { get; set; }
+        public bool NfeSemPagamento { get; set; }
+        public bool DevePreencherVDescFatura { get; set; }
+        public bool DeveConsiderarNt2018005 { get; set; }
+        public bool DeveConsiderarNt2020006 { get; set; }
+        public bool DeveConsiderarNt2023004 { get; set; }
+        public bool IsNfDevolucaoDeEntregaFutura { get; set; }
+        public bool NaoRealizarEscapeObsItem { get; set; }
+        public bool NaoGerarTagvTotTrib { get; set; }
+        public bool SetEndNfce { get; set; }
+        public bool SetIndFiscalNfce { get; set; }
+        public bool NaoEnviarDataNfce { get; set; }
+        public bool ConsiderarIcmsEfetivoDaLinha { get; set; }
+        public bool EnviarRespTecnico { get; set; }
+        public bool PreencherCsrtRespTecnico { get; set; }
+        public bool ConsiderarNotaTecnica2020005v1 { get; set; }
+        public bool GerarRastreabilidade { get; set; }
+        public bool NaoGerarTpagSemPagamento { get; set; }
+        public bool DestacarImpRetidoComoOutros { get; set; }
+        public bool ConsiderarIcmsMonofasico { get; set; }
+        public bool ReferenciaComSigilo { get; set; }
+        public bool IsNFeComplementoOutrasEscrituracao { get; set; }
+        public bool ConsiderarNtRefTributaria { get; set; }
+        public bool ConsiderarSchemasSefaz { get; set; }
+        public bool ConsiderarNotaTecnica2025v001 { get; set; }
+        public bool IsNfTransferenciaMercadoria { get; set; }
+        public bool HablitarDeterminacaoCst { get; set; }
+        public bool NaoGerarImpostosNotasDebitoCredito { get; set; }
+        public bool ConsiderarNotaTecnica2026008 { get; set; }
+        public bool AtualizacaoSchemaIbsCbsMonofasico { get; set; }
+        public bool NaoFoiInformadoHorarioSaida { get; set; }
+        public bool ManterCaracteresEspeciaisLogradouroXml { get; set; }
+        public bool IsNfeTransferenciaCreditoAculumado { get; set; }
+        public bool NaoDestacarIcmsNaEntregaPorLei { get; set; }
+        public bool NaoDestacarIcmsNaNFuturaPorLei { get; set; }
+    }
+}

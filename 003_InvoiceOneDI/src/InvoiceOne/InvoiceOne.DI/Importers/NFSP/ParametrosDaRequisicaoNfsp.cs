@@ -1,0 +1,6 @@
+namespace InvoiceOne.DI.Importers.NFSP
+{
+    public class ParametrosDaRequisicaoNfsp
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace InvoiceOne.DI.ApiRest
+{
+    public class EmitirDfe
+    {
+        public bool WithError => Status != 0;
+        public string Timestamp { get; set; }
+        public int Status { get; set; }
+        public string Error { get; set; }
+        public string Exception { get; set; }
+        public string Message { get; set; }
+        public string Path { get; set; }
+        public int TempoMedioMs { get; set; }
+        public string Mensagem { get; set; }
+    }
+}
