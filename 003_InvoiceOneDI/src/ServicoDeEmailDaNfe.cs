@@ -145,7 +145,7 @@ namespace InvoiceOne.DI.Processes
             var participantes = ObterDadosDosParticipantes(notaFiscal);
             var template = GetTemplateEmail(setting);
 
-            if (envioDeEmailStatusEnum == EnvioDeEmailStatusEnum.Unknown)
+            if (envioDeEmailStatusEnum == EnvioDeEmailStatusEnum.Nenhum)
             {
                 envioDeEmailStatusEnum = ObterStatusParaEnvioDeEmail(process);
             }

@@ -1,4 +1,3 @@
-using InvoiceOne.DI.Importers.Xmls.Cte;
 using Nampula.DI.B1.Documents;
 using Newtonsoft.Json;
 using System;
@@ -239,6 +238,11 @@ namespace InvoiceOne.DI.Importers.Xmls
         {
 
         }
+
+        public string nDup => null;
+        public string dVenc => null;
+        public string vDup => null;
+        public string vLiq => null;
     }
 
     public class InfCteVPrestComp

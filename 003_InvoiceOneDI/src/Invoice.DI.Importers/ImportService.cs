@@ -13,10 +13,7 @@ namespace InvoiceOne.DI.Importers
 {
     public partial class ImportService
     {
-        private List<Importer> _Importers;
 
-        private readonly ReceivedHistStore _histStore;
-        private readonly ItemStore _itemService;
         private static readonly ILog LOG = LogFactory.GetLogger(typeof(ImportService));
     }
 }

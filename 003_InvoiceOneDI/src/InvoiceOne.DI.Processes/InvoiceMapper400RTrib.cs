@@ -3,17 +3,10 @@ using System.Linq;
 using TaxOne.Tipos;
 using Nfe_400_RTrib = TaxOne.Nfe.Sefaz._400_RTrib;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Domain.Entities;
-using InvoiceOne.DI.Domain.ValueObjects;
-using InvoiceOne.DI.Commmon.Extensions;
 using TaxOne.Nfe.Sefaz._400_RTrib.Ajuste;
 using TaxOne.Tipos.Nfe.Entidades;
 
-using InvoiceOne.DI.Commmon;
-using InvoiceOne.DI.Processes.Helpers;
 using TaxOne.Tipos.Nfe;
-using InvoiceOne.DI.Model.Docs;
-using InvoiceOne.DI.Processes.Helpers.MapHelpers;
 
 namespace InvoiceOne.DI.Processes
 {

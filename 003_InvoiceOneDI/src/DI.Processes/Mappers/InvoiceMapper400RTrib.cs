@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Nampula.DI.B1.TaxGroups;
 using Nfe_400_RTrib;
-using InvoiceOne.DI.DAL.Queries;
 using InvoiceOne.DI.Models;
 using TaxOne.Nfe.Sefaz.Nfe400RTrib.Analytics;
 using TaxOne.Comum;

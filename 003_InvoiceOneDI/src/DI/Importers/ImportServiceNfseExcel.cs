@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Importers.Xmls.NFSe;
-using InvoiceOne.DI.Importers.Xmls.NFSe.Exel;
 using TaxOne.DI.Excel;
 using TaxOne.Tipos.Log;
 

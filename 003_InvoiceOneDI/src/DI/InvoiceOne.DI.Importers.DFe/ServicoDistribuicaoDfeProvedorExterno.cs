@@ -4,8 +4,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.Efetivacao.Comum;
-using InvoiceOne.DI.Efetivacao.Comum.Xml;
 using InvoiceOne.DI.Importers.DFe.ProvedorExterno;
 using InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api;
 using InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei;
@@ -393,7 +391,7 @@ namespace InvoiceOne.DI.Importers.DFe
 
                 doc.StatusEnum = DocReceivedStatusEnum.DocFoundSefaz;
                 doc.IntegracaoId = retornoDfe.ChaveDeAcesso;
-                doc.StatusIntegracaoIdEnum = retornoDaRequisicao.ModeloDfe == ModeloIntegracaoDfeEnum.NFe ? DocReceivedStatusIntegracaoEnum.Aguardando : DocReceivedStatusIntegracaoEnum.Nenhum;
+                doc.StatusIntegracaoIdEnum = retornoDaRequisicao.ModeloDfe == ModeloIntegracaoDfeEnum.NFe ? DocReceivedStatusIntegracaoEnum.AguardandoConfirmacaoDaIntegracao : DocReceivedStatusIntegracaoEnum.Nenhum;
                 doc.Update();
 
                 if (receiptSetting.AttachAuthorizedXml)

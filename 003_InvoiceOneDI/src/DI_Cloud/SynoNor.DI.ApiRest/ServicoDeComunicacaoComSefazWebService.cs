@@ -1,11 +1,9 @@
-using SynoNor.DI.Companies;
-using SynoNor.DI.Disabling;
-using SynoNor.DI.Drivers.DISI;
-using SynoNor.DI.Events;
-using SynoNor.DI.Importers.DFe;
-using SynoNor.DI.Processes;
-using SynoNor.DI.Repositories;
-using SynoNor.DI.Settings;
+using InvoiceOne.DI.Companies;
+using InvoiceOne.DI.Disabling;
+using InvoiceOne.DI.Events;
+using InvoiceOne.DI.Importers.DFe;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using System;
 using System.Collections.Generic;
@@ -17,16 +15,12 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Dominio.NfseNacional.XML;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using TaxPlusDocsEletronicos.DI.Atendimento;
-using TaxPlusDocsEletronicos.DI.Drivers.DISI;
-using TaxPlusDocsEletronicos.DI.Nfs;
-using static SynoNor.DI.ApiRest.Dto.NfseEmissaoServiceDto;
 using static NfseNacional.API.Emissao.NfseEmissao;
 using Formatting = Newtonsoft.Json.Formatting;
 using _InfoDps = NfseNacional.API.Emissao.NfseEmissao.InfoDps;
 using _TpETrib = NfseNacional.API.Emissao.NfseEmissao.TpETrib;
 
-namespace SynoNor.DI.ApiRest
+namespace InvoiceOne.DI.ApiRest
 {
     public partial class ServicoDeComunicacaoDaSefazWebService : IServicoDeComunicacaoDaSefaz
     {

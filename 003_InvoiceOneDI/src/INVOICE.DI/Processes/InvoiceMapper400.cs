@@ -3,7 +3,6 @@ using NfeOobj400;
 using System.Collections.Generic;
 using System.Linq;
 using TaxOne.Tipos;
-using InvoiceOne.DI.Business;
 using Nampula.DI.B1;
 using Nampula.DI.B1.Documents.Enums;
 using System.Security.Policy;

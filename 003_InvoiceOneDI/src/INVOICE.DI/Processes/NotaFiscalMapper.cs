@@ -14,9 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using TaxOne.Tipos;
-using InvoiceOne.DI.Settings.Contracts;
 using System.Linq;
-using InvoiceOne.DI.Builders;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Processes.RegrasDeTributo;
 using NFe.Utils;
@@ -31,7 +29,6 @@ using TaxOne.DI.Impostos.Servicos.BeneficioFiscalRBC;
 using TaxOne.Dominio.Entidades.Pessoas;
 using TaxOne.Tipos.Email;
 using TaxOne.Tipos.Log;
-using InvoiceOne.DI.Processes.RegrasEspeciais;
 using NArch;
 
 namespace InvoiceOne.DI.Processes

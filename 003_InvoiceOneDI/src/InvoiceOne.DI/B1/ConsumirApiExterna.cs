@@ -1,4 +1,3 @@
-using InvoiceOne.DI.ModeloDi.DFe;
 using Newtonsoft.Json;
 using RestSharp;
 using System;

@@ -439,7 +439,7 @@ namespace InvoiceOne.DI.Importers
                 query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.KeyNfe], keyNfe));
             }
 
-            if (pStatus != DocReceivedStatusEnum.Indefinido)
+            if (pStatus != DocReceivedStatusEnum.None)
             {
                 query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.StatusId], pStatus.To<int>()));
             }

@@ -12,10 +12,7 @@ using System.Globalization;
 using System.Linq;
 using System.Transactions;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.Importers.Entities;
-using InvoiceOne.DI.Importers.Extentions;
 using InvoiceOne.DI.Importers.Infra;
-using InvoiceOne.DI.Importers.Models;
 using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Processes;
 using Nampula.DI.B1.BusinessPartners.Enums;
@@ -24,7 +21,6 @@ using TaxOne.Tipos;
 using TaxOne.Tipos.ValueObjects.CNPJ;
 using TaxOne.Tipos.ValueObjects.CPF;
 using TaxOne.Tipos.Log;
-using InvoiceOne.DI.Services;
 
 namespace InvoiceOne.DI.Importers
 {

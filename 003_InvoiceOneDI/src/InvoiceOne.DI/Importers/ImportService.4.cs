@@ -1,15 +1,11 @@
 using DevExpress.Office.Utils;
 using DevExpress.Utils.Extensions;
 using DevExpress.XtraRichEdit.Model;
-using InvoiceOne.DI.Business;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.Company;
 using InvoiceOne.DI.Extentions;
 using InvoiceOne.DI.Importers.Infra;
-using InvoiceOne.DI.Importers.Process;
 using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Setting;
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.CodigoDeImposto;

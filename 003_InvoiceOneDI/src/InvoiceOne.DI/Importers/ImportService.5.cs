@@ -1,15 +1,6 @@
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.DIConfig;
-using InvoiceOne.DI.Entidades;
-using InvoiceOne.DI.Extensions;
-using InvoiceOne.DI.IConfig;
 using InvoiceOne.DI.Importers.DFe;
 using InvoiceOne.DI.Importers.Infra;
-using InvoiceOne.DI.Licenca;
-using InvoiceOne.DI.Modelo;
-using InvoiceOne.DI.Nfe;
-using InvoiceOne.DI.NGS;
-using InvoiceOne.DI.Parceiros;
 using InvoiceOne.DI.Sbo;
 using Nampula.DI;
 using Nampula.DI.B1;
@@ -574,7 +565,7 @@ namespace InvoiceOne.DI.Importers
         public List<ReceiptSettingUserField> GetNumNFDI(DocReceived docReceive)
         {
             var result = DBInvOne.GetAll<ReceiptSettingUserField>(
-                new KeyValuePair<string, object>(ReceiptSettingUserField.FieldsName.XmlTypeId, (int)XmlTypeEnum.PropriedadeDiDi),
+                new KeyValuePair<string, object>(ReceiptSettingUserField.FieldsName.XmlTypeId, (int)XmlTypeEnum.NfeDI400),
                 new KeyValuePair<string, object>(ReceiptSettingUserField.FieldsName.UserFieldName, "nNFDI"),
                 new KeyValuePair<string, object>(ReceiptSettingUserField.FieldsName.XPath, docReceive.Serial),
                 new KeyValuePair<string, object>(ReceiptSettingUserField.FieldsName.EntityId, docReceive.CompanyId)

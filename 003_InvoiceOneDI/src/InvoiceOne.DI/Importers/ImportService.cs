@@ -4,7 +4,6 @@ using InvoiceOne.DI.Exceptions;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Taxes;
 using Nampula.DI;
 using Nampula.DI.B1.BatchNumbers;
 using Nampula.DI.B1.Documents;
@@ -33,7 +32,7 @@ namespace InvoiceOne.DI.Importers
             if (!string.IsNullOrEmpty(dadosDeImportacao.Observacoes))
                 doc.Comments = dadosDeImportacao.Observacoes.MaxLength(4000).Trim();
 
-            var camposUsuariosCabecalho = dadosDeImportacao.CamposDeUsuario.Where(c => c.UserFieldTableEnum == UserTableTypeEnum.Header && !string.IsNullOrEmpty(c.UserFieldValue)).ToList();
+            var camposUsuariosCabecalho = dadosDeImportacao.CamposDeUsuario.Where(c => c.UserFieldTableEnum == UserTableTypeEnum.Document && !string.IsNullOrEmpty(c.UserFieldValue)).ToList();
             if (camposUsuariosCabecalho != null && camposUsuariosCabecalho.Any())
             {
                 foreach (var campo in camposUsuariosCabecalho)

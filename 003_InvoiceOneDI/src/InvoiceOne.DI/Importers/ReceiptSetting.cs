@@ -3,14 +3,10 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Nampula.DI;
-using InvoiceOne.DI.Common;
 using System.Xml.Serialization;
 using TaxOne.Tipos;
-using InvoiceOne.DI.B1Integration;
 using TaxOne.Dominio.Tipos;
 using CRT;
-using Caminho = InvoiceOne.DI.Common.Caminho;
-using Servicos = InvoiceOne.DI.Common.Servicos;
 using InvoiceOne.DI.Processes;
 using System.Data.SqlTypes;
 

@@ -271,7 +271,7 @@ namespace InvoiceOne.DI.Processes
             try
             {
                 var isProvedorSefazHomologacaoOrPersonalizado =
-                    _settingCompany.ProvedorSefazIdEnum == ProvedorSefazEnum.Homologacao ||
+                    _settingCompany.ProvedorSefazIdEnum == ProvedorSefazEnum.CloudFiori ||
                     _settingCompany.ProvedorSefazIdEnum == ProvedorSefazEnum.ApiRestPersonalizado;
 
                 if (_settingCompany.NaoOcultarEmailDoPn || string.IsNullOrEmpty(email) || isProvedorSefazHomologacaoOrPersonalizado)

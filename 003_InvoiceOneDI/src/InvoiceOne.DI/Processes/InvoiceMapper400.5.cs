@@ -1,7 +1,4 @@
-using InvoiceOne.DI.Consistence;
-using InvoiceOne.DI.Extensions;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Parameters;
 using NfeOobj400;
 using System;
 using System.Collections.Generic;
@@ -9,7 +6,6 @@ using System.Linq;
 using TaxOne.Cte.Tipos;
 using TaxOne.Tipos;
 using System.Xml.Serialization;
-using InvoiceOne.DI.Models.Consumo;
 
 namespace InvoiceOne.DI.Processes
 {

@@ -1,7 +1,6 @@
 using Nampula.DI;
 using NfeOobj400;
 using InvoiceOne.DI.ApiRest;
-using InvoiceOne.DI.Enums;
 using InvoiceOne.DI.Importers.DFe;
 using InvoiceOne.DI.Importers.NfseWeb.ApiInvent;
 using InvoiceOne.DI.Models;

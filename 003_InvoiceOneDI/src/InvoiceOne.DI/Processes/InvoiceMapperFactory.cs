@@ -1,3 +1,4 @@
+using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
 
 namespace InvoiceOne.DI.Processes

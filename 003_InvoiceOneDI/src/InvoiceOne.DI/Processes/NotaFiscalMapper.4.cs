@@ -1,17 +1,8 @@
 using FastReport.Table;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.Entities;
 using InvoiceOne.DI.Helpers;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Modules.Becape;
-using InvoiceOne.DI.Modules.CarroMae;
-using InvoiceOne.DI.Operations;
-using InvoiceOne.DI.Providers.Customs.Model;
-using InvoiceOne.DI.Providers.ExternalDiscounts.Model;
-using InvoiceOne.DI.Providers.FedexBills.Processes;
-using InvoiceOne.DI.Providers.ZFM.Processes;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Validations;
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.AddOns;

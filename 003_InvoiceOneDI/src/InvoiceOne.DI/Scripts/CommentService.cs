@@ -1,4 +1,3 @@
-using InvoiceOne.DI.Models.Localizadas;
 using Nampula.DI.B1.Documents;
 using Nampula.DI;
 using Nampula.DI.Extentiosn;

@@ -22,7 +22,12 @@ namespace InvoiceOne.DI.Settings
         PendenteInsucessoEntrega = 14,
         SincronizadoInsucessoEntrega = 15,
         PendenteEvento = 16,
-        SincronizadoEvento = 17
+        SincronizadoEvento = 17,
+        SincronizadoRejeicao = 18,
+        PendenteEconf = 19,
+        SincronizadoEconf = 20,
+        Processo = 21,
+        AguardandoProcessamento = 22
     }
     /// <summary>
     /// Classe de domínio ao qual representa a tabela: StatusWebClient

@@ -4,14 +4,12 @@ using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Communications;
 using Nampula.DI.B1.Itens;
 using System.Collections.Generic;
-using InvoiceOne.DI.Maintenance.Editars;
 using InvoiceOne.DI.Importers.Infra;
 using TaxOne.Tipos.Log;
 using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Companies;
 using System.Linq;
 using System;
-using InvoiceOne.DI.Mend;
 using TaxOne.Tipos;
 using System.Xml.Serialization;
 

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Nfe;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Nampula.DI.B1.Administrations;

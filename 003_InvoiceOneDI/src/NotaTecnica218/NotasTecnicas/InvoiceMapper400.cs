@@ -1,8 +1,4 @@
-using InvoiceOne.DI.Enumeracao;
-using InvoiceOne.DI.Extensions;
-using InvoiceOne.DI.Infra;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Utilidades.Extensions;
 using NfeOobj400;
 using System.Linq;
 using TaxOne.Tipos;

@@ -1,8 +1,8 @@
-using SynoNor.DI.Disabling;
-using SynoNor.DI.Events;
-using SynoNor.DI.Helpers;
-using SynoNor.DI.Processes;
-using SynoNor.DI.Settings;
+using InvoiceOne.DI.Disabling;
+using InvoiceOne.DI.Events;
+using InvoiceOne.DI.Helpers;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
@@ -14,7 +14,7 @@ using System.Linq;
 using TaxOne.DI.Helpers;
 using TaxOne.Tipos;
 
-namespace SynoNor.DI.Events
+namespace InvoiceOne.DI.Events
 {
     public class EventProcessSearch
     {
@@ -181,7 +181,7 @@ namespace SynoNor.DI.Events
                 tq.Where.Add(new QueryParam(process.Collumns[Processes.Process.FieldsName.BatchId], filter.BatchId));
             }
 
-            if (filter.ProcessStatus != ProcessStatusEnum.Default)
+            if (filter.ProcessStatus != ProcessStatusEnum.None)
             {
                 tq.Where.Add(new QueryParam(eventProcess.Collumns[Processes.Process.FieldsName.StatusId], filter.ProcessStatus.To<int>()));
             }

@@ -1,8 +1,4 @@
-using SynoNor.Common;
-using SynoNor.DI.Models;
-using SynoNor.DI.Services;
-using SynoNor.DI.Util;
-using SynoNor.Signer;
+using InvoiceOne.DI.Models;
 using Nfe.Components;
 using Nfe_400_RTrib;
 using SAPbobsCOM;
@@ -10,7 +6,7 @@ using System;
 using System.Linq;
 using TaxOne.Tipos;
 
-namespace SynoNor.DI.Processes
+namespace InvoiceOne.DI.Processes
 {
     public partial class InvoiceMapper400RTrib : IInvoiceMapper
     {

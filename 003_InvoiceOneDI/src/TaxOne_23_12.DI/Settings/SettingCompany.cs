@@ -8,10 +8,7 @@ using System.Data;
 using TaxOne.DI.Comum;
 using TaxOne.DI.ValidandoCampos;
 using TaxOne.DI.ValidandoCampos.Base;
-using InvoiceOne.DI.Contabilidade;
 using TaxOne.DI.Dominio.B1;
-using InvoiceOne.DI.Usuario;
-using InvoiceOne.DI.Gerencia;
 using Newtonsoft.Json;
 
 namespace InvoiceOne.DI.Settings
@@ -82,7 +79,7 @@ namespace InvoiceOne.DI.Settings
                     throw new Exception("Favor informar a Justificativa da entrada em contingência com pelo menos 15 caracteres.");
                 }
             }
-            if (ProvedorSefazIdEnum == ProvedorSefazEnum.Padrao)
+            if (ProvedorSefazIdEnum == ProvedorSefazEnum.ApiRest)
             {
                 if (EnviromentIdEnum == ProcessEnviromentEnum.Production
                 && ApiTestUrl)

@@ -1,4 +1,3 @@
-using InvoiceOne.DI.Enums;
 using InvoiceOne.DI.Extentions;
 using InvoiceOne.DI.Importers;
 using InvoiceOne.DI.Settings;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using InvoiceOne.DI.Libraries.Notas;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
 using Nampula.DI.B1.Counties;

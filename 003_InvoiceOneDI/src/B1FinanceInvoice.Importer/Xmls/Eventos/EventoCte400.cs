@@ -6,7 +6,7 @@ using TaxOne.Nfe.Sefaz.PL_009;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 
-namespace SynoNor.DI.Importers.Xmls.Eventos
+namespace InvoiceOne.DI.Importers.Xmls.Eventos
 {
     public class EventoCte400 : IXml
     {
@@ -76,7 +76,7 @@ namespace SynoNor.DI.Importers.Xmls.Eventos
         {
             Log.DebugFormat("[INICIO] DESERIALIZANDO {0}", this);
 
-            var serializer = new SynoNor.DI.Processes.XmlSerializer<CTe_v400.procEventoCTe>();
+            var serializer = new InvoiceOne.DI.Processes.XmlSerializer<CTe_v400.procEventoCTe>();
 
             var fix = XmlString.RemoverNameSpaces();
             _cteEventProc = serializer.Deserialize(fix);

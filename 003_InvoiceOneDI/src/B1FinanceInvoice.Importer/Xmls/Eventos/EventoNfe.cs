@@ -6,7 +6,7 @@ using TaxOne.Nfe.Sefaz.PL_009;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 
-namespace SynoNor.DI.Importers.Xmls.Eventos
+namespace InvoiceOne.DI.Importers.Xmls.Eventos
 {
     public class EventoNfe : IXml
     {
@@ -75,7 +75,7 @@ namespace SynoNor.DI.Importers.Xmls.Eventos
         {
             Log.DebugFormat("[INICIO] DESERIALIZANDO {0}", this);
 
-            var serializer = new SynoNor.DI.Processes.XmlSerializer<procEventoNFe>();
+            var serializer = new InvoiceOne.DI.Processes.XmlSerializer<procEventoNFe>();
 
             var fix = XmlString.RemoverNameSpaces();
             _eventProc = serializer.Deserialize(fix);

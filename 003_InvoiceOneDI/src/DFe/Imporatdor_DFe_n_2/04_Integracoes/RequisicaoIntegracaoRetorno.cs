@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SynoNor.DI.Importers.DFe.Integracoes
+namespace InvoiceOne.DI.Importers.DFe.Integracoes
 {
     public class RequisicaoIntegracaoRetorno
     {

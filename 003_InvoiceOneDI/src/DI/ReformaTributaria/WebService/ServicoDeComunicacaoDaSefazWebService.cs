@@ -1,10 +1,10 @@
-using SynoNor.DI.ApiRest.WebClient;
-using SynoNor.DI.Companies;
-using SynoNor.DI.Events;
-using SynoNor.DI.Impressao;
-using SynoNor.DI.Impressao.Impressora;
-using SynoNor.DI.Processes;
-using SynoNor.DI.Settings;
+using InvoiceOne.DI.ApiRest.WebClient;
+using InvoiceOne.DI.Companies;
+using InvoiceOne.DI.Events;
+using InvoiceOne.DI.Impressao;
+using InvoiceOne.DI.Impressao.Impressora;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Nampula.DI.B1.Helpers;
 using Ninject;
@@ -13,7 +13,7 @@ using System.Linq;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 
-namespace SynoNor.DI.ApiRest
+namespace InvoiceOne.DI.ApiRest
 {
     public partial class ServicoDeComunicacaoDaSefazWebService : IServicoDeComunicacaoDaSefaz
     {
@@ -21,7 +21,7 @@ namespace SynoNor.DI.ApiRest
         private readonly ProcessService _processService = new ProcessService();
         private readonly EventProcessService _eventProcessService = new EventProcessService();
         private readonly EventoProrrogacaoServico _eventoProrrogacaoService = new EventoProrrogacaoServico();
-        private SynoNor.DI.Events.ReformaTributaria.ServicoDeComunicacaoEventosReformaTributaria _servicoEventosReformaTributaria;
+        private InvoiceOne.DI.Events.ReformaTributaria.ServicoDeComunicacaoEventosReformaTributaria _servicoEventosReformaTributaria;
 
 
         private Ninject.IKernel _kernel;
@@ -41,7 +41,7 @@ namespace SynoNor.DI.ApiRest
 
         private readonly ServicoAuxiliarDoProcesso _servicoAuxiliarDoProcesso = new ServicoAuxiliarDoProcesso();
         private readonly EventProcessSearch _eventSearch = new EventProcessSearch();
-        private readonly SynoNor.DI.Importers.DFe.ServicoDoCertificado _servicoDoCertificado = new SynoNor.DI.Importers.DFe.ServicoDoCertificado();
+        private readonly InvoiceOne.DI.Importers.DFe.ServicoDoCertificado _servicoDoCertificado = new InvoiceOne.DI.Importers.DFe.ServicoDoCertificado();
         private bool TENTOU_COMUNICAR_COM_A_SEFAZ;
         private bool FALHOU_NO_ENVIO_DO_EMAIL;
 

@@ -1,4 +1,3 @@
-using InvoiceOne.DI.Fiscal;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
@@ -7,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using GaldeZa.Tipos;
+using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Events
 {

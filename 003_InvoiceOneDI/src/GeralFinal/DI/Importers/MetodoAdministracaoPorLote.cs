@@ -1,6 +1,5 @@
 using Nampula.DI;
 using System.Collections.Generic;
-using InvoiceOne.Util;
 
 namespace InvoiceOne.DI.Importers
 {

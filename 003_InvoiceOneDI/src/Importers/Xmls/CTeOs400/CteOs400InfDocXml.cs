@@ -1,8 +1,8 @@
-using SynoNor.DI.Importers.Xmls;
+using InvoiceOne.DI.Importers.Xmls;
 using TaxOne.Tipos;
 using static CTe_v400;
 
-namespace SynoNor.DI.Importers.Xmls.CTeOs400
+namespace InvoiceOne.DI.Importers.Xmls.CTeOs400
 {
     public class CteOs400InfDocXml : IXmlInfDoc
     {

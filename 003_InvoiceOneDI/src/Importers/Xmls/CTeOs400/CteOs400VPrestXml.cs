@@ -1,9 +1,9 @@
-using SynoNor.DI.Importers.Xmls;
+using InvoiceOne.DI.Importers.Xmls;
 using System.Collections.Generic;
 using System.Linq;
 using static CTe_v400;
 
-namespace SynoNor.DI.Importers.Xmls.CTeOs400
+namespace InvoiceOne.DI.Importers.Xmls.CTeOs400
 {
     public class CteOs400VPrestXml : IXmlVPrest
     {

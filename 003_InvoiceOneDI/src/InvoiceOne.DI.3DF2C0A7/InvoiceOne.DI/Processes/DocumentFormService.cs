@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using InvoiceOne.DI.B1.Processes;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Settings;
 using Nampula.DI.B1.Documents;

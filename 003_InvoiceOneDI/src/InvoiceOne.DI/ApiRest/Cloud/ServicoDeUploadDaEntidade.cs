@@ -1,5 +1,4 @@
 using InvoiceOne.DI.ApiRest.DadosDaEmpresa;
-using InvoiceOne.DI.PanelMessages;
 using InvoiceOne.DI.Settings;
 using System;
 using System.Collections.Generic;

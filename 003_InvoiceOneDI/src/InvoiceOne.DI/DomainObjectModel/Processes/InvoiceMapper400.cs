@@ -1,13 +1,10 @@
-using InvoiceOne.DI.Enum;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Utils;
 using NfeOobj400;
 using Nampula.DI.B1.Documents.Line;
 using Nampula.DI.B1.Counties;
 using TaxOne.Tipos;
 using Nampula.DI.B1.Utils;
-using static InvoiceOne.DI.Utils.CommonExtentions;
 using TaxOne.Comum;
 using Lib = Nampula.DI;
 

@@ -32,17 +32,16 @@ using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using BlanketAgreement = Nampula.DI.B1.BlanketAgreements.BlanketAgreement;
 using Document = Nampula.DI.B1.Documents.Document;
-using DocReceived = InvoiceOne.DI.DocReceived;
-using DocReceivedAttach = InvoiceOne.DI.DocReceivedAttach;
-using DocReceivedEventHist = InvoiceOne.DI.DocReceivedEventHist;
-using DocReceivedStatusEnum = InvoiceOne.DI.Enums.DocReceivedStatusEnum;
-using ImportSourceEnum = InvoiceOne.DI.Enums.ImportSourceEnum;
-using InOrOutEnum = InvoiceOne.DI.EnumsNFe.InOrOutEnum;
-using ReceiptSetting = InvoiceOne.DI.ReceiptSetting;
-using ReceiptSettingUserField = InvoiceOne.DI.ReceiptSettingUserField;
-using ReceiveStatusEnum = InvoiceOne.DI.Enums.ReceiveStatusEnum;
-using ReceivedHistStore = InvoiceOne.DI.ReceivedHistStore;
-using TaxStore = InvoiceOne.DI.TaxStore;
+using DocReceived = InvoiceOne.DI.Importers.DocReceived;
+using DocReceivedAttach = InvoiceOne.DI.Importers.DocReceivedAttach;
+using DocReceivedEventHist = InvoiceOne.DI.Importers.DocReceivedEventHist;
+using DocReceivedStatusEnum = InvoiceOne.DI.Importers.DocReceivedStatusEnum;
+using ImportSourceEnum = InvoiceOne.DI.Importers.ImportSourceEnum;
+using InOrOutEnum = InvoiceOne.DI.Importers.InOrOutEnum;
+using ReceiptSetting = InvoiceOne.DI.Importers.ReceiptSetting;
+using ReceiptSettingUserField = InvoiceOne.DI.Importers.ReceiptSettingUserField;
+using ReceivedHistStore = InvoiceOne.DI.Importers.Infra.ReceivedHistStore;
+using TaxStore = InvoiceOne.DI.Importers.TaxStore;
 using DocBaseType = Nampula.DI.B1.Documents.eDocumentObjectType;
 using eTransactionType = Nampula.DI.B1.Documents.eTransactionType;
 
@@ -1687,7 +1686,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			List<DocumentLinesAdditionalExpenses> documentLinesAdditionalExpenses = new List<DocumentLinesAdditionalExpenses>();
 			documentLinesAdditionalExpenses.AddRange(line.AdditionalExpenses);
 
-			if (inOrOut == InOrOutEnum.Entrance)
+			if (inOrOut == InOrOutEnum.Entrada)
 			{
 				if (entity.DespesaAdicionalIPI > 0)
 				{

@@ -6,15 +6,12 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Impressao;
 using InvoiceOne.DI.Importers.DFe;
-using InvoiceOne.DI.Notas;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Sefaz.Servicos.ImpressaoDocEletronico.Nfe;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using InvoiceOne.DI.Queries;
-using InvoiceOne.DI.Util;
 
 namespace InvoiceOne.DI.ApiRest
 {

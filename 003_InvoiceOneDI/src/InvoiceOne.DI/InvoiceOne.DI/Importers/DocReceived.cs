@@ -1,4 +1,3 @@
-using InvoiceOne.DI.DAO;
 using TaxOne.Comum.Extensions;
 using InvoiceOne.DI.Settings;
 using TaxOne.Tipos;

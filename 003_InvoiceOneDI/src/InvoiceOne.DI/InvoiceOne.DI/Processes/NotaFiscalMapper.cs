@@ -1,7 +1,7 @@
-using Obberel.DI;
-using Obberel.DI.B1.Administrations;
-using Obberel.DI.B1.Itens;
-using Obberel.DI.B1.Usages;
+using Nampula.DI;
+using Nampula.DI.B1.Administrations;
+using Nampula.DI.B1.Itens;
+using Nampula.DI.B1.Usages;
 using System;
 using System.Collections.Generic;
 using System.Data;

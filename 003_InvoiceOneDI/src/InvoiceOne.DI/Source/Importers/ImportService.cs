@@ -1,7 +1,6 @@
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.Xmls;
-using InvoiceOne.DI.Registers;
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;

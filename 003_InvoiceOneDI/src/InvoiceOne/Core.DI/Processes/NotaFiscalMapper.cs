@@ -1,9 +1,6 @@
 #region Using
 
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Processes.ImportAndExport.Models;
-using InvoiceOne.DI.Processes.Impostos.ServicoDeCalculoDeImpostos;
-using InvoiceOne.DI.Processes.Impostos.ServicoDeCalculoDeImpostos.Models;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Nampula.DI.B1;

@@ -1,7 +1,6 @@
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.ValueObjects;
 using Nampula.DI;
 using Nampula.DI.B1.Administrations;
 using Nampula.DI.B1.Documents;
@@ -12,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TaxOne.Nfe.Sefaz.Entities;
-using TaxPlusDocsEletronicos.DI;
+using InvoiceOne.DI;
 using TaxOne.Nfe.Sefaz.Entities.Enums;
 using TaxOne.Nfe.Sefaz.Entities.Nfe.Avulsos;
 using TaxOne.Tipos;
@@ -22,10 +21,6 @@ using TaxOne.Sefaz.Entities;
 using TaxOne.Sefaz.Entities.Enums;
 using TaxOne.Sefaz.Entities.Remessas;
 using TaxOne.Tipos.ValueObjects;
-using TaxPlusDocsEletronicos.DI.Processes.Builders;
-using TaxPlusDocsEletronicos.DI.Writers.Sap;
-using TaxPlusDocsEletronicos.DI.SDK.B1.Interceptors;
-using NotaFiscalDevolucao = InvoiceOne.DI.Models.NotaFiscalDevolucao;
 
 namespace InvoiceOne.DI.Processes
 {

@@ -138,7 +138,7 @@ namespace InvoiceOne.DI.Events
                     var message = DBInvOne.CreateObject<EventMessageReturn>();
                     message.Id = pMessageId;
                     message.Message = pMessage;
-                    completeMessage.StatusId = message.StatusId = ProcessStatusEnum.Error;
+                    completeMessage.StatusId = message.StatusId = ProcessStatusEnum.ErrorInternal;
                     message.Add();
                 }
             }

@@ -1,22 +1,11 @@
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.DFe.Tipos;
 using InvoiceOne.DI.Impressao;
-using InvoiceOne.DI.Importers.CFGRest.ConfigurationRest;
-using InvoiceOne.DI.Importers.Clients;
 using InvoiceOne.DI.Importers.DFe;
-using InvoiceOne.DI.Importers.Entities.Enums;
-using InvoiceOne.DI.Importers.Entities.Interface;
-using InvoiceOne.DI.Importers.Entities.Search;
 using InvoiceOne.DI.Importers.Infra;
-using InvoiceOne.DI.Importers.Nfe;
-using InvoiceOne.DI.Importers.Request;
-using InvoiceOne.DI.Importers.Utils;
 using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Importers.Xmls.CTeOS300;
-using InvoiceOne.DI.Infra;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Settings.NoDataBase;
 using Nampula.DI;
 using Nampula.DI.OfflineDrivers;
 using Nampula.DI.ServiceClients;
@@ -50,7 +39,7 @@ namespace InvoiceOne.DI.Importers
             docReceived.DateReceived = xml.DhEmi;
             docReceived.DocDateReceived = xml.DhRecbto;
             docReceived.IsDocDate = receiptSettingCfop.IsDocDate;
-            docReceived.EnvironmentEnum = xml.TpAmb == "1" ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Homologation;
+            docReceived.EnvironmentEnum = xml.TpAmb == "1" ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Ratification;
             docReceived.SefazId = xml.Stat;
             docReceived.ProtocolNumber = xml.Prot;
             docReceived.IsOutput = inOrOut == InOrOutEnum.Saida;
@@ -276,7 +265,7 @@ namespace InvoiceOne.DI.Importers
             docReceived.ValorCargaAverbacaoCte = xml.VCargaAverb;
         }
 
-        public List<Importers.Entities.ImportLine> ObterLinhasDoXmlComVerificacao(DocReceived docReceived, ReceiptSetting receiptSetting)
+        public List<ImportLine> ObterLinhasDoXmlComVerificacao(DocReceived docReceived, ReceiptSetting receiptSetting)
         {
             LOG.DebugFormat("Obtendo Linhas para o documento [{0}]", docReceived.KeyNfe);
             var company = GetCompanyBy(docReceived.CompanyId);
@@ -284,11 +273,11 @@ namespace InvoiceOne.DI.Importers
             var dets = xml.Det;
             var order = ObterModoDePesquisaDeItensHabilitados(receiptSetting, docReceived.InOrOut).ToList();
             var itensPesquisados = LoadAllItens(company, order, docReceived.CardCode, docReceived.KeyNfe, dets, receiptSetting.NaoProcurarProdutoInativo, docReceived.Id);
-            List<Importers.Entities.ImportLine> lines = new List<Importers.Entities.ImportLine>();
+            List<ImportLine> lines = new List<ImportLine>();
             var itensPriorizados = new List<string>();
             foreach (var det in dets)
             {
-                var line = new Importers.Entities.ImportLine()
+                var line = new ImportLine()
                 {
                     CardCode = docReceived.CardCode,
                     cProd = det.cProd,

@@ -15,9 +15,6 @@ using TaxOne.DI.Impostos;
 using TaxOne.DI.Impostos.Help.TaxAmount;
 using TaxOne.Tipos;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Models.Fields;
-using InvoiceOne.DI.NFe4;
-using InvoiceOne.DI.Models.Fields.Extension;
 using Nampula.DI.B1.DocumentSettingsElectronic;
 using Nampula.DI.B1.Country;
 using StringExtentions = Nampula.DI.Tools.StringExtentions;
@@ -31,11 +28,9 @@ using Nampula.DI.Models.Records;
 using TaxOne.DI.Document.Enumerations;
 using TaxOne.DI.Document.History;
 using TaxOne.DI.Document.Interfaces;
-using InvoiceOne.DI.Sales;
-using Process = InvoiceOne.DI.Settings.Process;
+using Process = InvoiceOne.DI.Processes.Process;
 using System.Data;
 using TaxOne.DI.Files;
-using InvoiceOne.DI.Service;
 
 namespace InvoiceOne.DI.Processes
 {

@@ -10,7 +10,6 @@ using System.Threading;
 using System.Xml;
 using InvoiceOne.DI.Helpers;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Properties;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Ninject;

@@ -23,19 +23,12 @@ using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using TaxOne.Tipos.Tributos;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.DataEntities;
 using InvoiceOne.DI.Helpers;
-using InvoiceOne.DI.Helpers.EmailBody;
-using InvoiceOne.DI.Helpers.Nf.Cte;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.Xmls;
-using InvoiceOne.DI.Importers.Xmls.CTeOS100;
 using InvoiceOne.DI.Importers.Xmls.CTeOS300;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Sbo.Documents;
-using InvoiceOne.DI.Tests;
 using System.Security.Cryptography;
-using InvoiceOne.Dominio;
 
 namespace InvoiceOne.DI.Importers
 {

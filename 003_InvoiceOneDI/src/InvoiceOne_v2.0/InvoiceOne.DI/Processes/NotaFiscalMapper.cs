@@ -1,9 +1,5 @@
-using InvoiceOne.DI.Entidade;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Repository;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Sync.Helpers;
-using InvoiceOne.DI.Sync.Processors;
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;
@@ -20,9 +16,7 @@ using Taxone.Comum.Dominio.SAP;
 using TaxOne.DI;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Contribuinte;
-using InvoiceOne.DI.CalculoImposto;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.Views;
 using Nampula.DI.B1.Others;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos.Produto;
@@ -30,7 +24,6 @@ using TaxOne.Tipos.Operacao;
 using TaxOne.DI.Operacoes;
 using InvoiceOne.DI.Helpers;
 using TaxOne.Tipos.Log;
-using InvoiceOne.DI.Factory;
 
 namespace InvoiceOne.DI.Processes
 {

@@ -5,7 +5,7 @@ namespace InvoiceOne.DI.ApiRest
     public class RetornarDetalhesDoInutilizacao
     {
         public string Ambiente { get; set; }
-        public EmitirDfeOptionsAmbiente AmbienteEnum => Ambiente.StartsWith("PROD", StringComparison.OrdinalIgnoreCase) ? EmitirDfeOptionsAmbiente.Prod : EmitirDfeOptionsAmbiente.Hom;
+        public EmitirDfeOptionsAmbiente AmbienteEnum => Ambiente.StartsWith("PROD", StringComparison.OrdinalIgnoreCase) ? EmitirDfeOptionsAmbiente.Producao : EmitirDfeOptionsAmbiente.Homologacao;
         public string Uf { get; set; }
         public int Ano { get; set; }
         public string CnpjEmitente { get; set; }

@@ -4,16 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using Galnotra.PlusDocs.Models;
-using InvoiceOne.DI.Entidades.NamedQueries;
-using InvoiceOne.DI.ExportarArquivos;
-using InvoiceOne.DI.Logger;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Printing;
-using InvoiceOne.DI.QueueDataBaseConnection;
 using InvoiceOne.DI.Scripts;
-using InvoiceOne.DI.Services;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.TaxEngine.BusinessLogic;
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.AdmInfo;
@@ -33,7 +26,6 @@ using Estado = Nampula.DI.B1.Frws.Estado;
 using File = System.IO.File;
 using Pessoa = TaxOne.DI.Pessoas.Pessoa;
 using TaxOne.Comum.ValidacaoCertificado;
-using ICMP = InvoiceOne.DI.Models.ICMP;
 using PoaResultado = Galnotra.PlusDocs.Models.PoaResultado;
 
 namespace InvoiceOne.DI.Processes

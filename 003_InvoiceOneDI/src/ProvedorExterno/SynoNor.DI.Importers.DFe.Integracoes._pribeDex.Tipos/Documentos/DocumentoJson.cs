@@ -1,11 +1,10 @@
-namespace SynoNor.DI.Importers.DFe.Integracoes._pribeDex.Tipos
+namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Tipos
 {
     using System;
     using System.Collections.Generic;
     using Newtonsoft.Json;
-    using SynoNor.DI.Importers.Xmls;
-    using SynoNor.DI.Importers.Xmls.NFSe;
-    using SynoNor.DI.Importers.Xmls.CTe;
+    using InvoiceOne.DI.Importers.Xmls;
+    using InvoiceOne.DI.Importers.Xmls.NFSe;
 
     public class Documento
     {

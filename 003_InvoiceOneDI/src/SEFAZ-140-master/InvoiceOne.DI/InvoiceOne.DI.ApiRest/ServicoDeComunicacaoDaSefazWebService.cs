@@ -5,7 +5,6 @@ using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.ApiRest.WebClient;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Util;
 using Nampula.DI;
 using TaxOne.Comum.Nfe.Arquivos;
 using TaxOne.Comum.Xml.CteInternal;
@@ -15,7 +14,6 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Nfe.Sefaz.EventoInsucesso;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using Event = InvoiceOne.DI.Events.Event;
 using InvoiceOne.DI.Importers.DFe;
 using TaxOne.Nfe.Sefaz.Evento_EntregaNFe_PL_v1_01;
 

@@ -6,7 +6,6 @@ using InvoiceOne.DI.Importers.DFe;
 using InvoiceOne.DI.Impressao;
 using InvoiceOne.DI.Impressao.Impressora;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Services;
 using InvoiceOne.DI.Settings;
 using System;
 using System.IO;
@@ -56,7 +55,7 @@ namespace InvoiceOne.DI.ApiRest
                 DevePreencherRespCSRT = setting.CsrtResponsavelTec,
                 NotaTecnica2025_001_v100 = setting.QrCodeNfceEnum == QrCodeNfceEnum.QrCode3,
                 AjustarCabecalhoXmlAutorizado = setting.ConsiderarCabecalhoXmlOobj,
-                AtualizarQrCodeComAssinatura = setting.QrCodeNfceEnum != QrCodeNfceEnum.QrCodePadrao && process.IsEmissaoContigenciaNfce()
+                AtualizarQrCodeComAssinatura = setting.QrCodeNfceEnum != QrCodeNfceEnum.QrCode2 && process.IsEmissaoContigenciaNfce()
             };
             chaveDeAutorizacaoDaNotaFiscal.dadosDeEnvio = _servicoDeAutorizacao.ObterDadosDeEnvio(chaveDeAutorizacaoDaNotaFiscal, setting.ConsiderarSchemasSefaz);
             return chaveDeAutorizacaoDaNotaFiscal;
@@ -74,7 +73,7 @@ namespace InvoiceOne.DI.ApiRest
                 Csc = setting.CodigoCsc,
                 DevePreencherRespCSRT = setting.CsrtResponsavelTec,
                 NotaTecnica2025_001_v100 = setting.QrCodeNfceEnum == QrCodeNfceEnum.QrCode3,
-                AtualizarQrCodeComAssinatura = setting.QrCodeNfceEnum != QrCodeNfceEnum.QrCodePadrao && process.IsEmissaoContigenciaNfce()
+                AtualizarQrCodeComAssinatura = setting.QrCodeNfceEnum != QrCodeNfceEnum.QrCode2 && process.IsEmissaoContigenciaNfce()
             };
             XmlDocument documentoXml = _servicoDeAutorizacao.ObterDadosDeEnvio(chaveDeAutorizacaoDaNotaFiscal, setting.ConsiderarSchemasSefaz);
             if (setting.ConsiderarCabecalhoXmlOobj && !documentoXml.OuterXml.Contains("<?xml version="))

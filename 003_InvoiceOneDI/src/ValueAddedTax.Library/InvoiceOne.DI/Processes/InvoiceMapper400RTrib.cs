@@ -1,14 +1,6 @@
-using InvoiceOne.DI.BLL.Common;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Processes.Base;
-using InvoiceOne.DI.Repositories;
-using InvoiceOne.DI.Services;
-using InvoiceOne.DI.Services.Interfaces;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.DI.Settings.Importer;
-using InvoiceOne.DI.Settings.NFe.TipoConteudoWsBrasil400;
-using InvoiceOne.DI.Settings.Transporter;
-using InvoiceOne.Resources;
 using Nfe_400_RTrib;
 using System;
 using System.Collections.Generic;

@@ -10,14 +10,14 @@ namespace InvoiceOne.DI.Importers
         public ReceiptSetting()
             : base(Definition.TableName, true)
         {
-            this.Cfops = new List<Objects.ReceiptSettingCfop>();
-            this.TaxSettings = new List<Objects.TaxReceiptSetting>();
-            this.Usages = new List<Objects.ReceiptSettingUsage>();
-            this.ListsOfFoundBy = new List<Objects.ReceiptSettingProductFoundBy>();
-            this.UserFields = new List<Objects.ReceiptSettingUserField>();
-            this.ModelosFiscais = new List<Objects.ReceiptSettingModel>();
+            this.Cfops = new List<ReceiptSettingCfop>();
+            this.TaxSettings = new List<TaxReceiptSetting>();
+            this.Usages = new List<ReceiptSettingUsage>();
+            this.ListsOfFoundBy = new List<ReceiptSettingProductFoundBy>();
+            this.UserFields = new List<ReceiptSettingUserField>();
+            this.ModelosFiscais = new List<ReceiptSettingModel>();
             this.ModelosFiscaisParaCst = new List<ReceiptSettingModelCstXml>();
-            this.ModelosHabilitados = new List<TaxPlusDocsEletronicos.DI.Objects.ModeloDocumentoDfe>();
+            this.ModelosHabilitados = new List<ModeloDocumentoDfe>();
 
             base.OnBeforeAdd += ReceiptSetting_OnBeforeSave;
             base.OnBeforeUpdate += ReceiptSetting_OnBeforeSave;

@@ -1,6 +1,5 @@
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Exceptions;
-using InvoiceOne.DI.Tools.Transferencia;
 using InvoiceOne.DI.Transferencia.Modelo;
 using Nampula.DI;
 using Nampula.DI.B1.Documents;
@@ -9,8 +8,8 @@ using SAPbobsCOM;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GaldeZa.DI.Sbo;
-using GaldeZa.Tipos;
+using TaxOne.DI.Sbo;
+using TaxOne.Tipos;
 using Document = Nampula.DI.B1.Documents.Document;
 
 namespace InvoiceOne.DI.Transferencia

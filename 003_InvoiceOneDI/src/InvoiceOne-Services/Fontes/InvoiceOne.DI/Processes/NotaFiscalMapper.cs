@@ -1,6 +1,3 @@
-using InvoiceOne.DI.Delivery.Sds.Repositories;
-using InvoiceOne.DI.Delivery.SimplesRemessa.Repositories;
-using InvoiceOne.DI.Delivery.Sped.Repositories;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Scripts;
@@ -28,7 +25,6 @@ using TaxOne.DI.Sped.Repositories;
 using TaxOne.Dominio;
 using TaxOne.Tipos;
 using TipoEntidade = TaxOne.Dominio.TipoEntidade;
-using InvoiceOne.DI.FieldFactories;
 using Nampula.DI.Localizations.Brazil.EInvoice.Enumerations;
 using Nampula.DI.B1.EDocument;
 using TaxOne.Dominio.Utils;

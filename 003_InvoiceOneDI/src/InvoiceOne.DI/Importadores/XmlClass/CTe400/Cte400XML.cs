@@ -1,7 +1,6 @@
 using InvoiceOne.DI.Importers.Xmls.CTeSimp;
 using System.Collections.Generic;
 using System.Linq;
-using static InvoiceOne.DI.Importers.Xmls.CTe400.CTe_v400;
 
 namespace InvoiceOne.DI.Importers.Xmls.CTe400
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using static InvoiceOne.DI.Importers.Xmls.CTeOS300.CTe_v300;
 
 namespace InvoiceOne.DI.Importers.Xmls.CTeOS300
 {

@@ -1,5 +1,4 @@
 using TaxOne.Tipos;
-using InvoiceOne.DI.Importers.Xmls.Cte;
 using InvoiceOne.DI.Processes;
 using Nfe200;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using InvoiceOne.DI.Impressao;
-using InvoiceOne.DI.Importers.Auxiliary;
 using TaxOne.Tipos.Log;
 
 namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno

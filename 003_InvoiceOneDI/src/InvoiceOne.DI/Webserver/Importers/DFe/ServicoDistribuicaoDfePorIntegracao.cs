@@ -1,10 +1,8 @@
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Importers.DFe.Integracoes;
 using InvoiceOne.DI.Importers.DFe.ProvedorExterno;
-using InvoiceOne.DI.Importers.DFe.Retornos;
 using InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api;
 using InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Tipos;
-using InvoiceOne.DI.Importers.Documents.Rules;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.Xmls.NFSe;
 using InvoiceOne.DI.Processes;

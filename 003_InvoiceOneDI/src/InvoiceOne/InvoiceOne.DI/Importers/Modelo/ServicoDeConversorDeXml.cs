@@ -1,5 +1,4 @@
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Services;
 using Nfe400;
 using System;
 using System.Collections.Generic;

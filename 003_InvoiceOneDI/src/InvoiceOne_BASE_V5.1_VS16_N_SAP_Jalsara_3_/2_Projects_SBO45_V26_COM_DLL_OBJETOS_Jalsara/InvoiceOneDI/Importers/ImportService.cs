@@ -10,7 +10,6 @@ using InvoiceOne.DI.Exceptions;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.NfseWeb.Infra;
 using InvoiceOne.DI.Importers.Xmls;
-using InvoiceOne.DI.Memory;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
@@ -26,14 +25,10 @@ using System.IO;
 using TaxOne.DI.Entidades;
 using InvoiceOne.DI.Importers.DFe;
 using TaxOne.DI.Importers.NFSeNacional.Entidade;
-using InvoiceOne.DI.Importers.Infra.NFSe;
 using Nampula.DI.B1.Helpers.SboObject;
-using InvoiceOne.DI.Importers.Xmls.LayoutCNAB400;
-using InvoiceOne.DI.Importers.Xmls.LayoutUsuraio400;
 using TaxOne.Nfe.Sefaz;
 using DocReceived = InvoiceOne.DI.Importers.DocReceived;
 using String = System.String;
-using InvoiceOne.DI.Processes.ServicosDeReceitas;
 using Nampula.DI.Elivros;
 
 
@@ -162,7 +157,7 @@ namespace InvoiceOne.DI.Importers
 
             ReceiptSettingCfop result = new ReceiptSettingCfop
             {
-                DocType = inOrOut == InOrOutEnum.In ? eDocumentObjectType.INVOICE : eDocumentObjectType.INVOICE_CRD,
+                DocType = inOrOut == InOrOutEnum.Entrada ? eDocumentObjectType.INVOICE : eDocumentObjectType.INVOICE_CRD,
                 Draft = true
             };
 
@@ -173,7 +168,7 @@ namespace InvoiceOne.DI.Importers
                 return result;
             }
 
-            if (inOrOut == InOrOutEnum.In)
+            if (inOrOut == InOrOutEnum.Entrada)
             {
                 result = new ReceiptSettingCfop
                 {

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using NfeOobj400;
 using Nampula.DI;
-using InvoiceOne.DI.Trace;
 using InvoiceOne.DI.Models;
 using Nampula.DI.EfetuaBusca;
 using SAPbobsCOM;
 using TaxOne.Tipos;
 using MetodosComuns.Comuns;
-using InvoiceOne.DI.Processes.Descontos;
-using static InvoiceOne.DI.Processes.InvoiceMapper400UfDestinatarioOps;
 
 namespace InvoiceOne.DI.Processes
 {

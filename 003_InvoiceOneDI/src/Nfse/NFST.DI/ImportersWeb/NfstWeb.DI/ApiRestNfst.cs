@@ -1,6 +1,5 @@
 using InvoiceOne.DI.Importers.NfseWeb.Infra;
 using InvoiceOne.DI.Importers.NfseWeb.InfraApi;
-using InvoiceOne.DI.Importers.NfstGenerico.Helpers;
 using Nampula.DI.Context;
 using RestSharp;
 using RestSharp.Serializers;

@@ -1,6 +1,5 @@
 #region References
 
-using InvoiceOne.DI.Extension;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Scripts;
 using InvoiceOne.DI.Settings;
@@ -9,7 +8,6 @@ using SAPbouiCOM;
 using System;
 using System.Data;
 using System.Linq;
-using InvoiceOne.Common;
 using Nampula.DI;
 using Nampula.DI.B1.AdditionalExpenses;
 using Nampula.DI.B1.SalesTaxCode;
@@ -28,7 +26,6 @@ using TaxOne.DI.Sped.Repositories;
 using TaxOne.DI.B1.Impostos;
 using TaxOne.DI.Impostos;
 using System.Diagnostics.Eventing.Reader;
-using InvoiceOne.DI.Repositories;
 
 #endregion
 

@@ -1,7 +1,7 @@
 using FastReport;
 using FastReport.Data;
 using FastReport.Export.Pdf;
-using SynoNor.DI.Importers.Xmls.NFCom;
+using InvoiceOne.DI.Importers.Xmls.NFCom;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,7 @@ using TaxOne.Dominio.Nfcom.Sefaz;
 using TaxOne.Sefaz;
 using TaxOne.Tipos;
 
-namespace SynoNor.DI.Impressao
+namespace InvoiceOne.DI.Impressao
 {
     public class ServicoDeImpressaoNfcom
     {

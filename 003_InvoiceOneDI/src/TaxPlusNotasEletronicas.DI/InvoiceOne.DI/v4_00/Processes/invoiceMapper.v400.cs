@@ -1,4 +1,3 @@
-using InvoiceOne.DI.Extensions;
 using InvoiceOne.DI.Models;
 using NfeOobj400;
 using System;

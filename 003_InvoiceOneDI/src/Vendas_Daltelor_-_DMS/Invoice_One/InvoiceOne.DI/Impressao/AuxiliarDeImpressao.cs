@@ -1,5 +1,4 @@
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Service;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.Service.Servicos.Impressao;
 using Nampula.DI;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
-using InvoiceOne.DI.Servicos.InvoiceOne.Consts;
 using Nampula.DI;
 
 namespace InvoiceOne.DI.Importers.LayoutDeImportacao

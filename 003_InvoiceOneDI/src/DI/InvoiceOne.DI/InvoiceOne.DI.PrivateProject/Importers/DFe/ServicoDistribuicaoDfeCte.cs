@@ -15,7 +15,6 @@ using TaxOne.Sefaz;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using InvoiceOne.DI.ApiRest;
-using InvoiceOne.DI.Importers.Api;
 using InvoiceOne.DI.Importers.DFe;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.Xmls;

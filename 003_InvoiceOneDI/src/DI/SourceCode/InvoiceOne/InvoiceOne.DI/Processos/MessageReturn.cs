@@ -13,9 +13,6 @@ namespace InvoiceOne.DI.Processes
     public partial class MessageReturn : TableAdapter
     {
         #region Campos
-        private TableAdapterField m_Id;
-        private TableAdapterField m_Message;
-        private TableAdapterField m_StatusId;
         #endregion
         #region Construtores
 

@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using InvoiceOne.DI.Destinies;
-using InvoiceOne.DI.ImpostosMunicipais.Contracts;
-using InvoiceOne.DI.ImpostosMunicipais.Models;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Origins.Fields;
-using InvoiceOne.DI.Validations;
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;
@@ -39,7 +34,6 @@ using TaxOne.Tipos.Log;
 using BusinessPartners = Nampula.DI.B1.BusinessPartners.BusinessPartners;
 using Constants = Nampula.DI.B1.Invoices.Constants;
 using Document = Nampula.DI.B1.Documents.Document;
-using Transportadora = InvoiceOne.DI.Models.Transportadora;
 
 namespace InvoiceOne.DI.Processes
 {

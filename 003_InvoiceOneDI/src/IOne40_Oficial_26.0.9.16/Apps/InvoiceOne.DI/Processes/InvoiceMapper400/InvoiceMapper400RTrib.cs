@@ -3,12 +3,7 @@ using Nampula.DI.B1.Documents;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Exceptions;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Models.Tax.IBS;
-using InvoiceOne.DI.Models.Tax.IS;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Processes.Tax;
-using InvoiceOne.DI.Swagger.GenerateId;
-using InvoiceOne.DI.Utils;
 using Nfe_400_RTrib;
 using System;
 using System.Linq;
@@ -18,7 +13,6 @@ using TaxOne.Tipos.DateTimeExtentionsClasses;
 using static InvoiceOne.DI.Models.NotaFiscalReferencia;
 using Consts = InvoiceOne.DI.Models.Consts;
 using CompanySource = InvoiceOne.DI.Companies.CompanySource;
-using InvoiceOneErros = InvoiceOne.DI.Swagger.GenerateId.InvoiceOneErros;
 
 namespace InvoiceOne.DI.Processes
 {

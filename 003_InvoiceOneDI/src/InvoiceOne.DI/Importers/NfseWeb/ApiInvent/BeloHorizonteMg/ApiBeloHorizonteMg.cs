@@ -1,8 +1,5 @@
-using InvoiceOne.DI.Importers.NfseWeb.ApiAntigas;
-using InvoiceOne.DI.Importers.NfseWeb.Extensions;
 using InvoiceOne.DI.Importers.NfseWeb.Infra;
 using InvoiceOne.DI.Importers.NfseWeb.InfraApi;
-using InvoiceOne.DI.ServicoBeloHorizonteMg;
 using System;
 using System.Text.RegularExpressions;
 using TaxOne.Tipos;

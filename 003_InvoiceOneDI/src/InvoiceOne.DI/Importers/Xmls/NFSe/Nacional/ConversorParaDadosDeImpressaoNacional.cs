@@ -1,5 +1,5 @@
-using Obberel.DI;
-using Obberel.DI.B1.Counties;
+using Nampula.DI;
+using Nampula.DI.B1.Counties;
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,6 +1,4 @@
 using System.Linq;
-using InvoiceOne.DI.NotasFiscaisServico;
-using InvoiceOne.DI.NotasFiscaisServico.Helpers;
 using Nampula.DI;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Helpers;

@@ -1,8 +1,5 @@
 namespace InvoiceOne.DI.Processes
 {
-    using InvoiceOne.DI.Business_Rules;
-    using InvoiceOne.DI.Data_Access;
-    using InvoiceOne.DI.Migrations;
     using InvoiceOne.DI.Models;
     using InvoiceOne.DI.Settings;
     using Nampula.DI.B1;

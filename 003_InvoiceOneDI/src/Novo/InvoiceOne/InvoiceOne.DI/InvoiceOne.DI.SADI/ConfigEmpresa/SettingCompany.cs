@@ -1,4 +1,3 @@
-using InvoiceOne.DI.Settings.Properties;
 using Nampula.DI;
 using System;
 using TaxOne.Comum.Email.Modelo;

@@ -335,7 +335,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
                 query.Where.Add(new QueryParam(entities.Collumns[IntegracaoNfst.FieldsName.EntidadeId], entidadeId));
             }
 
-            if (status != IntegracaoNfstStatusEnum.SemInformacao)
+            if (status != IntegracaoNfstStatusEnum.Nenhum)
             {
                 query.Where.Add(new QueryParam(entities.Collumns[IntegracaoNfst.FieldsName.StatusId], status.To<int>()));
             }
@@ -433,7 +433,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
                 return;
             }
 
-            if (statusEnum != IntegracaoNfstStatusEnum.SemInformacao)
+            if (statusEnum != IntegracaoNfstStatusEnum.Nenhum)
             {
                 integracao.StatusIdEnum = statusEnum;
             }

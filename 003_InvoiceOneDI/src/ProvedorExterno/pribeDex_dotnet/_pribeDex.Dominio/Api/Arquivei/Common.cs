@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-namespace SynoNor.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
+namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
 {
     public class RootEventos
     {

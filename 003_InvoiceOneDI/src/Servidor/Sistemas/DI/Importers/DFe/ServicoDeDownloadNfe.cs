@@ -1,19 +1,11 @@
 using InvoiceOne.DI.ApiRest;
-using InvoiceOne.DI.Classes;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.EnumTypes;
-using InvoiceOne.DI.Importers.DFe.DominioConvertido;
 using InvoiceOne.DI.Importers.DFe.Restricao;
-using InvoiceOne.DI.Importers.DFe.Tipos;
-using InvoiceOne.DI.Importers.HandleImport;
 using InvoiceOne.DI.Importers.Infra;
-using InvoiceOne.DI.Importers.Kernels;
-using InvoiceOne.DI.Importers.Workflow;
 using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Impressao;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Translate;
 using Nampula.DI;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
@@ -1754,7 +1746,7 @@ namespace InvoiceOne.DI.Importers.DFe
             docReceived.DocTotal = xml.TotalNf;
             docReceived.ProtocolNumber = xml.Prot;
             docReceived.StatusEnum = DocReceivedStatusEnum.DocFoundSefaz;
-            docReceived.EnvironmentEnum = retornoDaRequisicao.tpAmb == 1 ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Homologation;
+            docReceived.EnvironmentEnum = retornoDaRequisicao.tpAmb == 1 ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Ratification;
             docReceived.SefazId = retornoDaRequisicao.cStat.To<string>();
             docReceived.XmlFile = docZip.ArquivoDescompactado.ZipStr();
             docReceived.XmlTypeEnum = XmlTypeEnum.Nfe400;
@@ -2004,7 +1996,7 @@ namespace InvoiceOne.DI.Importers.DFe
             docReceived.DocTotal = xml.TotalNf;
             docReceived.ProtocolNumber = xml.Prot;
             docReceived.StatusEnum = DocReceivedStatusEnum.PendingManifest;
-            docReceived.EnvironmentEnum = retornoDaRequisicao.tpAmb == 1 ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Homologation;
+            docReceived.EnvironmentEnum = retornoDaRequisicao.tpAmb == 1 ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Ratification;
             docReceived.SefazId = retornoDaRequisicao.cStat.To<string>();
             docReceived.XmlFile = docZip.ArquivoDescompactado.ZipStr();
             docReceived.XmlTypeEnum = xml.XmlType;

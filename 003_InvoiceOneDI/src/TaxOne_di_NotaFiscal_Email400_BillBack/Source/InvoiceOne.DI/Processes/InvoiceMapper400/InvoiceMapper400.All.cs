@@ -14,18 +14,11 @@ using NfeOobj400;
 using PropertyChanged;
 
 using InvoiceOne.DI.Helpers;
-using InvoiceOne.DI.Setting.NfProperty;
-using static InvoiceOne.DI.Setting.NfProperty.NFeProperty.MexTab;
-using InvoiceOne.DI.Setting;
-using InvoiceOne.DI.Setting.NfProperty.NFeProperty;
-using InvoiceOne.DI.Models.DataBases;
 using InvoiceOne.DI.Settings;
 using TaxOne.Comum;
 using TaxOne.Dominio;
 using TaxOne.Tipos.Enumeradores.NFe;
-using InvoiceOne.DI.Setting.NfProperty.NFCeProperty.Tab;
 using NFe400;
-using InvoiceOne.DI.Extentions.SAPB1;
 
 namespace InvoiceOne.DI.Processes
 {

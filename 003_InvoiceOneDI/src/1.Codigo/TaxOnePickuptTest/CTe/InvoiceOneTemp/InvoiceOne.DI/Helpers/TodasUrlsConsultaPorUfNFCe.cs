@@ -1,4 +1,3 @@
-using InvoiceOne.DI.SQL.Validate;
 using System.Collections.Generic;
 
 namespace InvoiceOne.DI.Helpers

@@ -1,5 +1,3 @@
-using InvoiceOne.DI.Common;
-using InvoiceOne.Structures.Xmls;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Documents.Taxes;
 using System;

@@ -236,7 +236,7 @@ namespace InvoiceOne.DI.Importers
                     _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais antigo.");
                     return docs.OrderBy(c => c.DocDate).FirstOrDefault();
 
-                case MaisDeUmPedidoDeCompraUsarEnum.NaoUsar:
+                case MaisDeUmPedidoDeCompraUsarEnum.NaoFazerNada:
                 default:
                     _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi não considerar o pedido");
                     return null;
@@ -257,7 +257,7 @@ namespace InvoiceOne.DI.Importers
                 case MaisDeUmPedidoDeCompraUsarEnum.UsarOMaisAntigo:
                     _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais antigo");
                     return documents.OrderBy(c => c.DocDate).FirstOrDefault();
-                case MaisDeUmPedidoDeCompraUsarEnum.NaoUsar:
+                case MaisDeUmPedidoDeCompraUsarEnum.NaoFazerNada:
                 default:
                     _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi não considerar o pedido");
                     return null;

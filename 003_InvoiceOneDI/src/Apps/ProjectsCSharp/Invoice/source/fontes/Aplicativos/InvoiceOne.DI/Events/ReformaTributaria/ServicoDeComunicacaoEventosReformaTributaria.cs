@@ -3,7 +3,6 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
 using InvoiceOne.DI;
-using InvoiceOne.DI.NFe.Models;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Tipos;
 using DocsEventoPagamentoIntegral = TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.EventoPagamentoIntegralCreditoPresumido;

@@ -1,0 +1,17 @@
+using System;
+
+namespace InvoiceOne.DI.Importers.Xmls
+{
+    // Implemented by Nfe400RetTribXml, RetTribXml.
+    public interface IXmRetTrib
+    {
+        bool Informado { get; }
+        decimal vBCIRRF { get; }
+        decimal vBCRetPrev { get; }
+        decimal vIRRF { get; }
+        decimal vRetCOFINS { get; }
+        decimal vRetCSLL { get; }
+        decimal vRetPIS { get; }
+        decimal vRetPrev { get; }
+    }
+}

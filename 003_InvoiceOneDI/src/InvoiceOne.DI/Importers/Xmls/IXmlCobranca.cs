@@ -1,0 +1,13 @@
+using System;
+
+namespace InvoiceOne.DI.Importers.Xmls
+{
+    // Implemented by CteCobrancaXml, Nfe200CobXml, Nfe310CobXml, Nfe400CobXml.
+    public interface IXmlCobranca
+    {
+        string dVenc { get; }
+        string nDup { get; }
+        string vDup { get; }
+        string vLiq { get; }
+    }
+}

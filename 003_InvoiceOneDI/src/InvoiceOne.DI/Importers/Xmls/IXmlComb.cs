@@ -1,0 +1,17 @@
+using System;
+
+namespace InvoiceOne.DI.Importers.Xmls
+{
+    // Implemented by Nfe400CombXml.
+    public interface IXmlComb
+    {
+        string cProdANP { get; }
+        string descANP { get; }
+        string pGLP { get; }
+        string pGNi { get; }
+        string pGNn { get; }
+        string qTemp { get; }
+        string UFCons { get; }
+        string vPart { get; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace InvoiceOne.DI.Importers.Xmls
+{
+    // Implemented by Nfe200DetMed, Nfe310DetMed.
+    public interface IXmlDetMed
+    {
+        string cProdANVISA { get; }
+        DateTime dFab { get; }
+        DateTime dVal { get; }
+        string nLote { get; }
+        decimal qLote { get; }
+        decimal vPMC { get; }
+    }
+}

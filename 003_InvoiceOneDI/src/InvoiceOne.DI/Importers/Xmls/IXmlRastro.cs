@@ -1,0 +1,14 @@
+using System;
+
+namespace InvoiceOne.DI.Importers.Xmls
+{
+    // Implemented by Nfe400Rastro.
+    public interface IXmlRastro
+    {
+        string cAgreg { get; }
+        DateTime dFab { get; }
+        DateTime dVal { get; }
+        string nLote { get; }
+        decimal qLote { get; }
+    }
+}

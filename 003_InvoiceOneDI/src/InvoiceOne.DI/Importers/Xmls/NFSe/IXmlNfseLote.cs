@@ -1,0 +1,16 @@
+using System;
+using InvoiceOne.DI.Importers.Xmls;
+
+namespace InvoiceOne.DI.Importers.Xmls.NFSe
+{
+    // Implemented by DsfLoteNfse.
+    public interface IXmlNfseLote
+    {
+        void Deserializer();
+        bool IsValidXml();
+        IXmlNfse[] ListaDeNotas { get; }
+        string RootTag { get; }
+        string XmlString { get; }
+        XmlTypeEnum XmlType { get; }
+    }
+}

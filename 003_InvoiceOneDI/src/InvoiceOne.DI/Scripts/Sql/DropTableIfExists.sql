@@ -1,0 +1,12 @@
+-- DropTableIfExists (DBInvOne): drops a table of this database when it exists (used by the upgrades).
+CREATE OR ALTER PROCEDURE [dbo].[DropTableIfExists]
+    @tableName nvarchar(128)
+AS
+BEGIN
+    SET NOCOUNT ON;
+    IF OBJECT_ID(QUOTENAME(@tableName), N'U') IS NOT NULL
+    BEGIN
+        DECLARE @sql nvarchar(max) = N'DROP TABLE ' + QUOTENAME(@tableName);
+        EXEC sp_executesql @sql;
+    END
+END

@@ -1,0 +1,12 @@
+-- Is_Numeric (schema DBInvOne), HANA: 1 when the text is a whole number made only of digits, else 0.
+CREATE OR REPLACE FUNCTION "Is_Numeric" (IN value NVARCHAR(4000))
+RETURNS result INT
+LANGUAGE SQLSCRIPT
+AS
+BEGIN
+    IF :value IS NULL OR LENGTH(:value) = 0 OR LENGTH(LTRIM(:value, '0123456789')) > 0 THEN
+        result := 0;
+    ELSE
+        result := 1;
+    END IF;
+END;

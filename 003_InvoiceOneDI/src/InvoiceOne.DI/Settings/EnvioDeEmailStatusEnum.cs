@@ -1,0 +1,24 @@
+namespace InvoiceOne.DI.Settings
+{
+    // Values of the EnvioDeEmailStatus table (EnvioDeEmailStatus.cs seeds them in this order).
+    public enum EnvioDeEmailStatusEnum
+    {
+        Nenhum = 0,
+        AguardandoEnvioDeAutorizacao = 1,
+        AguardandoEnvioDeCancelamento = 2,
+        AguardandoEnvioDaCartaDeCorrecao = 3,
+        AguardandoEnvioDeInutilizacao = 4,
+        EnviadoAutorizacao = 5,
+        EnviadoCancelamento = 6,
+        EnviadoInutilizacao = 7,
+        EnviadoCartaDeCorrecao = 8,
+        Erro = 9,
+        AguardandoEnvioDaProrrogacao = 10,
+        AguardandoEnvioAtorInteressado = 11,
+        EnviadoProrrogacao = 12,
+        EnviadoAtorInteressado = 13,
+        AguardandoEnvioInsucesso = 14,
+        EnviadoInsucesso = 15,
+        EnviadoEvento = 16
+    }
+}

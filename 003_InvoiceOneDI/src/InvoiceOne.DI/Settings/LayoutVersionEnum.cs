@@ -1,0 +1,9 @@
+namespace InvoiceOne.DI.Settings
+{
+    // Values of the LayoutVersion table (LayoutVersion.cs seeds them in this order).
+    public enum LayoutVersionEnum
+    {
+        v310 = 0,
+        v400 = 1
+    }
+}

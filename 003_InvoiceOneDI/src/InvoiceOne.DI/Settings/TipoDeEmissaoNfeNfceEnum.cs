@@ -1,0 +1,13 @@
+namespace InvoiceOne.DI.Settings
+{
+    // Values of the TipoDeEmissaoNfeNfce table (TipoDeEmissaoNfeNfce.cs seeds them in this order).
+    public enum TipoDeEmissaoNfeNfceEnum
+    {
+        Normal = 0,
+        ContingenciaFSIA = 1,
+        ContingenciaDPEC = 2,
+        ContingenciaFSDA = 3,
+        ContingenciaSVCAN = 4,
+        ContingenciaSVCRS = 5
+    }
+}

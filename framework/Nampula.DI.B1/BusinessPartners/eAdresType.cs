@@ -1,0 +1,27 @@
+namespace Nampula.DI.B1.BusinessPartners
+{
+    // kind of a business partner's address (CRD1.AdresType): "B" bill to, "S" ship to
+    public enum eAdresType
+    {
+        atBillTo,
+        atShipTo,
+    }
+
+    public static class AdresTypeClass
+    {
+        public static string ToString(eAdresType pType)
+        {
+            return pType == eAdresType.atShipTo ? "S" : "B";
+        }
+
+        internal static string ToCode(this eAdresType pType)
+        {
+            return ToString(pType);
+        }
+
+        internal static eAdresType ToeAdresType(this string pCode)
+        {
+            return pCode == "S" ? eAdresType.atShipTo : eAdresType.atBillTo;
+        }
+    }
+}

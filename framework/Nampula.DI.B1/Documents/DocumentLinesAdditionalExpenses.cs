@@ -1,0 +1,53 @@
+using System;
+using System.Data;
+
+namespace Nampula.DI.B1.Documents
+{
+    // additional expenses of a document line (INV2, ...: suffix + "2")
+    public class DocumentLinesAdditionalExpenses : DocumentTableAdapter
+    {
+        public struct FieldsName
+        {
+            public static readonly String DocEntry = "DocEntry";
+            public static readonly String LineNum = "LineNum";
+            public static readonly String ExpnsCode = "ExpnsCode";
+            public static readonly String LineTotal = "LineTotal";
+            public static readonly String TaxCode = "TaxCode";
+            public static readonly String BaseGroup = "BaseGroup";
+            public static readonly String ObjType = "ObjType";
+        }
+
+        private struct FieldsDescription
+        {
+            public static readonly String DocEntry = "Nº Interno";
+            public static readonly String LineNum = "Nº da Linha";
+            public static readonly String ExpnsCode = "Despesa Adicional";
+            public static readonly String LineTotal = "Valor";
+            public static readonly String TaxCode = "Código de Imposto";
+            public static readonly String BaseGroup = "Grupo Base";
+            public static readonly String ObjType = "Tipo de Objeto";
+        }
+
+        private readonly TableAdapterField m_DocEntry = new TableAdapterField(FieldsName.DocEntry, FieldsDescription.DocEntry, DbType.Int32, 11, 0, true);
+        private readonly TableAdapterField m_LineNum = new TableAdapterField(FieldsName.LineNum, FieldsDescription.LineNum, DbType.Int32, 11, 0, true);
+        private readonly TableAdapterField m_ExpnsCode = new TableAdapterField(FieldsName.ExpnsCode, FieldsDescription.ExpnsCode, DbType.Int32);
+        private readonly TableAdapterField m_LineTotal = new TableAdapterField(FieldsName.LineTotal, FieldsDescription.LineTotal, DbType.Decimal);
+        private readonly TableAdapterField m_TaxCode = new TableAdapterField(FieldsName.TaxCode, FieldsDescription.TaxCode, 8);
+        private readonly TableAdapterField m_BaseGroup = new TableAdapterField(FieldsName.BaseGroup, FieldsDescription.BaseGroup, DbType.Int32);
+        private readonly TableAdapterField m_ObjType = new TableAdapterField(FieldsName.ObjType, FieldsDescription.ObjType, 20);
+
+        public DocumentLinesAdditionalExpenses() : base("INV2")
+        { }
+
+        public DocumentLinesAdditionalExpenses(string pDBName, eDocumentObjectType pObjType) : base(pDBName, pObjType, "2")
+        { }
+
+        public Int32 DocEntry { get => m_DocEntry.GetInt32(); set => m_DocEntry.Value = value; }
+        public Int32 LineNum { get => m_LineNum.GetInt32(); set => m_LineNum.Value = value; }
+        public Int32 ExpnsCode { get => m_ExpnsCode.GetInt32(); set => m_ExpnsCode.Value = value; }
+        public Decimal LineTotal { get => m_LineTotal.GetDecimal(); set => m_LineTotal.Value = value; }
+        public String TaxCode { get => m_TaxCode.GetString(); set => m_TaxCode.Value = value; }
+        public Int32 BaseGroup { get => m_BaseGroup.GetInt32(); set => m_BaseGroup.Value = value; }
+        public eDocumentObjectType ObjType { get => (eDocumentObjectType)m_ObjType.GetInt32(); set => m_ObjType.Value = ((Int32)value).ToString(); }
+    }
+}

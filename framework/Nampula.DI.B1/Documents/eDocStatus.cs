@@ -1,0 +1,22 @@
+namespace Nampula.DI.B1.Documents
+{
+    // status of a document or of a line (DocStatus / LineStatus): "O" open, "C" closed
+    public enum eDocStatus
+    {
+        Open,
+        Close,
+    }
+
+    internal static class DocStatusClass
+    {
+        internal static string ToCode(this eDocStatus pStatus)
+        {
+            return pStatus == eDocStatus.Close ? "C" : "O";
+        }
+
+        internal static eDocStatus ToeDocStatus(this string pCode)
+        {
+            return pCode == "C" ? eDocStatus.Close : eDocStatus.Open;
+        }
+    }
+}

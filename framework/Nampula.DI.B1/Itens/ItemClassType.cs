@@ -1,0 +1,22 @@
+namespace Nampula.DI.B1.Itens
+{
+    // class of an item (OITM.ItemClass): "1" service, "2" material
+    public enum ItemClassType
+    {
+        Services = 1,
+        Materials = 2,
+    }
+
+    internal static class ItemClassTypeClass
+    {
+        internal static string ToCode(this ItemClassType pType)
+        {
+            return ((int)pType).ToString();
+        }
+
+        internal static ItemClassType ToItemClassType(this string pCode)
+        {
+            return pCode == "1" ? ItemClassType.Services : ItemClassType.Materials;
+        }
+    }
+}

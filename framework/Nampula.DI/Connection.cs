@@ -1,0 +1,310 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Data.Common;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.Linq;
+using Nampula.DI.SqlDialects;
+using Npgsql;
+
+namespace Nampula.DI
+{
+    /// <summary>
+    /// The one connection setting of the process. SQL Server goes through System.Data.SqlClient; HANA is stood in for by
+    /// PostgreSQL (Npgsql), each HANA schema being a schema of one PostgreSQL database (see ConnectionParameter).
+    /// Commands run inside the thread's open transaction (TransManager) when there is one.
+    /// </summary>
+    public class Connection
+    {
+        static readonly Connection s_instance = new Connection();
+
+        public static Connection Instance => s_instance;
+
+        public ConnectionParameter ConnectionParameter { get; set; } = new ConnectionParameter();
+
+        public bool IsHana => ConnectionParameter != null && ConnectionParameter.IsHana;
+
+        /// <summary>When true, DataBaseAdapter.Start does not create a missing database (schema).</summary>
+        public bool DontCreateDb { get; set; }
+
+        public ISqlQueryGenerator SqlQueryGenerator => SqlDialectFactory.Generator;
+
+        public ISqlQueryGenerator SqlDialect => SqlDialectFactory.Generator;
+
+        /// <summary>Opens (and closes) a connection to check the parameters; throws when the server can't be reached.</summary>
+        public void Connect()
+        {
+            using (var con = OpenConnection())
+            { }
+        }
+
+        internal string GetConnectionString()
+        {
+            var p = ConnectionParameter;
+            if (p.IsHana)
+            {
+                var server = p.Server ?? string.Empty;
+                var port = 5432;
+                var idx = server.LastIndexOf(':');
+                if (idx > 0)
+                {
+                    int.TryParse(server.Substring(idx + 1), out port);
+                    server = server.Substring(0, idx);
+                }
+                var builder = new NpgsqlConnectionStringBuilder
+                {
+                    Host = server,
+                    Port = port,
+                    Username = p.DBUser,
+                    Password = p.DBPassword,
+                    Database = ConfigurationManager.AppSettings["Nampula.HanaDatabase"] ?? "invoiceone",
+                    ApplicationName = p.ApplicationName ?? string.Empty
+                };
+                return builder.ConnectionString;
+            }
+
+            var sql = new SqlConnectionStringBuilder { DataSource = p.Server ?? string.Empty };
+            if (!string.IsNullOrEmpty(p.Database))
+                sql.InitialCatalog = p.Database;
+            if (string.IsNullOrEmpty(p.DBUser))
+                sql.IntegratedSecurity = true;
+            else
+            {
+                sql.UserID = p.DBUser;
+                sql.Password = p.DBPassword ?? string.Empty;
+            }
+            if (!string.IsNullOrEmpty(p.ApplicationName))
+                sql.ApplicationName = p.ApplicationName;
+            return sql.ConnectionString;
+        }
+
+        internal DbConnection OpenConnection()
+        {
+            DbConnection con = IsHana ? (DbConnection)new NpgsqlConnection(GetConnectionString()) : new SqlConnection(GetConnectionString());
+            con.Open();
+            SqlDialectFactory.Dialect.ChangeDatabaseIfNeeded(con);
+            return con;
+        }
+
+        internal DbParameter CreateParameter(string pName, object pValue, DbType pDbType)
+        {
+            DbParameter param = IsHana ? (DbParameter)new NpgsqlParameter() : new SqlParameter();
+            param.ParameterName = pName;
+            param.DbType = pDbType;
+            param.Value = ToDbValue(pValue, pDbType);
+            return param;
+        }
+
+        internal static object ToDbValue(object pValue, DbType pDbType)
+        {
+            if (pValue == null || pValue is DBNull)
+                return DBNull.Value;
+            if (pValue is Enum)
+                pValue = Convert.ToInt32(pValue, CultureInfo.InvariantCulture);
+            try
+            {
+                switch (pDbType)
+                {
+                    case DbType.Int16: return Convert.ToInt16(pValue, CultureInfo.InvariantCulture);
+                    case DbType.Int32: return Convert.ToInt32(pValue, CultureInfo.InvariantCulture);
+                    case DbType.Int64: return Convert.ToInt64(pValue, CultureInfo.InvariantCulture);
+                    case DbType.Decimal:
+                    case DbType.Currency: return Convert.ToDecimal(pValue, CultureInfo.InvariantCulture);
+                    case DbType.Double: return Convert.ToDouble(pValue, CultureInfo.InvariantCulture);
+                    case DbType.Boolean: return pValue is string s ? (s == "1" || s.Equals("Y", StringComparison.OrdinalIgnoreCase) || s.Equals("true", StringComparison.OrdinalIgnoreCase)) : Convert.ToBoolean(pValue, CultureInfo.InvariantCulture);
+                    case DbType.Date:
+                    case DbType.DateTime:
+                        var date = Convert.ToDateTime(pValue, CultureInfo.InvariantCulture);
+                        return date < new DateTime(1753, 1, 1) ? (object)DBNull.Value : date;
+                    case DbType.String:
+                    case DbType.AnsiString:
+                    case DbType.StringFixedLength:
+                    case DbType.AnsiStringFixedLength:
+                        return pValue is DateTime d ? d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : Convert.ToString(pValue, CultureInfo.InvariantCulture);
+                }
+            }
+            catch (FormatException)
+            {
+                return pValue;
+            }
+            return pValue;
+        }
+
+        /// <summary>Runs pAction with an open command; inside the thread's transaction when there is one.</summary>
+        internal TResult Execute<TResult>(string pSql, IEnumerable<DbParameter> pParams, Func<DbCommand, TResult> pAction)
+        {
+            var trans = ThreadTransaction.Current;
+            DbConnection con = trans != null ? trans.DbConnection : OpenConnection();
+            try
+            {
+                if (trans != null)
+                    SqlDialectFactory.Dialect.ChangeDatabaseIfNeeded(con);
+                using (var cmd = con.CreateCommand())
+                {
+                    cmd.CommandText = pSql;
+                    cmd.CommandTimeout = 0;
+                    if (trans != null)
+                        cmd.Transaction = trans.DbTransaction;
+                    if (pParams != null)
+                        foreach (var param in pParams)
+                            cmd.Parameters.Add(param);
+                    try
+                    {
+                        return pAction(cmd);
+                    }
+                    catch (DbException ex)
+                    {
+                        ex.Data["SQL"] = pSql;
+                        throw;
+                    }
+                    finally
+                    {
+                        cmd.Parameters.Clear();
+                    }
+                }
+            }
+            finally
+            {
+                if (trans == null)
+                    con.Dispose();
+            }
+        }
+
+        public DataTable SqlServerQuery(string pSql, IEnumerable<DbParameter> pParams = null)
+        {
+            return Execute(pSql, pParams, cmd =>
+            {
+                var table = new DataTable();
+                using (var reader = cmd.ExecuteReader())
+                {
+                    table.BeginLoadData();
+                    table.Load(reader);
+                    table.EndLoadData();
+                }
+                foreach (DataColumn column in table.Columns)
+                {
+                    column.ReadOnly = false;
+                    column.AllowDBNull = true;
+                    column.MaxLength = -1;
+                }
+                table.Constraints.Clear();
+                table.PrimaryKey = new DataColumn[0];
+                return table;
+            });
+        }
+
+        public int SqlServerExecute(string pSql, IEnumerable<DbParameter> pParams = null)
+        {
+            return Execute(pSql, pParams, cmd => cmd.ExecuteNonQuery());
+        }
+
+        public T SqlExecuteScalar<T>(string pSql, IEnumerable<DbParameter> pParams = null)
+        {
+            return ConvertTo<T>(Execute(pSql, pParams, cmd => cmd.ExecuteScalar()));
+        }
+
+        public List<T> Query<T>(string pSql, Func<IDataRecord, T> pMap, IEnumerable<DbParameter> pParams = null)
+        {
+            return Execute(pSql, pParams, cmd =>
+            {
+                var list = new List<T>();
+                using (var reader = cmd.ExecuteReader())
+                    while (reader.Read())
+                        list.Add(pMap(reader));
+                return list;
+            });
+        }
+
+        public void Query(string pSql, Action<IDataRecord> pAction, IEnumerable<DbParameter> pParams = null)
+        {
+            Query(pSql, r => { pAction(r); return 0; }, pParams);
+        }
+
+        /// <summary>Reads the rows into new T objects, filling the properties named like the columns.</summary>
+        public List<T> Select<T>(string pSql, IEnumerable<DbParameter> pParams = null) where T : new()
+        {
+            var table = SqlServerQuery(pSql, pParams);
+            var props = typeof(T).GetProperties().Where(p => p.CanWrite).ToList();
+            var list = new List<T>();
+            foreach (DataRow row in table.Rows)
+            {
+                var obj = new T();
+                foreach (DataColumn column in table.Columns)
+                {
+                    var prop = props.FirstOrDefault(p => string.Equals(p.Name, column.ColumnName, StringComparison.OrdinalIgnoreCase));
+                    if (prop != null)
+                        prop.SetValue(obj, ConvertTo(row[column], prop.PropertyType));
+                }
+                list.Add(obj);
+            }
+            return list;
+        }
+
+        public bool ExistsTable(string pDataBase, string pTable)
+        {
+            string sql;
+            var generator = SqlDialectFactory.Dialect;
+            var pars = new List<DbParameter> { CreateParameter(generator.ParamName("t"), pTable, DbType.String) };
+            if (IsHana)
+            {
+                sql = $"SELECT COUNT(*) FROM SYS.TABLES WHERE SCHEMA_NAME = {generator.ParamName("s")} AND TABLE_NAME = {generator.ParamName("t")}";
+                pars.Add(CreateParameter(generator.ParamName("s"), pDataBase, DbType.String));
+            }
+            else
+                sql = $"SELECT COUNT(*) FROM [{pDataBase}].INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = @t";
+            return SqlExecuteScalar<int>(sql, pars) > 0;
+        }
+
+        public bool ExistsColumn(string pDataBase, string pTable, string pColumn)
+        {
+            string sql;
+            var generator = SqlDialectFactory.Dialect;
+            var pars = new List<DbParameter>
+            {
+                CreateParameter(generator.ParamName("t"), pTable, DbType.String),
+                CreateParameter(generator.ParamName("c"), pColumn, DbType.String)
+            };
+            if (IsHana)
+            {
+                sql = $"SELECT COUNT(*) FROM SYS.TABLE_COLUMNS WHERE SCHEMA_NAME = {generator.ParamName("s")} AND TABLE_NAME = {generator.ParamName("t")} AND COLUMN_NAME = {generator.ParamName("c")}";
+                pars.Add(CreateParameter(generator.ParamName("s"), pDataBase, DbType.String));
+            }
+            else
+                sql = $"SELECT COUNT(*) FROM [{pDataBase}].INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @t AND COLUMN_NAME = @c";
+            return SqlExecuteScalar<int>(sql, pars) > 0;
+        }
+
+        internal HashSet<string> GetColumns(string pDataBase, string pTable)
+        {
+            var generator = SqlDialectFactory.Dialect;
+            var pars = new List<DbParameter> { CreateParameter(generator.ParamName("t"), pTable, DbType.String) };
+            string sql;
+            if (IsHana)
+            {
+                sql = $"SELECT COLUMN_NAME FROM SYS.TABLE_COLUMNS WHERE SCHEMA_NAME = {generator.ParamName("s")} AND TABLE_NAME = {generator.ParamName("t")}";
+                pars.Add(CreateParameter(generator.ParamName("s"), pDataBase, DbType.String));
+            }
+            else
+                sql = $"SELECT COLUMN_NAME FROM [{pDataBase}].INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @t";
+            return new HashSet<string>(Query(sql, r => r.GetString(0), pars), StringComparer.OrdinalIgnoreCase);
+        }
+
+        internal static T ConvertTo<T>(object pValue) => (T)ConvertTo(pValue, typeof(T));
+
+        internal static object ConvertTo(object pValue, Type pType)
+        {
+            var type = Nullable.GetUnderlyingType(pType) ?? pType;
+            if (pValue == null || pValue is DBNull)
+                return pType.IsValueType && Nullable.GetUnderlyingType(pType) == null ? Activator.CreateInstance(pType) : null;
+            if (type.IsInstanceOfType(pValue))
+                return pValue;
+            if (type.IsEnum)
+                return Enum.ToObject(type, Convert.ToInt64(pValue, CultureInfo.InvariantCulture));
+            if (type == typeof(bool) && pValue is string s)
+                return s == "1" || s.Equals("Y", StringComparison.OrdinalIgnoreCase) || s.Equals("true", StringComparison.OrdinalIgnoreCase);
+            return Convert.ChangeType(pValue, type, CultureInfo.InvariantCulture);
+        }
+    }
+}

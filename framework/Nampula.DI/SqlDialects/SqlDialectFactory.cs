@@ -1,0 +1,13 @@
+namespace Nampula.DI.SqlDialects
+{
+    public static class SqlDialectFactory
+    {
+        static readonly SqlQueryGenerator s_sqlServer = new SqlQueryGenerator(false);
+        static readonly SqlQueryGenerator s_hana = new SqlQueryGenerator(true);
+
+        /// <summary>The generator for the server of Connection.Instance.</summary>
+        public static ISqlQueryGenerator Generator => Dialect;
+
+        internal static SqlQueryGenerator Dialect => Connection.Instance.IsHana ? s_hana : s_sqlServer;
+    }
+}

@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Nampula.DI.SqlDialects;
+
+namespace Nampula.DI
+{
+    /// <summary>
+    /// A table: its TableAdapterField members are the columns (key and identity from the field definitions).
+    /// DataBaseAdapter.Start creates it; Add/Update/Remove/GetByKey work on the current values, FillCollection and
+    /// GetData read a TableQuery.
+    /// </summary>
+    public abstract class TableAdapter : DataObject
+    {
+        /// <param name="usingLoadPath">kept for the callers; it changes nothing here.</param>
+        protected TableAdapter(string pTableName, bool usingLoadPath = false) : base(pTableName)
+        { }
+
+        protected TableAdapter(string pDBName, string pTableName) : this(pTableName)
+        {
+            DBName = pDBName;
+        }
+
+        public string TableName => Name;
+
+        public List<TableAdapterField> KeyFields => Collumns.Where(c => c.IsKey).ToList();
+
+        public eState StateRecord { get; set; } = eState.New;
+
+        /// <summary>SQL Server: read without WITH (NOLOCK).</summary>
+        public bool WithoutNotLock { get; set; }
+
+        /// <summary>The table has seed rows: InicialValues, filled by OnBeforeLoadValues, are added when it is created.</summary>
+        public bool InicialValue { get; set; }
+
+        public List<TableAdapter> InicialValues { get; set; } = new List<TableAdapter>();
+
+        /// <summary>Field that tells whether a seed row is already in the table (the key fields unless set).</summary>
+        public string InicialFieldName { get; set; }
+
+        public event TableAdapterEventHandler OnBeforeAdd;
+        public event TableAdapterEventHandler OnAfterAdd;
+        public event TableAdapterEventHandler OnBeforeUpdate;
+        public event TableAdapterEventHandler OnAfterUpdate;
+        public event TableAdapterEventHandler OnBeforeRemove;
+        public event TableAdapterEventHandler OnAfterRemove;
+        public event TableAdapterEventHandler OnAfterSelect;
+        public event TableAdapterEventHandler OnBeforeLoadValues;
+        public event TableAdapterEventHandler OnAfterCreate;
+
+        /// <summary>Kept for the callers (turning the change log off): Nampula.DI writes no change log.</summary>
+        public void SetAutoLog(bool pAutoLog)
+        { }
+
+        /// <summary>Marks a read record as changed, so SaveLines updates it.</summary>
+        public void SetModifyState()
+        {
+            if (StateRecord == eState.Unchanged)
+                StateRecord = eState.Modified;
+        }
+
+        public bool IsModifyState() => StateRecord == eState.Modified;
+
+        /// <summary>The table's name with its database, in the SQL of the connection's server.</summary>
+        public string FullTableName() => SqlDialectFactory.Generator.MakeFullTableName(DBName, TableName);
+
+        internal override void OnFieldChanged()
+        {
+            SetModifyState();
+        }
+
+        protected TableAdapterEventArgs NewEventArgs() => new TableAdapterEventArgs();
+
+        /// <summary>Set by Create when it made the table.</summary>
+        internal bool Created { get; private set; }
+
+        /// <summary>Creates the table in DBName, or adds the columns it lacks (DataBaseAdapter.Start calls it for every
+        /// table). A class whose table must not be created overrides it with nothing.</summary>
+        public virtual void Create()
+        {
+            var conn = Connection.Instance;
+            var generator = SqlDialectFactory.Dialect;
+            if (!conn.ExistsTable(DBName, TableName))
+            {
+                conn.SqlServerExecute(generator.GetCreateTable(this));
+                Created = true;
+                return;
+            }
+            var columns = conn.GetColumns(DBName, TableName);
+            foreach (var field in Collumns.Where(c => c.FieldType == eFieldType.Column && !columns.Contains(c.Name)))
+                conn.SqlServerExecute(generator.GetAddColumn(this, field));
+        }
+
+        public virtual void Add()
+        {
+            OnBeforeAdd?.Invoke(this, NewEventArgs());
+            var generator = SqlDialectFactory.Dialect;
+            var statment = generator.GetInsertStatment(this);
+            var identity = Collumns.FirstOrDefault(c => c.IsIdentity);
+            if (identity == null)
+                Connection.Instance.SqlServerExecute(statment.Item1, statment.Item2);
+            else if (!Connection.Instance.IsHana)
+                identity.Value = Connection.ConvertTo(Connection.Instance.SqlExecuteScalar<object>(statment.Item1 + "; " + generator.GetIdentityStatment(this), statment.Item2), ClrType(identity.DbType));
+            else
+            {
+                using (var trans = TransManager.GetTrans("default"))
+                {
+                    Connection.Instance.SqlServerExecute(statment.Item1, statment.Item2);
+                    identity.Value = Connection.ConvertTo(Connection.Instance.SqlExecuteScalar<object>(generator.GetIdentityStatment(this)), ClrType(identity.DbType));
+                    trans.Complete();
+                }
+            }
+            StateRecord = eState.Unchanged;
+            OnAfterAdd?.Invoke(this, NewEventArgs());
+        }
+
+        public virtual void Update()
+        {
+            OnBeforeUpdate?.Invoke(this, NewEventArgs());
+            var statment = SqlDialectFactory.Dialect.GetUpdateStatment(this);
+            Connection.Instance.SqlServerExecute(statment.Item1, statment.Item2);
+            StateRecord = eState.Unchanged;
+            OnAfterUpdate?.Invoke(this, NewEventArgs());
+        }
+
+        public virtual void Remove()
+        {
+            OnBeforeRemove?.Invoke(this, NewEventArgs());
+            var statment = SqlDialectFactory.Dialect.GetDeleteStatment(this);
+            Connection.Instance.SqlServerExecute(statment.Item1, statment.Item2);
+            StateRecord = eState.Delete;
+            OnAfterRemove?.Invoke(this, NewEventArgs());
+        }
+
+        /// <summary>Reads the record whose key fields hold the current values; false when there is none.</summary>
+        public bool GetByKey()
+        {
+            var query = new TableQuery(this) { Top = 1 };
+            foreach (var key in KeyFields)
+                query.Where.Add(new QueryParam(key, key.Value));
+            var statment = SqlDialectFactory.Dialect.GetSelectStatment(query);
+            var found = false;
+            Connection.Instance.Query(statment.Item1, reader =>
+            {
+                Load(reader);
+                found = true;
+            }, statment.Item2);
+            if (found)
+                OnAfterSelect?.Invoke(this, NewEventArgs());
+            return found;
+        }
+
+        public List<T> FillCollection<T>(TableQuery pQuery, Action<IDataRecord, T> pAction = null) where T : TableAdapter, new()
+        {
+            var statment = SqlDialectFactory.Dialect.GetSelectStatment(pQuery);
+            return Connection.Instance.Query(statment.Item1, reader =>
+            {
+                var item = new T { DBName = DBName };
+                item.Load(reader);
+                pAction?.Invoke(reader, item);
+                item.OnAfterSelect?.Invoke(item, item.NewEventArgs());
+                return item;
+            }, statment.Item2);
+        }
+
+        /// <summary>Objects made from rows already read (columns named like the fields).</summary>
+        public List<T> FillCollection<T>(DataRowCollection pRows) where T : TableAdapter, new()
+        {
+            var list = new List<T>();
+            foreach (DataRow row in pRows)
+            {
+                var item = new T { DBName = DBName };
+                foreach (DataColumn column in row.Table.Columns)
+                {
+                    var field = item.Collumns.Find(c => string.Equals(c.Name, column.ColumnName, StringComparison.OrdinalIgnoreCase));
+                    if (field != null)
+                        field.Value = row.IsNull(column) ? null : row[column];
+                }
+                item.StateRecord = eState.Unchanged;
+                list.Add(item);
+            }
+            return list;
+        }
+
+        /// <summary>Rows of pQuery (of the whole table without one).</summary>
+        public DataTable GetData(TableQuery pQuery = null)
+        {
+            pQuery = pQuery ?? new TableQuery(this);
+            var statment = SqlDialectFactory.Dialect.GetSelectStatment(pQuery);
+            return Connection.Instance.SqlServerQuery(statment.Item1, statment.Item2);
+        }
+
+        /// <summary>Copies the values of the fields of the same name (and the database) of pSource.</summary>
+        public void CopyBy(TableAdapter pSource)
+        {
+            if (pSource == null)
+                return;
+            DBName = pSource.DBName;
+            foreach (var field in pSource.Collumns)
+            {
+                var mine = Collumns.Find(c => string.Equals(c.Name, field.Name, StringComparison.OrdinalIgnoreCase));
+                if (mine != null)
+                    mine.Value = field.Value;
+            }
+            StateRecord = pSource.StateRecord;
+        }
+
+        /// <summary>Saves each record by its StateRecord: New added, Modified updated, Delete removed.</summary>
+        public void SaveLines<T>(IEnumerable<T> pLines) where T : TableAdapter
+        {
+            using (var trans = TransManager.GetTrans())
+            {
+                foreach (var line in pLines.ToList())
+                {
+                    if (string.IsNullOrEmpty(line.DBName))
+                        line.DBName = DBName;
+                    switch (line.StateRecord)
+                    {
+                        case eState.New:
+                            line.Add();
+                            break;
+                        case eState.Modified:
+                            line.Update();
+                            break;
+                        case eState.Delete:
+                            line.Remove();
+                            break;
+                    }
+                }
+                trans.Complete();
+            }
+        }
+
+        /// <summary>Takes the values of the columns named like the fields (the first such column: in a SELECT * over
+        /// joins the table's own columns come first).</summary>
+        internal void Load(IDataRecord pReader)
+        {
+            var loaded = new HashSet<TableAdapterField>();
+            for (var i = 0; i < pReader.FieldCount; i++)
+            {
+                var name = pReader.GetName(i);
+                var field = Collumns.Find(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
+                if (field != null && loaded.Add(field))
+                    field.Value = pReader.IsDBNull(i) ? null : pReader.GetValue(i);
+            }
+            StateRecord = eState.Unchanged;
+        }
+
+        internal void RaiseOnAfterCreate() => OnAfterCreate?.Invoke(this, NewEventArgs());
+
+        internal void RaiseOnBeforeLoadValues() => OnBeforeLoadValues?.Invoke(this, NewEventArgs());
+
+        internal static Type ClrType(DbType pDbType)
+        {
+            switch (pDbType)
+            {
+                case DbType.Int16: return typeof(short);
+                case DbType.Int32: return typeof(int);
+                case DbType.Int64: return typeof(long);
+                case DbType.Decimal:
+                case DbType.Currency: return typeof(decimal);
+                case DbType.Double: return typeof(double);
+                case DbType.Boolean: return typeof(bool);
+                case DbType.Date:
+                case DbType.DateTime: return typeof(DateTime);
+                case DbType.Binary: return typeof(byte[]);
+                default: return typeof(string);
+            }
+        }
+    }
+}

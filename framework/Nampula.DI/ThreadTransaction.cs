@@ -1,0 +1,122 @@
+using System;
+using System.Data;
+using System.Data.Common;
+
+namespace Nampula.DI
+{
+    /// <summary>
+    /// The thread's database transaction (behind TransManager): one connection shared by every command of the thread
+    /// while it is open. One opened while another is open on the thread joins it; the one that began the database
+    /// transaction commits it. Disposed without Commit, it rolls back (a joined one dooms the transaction).
+    /// </summary>
+    internal class ThreadTransaction : IDisposable
+    {
+        [ThreadStatic]
+        static ThreadTransaction s_current;
+
+        readonly ThreadTransaction m_Root;
+        DbConnection m_DbConnection;
+        DbTransaction m_DbTransaction;
+        bool m_OwnsTransaction;
+        bool m_Doomed;
+        bool m_Done;
+
+        internal ThreadTransaction(bool pAtomic)
+        {
+            if (s_current != null)
+                m_Root = s_current;
+            else
+            {
+                m_DbConnection = Nampula.DI.Connection.Instance.OpenConnection();
+                s_current = this;
+            }
+            if (pAtomic && Root.m_DbTransaction == null)
+            {
+                Root.m_DbTransaction = Root.m_DbConnection.BeginTransaction();
+                Root.m_Doomed = false;
+                m_OwnsTransaction = true;
+            }
+        }
+
+        internal static ThreadTransaction Current => s_current;
+
+        ThreadTransaction Root => m_Root ?? this;
+
+        internal DbConnection DbConnection => Root.m_DbConnection;
+
+        internal DbTransaction DbTransaction => Root.m_DbTransaction;
+
+        public IDbConnection Connection => DbConnection;
+
+        public void Commit()
+        {
+            if (m_Done)
+                return;
+            m_Done = true;
+            try
+            {
+                if (m_OwnsTransaction)
+                {
+                    var root = Root;
+                    var transaction = root.m_DbTransaction;
+                    root.m_DbTransaction = null;
+                    using (transaction)
+                    {
+                        if (root.m_Doomed)
+                        {
+                            transaction.Rollback();
+                            throw new DataException("Transação cancelada: uma transação interna não foi concluída.");
+                        }
+                        transaction.Commit();
+                    }
+                }
+            }
+            finally
+            {
+                if (m_Root == null)
+                    Close();
+            }
+        }
+
+        void Rollback()
+        {
+            if (m_Done)
+                return;
+            m_Done = true;
+            try
+            {
+                if (m_OwnsTransaction)
+                {
+                    var root = Root;
+                    var transaction = root.m_DbTransaction;
+                    root.m_DbTransaction = null;
+                    using (transaction)
+                        transaction.Rollback();
+                }
+                else if (Root.m_DbTransaction != null)
+                    Root.m_Doomed = true;
+            }
+            finally
+            {
+                if (m_Root == null)
+                    Close();
+            }
+        }
+
+        void Close()
+        {
+            if (s_current == this)
+                s_current = null;
+            m_DbTransaction?.Dispose();
+            m_DbTransaction = null;
+            m_DbConnection?.Dispose();
+            m_DbConnection = null;
+        }
+
+        public void Dispose()
+        {
+            if (!m_Done)
+                Rollback();
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Nampula.UI
+{
+    public class SupportTextSource
+    {
+        public TextModificationPopulationModeEnum PopulationMode { get; set; }
+        public bool AllowPrePopulate { get; set; }
+        public int KeyDataColumnIndex { get; set; }
+        public string KeyDataSourceFormID { get; set; }
+        public string KeyDataSourceFormUniqueID { get; set; }
+    }
+
+    public class Button : DevExpress.XtraEditors.SimpleButton
+    {
+        public Button()
+        {
+            // 7.5 pt: Mono draws no caption when the text does not fit the 21-pixel height SAP's buttons have
+            Font = new Font("Tahoma", 7.5F);
+            Size = new Size(75, 21);
+        }
+
+        /// <summary>When false the button does not take the focus when clicked (like SAP's buttons).</summary>
+        public bool WantFocus
+        {
+            get { return GetStyle(ControlStyles.Selectable); }
+            set { SetStyle(ControlStyles.Selectable, value); }
+        }
+
+        public SupportTextSource SupportTextSource { get; } = new SupportTextSource();
+    }
+
+    /// <summary>The small button beside a field that opens a choose-from-list.</summary>
+    public class ChooseButton : Button
+    {
+    }
+
+    /// <summary>The orange arrow beside a field that opens the linked SAP object.</summary>
+    public class LinkedButton : Button
+    {
+        public LinkedButton()
+        {
+            Size = new Size(18, 18);
+            Text = "→";
+        }
+
+        public Control LinkedTo { get; set; }
+
+        public BoLinkedObject LinkedObjectType { get; set; }
+    }
+}

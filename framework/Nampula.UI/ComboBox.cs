@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraEditors.Repository;
+
+namespace Nampula.UI
+{
+    public class ValidValue
+    {
+        public ValidValue(string value, string description)
+        {
+            Value = value;
+            Description = description;
+        }
+
+        public string Value { get; }
+        public string Description { get; set; }
+    }
+
+    public class ValidValues : Collection<ValidValue>
+    {
+        public event EventHandler Changed;
+
+        public ValidValue Add(object value, string description)
+        {
+            var v = new ValidValue(Convert.ToString(value), description);
+            Add(v);
+            return v;
+        }
+
+        protected override void InsertItem(int index, ValidValue item)
+        {
+            base.InsertItem(index, item);
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            base.RemoveItem(index);
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>A drop-down list of SAP-style valid values (value + description).</summary>
+    public class ComboBox : DevExpress.XtraEditors.BaseEdit
+    {
+        private readonly System.Windows.Forms.ComboBox _box;
+        private bool _filling;
+
+        public ComboBox()
+        {
+            Size = new Size(100, 20);
+            _box = new System.Windows.Forms.ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
+            _box.SelectedIndexChanged += (s, e) =>
+            {
+                if (_filling) return;
+                SelectedValueChanged?.Invoke(this, EventArgs.Empty);
+                OnEditValueChanged();
+            };
+            Controls.Add(_box);
+            ValidValues.Changed += (s, e) => Fill();
+        }
+
+        protected override RepositoryItem CreateRepositoryItem()
+        {
+            return new RepositoryItemButtonEdit();
+        }
+
+        public new RepositoryItemButtonEdit Properties { get { return (RepositoryItemButtonEdit)base.Properties; } }
+
+        public ValidValues ValidValues { get; } = new ValidValues();
+
+        public eShowTextCombo ShowTextCombo { get; set; } = eShowTextCombo.Description;
+
+        public eValueAlign ValueAlign { get; set; }
+
+        public object DataSourceInformation { get; set; }
+
+        public event EventHandler SelectedValueChanged;
+
+        public ValidValue Selected
+        {
+            get { return _box.SelectedIndex < 0 || _box.SelectedIndex >= ValidValues.Count ? null : ValidValues[_box.SelectedIndex]; }
+        }
+
+        public override object EditValue
+        {
+            get { return Selected?.Value; }
+            set { Select(value); }
+        }
+
+        public override string Text
+        {
+            get { return Selected?.Description ?? ""; }
+            set { base.Text = value; }
+        }
+
+        public void Select(object value, BoSearchKey searchKey = BoSearchKey.psk_ByValue)
+        {
+            if (searchKey == BoSearchKey.psk_Index && !(value is string))
+            {
+                var index = Convert.ToInt32(value);
+                if (index >= 0 && index < ValidValues.Count)
+                {
+                    _box.SelectedIndex = index;
+                    return;
+                }
+            }
+            var text = value is Enum ? Convert.ToInt32(value).ToString() : Convert.ToString(value);
+            for (var i = 0; i < ValidValues.Count; i++)
+            {
+                if (ValidValues[i].Value == text)
+                {
+                    _box.SelectedIndex = i;
+                    return;
+                }
+            }
+            _box.SelectedIndex = -1;
+        }
+
+        private void Fill()
+        {
+            var selected = Selected?.Value;
+            _filling = true;
+            try
+            {
+                _box.Items.Clear();
+                foreach (var v in ValidValues)
+                    _box.Items.Add(ShowTextCombo == eShowTextCombo.Both ? v.Value + " - " + v.Description : v.Description);
+            }
+            finally
+            {
+                _filling = false;
+            }
+            if (selected != null) Select(selected);
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Nampula.UI.Helpers
+{
+    /// <summary>Keeps the FormSystem hooks and hands them SAP's events of the forms of their type.</summary>
+    public class FormSystemManager
+    {
+        private static FormSystemManager s_instance;
+        private readonly List<FormSystem> _forms = new List<FormSystem>();
+
+        public static FormSystemManager Instance()
+        {
+            return s_instance ?? (s_instance = new FormSystemManager());
+        }
+
+        public void AddFormWath(FormSystem pForm)
+        {
+            _forms.Add(pForm);
+        }
+
+        private static BoEventTypes? Map(SAPbouiCOM.BoEventTypes pType)
+        {
+            BoEventTypes type;
+            return Enum.TryParse(pType.ToString(), out type) ? type : (BoEventTypes?)null;
+        }
+
+        private static int FormType(string pFormTypeEx)
+        {
+            int type;
+            return int.TryParse(pFormTypeEx, out type) ? type : 0;
+        }
+
+        private bool Dispatch(string pFormUID, int pFormType, ItemEvent pEvent)
+        {
+            var bubble = true;
+            foreach (var form in _forms.Where(f => f.FormTypeId == pFormType).ToList())
+                bubble &= form.HandleEvent(pFormUID, pEvent);
+            return bubble;
+        }
+
+        internal bool Dispatch(string pFormUID, SAPbouiCOM.ItemEvent pVal)
+        {
+            var type = Map(pVal.EventType);
+            if (type == null) return true;
+            var formType = FormType(pVal.FormTypeEx);
+            return Dispatch(pFormUID, formType, new ItemEvent
+            {
+                FormUID = pFormUID,
+                FormType = formType,
+                EventType = type.Value,
+                ItemUID = pVal.ItemUID,
+                Row = pVal.Row,
+                BeforeAction = pVal.BeforeAction
+            });
+        }
+
+        internal bool Dispatch(SAPbouiCOM.BusinessObjectInfo pInfo)
+        {
+            var type = Map(pInfo.EventType);
+            if (type == null) return true;
+            var formType = FormType(pInfo.FormTypeEx);
+            return Dispatch(pInfo.FormUID, formType, new ItemEvent
+            {
+                FormUID = pInfo.FormUID,
+                FormType = formType,
+                EventType = type.Value,
+                BeforeAction = pInfo.BeforeAction
+            });
+        }
+
+        /// <summary>A menu click reaches the hooks of the active form's type as et_MENU_CLICK with the menu id as item.</summary>
+        internal bool Dispatch(string pMenuUID, bool pBeforeAction)
+        {
+            var app = ApplicationSAP.GetInstance().SAPApp;
+            var form = app?.Forms.ActiveForm;
+            if (form == null) return true;
+            var formType = FormType(form.TypeEx);
+            return Dispatch(form.UniqueID, formType, new ItemEvent
+            {
+                FormUID = form.UniqueID,
+                FormType = formType,
+                EventType = BoEventTypes.et_MENU_CLICK,
+                ItemUID = pMenuUID,
+                BeforeAction = pBeforeAction
+            });
+        }
+    }
+}

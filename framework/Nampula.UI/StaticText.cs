@@ -1,0 +1,27 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Nampula.UI
+{
+    public class StaticText : Label
+    {
+        public StaticText()
+        {
+            Font = new Font("Tahoma", 8.25F);
+            AutoSize = false;
+        }
+
+        /// <summary>The field this caption belongs to (SAP's "linked to"): a click on the caption focuses it.</summary>
+        public Control LinkedTo { get; set; }
+
+        protected override void OnClick(System.EventArgs e)
+        {
+            base.OnClick(e);
+            LinkedTo?.Focus();
+        }
+    }
+
+    public class PictureBox : DevExpress.XtraEditors.PictureEdit
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace CTe_v300
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteImp
+    {
+        public TImp ICMS { get; set; }
+        public string infAdFisco { get; set; }
+    }
+}

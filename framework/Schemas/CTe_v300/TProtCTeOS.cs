@@ -1,0 +1,21 @@
+using System.Xml.Serialization;
+
+namespace CTe_v300
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TProtCTeOS
+    {
+        public TProtCTeOSInfProt infProt { get; set; }
+        [XmlAttribute]
+        public string versao { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TProtCTeOSInfProt
+    {
+        public TAmb tpAmb { get; set; }
+        public string chCTe { get; set; }
+        public string dhRecbto { get; set; }
+        public string cStat { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Xml.Serialization;
+
+namespace CTe_v400
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TEndeEmi
+    {
+        public string xLgr { get; set; }
+        public string nro { get; set; }
+        public string xCpl { get; set; }
+        public string xBairro { get; set; }
+        public string cMun { get; set; }
+        public string xMun { get; set; }
+        public string CEP { get; set; }
+        public TUF_sem_EX UF { get; set; }
+        public string fone { get; set; }
+    }
+}

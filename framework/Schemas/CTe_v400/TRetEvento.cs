@@ -1,0 +1,21 @@
+using System.Xml.Serialization;
+
+namespace CTe_v400
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TRetEvento
+    {
+        public TRetEventoInfEvento infEvento { get; set; }
+        [XmlAttribute]
+        public string versao { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TRetEventoInfEvento
+    {
+        public TAmb tpAmb { get; set; }
+        public string cStat { get; set; }
+        public string chCTe { get; set; }
+        public string tpEvento { get; set; }
+    }
+}

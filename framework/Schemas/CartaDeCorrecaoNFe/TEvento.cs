@@ -1,0 +1,42 @@
+using System.Xml.Serialization;
+
+namespace CartaDeCorrecaoNFe
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TEvento
+    {
+        public TEventoInfEvento infEvento { get; set; }
+        [XmlAttribute]
+        public string versao { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TEventoInfEvento
+    {
+        public TCOrgaoIBGE cOrgao { get; set; }
+        public TAmb tpAmb { get; set; }
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+        [XmlIgnore]
+        public ItemChoiceType1 ItemElementName { get; set; }
+        public TEventoInfEventoDetEvento detEvento { get; set; }
+        [XmlAttribute(DataType = "ID")]
+        public string Id { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TEventoInfEventoDetEvento
+    {
+        [XmlAttribute]
+        public TEventoInfEventoDetEventoVersao versao { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TEventoInfEventoDetEventoVersao
+    {
+        [XmlEnum("1.00")]
+        Item100
+    }
+}

@@ -1,0 +1,25 @@
+using System.Xml.Serialization;
+
+namespace DistribuicaoDFe
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    [XmlRoot("resNFe", Namespace = "http://www.portalfiscal.inf.br/nfe", IsNullable = false)]
+    public class resNFe
+    {
+        public string chNFe { get; set; }
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+        [XmlIgnore]
+        public ItemChoiceType ItemElementName { get; set; }
+        public string xNome { get; set; }
+        public string IE { get; set; }
+        public string dhEmi { get; set; }
+        public string vNF { get; set; }
+        public string dhRecbto { get; set; }
+        public string nProt { get; set; }
+        [XmlAttribute]
+        public TVerResNFe versao { get; set; }
+    }
+}

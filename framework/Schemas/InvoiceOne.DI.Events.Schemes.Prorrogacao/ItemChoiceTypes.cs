@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace InvoiceOne.DI.Events.Schemes.Prorrogacao
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe", IncludeInSchema = false)]
+    public enum ItemChoiceType
+    {
+        CNPJ,
+        CPF
+    }
+}

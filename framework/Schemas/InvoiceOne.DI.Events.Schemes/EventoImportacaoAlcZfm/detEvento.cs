@@ -1,0 +1,61 @@
+using System.Xml.Serialization;
+
+namespace InvoiceOne.DI.Events.Schemes
+{
+    public partial class EventoImportacaoAlcZfm
+    {
+        [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+        [XmlRoot("detEvento", Namespace = "http://www.portalfiscal.inf.br/nfe", IsNullable = false)]
+        public class detEvento
+        {
+            public detEventoDescEvento descEvento { get; set; }
+            public TCodUfIBGE cOrgaoAutor { get; set; }
+            public detEventoTpAutor tpAutor { get; set; }
+            public string verAplic { get; set; }
+            [XmlElement("gConsumo")]
+            public detEventoGConsumo[] gConsumo { get; set; }
+            [XmlAttribute]
+            public detEventoVersao versao { get; set; }
+            [XmlIgnore]
+            public bool versaoSpecified { get; set; }
+        }
+
+        [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+        public class detEventoGConsumo
+        {
+            public string vIBS { get; set; }
+            public string vCBS { get; set; }
+            public detEventoGConsumoGControleEstoque gControleEstoque { get; set; }
+            [XmlAttribute]
+            public string nItem { get; set; }
+        }
+
+        [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+        public class detEventoGConsumoGControleEstoque
+        {
+            public string qtde { get; set; }
+            public string unidade { get; set; }
+        }
+
+        [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+        public enum detEventoDescEvento
+        {
+            [XmlEnum("Importação em ALC/ZFM não convertida em isenção")]
+            OperaçãoComImportaçãoAlíquotaZeroCarta
+        }
+
+        [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+        public enum detEventoTpAutor
+        {
+            [XmlEnum("1")]
+            Item1
+        }
+
+        [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+        public enum detEventoVersao
+        {
+            [XmlEnum("1.00")]
+            Item100
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Xml.Serialization;
+
+namespace InvoiceOne.DI.Events.Schemes
+{
+    public partial class EventoPagamentoIntegral
+    {
+        [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+        [XmlRoot("envEvento", Namespace = "http://www.portalfiscal.inf.br/nfe", IsNullable = false)]
+        public class TEnvEvento
+        {
+            public string idLote { get; set; }
+            public TEvento evento { get; set; }
+            [XmlAttribute]
+            public string versao { get; set; }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace Nfe200
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeExporta
+    {
+        public TUfEmi UFEmbarq { get; set; }
+        public string xLocEmbarq { get; set; }
+    }
+}

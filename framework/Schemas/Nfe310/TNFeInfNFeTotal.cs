@@ -1,0 +1,39 @@
+using System.Xml.Serialization;
+
+namespace Nfe310
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTotal
+    {
+        public TNFeInfNFeTotalICMSTot ICMSTot { get; set; }
+        public TNFeInfNFeTotalRetTrib retTrib { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTotalICMSTot
+    {
+        public string vBC { get; set; }
+        public string vICMS { get; set; }
+        public string vICMSDeson { get; set; }
+        public string vBCST { get; set; }
+        public string vProd { get; set; }
+        public string vFrete { get; set; }
+        public string vSeg { get; set; }
+        public string vDesc { get; set; }
+        public string vIPI { get; set; }
+        public string vOutro { get; set; }
+        public string vNF { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTotalRetTrib
+    {
+        public string vRetPIS { get; set; }
+        public string vRetCOFINS { get; set; }
+        public string vRetCSLL { get; set; }
+        public string vBCIRRF { get; set; }
+        public string vIRRF { get; set; }
+        public string vBCRetPrev { get; set; }
+        public string vRetPrev { get; set; }
+    }
+}

@@ -1,0 +1,717 @@
+using System.Xml.Serialization;
+
+namespace Nfe400
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDet
+    {
+        public TNFeInfNFeDetProd prod { get; set; }
+        public TNFeInfNFeDetImposto imposto { get; set; }
+        public string infAdProd { get; set; }
+        [XmlAttribute]
+        public string nItem { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProd
+    {
+        public string cProd { get; set; }
+        public string cEAN { get; set; }
+        public string cBarra { get; set; }
+        public string xProd { get; set; }
+        public string NCM { get; set; }
+        public string CEST { get; set; }
+        public TNFeInfNFeDetProdIndEscala indEscala { get; set; }
+        [XmlIgnore]
+        public bool indEscalaSpecified { get; set; }
+        public string CNPJFab { get; set; }
+        public string cBenef { get; set; }
+        [XmlElement("gCred")]
+        public TNFeInfNFeDetProdGCred[] gCred { get; set; }
+        public string EXTIPI { get; set; }
+        public string CFOP { get; set; }
+        public string uCom { get; set; }
+        public string qCom { get; set; }
+        public string vUnCom { get; set; }
+        public string vProd { get; set; }
+        public string cEANTrib { get; set; }
+        public string uTrib { get; set; }
+        public string qTrib { get; set; }
+        public string vUnTrib { get; set; }
+        public string vFrete { get; set; }
+        public string vSeg { get; set; }
+        public string vDesc { get; set; }
+        public string vOutro { get; set; }
+        public TNFeInfNFeDetProdIndTot indTot { get; set; }
+        [XmlElement("DI")]
+        public TNFeInfNFeDetProdDI[] DI { get; set; }
+        public string xPed { get; set; }
+        public string nItemPed { get; set; }
+        [XmlElement("rastro")]
+        public TNFeInfNFeDetProdRastro[] rastro { get; set; }
+        [XmlElement("veicProd", typeof(TNFeInfNFeDetProdVeicProd))]
+        [XmlElement("med", typeof(TNFeInfNFeDetProdMed))]
+        [XmlElement("arma", typeof(TNFeInfNFeDetProdArma))]
+        [XmlElement("comb", typeof(TNFeInfNFeDetProdComb))]
+        [XmlElement("nRECOPI", typeof(string))]
+        public object[] Items { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProdGCred
+    {
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProdDI
+    {
+        public string nDI { get; set; }
+        public string dDI { get; set; }
+        public string xLocDesemb { get; set; }
+        public TUfEmi UFDesemb { get; set; }
+        public string dDesemb { get; set; }
+        public string tpViaTransp { get; set; }
+        public string tpIntermedio { get; set; }
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+        [XmlIgnore]
+        public ItemChoiceType6 ItemElementName { get; set; }
+        public string cExportador { get; set; }
+        [XmlElement("adi")]
+        public TNFeInfNFeDetProdDIAdi[] adi { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProdDIAdi
+    {
+        public string nAdicao { get; set; }
+        public string nSeqAdic { get; set; }
+        public string cFabricante { get; set; }
+        public string vDescDI { get; set; }
+        public string nDraw { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProdRastro
+    {
+        public string nLote { get; set; }
+        public string qLote { get; set; }
+        public string dFab { get; set; }
+        public string dVal { get; set; }
+        public string cAgreg { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProdVeicProd
+    {
+        public string pesoL { get; set; }
+        public string pesoB { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProdMed
+    {
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProdArma
+    {
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProdComb
+    {
+        public string cProdANP { get; set; }
+        public string descANP { get; set; }
+        public string pGLP { get; set; }
+        public string pGNn { get; set; }
+        public string pGNi { get; set; }
+        public string vPart { get; set; }
+        public string qTemp { get; set; }
+        public TUf UFCons { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImposto
+    {
+        public string vTotTrib { get; set; }
+        [XmlElement("ICMS", typeof(TNFeInfNFeDetImpostoICMS))]
+        [XmlElement("IPI", typeof(TIpi))]
+        [XmlElement("II", typeof(TNFeInfNFeDetImpostoII))]
+        [XmlElement("ISSQN", typeof(TNFeInfNFeDetImpostoISSQN))]
+        public object[] Items { get; set; }
+        public TNFeInfNFeDetImpostoPIS PIS { get; set; }
+        public TNFeInfNFeDetImpostoCOFINS COFINS { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMS
+    {
+        [XmlElement("ICMS00", typeof(TNFeInfNFeDetImpostoICMSICMS00))]
+        [XmlElement("ICMS02", typeof(TNFeInfNFeDetImpostoICMSICMS02))]
+        [XmlElement("ICMS10", typeof(TNFeInfNFeDetImpostoICMSICMS10))]
+        [XmlElement("ICMS15", typeof(TNFeInfNFeDetImpostoICMSICMS15))]
+        [XmlElement("ICMS20", typeof(TNFeInfNFeDetImpostoICMSICMS20))]
+        [XmlElement("ICMS30", typeof(TNFeInfNFeDetImpostoICMSICMS30))]
+        [XmlElement("ICMS40", typeof(TNFeInfNFeDetImpostoICMSICMS40))]
+        [XmlElement("ICMS51", typeof(TNFeInfNFeDetImpostoICMSICMS51))]
+        [XmlElement("ICMS53", typeof(TNFeInfNFeDetImpostoICMSICMS53))]
+        [XmlElement("ICMS60", typeof(TNFeInfNFeDetImpostoICMSICMS60))]
+        [XmlElement("ICMS61", typeof(TNFeInfNFeDetImpostoICMSICMS61))]
+        [XmlElement("ICMS70", typeof(TNFeInfNFeDetImpostoICMSICMS70))]
+        [XmlElement("ICMS90", typeof(TNFeInfNFeDetImpostoICMSICMS90))]
+        [XmlElement("ICMSPart", typeof(TNFeInfNFeDetImpostoICMSICMSPart))]
+        [XmlElement("ICMSST", typeof(TNFeInfNFeDetImpostoICMSICMSST))]
+        [XmlElement("ICMSSN101", typeof(TNFeInfNFeDetImpostoICMSICMSSN101))]
+        [XmlElement("ICMSSN102", typeof(TNFeInfNFeDetImpostoICMSICMSSN102))]
+        [XmlElement("ICMSSN201", typeof(TNFeInfNFeDetImpostoICMSICMSSN201))]
+        [XmlElement("ICMSSN202", typeof(TNFeInfNFeDetImpostoICMSICMSSN202))]
+        [XmlElement("ICMSSN500", typeof(TNFeInfNFeDetImpostoICMSICMSSN500))]
+        [XmlElement("ICMSSN900", typeof(TNFeInfNFeDetImpostoICMSICMSSN900))]
+        public object Item { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS00
+    {
+        public TNFeInfNFeDetImpostoICMSICMS00CST CST { get; set; }
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS02
+    {
+        public TNFeInfNFeDetImpostoICMSICMS02CST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS10
+    {
+        public TNFeInfNFeDetImpostoICMSICMS10CST CST { get; set; }
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS15
+    {
+        public TNFeInfNFeDetImpostoICMSICMS15CST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS20
+    {
+        public TNFeInfNFeDetImpostoICMSICMS20CST CST { get; set; }
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS30
+    {
+        public TNFeInfNFeDetImpostoICMSICMS30CST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS40
+    {
+        public TNFeInfNFeDetImpostoICMSICMS40CST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS51
+    {
+        public TNFeInfNFeDetImpostoICMSICMS51CST CST { get; set; }
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS53
+    {
+        public TNFeInfNFeDetImpostoICMSICMS53CST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS60
+    {
+        public TNFeInfNFeDetImpostoICMSICMS60CST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS61
+    {
+        public TNFeInfNFeDetImpostoICMSICMS61CST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS70
+    {
+        public TNFeInfNFeDetImpostoICMSICMS70CST CST { get; set; }
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMS90
+    {
+        public TNFeInfNFeDetImpostoICMSICMS90CST CST { get; set; }
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMSPart
+    {
+        public TNFeInfNFeDetImpostoICMSICMSPartCST CST { get; set; }
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMSST
+    {
+        public TNFeInfNFeDetImpostoICMSICMSSTCST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMSSN101
+    {
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMSSN102
+    {
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMSSN201
+    {
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMSSN202
+    {
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMSSN500
+    {
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSICMSSN900
+    {
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoII
+    {
+        public string vBC { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoISSQN
+    {
+        public string vBC { get; set; }
+        public string vAliq { get; set; }
+        public string vISSQN { get; set; }
+        public string cMunFG { get; set; }
+        public string vOutro { get; set; }
+        public string vISSRet { get; set; }
+        public string cMun { get; set; }
+        public string cPais { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoPIS
+    {
+        [XmlElement("PISAliq", typeof(TNFeInfNFeDetImpostoPISPISAliq))]
+        [XmlElement("PISQtde", typeof(TNFeInfNFeDetImpostoPISPISQtde))]
+        [XmlElement("PISNT", typeof(TNFeInfNFeDetImpostoPISPISNT))]
+        [XmlElement("PISOutr", typeof(TNFeInfNFeDetImpostoPISPISOutr))]
+        public object Item { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoPISPISAliq
+    {
+        public TNFeInfNFeDetImpostoPISPISAliqCST CST { get; set; }
+        public string vBC { get; set; }
+        public string pPIS { get; set; }
+        public string vPIS { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoPISPISQtde
+    {
+        public TNFeInfNFeDetImpostoPISPISQtdeCST CST { get; set; }
+        public string vPIS { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoPISPISNT
+    {
+        public TNFeInfNFeDetImpostoPISPISNTCST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoPISPISOutr
+    {
+        public TNFeInfNFeDetImpostoPISPISOutrCST CST { get; set; }
+        [XmlElement("vBC", typeof(string))]
+        [XmlElement("pPIS", typeof(string))]
+        [XmlElement("qBCProd", typeof(string))]
+        [XmlElement("vAliqProd", typeof(string))]
+        [XmlChoiceIdentifier("ItemsElementName")]
+        public string[] Items { get; set; }
+        [XmlIgnore]
+        public ItemsChoiceType1[] ItemsElementName { get; set; }
+        public string vPIS { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoCOFINS
+    {
+        [XmlElement("COFINSAliq", typeof(TNFeInfNFeDetImpostoCOFINSCOFINSAliq))]
+        [XmlElement("COFINSQtde", typeof(TNFeInfNFeDetImpostoCOFINSCOFINSQtde))]
+        [XmlElement("COFINSNT", typeof(TNFeInfNFeDetImpostoCOFINSCOFINSNT))]
+        [XmlElement("COFINSOutr", typeof(TNFeInfNFeDetImpostoCOFINSCOFINSOutr))]
+        public object Item { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoCOFINSCOFINSAliq
+    {
+        public TNFeInfNFeDetImpostoCOFINSCOFINSAliqCST CST { get; set; }
+        public string vBC { get; set; }
+        public string pCOFINS { get; set; }
+        public string vCOFINS { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoCOFINSCOFINSQtde
+    {
+        public TNFeInfNFeDetImpostoCOFINSCOFINSQtdeCST CST { get; set; }
+        public string vCOFINS { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoCOFINSCOFINSNT
+    {
+        public TNFeInfNFeDetImpostoCOFINSCOFINSNTCST CST { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoCOFINSCOFINSOutr
+    {
+        public TNFeInfNFeDetImpostoCOFINSCOFINSOutrCST CST { get; set; }
+        [XmlElement("vBC", typeof(string))]
+        [XmlElement("pCOFINS", typeof(string))]
+        [XmlElement("qBCProd", typeof(string))]
+        [XmlElement("vAliqProd", typeof(string))]
+        [XmlChoiceIdentifier("ItemsElementName")]
+        public string[] Items { get; set; }
+        [XmlIgnore]
+        public ItemsChoiceType3[] ItemsElementName { get; set; }
+        public string vCOFINS { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetProdIndEscala
+    {
+        S,
+        N
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetProdIndTot
+    {
+        [XmlEnum("0")]
+        Item0,
+        [XmlEnum("1")]
+        Item1
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS00CST
+    {
+        [XmlEnum("00")]
+        Item00
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS02CST
+    {
+        [XmlEnum("02")]
+        Item02
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS10CST
+    {
+        [XmlEnum("10")]
+        Item10
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS15CST
+    {
+        [XmlEnum("15")]
+        Item15
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS20CST
+    {
+        [XmlEnum("20")]
+        Item20
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS30CST
+    {
+        [XmlEnum("30")]
+        Item30
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS40CST
+    {
+        [XmlEnum("40")]
+        Item40,
+        [XmlEnum("41")]
+        Item41,
+        [XmlEnum("50")]
+        Item50
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS51CST
+    {
+        [XmlEnum("51")]
+        Item51
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS53CST
+    {
+        [XmlEnum("53")]
+        Item53
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS60CST
+    {
+        [XmlEnum("60")]
+        Item60
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS61CST
+    {
+        [XmlEnum("61")]
+        Item61
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS70CST
+    {
+        [XmlEnum("70")]
+        Item70
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMS90CST
+    {
+        [XmlEnum("90")]
+        Item90
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMSPartCST
+    {
+        [XmlEnum("10")]
+        Item10,
+        [XmlEnum("90")]
+        Item90
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMSSTCST
+    {
+        [XmlEnum("41")]
+        Item41,
+        [XmlEnum("60")]
+        Item60
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoPISPISAliqCST
+    {
+        [XmlEnum("01")]
+        Item01,
+        [XmlEnum("02")]
+        Item02
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoPISPISQtdeCST
+    {
+        [XmlEnum("03")]
+        Item03
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoPISPISNTCST
+    {
+        [XmlEnum("04")]
+        Item04,
+        [XmlEnum("05")]
+        Item05,
+        [XmlEnum("06")]
+        Item06,
+        [XmlEnum("07")]
+        Item07,
+        [XmlEnum("08")]
+        Item08,
+        [XmlEnum("09")]
+        Item09
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoPISPISOutrCST
+    {
+        [XmlEnum("49")]
+        Item49,
+        [XmlEnum("50")]
+        Item50,
+        [XmlEnum("51")]
+        Item51,
+        [XmlEnum("52")]
+        Item52,
+        [XmlEnum("53")]
+        Item53,
+        [XmlEnum("54")]
+        Item54,
+        [XmlEnum("55")]
+        Item55,
+        [XmlEnum("56")]
+        Item56,
+        [XmlEnum("60")]
+        Item60,
+        [XmlEnum("61")]
+        Item61,
+        [XmlEnum("62")]
+        Item62,
+        [XmlEnum("63")]
+        Item63,
+        [XmlEnum("64")]
+        Item64,
+        [XmlEnum("65")]
+        Item65,
+        [XmlEnum("66")]
+        Item66,
+        [XmlEnum("67")]
+        Item67,
+        [XmlEnum("70")]
+        Item70,
+        [XmlEnum("71")]
+        Item71,
+        [XmlEnum("72")]
+        Item72,
+        [XmlEnum("73")]
+        Item73,
+        [XmlEnum("74")]
+        Item74,
+        [XmlEnum("75")]
+        Item75,
+        [XmlEnum("98")]
+        Item98,
+        [XmlEnum("99")]
+        Item99
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoCOFINSCOFINSAliqCST
+    {
+        [XmlEnum("01")]
+        Item01,
+        [XmlEnum("02")]
+        Item02
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoCOFINSCOFINSQtdeCST
+    {
+        [XmlEnum("03")]
+        Item03
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoCOFINSCOFINSNTCST
+    {
+        [XmlEnum("04")]
+        Item04,
+        [XmlEnum("05")]
+        Item05,
+        [XmlEnum("06")]
+        Item06,
+        [XmlEnum("07")]
+        Item07,
+        [XmlEnum("08")]
+        Item08,
+        [XmlEnum("09")]
+        Item09
+    }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoCOFINSCOFINSOutrCST
+    {
+        [XmlEnum("49")]
+        Item49,
+        [XmlEnum("50")]
+        Item50,
+        [XmlEnum("51")]
+        Item51,
+        [XmlEnum("52")]
+        Item52,
+        [XmlEnum("53")]
+        Item53,
+        [XmlEnum("54")]
+        Item54,
+        [XmlEnum("55")]
+        Item55,
+        [XmlEnum("56")]
+        Item56,
+        [XmlEnum("60")]
+        Item60,
+        [XmlEnum("61")]
+        Item61,
+        [XmlEnum("62")]
+        Item62,
+        [XmlEnum("63")]
+        Item63,
+        [XmlEnum("64")]
+        Item64,
+        [XmlEnum("65")]
+        Item65,
+        [XmlEnum("66")]
+        Item66,
+        [XmlEnum("67")]
+        Item67,
+        [XmlEnum("70")]
+        Item70,
+        [XmlEnum("71")]
+        Item71,
+        [XmlEnum("72")]
+        Item72,
+        [XmlEnum("73")]
+        Item73,
+        [XmlEnum("74")]
+        Item74,
+        [XmlEnum("75")]
+        Item75,
+        [XmlEnum("98")]
+        Item98,
+        [XmlEnum("99")]
+        Item99
+    }
+}

@@ -1,0 +1,26 @@
+using System.Xml.Serialization;
+
+namespace Nfe400
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TProtNFe
+    {
+        public TProtNFeInfProt infProt { get; set; }
+        [XmlAttribute]
+        public string versao { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TProtNFeInfProt
+    {
+        public TAmb tpAmb { get; set; }
+        public string verAplic { get; set; }
+        public string chNFe { get; set; }
+        public string dhRecbto { get; set; }
+        public string nProt { get; set; }
+        public string cStat { get; set; }
+        public string xMotivo { get; set; }
+        [XmlAttribute(DataType = "ID")]
+        public string Id { get; set; }
+    }
+}

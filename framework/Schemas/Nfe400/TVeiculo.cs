@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+
+namespace Nfe400
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TVeiculo
+    {
+        public string placa { get; set; }
+        public TUf UF { get; set; }
+        [XmlIgnore]
+        public bool UFSpecified { get; set; }
+    }
+}

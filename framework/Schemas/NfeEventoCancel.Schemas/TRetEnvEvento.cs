@@ -1,0 +1,19 @@
+using System.Xml.Serialization;
+
+namespace NfeEventoCancel.Schemas
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TRetEnvEvento
+    {
+        public string idLote { get; set; }
+        public TAmb tpAmb { get; set; }
+        public string verAplic { get; set; }
+        public TCOrgaoIBGE cOrgao { get; set; }
+        public string cStat { get; set; }
+        public string xMotivo { get; set; }
+        [XmlElement("retEvento")]
+        public TRetEvento[] retEvento { get; set; }
+        [XmlAttribute]
+        public string versao { get; set; }
+    }
+}

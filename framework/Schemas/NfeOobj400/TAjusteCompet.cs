@@ -1,0 +1,12 @@
+using System.Xml.Serialization;
+
+namespace NfeOobj400
+{
+    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
+    public class TAjusteCompet
+    {
+        public string competApur { get; set; }
+        public string vIBS { get; set; }
+        public string vCBS { get; set; }
+    }
+}

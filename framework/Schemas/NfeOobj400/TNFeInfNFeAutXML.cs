@@ -1,0 +1,15 @@
+using System.Xml.Serialization;
+
+namespace NfeOobj400
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeAutXML
+    {
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+        [XmlIgnore]
+        public ItemChoiceType5 ItemElementName { get; set; }
+    }
+}

@@ -1,0 +1,98 @@
+using System.Xml.Serialization;
+
+namespace NfeOobj400
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeTotal
+    {
+        public TNFeInfNFeTotalICMSTot ICMSTot { get; set; }
+        public TNFeInfNFeTotalISSQNtot ISSQNtot { get; set; }
+        public TNFeInfNFeTotalRetTrib retTrib { get; set; }
+        public TISTot ISTot { get; set; }
+        public TIBSCBSMonoTot IBSCBSTot { get; set; }
+        public string vNFTot { get; set; }
+        public string vProdLiqTot { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeTotalICMSTot
+    {
+        public string vBC { get; set; }
+        public string vICMS { get; set; }
+        public string vICMSDeson { get; set; }
+        public string vFCPUFDest { get; set; }
+        public string vICMSUFDest { get; set; }
+        public string vICMSUFRemet { get; set; }
+        public string vFCP { get; set; }
+        public string vBCST { get; set; }
+        public string vST { get; set; }
+        public string vFCPST { get; set; }
+        public string vFCPSTRet { get; set; }
+        public string qBCMono { get; set; }
+        public string vICMSMono { get; set; }
+        public string qBCMonoReten { get; set; }
+        public string vICMSMonoReten { get; set; }
+        public string qBCMonoRet { get; set; }
+        public string vICMSMonoRet { get; set; }
+        public string vProd { get; set; }
+        public string vFrete { get; set; }
+        public string vSeg { get; set; }
+        public string vDesc { get; set; }
+        public string vII { get; set; }
+        public string vIPI { get; set; }
+        public string vIPIDevol { get; set; }
+        public string vPIS { get; set; }
+        public string vCOFINS { get; set; }
+        public string vOutro { get; set; }
+        public string vNF { get; set; }
+        public string vTotTrib { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeTotalISSQNtot
+    {
+        public string vServ { get; set; }
+        public string vBC { get; set; }
+        public string vISS { get; set; }
+        public string vPIS { get; set; }
+        public string vCOFINS { get; set; }
+        public string dCompet { get; set; }
+        public string vDeducao { get; set; }
+        public string vOutro { get; set; }
+        public string vDescIncond { get; set; }
+        public string vDescCond { get; set; }
+        public string vISSRet { get; set; }
+        public TNFeInfNFeTotalISSQNtotCRegTrib cRegTrib { get; set; }
+        [XmlIgnore]
+        public bool cRegTribSpecified { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeTotalRetTrib
+    {
+        public string vRetPIS { get; set; }
+        public string vRetCOFINS { get; set; }
+        public string vRetCSLL { get; set; }
+        public string vBCIRRF { get; set; }
+        public string vIRRF { get; set; }
+        public string vBCRetPrev { get; set; }
+        public string vRetPrev { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
+    public enum TNFeInfNFeTotalISSQNtotCRegTrib
+    {
+        [XmlEnum("1")]
+        Item1,
+        [XmlEnum("2")]
+        Item2,
+        [XmlEnum("3")]
+        Item3,
+        [XmlEnum("4")]
+        Item4,
+        [XmlEnum("5")]
+        Item5,
+        [XmlEnum("6")]
+        Item6
+    }
+}

@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+
+namespace Nfe_400_RTrib
+{
+    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
+    [XmlRoot("NFe", Namespace = "http://www.oobj.com.br/nfe", IsNullable = false)]
+    public class TNFe
+    {
+        public TNFeInfNFe infNFe { get; set; }
+        [XmlElement(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
+        public SignatureType Signature { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Xml.Serialization;
+
+namespace Nfe_400_RTrib
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeExporta
+    {
+        public TUfEmi UFSaidaPais { get; set; }
+        public string xLocExporta { get; set; }
+        public string xLocDespacho { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace Nfe_400_RTrib
+{
+    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
+    public class TTransfCred
+    {
+        public string vIBS { get; set; }
+        public string vCBS { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Xml.Serialization;
+
+namespace TaxOne.Nfe.Sefaz.EventoInsucesso
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    [XmlRoot("envEvento", Namespace = "http://www.portalfiscal.inf.br/nfe", IsNullable = false)]
+    public class TEnvEvento
+    {
+        public string idLote { get; set; }
+        public TEvento evento { get; set; }
+        [XmlAttribute]
+        public string versao { get; set; }
+    }
+}

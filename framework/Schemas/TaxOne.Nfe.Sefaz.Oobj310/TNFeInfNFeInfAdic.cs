@@ -1,0 +1,31 @@
+using System.Xml.Serialization;
+
+namespace TaxOne.Nfe.Sefaz.Oobj310
+{
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeInfAdic
+    {
+        public string infAdFisco { get; set; }
+        public string infCpl { get; set; }
+        [XmlElement("obsCont")]
+        public TNFeInfNFeInfAdicObsCont[] obsCont { get; set; }
+        [XmlElement("obsFisco")]
+        public TNFeInfNFeInfAdicObsFisco[] obsFisco { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeInfAdicObsCont
+    {
+        public string xTexto { get; set; }
+        [XmlAttribute]
+        public string xCampo { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
+    public class TNFeInfNFeInfAdicObsFisco
+    {
+        public string xTexto { get; set; }
+        [XmlAttribute]
+        public string xCampo { get; set; }
+    }
+}

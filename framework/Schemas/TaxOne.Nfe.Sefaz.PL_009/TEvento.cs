@@ -1,0 +1,20 @@
+using System.Xml.Serialization;
+
+namespace TaxOne.Nfe.Sefaz.PL_009
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TEvento
+    {
+        public TEventoInfEvento infEvento { get; set; }
+        [XmlAttribute]
+        public string versao { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TEventoInfEvento
+    {
+        public TAmb tpAmb { get; set; }
+        public string chNFe { get; set; }
+        public string tpEvento { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+
+namespace TaxOne.Nfe.Sefaz.PL_009
+{
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TAmb
+    {
+        [XmlEnum("1")]
+        Item1,
+        [XmlEnum("2")]
+        Item2
+    }
+}

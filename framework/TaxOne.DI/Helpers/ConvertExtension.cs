@@ -1,0 +1,24 @@
+using System.Text.RegularExpressions;
+using Nampula.DI;
+
+namespace TaxOne.DI.Helpers
+{
+    public static class ConvertExtension
+    {
+        // The project's SQL is written in T-SQL form ([db]..[table], [column], WITH (NOLOCK), ISNULL);
+        // on HANA it is turned into HANA's form, on SQL Server it goes as it is.
+        public static string ConvertSql(this string pSql)
+        {
+            if (string.IsNullOrEmpty(pSql) || !Connection.Instance.IsHana)
+                return pSql;
+
+            var sql = Regex.Replace(pSql, @"\[([^\]]+)\]\s*\.\.\s*\[([^\]]+)\]", "\"$1\".\"$2\"");
+            sql = Regex.Replace(sql, @"\[([^\]]*)\]", "\"$1\"");
+            sql = Regex.Replace(sql, @"\bWITH\s*\(\s*(NOLOCK|UPDLOCK|ROWLOCK|READPAST)(\s*,\s*(NOLOCK|UPDLOCK|ROWLOCK|READPAST))*\s*\)", string.Empty, RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bISNULL\s*\(", "IFNULL(", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bGETDATE\s*\(\s*\)", "CURRENT_TIMESTAMP", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bLEN\s*\(", "LENGTH(", RegexOptions.IgnoreCase);
+            return sql;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using Nampula.DI;
+
+namespace TaxOne.DI.Helpers
+{
+    // Checks the SAP posting period (OFPR) of a document date: empty when documents may be posted on that date.
+    public class ServicoDoPeriodoContabil
+    {
+        public string ValidarPeriodoContabil(DateTime pData, string pCompanyDb)
+        {
+            var data = pData.ToString("yyyy-MM-dd");
+            var sql = ConvertExtension.ConvertSql(
+                $"SELECT [PeriodStat] FROM [{pCompanyDb}]..[OFPR] WHERE [F_RefDate] <= '{data}' AND [T_RefDate] >= '{data}'");
+
+            var status = Connection.Instance.SqlExecuteScalar<string>(sql);
+
+            if (string.IsNullOrEmpty(status))
+                return $"Não há período contábil cadastrado para a data [{pData:dd/MM/yyyy}].";
+            if (status == "Y")
+                return $"O período contábil da data [{pData:dd/MM/yyyy}] está bloqueado.";
+            if (status == "C")
+                return $"O período contábil da data [{pData:dd/MM/yyyy}] está em encerramento.";
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Data;
+using Nampula.DI;
+
+namespace TaxOne.DI.ModelosFiscais
+{
+    public class ModeloFiscalReferencia : TableAdapter
+    {
+        public struct Definition
+        {
+            public static readonly String TableName = "ModeloFiscalReferencia";
+        }
+
+        public struct FieldsName
+        {
+            public static readonly String Id = "Id";
+            public static readonly String ModeloFiscal = "ModeloFiscal";
+            public static readonly String Referencia = "Referencia";
+        }
+
+        private TableAdapterField m_Id = new TableAdapterField(FieldsName.Id, "Código", DbType.Int32, 11, 0, true, true);
+        private TableAdapterField m_ModeloFiscal = new TableAdapterField(FieldsName.ModeloFiscal, "Modelo Fiscal", 10);
+        private TableAdapterField m_Referencia = new TableAdapterField(FieldsName.Referencia, "Modelo no SAP", DbType.Int32);
+
+        public ModeloFiscalReferencia() : base(Definition.TableName, false)
+        {
+        }
+
+        public Int32 Id { get => m_Id.GetInt32(); set => m_Id.Value = value; }
+        public String ModeloFiscal { get => m_ModeloFiscal.GetString(); set => m_ModeloFiscal.Value = value; }
+        public Int32 Referencia { get => m_Referencia.GetInt32(); set => m_Referencia.Value = value; }
+    }
+}

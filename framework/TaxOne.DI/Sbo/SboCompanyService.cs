@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using Nampula.DI;
+using SAPbobsCOM;
+using TaxOne.DI.Entidades;
+
+namespace TaxOne.DI.Sbo
+{
+    // The SAP DI API companies the program works with, one per company database.
+    public class SboCompanyService
+    {
+        public static readonly SboCompanyService Instance = new SboCompanyService();
+
+        private readonly Dictionary<string, Company> m_Companies = new Dictionary<string, Company>(StringComparer.OrdinalIgnoreCase);
+        private readonly object m_Lock = new object();
+
+        public Company this[string pCompanyDb]
+        {
+            get
+            {
+                lock (m_Lock)
+                {
+                    if (!m_Companies.TryGetValue(pCompanyDb ?? string.Empty, out var company))
+                        throw new Exception($"A empresa [{pCompanyDb}] não está conectada ao SAP Business One.");
+                    return company;
+                }
+            }
+        }
+
+        public void Add(string pCompanyDb, Company pCompany)
+        {
+            lock (m_Lock)
+                m_Companies[pCompanyDb] = pCompany;
+        }
+
+        // Connects the entity's company with the program's connection settings, once.
+        public void AddCompany(Entidade pEntidade)
+        {
+            lock (m_Lock)
+            {
+                if (m_Companies.TryGetValue(pEntidade.CompanyDb, out var existente) && existente.Connected)
+                    return;
+
+                var parametros = Connection.Instance.ConnectionParameter;
+                var company = new Company
+                {
+                    Server = parametros.Server,
+                    CompanyDB = pEntidade.CompanyDb,
+                    UserName = string.IsNullOrEmpty(pEntidade.UserName) ? parametros.UserName : pEntidade.UserName,
+                    Password = pEntidade.Password,
+                    DbUserName = parametros.DBUser,
+                    DbPassword = parametros.DBPassword,
+                    DbServerType = parametros.IsHana ? BoDataServerTypes.dst_HANADB : BoDataServerTypes.dst_MSSQL2016
+                };
+
+                if (company.Connect() != 0)
+                    throw new Exception($"Erro ao conectar na empresa [{pEntidade.CompanyDb}] do SAP Business One: [{company.GetLastErrorCode()}] {company.GetLastErrorDescription()}");
+
+                m_Companies[pEntidade.CompanyDb] = company;
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace TaxOne.Dominio.Arquivos
+{
+    // SHA-1 of texts (UTF-8) and comparison of two contents by their hashes.
+    public static class HashServiceComparer
+    {
+        public static byte[] GetHashSha1(string conteudo)
+        {
+            using (var sha1 = SHA1.Create())
+            {
+                return sha1.ComputeHash(Encoding.UTF8.GetBytes(conteudo ?? string.Empty));
+            }
+        }
+
+        public static bool CompareHashBetweenContent(string conteudo, string outroConteudo)
+        {
+            return GetHashSha1(conteudo).SequenceEqual(GetHashSha1(outroConteudo));
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using TaxOne.Dominio.Sbo.Empresas;
+
+namespace TaxOne.Dominio.ConfiguracoesGerais.Entidades
+{
+    // A company (entity) of TaxOne and the SAP company and user it works with.
+    public class Entidade : IEmpresaDoSap
+    {
+        public int ID { get; set; }
+        public string CompanyDb { get; set; }
+        public int UserId { get; set; }
+        public string UserName { get; set; }
+        public string Password { get; set; }
+    }
+
+    public interface ITodasAsEntidades
+    {
+        List<Entidade> ObterHabilitadosParaRegularizacaoDeParceiroDeNegocio();
+    }
+}

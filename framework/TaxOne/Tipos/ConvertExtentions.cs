@@ -1,0 +1,224 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace TaxOne.Tipos
+{
+    public static class ConvertExtentions
+    {
+        private static readonly CultureInfo CulturaBrasileira = new CultureInfo("pt-BR");
+
+        // Converts a database, XML or screen value: null, DBNull and blank text give default(T).
+        public static T To<T>(this object value)
+        {
+            var convertido = Converter(value, typeof(T));
+            return convertido == null ? default(T) : (T)convertido;
+        }
+
+        // Plain static form, for the callers that import the class with "using static" (To<int>(row[0])).
+        public static T To<T>(object value, T valorPadrao = default(T))
+        {
+            var convertido = Converter(value, typeof(T));
+            return convertido == null ? valorPadrao : (T)convertido;
+        }
+
+        private static object Converter(object value, Type tipo)
+        {
+            if (value == null || value is DBNull)
+            {
+                return null;
+            }
+
+            if (tipo.IsInstanceOfType(value))
+            {
+                return value;
+            }
+
+            var tipoBase = Nullable.GetUnderlyingType(tipo) ?? tipo;
+            var texto = value as string;
+            if (tipoBase == typeof(string))
+            {
+                return Convert.ToString(value is Enum ? (object)Convert.ToInt64(value) : value, CultureInfo.InvariantCulture);
+            }
+
+            if (texto != null)
+            {
+                texto = texto.Trim();
+                if (texto.Length == 0)
+                {
+                    return null;
+                }
+            }
+
+            if (tipoBase.IsEnum)
+            {
+                if (texto != null && !long.TryParse(texto, out _))
+                {
+                    return Enum.Parse(tipoBase, texto, true);
+                }
+
+                return Enum.ToObject(tipoBase, Convert.ToInt64(texto ?? value, CultureInfo.InvariantCulture));
+            }
+
+            if (tipoBase == typeof(bool) && texto != null)
+            {
+                switch (texto.ToUpperInvariant())
+                {
+                    case "Y":
+                    case "S":
+                    case "1":
+                    case "TRUE":
+                    case "TYES":
+                        return true;
+                    case "N":
+                    case "0":
+                    case "FALSE":
+                    case "TNO":
+                        return false;
+                }
+            }
+
+            if (texto != null && (tipoBase == typeof(decimal) || tipoBase == typeof(double) || tipoBase == typeof(float)))
+            {
+                var cultura = texto.Contains(",") && !texto.Contains(".") ? CulturaBrasileira : CultureInfo.InvariantCulture;
+                return Convert.ChangeType(decimal.Parse(texto, NumberStyles.Any, cultura), tipoBase, CultureInfo.InvariantCulture);
+            }
+
+            if (texto != null && tipoBase == typeof(DateTime))
+            {
+                DateTime data;
+                if (DateTime.TryParse(texto, CultureInfo.InvariantCulture, DateTimeStyles.None, out data))
+                {
+                    return data;
+                }
+
+                return DateTime.Parse(texto, CulturaBrasileira);
+            }
+
+            if (value is Enum)
+            {
+                value = Convert.ToInt64(value);
+            }
+
+            if (texto != null && tipoBase != typeof(bool) && texto.Contains(".") && IsInteiro(tipoBase))
+            {
+                value = decimal.Parse(texto, NumberStyles.Any, CultureInfo.InvariantCulture);
+            }
+
+            return Convert.ChangeType(value, tipoBase, CultureInfo.InvariantCulture);
+        }
+
+        private static bool IsInteiro(Type tipo)
+        {
+            return tipo == typeof(int) || tipo == typeof(long) || tipo == typeof(short) || tipo == typeof(byte);
+        }
+
+        public static bool IsZeroOrNull<T>(this T value) where T : struct
+        {
+            return value.Equals(default(T));
+        }
+
+        public static bool IsZeroOrNull<T>(this T? value) where T : struct
+        {
+            return value == null || value.Value.Equals(default(T));
+        }
+
+        public static bool IsZeroOrNull(this string value)
+        {
+            decimal numero;
+            return string.IsNullOrWhiteSpace(value)
+                || (decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out numero) && numero == 0m);
+        }
+
+        public static bool IsDefault<T>(this T value) where T : struct
+        {
+            return value.Equals(default(T));
+        }
+
+        public static decimal ToDecimal(this int value)
+        {
+            return value;
+        }
+
+        // Decimal as written in the fiscal XML: dot separator, fixed number of places.
+        public static string ParseToString(this decimal value, int casasDecimais = 2)
+        {
+            return Math.Round(value, casasDecimais, MidpointRounding.AwayFromZero).ToString("F" + casasDecimais, CultureInfo.InvariantCulture);
+        }
+
+        public static string ParseToString(this int value, int casasDecimais = 0)
+        {
+            return ((decimal)value).ParseToString(casasDecimais);
+        }
+
+        public static string ParseDecimalToStringF2(this decimal value)
+        {
+            return value.ParseToString(2);
+        }
+
+        public static string ParseDecimalToStringF2(this decimal? value)
+        {
+            return value?.ParseToString(2);
+        }
+
+        public static decimal FormatPorcentagem(this decimal value, int casasDecimais)
+        {
+            return Math.Round(value, casasDecimais, MidpointRounding.AwayFromZero);
+        }
+
+        public static decimal ParseDecimalXml(this string value)
+        {
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return 0m;
+            }
+
+            return decimal.Parse(value.Trim(), NumberStyles.Any, CultureInfo.InvariantCulture);
+        }
+
+        // SAP keeps times as HHMM numbers (1430 = 14:30).
+        public static string ToHourString(this short value)
+        {
+            return string.Format("{0:00}:{1:00}:00", value / 100, value % 100);
+        }
+
+        // Free text for the NF-e: no accents, line breaks or repeated blanks, only the characters the layout accepts.
+        public static string NormalizarTextoNFe(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            var texto = value.NoAccents().Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' ').Replace('\t', ' ');
+            texto = new string(texto.Where(c => c >= ' ' && c < 127).ToArray());
+            return Regex.Replace(texto, " {2,}", " ").Trim();
+        }
+
+        // As NormalizarTextoNFe; with manterQuebraDeLinha the line breaks are kept as ';' (separator of the layout).
+        public static string NormalizarTextoNfeAux(this string value, bool manterQuebraDeLinha)
+        {
+            if (value == null || !manterQuebraDeLinha)
+            {
+                return value.NormalizarTextoNFe();
+            }
+
+            var linhas = value.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n')
+                .Select(l => l.NormalizarTextoNFe())
+                .Where(l => l.Length > 0);
+            return string.Join("; ", linhas);
+        }
+
+        public static string NormalizarTextoParaComparacao(this string value)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+
+            return Regex.Replace(value.NoAccents().ToUpperInvariant(), @"\s+", " ").Trim();
+        }
+    }
+}

@@ -1,0 +1,514 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Security;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace TaxOne.Tipos
+{
+    public static class StringExtentions
+    {
+        public static bool IsEmpty(this string value)
+        {
+            return string.IsNullOrWhiteSpace(value);
+        }
+
+        public static string Fmt(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
+        public static string MaxLength(this string value, int maxLength)
+        {
+            if (value == null || value.Length <= maxLength)
+            {
+                return value;
+            }
+
+            return value.Substring(0, maxLength);
+        }
+
+        // The last maxLength characters.
+        public static string MaxLengthRight(this string value, int maxLength)
+        {
+            if (value == null || value.Length <= maxLength)
+            {
+                return value;
+            }
+
+            return value.Substring(value.Length - maxLength);
+        }
+
+        // Keeps letters, digits and blanks ("12.345.678/0001-90" -> "12345678000190").
+        public static string NoSimbols(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return new string(value.Where(c => char.IsLetterOrDigit(c) || char.IsWhiteSpace(c)).ToArray());
+        }
+
+        public static string NoSpaces(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return new string(value.Where(c => !char.IsWhiteSpace(c)).ToArray());
+        }
+
+        public static string NoAccents(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            var decomposto = value.Normalize(NormalizationForm.FormD);
+            var texto = new StringBuilder(decomposto.Length);
+            foreach (var c in decomposto)
+            {
+                if (CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark)
+                {
+                    texto.Append(c);
+                }
+            }
+
+            return texto.ToString().Normalize(NormalizationForm.FormC);
+        }
+
+        public static string RemoverAcentos(this string value)
+        {
+            return value.NoAccents();
+        }
+
+        public static string SomenteNumeros(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return new string(value.Where(char.IsDigit).ToArray());
+        }
+
+        public static string RemoverFormatacao(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return new string(value.Where(char.IsLetterOrDigit).ToArray());
+        }
+
+        // Keeps letters, digits, blanks and the usual punctuation of a description.
+        public static string RemoverCaracteresEspeciais(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return Regex.Replace(value, @"[^\p{L}\p{N}\s\.,;:\-/\(\)%\$]", string.Empty);
+        }
+
+        // Replaces each of the characters in caracteres.
+        public static string RemoveCharacter(this string value, string caracteres, string substituto = "")
+        {
+            if (value == null || string.IsNullOrEmpty(caracteres))
+            {
+                return value;
+            }
+
+            var texto = new StringBuilder(value.Length);
+            foreach (var c in value)
+            {
+                if (caracteres.IndexOf(c) >= 0)
+                {
+                    texto.Append(substituto);
+                }
+                else
+                {
+                    texto.Append(c);
+                }
+            }
+
+            return texto.ToString();
+        }
+
+        public static string SafeTrim(this string value)
+        {
+            return value?.Trim();
+        }
+
+        public static string SafeTrimStart(this string value, params char[] caracteres)
+        {
+            return value?.TrimStart(caracteres);
+        }
+
+        public static string SafeToUpper(this string value)
+        {
+            return value?.ToUpper();
+        }
+
+        public static string SafeReplace(this string value, string antigo, string novo)
+        {
+            return value?.Replace(antigo, novo);
+        }
+
+        public static string GetNullIfIsEmpty(this string value)
+        {
+            return string.IsNullOrWhiteSpace(value) ? null : value;
+        }
+
+        public static string GetEmptyIfNull(this string value)
+        {
+            return value ?? string.Empty;
+        }
+
+        public static string ToStringEmpty(this string value)
+        {
+            return value ?? string.Empty;
+        }
+
+        public static string ConvertNullCharacterToEmpty(this string value)
+        {
+            return value?.Replace("\0", string.Empty);
+        }
+
+        public static string SemQuebraDeLinhaNoInicio(this string value)
+        {
+            return value?.TrimStart('\r', '\n');
+        }
+
+        public static string RemoverQuebraDeLinhas(this string value)
+        {
+            return value?.Replace("\r", string.Empty).Replace("\n", string.Empty);
+        }
+
+        // The first quantidade characters (all of them when shorter).
+        public static string SubStringInicioAte(this string value, int quantidade)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+
+            return value.Length <= quantidade ? value : value.Substring(0, quantidade);
+        }
+
+        // From position inicio to the end (empty when shorter).
+        public static string SubStringAteFinal(this string value, int inicio)
+        {
+            if (value == null || value.Length <= inicio)
+            {
+                return string.Empty;
+            }
+
+            return value.Substring(inicio);
+        }
+
+        public static string SubstringOrEmpty(this string value, int inicio, int tamanho)
+        {
+            if (value == null || value.Length <= inicio)
+            {
+                return string.Empty;
+            }
+
+            return value.Substring(inicio, Math.Min(tamanho, value.Length - inicio));
+        }
+
+        // The text before the first separador (all of it when there is none).
+        public static string BeforeOrEmpty(this string value, string separador)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+
+            var posicao = value.IndexOf(separador, StringComparison.Ordinal);
+            return posicao < 0 ? value : value.Substring(0, posicao);
+        }
+
+        public static string BeforeIndexOrEmpty(this string value, int posicao)
+        {
+            if (value == null || value.Length < posicao)
+            {
+                return string.Empty;
+            }
+
+            return value.Substring(0, posicao);
+        }
+
+        // Cuts at maxLength, ending with "..." when the text is longer.
+        public static string FormatarTextoOuReticencias(this string value, int maxLength)
+        {
+            if (value == null || value.Length <= maxLength)
+            {
+                return value ?? string.Empty;
+            }
+
+            return value.Substring(0, Math.Max(0, maxLength - 3)) + "...";
+        }
+
+        // Observations sent in the XML: one line, XML special characters escaped (unless turned off), cut at maxLength.
+        public static string CommentsAndMaxLength(this string value, int maxLength, bool naoRealizarEscape = false)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            var texto = Regex.Replace(value.Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' '), " {2,}", " ").Trim();
+            if (!naoRealizarEscape)
+            {
+                texto = SecurityElement.Escape(texto);
+            }
+
+            return texto.MaxLength(maxLength);
+        }
+
+        public static string FormataCpfCnpj(this string value)
+        {
+            var numeros = value.SomenteNumeros() ?? string.Empty;
+            if (numeros.Length == 11)
+            {
+                return Convert.ToUInt64(numeros).ToString(@"000\.000\.000\-00");
+            }
+
+            if (numeros.Length == 14)
+            {
+                return Convert.ToUInt64(numeros).ToString(@"00\.000\.000\/0000\-00");
+            }
+
+            return value;
+        }
+
+        public static string FormatarCep(this string value)
+        {
+            var numeros = value.SomenteNumeros() ?? string.Empty;
+            return numeros.Length == 8 ? numeros.Substring(0, 5) + "-" + numeros.Substring(5) : value;
+        }
+
+        // NBS code: 9 digits as 1.0101.11.00.
+        public static string FormatarCodigoNbs(this string value)
+        {
+            return value.FormatNumberRex(@"^(\d{1})(\d{4})(\d{2})(\d{2})$", "$1.$2.$3.$4");
+        }
+
+        // National taxation code of the NFS-e: 6 digits as 01.01.01.
+        public static string FormatarCodigoTributacaoNacional(this string value)
+        {
+            return value.FormatNumberRex(@"^(\d{2})(\d{2})(\d{2})$", "$1.$2.$3");
+        }
+
+        // Applies the mask (regular expression and replacement) to the digits of the text.
+        public static string FormatNumberRex(this string value, string padrao, string substituicao)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+
+            return Regex.Replace(value.SomenteNumeros(), padrao, substituicao);
+        }
+
+        // Splits a phone number into area code (2 digits) and number, without the country code 55.
+        public static (string ddd, string phone) DddPhonePartner(this string value)
+        {
+            var numeros = value.SomenteNumeros() ?? string.Empty;
+            if (numeros.Length > 11 && numeros.StartsWith("55"))
+            {
+                numeros = numeros.Substring(2);
+            }
+
+            numeros = numeros.TrimStart('0');
+            if (numeros.Length < 10)
+            {
+                return (string.Empty, numeros);
+            }
+
+            return (numeros.Substring(0, 2), numeros.Substring(2));
+        }
+
+        // Values of the NFCom for its printout: pt-BR with two places.
+        public static string FormatValorNFCom(this string value)
+        {
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return string.Empty;
+            }
+
+            decimal numero;
+            if (!decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out numero))
+            {
+                return value;
+            }
+
+            return numero.ToString("N2", new CultureInfo("pt-BR"));
+        }
+
+        public static bool CfopEhInterno(this string cfop)
+        {
+            var numeros = cfop.SomenteNumeros();
+            return !string.IsNullOrEmpty(numeros) && (numeros[0] == '1' || numeros[0] == '5');
+        }
+
+        public static bool CfopEhExportacao(this string cfop)
+        {
+            var numeros = cfop.SomenteNumeros();
+            return !string.IsNullOrEmpty(numeros) && numeros[0] == '7';
+        }
+
+        public static byte[] ZipStr(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            var bytes = Encoding.UTF8.GetBytes(value);
+            using (var saida = new MemoryStream())
+            {
+                using (var gzip = new GZipStream(saida, CompressionMode.Compress))
+                {
+                    gzip.Write(bytes, 0, bytes.Length);
+                }
+
+                return saida.ToArray();
+            }
+        }
+
+        public static string UnZipStr(this byte[] value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            using (var entrada = new MemoryStream(value))
+            using (var gzip = new GZipStream(entrada, CompressionMode.Decompress))
+            using (var leitor = new StreamReader(gzip, Encoding.UTF8))
+            {
+                return leitor.ReadToEnd();
+            }
+        }
+
+        // Files of the national NFS-e distribution come as Base64 of the GZip of the XML.
+        public static string Desencriptar(this string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+
+            return Convert.FromBase64String(value).UnZipStr();
+        }
+
+        public static DateTime ParseToDateTimeW3c(this string value, DateTime valorPadrao)
+        {
+            DateTimeOffset data;
+            if (DateTimeOffset.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out data))
+            {
+                return data.DateTime;
+            }
+
+            return valorPadrao;
+        }
+
+        // Date and time of the XML as written, without the offset ("2024-05-02T10:15:00-03:00" -> 10:15).
+        public static DateTime? ParseToDateTimeIgnoreUtc(this string value)
+        {
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return null;
+            }
+
+            var texto = value.Trim();
+            DateTime data;
+            if (texto.Length >= 19 && DateTime.TryParseExact(texto.Substring(0, 19), "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out data))
+            {
+                return data;
+            }
+
+            if (DateTime.TryParse(texto, CultureInfo.InvariantCulture, DateTimeStyles.None, out data))
+            {
+                return data;
+            }
+
+            return null;
+        }
+
+        // Money and quantities of the printouts: pt-BR with two places ("1234.5" -> "1.234,50").
+        public static string FormatValor(this string value)
+        {
+            return value.FormatValorNFCom();
+        }
+
+        public static string SafeToLower(this string value)
+        {
+            return value?.ToLower();
+        }
+
+        public static string ComZerosAEsquerda(this string value, int tamanho)
+        {
+            return (value ?? string.Empty).PadLeft(tamanho, '0');
+        }
+
+        public static bool InicieCom(this string value, params string[] inicios)
+        {
+            return value != null && inicios.Any(i => value.StartsWith(i, StringComparison.Ordinal));
+        }
+
+        public static string ObterTextoSemQuebraDeLinha(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return Regex.Replace(value.Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' '), " {2,}", " ").Trim();
+        }
+
+        // Text for a field of the fiscal XML: without control characters and the XML special characters
+        // (& < > " '); with manterEspacos = false also without blanks (codes such as the bar code).
+        public static string ToParserSimbol(this string value, bool manterEspacos = true)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            var texto = new string(value.Where(c => c >= ' ' && "&<>\"'".IndexOf(c) < 0).ToArray());
+            return manterEspacos ? texto : texto.NoSpaces();
+        }
+
+        // Date and time of the XML (with its offset) in Brasília time (UTC-3); valorPadrao when it can't be read.
+        public static DateTime ConverterDataXmlParaHorarioDeBrasilia(this string value, DateTime valorPadrao)
+        {
+            DateTimeOffset data;
+            if (string.IsNullOrWhiteSpace(value) || !DateTimeOffset.TryParse(value.Trim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out data))
+            {
+                return valorPadrao;
+            }
+
+            return data.ToOffset(TimeSpan.FromHours(-3)).DateTime;
+        }
+
+        public static Image Base64ToImage(string base64)
+        {
+            using (var stream = new MemoryStream(Convert.FromBase64String(base64)))
+            {
+                return new Bitmap(Image.FromStream(stream));
+            }
+        }
+    }
+}
