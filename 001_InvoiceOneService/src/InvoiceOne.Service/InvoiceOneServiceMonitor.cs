@@ -11,7 +11,7 @@ namespace InvoiceOne.Service
     /// <summary>
     /// Esse é o serviço que monitora os outros serviços
     /// </summary>
-	internal class InvoiceOneServiceMonitor : ServiceBase
+	internal partial class InvoiceOneServiceMonitor : ServiceBase
     {
         public static int TempoDeEsperaEmMilisegundos = 600;    
         public static readonly DefinicaoDeServico DefinicaoDeServico = new DefinicaoDeServico

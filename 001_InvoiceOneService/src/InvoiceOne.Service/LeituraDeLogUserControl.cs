@@ -14,7 +14,6 @@ using TaxOne.Tipos.Log;
 using InvoiceOne.Service;
 using InvoiceOne.Service.Configuration;
 using InvoiceOne.Service.Servicos;
-using InvoiceOneServiceMonitor;
 
 namespace InvoiceOne.Service
 {
@@ -127,7 +126,7 @@ namespace InvoiceOne.Service
 					logDosArquivos.Lines = texto;
 					SetColorsFor("ERROR", Color.Red, 0);
 					SetColorsFor("FATAL", Color.Red, 0);
-					SetColorsFor("WARNING", Color.Gold, 0);
+					SetColorsFor("WARN", Color.Gold, 0);
 					logDosArquivos.SelectionStart = logDosArquivos.Text.Length;
 					logDosArquivos.ScrollToCaret();
 				}
@@ -147,7 +146,7 @@ namespace InvoiceOne.Service
 
 		private static string ObterNomeCompletoDoArquivo(string somenteONomeDoArquivo)
 		{
-			return Path.Combine(Program.ObterNomeDoDiretorio() + "\\logs\\", somenteONomeDoArquivo);
+			return Path.Combine(Program.ObterCaminhoDosLogs(), somenteONomeDoArquivo);
 		}
 
 		private string SomenteONomeDoArquivo()

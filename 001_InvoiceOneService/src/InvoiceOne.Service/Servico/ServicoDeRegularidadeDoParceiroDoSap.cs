@@ -1,5 +1,4 @@
 using InvoiceOne.Service.Configuration;
-using InvoiceOne.Service.Empresas;
 using Nampula.DI;
 using Nampula.UI.Inject;
 using System;
@@ -116,7 +115,7 @@ namespace InvoiceOne.Service.Servicos
                 Log.DebugFormat("Aguardando análise do Consumo de Memória");
                 return;
             }
-            _setStartup.Start(ServiceConfig.CompanyDb);
+            _setStartup.SetConnectionString(ServiceConfig.CompanyDb);
 
             _todasAsEntidades = this.Resolve<TaxOne.Dominio.ConfiguracoesGerais.Entidades.ITodasAsEntidades>();
             _servicoDeCamposDaRegularidade = this.Resolve<ServicoDeCriacaoDeCamposDeUsuariosDeRegularidade>();

@@ -107,6 +107,7 @@ namespace InvoiceOne.Service.Servicos
             _processService = new ProcessService();
             _fabricaDeServicos = new FabricaDeServicosDaSefaz();
             _servicoAuxiliar = new ServicoAuxiliarDoProcesso();
+            StatusDeEnvio = new[] { ProcessStatusEnum.Process, ProcessStatusEnum.AwaitingRetransmission, ProcessStatusEnum.Retransmitted, ProcessStatusEnum.ChargeBackRequest, ProcessStatusEnum.AwaitingChargeBackRetransmission };
             this.ServiceName = DefinicaoDeServico.NomeDoServico;
             _backgroundWorker.DoWork += _backgroundWorker_DoWork;
             _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
@@ -121,7 +122,7 @@ namespace InvoiceOne.Service.Servicos
             }
 
             var balancearEnvio = ServiceConfig.BalancearEnvio;
-            var processos = !balancearEnvio ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.FILA_0, StatusDeEnvio) : _servicoAuxiliar.ObterEReservarDocumentos(this.ServiceName, (int)FilaDeAutorizacaoNfeEnum.FILA_0);
+            var processos = !balancearEnvio ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.Fila00, StatusDeEnvio) : _servicoAuxiliar.ObterEReservarDocumentos(this.ServiceName, (int)FilaDeAutorizacaoNfeEnum.Fila00);
             if (processos == null)
             {
                 return;
@@ -162,7 +163,7 @@ namespace InvoiceOne.Service.Servicos
 
                         empresa.EnvioViaServico = true;
 
-                        var dentroDoLimite = _servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(processo, empresa, InteracaoSefazEnum.SomenteEnviar);
+                        var dentroDoLimite = _servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(processo, empresa, InteracaoSefazEnum.Autorizacao);
                         if (dentroDoLimite == false)
                         {
                             Log.DebugFormat($"Documento [{processo.KeyNfe}] atingiu o limite máximo de {empresa.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
@@ -172,7 +173,7 @@ namespace InvoiceOne.Service.Servicos
                         var servicoDeEnvio = _fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(empresa);
 
                         if (balancearEnvio)
-                            _servicoAuxiliar.AddHist(processo.BatchId, ProcessStatusEnum.TransmitindoParaSefaz, $"Documento alocado para transmissão.\n{ServiceName}");
+                            _servicoAuxiliar.AddHist(processo.BatchId, ProcessStatusEnum.EmTransmissao, $"Documento alocado para transmissão.\n{ServiceName}");
 
                         servicoDeEnvio.EnvioParaSefaz(processo.BatchId, empresa);
                     }

@@ -54,6 +54,7 @@ namespace InvoiceOne.Service.Servicos
             _settingService = new SettingService();
             _servicoAuxiliar = new ServicoAuxiliarDoProcesso(Log);
             _servicoDeValidacao = new ServicoDeValidacaoDeComunicacaoSefaz(_processService, Log);
+            StatusDeRetorno = new[] { ProcessStatus.AwaintingReturn };
         }
 
         private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -123,8 +124,8 @@ namespace InvoiceOne.Service.Servicos
             }
 
             var processos = !ServiceConfig.BalancearEnvio
-                ? _processService.ObterRetornoPorFilas(Fila.NenhumaFila, StatusDeRetorno)
-                : _servicoAuxiliar.ObterDocumentosDeRetorno(ConvertExtentions.To<int>(Fila.NenhumaFila), StatusDeRetorno);
+                ? _processService.ObterRetornoPorFilas(Fila.NAO_USAR_FILA, StatusDeRetorno)
+                : _servicoAuxiliar.ObterDocumentosDeRetorno(ConvertExtentions.To<int>(Fila.NAO_USAR_FILA), StatusDeRetorno);
 
             if (processos == null) return;
 
@@ -147,7 +148,7 @@ namespace InvoiceOne.Service.Servicos
                         var comprm = _settingService.GetSettingByCompanyId(processo.CompanyId);
                         comprm.EnvioViaServico = true;
 
-                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(processo, comprm, InteracaoSefazEnum.Retorno))
+                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(processo, comprm, InteracaoSefazEnum.RetornoAutorizacao))
                         {
                             Log.DebugFormat(string.Format("Documento [{0}] atingiu o limite máximo de {1} tentativas de comunicação com a SEFAZ.", processo.KeyNfe, comprm.InteracaoSefaz));
                             continue;

@@ -41,32 +41,32 @@ namespace InvoiceOne.Service.Servicos
 
         private static readonly ProcessStatusEnum[] StatusDeEnvio = new[]
         {
-            ProcessStatusEnum.StatusPendentePreenchimentoRetorno,
-            ProcessStatusEnum.StatusPreenchimentoRetornoEmAndamento,
-            ProcessStatusEnum.StatusRetornoPendente,
-            ProcessStatusEnum.StatusPreenchimentoRetornoPendente,
-            ProcessStatusEnum.StatusPreenchimentoRetornoEmAndamento,
-            ProcessStatusEnum.StatusNaoHaDadosSalvos
+            ProcessStatusEnum.Process,
+            ProcessStatusEnum.AwaintingCancelRetransmission,
+            ProcessStatusEnum.SendCancel,
+            ProcessStatusEnum.AwaintingCancelRetransmission,
+            ProcessStatusEnum.AwaintingCancelRetransmission,
+            ProcessStatusEnum.CancelRetransmitted
         };
 
         private static readonly ProcessStatusEnum[] StatusDeRetorno = new[]
         {
-            ProcessStatusEnum.StatusNotaPendenteNoSefaz,
-            ProcessStatusEnum.StatusInsucessoAoEnviarCartaCorrecao
+            ProcessStatusEnum.WaitingCancel,
+            ProcessStatusEnum.AwaintingReturn
         };
 
         private static readonly ProcessStatusEnum[] StatusDeConclusao = new[]
         {
-            ProcessStatusEnum.StatusFinalizado,
-            ProcessStatusEnum.StatusErroImpeditivo,
+            ProcessStatusEnum.Authorized,
+            ProcessStatusEnum.Rejected,
         };
 
         public static readonly DefinicaoDeServico DefinicaoDeServico =
             new DefinicaoDeServico(
-                "SERVICO DE PROCESSOS DE EVENTOS API REST",
+                "TaxPlusNfeEventosApi",
                 "InvoiceOne - [API Rest] Realiza os processos de eventos de notas",
                 DefinicaoDeServico.StatusServico.Parado,
-                new TimeSpan(0, 0, 0, 0, milliseconds: Convert.ToInt32(ServiceConfig.DelayDeExecucao)));
+                new TimeSpan(0, 0, 0, 0, milliseconds: Convert.ToInt32(ServiceConfig.DelayDeExecucao))) { ClasseDoServico = typeof(ServicoDeEnvioDeEventosApi), Commando = "--api_eventos_nfe", ServicoDependencia = InvoiceOneServiceMonitor.DefinicaoDeServico.NomeDoServico };
 
         public ServicoDeEnvioDeEventosApi()
         {
@@ -145,13 +145,13 @@ namespace InvoiceOne.Service.Servicos
                 return StatusDeEnvio
                     .Where(
                         s =>
-                           s == ProcessStatusEnum.StatusRetornoPendente ||
-                           s == ProcessStatusEnum.StatusPreenchimentoRetornoPendente ||
-                           s == ProcessStatusEnum.StatusPreenchimentoRetornoEmAndamento ||
-                           s == ProcessStatusEnum.StatusNaoHaDadosSalvos)
+                           s == ProcessStatusEnum.SendCancel ||
+                           s == ProcessStatusEnum.AwaintingCancelRetransmission ||
+                           s == ProcessStatusEnum.AwaintingCancelRetransmission ||
+                           s == ProcessStatusEnum.CancelRetransmitted)
                     .Concat(StatusDeRetorno
-                        .Where(s => s == ProcessStatusEnum.StatusNotaPendenteNoSefaz ||
-                        s == ProcessStatusEnum.StatusInsucessoAoEnviarCartaCorrecao))
+                        .Where(s => s == ProcessStatusEnum.WaitingCancel ||
+                        s == ProcessStatusEnum.AwaintingReturn))
                 .ToArray();
             }
         }
@@ -166,10 +166,10 @@ namespace InvoiceOne.Service.Servicos
 
             ExecutarEnvioDeNota();
 
-            ProcessarEvento(EventTypeEnum.CartaDeCorrecao, EnviarCartaCorrecao);
-            ProcessarEvento(EventTypeEnum.AtorInteressado, EnviarEventoAtorInteressado);
-            ProcessarEvento(EventTypeEnum.InsucessoEntrega, EnviarEventoInsucessoEntrega);
-            ProcessarEvento(EventTypeEnum.ComprovanteEntrega, EnviarEventoComprovanteDeEntrega);
+            ProcessarEvento(EventTypeEnum.LetterCorrection, EnviarCartaCorrecao);
+            ProcessarEvento(EventTypeEnum.AtorInteressadoNfe, EnviarEventoAtorInteressado);
+            ProcessarEvento(EventTypeEnum.FailureDelivery, EnviarEventoInsucessoEntrega);
+            ProcessarEvento(EventTypeEnum.CanhotoDigital, EnviarEventoComprovanteDeEntrega);
             ProcessarEvento(EventTypeEnum.Econf, EnviarEventoEconf);
         }
 
@@ -225,17 +225,17 @@ namespace InvoiceOne.Service.Servicos
             var statusParaEnviar = StatusDeEnvio
                 .Where(
                     s =>
-                        s == ProcessStatusEnum.StatusRetornoPendente ||
-                        s == ProcessStatusEnum.StatusPreenchimentoRetornoPendente ||
-                        s == ProcessStatusEnum.StatusPreenchimentoRetornoEmAndamento ||
-                        s == ProcessStatusEnum.StatusNaoHaDadosSalvos)
+                        s == ProcessStatusEnum.SendCancel ||
+                        s == ProcessStatusEnum.AwaintingCancelRetransmission ||
+                        s == ProcessStatusEnum.AwaintingCancelRetransmission ||
+                        s == ProcessStatusEnum.CancelRetransmitted)
                 .ToArray();
 
             var statusParaRetorno = StatusDeRetorno
                 .Where(
                     s =>
-                        s == ProcessStatusEnum.StatusNotaPendenteNoSefaz ||
-                        s == ProcessStatusEnum.StatusInsucessoAoEnviarCartaCorrecao)
+                        s == ProcessStatusEnum.WaitingCancel ||
+                        s == ProcessStatusEnum.AwaintingReturn)
                 .ToArray();
 
             var processo = _processService.GetProcess(batchId);
@@ -281,7 +281,7 @@ namespace InvoiceOne.Service.Servicos
                     Log.DebugFormat($"Consultando retorno do pedido de cancelamento do Lote [{processo.BatchId}]");
 
                     if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(
-                        processo, setting, InteracaoSefazEnum.CancelamentoRetorno))
+                        processo, setting, InteracaoSefazEnum.RetornoCancelamento))
                     {
                         Log.DebugFormat(
                             $"Documento [{processo.KeyNfe}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
@@ -320,7 +320,7 @@ namespace InvoiceOne.Service.Servicos
                     () =>
                     {
                         if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacaoCc(evento, setting,
-                        InteracaoSefazEnum.Carta, 0))
+                        InteracaoSefazEnum.CartaDeCorrecao, 0))
                         {
                             Log.DebugFormat(
                                 $"Documento [{evento.BatchId}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
@@ -339,7 +339,7 @@ namespace InvoiceOne.Service.Servicos
                     () =>
                     {
                         if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacaoCc(evento, setting,
-                            InteracaoSefazEnum.CartaRetorno, 0))
+                            InteracaoSefazEnum.RetornoCartaDeCorrecao, 0))
                         {
                             Log.DebugFormat(
                                 $"Documento [{evento.BatchId}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
@@ -581,7 +581,7 @@ namespace InvoiceOne.Service.Servicos
                     processo = ProcessadorDeEnvioDeEventosApi.ObterEvento(evento.Id);
                 }
             }
-            while (!StatusDeConclusao.Contains(processo.StatusEnum));
+            while (!StatusDeConclusao.Contains(processo.StatusEnum) && duracao < 120);
         }
 
     }

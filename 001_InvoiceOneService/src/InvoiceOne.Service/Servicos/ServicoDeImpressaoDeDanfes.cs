@@ -275,7 +275,7 @@ namespace InvoiceOne.Service.Servicos
                 if (setting == null || !setting.ImpressaoAutomatica)
                 {
                     Log.Warn($"Impressão desativada para a empresa ID: {processo.CompanyId}");
-                    AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.Invalido, $"Impressão desativada para a empresa ID:{processo.CompanyId}");
+                    AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.ErroImpressao, $"Impressão desativada para a empresa ID:{processo.CompanyId}");
                     continue;
                 }
 
@@ -283,7 +283,7 @@ namespace InvoiceOne.Service.Servicos
                 if (string.IsNullOrEmpty(processo.KeyNfe))
                 {
                     Log.Warn($"Processo BatchId {processo.BatchId} não possui chave NFe definida");
-                    AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.Invalido, "Chave NFe não definida para o processo de impressão");
+                    AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.ErroImpressao, "Chave NFe não definida para o processo de impressão");
                     continue;
                 }
 
@@ -295,16 +295,16 @@ namespace InvoiceOne.Service.Servicos
                     if (!_auxiliarDeImpressao.ArquivoExiste(caminhoDanfe))
                     {
                         Log.Warn($"DANFE não encontrado para o processo BatchId: {processo.BatchId}");
-                        AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.Invalido, "Documento DANFE não encontrado para impressão");
+                        AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.ErroImpressao, "Documento DANFE não encontrado para impressão");
                         continue;
                     }
 
 
-                    var danfeParaImpressao = _auxiliarDeImpressao.ObterDanfeParaImpressao(processo, caminhoDanfe, out var _);
-                    if (danfeParaImpressao == null)
+                    var danfeParaImpressao = _auxiliarDeImpressao.ObterDanfeParaImpressao(processo, caminhoDanfe, out var configuracaoExiste);
+                    if (danfeParaImpressao == null || !configuracaoExiste)
                     {
                         Log.Warn($"Configurações não encontradas para a empresa ID: {processo.CompanyId}");
-                        AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.Invalido, "Configurações da empresa não encontradas");
+                        AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.ErroImpressao, "Configurações da empresa não encontradas");
                         continue;
                     }
 
@@ -315,14 +315,14 @@ namespace InvoiceOne.Service.Servicos
                     }
 
                     // Atualiza o status do processo para "Imprimindo"
-                    AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.Imprimindo, "Impressão iniciada");
+                    AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.NaFilaParaImpressao, "Impressão iniciada");
 
                     Log.Debug($"DANFE do BatchId {processo.BatchId} enfileirado para impressão");
                 }
                 catch (Exception ex)
                 {
                     Log.Error($"Erro ao processar DANFE BatchId {processo.BatchId}", ex);
-                    AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.Invalido, $"Erro ao processar impressão: {ex.Message}");
+                    AtualizarStatusProcesso(processo.BatchId, StatusImpressaoEnum.ErroImpressao, $"Erro ao processar impressão: {ex.Message}");
                 }
             }
 
@@ -363,7 +363,7 @@ namespace InvoiceOne.Service.Servicos
                 if (string.IsNullOrEmpty(danfeParaImpressao.NomeImpressora))
                 {
                     Log.Warn($"Impressora não configurada para empresa {danfeParaImpressao.CompanyId}");
-                    AtualizarStatusProcesso(danfeParaImpressao.Processo.BatchId, StatusImpressaoEnum.Invalido, "Impressora não configurada para a empresa");
+                    AtualizarStatusProcesso(danfeParaImpressao.Processo.BatchId, StatusImpressaoEnum.ErroImpressao, "Impressora não configurada para a empresa");
                     return;
                 }
 
@@ -375,7 +375,7 @@ namespace InvoiceOne.Service.Servicos
             catch (Exception ex)
             {
                 Log.Error($"Erro ao enviar DANFE BatchId {danfeParaImpressao.BatchId} para impressão", ex);
-                AtualizarStatusProcesso(danfeParaImpressao.Processo.BatchId, StatusImpressaoEnum.Invalido, "Erro ao enviar para impressão: " + ex.Message);
+                AtualizarStatusProcesso(danfeParaImpressao.Processo.BatchId, StatusImpressaoEnum.ErroImpressao, "Erro ao enviar para impressão: " + ex.Message);
                 _totalDanfesComFalha++;
             }
         }
@@ -415,7 +415,7 @@ namespace InvoiceOne.Service.Servicos
                 // Atualizar o status do processo se temos o BatchId
                 if (trabalho.BatchId > 0)
                 {
-                    AtualizarStatusProcesso(trabalho.BatchId, StatusImpressaoEnum.Invalido, $"Erro ao imprimir DANFE. Impressora: {trabalho.NomeImpressora}, Erro: {e.Erro.Message}");
+                    AtualizarStatusProcesso(trabalho.BatchId, StatusImpressaoEnum.ErroImpressao, $"Erro ao imprimir DANFE. Impressora: {trabalho.NomeImpressora}, Erro: {e.Erro.Message}");
                 }
 
                 _totalDanfesComFalha++;

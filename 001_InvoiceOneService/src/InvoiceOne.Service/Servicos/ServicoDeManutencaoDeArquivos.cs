@@ -3,6 +3,7 @@ using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.Service.Configuration;
+using InvoiceOne.Service.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -35,7 +36,7 @@ namespace InvoiceOne.Service.Servicos
         private readonly SettingService _settingService = new SettingService();
         private readonly DI.ApiRest.ServicoAuxiliarDoProcesso _servicoAuxiliar = new DI.ApiRest.ServicoAuxiliarDoProcesso();
 
-        public ProcessStatusEnum[] StatusDeManutencao = new ProcessStatusEnum[] { ProcessStatusEnum.Manutencao };
+        public ProcessStatusEnum[] StatusDeManutencao = new ProcessStatusEnum[] { ProcessStatusEnum.MaintenanceFile };
 
         public ServicoDeManutencaoDeArquivos()
         {
@@ -166,8 +167,8 @@ namespace InvoiceOne.Service.Servicos
 
             // Obter notas que não estão em contingência para gerar os arquivos
             var processForSendNotContingency = InvoiceOne.Service.Configuration.ServiceConfig.BalancearEnvio
-                ? _servicoAuxiliar.ObterTodosParaGerarArquivos(DI.Settings.FilaDeAutorizacaoNfeEnum.PrincipalNotContingencyAndOffline)
-                : _processService.ObterTodosParaGerarArquivos(DI.Settings.FilaDeAutorizacaoNfeEnum.PrincipalNotContingencyAndOffline);
+                ? _servicoAuxiliar.ObterTodosParaGerarArquivos(DI.Settings.FilaDeAutorizacaoNfeEnum.Fila00)
+                : _processService.ObterTodosParaGerarArquivos(DI.Settings.FilaDeAutorizacaoNfeEnum.Fila00);
 
             if (processForSendNotContingency == null) // Verificado por conta do arquivo Config
                 return;

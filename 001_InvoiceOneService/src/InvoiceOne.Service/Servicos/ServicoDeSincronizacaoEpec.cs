@@ -30,7 +30,7 @@ namespace InvoiceOne.Service.Servicos
         private readonly ProcessService _processService = new ProcessService();
         private readonly FabricaDeServicosDaSefaz _fabricaDeServicos = new FabricaDeServicosDaSefaz();
         private readonly SettingService _settingService = new SettingService();
-        public ProcessStatusEnum[] StatusDeEnvio = new[] { ProcessStatusEnum.SimulationInitiated };
+        public ProcessStatusEnum[] StatusDeEnvio = new[] { ProcessStatusEnum.AuthorizedEpec };
 
         public ServicoDeSincronizacaoEpec()
         {
@@ -145,7 +145,7 @@ namespace InvoiceOne.Service.Servicos
                             continue;
                         }
 
-                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, setting, InteracaoSefazEnum.Envio))
+                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, setting, InteracaoSefazEnum.Autorizacao))
                         {
                             Log.DebugFormat($"Documento [{process.KeyNfe}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                             continue;

@@ -104,7 +104,7 @@ namespace InvoiceOne.Service.Servicos
                 return;
             }
 
-            var processos = _processService.GetByStatus(ProcessStatusEnum.CancelamentoAguardandoEnvio, ProcessStatusEnum.CancelamentoEnvioForaDoLimiteTempo);
+            var processos = _processService.GetByStatus(ProcessStatusEnum.SendCancel, ProcessStatusEnum.AwaintingCancelRetransmission);
             if (processos.Count != 0)
             {
                 Log.DebugFormat("Quantidade de cancelamentos à enviar [{0}].", processos.Count);

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.ServiceProcess;
 using System.Windows.Forms;
-using TaxOne.AppContainer.TaxOne.DI;
 using TaxOne.Tipos.Log;
 using InvoiceOne.DI;
 using InvoiceOne.Service.Configuration;
@@ -121,11 +120,11 @@ namespace InvoiceOne.Service.Servicos
 
                     if (recepitSetting.FolderNfseInputEnabled && ExistsDirectory(recepitSetting.FolderXmlNfsePathEntry))
                     {
-                        AddBy(recepitSetting.FolderXmlNfsePathEntry, InOrOutEnum.Entry, recepitSetting);
+                        AddBy(recepitSetting.FolderXmlNfsePathEntry, InOrOutEnum.Entrada, recepitSetting);
                     }
                     if (recepitSetting.FolderNfseOutputEnabled && ExistsDirectory(recepitSetting.FolderXmlNfsePathOutPut))
                     {
-                        AddBy(recepitSetting.FolderXmlNfsePathOutPut, InOrOutEnum.OutPut, recepitSetting);
+                        AddBy(recepitSetting.FolderXmlNfsePathOutPut, InOrOutEnum.Saida, recepitSetting);
                     }
                     //validando o limite de consumo de memória na comparação com o consumo atual
                     if (AtingiuConsumo()) return;

@@ -31,13 +31,13 @@ namespace InvoiceOne.Service.Servicos
         private readonly BackgroundWorker _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
         private DateTime _ultimaExecucao;
 
-        public IntegracaoNfstStatusEnum[] StatusDeEnvio = new[] { IntegracaoNfstStatusEnum.PedidoDeConsultaEfetuado };
+        public IntegracaoNfstStatusEnum[] StatusDeEnvio = new[] { IntegracaoNfstStatusEnum.AguardandoRetorno };
 
-        public IntegracaoNfstStatusEnum[] StatusDeRetorno = new[] { IntegracaoNfstStatusEnum.ConsultaNfstRecebida };
+        public IntegracaoNfstStatusEnum[] StatusDeRetorno = new[] { IntegracaoNfstStatusEnum.EmProcessamento };
 
         public IntegracaoNfstStatusEnum[] StatusParaIntegracao = new[] {
-            IntegracaoNfstStatusEnum.PedidoDeConsultaEfetuado,
-            IntegracaoNfstStatusEnum.ConsultaNfstRecebida
+            IntegracaoNfstStatusEnum.AguardandoRetorno,
+            IntegracaoNfstStatusEnum.EmProcessamento
         };
 
         public ServicoDoWindowsParaServicoTomadoRetorno()

@@ -70,11 +70,25 @@ namespace InvoiceOne.Service
             ServicoDoWindowsDeRetornoDeNfe8.DefinicaoDeServico,
             ServicoDoWindowsDeRetornoDeNfe9.DefinicaoDeServico,
             ServicoDoWindowsDeRetornoDeNfe10.DefinicaoDeServico,
+            ServicoDoWindowsDeImportacaoDeXml.DefinicaoDeServico,
+            ServicoDoWindowsDeImportacaoDeXmlNfse.DefinicaoDeServico,
+            ServicoDoWindowsDeImportacaoDeXmlPorEmail.DefinicaoDeServico,
+            ServicoDeDownloadNfePorNsu.DefinicaoDeServico,
+            ServicoDeDownloadCtePorNsu.DefinicaoDeServico,
+            ServicoDeDownloadNfseAdnPorNsu.DefinicaoDeServico,
+            ServicoDeEnvioDeCienciaDaOperacao.DefinicaoDeServico,
+            ServicoDeInclusaoDeDocumentoNoSap.DefinicaoDeServico,
+            ServicoDoWindowsParaServicoTomado.DefinicaoDeServico,
+            ServicoDoWindowsParaServicoTomadoRetorno.DefinicaoDeServico,
+            ServicoDoWindowsDeImportacaoDeEcf.DefinicaoDeServico,
+            ServicoDoWindowsDeIntegracaoPdvMVarandas.DefinicaoDeServico,
+            ServicoDeRegularidadeDoParceiroDoSap.DefinicaoDeServico,
+            ServicoDoWindowsDeServicosPrestados.DefinicaoDeServico,
         };
 
         static void Main(string[] arg)
         {
-            if (Environment.UserInteractive)
+            if (Environment.UserInteractive || new[] { "--install", "--uninstall", "--admin", "--console" }.Contains(arg.FirstOrDefault()))
             {
                 ExecutarStandAlone(arg);
                 return;
@@ -145,8 +159,8 @@ namespace InvoiceOne.Service
                 LogManager.GetLogger(typeof(Program).Name).WarnFormat("!!!!! BANCO DE DADOS !!!!!!! O teste de conexão com o banco de dados no inicio do serviço não realizado com sucesso. Pode ser que o serviço não funcione até que o banco de dados esteja disponível!");
             }
             Program.ChangeName(servico.NomeDoServico);
-            var servicoParaRodar = Assembly.GetAssembly(servico.ClasseDoServico).CreateInstance(servico.ClasseDoServico.FullName) as ServicoDoWindowsDeEnvioDeNfe1;
-            servicoParaRodar.StartDebug();
+            var servicoParaRodar = Assembly.GetAssembly(servico.ClasseDoServico).CreateInstance(servico.ClasseDoServico.FullName) as ServiceBase;
+            typeof(ServiceBase).GetMethod("OnStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servicoParaRodar, new object[] { new string[0] });
             Console.WriteLine("Serviço rodando em modo console...");
             Console.WriteLine("Pressione ENTER para parar.");
             Console.ReadLine();
@@ -205,7 +219,7 @@ namespace InvoiceOne.Service
 
         public static string ObterCaminhoDosLogs()
         {
-            return ObterNomeDoDiretorio() + @"\logs\";
+            return Path.Combine(ObterNomeDoDiretorio(), "logs") + Path.DirectorySeparatorChar;
         }
 
         public static string ObterVersao()
@@ -229,7 +243,7 @@ namespace InvoiceOne.Service
         {
             var connectionParameter = Connection.Instance.ConnectionParameter;
             Connection.Instance.DontCreateDb = true;
-            var nomeDoServico = Program.ListaDeServicos.FirstOrDefault(x => x.NomeDoServico == nomeDoAplicativo)?.NomeDeExibicao ?? nomeDoAplicativo;
+            var nomeDoServico = Program.ListaDeServicos.FirstOrDefault(x => x.NomeDoServico == nomeDoAplicativo || x.NomeDeExibicao == nomeDoAplicativo)?.NomeDeExibicao ?? nomeDoAplicativo;
             connectionParameter.DbServerType = ServiceConfig.ServerType;
             connectionParameter.Server = ServiceConfig.DBServerName;
             connectionParameter.DBUser = ServiceConfig.DBUser;
@@ -362,8 +376,8 @@ namespace InvoiceOne.Service
             {
                 Server = connection.Server,
                 CompanyDB = connection.CompanyDb,
-                DbUserName = connection.CompanyDb,
-                DbPassword = connection.CompanyDb,
+                DbUserName = connection.DBUser,
+                DbPassword = connection.DBPassword,
                 UserName = entidade?.UserName,
                 Password = entidade?.Password
             };

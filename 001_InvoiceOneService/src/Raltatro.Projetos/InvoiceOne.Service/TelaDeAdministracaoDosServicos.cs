@@ -217,8 +217,9 @@ namespace InvoiceOne.Service
             bancoDeDadosCombo.ShowTextCombo = eShowTextCombo.Id;
 
             //por enquanto Hana e MSSQL
-            bancoDeDadosCombo.ValidValues.Add(((DbServerType)DbServerType._MSSQL2012).To<int>(), "HANA");
-            bancoDeDadosCombo.ValidValues.Add(((DbServerType)DbServerType._MSSQL2008).To<int>(), "MS SQL Server");
+            bancoDeDadosCombo.ValidValues.Clear();
+            bancoDeDadosCombo.ValidValues.Add(((DbServerType)DbServerType.dst_HANADB).To<int>(), "HANA");
+            bancoDeDadosCombo.ValidValues.Add(((DbServerType)DbServerType.dst_MSSQL2008).To<int>(), "MS SQL Server");
 
             bancoDeDadosCombo.Select(ServiceConfig.ServerType.To<int>(), BoSearchKey.psk_ByValue);
 
@@ -306,6 +307,7 @@ namespace InvoiceOne.Service
         {
             ValidarPreenchimentoLimiteConsumo();
 
+            ServiceConfig.ServerType = IsHana() ? DbServerType.dst_HANADB : DbServerType.dst_MSSQL2008;
             ServiceConfig.ServerName = servidorEdit.Text;
             ServiceConfig.InstanceName = IsHana() ? string.Empty : instanciaEdit.Text;
             ServiceConfig.DBUser = usuarioEdit.Text;
@@ -330,7 +332,7 @@ namespace InvoiceOne.Service
 
         private bool IsHana()
         {
-            return bancoDeDadosCombo.Selected.Value.To<int>() == ((DbServerType)DbServerType._MSSQL2012).To<int>();
+            return bancoDeDadosCombo.Selected.Value.To<int>() == ((DbServerType)DbServerType.dst_HANADB).To<int>();
         }
 
         private void testarESalvarButton_Click(object sender, EventArgs e)

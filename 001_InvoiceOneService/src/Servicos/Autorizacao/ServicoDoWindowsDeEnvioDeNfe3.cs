@@ -39,6 +39,21 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
         public ProcessStatusEnum[] StatusDeEnvio;
         private System.ComponentModel.IContainer components;
 
+        public ServicoDoWindowsDeEnvioDeNfe3()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _settingService = new SettingService();
+            _servicoDeValidacao = new ServicoDeValidacaoDeComunicacaoSefaz();
+            _processService = new ProcessService();
+            _fabricaDeServicos = new FabricaDeServicosDaSefaz();
+            _servicoAuxiliar = new ServicoAuxiliarDoProcesso();
+            StatusDeEnvio = new[] { ProcessStatusEnum.Process, ProcessStatusEnum.AwaitingRetransmission, ProcessStatusEnum.Retransmitted, ProcessStatusEnum.ChargeBackRequest, ProcessStatusEnum.AwaitingChargeBackRetransmission };
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
+
         private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             try
@@ -109,10 +124,10 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
             }
 
             var balancearEnvio = ServiceConfig.BalancearEnvio;
-            var notasEnviar = !balancearEnvio ? this._processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.Fila3, this.StatusDeEnvio)
+            var notasEnviar = !balancearEnvio ? this._processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.Fila03, this.StatusDeEnvio)
                 : this._servicoAuxiliar.ObterEReservarDocumentos(
                     this.ServiceName,
-                    FilaDeAutorizacaoNfeEnum.Fila3.To<int>());
+                    FilaDeAutorizacaoNfeEnum.Fila03.To<int>());
 
             if (notasEnviar == null)
             {
@@ -163,7 +178,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
                     Log.DebugFormat($"Enviano o Lote [{nota.BatchId}]");
                     empresa.EnvioViaServico = true;
-                    if (!this._servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(nota, empresa, InteracaoSefazEnum.Envio))
+                    if (!this._servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(nota, empresa, InteracaoSefazEnum.Autorizacao))
                     {
                         Log.DebugFormat($"Documento [{nota.KeyNfe}] atingiu o limite máximo de {empresa.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                         continue;
@@ -172,7 +187,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     var transmitir = this._fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(empresa);
                     if (balancearEnvio)
                     {
-                        this._servicoAuxiliar.AddHist(nota.BatchId, ProcessStatusEnum.DocumentoEmTransmissao, "Documento alocado para transmissão.\n" + this.ServiceName);
+                        this._servicoAuxiliar.AddHist(nota.BatchId, ProcessStatusEnum.EmTransmissao, "Documento alocado para transmissão.\n" + this.ServiceName);
                     }
 
                     transmitir.EnvioParaSefaz(nota.BatchId, empresa);

@@ -6,14 +6,9 @@ using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.Service.Configuration;
-using InvoiceOne.Service.Servicos.Monitor;
-using TaxOne.Api.Classes;
-using TaxOne.Api.Utils;
 using TaxOne.Tipos.Log;
 using System.ComponentModel;
 using System.Threading;
-using InvoiceOne.DI.Settings.Descriptors;
-using Nampula.DI.Enums;
 
 namespace InvoiceOne.Service.Servicos
 {
@@ -34,13 +29,24 @@ namespace InvoiceOne.Service.Servicos
 
       private readonly BackgroundWorker _backgroundWorker;
 
-      public EnvioDeEmailStatusEnum[] StatusDeEnvioDeEmail = { EnvioDeEmailStatusEnum.AguardandoEnvio, EnvioDeEmailStatusEnum.AguardandoReenvio, EnvioDeEmailStatusEnum.AguardandoEnvioComAnexos };
-      public EnvioDeEmailStatusEnum[] StatusEventoDeEnvioDeEmail = { EnvioDeEmailStatusEnum.AguardandoEnvio, EnvioDeEmailStatusEnum.AguardandoReenvio, EnvioDeEmailStatusEnum.AguardandoEnvioComAnexos };
+      public EnvioDeEmailStatusEnum[] StatusDeEnvioDeEmail = { EnvioDeEmailStatusEnum.AguardandoEnvioDeAutorizacao, EnvioDeEmailStatusEnum.AguardandoEnvioDeCancelamento, EnvioDeEmailStatusEnum.AguardandoEnvioDeInutilizacao };
+      public EnvioDeEmailStatusEnum[] StatusEventoDeEnvioDeEmail = { EnvioDeEmailStatusEnum.AguardandoEnvioDaCartaDeCorrecao, EnvioDeEmailStatusEnum.AguardandoEnvioDaProrrogacao, EnvioDeEmailStatusEnum.AguardandoEnvioAtorInteressado, EnvioDeEmailStatusEnum.AguardandoEnvioInsucesso };
       private readonly ProcessService _processService;
 
       #region Construtor
 
       private System.ComponentModel.IContainer components;
+
+      public ServicoDoWindowsDeEnvioDeEmail()
+      {
+         InitializeComponent();
+         ServiceName = DefinicaoDeServico.NomeDoServico;
+         _sendMailService = new SendMailService();
+         _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+         _processService = new ProcessService();
+         _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+         _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+      }
 
       private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
       {

@@ -7,8 +7,6 @@ using InvoiceOne.DI;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.Service.Configuration;
-using InvoiceOne.Service.Servicos.Monitor;
-using Nampula.DI.Enums;
 using TaxOne.Tipos.Log;
 
 namespace InvoiceOne.Service.Servicos
@@ -116,7 +114,7 @@ namespace InvoiceOne.Service.Servicos
             return;
          }
 
-         var processosAProcessar = _processService.GetByStatus(new[] { ProcessStatusEnum.CanhotoDigitalXmlExportado, ProcessStatusEnum.EventoCanhotoAutorizado });
+         var processosAProcessar = _processService.GetByStatus(new[] { ProcessStatusEnum.Process, ProcessStatusEnum.AwaitingRetransmission });
 
          if (processosAProcessar.Count > 0)
          {

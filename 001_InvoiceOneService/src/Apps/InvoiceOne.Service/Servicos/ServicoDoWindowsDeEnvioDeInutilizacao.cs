@@ -8,8 +8,6 @@ using InvoiceOne.DI.Disabling;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.Service.Configuration;
-using InvoiceOne.Service.Servicos.Monitor;
-using Nampula.DI.Enums;
 using TaxOne.Tipos.Log;
 
 namespace InvoiceOne.Service.Servicos
@@ -120,7 +118,7 @@ namespace InvoiceOne.Service.Servicos
             return;
          }
 
-         var processosAProcessar = _processService.GetByStatus(new[] { ProcessStatusEnum.DisablingXmlExported, ProcessStatusEnum.DisablingAwaitingHSM });
+         var processosAProcessar = _processService.GetByStatus(new[] { ProcessStatusEnum.SendDisabling, ProcessStatusEnum.AwaintingDisablingRetransmission });
 
          if (processosAProcessar.Count > 0)
          {

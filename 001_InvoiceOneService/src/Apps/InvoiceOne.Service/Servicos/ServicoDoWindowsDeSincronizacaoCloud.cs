@@ -11,7 +11,6 @@ using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.Service.Configuration;
-using InvoiceOne.Service.Servicos.Monitor;
 using log4net.Appender;
 using TaxOne.Tipos.Log;
 
@@ -36,8 +35,8 @@ namespace InvoiceOne.Service.Servicos
       private readonly FabricaDeServicosDaSefaz _fabricaDeServicos;
       private readonly SincronizadorCloudService _servicoAuxiliar;
 
-      public StatusWebClientEnum[] StatusDeEnvioWebClient = { StatusWebClientEnum.AguardandoSincronizacao, StatusWebClientEnum.AguardandoCalculoDeImposto };
-      public StatusWebClientEnum[] StatusDeEnvioEventoWebClient = { StatusWebClientEnum.AguardandoSincronizacao };
+      public StatusWebClientEnum[] StatusDeEnvioWebClient = { StatusWebClientEnum.PendenteAutorizacao, StatusWebClientEnum.PendenteCancelamento, StatusWebClientEnum.PendenteInutilizacao, StatusWebClientEnum.AguardandoProcessamento };
+      public StatusWebClientEnum[] StatusDeEnvioEventoWebClient = { StatusWebClientEnum.PendenteCartaDeCorrecao, StatusWebClientEnum.PendenteProrrogacao, StatusWebClientEnum.PendenteAtorInteressado, StatusWebClientEnum.PendenteInsucessoEntrega, StatusWebClientEnum.PendenteEvento, StatusWebClientEnum.PendenteEconf };
 
       private const int LimiteDeExecucaoDosLogs = 5;
       private const int LimiteDeTentativasPorNota = 5;
@@ -51,6 +50,21 @@ namespace InvoiceOne.Service.Servicos
       #region Construtor
 
       private System.ComponentModel.IContainer components;
+
+      public ServicoDoWindowsDeSincronizacaoCloud()
+      {
+         InitializeComponent();
+         ServiceName = DefinicaoDeServico.NomeDoServico;
+         _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+         _settingService = new SettingService();
+         _processService = new ProcessService();
+         _fabricaDeServicos = new FabricaDeServicosDaSefaz();
+         _servicoAuxiliar = new SincronizadorCloudService();
+         _tentativasDeEventosPorId = new Dictionary<long, int>();
+         _tentativasDeDocumentosPorLote = new Dictionary<long, int>();
+         _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+         _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+      }
 
       private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
       {
@@ -137,12 +151,12 @@ namespace InvoiceOne.Service.Servicos
             Log.DebugFormat("Quantidade de eventos à sincronizar [{0}].", eventosAProcessar.Count);
          }
 
-         if (eventosAProcessar.Any(c => c.StatusWebClientIdEnum == StatusWebClientEnum.Error))
+         if (eventosAProcessar.Any(c => c.StatusWebClientIdEnum == StatusWebClientEnum.Erro))
          {
             RegistrarLogLimitado(
                ref _quantidadeDeErrosDeEventosLogada,
                "Quantidade de eventos que tiveram erro para tentar sincronizar [{0}].",
-               eventosAProcessar.Count(z => z.StatusWebClientIdEnum == StatusWebClientEnum.Error));
+               eventosAProcessar.Count(z => z.StatusWebClientIdEnum == StatusWebClientEnum.Erro));
          }
          foreach (var process in eventosAProcessar)
          {
@@ -184,7 +198,7 @@ namespace InvoiceOne.Service.Servicos
 
                   _servicoAuxiliar.SincronizarEventoComDocumento(process);
 
-                  if (process.StatusWebClientIdEnum == StatusWebClientEnum.Error)
+                  if (process.StatusWebClientIdEnum == StatusWebClientEnum.Erro)
                   {
                      RegistrarTentativaDeEventoComFalha(process);
                      continue;
@@ -206,12 +220,12 @@ namespace InvoiceOne.Service.Servicos
             Log.DebugFormat("Quantidade de documentos à sincronizar [{0}].", processosAProcessar.Count);
          }
 
-         if (processosAProcessar.Any(c => c.StatusWebClientIdEnum == StatusWebClientEnum.Error))
+         if (processosAProcessar.Any(c => c.StatusWebClientIdEnum == StatusWebClientEnum.Erro))
          {
             RegistrarLogLimitado(
                ref _quantidadeDeErrosDeDocumentosLogada,
                "Quantidade de eventos que tiveram erro para tentar sincronizar [{0}].",
-               processosAProcessar.Count(z => z.StatusWebClientIdEnum == StatusWebClientEnum.Error));
+               processosAProcessar.Count(z => z.StatusWebClientIdEnum == StatusWebClientEnum.Erro));
          }
          foreach (var process in processosAProcessar)
          {
@@ -246,7 +260,7 @@ namespace InvoiceOne.Service.Servicos
 
                   _servicoAuxiliar.SincronizarDocumentoComEventos(process);
 
-                  if (process.StatusWebClientIdEnum == StatusWebClientEnum.Error)
+                  if (process.StatusWebClientIdEnum == StatusWebClientEnum.Erro)
                   {
                      RegistrarTentativaDeDocumentoComFalha(process);
                      continue;
@@ -284,7 +298,7 @@ namespace InvoiceOne.Service.Servicos
 
       private bool VerificarConexaoSeForComErro(StatusWebClientEnum statusWebClientIdEnum, int companyId)
       {
-         if (statusWebClientIdEnum != StatusWebClientEnum.Error)
+         if (statusWebClientIdEnum != StatusWebClientEnum.Erro)
          {
             return true;
          }
@@ -365,12 +379,12 @@ namespace InvoiceOne.Service.Servicos
       private static void LimparStatusWebClientEventoReforma(EventProcessNfe process)
       {
          if (process == null
-             || process.StatusWebClientIdEnum == StatusWebClientEnum.Create)
+             || process.StatusWebClientIdEnum == StatusWebClientEnum.Nenhum)
          {
             return;
          }
 
-         process.StatusWebClientIdEnum = StatusWebClientEnum.Create;
+         process.StatusWebClientIdEnum = StatusWebClientEnum.Nenhum;
          process.Update();
       }
 

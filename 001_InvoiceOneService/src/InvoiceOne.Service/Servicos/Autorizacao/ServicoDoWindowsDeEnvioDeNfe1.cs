@@ -37,15 +37,29 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         public ProcessStatusEnum[] StatusDeEnvio = new ProcessStatusEnum[6]
         {
-            ProcessStatusEnum.BatchAwaitingSend,
-            ProcessStatusEnum.BatchAssignedForSending,
-            ProcessStatusEnum.BatchAwaitingReceipt,
-            ProcessStatusEnum.BatchReceived,
-            ProcessStatusEnum.BatchInsufficientRequests,
-            ProcessStatusEnum.BatchInAnalysis
+            ProcessStatusEnum.Process,
+            ProcessStatusEnum.AwaitingRetransmission,
+            ProcessStatusEnum.Retransmitted,
+            ProcessStatusEnum.ChargeBackRequest,
+            ProcessStatusEnum.AwaitingChargeBackRetransmission,
+            ProcessStatusEnum.Process
         };
 
         private IContainer components;
+
+        public ServicoDoWindowsDeEnvioDeNfe1()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _settingService = new SettingService();
+            _servicoDeValidacao = new ServicoDeValidacaoDeComunicacaoSefaz();
+            _processService = new ProcessService();
+            _fabricaDeServicos = new FabricaDeServicosDaSefaz();
+            _servicoAuxiliar = new ServicoAuxiliarDoProcesso();
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
 
         private void _backgroundWorker_RunWorkerCompleted(
           object sender,
@@ -117,7 +131,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
             else
             {
                 bool balancearEnvio = ServiceConfig.BalancearEnvio;
-                List<Process> processesForSend = !balancearEnvio ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.Fila1, StatusDeEnvio) : _servicoAuxiliar.ObterEReservarDocumentos(ServiceName, FilaDeAutorizacaoNfeEnum.Fila1.To<int>());
+                List<Process> processesForSend = !balancearEnvio ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.Fila01, StatusDeEnvio) : _servicoAuxiliar.ObterEReservarDocumentos(ServiceName, FilaDeAutorizacaoNfeEnum.Fila01.To<int>());
                 if (processesForSend == null)
                     return;
                 if (processesForSend.Any())
@@ -143,14 +157,14 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                         {
                             Log.DebugFormat($"Enviano o Lote [{process.BatchId}]");
                             settingCompany.EnvioViaServico = true;
-                            if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, settingCompany, InteracaoSefazEnum.EnvioDeNota))
+                            if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, settingCompany, InteracaoSefazEnum.Autorizacao))
                             {
                                 Log.DebugFormat($"Documento [{process.KeyNfe}] atingiu o limite máximo de {settingCompany.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                                 continue;
                             }
                             IServicoDeComunicacaoDaSefaz service = _fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(settingCompany);
                             if (balancearEnvio)
-                                _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.BatchAllocated, "Documento alocado para transmissão.\n" + ServiceName);
+                                _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.EmTransmissao, "Documento alocado para transmissão.\n" + ServiceName);
                             SettingCompany company = settingCompany;
                             service.EnvioParaSefaz(process.BatchId, company);
                         }

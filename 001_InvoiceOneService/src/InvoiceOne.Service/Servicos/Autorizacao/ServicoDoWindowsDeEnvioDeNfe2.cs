@@ -36,15 +36,29 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         public ProcessStatusEnum[] StatusDeEnvio = new ProcessStatusEnum[6]
         {
-            ProcessStatusEnum.BatchAwaitingSend,
-            ProcessStatusEnum.BatchAssignedForSending,
-            ProcessStatusEnum.BatchAwaitingReceipt,
-            ProcessStatusEnum.BatchReceived,
-            ProcessStatusEnum.BatchInsufficientRequests,
-            ProcessStatusEnum.BatchInAnalysis
+            ProcessStatusEnum.Process,
+            ProcessStatusEnum.AwaitingRetransmission,
+            ProcessStatusEnum.Retransmitted,
+            ProcessStatusEnum.ChargeBackRequest,
+            ProcessStatusEnum.AwaitingChargeBackRetransmission,
+            ProcessStatusEnum.Process
         };
 
         private IContainer components;
+
+        public ServicoDoWindowsDeEnvioDeNfe2()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _settingService = new SettingService();
+            _servicoDeValidacao = new ServicoDeValidacaoDeComunicacaoSefaz();
+            _processService = new ProcessService();
+            _fabricaDeServicos = new FabricaDeServicosDaSefaz();
+            _servicoAuxiliar = new ServicoAuxiliarDoProcesso();
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
 
         private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -114,8 +128,8 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
             }
             var balancearEnvio = ServiceConfig.BalancearEnvio;
             var processesForSend = !balancearEnvio
-                ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.Fila2, StatusDeEnvio)
-                : _servicoAuxiliar.ObterEReservarDocumentos(ServiceName, FilaDeAutorizacaoNfeEnum.Fila2.To<int>());
+                ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.Fila02, StatusDeEnvio)
+                : _servicoAuxiliar.ObterEReservarDocumentos(ServiceName, FilaDeAutorizacaoNfeEnum.Fila02.To<int>());
             if (processesForSend == null)
                 return;
             if (processesForSend.Any())
@@ -144,14 +158,14 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     }
                     Log.DebugFormat($"Enviano o Lote [{process.BatchId}]");
                     settingCompany.EnvioViaServico = true;
-                    if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, settingCompany, InteracaoSefazEnum.EnvioDeNota))
+                    if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, settingCompany, InteracaoSefazEnum.Autorizacao))
                     {
                         Log.DebugFormat($"Documento [{process.KeyNfe}] atingiu o limite máximo de {settingCompany.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                         continue;
                     }
                     var serviceOfCommunication = _fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(settingCompany);
                     if (balancearEnvio)
-                        _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.BatchAllocated, "Documento alocado para transmissão.\n" + ServiceName);
+                        _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.EmTransmissao, "Documento alocado para transmissão.\n" + ServiceName);
                     var company = settingCompany;
                     serviceOfCommunication.EnvioParaSefaz(process.BatchId, company);
                 }

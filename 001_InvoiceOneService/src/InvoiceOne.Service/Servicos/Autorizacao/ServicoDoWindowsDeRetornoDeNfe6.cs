@@ -39,6 +39,15 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
         public ProcessStatusEnum[] StatusDeRetorno = ConfiguracaoDeAprovacaoSefaz.StatusEnumEmProcessamento;
         private IContainer components = null;
 
+        public ServicoDoWindowsDeRetornoDeNfe6()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
+
         private void _backgroundWorker_RunWorkerCompleted(Object sender, RunWorkerCompletedEventArgs e)
         {
             try
@@ -108,8 +117,8 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
             }
 
             var process = ServiceConfig.BalancearEnvio ?
-                _servicoAuxiliar.ObterDocumentosDeRetorno(FilaDeAutorizacaoNfeEnum._6.To<int>(), StatusDeRetorno) :
-                _processService.ObterRetornoPorFilas(FilaDeAutorizacaoNfeEnum._6, StatusDeRetorno);
+                _servicoAuxiliar.ObterDocumentosDeRetorno(FilaDeAutorizacaoNfeEnum.Fila06.To<int>(), StatusDeRetorno) :
+                _processService.ObterRetornoPorFilas(FilaDeAutorizacaoNfeEnum.Fila06, StatusDeRetorno);
 
             if (process == null)
                 return;
@@ -134,7 +143,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                         var setting = _settingService.GetSettingByCompanyId(documento.CompanyId);
                         setting.EnvioViaServico = true;
 
-                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(documento, setting, InteracaoSefazEnum.RETORNO))
+                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(documento, setting, InteracaoSefazEnum.RetornoAutorizacao))
                         {
                             Log.DebugFormat($"Documento [{documento.KeyNfe}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                             continue;

@@ -155,7 +155,7 @@ namespace InvoiceOne.Service.Servicos
             {
                 var dataAtual = DateTime.Now;
                 var difMinutos = dataAtual.Subtract(dataDoUltimoDocumento);
-                return ((difMinutos.Hours * 60 + difMinutos.Minutes) / 60) < 60;
+                return difMinutos.TotalMinutes < 60;
             }
             catch (Exception ex)
             {

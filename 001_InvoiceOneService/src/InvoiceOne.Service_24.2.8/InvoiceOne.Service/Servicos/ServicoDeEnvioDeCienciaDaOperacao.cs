@@ -35,6 +35,19 @@ namespace InvoiceOne.Service.Servicos
         private DateTime _ultimaExecucao;
         private IContainer components;
 
+        public ServicoDeEnvioDeCienciaDaOperacao()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _statusDeEnvioCienciaDaOperacao = new[] { DocReceivedStatusEnum.PendingManifest };
+            _eventosDeEnvio = new[] { DocReceivedEventEnum.CienciaDaOperacao, DocReceivedEventEnum.ConfirmacaoDaOperacao, DocReceivedEventEnum.DesconhecimentoDaOperacao, DocReceivedEventEnum.OperacaoNaoRealizada };
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _servicoDistribuicao = new ServicoDistribuicaoDfeNfe();
+            _servicoDeRecebimento = new ServicoDeRecebimento();
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
+
         private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             try

@@ -45,13 +45,27 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         private DateTime _ultimaExecucao;
 
-        public ProcessStatusEnum[] StatusDeRetorno = { ProcessStatusEnum.Processing, ProcessStatusEnum.Processed };
+        public ProcessStatusEnum[] StatusDeRetorno = { ProcessStatusEnum.AwaintingReturn, ProcessStatusEnum.AwaintingReturn };
 
         private IContainer components;
 
         #region Servico
 
         #region Events
+
+        public ServicoDoWindowsDeRetornoDeNfe1()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _servicoDeValidacao = new ServicoDeValidacaoDeComunicacaoSefaz();
+            _processService = new ProcessService();
+            _fabricaDeServicos = new FabricaDeServicosDaSefaz();
+            _settingService = new SettingService();
+            _servicoAuxiliar = new ServicoAuxiliarDoProcesso();
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
 
         private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -134,8 +148,8 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
             }
 
             var processos = !ServiceConfig.BalancearEnvio ?
-                _processService.ObterRetornoPorFilas(FilaDeAutorizacaoNfeEnum.Autorizar1, StatusDeRetorno)
-                : _servicoAuxiliar.ObterDocumentosDeRetorno(FilaDeAutorizacaoNfeEnum.Autorizar1.To<int>(), StatusDeRetorno);
+                _processService.ObterRetornoPorFilas(FilaDeAutorizacaoNfeEnum.Fila01, StatusDeRetorno)
+                : _servicoAuxiliar.ObterDocumentosDeRetorno(FilaDeAutorizacaoNfeEnum.Fila01.To<int>(), StatusDeRetorno);
 
             if (processos == null) return;
 
@@ -161,7 +175,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
                     configuracao.EnvioViaServico = true;
 
-                    if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(processo, configuracao, InteracaoSefazEnum.Retorno))
+                    if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(processo, configuracao, InteracaoSefazEnum.RetornoAutorizacao))
                     {
                         Log.DebugFormat($"Documento [{processo.KeyNfe}] atingiu o limite máximo de {configuracao.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                         continue;

@@ -35,6 +35,21 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
         public ProcessStatusEnum[] StatusDeEnvio;
         private System.ComponentModel.IContainer components = null;
 
+        public ServicoDoWindowsDeEnvioDeNfe6()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _settingService = new SettingService();
+            _servicoDeValidacao = new ServicoDeValidacaoDeComunicacaoSefaz();
+            _processService = new ProcessService();
+            _fabricaDeServicos = new FabricaDeServicosDaSefaz();
+            _servicoAuxiliar = new ServicoAuxiliarDoProcesso();
+            StatusDeEnvio = new[] { ProcessStatusEnum.Process, ProcessStatusEnum.AwaitingRetransmission, ProcessStatusEnum.Retransmitted, ProcessStatusEnum.ChargeBackRequest, ProcessStatusEnum.AwaitingChargeBackRetransmission };
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
+
         private void _backgroundWorker_RunWorkerCompleted(object sender,
                                                           RunWorkerCompletedEventArgs e)
         {
@@ -111,8 +126,8 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
             var balancearEnvio = ServiceConfig.BalancearEnvio;
             var processes =
-                !balancearEnvio ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.F6, StatusDeEnvio) :
-                                  _servicoAuxiliar.ObterEReservarDocumentos(ServiceName, FilaDeAutorizacaoNfeEnum.F6.To<int>());
+                !balancearEnvio ? _processService.ObterPorFilas(FilaDeAutorizacaoNfeEnum.Fila06, StatusDeEnvio) :
+                                  _servicoAuxiliar.ObterEReservarDocumentos(ServiceName, FilaDeAutorizacaoNfeEnum.Fila06.To<int>());
             
             if(processes == null)
             {
@@ -163,7 +178,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
                         if (balancearEnvio)
                         {
-                            _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.DocumentoAlocado, "Documento alocado para transmissão.\n" + ServiceName);
+                            _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.EmTransmissao, "Documento alocado para transmissão.\n" + ServiceName);
                         }
 
                         servicoDeSefaz.EnvioParaSefaz(process.BatchId, settings);

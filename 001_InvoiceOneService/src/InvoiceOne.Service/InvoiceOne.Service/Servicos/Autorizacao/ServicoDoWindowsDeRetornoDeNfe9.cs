@@ -65,6 +65,21 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
         /// </summary>
         public ProcessStatusEnum[] StatusDeRetorno;
 
+        public ServicoDoWindowsDeRetornoDeNfe9()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _servicoDeValidacao = new ServicoDeValidacaoDeComunicacaoSefaz();
+            _processService = new ProcessService();
+            _fabricaDeServicos = new FabricaDeServicosDaSefaz();
+            _settingService = new SettingService();
+            _servicoAuxiliar = new ServicoAuxiliarDoProcesso();
+            StatusDeRetorno = new[] { ProcessStatusEnum.AwaintingReturn };
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
+
         /// <summary>
         ///     Evento acionado quando o processo do Worker é completado/finalizado
         /// </summary>
@@ -159,8 +174,8 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
             var documentos =
                 Service.Configuration.ServiceConfig.BalancearEnvio == false
-                    ? _processService.ObterRetornoPorFilas(FilaDeAutorizacaoNfeEnum._9, StatusDeRetorno)
-                    : _servicoAuxiliar.ObterDocumentosDeRetorno(FilaDeAutorizacaoNfeEnum._9.To<int>(), StatusDeRetorno);
+                    ? _processService.ObterRetornoPorFilas(FilaDeAutorizacaoNfeEnum.Fila09, StatusDeRetorno)
+                    : _servicoAuxiliar.ObterDocumentosDeRetorno(FilaDeAutorizacaoNfeEnum.Fila09.To<int>(), StatusDeRetorno);
 
             if (documentos == null)
             {
@@ -196,7 +211,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                         empresaConfiguracao.EnvioViaServico = true;
 
                         //Verifica se o documento não excedeu o valor máximo de tentativas de comunicação com a sefaz
-                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(doc, empresaConfiguracao, InteracaoSefazEnum.AutorizacaoDeUso))
+                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(doc, empresaConfiguracao, InteracaoSefazEnum.RetornoAutorizacao))
                         {
                             Log.DebugFormat($"Documento [{doc.KeyNfe}] atingiu o limite máximo de {empresaConfiguracao.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                             continue;

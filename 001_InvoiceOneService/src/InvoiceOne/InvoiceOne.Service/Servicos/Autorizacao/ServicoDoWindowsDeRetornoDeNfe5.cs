@@ -27,7 +27,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                 Commando = "--return5_nfe",
                 NomeDeExibicao = "TaxPlus NF-e [Retorno de Notas - 05]",
                 NomeDeUsuario = "Retorno de Notas - Fila 05",
-                ServicoDependencia = Servicos.Monitor.InvoiceOneServiceMonitor.DefinicaoDeServico.NomeDoServico,
+                ServicoDependencia = InvoiceOneServiceMonitor.DefinicaoDeServico.NomeDoServico,
                 ServicoDeAutorizacao = true
             };
 
@@ -41,15 +41,29 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         public ProcessStatusEnum[] StatusDeRetorno = new[]
         {
-            ProcessStatusEnum.TimeoutComunicacaoSefaz,
-            ProcessStatusEnum.ProcessandoWs,
-            ProcessStatusEnum.AutorizadoUsoNf
+            ProcessStatusEnum.AwaintingReturn,
+            ProcessStatusEnum.AwaintingReturn,
+            ProcessStatusEnum.AwaintingReturn
         };
 
         /// <summary>
         /// Required designer variable.
         /// </summary>
         private System.ComponentModel.IContainer components = null;
+
+        public ServicoDoWindowsDeRetornoDeNfe5()
+        {
+            InitializeComponent();
+            ServiceName = DefinicaoDeServico.NomeDoServico;
+            _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _servicoDeValidacao = new ServicoDeValidacaoDeComunicacaoSefaz();
+            _processService = new ProcessService();
+            _fabricaDeServicos = new FabricaDeServicosDaSefaz();
+            _settingService = new SettingService();
+            _servicoAuxiliar = new ServicoAuxiliarDoProcesso();
+            _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+        }
 
         private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -136,8 +150,8 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
             }
 
             var listaDeProcessos = ServiceConfig.BalancearEnvio
-                ? _servicoAuxiliar.ObterDocumentosDeRetorno(FilaDeAutorizacaoNfeEnum.Autorizacao_NfeServico_05.To<int>(), StatusDeRetorno)
-                : _processService.ObterRetornoPorFilas(FilaDeAutorizacaoNfeEnum.Autorizacao_NfeServico_05, StatusDeRetorno);
+                ? _servicoAuxiliar.ObterDocumentosDeRetorno(FilaDeAutorizacaoNfeEnum.Fila05.To<int>(), StatusDeRetorno)
+                : _processService.ObterRetornoPorFilas(FilaDeAutorizacaoNfeEnum.Fila05, StatusDeRetorno);
 
             if (listaDeProcessos == null) return;
 
@@ -167,7 +181,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     configuracaoDaEmpresa.EnvioViaServico = true;
 
                     if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(processo, configuracaoDaEmpresa,
-                            InteracaoSefazEnum.RetDistDfe))
+                            InteracaoSefazEnum.RetornoAutorizacao))
                     {
                         Log.DebugFormat($"Documento [{processo.KeyNfe}] atingiu o limite máximo de {configuracaoDaEmpresa.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                         continue;

@@ -4,7 +4,7 @@ using Nancy.Security;
 using System;
 using System.Linq;
 using InvoiceOne.Service.Configuration;
-using ServicoDeRecebimentoApi;
+using HttpStatusCode = Nancy.HttpStatusCode;
 using InvoiceOne.Service.Servicos.Database;
 using TaxOne.Api.Dominio;
 using TaxOne.Api.Servicos;
@@ -97,7 +97,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V3
 
                     try
                     {
-                        Program.SetSetupConnectionAndConncted(DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
+                        Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
                     }
                     catch (Exception exConn)
                     {
@@ -138,7 +138,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V3
 
                     try
                     {
-                        Program.SetSetupConnectionAndConncted(DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
+                        Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
                     }
                     catch (Exception exConn)
                     {
@@ -171,7 +171,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V3
                         return ApiExtensions.ObterJsonResponse(this.Context, "O embiente [" + ambiente + "] é inválido!", HttpStatusCode.BadRequest);
 
                     Log.Info("Conectando no banco de dados [" + empresa.BancoDeDados + "]");
-                    Program.SetSetupConnectionAndConncted(DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
+                    Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
                     requisicao.companyDb = empresa.BancoDeDados;
                     var retorno = _servicoDeDocumentosFiscais.RetransmitirCancelamento(requisicao);
                     return this.Response.AsJson(retorno, HttpStatusCode.OK);
@@ -205,7 +205,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V3
                     Log.Info("Conectando no ambiente [" + ambiente + "] do banco de dados [" + empresa.BancoDeDados + "]");
                     try
                     {
-                        Program.SetSetupConnectionAndConncted(DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
+                        Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
                     }
                     catch (Exception exConn)
                     {
@@ -263,7 +263,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V3
                         Log.Info($"Conectando no ambiente [{ambiente}] do banco de dados [{empresa.BancoDeDados}]");
                         try
                         {
-                            Program.SetSetupConnectionAndConncted(DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
+                            Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
                         }
                         catch (Exception exConn)
                         {
@@ -303,7 +303,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V3
                         return ApiExtensions.ObterJsonResponse(this.Context, "O embiente [" + ambiente + "] é inválido!", HttpStatusCode.BadRequest);
 
                     Log.Info("Conectando no banco de dados [" + empresa.BancoDeDados + "]");
-                    Program.SetSetupConnectionAndConncted(DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
+                    Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
                     requisicao.companyDb = empresa.BancoDeDados;
                     var retorno = _servicoDeDocumentosFiscais.ObterEntidadesEmissoras(requisicao);
                     return this.Response.AsJson(retorno, HttpStatusCode.OK);
@@ -327,7 +327,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V3
                         return ApiExtensions.ObterJsonResponse(this.Context, "Não foi encontrado o ambiente [" + ambiente + "] configurado no API", HttpStatusCode.BadRequest);
 
                     Log.Info("Conectando no ambiente [" + ambiente + "] do banco de dados [" + empresa.BancoDeDados + "]");
-                    Program.SetSetupConnectionAndConncted(DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
+                    Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
                     requisicao.companyDb = empresa.BancoDeDados;
 
                     var retorno = _servicoDeDocumentosFiscais.ObterPdfByChaveAcesso(requisicao);
@@ -358,7 +358,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V3
                         return ApiExtensions.ObterJsonResponse(this.Context, "Não foi encontrado o ambiente [" + ambiente + "] configurado no API", HttpStatusCode.BadRequest);
 
                     Log.Info("Conectando no ambiente [" + ambiente + "] do banco de dados [" + empresa.BancoDeDados + "]");
-                    Program.SetSetupConnectionAndConncted(DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
+                    Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, empresa.BancoDeDados);
                     requisicao.companyDb = empresa.BancoDeDados;
 
                     var retorno = _servicoDeDocumentosFiscais.ObterPdfSimplificado(requisicao);

@@ -1,5 +1,4 @@
 using InvoiceOne.Service.Configuration;
-using LiteDB;
 using Nancy;
 using Nancy.Authentication.Stateless;
 using Nancy.Bootstrapper;
@@ -11,7 +10,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Claims;
 using System.Text;
-using TaxOne.Dominio.IdentificacaoDeUsuarios;
 using TaxOne.Tipos.Log;
 using InOrOutEnum = InvoiceOne.DI.Importers.InOrOutEnum;
 
@@ -158,6 +156,8 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
 
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
+                        parametros.ambiente = bancoDeDados.BancoDeDados;
+                        parametros.isCc = ServiceConfig.IsCcc;
 
                         var retorno = _servioApiDfe.ObterNotasFiscais(parametros);
                         return retorno;
@@ -190,6 +190,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
                         parametros.ambiente = bancoDeDados.BancoDeDados;
+                        parametros.isCc = ServiceConfig.IsCcc;
                         var empresas = _servioApiDfe.ObterEmpresas(parametros);
 
                         return empresas;
@@ -222,7 +223,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.AddByApi(recebido.xml, InOrOutEnum.Input);
+                        var retorno = _servioApiDfe.AddByApi(recebido.xml, InOrOutEnum.Entrada);
                         return retorno;
                     }
                     catch (Exception ex)
@@ -253,7 +254,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.AddByApi(recebido.xml, InOrOutEnum.Output);
+                        var retorno = _servioApiDfe.AddByApi(recebido.xml, InOrOutEnum.Saida);
                         return retorno;
                     }
                     catch (Exception ex)

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace InvoiceOne.Service.Extensions
+{
+    public static class ServicoExtensions
+    {
+        /// <summary>
+        /// ProcessoDoServico.ExecutarInfinitamente on this worker; intervaloEmMilisegundos replaces the service's own wait.
+        /// </summary>
+        public static void ExecutarInfinitamente(this BackgroundWorker backgroundWorker, DefinicaoDeServico definicaoDeServico, Action action, int? intervaloEmMilisegundos = null)
+        {
+            ProcessoDoServico.ExecutarInfinitamente(backgroundWorker, definicaoDeServico, action, intervaloEmMilisegundos);
+        }
+
+        public static bool ListNulaOuVazia<T>(this IEnumerable<T> lista)
+        {
+            return lista == null || !lista.Any();
+        }
+    }
+}

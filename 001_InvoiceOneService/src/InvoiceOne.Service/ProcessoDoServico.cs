@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Concurrent;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Management;
+using System.ServiceProcess;
+using System.Threading;
+using InvoiceOne.Service.Configuration;
+using Nampula.DI;
+using TaxOne.Tipos.Log;
+
+namespace InvoiceOne.Service
+{
+    /// <summary>
+    /// Life of the services: the endless loop each one runs, their memory, their state in the service control manager,
+    /// and starting / stopping them (admin screen and monitor).
+    /// </summary>
+    public static class ProcessoDoServico
+    {
+        private static readonly ILog Log = LogFactory.GetLog("ProcessoDoServico");
+        private static readonly TimeSpan TempoDeEsperaDoStatus = TimeSpan.FromSeconds(60);
+        private const int TempoPadraoEmSegundos = 15;
+
+        /// <summary>Memory (MB) of each service, by its name.</summary>
+        private static readonly ConcurrentDictionary<string, long> ConsumoDosServicos = new ConcurrentDictionary<string, long>();
+
+        #region Execução
+        /// <summary>
+        /// Runs the action until the worker is cancelled, waiting the service's "Executar a Cada N Segundos" between passes.
+        /// While the database can't be reached the pass is skipped and the connection tried again (except for the
+        /// services that don't need it).
+        /// </summary>
+        public static void ExecutarInfinitamente(BackgroundWorker backgroundWorker, DefinicaoDeServico definicaoDeServico, Action action)
+        {
+            ExecutarInfinitamente(backgroundWorker, definicaoDeServico, action, null);
+        }
+
+        internal static void ExecutarInfinitamente(BackgroundWorker backgroundWorker, DefinicaoDeServico definicaoDeServico, Action action, int? intervaloEmMilisegundos)
+        {
+            while (!backgroundWorker.CancellationPending)
+            {
+                var intervalo = intervaloEmMilisegundos.HasValue
+                    ? TimeSpan.FromMilliseconds(intervaloEmMilisegundos.Value)
+                    : ObterIntervalo(definicaoDeServico);
+
+                if (definicaoDeServico.NaoPararParaBancoDeDados || BancoDeDadosDisponivel(definicaoDeServico))
+                {
+                    ExecutarPasso(definicaoDeServico.NomeDoServico, action);
+                }
+
+                Aguardar(backgroundWorker, intervalo);
+            }
+        }
+
+        /// <summary>Older form: the action paces itself (InvoiceOneServiceMonitor.EhHoraDeExecutar); the loop ticks every ms.</summary>
+        public static void ExecutarInfinitamente(BackgroundWorker backgroundWorker, string nomeDoServico, Action action, int? milisegundos = null)
+        {
+            var intervalo = TimeSpan.FromMilliseconds(milisegundos ?? InvoiceOneServiceMonitor.TempoDeEsperaEmMilisegundos);
+            while (!backgroundWorker.CancellationPending)
+            {
+                ExecutarPasso(nomeDoServico, action);
+                Aguardar(backgroundWorker, intervalo);
+            }
+        }
+
+        private static void ExecutarPasso(string nomeDoServico, Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Erro na execução do serviço [" + nomeDoServico + "]", ex);
+            }
+        }
+
+        private static TimeSpan ObterIntervalo(DefinicaoDeServico definicaoDeServico)
+        {
+            var segundos = ServiceConfig.ObterParametrosDoServico(definicaoDeServico.NomeDoServico).TempoExecucaoServico;
+            if (segundos.HasValue && segundos.Value > 0)
+            {
+                return TimeSpan.FromSeconds(segundos.Value);
+            }
+
+            return definicaoDeServico.Intervalo ?? TimeSpan.FromSeconds(TempoPadraoEmSegundos);
+        }
+
+        /// <summary>A failed connection test leaves the server empty (Program.TestarConexao): then it is tried again.</summary>
+        private static bool BancoDeDadosDisponivel(DefinicaoDeServico definicaoDeServico)
+        {
+            if (!string.IsNullOrEmpty(Connection.Instance.ConnectionParameter.Server))
+            {
+                return true;
+            }
+
+            Log.Warn("Banco de dados indisponível, tentando conectar novamente [" + definicaoDeServico.NomeDeExibicao + "]");
+            return Program.SetSetupConnectionAndConncted(definicaoDeServico.NomeDoServico);
+        }
+
+        private static void Aguardar(BackgroundWorker backgroundWorker, TimeSpan intervalo)
+        {
+            var fim = DateTime.Now + intervalo;
+            while (!backgroundWorker.CancellationPending && DateTime.Now < fim)
+            {
+                Thread.Sleep(100);
+            }
+        }
+        #endregion
+
+        #region Memória
+        /// <summary>Records the memory of the calling process as the given service's.</summary>
+        public static void AtualizarConsumoDoServico(string nomeDoServico)
+        {
+            using (var processo = System.Diagnostics.Process.GetCurrentProcess())
+            {
+                ConsumoDosServicos[nomeDoServico] = EmMegaBytes(processo.WorkingSet64);
+            }
+        }
+
+        /// <summary>Memory (MB) last recorded for the service, 0 when unknown.</summary>
+        public static long ObterConsumoDoServico(string nomeDoServico)
+        {
+            return ConsumoDosServicos.TryGetValue(nomeDoServico, out var consumo) ? consumo : 0;
+        }
+
+        /// <summary>Reads the memory of every running service's process.</summary>
+        public static void AtualizarMoemoria()
+        {
+            foreach (var servico in Program.ListaDeServicos)
+            {
+                try
+                {
+                    var idDoProcesso = ObterIdDoProcesso(servico);
+                    if (idDoProcesso == null)
+                    {
+                        ConsumoDosServicos[servico.NomeDoServico] = 0;
+                        continue;
+                    }
+
+                    using (var processo = System.Diagnostics.Process.GetProcessById(idDoProcesso.Value))
+                    {
+                        ConsumoDosServicos[servico.NomeDoServico] = EmMegaBytes(processo.WorkingSet64);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    ConsumoDosServicos[servico.NomeDoServico] = 0;
+                    Log.Debug("Não foi possível ler a memória do serviço [" + servico.NomeDoServico + "]: " + ex.Message);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Process of a service: from the service control manager (Windows), otherwise the process whose command line holds
+        /// the service's command (mono-service on Linux).
+        /// </summary>
+        private static int? ObterIdDoProcesso(DefinicaoDeServico servico)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                using (var consulta = new ManagementObjectSearcher("SELECT ProcessId FROM Win32_Service WHERE Name = '" + servico.NomeDoServico + "'"))
+                {
+                    foreach (var item in consulta.Get())
+                    {
+                        var id = Convert.ToInt32(item["ProcessId"]);
+                        return id > 0 ? id : (int?)null;
+                    }
+                }
+
+                return null;
+            }
+
+            if (string.IsNullOrWhiteSpace(servico.Commando) || !Directory.Exists("/proc"))
+            {
+                return null;
+            }
+
+            var nomeDoExecutavel = Path.GetFileName(typeof(ProcessoDoServico).Assembly.Location);
+            foreach (var diretorio in Directory.GetDirectories("/proc"))
+            {
+                if (!int.TryParse(Path.GetFileName(diretorio), out var id))
+                {
+                    continue;
+                }
+
+                try
+                {
+                    var argumentos = File.ReadAllText(Path.Combine(diretorio, "cmdline")).Split('\0');
+                    if (argumentos.Any(a => a.EndsWith(nomeDoExecutavel, StringComparison.OrdinalIgnoreCase)) && argumentos.Contains(servico.Commando))
+                    {
+                        return id;
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>Size (MB) of the logs folder.</summary>
+        public static long ObterConsumoInMegaBiteDoDiretorioDeLog()
+        {
+            var diretorio = new DirectoryInfo(Program.ObterCaminhoDosLogs());
+            if (!diretorio.Exists)
+            {
+                return 0;
+            }
+
+            return EmMegaBytes(diretorio.GetFiles("*", SearchOption.AllDirectories).Sum(f => f.Length));
+        }
+
+        /// <summary>Deletes the log files (those still open by a service are left).</summary>
+        public static void RemoverLogsDe()
+        {
+            var diretorio = new DirectoryInfo(Program.ObterCaminhoDosLogs());
+            if (!diretorio.Exists)
+            {
+                return;
+            }
+
+            foreach (var arquivo in diretorio.GetFiles("*", SearchOption.AllDirectories))
+            {
+                try
+                {
+                    arquivo.Delete();
+                }
+                catch (IOException ex)
+                {
+                    Log.Debug("Log em uso não removido [" + arquivo.FullName + "]: " + ex.Message);
+                }
+            }
+        }
+
+        private static long EmMegaBytes(long bytes)
+        {
+            return bytes / (1024 * 1024);
+        }
+        #endregion
+
+        #region Status
+        public static string ObterTextoCompletoDoServico(DefinicaoDeServico definicaoDeServico)
+        {
+            var consumo = ObterConsumoDoServico(definicaoDeServico.NomeDoServico);
+            return $"{definicaoDeServico.NomeDeExibicao} - {ObterNomeDoStatusDoServico(definicaoDeServico.NomeDoServico)} - {consumo} MB";
+        }
+
+        public static string ObterNomeDoStatusDoServico(string nomeDoServico)
+        {
+            switch (LerStatus(nomeDoServico))
+            {
+                case null:
+                    return "Não instalado";
+                case ServiceControllerStatus.Running:
+                    return "Em execução";
+                case ServiceControllerStatus.StartPending:
+                    return "Iniciando";
+                case ServiceControllerStatus.StopPending:
+                    return "Parando";
+                case ServiceControllerStatus.Paused:
+                    return "Pausado";
+                case ServiceControllerStatus.PausePending:
+                    return "Pausando";
+                case ServiceControllerStatus.ContinuePending:
+                    return "Continuando";
+                default:
+                    return "Parado";
+            }
+        }
+
+        /// <summary>State in the service control manager; Stopped when the service is not installed or can't be read.</summary>
+        public static ServiceControllerStatus ObterStatusDoServico(string nomeDoServico)
+        {
+            return LerStatus(nomeDoServico) ?? ServiceControllerStatus.Stopped;
+        }
+
+        private static ServiceControllerStatus? LerStatus(string nomeDoServico)
+        {
+            try
+            {
+                using (var servico = new ServiceController(nomeDoServico))
+                {
+                    return servico.Status;
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+        #endregion
+
+        #region Controle
+        /// <summary>Starts the service; with aguardar, waits until it runs.</summary>
+        public static void Iniciar(string nomeDoServico, bool aguardar)
+        {
+            using (var servico = new ServiceController(nomeDoServico))
+            {
+                if (servico.Status != ServiceControllerStatus.Stopped)
+                {
+                    return;
+                }
+
+                Log.Info("Iniciando o serviço [" + nomeDoServico + "]");
+                servico.Start();
+                if (aguardar)
+                {
+                    servico.WaitForStatus(ServiceControllerStatus.Running, TempoDeEsperaDoStatus);
+                }
+            }
+        }
+
+        /// <summary>Stops the service (and those that depend on it); with aguardar, waits until it has stopped.</summary>
+        public static void Parar(string nomeDoServico, bool aguardar)
+        {
+            using (var servico = new ServiceController(nomeDoServico))
+            {
+                if (servico.Status == ServiceControllerStatus.Stopped || servico.Status == ServiceControllerStatus.StopPending)
+                {
+                    return;
+                }
+
+                Log.Info("Parando o serviço [" + nomeDoServico + "]");
+                servico.Stop();
+                if (aguardar)
+                {
+                    servico.WaitForStatus(ServiceControllerStatus.Stopped, TempoDeEsperaDoStatus);
+                }
+            }
+        }
+
+        public static void Reiniciar(string nomeDoServico, bool aguardar)
+        {
+            Parar(nomeDoServico, true);
+            Iniciar(nomeDoServico, aguardar);
+        }
+        #endregion
+    }
+}
