@@ -13,8 +13,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
-using TaxOne.DI.Email;
-using TaxOne.DI.Template;
 using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Processes
@@ -129,7 +127,7 @@ namespace InvoiceOne.DI.Processes
             var tPHQry = new TableQuery(eventProcessHist, true);
             tPHQry.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.EventId], evento.Id));
             tPHQry.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.StatusId], ProcessStatusEnum.Authorized));
-            tPHQry.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.XmlProcEvento], eCondition.NotEmpty));
+            tPHQry.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.XmlProcEvento], eCondition.IsNotNull));
             var historico = eventProcessHist.FillCollection<EventProcessHistNfe>(tPHQry);
 
             if (!historico.Any())
@@ -479,7 +477,7 @@ namespace InvoiceOne.DI.Processes
             var tPHQry = new TableQuery(processoHist, true);
             tPHQry.Where.Add(new QueryParam(processoHist.Collumns[ProcessHist.FieldsName.BatchId], process.BatchId));
             tPHQry.Where.Add(new QueryParam(processoHist.Collumns[ProcessHist.FieldsName.StatusId], statusEnum));
-            tPHQry.Where.Add(new QueryParam(processoHist.Collumns[ProcessHist.FieldsName.XmlDeRetorno], eCondition.NotEmpty));
+            tPHQry.Where.Add(new QueryParam(processoHist.Collumns[ProcessHist.FieldsName.XmlDeRetorno], eCondition.IsNotNull));
             var historico = processoHist.FillCollection<ProcessHist>(tPHQry);
 
             if (!historico.Any())

@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using System.Xml.XPath;
 using TaxOne.Nfe.Sefaz;
 using TaxOne.Tipos;
-using WindowsFormsApplication1;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {

@@ -206,6 +206,11 @@ namespace Nampula.DI
             StateRecord = pSource.StateRecord;
         }
 
+        public void CopyBy<T>(T pSource) where T : TableAdapter
+        {
+            CopyBy((TableAdapter)pSource);
+        }
+
         /// <summary>Saves each record by its StateRecord: New added, Modified updated, Delete removed.</summary>
         public void SaveLines<T>(IEnumerable<T> pLines) where T : TableAdapter
         {

@@ -24,6 +24,13 @@ namespace Nampula.DI
             IsIdentity = identity;
         }
 
+        /// <summary>A column with a default value; pIsPrimaryKey makes it (part of) the key.</summary>
+        public TableAdapterField(string pName, string pDescription, DbType pDbType, int size, object pDefaultValue, bool pIsPrimaryKey = false, bool pAllowNulls = true)
+            : this(pName, pDescription, pDbType, size, 0, pIsPrimaryKey)
+        {
+            DefaultValue = pDefaultValue;
+        }
+
         public TableAdapterField(string pName, string pDescription, int size)
             : this(pName, pDescription, DbType.String, size)
         { }

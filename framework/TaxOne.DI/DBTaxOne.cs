@@ -25,6 +25,14 @@ namespace TaxOne.DI
             return obj;
         }
 
+        // An object of another database (a SAP company's table, as County of the company DB).
+        public static TT CreateObject<TT>(string pDbName) where TT : DataObject, new()
+        {
+            var obj = new TT();
+            obj.DBName = pDbName;
+            return obj;
+        }
+
         public static List<TT> GetAll<TT>(params KeyValuePair<string, object>[] pParams) where TT : TableAdapter, new()
         {
             var obj = CreateObject<TT>();

@@ -223,7 +223,7 @@ namespace SAPbobsCOM
         }
 
         public string NFRef { get => Row.S("NfRef"); set => Row["NfRef"] = value; }
-        public string MainUsage { get => Row.S("MainUsage"); set => Row["MainUsage"] = value; }
+        public int MainUsage { get => Row.I("MainUsage"); set => Row["MainUsage"] = value; }
         public string Carrier { get => Row.S("Carrier"); set => Row["Carrier"] = value; }
         public string Brand { get => Row.S("Brand"); set => Row["Brand"] = value; }
         public string Incoterms { get => Row.S("Incoterms"); set => Row["Incoterms"] = value; }
@@ -231,7 +231,7 @@ namespace SAPbobsCOM
         public double NetWeight { get => Row.D("NetWeight"); set => Row["NetWeight"] = value; }
         public string PackDescription { get => Row.S("PackDesc"); set => Row["PackDesc"] = value; }
         public int PackQuantity { get => Row.I("QoP"); set => Row["QoP"] = value; }
-        public string ShipUnitNo { get => Row.S("PackNum"); set => Row["PackNum"] = value; }
+        public int ShipUnitNo { get => Row.I("PackNum"); set => Row["PackNum"] = value; }
         public string TaxId1 { get => Row.S("TaxId1"); set => Row["TaxId1"] = value; }
         public string Vehicle { get => Row.S("Vehicle"); set => Row["Vehicle"] = value; }
         public string VehicleState { get => Row.S("VidState"); set => Row["VidState"] = value; }

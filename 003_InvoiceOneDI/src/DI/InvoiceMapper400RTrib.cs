@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TaxOne.Tipos;
 using InvoiceOne.DI.Models;
-using Nampula.DI.B1.Documents.Line;
+using static Nampula.DI.B1.Documents.Line;
 using Nfe_400_RTrib;
 using TIpi = Nfe_400_RTrib.TIpi;
 using TIpiIPINT = Nfe_400_RTrib.TIpiIPINT;
@@ -27,7 +27,7 @@ namespace InvoiceOne.DI.Processes
             cofins.vBC = linha.Cofins.BaseCalculo.ParseToString(2);
             cofins.pCOFINS = linha.Cofins.Aliquota.ParseToString(2);
             cofins.vCOFINS = linha.Cofins.ValorImposto.ParseToString(2);
-            if ((_tipoNf == TipoDocumentoFiscalEnum.Nfe) && _opcoes.IsNFeComplementoOutrasEscrituracao)
+            if ((_tipoNf == TipoDocumentoFiscalEnum.Entrada) && _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 cofins.vBC = 0m.ParseToString(_decimalForTotal);
             }
@@ -122,7 +122,7 @@ namespace InvoiceOne.DI.Processes
             pisAliq.pPIS = PisComMaisDe2CasasDecimais(linha) ? linha.Pis.Aliquota.ParseToString(4) : linha.Pis.Aliquota.ParseToString(2);
             pisAliq.vPIS = linha.Pis.ValorImposto.ParseToString(2);
 
-            if ((_tipoNf == TipoDocumentoFiscalEnum.Nfe) && _opcoes.IsNFeComplementoOutrasEscrituracao)
+            if ((_tipoNf == TipoDocumentoFiscalEnum.Entrada) && _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 pisAliq.vBC = 0m.ParseToString(_decimalForTotal);
             }

@@ -1,4 +1,5 @@
 using InvoiceOne.DI.Companies;
+using InvoiceOne.DI.Events.Schemes;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using System.Globalization;

@@ -4,8 +4,6 @@ using Nampula.DI.B1.BatchNumbers;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Itens;
-using Nampula.DI.Invoices;
-using Nampula.DI.Util;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -16,7 +14,6 @@ using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Settings;
 using System.Globalization;
 using TaxOne.Comum;
-using TaxOne.Dominio.Separadores.NFes;
 using TaxOne.Nfe.Sefaz;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
@@ -294,7 +291,7 @@ namespace InvoiceOne.DI.Importers
                     }
                 }
 
-                var incluirNumeroDeSerieDoLote = docReceived.DocTypeId != Convert.ToInt32(eDocumentObjectType.PurchaseOrder) && newLine.ManBtchNum;
+                var incluirNumeroDeSerieDoLote = docReceived.DocTypeId != Convert.ToInt32(eDocumentObjectType.oPurchaseOrders) && newLine.ManBtchNum;
                 List<BatchNumber> fromMed = detProd.Med.Select(c => new BatchNumber { BatchNum = c.nLote, ExpDate = c.dVal, PrdDate = c.dFab, Quantity = c.qLote }).ToList();
 
                 if (fromMed.Any() && incluirNumeroDeSerieDoLote)
@@ -447,7 +444,7 @@ namespace InvoiceOne.DI.Importers
             try
             {
                 // 1) Via ObsCont (genérico para CTe e NFS-e)
-                var obs = xmlProc?.ObsCont ?? new List<(string campo, string texto)>();
+                List<(string campo, string texto)> obs = xmlProc?.ObsCont ?? new List<(string campo, string texto)>();
                 if (obs.Count > 0)
                 {
                     codigosEncontrados = obs

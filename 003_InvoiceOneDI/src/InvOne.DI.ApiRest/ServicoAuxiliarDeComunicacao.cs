@@ -191,7 +191,7 @@ namespace InvoiceOne.DI.ApiRest
             var query = new TableQuery(eventProcessHist, true, "T0");
             query.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.BatchId], process.BatchId));
             query.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.StatusId], ProcessStatusEnum.Authorized));
-            query.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.XmlDeRetorno], eCondition.DifferentOrEqualTo));
+            query.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.XmlDeRetorno], eCondition.IsNotNull));
 
             var list = eventProcessHist.FillCollection<EventProcessHistNfe>(query);
 
@@ -210,7 +210,7 @@ namespace InvoiceOne.DI.ApiRest
             var query = new TableQuery(cancel, true, "T0");
             query.Where.Add(new QueryParam(cancel.Collumns[ProcessHist.FieldsName.BatchId], process.BatchId));
             query.Where.Add(new QueryParam(cancel.Collumns[ProcessHist.FieldsName.StatusId], statusEnum));
-            query.Where.Add(new QueryParam(cancel.Collumns[ProcessHist.FieldsName.XmlDeRetorno], eCondition.DifferentOrEqualTo));
+            query.Where.Add(new QueryParam(cancel.Collumns[ProcessHist.FieldsName.XmlDeRetorno], eCondition.IsNotNull));
 
             var list = cancel.FillCollection<ProcessHist>(query);
 
@@ -287,7 +287,7 @@ namespace InvoiceOne.DI.ApiRest
             var query = new TableQuery(eventProcessHist, true, "T0");
             query.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.EventId], eventProcess.Id));
             query.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.StatusId], ProcessStatusEnum.Authorized));
-            query.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.XmlDeRetorno], eCondition.DifferentOrEqualTo));
+            query.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.XmlDeRetorno], eCondition.IsNotNull));
 
             var list = eventProcessHist.FillCollection<EventProcessHistNfe>(query);
 

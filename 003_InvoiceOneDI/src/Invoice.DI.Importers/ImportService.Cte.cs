@@ -40,7 +40,7 @@ namespace InvoiceOne.DI.Importers
                 if (!string.IsNullOrWhiteSpace(codigoProdChave) &&
                     _itemService.GetByChaveAcesso(
                             company.Id, company.CompanyDb, docReceived.KeyNfe, naoProcurarInativo,
-                            codigoProdChave)
+                            new[] { codigoProdChave })
                         .TryGetValue(codigoProdChave, out var itensChave) &&
                     itensChave.Any())
                 {

@@ -1,9 +1,9 @@
 using Nampula.DI;
 using Nampula.DI.B1;
-using Nampula.DI.B1.Catalogos;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Itens;
+using BatchNumbers = Nampula.DI.B1.BatchNumbers;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.Xmls;

@@ -1,12 +1,8 @@
-using TaxOne.Nfe.Sefaz._400_RTrib;
 using System.Linq;
+using Nfe_400_RTrib;
 using TaxOne.Tipos;
-using Nfe_400_RTrib = TaxOne.Nfe.Sefaz._400_RTrib;
 using InvoiceOne.DI.Models;
-using TaxOne.Nfe.Sefaz._400_RTrib.Ajuste;
-using TaxOne.Tipos.Nfe.Entidades;
 
-using TaxOne.Tipos.Nfe;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -75,7 +71,7 @@ namespace InvoiceOne.DI.Processes
                     icmsTot.vICMSUFRemet = notaFiscal.Linhas.Sum(v => v.IcmsOperacoesInterstaduais.ValorIcmsPartilhaUfRemetente).ParseToString(2);
             }
 
-            if (notaFiscal.Opcoes.IsNFeComplementoOutrasEscrituracao && notaFiscal.TipoNf == TipoNfEnum.Entrada)
+            if (notaFiscal.Opcoes.IsNFeComplementoOutrasEscrituracao && notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada)
             {
                 icmsTot.vBC = 0m.ParseToString(_decimalForTotal);
                 icmsTot.vProd = 0m.ParseToString(_decimalForTotal);

@@ -1,4 +1,3 @@
-using TaxOne.DI.Atualizacao;
 using Nampula.DI;
 
 namespace InvoiceOne.DI.Atualizacao

@@ -8,24 +8,17 @@ using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.AdditionalExpenses;
 using Nampula.DI.B1.BusinessPartners;
-using Nampula.DI.B1.CommercialAgent;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Itens;
-using Nampula.DI.B1.Outros;
-using Nampula.DI.B1.Projects;
 using Nampula.DI.B1.SalesTaxCode;
-using Nampula.DI.B1.Uom;
 using Nampula.DI.B1.Usages;
 using Nampula.DI.SqlDialects;
-using TaxOne.Comum.QrCode;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Enderecos;
 using TaxOne.DI.Impostos;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using InvoiceOne.DI.Settings;
-using Nampula.DI.B1.Person;
 using static Nampula.DI.B1.Documents.DocumentObjectType;
 
 namespace InvoiceOne.DI.Processes
@@ -34,7 +27,7 @@ namespace InvoiceOne.DI.Processes
     {
         private List<DocumentTaxAmount> GetTaxPerCategory(IEnumerable<int> categoryIds)
         {
-            var staTypes = _taxAutorithies.Where(c => categoryIds.Contains(c.NfTaxId)).Select(c => c.Id);
+            var staTypes = _taxAutorithies.Where(c => categoryIds.Contains(c.NfTaxId.To<int>())).Select(c => c.Id);
 
             return _taxAmounts.Where(c => staTypes.Contains(c.staType)).ToList();
         }
@@ -246,12 +239,12 @@ namespace InvoiceOne.DI.Processes
 
             PreencherDataDeCompetenciaApuracaoRetroativa();
             //Emissão em Contingência
-            if (_notaFiscal.Opcoes.IsNfce && _settingCompany.EmissionNfceIdEnum != TypeOfEmissionNfe.Normal)
+            if (_notaFiscal.Opcoes.IsNfce && _settingCompany.EmissionNfceIdEnum != EmissionTypeNfceEnum.Normal)
             {
                 _notaFiscal.Opcoes.IsContingencia = true;
             }
 
-            if (!_notaFiscal.Opcoes.IsNfce && _settingCompany.EmissionIdEnum != TypeOfEmissionNfe.Normal)
+            if (!_notaFiscal.Opcoes.IsNfce && _settingCompany.EmissionIdEnum != EmissionTypeEnum.Normal)
             {
                 _notaFiscal.Opcoes.IsContingencia = true;
             }
@@ -260,7 +253,7 @@ namespace InvoiceOne.DI.Processes
             {
                 //data de entrada/saida
                 _notaFiscal.DataEntradaSaida = _doc.DocDate;
-                _notaFiscal.HoraEntradaSaida = _doc.DocTime;
+                _notaFiscal.HoraEntradaSaida = (short)_doc.DocTime;
 
                 var userDateEntSaida = _settService.GetUserFieldValue("U_TX_DtSaid", _doc.DBName, _doc.TableName, _doc.DocEntry, -1);
                 var userTimeEntSaida = _settService.GetUserFieldValue("U_TX_HoraSaid", _doc.DBName, _doc.TableName, _doc.DocEntry, -1);
@@ -319,11 +312,11 @@ namespace InvoiceOne.DI.Processes
             var typeOfEmission = modelTypeOfEmission.GetTypeEmession(_process.CompanyId, _process.DocEntry, _process.DocType);
             if (_settingCompany.InformarTipoDeEmissaoAbNfe && typeOfEmission != null)
             {
-                if (_notaFiscal.Opcoes.IsNfce && typeOfEmission.EmissionNfceIdEnum != TypeOfEmissionNfe.Normal)
+                if (_notaFiscal.Opcoes.IsNfce && typeOfEmission.EmissionNfceIdEnum != EmissionTypeNfceEnum.Normal)
                 {
                     _notaFiscal.Opcoes.IsContingencia = true;
                 }
-                else if (!_notaFiscal.Opcoes.IsNfce && typeOfEmission.EmissionIdEnum != TypeOfEmissionNfe.Normal)
+                else if (!_notaFiscal.Opcoes.IsNfce && typeOfEmission.EmissionIdEnum != EmissionTypeEnum.Normal)
                 {
                     _notaFiscal.Opcoes.IsContingencia = true;
                 }

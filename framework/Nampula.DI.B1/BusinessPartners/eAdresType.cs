@@ -5,6 +5,7 @@ namespace Nampula.DI.B1.BusinessPartners
     {
         atBillTo,
         atShipTo,
+        None,
     }
 
     public static class AdresTypeClass

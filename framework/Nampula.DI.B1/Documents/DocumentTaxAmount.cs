@@ -72,6 +72,11 @@ namespace Nampula.DI.B1.Documents
         public DocumentTaxAmount(string pDBName, eDocumentObjectType pObjType) : base(pDBName, pObjType, "4")
         { }
 
+        public DocumentTaxAmount(DocumentTaxAmount pSource) : this()
+        {
+            CopyBy(pSource);
+        }
+
         public Int32 DocEntry { get => m_DocEntry.GetInt32(); set => m_DocEntry.Value = value; }
         public Int32 LineNum { get => m_LineNum.GetInt32(); set => m_LineNum.Value = value; }
         public Int32 staType { get => m_staType.GetInt32(); set => m_staType.Value = value; }

@@ -167,6 +167,9 @@ namespace Nampula.DI.B1.Documents
         public List<BatchNumber> BatchNumbes { get; set; } = new List<BatchNumber>();
         public List<LineSerialNumber> SerialNumbers { get; set; } = new List<LineSerialNumber>();
 
+        /// <summary>Line discount worked out by the NF-e mapper (line discount plus its share of the footer discount).</summary>
+        public decimal DiscSumTemp { get; set; }
+
         private eDocumentObjectType TableObjType => TableName.StartsWith("DRF") ? eDocumentObjectType.oDrafts : ObjType;
 
         // the line's taxes (INV4), withholding taxes (INV5) and additional expenses (INV2)

@@ -17,6 +17,7 @@ namespace Nampula.DI.B1.Documents
         oQuotations = 23,
         oInventoryGenEntry = 59,
         oInventoryGenExit = 60,
+        oLandedCosts = 69,
         oDrafts = 112,
         oCorrectionPurchaseInvoice = 163,
         oCorrectionPurchaseInvoiceReversal = 164,

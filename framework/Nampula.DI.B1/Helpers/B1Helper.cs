@@ -26,14 +26,14 @@ namespace Nampula.DI.B1.Helpers
             return line.GetByKey() ? line : null;
         }
 
-        public static BusinessPartner GetBusinessPartner(string pCardCode, string pDBName)
+        public static BusinessPartner GetBusinessPartner(this string pCardCode, string pDBName)
         {
             var partner = new BusinessPartner(pDBName) { CardCode = pCardCode };
             return partner.GetByKey() ? partner : null;
         }
 
         // the partner's own fiscal ids (the CRD7 row with no address); the first row when there is none
-        public static BusinessPartnerFiscalID GetBusinessPartnerFiscalId(string pCardCode, string pDBName)
+        public static BusinessPartnerFiscalID GetBusinessPartnerFiscalId(this string pCardCode, string pDBName)
         {
             var fiscalIds = GetAll<BusinessPartnerFiscalID>(pDBName, new KeyValuePair<string, object>(BusinessPartnerFiscalID.FieldsName.CardCode, pCardCode));
             return fiscalIds.FirstOrDefault(c => string.IsNullOrEmpty(c.Address)) ?? fiscalIds.FirstOrDefault();
@@ -45,7 +45,7 @@ namespace Nampula.DI.B1.Helpers
             return address.GetByKey() ? address : null;
         }
 
-        public static List<BusinessPartnerAddress> GetBusinessPartnerAddress(string pCardCode, eAdresType pAdresType, string pDBName)
+        public static List<BusinessPartnerAddress> GetBusinessPartnerAddress(this string pCardCode, eAdresType pAdresType, string pDBName)
         {
             return GetAll<BusinessPartnerAddress>(pDBName,
                 new KeyValuePair<string, object>(BusinessPartnerAddress.FieldsName.CardCode, pCardCode),
@@ -64,7 +64,7 @@ namespace Nampula.DI.B1.Helpers
             return country.GetByKey() ? country : null;
         }
 
-        public static Item GetItem(string pItemCode, string pDBName)
+        public static Item GetItem(this string pItemCode, string pDBName)
         {
             var item = new Item(pDBName) { ItemCode = pItemCode };
             return item.GetByKey() ? item : null;

@@ -37,5 +37,6 @@ namespace Nampula.DI.B1.Usages
 
         public Int32 ID { get => m_ID.GetInt32(); set => m_ID.Value = value; }
         public String Descr { get => m_Descr.GetString(); set => m_Descr.Value = value; }
+        public String UsageName { get => m_Usage.GetString(); set => m_Usage.Value = value; }
     }
 }

@@ -48,6 +48,7 @@ namespace CTe_v400
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
     public class TCTeInfCteInfCTeNormInfDocInfNFe
     {
+        public string chave { get; set; }
         [XmlElement("infUnidCarga", typeof(TUnidCarga))]
         [XmlElement("infUnidTransp", typeof(TUnidadeTransp))]
         public object[] Items { get; set; }

@@ -7,6 +7,7 @@ namespace InvoiceOne.DI.Events.Schemes.Prorrogacao
     public class detEvento
     {
         public detEventoDescEvento descEvento { get; set; }
+        public string idPedidoCancelado { get; set; }
         public string nProt { get; set; }
         [XmlElement("itemPedido")]
         public detEventoItemPedido[] itemPedido { get; set; }

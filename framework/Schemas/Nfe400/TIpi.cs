@@ -22,6 +22,7 @@ namespace Nfe400
         public string[] Items { get; set; }
         [XmlIgnore]
         public ItemsChoiceType[] ItemsElementName { get; set; }
+        public string vIPI { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]

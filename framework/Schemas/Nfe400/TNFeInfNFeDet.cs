@@ -113,6 +113,9 @@ namespace Nfe400
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetProdMed
     {
+        public string cProdANVISA { get; set; }
+        public string xMotivoIsencao { get; set; }
+        public string vPMC { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
@@ -176,129 +179,234 @@ namespace Nfe400
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS00
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS00CST CST { get; set; }
         public string vBC { get; set; }
+        public string pICMS { get; set; }
+        public string vICMS { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS02
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS02CST CST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS10
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS10CST CST { get; set; }
         public string vBC { get; set; }
+        public string pICMS { get; set; }
+        public string vICMS { get; set; }
+        public string pMVAST { get; set; }
+        public string pRedBCST { get; set; }
+        public string vBCST { get; set; }
+        public string pICMSST { get; set; }
+        public string vICMSST { get; set; }
+        public string vFCPST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS15
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS15CST CST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS20
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS20CST CST { get; set; }
+        public string pRedBC { get; set; }
         public string vBC { get; set; }
+        public string pICMS { get; set; }
+        public string vICMS { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS30
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS30CST CST { get; set; }
+        public string pMVAST { get; set; }
+        public string pRedBCST { get; set; }
+        public string vBCST { get; set; }
+        public string pICMSST { get; set; }
+        public string vICMSST { get; set; }
+        public string vFCPST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS40
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS40CST CST { get; set; }
+        public string vICMSDeson { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS51
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS51CST CST { get; set; }
+        public string pRedBC { get; set; }
         public string vBC { get; set; }
+        public string pICMS { get; set; }
+        public string vICMS { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS53
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS53CST CST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS60
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS60CST CST { get; set; }
+        public string vBCSTRet { get; set; }
+        public string vICMSSTRet { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS61
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS61CST CST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS70
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS70CST CST { get; set; }
+        public string pRedBC { get; set; }
         public string vBC { get; set; }
+        public string pICMS { get; set; }
+        public string vICMS { get; set; }
+        public string pMVAST { get; set; }
+        public string pRedBCST { get; set; }
+        public string vBCST { get; set; }
+        public string pICMSST { get; set; }
+        public string vICMSST { get; set; }
+        public string vFCPST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMS90
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS90CST CST { get; set; }
         public string vBC { get; set; }
+        public string pRedBC { get; set; }
+        public string pICMS { get; set; }
+        public string vICMS { get; set; }
+        public string pMVAST { get; set; }
+        public string pRedBCST { get; set; }
+        public string vBCST { get; set; }
+        public string pICMSST { get; set; }
+        public string vICMSST { get; set; }
+        public string vFCPST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMSPart
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMSPartCST CST { get; set; }
         public string vBC { get; set; }
+        public string pICMS { get; set; }
+        public string vICMS { get; set; }
+        public string pMVAST { get; set; }
+        public string pRedBCST { get; set; }
+        public string vBCST { get; set; }
+        public string pICMSST { get; set; }
+        public string vICMSST { get; set; }
+        public string vFCPST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMSST
     {
+        public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMSSTCST CST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMSSN101
     {
+        public Torig orig { get; set; }
+        public TNFeInfNFeDetImpostoICMSICMSSN101CSOSN CSOSN { get; set; }
+        public string pCredSN { get; set; }
+        public string vCredICMSSN { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMSSN102
     {
+        public Torig orig { get; set; }
+        public TNFeInfNFeDetImpostoICMSICMSSN102CSOSN CSOSN { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMSSN201
     {
+        public Torig orig { get; set; }
+        public TNFeInfNFeDetImpostoICMSICMSSN201CSOSN CSOSN { get; set; }
+        public string pMVAST { get; set; }
+        public string pRedBCST { get; set; }
+        public string vBCST { get; set; }
+        public string pICMSST { get; set; }
+        public string vICMSST { get; set; }
+        public string vFCPST { get; set; }
+        public string pCredSN { get; set; }
+        public string vCredICMSSN { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMSSN202
     {
+        public Torig orig { get; set; }
+        public TNFeInfNFeDetImpostoICMSICMSSN202CSOSN CSOSN { get; set; }
+        public string pMVAST { get; set; }
+        public string pRedBCST { get; set; }
+        public string vBCST { get; set; }
+        public string pICMSST { get; set; }
+        public string vICMSST { get; set; }
+        public string vFCPST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMSSN500
     {
+        public Torig orig { get; set; }
+        public TNFeInfNFeDetImpostoICMSICMSSN500CSOSN CSOSN { get; set; }
+        public string vBCSTRet { get; set; }
+        public string vICMSSTRet { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDetImpostoICMSICMSSN900
     {
+        public Torig orig { get; set; }
+        public TNFeInfNFeDetImpostoICMSICMSSN900CSOSN CSOSN { get; set; }
         public string vBC { get; set; }
+        public string pRedBC { get; set; }
+        public string pICMS { get; set; }
+        public string vICMS { get; set; }
+        public string pMVAST { get; set; }
+        public string pRedBCST { get; set; }
+        public string vBCST { get; set; }
+        public string pICMSST { get; set; }
+        public string vICMSST { get; set; }
+        public string vFCPST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
@@ -428,6 +536,56 @@ namespace Nfe400
         Item0,
         [XmlEnum("1")]
         Item1
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMSSN101CSOSN
+    {
+        [XmlEnum("101")]
+        Item101
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMSSN102CSOSN
+    {
+        [XmlEnum("102")]
+        Item102,
+        [XmlEnum("103")]
+        Item103,
+        [XmlEnum("300")]
+        Item300,
+        [XmlEnum("400")]
+        Item400
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMSSN201CSOSN
+    {
+        [XmlEnum("201")]
+        Item201
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMSSN202CSOSN
+    {
+        [XmlEnum("202")]
+        Item202,
+        [XmlEnum("203")]
+        Item203
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMSSN500CSOSN
+    {
+        [XmlEnum("500")]
+        Item500
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetImpostoICMSICMSSN900CSOSN
+    {
+        [XmlEnum("900")]
+        Item900
     }
 
     [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]

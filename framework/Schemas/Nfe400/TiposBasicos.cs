@@ -171,4 +171,27 @@ namespace Nfe400
         TO,
         EX
     }
+
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum Torig
+    {
+        [XmlEnum("0")]
+        Item0,
+        [XmlEnum("1")]
+        Item1,
+        [XmlEnum("2")]
+        Item2,
+        [XmlEnum("3")]
+        Item3,
+        [XmlEnum("4")]
+        Item4,
+        [XmlEnum("5")]
+        Item5,
+        [XmlEnum("6")]
+        Item6,
+        [XmlEnum("7")]
+        Item7,
+        [XmlEnum("8")]
+        Item8
+    }
 }

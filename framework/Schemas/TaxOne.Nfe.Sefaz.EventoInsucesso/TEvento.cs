@@ -25,7 +25,7 @@ namespace TaxOne.Nfe.Sefaz.EventoInsucesso
         public string dhEvento { get; set; }
         public TEventoInfEventoTpEvento tpEvento { get; set; }
         public string nSeqEvento { get; set; }
-        public TEventoInfEventoDetEvento detEvento { get; set; }
+        public detEvento detEvento { get; set; }
         [XmlAttribute(DataType = "ID")]
         public string Id { get; set; }
     }

@@ -11,13 +11,14 @@ namespace TaxOne.Nfe.Sefaz.EventoInsucesso
         public string verAplic { get; set; }
         public string dhTentativaEntrega { get; set; }
         public string nTentativa { get; set; }
-        public detEventoTpMotivo tpMotivo { get; set; }
+        public string tpMotivo { get; set; }
         public string xJustMotivo { get; set; }
         public string latGPS { get; set; }
         public string longGPS { get; set; }
         [XmlElement(DataType = "base64Binary")]
         public byte[] hashTentativaEntrega { get; set; }
         public string dhHashTentativaEntrega { get; set; }
+        public string nProtEvento { get; set; }
         [XmlAttribute]
         public detEventoVersao versao { get; set; }
     }

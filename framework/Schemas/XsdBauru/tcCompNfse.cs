@@ -41,6 +41,9 @@ namespace XsdBauru
     public class tcDadosServico
     {
         public tcValores Valores { get; set; }
+        public int IssRetido { get; set; }
+        public string ItemListaServico { get; set; }
+        public string Discriminacao { get; set; }
     }
 
     [XmlType(Namespace = "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd")]
@@ -52,6 +55,9 @@ namespace XsdBauru
         public decimal ValorInss { get; set; }
         public decimal ValorIr { get; set; }
         public decimal ValorCsll { get; set; }
+        public int IssRetido { get; set; }
+        public decimal ValorIss { get; set; }
+        public decimal Aliquota { get; set; }
     }
 
     [XmlType(Namespace = "http://www.abrasf.org.br/ABRASF/arquivos/nfse.xsd")]

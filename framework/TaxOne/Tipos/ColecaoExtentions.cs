@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -13,6 +14,12 @@ namespace TaxOne.Tipos
         public static bool ListNulaOuVazia<T>(this IEnumerable<T> colecao)
         {
             return colecao == null || !colecao.Any();
+        }
+
+        // the first element of each key, in order
+        public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> colecao, Func<T, TKey> chave)
+        {
+            return colecao.GroupBy(chave).Select(g => g.First());
         }
     }
 }

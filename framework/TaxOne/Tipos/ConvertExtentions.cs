@@ -142,6 +142,18 @@ namespace TaxOne.Tipos
             return value;
         }
 
+        // A code (cUF, tpAmb...) as written in the fiscal XML and the URL tables.
+        public static string ParseToString(this short value)
+        {
+            return value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        // The batch number as the enviNFe carries it in idLote.
+        public static string ParseLoteDaNfe(this ulong value)
+        {
+            return value.ToString(CultureInfo.InvariantCulture);
+        }
+
         // Decimal as written in the fiscal XML: dot separator, fixed number of places.
         public static string ParseToString(this decimal value, int casasDecimais = 2)
         {

@@ -39,6 +39,19 @@ namespace TaxOne.Tipos
             return xmlEnum?.Name ?? value.ToString();
         }
 
+        // The member's [Description] text, or its name when it has none.
+        public static string GetDescription(this Enum value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            var membro = value.GetType().GetField(value.ToString(), BindingFlags.Public | BindingFlags.Static);
+            var descricao = membro?.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>();
+            return descricao?.Description ?? value.ToString();
+        }
+
         public static T ParseEnumTo<T>(this Enum value)
         {
             return value.ParseEnumToString().To<T>();

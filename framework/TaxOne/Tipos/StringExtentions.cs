@@ -64,6 +64,11 @@ namespace TaxOne.Tipos
             return new string(value.Where(c => !char.IsWhiteSpace(c)).ToArray());
         }
 
+        public static string RemoverTodosOsCaracteresEspacos(this string value)
+        {
+            return value.NoSpaces();
+        }
+
         public static string NoAccents(this string value)
         {
             if (value == null)
@@ -194,6 +199,17 @@ namespace TaxOne.Tipos
             return value?.Replace("\r", string.Empty).Replace("\n", string.Empty);
         }
 
+        // A value (e.g. a password) ready for a HANA connection string: quoted, inner quotes doubled, when it holds ; = " or edge spaces.
+        public static string EscaparValorDaConexaoHana(this string value)
+        {
+            if (string.IsNullOrEmpty(value) || (value.IndexOfAny(new[] { ';', '=', '"' }) < 0 && value.Trim() == value))
+            {
+                return value;
+            }
+
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
+        }
+
         // The first quantidade characters (all of them when shorter).
         public static string SubStringInicioAte(this string value, int quantidade)
         {
@@ -203,6 +219,18 @@ namespace TaxOne.Tipos
             }
 
             return value.Length <= quantidade ? value : value.Substring(0, quantidade);
+        }
+
+        // The text before the first occurrence of ate (all of it when ate is absent).
+        public static string SubStringInicioAte(this string value, string ate)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+
+            var posicao = string.IsNullOrEmpty(ate) ? -1 : value.IndexOf(ate, System.StringComparison.Ordinal);
+            return posicao < 0 ? value : value.Substring(0, posicao);
         }
 
         // From position inicio to the end (empty when shorter).
@@ -236,6 +264,24 @@ namespace TaxOne.Tipos
 
             var posicao = value.IndexOf(separador, StringComparison.Ordinal);
             return posicao < 0 ? value : value.Substring(0, posicao);
+        }
+
+        // The text after the first separador (all of it when there is none), e.g. the CST of "0.60".
+        public static string AfterOrEmpty(this string value, string separador)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+
+            var posicao = value.IndexOf(separador, StringComparison.Ordinal);
+            return posicao < 0 ? value : value.Substring(posicao + separador.Length);
+        }
+
+        // The digits of a CNPJ/CPF without the letters and marks around them.
+        public static string RemoverLetrasDoCnpj(this string value)
+        {
+            return value == null ? string.Empty : new string(value.Where(char.IsDigit).ToArray());
         }
 
         public static string BeforeIndexOrEmpty(this string value, int posicao)
@@ -411,6 +457,17 @@ namespace TaxOne.Tipos
             }
 
             return Convert.FromBase64String(value).UnZipStr();
+        }
+
+        // The other way: what is sent to the national NFS-e (pedidoRegistroEventoXmlGZipB64, ...).
+        public static string Encriptar(this string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+
+            return Convert.ToBase64String(value.ZipStr());
         }
 
         public static DateTime ParseToDateTimeW3c(this string value, DateTime valorPadrao)

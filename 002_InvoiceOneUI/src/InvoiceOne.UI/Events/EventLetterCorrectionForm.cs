@@ -69,7 +69,7 @@ namespace InvoiceOne.UI.Events
 
         private void FormatControls()
         {
-            if (FormMode == BoFormMode.UpdateMode)
+            if (FormMode == BoFormMode.fm_UPDATE_MODE)
             {
                 txtProcessBatchId.Enabled = false;
                 txtCardName.Enabled = false;
@@ -351,8 +351,8 @@ namespace InvoiceOne.UI.Events
 
         private void SetUpdateIfNotAddMode()
         {
-            if (FormMode != BoFormMode.AddMode)
-                this.UpdateFormMode(okButton, BoFormMode.UpdateMode);
+            if (FormMode != BoFormMode.fm_ADD_MODE)
+                this.UpdateFormMode(okButton, BoFormMode.fm_UPDATE_MODE);
         }
 
 
@@ -362,7 +362,7 @@ namespace InvoiceOne.UI.Events
         {
             try
             {
-                if (FormMode == BoFormMode.FindMode)
+                if (FormMode == BoFormMode.fm_FIND_MODE)
                 {
                     this.DialogResult = DialogResult.OK;
                     this.Close();
@@ -376,11 +376,11 @@ namespace InvoiceOne.UI.Events
 
                     switch (FormMode)
                     {
-                        case BoFormMode.AddMode:
+                        case BoFormMode.fm_ADD_MODE:
                             _eventService.AddEvento(_eventProcess, _eventProcessLetter);
                             break;
 
-                        case BoFormMode.UpdateMode:
+                        case BoFormMode.fm_UPDATE_MODE:
                             _eventProcessLetter.Update();
                             _eventProcess.Update();
                             _eventService.AddHistoric(_eventProcess);
@@ -396,7 +396,7 @@ namespace InvoiceOne.UI.Events
                     FillControls();
 
                     this.ShowSucessfullMessage("Operação realizada com sucesso.");
-                    this.UpdateFormMode(okButton, BoFormMode.FindMode);
+                    this.UpdateFormMode(okButton, BoFormMode.fm_FIND_MODE);
 
                 }
 
@@ -512,7 +512,7 @@ namespace InvoiceOne.UI.Events
             // txtProcessBatchId
             // 
             txtProcessBatchId.DataSourceInformation = null;
-            txtProcessBatchId.DataType = BoDataType.Numeric;
+            txtProcessBatchId.DataType = BoDataType.dt_LONG_NUMBER;
             txtProcessBatchId.Location = new Point(100, 50);
             txtProcessBatchId.Name = "txtProcessBatchId";
             txtProcessBatchId.Properties.AllowMouseWheel = false;
@@ -629,7 +629,7 @@ namespace InvoiceOne.UI.Events
             // txtBatchId
             // 
             txtBatchId.DataSourceInformation = null;
-            txtBatchId.DataType = BoDataType.Numeric;
+            txtBatchId.DataType = BoDataType.dt_LONG_NUMBER;
             txtBatchId.Enabled = false;
             txtBatchId.Location = new Point(100, 27);
             txtBatchId.Name = "txtBatchId";
@@ -827,7 +827,7 @@ namespace InvoiceOne.UI.Events
             // txtCompanyId
             // 
             txtCompanyId.DataSourceInformation = null;
-            txtCompanyId.DataType = BoDataType.Numeric;
+            txtCompanyId.DataType = BoDataType.dt_LONG_NUMBER;
             txtCompanyId.Location = new Point(100, 4);
             txtCompanyId.Name = "txtCompanyId";
             txtCompanyId.Properties.AllowMouseWheel = false;

@@ -67,7 +67,7 @@ namespace InvoiceOne.UI.FollowUp
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpChangeStatus, PermissionType.AddUpdateGridForm);
+                Permission.HasPermission(PermissoesNfe.FollowUpChangeStatus, PermissionType.ReadAndWrite);
 
                 var bacthes = GetBatchesSelecteds();
                 ProcessStatusEnum newStatus;
@@ -139,7 +139,7 @@ namespace InvoiceOne.UI.FollowUp
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpRetransmission, PermissionType.AddUpdateGridForm);
+                Permission.HasPermission(PermissoesNfe.FollowUpRetransmission, PermissionType.ReadAndWrite);
 
                 _formularioStatusDoProgresso = new StatusDoProgressoForm(sendBatchWorker);
                 sendBatchWorker.RunWorkerAsync();
@@ -151,7 +151,7 @@ namespace InvoiceOne.UI.FollowUp
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpChargeBack, PermissionType.AddUpdateGridForm);
+                Permission.HasPermission(PermissoesNfe.FollowUpChargeBack, PermissionType.ReadAndWrite);
 
                 var batches = GetBatchesSelecteds();
 
@@ -202,7 +202,7 @@ namespace InvoiceOne.UI.FollowUp
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpCancel, PermissionType.AddUpdateGridForm);
+                Permission.HasPermission(PermissoesNfe.FollowUpCancel, PermissionType.ReadAndWrite);
 
                 var batches = GetBatchesSelecteds();
                 var processAutorized = GetProcessAutorized(batches).ToList();
@@ -254,7 +254,7 @@ namespace InvoiceOne.UI.FollowUp
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.Disabling, PermissionType.AddUpdateGridForm);
+                Permission.HasPermission(PermissoesNfe.Disabling, PermissionType.ReadAndWrite);
 
                 var batches = GetBatchesSelecteds();
                 var processAutorized = GetProcessBy(batches).ToList();
@@ -370,7 +370,7 @@ namespace InvoiceOne.UI.FollowUp
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpViewXml, PermissionType.AddUpdateGridForm);
+                Permission.HasPermission(PermissoesNfe.FollowUpViewXml, PermissionType.ReadAndWrite);
                 string path = string.Empty;
                 using (var fdlg = new FolderBrowserDialog())
                 {

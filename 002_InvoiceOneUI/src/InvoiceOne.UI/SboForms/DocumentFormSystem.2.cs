@@ -786,7 +786,7 @@ namespace InvoiceOne.UI.SboForms
                 }
 
                 Nampula.UI.Permissions.Permission.HasPermission(PermissoesNfe.FollowUp,
-                                                           Nampula.DI.B1.UserPermissions.PermissionType.Visualize,
+                                                           Nampula.DI.B1.UserPermissions.PermissionType.View,
                                                            true);
 
                 var process = GetCurrentProcess();

@@ -22,6 +22,7 @@ using BoEventTypes = Nampula.UI.BoEventTypes;
 using DataTable = System.Data.DataTable;
 using Form = SAPbouiCOM.Form;
 using ItemEvent = Nampula.UI.ItemEvent;
+using EditText = SAPbouiCOM.EditText;
 
 namespace InvoiceOne.UI.SboForms
 {
@@ -399,7 +400,7 @@ namespace InvoiceOne.UI.SboForms
             {
                 if (!GetItem("cmdEstorn").Enabled) return;
 
-                Nampula.UI.Permissions.Permission.HasPermission(PermissoesNfe.FollowUpChargeBack, Nampula.DI.B1.UserPermissions.PermissionType.CanCreate, throwException: true);
+                Nampula.UI.Permissions.Permission.HasPermission(PermissoesNfe.FollowUpChargeBack, Nampula.DI.B1.UserPermissions.PermissionType.ReadAndWrite, throwException: true);
 
                 string msg = _t.T("MensagemConfirmacaoEstorno");
                 if (SboApp.MessageBox(msg, 2,

@@ -1,5 +1,4 @@
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Forms.Documents;
 
 namespace InvoiceOne.UI.SboForms
 {

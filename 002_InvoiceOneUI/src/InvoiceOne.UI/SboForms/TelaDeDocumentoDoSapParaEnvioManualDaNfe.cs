@@ -9,7 +9,6 @@ using InvoiceOne.DI.Processes;
 using SAPbouiCOM;
 using TaxOne.UI.Permissoes;
 using Nampula.DI.B1.UserPermissions;
-using Nampula.Framework;
 using Nampula.UI.Permissions;
 using TaxOne.DI.Sbo;
 using InvoiceOne.DI.Settings;
@@ -37,7 +36,7 @@ namespace InvoiceOne.UI.SboForms
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpSendManual, PermissionType.Execute, true);
+                Permission.HasPermission(PermissoesNfe.FollowUpSendManual, PermissionType.ReadAndWrite, true);
 
                 CreateSendControls();
                 _documentFormSystem.GetCurrentProcess();
@@ -119,7 +118,7 @@ namespace InvoiceOne.UI.SboForms
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpSendManual, PermissionType.Execute, true);
+                Permission.HasPermission(PermissoesNfe.FollowUpSendManual, PermissionType.ReadAndWrite, true);
 
                 if (_threadOfSendManual != null && _threadOfSendManual.IsAlive)
                     _threadOfSendManual.Abort();
@@ -343,7 +342,7 @@ namespace InvoiceOne.UI.SboForms
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpSendManual, PermissionType.Execute, true);
+                Permission.HasPermission(PermissoesNfe.FollowUpSendManual, PermissionType.ReadAndWrite, true);
 
                 CreateSendControls();
 

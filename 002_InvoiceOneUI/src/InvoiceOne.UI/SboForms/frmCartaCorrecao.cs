@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using DevExpress.Utils.Extensions;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using InvoiceOne.DI;
@@ -13,7 +12,6 @@ using InvoiceOne.UI.Properties;
 using Nampula.DI;
 using Nampula.UI;
 using Nampula.UI.Helpers.Extentions;
-using TaxOne.UI.Helpers;
 
 namespace InvoiceOne.UI.SboForms
 {

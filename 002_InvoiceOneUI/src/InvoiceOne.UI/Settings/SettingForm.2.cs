@@ -2,22 +2,11 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using InvoiceOne.DI;
 using InvoiceOne.DI.ApiRest;
-using InvoiceOne.DI.Certidoes;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.Localizacao;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Settings.Canhoto;
-using InvoiceOne.DI.Settings.DirectoryNfe;
-using InvoiceOne.UI.Configurations;
-using InvoiceOne.UI.CanhotoDigital;
 using InvoiceOne.UI.Settings.Resumo;
-using Nampula.Framework.Services;
 using Nampula.UI;
-using Nampula.UI.CustomControls.App;
-using Nampula.UI.CustomControls.Control;
-using Nampula.UI.GridEx.AdvBand;
-using Nampula.UI.GridEx.CheckGrid.CheckGrid;
 using Nampula.UI.Helpers;
 using SAPbobsCOM;
 using System;
@@ -28,15 +17,9 @@ using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.DI.LogTables;
 using TaxOne.DI.Sbo;
-using TaxOne.UI.Helpers;
 using TaxOne.UI.Logs;
 using TaxOne.DI.Impostos;
-using TaxOne.UI.Services;
 using TaxOne.Tipos;
-using TaxOne.UI.ContingenciaAvancada;
-using TaxOne.UI.IdentifidacaoBovina;
-using TaxOne.UI.IdentificacaoAvicultura;
-using TaxOne.DI.Integracoes;
 
 namespace InvoiceOne.UI.Settings
 {

@@ -2,19 +2,14 @@ namespace InvoiceOne.UI.Settings
 {
     using InvoiceOne.DI.ApiRest;
     using InvoiceOne.DI.Companies;
-    using InvoiceOne.DI.Logs;
     using InvoiceOne.DI.Settings;
-    using InvoiceOne.UI.MessageForm;
     using Nampula.DI.B1;
     using Nampula.UI;
     using System;
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
-    using TaxOne.DI.Classes;
-    using TaxOne.DI.Comando;
     using TaxOne.DI.Entidades;
-    using TaxOne.DI.Tabelas;
     using TaxOne.Tipos;
 
     public partial class SettingForm : Nampula.UI.Form
@@ -271,7 +266,7 @@ namespace InvoiceOne.UI.Settings
                     return;
 
                 settingCompany.IdTemplatePersonalizado = emailCustomizado.TemplateDefault.Id.To<string>();
-                FormMode = BoFormMode.frm_FM_UPDATE_MODE;
+                FormMode = BoFormMode.fm_UPDATE_MODE;
             }
             catch (Exception ex)
             {
@@ -413,7 +408,7 @@ Nota: Os parceiros relacionados às notas fiscais de exportação e importação
                 if (frm.ShowDialog() != DialogResult.OK)
                     return;
 
-                FormMode = BoFormMode.frm_FM_UPDATE_MODE;
+                FormMode = BoFormMode.fm_UPDATE_MODE;
                 LoadSettingObj();
                 FillControls();
             }

@@ -9,7 +9,6 @@ namespace InvoiceOne.UI.Settings
     using InvoiceOne.DI.Companies;
     using InvoiceOne.DI.Impressao.Impressora;
     using InvoiceOne.DI.Settings;
-    using InvoiceOne.UI.Comapanies.CompanySettings;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -18,7 +17,6 @@ namespace InvoiceOne.UI.Settings
     using TaxOne.Tipos;
     using Nampula.DI;
     using Nampula.UI;
-    using Nampula.UI.Helpers.Business;
     using Nampula.UI.Helpers.Extentions;
 
     public partial class SettingForm : Nampula.UI.Form

@@ -401,9 +401,9 @@ namespace InvoiceOne.UI.Settings
 
 		private void SetUpdateModeIfNoAdd()
 		{
-			if (base.Visible && base.FormMode != BoFormMode.Add)
+			if (base.Visible && base.FormMode != BoFormMode.fm_ADD_MODE)
 			{
-				SetFormMode(BoFormMode.Update);
+				SetFormMode(BoFormMode.fm_UPDATE_MODE);
 			}
 		}
 
@@ -429,7 +429,7 @@ namespace InvoiceOne.UI.Settings
 		{
 			try
 			{
-				if (base.FormMode == BoFormMode.Find)
+				if (base.FormMode == BoFormMode.fm_FIND_MODE)
 				{
 					base.DialogResult = DialogResult.OK;
 					Close();
@@ -441,7 +441,7 @@ namespace InvoiceOne.UI.Settings
 				}
 				FillClass();
 				_settService.Validate(_setting);
-				if (base.FormMode == BoFormMode.Add)
+				if (base.FormMode == BoFormMode.fm_ADD_MODE)
 				{
 					_setting.Add();
 				}
@@ -452,7 +452,7 @@ namespace InvoiceOne.UI.Settings
 				LoadSettingObj();
 				FillControls();
 				ShowSucessfullMessage("Operação realizada com sucesso.");
-				SetFormMode(BoFormMode.Find);
+				SetFormMode(BoFormMode.fm_FIND_MODE);
 			}
 			catch (Exception ex)
 			{

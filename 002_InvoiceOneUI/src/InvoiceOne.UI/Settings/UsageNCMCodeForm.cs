@@ -34,7 +34,7 @@ namespace InvoiceOne.UI.Settings
         public UsageNCMCodeForm()
         {
             Permission
-                .HasPermission(PermissoesNfe.SettingUsage, Nampula.DI.B1.UserPermissions.PermissionType.R, true);
+                .HasPermission(PermissoesNfe.SettingUsage, Nampula.DI.B1.UserPermissions.PermissionType.View, true);
             this.InitializeComponent();
             InitializeForm();
         }
@@ -162,7 +162,7 @@ namespace InvoiceOne.UI.Settings
 
         private void gridViewEdit_OnChangeList(object sender, EventArgs e)
         {
-            this.UpdateFormMode(this.cmdOK, BoFormMode.Update);
+            this.UpdateFormMode(this.cmdOK, BoFormMode.fm_UPDATE_MODE);
         }
 
         private void gridViewEdit_OnRemoveList(
@@ -217,7 +217,7 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                this.UpdateFormMode(this.cmdOK, BoFormMode.Update);
+                this.UpdateFormMode(this.cmdOK, BoFormMode.fm_UPDATE_MODE);
             }
             catch (Exception ex)
             {
@@ -229,7 +229,7 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                if (this.FormMode != BoFormMode.Find &&
+                if (this.FormMode != BoFormMode.fm_FIND_MODE &&
                     this.MessageBox("Se continuar irá perder os dados não salvos, deseja continuar?",
                                     MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                 {
@@ -248,7 +248,7 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                if (this.FormMode != BoFormMode.Find)
+                if (this.FormMode != BoFormMode.fm_FIND_MODE)
                 {
                     if (this.MessageBox("Deseja salvar as alterações ?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) ==
                         DialogResult.No)
@@ -257,7 +257,7 @@ namespace InvoiceOne.UI.Settings
                     }
                     DBInvOne.Save(this._usages);
                     this.ShowSucessfullMessage("Operação realizada com sucesso.");
-                    this.UpdateFormMode(this.cmdOK, BoFormMode.Find);
+                    this.UpdateFormMode(this.cmdOK, BoFormMode.fm_FIND_MODE);
                     this._usages = new List<SettingUsageNCMCode>();
                     FillAll();
                     return;

@@ -747,7 +747,7 @@ namespace InvoiceOne.UI.Events
             {
                 DataSourceInformation = null,
                 Location = location,
-                ShowTextCombo = Nampula.UI.eShowTextCombo.Description_Code,
+                ShowTextCombo = Nampula.UI.eShowTextCombo.Both,
                 Size = size,
                 ValueAlign = Nampula.UI.eValueAlign.Left
             };

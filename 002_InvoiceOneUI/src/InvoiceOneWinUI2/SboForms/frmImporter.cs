@@ -2,7 +2,6 @@ using DevExpress.XtraEditors.Repository;
 using Nampula.DI.B1;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.States;
-using Nampula.Framework;
 using Nampula.UI;
 using Nampula.UI.Helpers;
 using Nampula.UI.Helpers.Extentions;

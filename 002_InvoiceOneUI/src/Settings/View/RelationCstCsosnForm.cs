@@ -35,7 +35,7 @@ namespace InvoiceOne.UI.Settings
         public RelationCstCsosnForm()
         {
             Permission.HasPermission(
-                TaxOne.UI.Permissoes.PermissoesNfe.SettingUsage, Nampula.DI.B1.UserPermissions.PermissionType.BrowseAccess, true);
+                TaxOne.UI.Permissoes.PermissoesNfe.SettingUsage, Nampula.DI.B1.UserPermissions.PermissionType.View, true);
             InitializeComponent();
             InitializeForm();
         }
@@ -127,7 +127,7 @@ namespace InvoiceOne.UI.Settings
 
         private void gridViewEditRelationCstCsosn_ChangeList(object sender, EventArgs e)
         {
-            base.UpdateFormMode(cmdOK, BoFormMode.ufm_Update);
+            base.UpdateFormMode(cmdOK, BoFormMode.fm_UPDATE_MODE);
         }
 
         private void gridViewEditRelationCstCsosn_OnRemoveList
@@ -142,7 +142,7 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                base.UpdateFormMode(cmdOK, BoFormMode.ufm_Update);
+                base.UpdateFormMode(cmdOK, BoFormMode.fm_UPDATE_MODE);
             }
             catch (Exception ex)
             {
@@ -158,7 +158,7 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                if (base.FormMode != BoFormMode.ufm_Ok && base.MessageBox(
+                if (base.FormMode != BoFormMode.fm_OK_MODE && base.MessageBox(
                     "Se continuar irá perder os dados não salvos, deseja continuar?",
                     MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question) == DialogResult.No) return;
@@ -175,7 +175,7 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                if (base.FormMode != BoFormMode.ufm_Ok)
+                if (base.FormMode != BoFormMode.fm_OK_MODE)
                 {
                     if (MessageBox("Deseja salvar as alterações?",
                         MessageBoxButtons.YesNo,
@@ -201,7 +201,7 @@ namespace InvoiceOne.UI.Settings
 
                     DBInvOne.Save(_relationCson);
                     base.ShowSucessfullMessage("Operação realizada com sucesso.");
-                    base.UpdateFormMode(cmdOK, BoFormMode.ufm_Ok);
+                    base.UpdateFormMode(cmdOK, BoFormMode.fm_OK_MODE);
                     _relationCson = new List<SettingRelationCstCsosn>();
                     FillAll();
                 }
@@ -426,7 +426,7 @@ namespace InvoiceOne.UI.Settings
                     _relationCson.Add(item);
 
                 viewCsosn.RefreshData();
-                base.UpdateFormMode(cmdOK, BoFormMode.ufm_Update);
+                base.UpdateFormMode(cmdOK, BoFormMode.fm_UPDATE_MODE);
             }
             catch (Exception ex)
             {

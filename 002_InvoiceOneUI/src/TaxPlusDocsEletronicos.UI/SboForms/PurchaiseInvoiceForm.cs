@@ -1,6 +1,4 @@
-using Nampula.DI.Attributes;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.Enums;
 
 namespace InvoiceOne.UI.SboForms
 {

@@ -5,7 +5,6 @@ using InvoiceOne.DI.Processes;
 using Nampula.DI;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.Data;
 using Nampula.UI;
 using Nampula.UI.Helpers;
 using Nampula.UI.Helpers.Extentions;
@@ -13,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using TaxOne.DI.Dimob;
 using TaxOne.Tipos;
 using TaxOne.UI;
 
@@ -83,7 +81,7 @@ namespace InvoiceOne.UI.Events
 
         private void FormatControls()
         {
-            if (FormMode == BoFormMode.Update)
+            if (FormMode == BoFormMode.fm_UPDATE_MODE)
             {
                 txtProcessBatchId.Enabled = false;
                 txtNumLote.Enabled = false;
@@ -375,15 +373,15 @@ namespace InvoiceOne.UI.Events
         }
         private void SetUpdateIfNotAddMode()
         {
-            if (FormMode != BoFormMode.Add)
-                UpdateFormMode(okButton, BoFormMode.Update);
+            if (FormMode != BoFormMode.fm_ADD_MODE)
+                UpdateFormMode(okButton, BoFormMode.fm_UPDATE_MODE);
         }
 
         private void btnOk_Click(object sender, EventArgs e)
         {
             try
             {
-                if (FormMode == BoFormMode.View)
+                if (FormMode == BoFormMode.fm_OK_MODE)
                 {
                     DialogResult = DialogResult.OK;
                     Close();
@@ -396,10 +394,10 @@ namespace InvoiceOne.UI.Events
 
                 switch (FormMode)
                 {
-                    case BoFormMode.Add:
+                    case BoFormMode.fm_ADD_MODE:
                         _eventService.AddEventoAtorInteressado(_eventProcess, _eventProcessAtorInteressado);
                         break;
-                    case BoFormMode.Update:
+                    case BoFormMode.fm_UPDATE_MODE:
                         _eventProcess.Update();
                         _eventService.AddHistoric(_eventProcess);
                         _eventProcessAtorInteressado.Update();
@@ -411,7 +409,7 @@ namespace InvoiceOne.UI.Events
                 _eventProcess.GetByKey();
                 FillControls();
                 ShowSucessfullMessage("Operação realizada com sucesso.");
-                UpdateFormMode(okButton, BoFormMode.View);
+                UpdateFormMode(okButton, BoFormMode.fm_OK_MODE);
             }
             catch (Exception ex)
             {
@@ -448,7 +446,7 @@ namespace InvoiceOne.UI.Events
 
             _eventProcessAtorInteressado.CpfCnpjAtorInteressado = txtCpfCnpj.Text.NoSpaces().NoSimbols();
 
-            if (FormMode != BoFormMode.Add)
+            if (FormMode != BoFormMode.fm_ADD_MODE)
                 return;
 
             _eventProcess.EventTypeEnum = EventTypeEnum.AtorInteressado;

@@ -13,14 +13,9 @@ using DevExpress.XtraGrid.Columns;
 using InvoiceOne.DI;
 using InvoiceOne.UI.FollowUp;
 using InvoiceOne.UI.Services;
-using InvoiceOne.UI.Invoice.Nfe;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Invoice.Nfe;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Events;
-using InvoiceOne.DI.Events.XML;
-using InvoiceOne.DI.SIEG;
-using InvoiceOne.DI.Utilities;
 using InvoiceOne.DI.CorrectionletterService;
 using Nampula.DI;
 using Nampula.DI.B1.UserPermissions;
@@ -36,7 +31,7 @@ namespace InvoiceOne.UI.Events
     {
         private void SelectDocument()
         {
-            if (_tabSelect == TabSelectEventEnum.Empty && _batchIdSelect == 0)
+            if (_tabSelect == TabSelectEventEnum.None && _batchIdSelect == 0)
             {
                 return;
             }
@@ -125,7 +120,7 @@ namespace InvoiceOne.UI.Events
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.EventProcessAdd, PermissionType.Add, true);
+                Permission.HasPermission(PermissoesNfe.EventProcessAdd, PermissionType.ReadAndWrite, true);
 
                 var eventNfe = DBInvOne.CreateObject<EventProcessNfe>();
                 var eventCorrection = DBInvOne.CreateObject<EventProcessLetterCorrectionNfe>();

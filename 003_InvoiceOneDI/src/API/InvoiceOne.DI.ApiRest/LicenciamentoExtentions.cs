@@ -52,7 +52,7 @@ namespace InvoiceOne.DI.ApiRest
 
         public bool EmitenteEstaLicenciado(ConfiguracaoEmitente emitente, out string mensagem)
         {
-            var resultado = emitente.VerificarLicenciamentoDoEmitente("TaxPlus.BPe",_conexao.BancoDoAddon);
+            var resultado = LicenciamentoExtentions.VerificarLicenciamentoDoEmitente(emitente, "TaxPlus.BPe",_conexao.BancoDoAddon);
 
             if (resultado.DeveAtualizarOEmitente)
             {
@@ -76,7 +76,7 @@ namespace InvoiceOne.DI.ApiRest
 
         public bool EmitenteEstaLicenciado(TaxOne.Dominio.Dce.Emitentes.ConfiguracaoEmitente emitente, out string mensagem)
         {
-            var resultado = emitente.VerificarLicenciamentoDoEmitente("TaxPlus.DCe", _conexao.BancoDoAddon);
+            var resultado = LicenciamentoExtentions.VerificarLicenciamentoDoEmitente(emitente, "TaxPlus.DCe", _conexao.BancoDoAddon);
 
             if (resultado.DeveAtualizarOEmitente)
             {
@@ -102,7 +102,7 @@ namespace InvoiceOne.DI.ApiRest
         public bool EmitenteEstaLicenciado(int codigoEmitente, out string mensagem)
         {
             var emitente = _todasAsConfiguracaoesDeEmitente.ObterPor(codigoEmitente);
-            var resultado = emitente.VerificarLicenciamentoDoEmitente("TaxOne.Gnre", _conexao.BancoDoAddon);
+            var resultado = LicenciamentoExtentions.VerificarLicenciamentoDoEmitente(emitente, "TaxOne.Gnre", _conexao.BancoDoAddon);
 
             if (resultado.DeveAtualizarOEmitente)
             {
@@ -127,7 +127,7 @@ namespace InvoiceOne.DI.ApiRest
         public bool EmitenteEstaLicenciado(int codigoEmitente, out string mensagem)
         {
             var emitente = _todasAsConfiguracaoesDeEmitente.ObterPor(codigoEmitente);
-            var resultado = emitente.VerificarLicenciamentoDoEmitente("TaxOne.MDFe", _conexao.BancoDoAddon);
+            var resultado = LicenciamentoExtentions.VerificarLicenciamentoDoEmitente(emitente, "TaxOne.MDFe", _conexao.BancoDoAddon);
 
             if (resultado.DeveAtualizarOEmitente)
             {
@@ -150,7 +150,7 @@ namespace InvoiceOne.DI.ApiRest
         }
         public bool EmitenteEstaLicenciado(TaxOne.Dominio.Nfcom.Emitentes.ConfiguracaoEmitente emitente, out string mensagem)
         {
-            var resultado = emitente.VerificarLicenciamentoDoEmitente("TaxPlus.NFCom", _conexao.BancoDoAddon);
+            var resultado = LicenciamentoExtentions.VerificarLicenciamentoDoEmitente(emitente, "TaxPlus.NFCom", _conexao.BancoDoAddon);
 
             if (resultado.DeveAtualizarOEmitente)
             {

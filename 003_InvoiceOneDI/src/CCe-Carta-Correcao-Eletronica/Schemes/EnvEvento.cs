@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace InvoiceOne.DI.Events.Schemes
+namespace InvoiceOne.DI.Events.Schemes.CCe
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [System.SerializableAttribute()]

@@ -2,26 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using Nampula.DI.B1.TaxGroups;
 using Nfe_400_RTrib;
 using InvoiceOne.DI.Models;
-using TaxOne.Nfe.Sefaz.Nfe400RTrib.Analytics;
 using TaxOne.Comum;
-using TaxOne.Sefaz.Dominio.ModelosDocumentos.Base;
-using Nampula.DI.B1.Business.Cfops;
 using Nampula.DI.B1.Counties;
 using System.Globalization;
-using Nampula.DI.B1.AddressExtensions;
-using Nampula.DI.B1.BillOfMaterials;
-using Nampula.DI.B1.BillOfMaterials.Detalhes;
 using Nampula.DI.B1.BusinessPartners;
-using Nampula.DI.B1.Items;
-using Nampula.DI.B1.PaymentDeadLines;
-using Nampula.DI.B1.PaymentMeans;
-using Nampula.DI.B1.Utils;
-using TaxOne.Comum.Series;
 using TaxOne.Tipos;
-using TaxOne.Tipos.Extensoes;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -396,7 +383,7 @@ namespace InvoiceOne.DI.Processes
                 dest.indIEDest = TNFeInfNFeDestIndIEDest.Item9;
                 dest.IE = null;
             }
-            else if (notaFiscal.Destinatario.FiscalIds.IndicadorIeEnum != IndicadorIeEnum.Pendente)
+            else if (notaFiscal.Destinatario.FiscalIds.IndicadorIeEnum != IndicadorIeEnum.NaoContribuiente)
             {
                 dest.indIEDest = GetIndicadorIeDestinatario(notaFiscal);
                 if (string.IsNullOrEmpty(dest.IE) || dest.IE == "ISENTO")

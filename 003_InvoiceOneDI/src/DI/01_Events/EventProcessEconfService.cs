@@ -1,4 +1,4 @@
-using EventoEconf = InvoiceOne.DI.Events.EventoEconfSefaz;
+using EventoEconf = TaxOne.Nfe.Sefaz.EventoEconfSefaz;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;

@@ -4,6 +4,7 @@ using InvoiceOne.DI.Settings;
 using System;
 using System.Globalization;
 using TaxOne.Tipos;
+using EventoInsucesso = TaxOne.Nfe.Sefaz.EventoInsucesso;
 
 namespace InvoiceOne.DI.Events
 {

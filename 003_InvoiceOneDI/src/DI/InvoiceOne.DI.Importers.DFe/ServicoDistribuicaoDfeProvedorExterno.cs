@@ -715,7 +715,7 @@ namespace InvoiceOne.DI.Importers.DFe
         {
             var cfop = new ReceiptSettingCfop
             {
-                DocType = eDocumentObjectType.InvoiceOther,
+                DocType = eDocumentObjectType.oPurchaseInvoices,
                 Draft = receiptSetting.DocDraftService
             };
 
@@ -746,7 +746,7 @@ namespace InvoiceOne.DI.Importers.DFe
         {
             var cfop = new ReceiptSettingCfop
             {
-                DocType = eDocumentObjectType.InvoiceOther,
+                DocType = eDocumentObjectType.oPurchaseInvoices,
                 Draft = receiptSetting.DocDraftService
             };
 

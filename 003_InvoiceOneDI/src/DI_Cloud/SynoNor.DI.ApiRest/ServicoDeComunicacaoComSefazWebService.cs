@@ -12,13 +12,9 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Web.Services.Description;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
-using TaxOne.Dominio.NfseNacional.XML;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using static NfseNacional.API.Emissao.NfseEmissao;
 using Formatting = Newtonsoft.Json.Formatting;
-using _InfoDps = NfseNacional.API.Emissao.NfseEmissao.InfoDps;
-using _TpETrib = NfseNacional.API.Emissao.NfseEmissao.TpETrib;
 
 namespace InvoiceOne.DI.ApiRest
 {

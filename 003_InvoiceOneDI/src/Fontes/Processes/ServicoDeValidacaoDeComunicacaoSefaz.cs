@@ -7,6 +7,15 @@ namespace InvoiceOne.DI.Processes
     {
         private readonly ProcessService _processService = new ProcessService();
 
+        public ServicoDeValidacaoDeComunicacaoSefaz()
+        {
+        }
+
+        public ServicoDeValidacaoDeComunicacaoSefaz(ProcessService processService, TaxOne.Tipos.Log.ILog log)
+        {
+            _processService = processService;
+        }
+
         public bool DentroDoLimiteDeTentativasDeComunicacaoCc(Events.EventProcessNfe process, SettingCompany setting, InteracaoSefazEnum interacaoSefazEnum, int qnt = 0)
         {
             process.GetByKey();

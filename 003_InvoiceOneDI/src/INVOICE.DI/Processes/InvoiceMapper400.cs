@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TaxOne.Tipos;
 using Nampula.DI.B1;
-using Nampula.DI.B1.Documents.Enums;
 using System.Security.Policy;
 
 namespace InvoiceOne.DI.Processes

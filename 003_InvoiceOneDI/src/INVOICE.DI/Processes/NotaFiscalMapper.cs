@@ -5,11 +5,9 @@ using Nampula.DI;
 using Nampula.DI.B1.Administrations;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Expenses;
 using Nampula.DI.B1.Itens;
 using Nampula.DI.B1.Usages;
 using Nampula.DI.B1.Version;
-using Nampula.DI.Services;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -17,19 +15,12 @@ using TaxOne.Tipos;
 using System.Linq;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Processes.RegrasDeTributo;
-using NFe.Utils;
-using TaxOne.Comum.Helper;
 using TaxOne.DI;
 using TaxOne.DI.Cest;
 using TaxOne.DI.Entidades;
 using TaxOne.DI.Helpers;
 using TaxOne.DI.Impostos;
-using TaxOne.DI.Impostos.Servicos;
-using TaxOne.DI.Impostos.Servicos.BeneficioFiscalRBC;
-using TaxOne.Dominio.Entidades.Pessoas;
-using TaxOne.Tipos.Email;
 using TaxOne.Tipos.Log;
-using NArch;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -258,7 +249,7 @@ namespace InvoiceOne.DI.Processes
             _notaFiscal.Serie = _doc.SeriesStr.MaxLength(3);
             _notaFiscal.NumeroNf = _doc.Serial;
             _notaFiscal.DataEmissaoNfe = _doc.DocDate;
-            _notaFiscal.DataEmissaoNfe = AdicionaHoraDoSapEmUmaData(_notaFiscal.DataEmissaoNfe, _doc.DocTime);
+            _notaFiscal.DataEmissaoNfe = AdicionaHoraDoSapEmUmaData(_notaFiscal.DataEmissaoNfe, (short)_doc.DocTime);
 
             _notaFiscal.DataEmissaoNfce = _doc.DocDate;
             _notaFiscal.DataEmissaoNfce = AdicionarDataDoSapComHoraDoServidor(_doc.DocDate);

@@ -28,7 +28,7 @@ namespace InvoiceOne.DI.Importers.DFe
                     unidade.XMLTaxedQuantity = itensSelecionados.XMLTaxedQuantity;
                     unidade.VendorCatalogQuantity = itensSelecionados.VendorCatalogQuantity;
                     unidade.CompanyId = filial.ID;
-                    unidade.StateRecord = eState.eStateNew;
+                    unidade.StateRecord = eState.New;
 
                     unidadeDeMedidaIncluir.Add(unidade);
                 }
@@ -51,7 +51,7 @@ namespace InvoiceOne.DI.Importers.DFe
                     var itensARemover = unidadeDeMedida.ObterItensPorEmpresa(itensSelecionados.CardCode, itensSelecionados.ItemCode, entidadeSelecionada.ID, itensSelecionados.VendorCatalog, itensSelecionados.UnitSupplier);
                     foreach (var item in itensARemover)
                     {
-                        item.StateRecord = eState.eStateDeleted;
+                        item.StateRecord = eState.Delete;
                         unidadeDeMedidaRemover.Add(item);
                     }
                 }

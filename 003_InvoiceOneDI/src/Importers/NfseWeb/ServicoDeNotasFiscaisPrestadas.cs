@@ -16,7 +16,6 @@ namespace InvoiceOne.DI.Importers.NfseWeb
     using TaxOne.DI.Entidades;
     using TaxOne.Tipos;
     using TaxOne.Tipos.Log;
-    using TaxOne.Tipos.Resultados;
 
     public class ServicoDeNotasFiscaisPrestadas
     {

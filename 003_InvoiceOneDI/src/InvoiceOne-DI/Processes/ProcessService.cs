@@ -8,10 +8,8 @@ using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Version;
 using Nampula.DI.SqlDialects;
 using TaxOne.DI;
-using TaxOne.DI.Boletos;
 using TaxOne.DI.Helpers;
 using TaxOne.DI.Sbo;
-using TaxOne.DI.Tipos.ContaContabil;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using InvoiceOne.DI.Events;
@@ -22,7 +20,7 @@ using InvoiceOne.DI.Settings;
 
 namespace InvoiceOne.DI.Processes
 {
-    public class ProcessService
+    public partial class ProcessService
     {
         private static readonly ILog Log = LogFactory.GetLog<ProcessService>();
         private static readonly FileService FileService = new FileService();
@@ -59,7 +57,7 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        public void AtualizarPedidoParaGerarArquivos(long batchId, bool gerarArquivos, EnvioDeEmailStatusEnum envioDeEmailStatusEnum = EnvioDeEmailStatusEnum.Nenhum, StatusWebClientEnum statusWebClientEnum = StatusWebClientEnum.Nenhum)
+        public void AtualizarPedidoParaGerarArquivos(long batchId, bool geraPdf, EnvioDeEmailStatusEnum envioDeEmailStatusEnum = EnvioDeEmailStatusEnum.Nenhum, StatusWebClientEnum statusWebClientEnum = StatusWebClientEnum.Nenhum)
         {
             var process = DBInvOne.GetByKey<Process>(batchId);
 
@@ -73,11 +71,11 @@ namespace InvoiceOne.DI.Processes
                 process.StatusWebClientIdEnum = statusWebClientEnum;
             }
 
-            process.GerarArquivos = gerarArquivos;
+            process.GerarArquivos = geraPdf;
             process.Update();
         }
 
-        public void AtualizarPedidoParaGerarArquivosDoEvento(long eventId, bool gerarArquivos, EnvioDeEmailStatusEnum envioDeEmailStatusEnum = EnvioDeEmailStatusEnum.Nenhum, StatusWebClientEnum statusWebClientEnum = StatusWebClientEnum.Nenhum)
+        public void AtualizarPedidoParaGerarArquivosDoEvento(long eventId, bool geraPdf, EnvioDeEmailStatusEnum envioDeEmailStatusEnum = EnvioDeEmailStatusEnum.Nenhum, StatusWebClientEnum statusWebClientEnum = StatusWebClientEnum.Nenhum)
         {
             var eventProcess = DBInvOne.GetByKey<EventProcessNfe>(eventId);
 
@@ -93,7 +91,7 @@ namespace InvoiceOne.DI.Processes
                     eventProcess.StatusWebClientIdEnum = statusWebClientEnum;
                 }
 
-                eventProcess.GerarArquivos = gerarArquivos;
+                eventProcess.GerarArquivos = geraPdf;
                 eventProcess.Update();
                 trans.Complete();
             }
@@ -133,7 +131,7 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        public void UpdateStatus(long bathId, ProcessStatusEnum newStatus, string pText, bool pForceUpdate, EventTypeEnum eventType = EventTypeEnum.None, string protocolEx = null, bool pIsExtemporaneos = false, bool notUpdateStatus = false)
+        public void UpdateStatus(long bathId, ProcessStatusEnum newStatus, string pText, bool pForceUpdate = false, EventTypeEnum eventType = EventTypeEnum.None, string protocolEx = null, bool pIsExtemporaneos = false, bool notUpdateStatus = false)
         {
             using (var connTrans = new ConnTrans())
             {
@@ -151,7 +149,7 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        public void UpdateStatus(ProcessHist pHist, bool forceUpdateProcess, bool notUpdateStatus = false)
+        public void UpdateStatus(ProcessHist pHist, bool forceUpdateProcess = false, bool notUpdateStatus = false)
         {
             var process = DBInvOne.GetByKey<Process>(pHist.BatchId, "Processo de Nfe");
             var config = SettingService.GetSettingByCompanyId(process.CompanyId);
@@ -193,7 +191,7 @@ namespace InvoiceOne.DI.Processes
 
             process.ProvedorSefazId = pHist.ProvedorSefazId;
 
-            if (pHist?.SituacaoEpec != EpecEnum.Nenhum)
+            if (pHist?.SituacaoEpec != StatusEpecEnum.Nenhum)
             {
                 process.StatusEpecIdEnum = pHist.SituacaoEpec;
             }
@@ -276,7 +274,7 @@ namespace InvoiceOne.DI.Processes
                 process.TipoDeEmissaoId = pHist.tpEmis;
             }
 
-            if (pHist?.SituacaoEpec != EpecEnum.Nenhum) process.StatusEpecIdEnum = pHist.SituacaoEpec;
+            if (pHist?.SituacaoEpec != StatusEpecEnum.Nenhum) process.StatusEpecIdEnum = pHist.SituacaoEpec;
 
             process.Update();
 
@@ -668,7 +666,7 @@ namespace InvoiceOne.DI.Processes
             var document = B1Helper.GetDocument(process.DocEntry, (eDocumentObjectType)process.DocType, entity.CompanyDb);
             var lista = DBTaxOne.GetAll<TaxOne.DI.Entidades.UtilizacaoProcesso>(
                 new KeyValuePair<string, object>(TaxOne.DI.Entidades.UtilizacaoProcesso.FieldsName.EntidadeId, entity.ID));
-            var typeNfeEstornoAvulso = lista.Where(c => c.UtilizacaoProcessoStatusEnum == TaxOne.DI.Entidades.UtilizacaoProcessoStatusEnum.NfeEstornoAvulso);
+            var typeNfeEstornoAvulso = lista.Where(c => c.UtilizacaoProcessoStatusEnum == TaxOne.DI.Entidades.UtilizacaoProcessoStatusEnum.UsageNFeEstornoAvulso);
 
             document.FillLines(false);
 
@@ -862,7 +860,7 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        public void PedidoDeCancelamentoViaApi(Process process, SettingCompany company, string motivo, string protocolo, bool extempraneo)
+        public void PedidoDeCancelamentoViaApi(Process process, SettingCompany company, string motivo, string protocolo, bool extempraneo = false)
         {
             using (var trans = TransManager.GetTrans("default", true))
             {
@@ -1034,7 +1032,7 @@ namespace InvoiceOne.DI.Processes
 
         private static void CheckIfDocumentIsOpen(Process pProcess, SettingCompany company, Document doc)
         {
-            if (!SboVersion.WasCreatedInSap9(company.CompanyDb, doc.ObjType, doc.DocEntry) && doc.DocStatus != eDocStatus.InProcess)
+            if (!SboVersion.WasCreatedInSap9(company.CompanyDb, doc.ObjType, doc.DocEntry) && doc.DocStatus != eDocStatus.Open)
             {
                 throw new Exception(
                     "A [{0}] de Número [{1}] na empresa [{2}] não está aberta, portanto não será possível cancelar.".Fmt(DocumentObjectType.GetName(pProcess.DocTypeEnum), doc.DocEntry, doc.DBName));
@@ -1117,7 +1115,7 @@ namespace InvoiceOne.DI.Processes
 
                 var cancelObj = new SboDocumentCancel();
                 var entryDev = cancelObj.Cancel(config, document.DocEntry, document.ObjType, true);
-                var proccess = DBInvOne.GetByKey<Process>(GetBatchId(pProcess.CompanyId, SboDocumentCancel.ObjDev[document.ObjType.To<int>()], entryDev));
+                var proccess = DBInvOne.GetByKey<Process>(GetBatchId(pProcess.CompanyId, (eDocumentObjectType)SboDocumentCancel.ObjDev[document.ObjType.To<int>()], entryDev));
                 proccess.StatusId = ProcessStatusEnum.ChargeBackRequest.To<int>();
                 proccess.IsChargeBack = true;
                 proccess.Update();
@@ -1164,7 +1162,7 @@ namespace InvoiceOne.DI.Processes
         {
             try
             {
-                eDocumentObjectType objEntry = SboDocumentCancel.ObjDev[process.DocType];
+                eDocumentObjectType objEntry = (eDocumentObjectType)SboDocumentCancel.ObjDev[process.DocType];
 
                 if (process.DocTypeEnum == objEntry)
                 {
@@ -1256,7 +1254,7 @@ namespace InvoiceOne.DI.Processes
         public void SendMailTest(SettingCompany settingEntityEnv, string emailto, string filetextNFe)
         {
             var sender = new SendMailService();
-            sender.SendTest(settingEntityEnv, emailto, filetextNFe);
+            sender.SendTest(settingEntityEnv, emailto, filetextNFe, string.Empty);
         }
 
         public void AddHistorico(Process processRet, string message, ProcessStatusEnum newStatus)
@@ -1355,7 +1353,7 @@ namespace InvoiceOne.DI.Processes
             return Connection.Instance.SqlExecuteScalar<string>(sql) == "Y";
         }
 
-        public ProcessHist AddHistoricBy(long batchId, string text, ProcessStatusEnum statusEnum, EnvioDeEmailStatusEnum envioDeEmailStatusEnum = EnvioDeEmailStatusEnum.Nenhum, string email = null)
+        public ProcessHist AddHistoricBy(long batchId, string text, ProcessStatusEnum statusEnum, EnvioDeEmailStatusEnum envioDeEmailStatusEnum = EnvioDeEmailStatusEnum.Nenhum, string emailsEnviados = null)
         {
             var hist = DBInvOne.CreateObject<ProcessHist>();
             var process = DBInvOne.GetByKey<Process>(batchId);
@@ -1366,9 +1364,9 @@ namespace InvoiceOne.DI.Processes
                 hist.EmailStatusIdEnum = envioDeEmailStatusEnum;
             }
 
-            if (!string.IsNullOrEmpty(email))
+            if (!string.IsNullOrEmpty(emailsEnviados))
             {
-                hist.EmailsEnviados = email;
+                hist.EmailsEnviados = emailsEnviados;
             }
 
             hist.EnviromentId = setting.EnviromentId;

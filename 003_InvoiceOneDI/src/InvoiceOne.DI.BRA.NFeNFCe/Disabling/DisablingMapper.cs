@@ -20,7 +20,7 @@ namespace InvoiceOne.DI.Disabling
     /// <summary>
     /// Classe de para do Disabling (Inutilização) para o tipo <see cref="NfeOobj400.TInutNFe"/>
     /// </summary>
-    public class DisablingMapper
+    public partial class DisablingMapper
     {
         #region Properties
 

@@ -9,7 +9,6 @@ using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Itens;
 using Nampula.DI.B1.PaymentTerms;
 using Nampula.DI.B1.WithholdingTaxes;
-using Nampula.DI.Exceptions;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Extentions;
 using InvoiceOne.DI.Importers.Infra;
@@ -17,12 +16,8 @@ using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Impressao;
 using InvoiceOne.DI.Processes;
 using TaxOne.DI;
-using TaxOne.DI.Administrations;
 using TaxOne.DI.Sbo;
-using TaxOne.DI.Documentos;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Nfse.Common;
-using TaxOne.DI.Nfse.Common.Enums;
 using TaxOne.DI.Servicos;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
@@ -34,7 +29,6 @@ using System.Linq;
 using System.Threading;
 using System.Diagnostics;
 using System.Xml;
-using TaxOne.Tipos.Extentions;
 using InvoiceOne.DI.Exceptions;
 using InvoiceOne.DI.Importers.Xmls.NFSe.Nacional;
 using InvoiceOne.DI.Importers.Xmls.NFSe;
@@ -541,7 +535,7 @@ namespace InvoiceOne.DI.Importers
                 if (codigosDosPedidos.Any())
                 {
                     var baseType = doc.Lines.Select(c => c.BaseType).FirstOrDefault();
-                    var docType = (baseType == eDocumentObjectType.Default ? eDocumentObjectType.oPurchaseOrders : baseType);
+                    var docType = (baseType == eDocumentObjectType.None ? eDocumentObjectType.oPurchaseOrders : baseType);
                     var agrNo = 0;
 
                     if (possuiAgrupamento)
@@ -924,7 +918,7 @@ namespace InvoiceOne.DI.Importers
                     continue;
                 }
 
-                var docTypes = line.ObjType == eDocumentObjectType.Default ?
+                var docTypes = line.ObjType == eDocumentObjectType.None ?
                               new List<eDocumentObjectType>() :
                               new DocTypeBaseService().GetBaseDocsBy(line.ObjType);
 
@@ -1097,7 +1091,7 @@ namespace InvoiceOne.DI.Importers
         private void SetPedidoPorPnEItemEValorLinha(string companyDb, eDocumentObjectType objtType, ImportLine newLine, DocReceived docReceived, ReceiptSetting receiptSetting)
         {
             if (!receiptSetting.ProcurarPedidoNfsePorPnItemEValorLinha || objtType == eDocumentObjectType.oPurchaseDeliveryNotes ||
-                objtType == eDocumentObjectType.Default || string.IsNullOrWhiteSpace(companyDb)) return;
+                objtType == eDocumentObjectType.None || string.IsNullOrWhiteSpace(companyDb)) return;
 
             var docs = ObterPedidoPorPnEItemEValorLinha(docReceived, companyDb, objtType, newLine);
 
@@ -1128,7 +1122,7 @@ namespace InvoiceOne.DI.Importers
 
         public List<Document> ObterPedidoPorPnEItemEValorLinha(DocReceived docReceived, string companyDb, eDocumentObjectType objtType, ImportLine newLine)
         {
-            if (objtType == eDocumentObjectType.Default || string.IsNullOrWhiteSpace(companyDb))
+            if (objtType == eDocumentObjectType.None || string.IsNullOrWhiteSpace(companyDb))
                 return new List<Document>();
 
             if (DocumentObjectType.GetTableNameSufix(objtType).SafeTrim().Length == 0) return new List<Document>();
@@ -1145,7 +1139,7 @@ namespace InvoiceOne.DI.Importers
             var doc = new Document(companyDb, objtType);
             var query = new TableQuery(doc);
 
-            query.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocEntry], eCondition.ByFieldIn, docEntrys));
+            query.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocEntry], eCondition.In, docEntrys));
             query.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.CardCode], docReceived.CardCode));
             query.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus],
                 DocStatus.ToDocStatusString(eDocStatus.Open)));
@@ -1296,7 +1290,7 @@ namespace InvoiceOne.DI.Importers
             {
                 var rateTaxCode = (taxInCommadty / xml.ValorTotal) * 100;
 
-                var taxReceiptSetting = GetTaxCodeWithheld(receiptSetting.EntityId, rateTaxCode, docReceived.IsOutput, WtTypeEnum.ISS);
+                var taxReceiptSetting = GetTaxCodeWithheld(receiptSetting.EntityId, rateTaxCode, docReceived.IsOutput, WtTypeEnum.Iss);
 
                 if (!string.IsNullOrEmpty(taxReceiptSetting.TaxCode))
                 {
@@ -1315,7 +1309,7 @@ namespace InvoiceOne.DI.Importers
             {
                 var rateTaxCode = Math.Round((xml.ValorInss / xml.ValorTotal) * 100, 4, MidpointRounding.AwayFromZero);
 
-                var taxReceiptSetting = GetTaxCodeWithheld(receiptSetting.EntityId, rateTaxCode, docReceived.IsOutput, WtTypeEnum.INSS);
+                var taxReceiptSetting = GetTaxCodeWithheld(receiptSetting.EntityId, rateTaxCode, docReceived.IsOutput, WtTypeEnum.Inss);
 
                 if (!string.IsNullOrEmpty(taxReceiptSetting.TaxCode))
                 {
@@ -1822,7 +1816,7 @@ namespace InvoiceOne.DI.Importers
             {
                 address =
                     B1Helper.GetBusinessPartnerAddress(partner.CardCode, partner.ShipToDef,
-                        eAdresType.eatShipTo, partner.DBName);
+                        eAdresType.atShipTo, partner.DBName);
             }
 
             var taxId = B1Helper.GetBusinessPartnerFiscalId(partner.CardCode, partner.DBName);
@@ -1976,7 +1970,7 @@ namespace InvoiceOne.DI.Importers
             var store = new CountyStore();
             var county = store.GetByIbgeCode(company.CompanyDb, business);
 
-            business.CountyId = county != null ? county.AbsID : 0;
+            business.CountyId = county != null ? county.AbsId : 0;
             business.County = county != null ? county.Code : string.Empty;
             business.IbgeCode = county != null ? county.IbgeCode : string.Empty;
             business.CountyName = county != null ? county.Name : string.Empty;

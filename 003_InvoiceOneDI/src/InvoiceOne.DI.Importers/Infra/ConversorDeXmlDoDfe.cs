@@ -72,7 +72,7 @@ namespace InvoiceOne.DI.Importers.Infra
                 return string.Empty;
             }
 
-            return receiptSetting.MetodoAdminItemPorLote != TipoDeMetodoDeAdmItemPorLote.Recepcao ? "A" : "R";
+            return receiptSetting.MetodoAdminItemPorLote != (int)MetodoAdminPorLoteEnum.ApenasNaLiberacao ? "A" : "R";
         }
 
         private ItemDoSap ObterItemEntradaDoSap(IXmlDet prod, CompanySource company, ReceiptSetting receiptSetting, string itemAdmPorLote = null)
@@ -153,13 +153,13 @@ namespace InvoiceOne.DI.Importers.Infra
         {
             switch (refObjType)
             {
-                case eDocumentObjectType.Invoice:
+                case eDocumentObjectType.oInvoices:
                     return "rot_SalesInvoice";
-                case eDocumentObjectType.Receipt:
+                case eDocumentObjectType.oPurchaseInvoices:
                     return "rot_PurchaseInvoice";
-                case eDocumentObjectType.DownPaymentRequest:
+                case eDocumentObjectType.oDownPayments:
                     return "rot_DownPaymentIncoming";
-                case eDocumentObjectType.CreditNote:
+                case eDocumentObjectType.oCreditNotes:
                     return "rot_SalesCreditNote";                    
                 default:
                     return "rot_ExternalDocument";

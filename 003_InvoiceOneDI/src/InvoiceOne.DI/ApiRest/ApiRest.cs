@@ -8,7 +8,7 @@ using RestSharp;
 using RestSharp.Authenticators;
 using RestSharp.Validation;
 using TaxOne.Tipos.Log;
-using JsonSerializer = RestSharp.Serializers.JsonSerializer;
+using JsonSerializer = RestSharp.Serialization.Json.JsonSerializer;
 using JsonConverter = FastReport.Utils.Json.Serialization.JsonConverter;
 using System.IO;
 using System.Linq;

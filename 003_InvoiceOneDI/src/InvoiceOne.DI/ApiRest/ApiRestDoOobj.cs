@@ -3,7 +3,7 @@ using RestSharp;
 using RestSharp.Authenticators;
 using RestSharp.Validation;
 using TaxOne.Tipos.Log;
-using JsonSerializer = RestSharp.Serializers.JsonSerializer;
+using JsonSerializer = RestSharp.Serialization.Json.JsonSerializer;
 
 namespace InvoiceOne.DI.ApiRest
 {

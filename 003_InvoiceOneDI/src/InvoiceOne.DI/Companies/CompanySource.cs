@@ -24,9 +24,7 @@ namespace InvoiceOne.DI.Companies
                                                                FieldsDescription.Id, 
                                                                DbType.Int32, 
                                                                size: 11, 
-                                                               vDefault: default(int), 
-                                                               digitavel: true, 
-                                                               agrupador: true);
+                                                               isKey: true);
 
         private TableAdapterField m_Name = new TableAdapterField(FieldsName.Name, 
                                                                  FieldsDescription.Name, 

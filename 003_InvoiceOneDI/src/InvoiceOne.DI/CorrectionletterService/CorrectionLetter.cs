@@ -1,5 +1,4 @@
 using System;
-using TaxOne.Sefaz.Models.Entities.CCe;
 
 namespace InvoiceOne.DI.CorrectionletterService
 {

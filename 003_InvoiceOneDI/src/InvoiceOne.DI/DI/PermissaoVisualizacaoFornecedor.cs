@@ -89,16 +89,16 @@ namespace InvoiceOne.DI.Importers.DFe.PermissaoDeVisualizacao
             {
                 if (novosUsuarios.Remove(linha.UserName ?? string.Empty))
                 {
-                    if (linha.StateRecord == eState.RemovendoColecao)
-                        linha.StateRecord = eState.PreenchendoColecao;
+                    if (linha.StateRecord == eState.Delete)
+                        linha.StateRecord = eState.Unchanged;
 
                     linhas.Add(linha);
                     continue;
                 }
 
-                if (linha.StateRecord != eState.CriandoColecao)
+                if (linha.StateRecord != eState.New)
                 {
-                    linha.StateRecord = eState.RemovendoColecao;
+                    linha.StateRecord = eState.Delete;
                     linhas.Add(linha);
                 }
             }
@@ -108,7 +108,7 @@ namespace InvoiceOne.DI.Importers.DFe.PermissaoDeVisualizacao
                 var linha = DBInvOne.CreateObject<PermissaoVisualizacaoUsuario>();
                 linha.PermissaoID = ID;
                 linha.UserName = novoUsuario;
-                linha.StateRecord = eState.CriandoColecao;
+                linha.StateRecord = eState.New;
                 linhas.Add(linha);
             }
 
@@ -118,7 +118,7 @@ namespace InvoiceOne.DI.Importers.DFe.PermissaoDeVisualizacao
         public List<string> ObterUsuariosVinculados()
         {
             return Usuarios
-                .Where(c => c.StateRecord != eState.RemovendoColecao && !string.IsNullOrWhiteSpace(c.UserName))
+                .Where(c => c.StateRecord != eState.Delete && !string.IsNullOrWhiteSpace(c.UserName))
                 .Select(c => c.UserName.Trim())
                 .Distinct(StringComparer.OrdinalIgnoreCase)
                 .OrderBy(c => c, StringComparer.OrdinalIgnoreCase)

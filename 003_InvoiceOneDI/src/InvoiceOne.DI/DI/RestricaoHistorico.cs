@@ -7,7 +7,7 @@ namespace InvoiceOne.DI.Importers.DFe.Restricao
     public class RestricaoHistorico : TableAdapter
     {
 
-        private readonly TableAdapterField m_ID = new TableAdapterField("ID", "Código", DbType.Int32, 11, null, true, true);
+        private readonly TableAdapterField m_ID = new TableAdapterField("ID", "Código", DbType.Int32, 11, 0, true, true);
         private readonly TableAdapterField m_DocReceivedID = new TableAdapterField("DocReceivedID", "Documento", DbType.Int32);
         private readonly TableAdapterField m_RestricaoID = new TableAdapterField("RestricaoID", "Restrição", DbType.Int32);
         private readonly TableAdapterField m_Motivo = new TableAdapterField("Motivo", "Motivo", 100);

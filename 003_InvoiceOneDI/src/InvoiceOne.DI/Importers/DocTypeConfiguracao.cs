@@ -1,4 +1,5 @@
 using Nampula.DI.B1.Documents;
+using TaxOne.Tipos;
 using Nampula.DI;
 using System;
 using System.Linq;
@@ -10,7 +11,7 @@ namespace InvoiceOne.DI.Importers
 {
     public class DocTypeConfiguracao : TableAdapter
     {
-        private readonly TableAdapterField m_Id = new TableAdapterField(FieldsName.Id, FieldsDescription.Id, DbType.Int32, isIdentity: true, isPrimaryKey: true);
+        private readonly TableAdapterField m_Id = new TableAdapterField(FieldsName.Id, FieldsDescription.Id, DbType.Int32, isKey: true, identity: true);
         private readonly TableAdapterField m_DocType = new TableAdapterField(FieldsName.DocType, FieldsDescription.DocType, DbType.Int32);
         private readonly TableAdapterField m_Description = new TableAdapterField(FieldsName.Description, FieldsDescription.Description, 100);
         private readonly TableAdapterField m_NaoListar = new TableAdapterField(FieldsName.NaoListar, FieldsDescription.NaoListar, DbType.Boolean);

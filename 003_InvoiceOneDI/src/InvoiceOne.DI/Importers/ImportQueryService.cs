@@ -11,9 +11,7 @@ using Nampula.DI.SqlDialects;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.DI.Helpers;
-using TaxOne.Nfe.Sefaz.Classes;
 using TaxOne.Tipos;
-using TaxOne.Tipos.Enum;
 
 namespace InvoiceOne.DI.Importers
 {
@@ -384,7 +382,7 @@ namespace InvoiceOne.DI.Importers
                 }
             }));
 
-            query.Joins.Last().RelationShip = eJoinRelationShip.LEFT;
+            query.Joins.Last().RelationShip = eJoinRelationShip.Left;
 
             DocReceivedEventHist hist = DBInvOne.CreateObject<DocReceivedEventHist>();
             List<string> statusImportados = new List<string>() { "9", "13", "15", "17", "20", "25" }; // Confirmações, ciências, desacordo, cte etc.
@@ -393,12 +391,12 @@ namespace InvoiceOne.DI.Importers
                 new QueryParam(hist.Collumns[DocReceivedEventHist.FieldsName.DocReceivedId]){
                     Value1Column = new QueryParam(process.Collumns[DocReceived.FieldsName.Id])
                 },
-                new QueryParam(hist.Collumns[DocReceivedEventHist.FieldsName.StatusId], eCondition.IN, statusImportados)
+                new QueryParam(hist.Collumns[DocReceivedEventHist.FieldsName.StatusId], eCondition.In, statusImportados)
             }));
 
-            query.Joins.Last().RelationShip = eJoinRelationShip.LEFT;
+            query.Joins.Last().RelationShip = eJoinRelationShip.Left;
 
-            query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.CompanyId], eCondition.IN, entidades));
+            query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.CompanyId], eCondition.In, entidades));
 
             AplicarFiltrosDocumentoRecebidoNaTela(query, process, pCardCode, pDateStart, pDateEnd, pEmissionDateStart,
                                                  pEmissionDateEnd, pDocSerial, keyNfe, pStatus, pTipoEnum, modelo, considerarModelo99, filtroInventApps);
@@ -463,7 +461,7 @@ namespace InvoiceOne.DI.Importers
 
             if (!considerarModelo99)
             {
-                query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.Modelo], eCondition.Different, "99"));
+                query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.Modelo], eCondition.NotEqual, "99"));
             }
         }
 
@@ -491,14 +489,14 @@ namespace InvoiceOne.DI.Importers
                     {
                         new QueryParam(statusUploadDfeCloudColumn, eCondition.IsNull)
                         {
-                            Relationship = eRelationship.OR
+                            Relationship = eRelationship.Or
                         },
-                        new QueryParam(statusUploadDfeCloudColumn, eCondition.NotIN, statusEnviadoOuErro)
+                        new QueryParam(statusUploadDfeCloudColumn, eCondition.NotIn, statusEnviadoOuErro)
                         {
-                            Relationship = eRelationship.OR
+                            Relationship = eRelationship.Or
                         }
                     };
-                    whereStatusPendente.Relation = eRelationship.AND;
+                    whereStatusPendente.Relation = eRelationship.And;
                     query.Wheres.Add(whereStatusPendente);
                     break;
             }
@@ -573,7 +571,7 @@ namespace InvoiceOne.DI.Importers
             if (ids.Count <= MaximoDeIdsPorConsulta)
             {
                 query.Where.Add(new QueryParam(hist.Collumns[DocReceivedHist.FieldsName.DocReceivedId],
-                    eCondition.IN,
+                    eCondition.In,
                     ids.ToArray()));
             }
             else
@@ -885,7 +883,7 @@ namespace InvoiceOne.DI.Importers
                 }
             }));
 
-            query.Joins.Last().RelationShip = eJoinRelationShip.LEFT;
+            query.Joins.Last().RelationShip = eJoinRelationShip.Left;
 
             query.OrderBy.Add(new OrderBy(new QueryParam(process.Collumns[DocReceived.FieldsName.DateAdd]), eOrder.DESC));
             return process.GetData(query);
@@ -908,7 +906,7 @@ namespace InvoiceOne.DI.Importers
                 }
             }));
 
-            query.Joins.Last().RelationShip = eJoinRelationShip.LEFT;
+            query.Joins.Last().RelationShip = eJoinRelationShip.Left;
 
             query.OrderBy.Add(new OrderBy(new QueryParam(process.Collumns[DocReceived.FieldsName.DateAdd]), eOrder.DESC));
             return process.GetData(query);

@@ -237,7 +237,7 @@ namespace InvoiceOne.DI.Importers
             var baseEntry = doc.Lines.Where(c => c.BaseEntry != 0).GroupBy(c => c.BaseEntry).Select(c => c.Key).ToList();
             if (!baseEntry.Any())
                 return null;
-            return ObterDocBase(settingReceiv, company, docReceived, baseEntry, eDocumentObjectType.Pedido, 0);
+            return ObterDocBase(settingReceiv, company, docReceived, baseEntry, eDocumentObjectType.oPurchaseOrders, 0);
         }
 
         /// <summary>

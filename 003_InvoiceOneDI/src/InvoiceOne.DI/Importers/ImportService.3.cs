@@ -15,11 +15,8 @@ using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Processes;
-using Nampula.DI.B1.BusinessPartners.Enums;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
-using TaxOne.Tipos.ValueObjects.CNPJ;
-using TaxOne.Tipos.ValueObjects.CPF;
 using TaxOne.Tipos.Log;
 
 namespace InvoiceOne.DI.Importers
@@ -381,7 +378,7 @@ namespace InvoiceOne.DI.Importers
                 return;
             }
 
-            line.WtLiable = eYesNo.tYES;
+            line.WtLiable = eYesNo.Yes;
         }
 
         private void CarregarImposto(Line line, IXml xmlProc, ReceiptSetting receiptSetting, DocReceived docReceived, decimal docTotal)
@@ -393,7 +390,7 @@ namespace InvoiceOne.DI.Importers
             if (xmlProc.ValorIssRet > 0)
             {
                 decimal taxRate = xmlProc.ValorIssRet / docTotal * 100;
-                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.wtt_Municipal);
+                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.Iss);
                 if (!string.IsNullOrEmpty(tipoImposto.TaxCode))
                 {
                     var wt = new DocumentWithholdingTax { WTCode = tipoImposto.TaxCode, TaxbleAmnt = docTotal, WTAmnt = xmlProc.ValorIssRet };
@@ -404,7 +401,7 @@ namespace InvoiceOne.DI.Importers
             if (retTrib.vRetPIS > 0)
             {
                 decimal taxRate = retTrib.vRetPIS / docTotal * 100;
-                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.wtt_PIS);
+                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.Pis);
                 if (!string.IsNullOrEmpty(tipoImposto.TaxCode))
                 {
                     var wt = new DocumentWithholdingTax { WTCode = tipoImposto.TaxCode, TaxbleAmnt = docTotal, WTAmnt = retTrib.vRetPIS };
@@ -415,7 +412,7 @@ namespace InvoiceOne.DI.Importers
             if (retTrib.vRetCOFINS > 0)
             {
                 decimal taxRate = retTrib.vRetCOFINS / docTotal * 100;
-                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.wtt_COFINS);
+                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.Cofins);
                 if (!string.IsNullOrEmpty(tipoImposto.TaxCode))
                 {
                     var wt = new DocumentWithholdingTax { WTCode = tipoImposto.TaxCode, TaxbleAmnt = docTotal, WTAmnt = retTrib.vRetCOFINS };
@@ -426,7 +423,7 @@ namespace InvoiceOne.DI.Importers
             if (retTrib.vRetCSLL > 0)
             {
                 decimal taxRate = retTrib.vRetCSLL / docTotal * 100;
-                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.wtt_CSL);
+                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.Csll);
                 if (!string.IsNullOrEmpty(tipoImposto.TaxCode))
                 {
                     var wt = new DocumentWithholdingTax { WTCode = tipoImposto.TaxCode, TaxbleAmnt = docTotal, WTAmnt = retTrib.vRetCSLL };
@@ -437,7 +434,7 @@ namespace InvoiceOne.DI.Importers
             if (retTrib.vIRRF > 0)
             {
                 decimal taxRate = retTrib.vIRRF / docTotal * 100;
-                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.wtt_IRPF);
+                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.Irrf);
                 if (!string.IsNullOrEmpty(tipoImposto.TaxCode))
                 {
                     var wt = new DocumentWithholdingTax { WTCode = tipoImposto.TaxCode, TaxbleAmnt = docTotal, WTAmnt = retTrib.vIRRF };
@@ -448,7 +445,7 @@ namespace InvoiceOne.DI.Importers
             if (retTrib.vRetPrev > 0)
             {
                 decimal taxRate = retTrib.vRetPrev / docTotal * 100;
-                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.wtt_CORE);
+                var tipoImposto = ObterImposto(receiptSetting.EntityId, taxRate, docReceived.IsOutput, WtTypeEnum.Inss);
                 if (!string.IsNullOrEmpty(tipoImposto.TaxCode))
                 {
                     var wt = new DocumentWithholdingTax { WTCode = tipoImposto.TaxCode, TaxbleAmnt = docTotal, WTAmnt = retTrib.vRetPrev };

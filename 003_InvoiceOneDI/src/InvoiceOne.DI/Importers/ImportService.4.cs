@@ -1,6 +1,3 @@
-using DevExpress.Office.Utils;
-using DevExpress.Utils.Extensions;
-using DevExpress.XtraRichEdit.Model;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Extentions;
 using InvoiceOne.DI.Importers.Infra;
@@ -8,18 +5,9 @@ using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Processes;
 using Nampula.DI;
 using Nampula.DI.B1;
-using Nampula.DI.B1.CodigoDeImposto;
-using Nampula.DI.B1.Dataset;
-using Nampula.DI.B1.Data.Dapper;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Ncm;
 using Nampula.DI.B1.NotaFiscal;
-using Nampula.DI.B1.Pn;
-using Nampula.DI.B1.Queries;
-using Nampula.DI.B1.Queries.GenericQueriesFactory;
 using Nampula.DI.B1.SalesTaxCode;
-using Nampula.DI.Configuration;
-using Nampula.DI.Configuration.XSerialize;
 using Nampula.DI.SqlDialects;
 using SAPbobsCOM;
 using System;
@@ -28,13 +16,9 @@ using System.Data;
 using System.Linq;
 using TaxOne.DI.Helpers;
 using TaxOne.DI.Impostos;
-using TaxOne.DI.Impostos.ICalculosImposto;
 using TaxOne.DI.RegrasImportacaoXml;
-using TaxOne.DI.Repositorys.Imposto;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using TaxOne.Tipos.StaticVar;
-using static TaxOne.DI.SapDiHelpers;
 using Document = Nampula.DI.B1.Documents.Document;
 
 namespace InvoiceOne.DI.Importers
@@ -55,7 +39,7 @@ namespace InvoiceOne.DI.Importers
 
             LOG.DebugFormat("Buscando Linha Base para [{0}:{1}]", newLine.cProd, newLine.xProd);
 
-            if (newLine.FoundBy == ProductFoundTypeEnum.NotFound)
+            if (newLine.FoundBy == FoundByEnum.None)
             {
                 var message = "O item " + newLine.xProd + " não foi encontrado não sendo possível vincular com o documento de base, verifique se a parametrização de busca de produtos está correta nas configurações de recebimento.";
                 LOG.DebugFormat(message);
@@ -70,7 +54,7 @@ namespace InvoiceOne.DI.Importers
                 return;
             }
 
-            if (newLine.ObjType == eDocumentObjectType.none)
+            if (newLine.ObjType == eDocumentObjectType.None)
             {
                 LOG.DebugFormat("Formato do documento inválido");
                 _histStore.AddHistoricBy(docReceived.Id, "Formato do documento inválido", docReceived.StatusEnum);
@@ -232,7 +216,7 @@ namespace InvoiceOne.DI.Importers
                 return false;
             }
 
-            if (doc.DocStatus != eDocStatus.docStatus_Open)
+            if (doc.DocStatus != eDocStatus.Open)
             {
                 return false;
             }
@@ -249,7 +233,7 @@ namespace InvoiceOne.DI.Importers
         {
             var filter = new TableQuery(doc, false);
             filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocNum], docNum));
-            filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus], DocStatus.ToDocStatusString(eDocStatus.docStatus_Open)));
+            filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus], DocStatus.ToDocStatusString(eDocStatus.Open)));
             if (!string.IsNullOrEmpty(cardCode))
             {
                 filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.CardCode], cardCode));
@@ -269,7 +253,7 @@ namespace InvoiceOne.DI.Importers
 
             if (!settingReceiv.AtribuirDocBaseTagXTexto || !settingReceiv.NroRefClienteVendas ||
                 newLine.ObjType != eDocumentObjectType.oInvoices) return;
-            var text = xmlProc.ObsCont.Select(c => c.strTxtObs).FirstOrDefault();
+            var text = xmlProc.ObsCont.Select(c => c.Item2).FirstOrDefault();
 
             if (string.IsNullOrEmpty(text)) return;
 
@@ -324,7 +308,7 @@ namespace InvoiceOne.DI.Importers
             var filter = new TableQuery(doc, false);
             filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.CardCode], docReceived.CardCode));
             filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocTotal], xmlProc.TotalNf));
-            filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus], DocStatus.ToDocStatusString(eDocStatus.docStatus_Open)));
+            filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus], DocStatus.ToDocStatusString(eDocStatus.Open)));
             return doc.FillCollection<Document>(filter);
         }
 
@@ -343,7 +327,7 @@ namespace InvoiceOne.DI.Importers
                 sql += $"AND {"CardCode".Quote()} = '{cardCode.Replace("'", "''")}' ";
             }
 
-            sql += $"AND {"DocStatus".Quote()} = '{DocStatus.ToDocStatusString(eDocStatus.docStatus_Open)}' ";
+            sql += $"AND {"DocStatus".Quote()} = '{DocStatus.ToDocStatusString(eDocStatus.Open)}' ";
 
             var docStatusOpenList = Connection.Instance.SqlExecuteScalar<int>(sql);
 
@@ -372,7 +356,7 @@ namespace InvoiceOne.DI.Importers
             if (doc.Lines.IsEmpty()) doc.FillLines();
 
             var linhas = doc.Lines
-                .Where(c => c.ItemCode == newLine.ItemCode && c.LineStatus != eDocStatus.docStatus_Close && !_lineNuns.Exists(x => x.LineNum == c.LineNum && x.DocEntry == c.DocEntry))
+                .Where(c => c.ItemCode == newLine.ItemCode && c.LineStatus != eDocStatus.Close && !_lineNuns.Exists(x => x.LineNum == c.LineNum && x.DocEntry == c.DocEntry))
                 .ToList();
 
             Line line = null;
@@ -404,7 +388,7 @@ namespace InvoiceOne.DI.Importers
             }
 
             var baseLines = doc.Lines
-                .Where(c => c.LineStatus != eDocStatus.docStatus_Close && !_lineNuns.Exists(x => x.LineNum == c.LineNum && x.DocEntry == c.DocEntry))
+                .Where(c => c.LineStatus != eDocStatus.Close && !_lineNuns.Exists(x => x.LineNum == c.LineNum && x.DocEntry == c.DocEntry))
                 .OrderBy(c => c.LineNum)
                 .ToList();
 

@@ -1,26 +1,20 @@
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Importers.DFe;
 using InvoiceOne.DI.Importers.Infra;
+using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Sbo;
 using Nampula.DI;
 using Nampula.DI.B1;
-using Nampula.DI.B1.B1I;
 using Nampula.DI.B1.BatchNumbers;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Itens;
-using Nampula.DI.B1.NonInventory;
-using Nampula.DI.B1.Parceiros;
-using Nampula.DI.Componentes;
-using Nampula.DI.Forms;
 using Nampula.DI.SqlDialects;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TaxOne.DI.Helpers;
-using TaxOne.Dominio.Entidades.Nfe;
-using TaxOne.Dominio.Enumeracoes;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 
@@ -578,7 +572,7 @@ namespace InvoiceOne.DI.Importers
             if (targetLine.BatchNumbes.Any())
             {
                 var itemName = B1Helper.GetItem(baseLine.ItemCode, baseLine.DBName);
-                if (itemName.ManBtchNum != eYesNo.Y && itemName.ManSerNum != eYesNo.Y)
+                if (itemName.ManBtchNum != eYesNo.Yes && itemName.ManSerNum != eYesNo.Yes)
                 {
                     var message = $"Não encontrada configurações de lote / série para o item [{baseLine.ItemCode}].\nAs informações do lote serão desconsideradas.";
                     _histStore.AddHistoricBy(docReceived.Id, message, docReceived.StatusEnum);
@@ -621,7 +615,7 @@ namespace InvoiceOne.DI.Importers
             }
 
             //Doc Base = Recebimento de mercadorias
-            if (receiptSetting.ConsiderarDtLancRecebimento && baseLine.ObjType == eDocumentObjectType.PurchaseDeliveryNotes)
+            if (receiptSetting.ConsiderarDtLancRecebimento && baseLine.ObjType == eDocumentObjectType.oPurchaseDeliveryNotes)
             {
                 var docToPost = new Document(baseLine.DBName, baseLine.ObjType);
                 if (docToPost.GetByKey(baseLine.DocEntry))
@@ -641,7 +635,7 @@ namespace InvoiceOne.DI.Importers
 
             query.Fields.Add(additionalExpenses.Collumns[DocumentLinesAdditionalExpenses.FieldsName.DocEntry]);
             query.Fields.Add(additionalExpenses.Collumns[DocumentLinesAdditionalExpenses.FieldsName.LineNum]);
-            query.Fields.Remove(additionalExpenses.GetTableField(DocumentLinesAdditionalExpenses.FieldsName.BaseGroup));
+            query.Fields.Remove(additionalExpenses.Collumns[DocumentLinesAdditionalExpenses.FieldsName.BaseGroup]);
             query.Where.Add(new QueryParam(
                 additionalExpenses.Collumns[DocumentLinesAdditionalExpenses.FieldsName.DocEntry], linebase.DocEntry)
             );

@@ -6,12 +6,14 @@ using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Processes;
 using Nampula.DI;
 using Nampula.DI.B1.BatchNumbers;
+using Nampula.DI.B1;
 using Nampula.DI.B1.Documents;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using static InvoiceOne.DI.Importers.Xmls.XmlTypeExtentions;
 

@@ -28,18 +28,18 @@ namespace InvoiceOne.DI.Importers
 		private void ObjectId_OnBeforeLoadValues(object sender, TableAdapterEventArgs e)
 		{
 			var dicionarioDeTiposEDocumentos = new Dictionary<eDocumentObjectType, string> {
-				{ eDocumentObjectType.dNFe_Recursiva , "B" },
-				{ eDocumentObjectType.dDeliveryNotes , "S" },
-				{ eDocumentObjectType.dInvoice , "S" },
-				{ eDocumentObjectType.dDownPayment , "S" },
-				{ eDocumentObjectType.dDeliveryNote , "S" },
-				{ eDocumentObjectType.dReturn , "S" },
-				{ eDocumentObjectType.dOrder , "S" },
-				{ eDocumentObjectType.dPurchaseInvoices , "B" },
-				{ eDocumentObjectType.dPurchaseDownPayments , "B" },
-				{ eDocumentObjectType.dPurchaseDeliveryNotes , "B" },
-				{ eDocumentObjectType.dPurchaseReturns , "B" },
-				{ eDocumentObjectType.dPurchaseOrders , "B" },
+				{ (eDocumentObjectType)(-(int)eDocumentObjectType.oPurchaseInvoices) , "B" },
+				{ (eDocumentObjectType)(-(int)eDocumentObjectType.oInvoices) , "S" },
+				{ eDocumentObjectType.oInvoices , "S" },
+				{ eDocumentObjectType.oCreditNotes , "S" },
+				{ eDocumentObjectType.oDeliveryNotes , "S" },
+				{ eDocumentObjectType.oReturns , "S" },
+				{ eDocumentObjectType.oOrders , "S" },
+				{ eDocumentObjectType.oPurchaseInvoices , "B" },
+				{ eDocumentObjectType.oPurchaseCreditNotes , "B" },
+				{ eDocumentObjectType.oPurchaseDeliveryNotes , "B" },
+				{ eDocumentObjectType.oPurchaseReturns , "B" },
+				{ eDocumentObjectType.oPurchaseOrders , "B" },
 			};
 
 			foreach (var item in dicionarioDeTiposEDocumentos)
@@ -51,83 +51,83 @@ namespace InvoiceOne.DI.Importers
 
 				switch (item.Key)
 				{
-					case eDocumentObjectType.dNFe_Recursiva:
+					case (eDocumentObjectType)(-(int)eDocumentObjectType.oPurchaseInvoices):
 						lObjetoId.TableSuffixDev = "RPC";
 						break;
-					case eDocumentObjectType.dDeliveryNotes:
-					case eDocumentObjectType.dInvoice:
-					case eDocumentObjectType.dDownPayment:
+					case (eDocumentObjectType)(-(int)eDocumentObjectType.oInvoices):
+					case eDocumentObjectType.oInvoices:
+					case eDocumentObjectType.oCreditNotes:
 						lObjetoId.TableSuffixDev = "RIN";
 						break;
-					case eDocumentObjectType.dDeliveryNote:
+					case eDocumentObjectType.oDeliveryNotes:
 						lObjetoId.TableSuffixDev = "RDN";
 						break;
-					case eDocumentObjectType.dPurchaseInvoices:
-					case eDocumentObjectType.dPurchaseDownPayments:
-					case eDocumentObjectType.dPurchaseReturns:
+					case eDocumentObjectType.oPurchaseInvoices:
+					case eDocumentObjectType.oPurchaseCreditNotes:
+					case eDocumentObjectType.oPurchaseReturns:
 						lObjetoId.TableSuffixDev = "RPC";
 						break;
-					case eDocumentObjectType.dPurchaseDeliveryNotes:
+					case eDocumentObjectType.oPurchaseDeliveryNotes:
 						lObjetoId.TableSuffixDev = "RPD";
 						break;
-					case eDocumentObjectType.dOrder:
+					case eDocumentObjectType.oOrders:
 						lObjetoId.TableSuffixDev = "RDR";
 						break;
-					case eDocumentObjectType.dPurchaseOrders:
+					case eDocumentObjectType.oPurchaseOrders:
 						lObjetoId.TableSuffixDev = "POR";
 						break;
-					case eDocumentObjectType.dReturn:
+					case eDocumentObjectType.oReturns:
 						lObjetoId.TableSuffixDev = lObjetoId.TableSuffix;
 						break;
 				}
 
 				switch (lObjetoId.Code)
 				{
-					case (int)eDocumentObjectType.dNFe_Recursiva:
+					case (int)(eDocumentObjectType)(-(int)eDocumentObjectType.oPurchaseInvoices):
 						lObjetoId.ShortName = "Entrada (R/F)";
 						break;
 
-					case (int)eDocumentObjectType.dDeliveryNotes:
+					case (int)(eDocumentObjectType)(-(int)eDocumentObjectType.oInvoices):
 						lObjetoId.ShortName = "Saida (R/F)";
 						break;
 
-					case (int)eDocumentObjectType.dInvoice:
+					case (int)eDocumentObjectType.oInvoices:
 						lObjetoId.ShortName = "Saida";
 						break;
 
-					case (int)eDocumentObjectType.dDownPayment:
+					case (int)eDocumentObjectType.oCreditNotes:
 						lObjetoId.ShortName = "Saida (Dev)";
 						break;
 
-					case (int)eDocumentObjectType.dDeliveryNote:
+					case (int)eDocumentObjectType.oDeliveryNotes:
 						lObjetoId.ShortName = "Entrega";
 						break;
 
-					case (int)eDocumentObjectType.dReturn:
+					case (int)eDocumentObjectType.oReturns:
 						lObjetoId.ShortName = "Entrega (Dev)";
 						break;
 
-					case (int)eDocumentObjectType.dOrder:
+					case (int)eDocumentObjectType.oOrders:
 						lObjetoId.ShortName = "Pedido de Venda";
 						break;
 
-					case (int)eDocumentObjectType.dPurchaseInvoices:
+					case (int)eDocumentObjectType.oPurchaseInvoices:
 						lObjetoId.ShortName = "Entrada";
 						break;
 
-					case (int)eDocumentObjectType.dPurchaseDownPayments:
+					case (int)eDocumentObjectType.oPurchaseCreditNotes:
 						lObjetoId.ShortName = "Entrada (Dev)";
 						break;
 
-					case (int)eDocumentObjectType.dPurchaseDeliveryNotes:
+					case (int)eDocumentObjectType.oPurchaseDeliveryNotes:
 						lObjetoId.ShortName = "Recebimento";
 						break;
 
-					case (int)eDocumentObjectType.dPurchaseReturns:
+					case (int)eDocumentObjectType.oPurchaseReturns:
 						lObjetoId.ShortName = "Mercadoria (Dev)";
 						break;
 
-					case (int)eDocumentObjectType.dPurchaseOrders:
+					case (int)eDocumentObjectType.oPurchaseOrders:
 						lObjetoId.ShortName = "Pedido de Compra";
 						break;
 				}

@@ -5,8 +5,6 @@ using System.Text;
 using Nampula.DI;
 using System.Xml.Serialization;
 using TaxOne.Tipos;
-using TaxOne.Dominio.Tipos;
-using CRT;
 using InvoiceOne.DI.Processes;
 using System.Data.SqlTypes;
 

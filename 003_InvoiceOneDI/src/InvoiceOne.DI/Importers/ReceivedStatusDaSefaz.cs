@@ -499,7 +499,7 @@ namespace InvoiceOne.DI.Importers
         }
 
         public string ID { get => m_ID.GetString(); set => m_ID.Value = value; }
-        private readonly TableAdapterField m_ID = new TableAdapterField(FieldsName.ID, null, DbType.String, 10, null, true, false);
+        private readonly TableAdapterField m_ID = new TableAdapterField(FieldsName.ID, null, DbType.String, 10, 0, true, false);
 
         public string Descricao { get => m_Descricao.GetString(); set => m_Descricao.Value = value; }
         private readonly TableAdapterField m_Descricao = new TableAdapterField(FieldsName.Descricao, null, 400);

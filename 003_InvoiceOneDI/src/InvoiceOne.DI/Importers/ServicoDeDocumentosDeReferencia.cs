@@ -95,7 +95,7 @@ namespace InvoiceOne.DI.Importers
             var line = docbase.Lines.FirstOrDefault();
             var usage = line == null ? 0 : line.Usage;
 
-            if (string.IsNullOrEmpty(docReceived.ForcarUsoDoPedido))
+            if (docReceived.NaoConsiderarUtilizacaoDoPedidoNaImportacao ?? settingReceiv.NaoConsiderarUtilizacaoDoPedido)
                 usage = 0;
 
             foreach (var line1 in doc.Lines)

@@ -60,7 +60,7 @@ namespace InvoiceOne.DI.ApiRest
 
                 hist.Add();
 
-                _letterCorrentironReturnXml.UpdateEventStatus(hist.EventId, hist.ReturnId, hist.Hist, tpUf: null);
+                _letterCorrentironReturnXml.UpdateEventStatus(hist.EventId, hist.ReturnId, hist.Hist);
 
                 if (hist.StatusIdEnum != ProcessStatusEnum.Authorized)
                     return;
@@ -238,7 +238,7 @@ namespace InvoiceOne.DI.ApiRest
                 if (retornoNfe.cStat == StatusEventoProcessado)
                     retornoNfe.XmlRetorno = ObterXmlProcEvent(retornoNfe.XmlEnvio, retornoNfe.XmlRetorno);
 
-                var hist = ObterHistoricoEconf(eventProcess, retornoNfe, econfList, isCancel: false);
+                var hist = ObterHistoricoEconf(eventProcess, retornoNfe, econfList, cancelamento: false);
                 eventProcess.StatusEnum = hist.StatusIdEnum;
 
                 hist.Add();
@@ -367,7 +367,7 @@ namespace InvoiceOne.DI.ApiRest
                 if (retornoNfe.cStat == StatusEventoProcessado)
                     retornoNfe.XmlRetorno = ObterXmlProcEvent(retornoNfe.XmlEnvio, retornoNfe.XmlRetorno);
 
-                var hist = ObterHistoricoEconf(eventProcess, retornoNfe, econfList, isCancel: true);
+                var hist = ObterHistoricoEconf(eventProcess, retornoNfe, econfList, cancelamento: true);
                 eventProcess.StatusEnum = hist.StatusIdEnum;
 
                 hist.Add();

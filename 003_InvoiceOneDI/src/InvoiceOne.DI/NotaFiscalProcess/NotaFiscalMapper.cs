@@ -8,23 +8,16 @@ namespace InvoiceOne.DI.Processes
     using Nampula.DI.B1.BusinessPartners;
     using Nampula.DI.B1.Documents;
     using Nampula.DI.B1.Helpers;
-    using Nampula.DI.B1.UserDefinedFields;
     using Nampula.DI.SqlDialects;
     using Settings;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using TaxOne.Cte.Sefaz;
-    using TaxOne.Cte.Sefaz.CalculoImpostoNamespace;
     using TaxOne.Dominio;
-    using TaxOne.Dominio.Entidades.Enums;
-    using TaxOne.Sefaz.Correcao;
-    using TaxOne.Sefaz.NotaFiscal.Params;
-    using TaxOne.Sefaz.NotaFiscal.Transparencia;
+    using TaxOne.DI.Entidades;
     using TaxOne.Tipos;
-    using TaxOne.Tipos.Extention;
     using TaxOne.Tipos.Log;
-    using TaxOne.Tipos.Mapper;
 
     /// <summary>
     ///     <see cref="NotaFiscalMapper" />
@@ -338,8 +331,8 @@ namespace InvoiceOne.DI.Processes
                 isInternational = false;
             }
 
-            fiscalIds.IsImporter = isInternational && txType == eTransactionType.Payment;
-            fiscalIds.IsExporter = isInternational && txType == eTransactionType.Receipt;
+            fiscalIds.IsImporter = isInternational && txType == eTransactionType.Purchase;
+            fiscalIds.IsExporter = isInternational && txType == eTransactionType.Sales;
         }
 
         /// <summary>
@@ -424,7 +417,7 @@ namespace InvoiceOne.DI.Processes
             _notaFiscal.Opcoes.CreateDateOutTag = _settingCompany.CreateDateOutTag;
             _notaFiscal.Opcoes.GerarTagCobrEmDevol = _settingCompany.GerarTagCobrEmDevol;
             _notaFiscal.Opcoes.NaoEnviarDataNfce = _settingCompany.NaoEnviarDataNfce;
-            _notaFiscal.Opcoes.IsNotaFiscalReserva = _doc.isIns == eYesNo.cYes;
+            _notaFiscal.Opcoes.IsNotaFiscalReserva = _doc.isIns == eYesNo.Yes;
             _notaFiscal.Opcoes.IsDescUtilizacaoNatOp = _settingCompany.UseDescUsageForNatOp;
             _notaFiscal.Opcoes.CreateDateOutTag = _settingCompany.CreateDateOutTag;
             _notaFiscal.Opcoes.IsChargeBack = _process.IsSendChargeBack();
@@ -496,12 +489,12 @@ namespace InvoiceOne.DI.Processes
             if (_notaFiscal.Opcoes.NfeSemPagamento == false)
             {
                 if (_settingCompany.GenerateTagPagPurchases &&
-                    _doc.ObjType == eDocumentObjectType.ApInvoice)
+                    _doc.ObjType == eDocumentObjectType.oPurchaseInvoices)
                 {
                     return;
                 }
 
-                if (_doc.ObjType != eDocumentObjectType.ArInvoice)
+                if (_doc.ObjType != eDocumentObjectType.oInvoices)
                 {
                     _notaFiscal.Opcoes.NfeSemPagamento = true;
                 }

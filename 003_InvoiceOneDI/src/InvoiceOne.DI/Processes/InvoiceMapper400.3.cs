@@ -2,7 +2,7 @@
 
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Settings.Importer;
+using static InvoiceOne.DI.Settings.Importer;
 using NfeOobj400;
 using Nampula.DI.B1.Counties;
 using System;

@@ -354,7 +354,7 @@ namespace InvoiceOne.DI.Processes {
             if (notaFiscal.Opcoes.IsNfce || notaFiscal.Destinatario.FiscalIds.IsOperacaoExterior()) {
                 dest.indIEDest = TNFeInfNFeDestIndIEDest.Item9;
                 dest.IE = null;
-            } else if (notaFiscal.Destinatario.FiscalIds.IndicadorIeEnum != IndicadorIeEnum.NaoContribuinte) {
+            } else if (notaFiscal.Destinatario.FiscalIds.IndicadorIeEnum != IndicadorIeEnum.NaoContribuiente) {
                 dest.indIEDest = GetIndicadorIeDestinatario(notaFiscal);
                 if (string.IsNullOrEmpty(dest.IE) || dest.IE == "ISENTO") {
                     dest.IE = null;

@@ -3,7 +3,6 @@ using NfeOobj400;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TaxOne.Cte.Tipos;
 using TaxOne.Tipos;
 using System.Xml.Serialization;
 

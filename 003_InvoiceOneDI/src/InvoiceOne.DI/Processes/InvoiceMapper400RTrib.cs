@@ -6,7 +6,6 @@ using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Processes.ValorLiquido;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
-using Nampula.DI.B1.DB;
 using Nfe_400_RTrib;
 using TaxOne.DI.Entidades;
 using TaxOne.Dominio.Arquivos;
@@ -22,7 +21,6 @@ using ProdICMSSN = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102;
 using ProdICMS70 = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70;
 using ProdICMS40 = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS40;
 using ProdICMSSN101 = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101;
-using OutrosMotivosDesoneracao = Nfe_400_RTrib.OutrosMotivosDesoneracao;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -57,7 +55,7 @@ namespace InvoiceOne.DI.Processes
 			SettingCompany setting = _settService.GetSettingByCompanyId(process.CompanyId);
 			var xmlNfe = GetNfe(process);
 
-			var tpAmb = setting.EnviromentId == (int)EnviromentAdressEnum.Production ? TAmb.Item1 : TAmb.Item2;
+			var tpAmb = setting.EnviromentId == (int)ProcessEnviromentEnum.Production ? TAmb.Item1 : TAmb.Item2;
 			var xmlAutorizado = ObterNfeProcMockParaPreVisualizacao(process, xmlNfe, tpAmb, "0000000000000000000000000000000000000000000");
 
 			return procSerializer.Serialize(xmlAutorizado)
@@ -103,7 +101,7 @@ namespace InvoiceOne.DI.Processes
 			SettingCompany setting = _settService.GetSettingByCompanyId(process.CompanyId);
 			var xmlNfe = GetNfe(process);
 
-			var tpAmb = setting.EnviromentId == (int)EnviromentAdressEnum.Production ? TAmb.Item1 : TAmb.Item2;
+			var tpAmb = setting.EnviromentId == (int)ProcessEnviromentEnum.Production ? TAmb.Item1 : TAmb.Item2;
 			var chave = !string.IsNullOrEmpty(process.KeyNfe) ? process.KeyNfe : process.BatchId.To<string>().PadLeft(44, '0');
 			var xmlAutorizado = ObterNfeProc(process, xmlNfe, tpAmb, chave);
 

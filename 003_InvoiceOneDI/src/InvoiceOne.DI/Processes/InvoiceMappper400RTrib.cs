@@ -108,7 +108,7 @@ namespace InvoiceOne.DI.Processes
                 icms.vICMSDif = "0.00";
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.NotaComplementar &&
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada &&
                 _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 icms.vBC = 0m.ParseToString(_decimalForTotal);
@@ -230,7 +230,7 @@ namespace InvoiceOne.DI.Processes
                 icms.indDeduzDeson = null;
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.NotaComplementar &&
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada &&
                 _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 icms.vBC = 0m.ParseToString(_decimalForTotal);
@@ -302,7 +302,7 @@ namespace InvoiceOne.DI.Processes
                 icms.motDesICMSST = null;
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.NotaComplementar &&
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada &&
                 _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 icms.vBC = 0m.ParseToString(_decimalForTotal);
@@ -371,7 +371,7 @@ namespace InvoiceOne.DI.Processes
                 icms.vFCP = linha.ICMSFCombatePobreza.ValorImposto.ParseToString();
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.NotaComplementar &&
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada &&
                 _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 icms.vBC = 0m.ParseToString(_decimalForTotal);

@@ -10,15 +10,10 @@ using System.Diagnostics;
 using System.Linq;
 using System.Security.Claims;
 using System.Security.Policy;
-using TaxOne.Comum.LogHelpers;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Entidades.Empresa;
-using TaxOne.DI.Enuns;
 using TaxOne.DI.Impostos;
 using TaxOne.Tipos;
-using TaxOne.Tipos.DateTimeUtils;
 using TaxOne.Tipos.Log;
-using Process = Nampula.DI.B1.Documents.Process;
 using Nampula.DI.B1;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.WithholdingTaxes;
@@ -344,7 +339,7 @@ namespace InvoiceOne.DI.Processes
         private NotaFiscalImposto GetIssQn(Line pLine)
         {
             var taxAmountStore = _taxSum;
-            var qnRetido = taxAmountStore.GetWtTaxAmount(WtTypeEnum.Qn, pLine.LineNum);
+            var qnRetido = taxAmountStore.GetWtTaxAmount(WtTypeEnum.Iss, pLine.LineNum);
             var issNotaFiscalImposto = new NotaFiscalImposto();
 
             if (!string.IsNullOrWhiteSpace(qnRetido.WTCode))

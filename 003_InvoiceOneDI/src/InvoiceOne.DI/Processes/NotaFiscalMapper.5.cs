@@ -2,14 +2,11 @@ using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
+using Nampula.DI.Extentiosn;
 using Nampula.DI.B1;
 using Nampula.DI.B1.AdditionalExpenses;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Enums;
-using Nampula.DI.B1.TaxAuthorities;
-using Nampula.DI.B1.TaxAuthorities.TaxAuthoritiesProperty;
-using Nampula.DI.B1.TaxGroups;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -17,15 +14,9 @@ using System.Linq;
 using System.Xml.Linq;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Nfe.Sefaz.Entidade;
-using TaxOne.DI.Sped.Entidade;
-using TaxOne.DI.Sped.Repositories;
-using TaxOne.DI.Tributacoes;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using LogType = TaxOne.Tipos.Log.LogType;
-using TaxOne.DI.Entidades.Classes;
-using TaxOne.DI.Entidades.Excecoes;
 using TaxOne.Dominio;
 
 namespace InvoiceOne.DI.Processes
@@ -86,7 +77,7 @@ namespace InvoiceOne.DI.Processes
             _notaFiscal.Serie = _doc!.SeriesStr.MaxLength(3);
             _notaFiscal.NumeroNf = _doc.Serial;
 
-            if (_settingCompany.EmissionTypeNfceId == (int)TipoEmissaoEnum.NfcContigencia
+            if (_settingCompany.EmissionTypeNfceId == (int)EmissionTypeNfceEnum.ContingenciaOfflineNFCe
                 && _process.ModelId == "65")
             {
                 _notaFiscal.NumeroNf = _doc.Serial + 1;
@@ -101,10 +92,10 @@ namespace InvoiceOne.DI.Processes
 
             _notaFiscal.DataVencimento = _doc.DocDueDate;
             _notaFiscal.DataEmissaoNfe = _doc.DocDate;
-            _notaFiscal.DataEmissaoNfe = AdicionaHoraDoSapEmUmaData(_notaFiscal.DataEmissaoNfe, _doc.DocTime);
+            _notaFiscal.DataEmissaoNfe = AdicionaHoraDoSapEmUmaData(_notaFiscal.DataEmissaoNfe, (short)_doc.DocTime);
             _notaFiscal.DataEmissaoNfce = _doc.DocDate;
             _notaFiscal.DataEmissaoNfce = AdicionarDataDoSapComHoraDoServidor(_doc.DocDate);
-            _notaFiscal.TipoNf = DocumentObjectType.GetDocTransactionType(_doc.ObjType) == eTransactionType.et_IncomingInvoice ? TipoDocumentoFiscalEnum.Entrada : TipoDocumentoFiscalEnum.Saida;
+            _notaFiscal.TipoNf = DocumentObjectType.GetDocTransactionType(_doc.ObjType) == eTransactionType.Purchase ? TipoDocumentoFiscalEnum.Entrada : TipoDocumentoFiscalEnum.Saida;
             _notaFiscal.DocEntry = _doc.DocEntry;
             _notaFiscal.CompanyId = _process.CompanyId;
             _notaFiscal.CompanyDb = _settingCompany.CompanyDb;

@@ -3,6 +3,7 @@ namespace InvoiceOne.DI.Processes
     using InvoiceOne.DI.Models;
     using InvoiceOne.DI.Settings;
     using Nampula.DI;
+    using Nampula.DI.Extentiosn;
     using Nampula.DI.B1;
     using Nampula.DI.B1.Documents;
     using Nampula.DI.B1.PaymentMethods;
@@ -13,7 +14,6 @@ namespace InvoiceOne.DI.Processes
     using System.Linq;
     using TaxOne.DI;
     using TaxOne.DI.CartoesDeCredito;
-    using TaxOne.DI.Sped.Repositories;
     using TaxOne.Tipos;
 
     public partial class NotaFiscalMapper
@@ -95,7 +95,7 @@ namespace InvoiceOne.DI.Processes
             {
                 if (_settingCompany.CalcApportionmentTaxWithheld)
                 {
-                    if (_doc.Lines.Any(c => c.WtLiable == eYesNo.yYes))
+                    if (_doc.Lines.Any(c => c.WtLiable == eYesNo.Yes))
                     {
                         //calcula a proporcionalidade dos impostos retidos na parcela
                         totalParcGeral = GetWtSum(_doc, parcela);
@@ -309,7 +309,7 @@ namespace InvoiceOne.DI.Processes
             DrawnDpmDetailDocuments adiantamento = new DrawnDpmDetailDocuments(_companySource.CompanyDb, _doc.ObjType);
             TableQuery query = new TableQuery(adiantamento, true, "T0");
             query.Where.Add(new QueryParam(adiantamento.Collumns[DrawnDpmDetailDocuments.FieldsName.DocEntry], _doc.DocEntry));
-            query.Where.Add(new QueryParam(adiantamento.Collumns[DrawnDpmDetailDocuments.FieldsName.IsAllDrawn], eCondition.Different, "Y"));
+            query.Where.Add(new QueryParam(adiantamento.Collumns[DrawnDpmDetailDocuments.FieldsName.IsAllDrawn], eCondition.NotEqual, "Y"));
             List<DrawnDpmDetailDocuments> adiantamentos = adiantamento.FillCollection<DrawnDpmDetailDocuments>(query);
             
             ObterAdiantamentos(adiantamentos);

@@ -257,7 +257,7 @@ namespace InvoiceOne.DI.Processes
         // Sales documents (money comes in); purchases are the other way.
         private bool TypeDocumentIsOut()
         {
-            return DocumentObjectType.GetDocTransactionType(_doc.ObjType) == eTransactionType.Receipt;
+            return DocumentObjectType.GetDocTransactionType(_doc.ObjType) == eTransactionType.Sales;
         }
     }
 }

@@ -15,8 +15,6 @@ namespace InvoiceOne.DI.Processes
     using System.Linq;
     using TaxOne.DI;
     using TaxOne.DI.Entidades;
-    using TaxOne.DI.Logistica.Enuns;
-    using TaxOne.DI.Parceiros;
     using TaxOne.DI.Servicos;
     using TaxOne.Tipos;
     using TaxOne.Tipos.Log;
@@ -330,7 +328,7 @@ namespace InvoiceOne.DI.Processes
 
         private void CarregarLotePorSerie()
         {
-            if (!(_items.Any(c => c.ManSerNum == eYesNo.tYES) && _settingCompany.CreateBatchTagProd && !_settingCompany.NaoGerarRastreabilidadePorSerie))
+            if (!(_items.Any(c => c.ManSerNum == eYesNo.Yes) && _settingCompany.CreateBatchTagProd && !_settingCompany.NaoGerarRastreabilidadePorSerie))
             {
                 return;
             }
@@ -346,10 +344,10 @@ namespace InvoiceOne.DI.Processes
             var tableTypeDoc = _doc.ObjType;
             var idDoc = _doc.DocEntry;
 
-            if (_doc.Lines.First().BaseType == eDocumentObjectType.odDeliveryNotes &&
-                _doc.ObjType == eDocumentObjectType.odInvoices ||
-                _doc.Lines.First().BaseType == eDocumentObjectType.odPurchaseDeliveryNotes &&
-                _doc.ObjType == eDocumentObjectType.odPurchaseInvoices)
+            if (_doc.Lines.First().BaseType == eDocumentObjectType.oDeliveryNotes &&
+                _doc.ObjType == eDocumentObjectType.oInvoices ||
+                _doc.Lines.First().BaseType == eDocumentObjectType.oPurchaseDeliveryNotes &&
+                _doc.ObjType == eDocumentObjectType.oPurchaseInvoices)
             {
                 tableTypeDoc = _doc.Lines.First().BaseType;
                 idDoc = _doc.Lines.First().BaseEntry;

@@ -1,6 +1,5 @@
 using Nampula.DI;
 using Nampula.DI.B1.Countries;
-using Nampula.DI.Database;
 using Nampula.DI.SqlDialects;
 using System;
 using System.Collections.Generic;
@@ -57,7 +56,7 @@ namespace InvoiceOne.DI.Settings
 
             foreach (var pais in atualizarPaises)
             {
-                if (pais.StateRecord == eState.Inserted && VerificarSeExisteIdPais(pais.Id))
+                if (pais.StateRecord == eState.New && VerificarSeExisteIdPais(pais.Id))
                 {
                     throw new Exception($"Já existe um País com o código { pais.Id }.");
                 }
@@ -83,8 +82,8 @@ namespace InvoiceOne.DI.Settings
                 using (Nampula.DI.TransManager tm = TransManager.GetTrans())
                 {
                     var atualizarPaises = paises.Where(c => c.StateRecord == eState.Modified).ToList();
-                    var removerPaises = paises.Where(c => c.StateRecord == eState.Removed).ToList();
-                    var adicionarPaises = paises.Where(c => c.StateRecord == eState.Inserted).ToList(); ;
+                    var removerPaises = paises.Where(c => c.StateRecord == eState.Delete).ToList();
+                    var adicionarPaises = paises.Where(c => c.StateRecord == eState.New).ToList(); ;
 
                     ValidarPaises(atualizarPaises, adicionarPaises);
 

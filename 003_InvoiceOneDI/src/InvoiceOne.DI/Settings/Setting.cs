@@ -1,6 +1,4 @@
 using Nampula.DI;
-using Nampula.DI.Common.Base;
-using Nampula.DI.Common.Interfaces;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -82,9 +80,9 @@ namespace InvoiceOne.DI.Settings
 
         void Setting_OnBeforeRemove(object sender, TableAdapterEventArgs e)
         {
-            Companies.SetState(eState.Removed);
-            SeqCodes.SetState(eState.Removed);
-            CatelogsObjTypes.SetState(eState.Removed);
+            Companies.SetState(eState.Delete);
+            SeqCodes.SetState(eState.Delete);
+            CatelogsObjTypes.SetState(eState.Delete);
 
             SaveLines(Companies);
             SaveLines(SeqCodes);
@@ -107,13 +105,13 @@ namespace InvoiceOne.DI.Settings
            
             if (!Companies.IsEmpty())
             {
-                var deletedCompanies = Companies.Where(c => c.StateRecord == eState.Removed);
+                var deletedCompanies = Companies.Where(c => c.StateRecord == eState.Delete);
                 foreach (var item in deletedCompanies)
                 {
                     var deletedSeqCodes = SeqCodes.Where(c => c.CompanyId == item.CompanyId).ToList();
                     if(!deletedSeqCodes.IsEmpty())
                     {
-                        deletedSeqCodes.SetState(eState.Removed);
+                        deletedSeqCodes.SetState(eState.Delete);
                     }
                 }
             }

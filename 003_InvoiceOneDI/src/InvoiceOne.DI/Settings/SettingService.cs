@@ -406,8 +406,8 @@ namespace InvoiceOne.DI.Settings
         public static IEnumerable<string> GetModelIdListForNFeOrNfce()
         {
             var modelosFiscais = new List<string>();
-            modelosFiscais.AddRange(DBTaxOne.GetAll<ModeloFiscalReferencia>(new KeyValuePair<string, object>(ModeloFiscalReferencia.FieldsName.ModeloFiscal, ModelIdNfe)).Select(v => v.Referencia));
-            modelosFiscais.AddRange(DBTaxOne.GetAll<ModeloFiscalReferencia>(new KeyValuePair<string, object>(ModeloFiscalReferencia.FieldsName.ModeloFiscal, ModelIdNfce)).Select(v => v.Referencia));
+            modelosFiscais.AddRange(DBTaxOne.GetAll<ModeloFiscalReferencia>(new KeyValuePair<string, object>(ModeloFiscalReferencia.FieldsName.ModeloFiscal, ModelIdNfe)).Select(v => v.Referencia.ToString()));
+            modelosFiscais.AddRange(DBTaxOne.GetAll<ModeloFiscalReferencia>(new KeyValuePair<string, object>(ModeloFiscalReferencia.FieldsName.ModeloFiscal, ModelIdNfce)).Select(v => v.Referencia.ToString()));
 
             return modelosFiscais;
         }

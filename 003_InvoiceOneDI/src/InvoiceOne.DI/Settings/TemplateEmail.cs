@@ -303,7 +303,7 @@ namespace InvoiceOne.DI.Settings
             CopyBy(template);
         }
 
-        public TemplateEmail(TemplateEmail pTemplateEmail)
+        public TemplateEmail(TemplateEmail pTemplateEmail) : this()
         {
             CopyBy(pTemplateEmail);
         }

@@ -1,7 +1,6 @@
 using Nampula.DI;
 using Nampula.DI.B1.BatchNumbers;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.DataTable;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

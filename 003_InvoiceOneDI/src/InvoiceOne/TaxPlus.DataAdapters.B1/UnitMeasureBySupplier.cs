@@ -170,7 +170,7 @@ namespace InvoiceOne.DI.Importers
 
         public UnitMeasureBySupplier(UnitMeasureBySupplier pUnitMeasureBySupplier) : this()
         {
-            this.CopyBy<UnitMeasureBySupplier>(pUnitMeasureBySupplier);
+            this.CopyBy(pUnitMeasureBySupplier);
         }
 
         /// <summary>
@@ -178,7 +178,7 @@ namespace InvoiceOne.DI.Importers
         /// </summary>
         public void SobrescreverUnidadeDeMedidaPorFornecedor()
         {
-            if (this.StateRecord != eState.Save)
+            if (this.StateRecord != eState.New)
                 return;
 
             var item = ObterItensPorEmpresa(CardCode, ItemCode, CompanyId, VendorCatalog, UnitSupplier).FirstOrDefault();

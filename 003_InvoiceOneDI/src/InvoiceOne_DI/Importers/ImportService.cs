@@ -1,7 +1,6 @@
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Communications;
 using Nampula.DI.B1.Itens;
 using System.Collections.Generic;
 using InvoiceOne.DI.Importers.Infra;

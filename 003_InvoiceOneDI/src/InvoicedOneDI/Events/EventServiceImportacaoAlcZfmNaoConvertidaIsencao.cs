@@ -9,7 +9,7 @@ using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Events {
-    using EventoImportacaoAlcZfm;
+    using static InvoiceOne.DI.Events.Schemes.EventoImportacaoAlcZfm;
 
     public class EventServiceImportacaoAlcZfmNaoConvertidaIsencao {
         private static readonly SettingService SettService = new SettingService();

@@ -216,7 +216,7 @@ namespace InvoiceOne.DI.Processes
                 }
             }
 
-            ide.tpNF = notaFiscal.TipoNf == TiposDocumentosEnum.Entrada ? TNFeInfNFeIdeTpNF.Item0 : TNFeInfNFeIdeTpNF.Item1;
+            ide.tpNF = notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada ? TNFeInfNFeIdeTpNF.Item0 : TNFeInfNFeIdeTpNF.Item1;
 
             if (notaFiscal.DestinoOperacao != 0)
             {

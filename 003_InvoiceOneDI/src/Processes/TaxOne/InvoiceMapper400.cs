@@ -1,18 +1,10 @@
 namespace InvoiceOne.DI.Processes
 {
     using Models;
-    using TaxOne.Comum.Dados;
-    using TaxOne.Comum.Dados.ExtentionsMethods;
-    using TaxOne.Nfe.Comum.Classes.Extentions;
     using TaxOne.Tipos;
-    using TaxOne.Tipos.ColecaoEspecial;
     using Settings;
     using Nampula.DI.B1.Documents;
-    using Nampula.DI.B1.Configurations.ShopConfig;
     using Nampula.DI.B1.Counties;
-    using TaxOne.Comum.Dados.Enums;
-    using Util;
-    using FastReport.Table;
 
     public partial class InvoiceMapper400 : IInvoiceMapper
     {
@@ -94,7 +86,7 @@ namespace InvoiceOne.DI.Processes
                 icms51.vICMSDif = "0.00";
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.NotaFiscal && _opcoes.IsNFeComplementoOutrasEscrituracao)
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada && _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 icms51.vBC = 0m.ParseToString(_decimalForTotal);
                 icms51.pICMS = 0m.ParseToString(_decimalForTotal);
@@ -193,7 +185,7 @@ namespace InvoiceOne.DI.Processes
                 icms20.motDesICMS = null;
                 icms20.indDeduzDeson = null;
             }
-            if (_tipoNf == TipoDocumentoFiscalEnum.NotaFiscal && _opcoes.IsNFeComplementoOutrasEscrituracao)
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada && _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 icms20.vBC = 0m.ParseToString(_decimalForTotal);
                 icms20.pICMS = 0m.ParseToString(_decimalForTotal);
@@ -252,7 +244,7 @@ namespace InvoiceOne.DI.Processes
                 icms10.vICMSSTDeson = null;
                 icms10.motDesICMSST = null;
             }
-            if (_tipoNf == TipoDocumentoFiscalEnum.NotaFiscal && _opcoes.IsNFeComplementoOutrasEscrituracao)
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada && _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 icms10.vBC = 0m.ParseToString(_decimalForTotal);
                 icms10.pICMS = 0m.ParseToString(_decimalForTotal);
@@ -313,7 +305,7 @@ namespace InvoiceOne.DI.Processes
                 icms00.pFCP = linha.ICMSFCombatePobreza.Aliquota.ParseToString(2);
                 icms00.vFCP = linha.ICMSFCombatePobreza.ValorImposto.ParseToString(2);
             }
-            if (_tipoNf == TipoDocumentoFiscalEnum.NotaFiscal && _opcoes.IsNFeComplementoOutrasEscrituracao)
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada && _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 icms00.vBC = 0m.ParseToString(_decimalForTotal);
                 icms00.pICMS = 0m.ParseToString(_decimalForTotal);

@@ -86,7 +86,7 @@ namespace InvoiceOne.DI.Events
             var docSerial = document.Collumns[Document.FieldsName.Serial];
             var objTypeField = new TableAdapterField() {
                 Value = ConvertExtension.ConvertSql("CAST([T2].[ObjType] AS INT)"),
-                FieldType = eFieldType.Modifyed,
+                FieldType = eFieldType.SQL,
                 Name = "ObjType",
                 DbType = DbType.Int32
             };
@@ -126,7 +126,7 @@ namespace InvoiceOne.DI.Events
             var taxId = new TableAdapterField()
             {
                 Value = ConvertExtension.ConvertSql($"ISNULL([T4].[{BusinessPartnerFiscalID.FieldsName.TaxId0}], [T5].[{BusinessPartnerFiscalID.FieldsName.TaxId0}])"),
-                FieldType = eFieldType.Modifyed,
+                FieldType = eFieldType.SQL,
                 Name = BusinessPartnerFiscalID.FieldsName.TaxId0,
                 DbType = DbType.String
             };
@@ -141,7 +141,7 @@ namespace InvoiceOne.DI.Events
                     Value1Column = new QueryParam( businessPartner.Collumns[BusinessPartner.FieldsName.ShipToDef])
                 },
 
-                new QueryParam(businessPartnerTaxId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType], eCondition.Equals, "S")
+                new QueryParam(businessPartnerTaxId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType], eCondition.Equal, "S")
             }));
 
             tq.Joins.Last().RelationShip = eJoinRelationShip.Left;
@@ -150,8 +150,8 @@ namespace InvoiceOne.DI.Events
                 new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.CardCode]) {
                     Value1Column = new QueryParam( businessPartner.Collumns[BusinessPartner.FieldsName.CardCode])
                 },
-                new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.Address], eCondition.Equals, string.Empty),
-                new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType], eCondition.Equals, "S")
+                new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.Address], eCondition.Equal, string.Empty),
+                new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType], eCondition.Equal, "S")
             }));
 
             tq.Joins.Last().RelationShip = eJoinRelationShip.Left;
@@ -186,7 +186,7 @@ namespace InvoiceOne.DI.Events
                 tq.Where.Add(new QueryParam(eventProcess.Collumns[Processes.Process.FieldsName.StatusId], filter.ProcessStatus.To<int>()));
             }
 
-            if (filter.EventType != EventTypes.None)
+            if (filter.EventType != EventTypeEnum.None)
             {
                 tq.Where.Add(new QueryParam(eventProcess.Collumns[EventProcessNfe.FieldsName.EventTypeId], filter.EventType.To<int>()));
             }
@@ -196,9 +196,9 @@ namespace InvoiceOne.DI.Events
 
         public TableAdapterFieldCollection GetCollumns()
         {
-            TableAdapter processEvent = new TableQuery(new EventProcessNfe(), true, "T0");
+            var processEvent = new TableQuery(new EventProcessNfe(), true, "T0");
 
-            TableAdapter document = new TableQuery(new Document(), true, "T1");
+            var document = new TableQuery(new Document(), true, "T1");
 
             var result = new TableAdapterFieldCollection();
 
@@ -336,7 +336,7 @@ namespace InvoiceOne.DI.Events
             eventProcess = DBInvOne.CreateObject<EventProcessNfe>();
 
             query = new TableQuery(hist, true, "T0");
-            query.Where.Add(new QueryParam(hist.Collumns[EventProcessHistNfe.FieldsName.XmlDeRetorno], eCondition.Is));
+            query.Where.Add(new QueryParam(hist.Collumns[EventProcessHistNfe.FieldsName.XmlDeRetorno], eCondition.IsNotNull));
             query.Where.Add(new QueryParam(hist.Collumns[EventProcessHistNfe.FieldsName.StatusId], eCondition.In, STATUS_CANCELADO_AUTORIZADO_EVENTO));
             query.Joins.Add(new Join(new TableQuery(eventProcess, false, "T1"), new WhereCollection() {
                 new QueryParam(hist.Collumns[EventProcessHistNfe.FieldsName.EventId]) {
@@ -401,7 +401,7 @@ namespace InvoiceOne.DI.Events
             var query = new TableQuery(hist, false);
             query.Where.Add(new QueryParam(hist.Collumns[DisablingProcessHist.FieldsName.DisablingId], disablingId));
             query.Where.Add(new QueryParam(hist.Collumns[DisablingProcessHist.FieldsName.StatusId], eCondition.In, STATUS_CANCELADO_AUTORIZADO_EVENTO));
-            query.Where.Add(new QueryParam(hist.Collumns[DisablingProcessHist.FieldsName.XmlDeRetorno], eCondition.Is));
+            query.Where.Add(new QueryParam(hist.Collumns[DisablingProcessHist.FieldsName.XmlDeRetorno], eCondition.IsNotNull));
 
             var listaAutorizados = hist.FillCollection<DisablingProcessHist>(query)
                                        .OrderByDescending(c => c.DateAdd)

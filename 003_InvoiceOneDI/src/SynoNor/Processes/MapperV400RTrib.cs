@@ -1,5 +1,4 @@
 using InvoiceOne.DI.Models;
-using Nfe.Components;
 using Nfe_400_RTrib;
 using SAPbobsCOM;
 using System;

@@ -1,14 +1,9 @@
 using System;
 using System.Text;
 using Nampula.DI;
-using Nampula.DI.Database;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
 using System.Data;
-using TaxOne.DI.Comum;
-using TaxOne.DI.ValidandoCampos;
-using TaxOne.DI.ValidandoCampos.Base;
-using TaxOne.DI.Dominio.B1;
 using Newtonsoft.Json;
 
 namespace InvoiceOne.DI.Settings

@@ -4,7 +4,6 @@ using InvoiceOne.DI.Settings;
 using LicenseControlLib;
 using LicenseControlLib.ApiRequests.Exceptions;
 using LicenseControlLib.DataExtraction;
-using LicenseControlLib.Enums;
 using LicenseControlLib.Repositorio;
 using Nampula.DI;
 using System;

@@ -6,6 +6,7 @@ using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
 using Nampula.DI.B1.Counties;
 using TaxOne.Tipos;
+using Nfe_400_RTrib;
 
 namespace InvoiceOne.DI.Processes
 {

@@ -9,7 +9,7 @@ namespace InvoiceOne.DI.Events.Schemes
         public class detEvento
         {
             public detEventoDescEvento descEvento { get; set; }
-            public TCodUfIBGE cOrgaoAutor { get; set; }
+            public TCOrgaoIBGE cOrgaoAutor { get; set; }
             public detEventoTpAutor tpAutor { get; set; }
             public string verAplic { get; set; }
             [XmlElement("gCredPresOper")]

@@ -9,11 +9,11 @@ namespace InvoiceOne.DI.Events.Schemes
         public class detEvento
         {
             public detEventoDescEvento descEvento { get; set; }
-            public TCodUfIBGE cOrgaoAutor { get; set; }
+            public TCOrgaoIBGE cOrgaoAutor { get; set; }
             public detEventoTpAutor tpAutor { get; set; }
             public string verAplic { get; set; }
             [XmlElement("gItemNaoFornecido")]
-            public detEventoGItemNaoFornecido[] gItemNaoFornecido { get; set; }
+            public detEventogItemNaoFornecido[] gItemNaoFornecido { get; set; }
             [XmlAttribute]
             public detEventoVersao versao { get; set; }
             [XmlIgnore]
@@ -21,17 +21,17 @@ namespace InvoiceOne.DI.Events.Schemes
         }
 
         [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
-        public class detEventoGItemNaoFornecido
+        public class detEventogItemNaoFornecido
         {
             public string vIBS { get; set; }
             public string vCBS { get; set; }
-            public detEventoGItemNaoFornecidoGControleEstoque gControleEstoque { get; set; }
+            public detEventogItemNaoFornecidogControleEstoque gControleEstoque { get; set; }
             [XmlAttribute]
             public string nItem { get; set; }
         }
 
         [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
-        public class detEventoGItemNaoFornecidoGControleEstoque
+        public class detEventogItemNaoFornecidogControleEstoque
         {
             public string qNaoFornecida { get; set; }
             public string uNaoFornecida { get; set; }

@@ -9,11 +9,11 @@ namespace InvoiceOne.DI.Events.Schemes
         public class detEvento
         {
             public detEventoDescEvento descEvento { get; set; }
-            public TCodUfIBGE cOrgaoAutor { get; set; }
+            public TCOrgaoIBGE cOrgaoAutor { get; set; }
             public detEventoTpAutor tpAutor { get; set; }
             public string verAplic { get; set; }
             [XmlElement("gConsumo")]
-            public detEventoGConsumo[] gConsumo { get; set; }
+            public detEventogConsumo[] gConsumo { get; set; }
             [XmlAttribute]
             public detEventoVersao versao { get; set; }
             [XmlIgnore]
@@ -21,17 +21,17 @@ namespace InvoiceOne.DI.Events.Schemes
         }
 
         [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
-        public class detEventoGConsumo
+        public class detEventogConsumo
         {
             public string vIBS { get; set; }
             public string vCBS { get; set; }
-            public detEventoGConsumoGControleEstoque gControleEstoque { get; set; }
+            public detEventogConsumogControleEstoque gControleEstoque { get; set; }
             [XmlAttribute]
             public string nItem { get; set; }
         }
 
         [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
-        public class detEventoGConsumoGControleEstoque
+        public class detEventogConsumogControleEstoque
         {
             public string qtde { get; set; }
             public string unidade { get; set; }

@@ -9,11 +9,11 @@ namespace InvoiceOne.DI.Events.Schemes
         public class detEvento
         {
             public detEventoDescEvento descEvento { get; set; }
-            public TCodUfIBGE cOrgaoAutor { get; set; }
+            public TCOrgaoIBGE cOrgaoAutor { get; set; }
             public detEventoTpAutor tpAutor { get; set; }
             public string verAplic { get; set; }
             [XmlElement("gPerecimento")]
-            public detEventoGPerecimento[] gPerecimento { get; set; }
+            public detEventogPerecimento[] gPerecimento { get; set; }
             [XmlAttribute]
             public detEventoVersao versao { get; set; }
             [XmlIgnore]
@@ -21,22 +21,24 @@ namespace InvoiceOne.DI.Events.Schemes
         }
 
         [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
-        public class detEventoGPerecimento
+        public class detEventogPerecimento
         {
             public string vIBS { get; set; }
             public string vCBS { get; set; }
-            public detEventoGPerecimentoGControleEstoque gControleEstoque { get; set; }
+            public detEventogPerecimentogControleEstoque gControleEstoque { get; set; }
             [XmlAttribute]
             public string nItem { get; set; }
         }
 
         [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
-        public class detEventoGPerecimentoGControleEstoque
+        public class detEventogPerecimentogControleEstoque
         {
             public string qPerecimento { get; set; }
             public string uPerecimento { get; set; }
-            public string vIBS { get; set; }
-            public string vCBS { get; set; }
+            [XmlElement("vIBS")]
+            public string vIBSEstorno { get; set; }
+            [XmlElement("vCBS")]
+            public string vCBSEstorno { get; set; }
         }
 
         [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Xml;
 using System.Xml.Serialization;
 
 namespace TaxOne.Tipos.Log
@@ -16,6 +17,24 @@ namespace TaxOne.Tipos.Log
             using (var leitor = new StringReader(xml))
             {
                 return (T)new XmlSerializer(typeof(T)).Deserialize(leitor);
+            }
+        }
+
+        // The object as XML, without the declaration, the xsi/xsd namespaces and the indentation.
+        public static string GetXmlByObject<T>(this T objeto)
+        {
+            var namespaces = new XmlSerializerNamespaces();
+            namespaces.Add(string.Empty, string.Empty);
+            var configuracao = new XmlWriterSettings { OmitXmlDeclaration = true, Indent = false };
+
+            using (var texto = new StringWriter())
+            {
+                using (var escritor = XmlWriter.Create(texto, configuracao))
+                {
+                    new XmlSerializer(typeof(T)).Serialize(escritor, objeto, namespaces);
+                }
+
+                return texto.ToString();
             }
         }
     }

@@ -9,28 +9,20 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout;
 using InvoiceOne.DI;
-using InvoiceOne.DI.CancelProrroga;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.UI.Controls;
 using InvoiceOne.UI.Services;
-using InvoiceOne.UI.WebService;
 using Nampula.DI;
-using Nampula.DI.B1.Catalogs.Locations;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
-using Nampula.DI.B1.Items;
 using Nampula.DI.B1.UserPermissions;
 using Nampula.UI;
 using Nampula.UI.Helpers.Extentions;
 using Nampula.UI.Permissions;
 using TaxOne.Tipos;
 using TaxOne.UI.Permissoes;
-using TaxOne.UI.Validators.Helpers;
-using Attachment = DevExpress.Pdf.Native.Attachment;
 using InvoiceOne.UI.Events;
 
 namespace InvoiceOne.UI.Events
@@ -101,7 +93,7 @@ namespace InvoiceOne.UI.Events
 
         private void SuspensaoProrrogacao(EventFilters filter)
         {
-            var form = new NovoEventoProrrogacaoIcmsForm(filter, BoFormMode.Add);
+            var form = new NovoEventoProrrogacaoIcmsForm(filter, BoFormMode.fm_ADD_MODE);
             form.Show();
 
             FillEvents();
@@ -161,7 +153,7 @@ namespace InvoiceOne.UI.Events
                 filter.DocEntry = TaxOne.Tipos.ConvertExtentions.To<int>(selectrow[Document.FieldsName.DocEntry]);
                 filter.DocType = selectrow[Document.FieldsName.DocEntry].To<int>();
 
-                var formulario = new NovoEventoProrrogacaoIcmsForm(filter, BoFormMode.Edit);
+                var formulario = new NovoEventoProrrogacaoIcmsForm(filter, BoFormMode.fm_EDIT_MODE);
                 formulario.Show();
                 ShowSucessfullMessage("Operação realizada com sucesso.");
             }
@@ -364,7 +356,7 @@ namespace InvoiceOne.UI.Events
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.FollowUpChangeStatus, PermissionType.Modify, true);
+                Permission.HasPermission(PermissoesNfe.FollowUpChangeStatus, PermissionType.ReadAndWrite, true);
                 var rows = eventIcmsView.GetSelectedData();
                 ChangeStatus(rows);
             }
@@ -424,7 +416,7 @@ namespace InvoiceOne.UI.Events
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.EventProcessViewXml, PermissionType.Modify, true);
+                Permission.HasPermission(PermissoesNfe.EventProcessViewXml, PermissionType.ReadAndWrite, true);
                 var selectrow = eventIcmsView.GetFocusedDataRow() ?? throw new Exception("Não há linhas selecionadas.");
                 var evento = DBInvOne.GetByKey<EventProcessNfe>(selectrow[EventProcessNfe.FieldsName.Id]);
                 string path;
@@ -450,7 +442,7 @@ namespace InvoiceOne.UI.Events
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.EventProcessViewXml, PermissionType.Modify, true);
+                Permission.HasPermission(PermissoesNfe.EventProcessViewXml, PermissionType.ReadAndWrite, true);
                 var selectrow = eventIcmsView.GetFocusedDataRow() ?? throw new Exception("Não há linhas selecionadas.");
                 var evento = DBInvOne.GetByKey<EventProcessNfe>(selectrow[EventProcessNfe.FieldsName.Id]);
 
@@ -470,7 +462,7 @@ namespace InvoiceOne.UI.Events
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.EventProcessViewXml, PermissionType.Modify, true);
+                Permission.HasPermission(PermissoesNfe.EventProcessViewXml, PermissionType.ReadAndWrite, true);
                 var selectrow = eventIcmsView.GetFocusedDataRow() ?? throw new Exception("Não há linhas selecionadas.");
                 var evento = DBInvOne.GetByKey<EventProcessNfe>(selectrow[EventProcessNfe.FieldsName.Id]);
 
@@ -556,7 +548,7 @@ namespace InvoiceOne.UI.Events
             var eventProcess = DBInvOne.CreateObject<EventProcessNfe>();
             eventProcess.EventTypeEnum = EventTypeEnum.Ator_Interessado_Attach;
 
-            new EventAtorInteressadoForm(eventProcess, BoFormMode.Add, null).Show();
+            new EventAtorInteressadoForm(eventProcess, BoFormMode.fm_ADD_MODE, null).Show();
         }
 
         private void EditarAtorBtn_Click(object sender, EventArgs e)
@@ -564,14 +556,14 @@ namespace InvoiceOne.UI.Events
             var eventProcess = GetEventProcess(EventAtorView.GetFocusedDataRow() ?? throw new Exception("Não há linhas selecionadas."));
             var eventProcessAtorInteressado = _eventSearch.GetProcessAtorInteressado(eventProcess.Id);
 
-            new EventAtorInteressadoForm(eventProcess, BoFormMode.Find, eventProcessAtorInteressado).Show();
+            new EventAtorInteressadoForm(eventProcess, BoFormMode.fm_FIND_MODE, eventProcessAtorInteressado).Show();
         }
 
         private void TransmitirAtorBtn_Click(object sender, EventArgs e)
         {
             try
             {
-                Permission.HasPermission(PermissoesNfe.EventProcessRetransmission, PermissionType.Modify, true);
+                Permission.HasPermission(PermissoesNfe.EventProcessRetransmission, PermissionType.ReadAndWrite, true);
                 _formularioStatusDoProgresso = new StatusDoProgressoForm(this.sendCccWorker);
                 var rows = EventAtorView.GetSelectedData() ?? throw new Exception("Não há linhas selecionadas.");
 

@@ -23,7 +23,6 @@ using Nampula.UI.Helpers;
 using TaxOne.DI;
 using TaxOne.DI.Helpers;
 using InvoiceOne.DI.Impressao;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.CartaDeCorrecao;
 using TaxOne.DI.LogTables;
 
 namespace InvoiceOne.UI.Settings.DanfeCustomizado
@@ -54,7 +53,7 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
         public DanfeCustomizadoForm()
         {
             InitializeComponent();
-            FormMode = Nampula.UI.BoFormMode.Normal;
+            FormMode = Nampula.UI.BoFormMode.fm_OK_MODE;
 
             FormatarCompany();
             FormatarEntidade();
@@ -141,7 +140,7 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
 
                     layout.Add();
 
-                    UpdateFormMode(buttonOk, BoFormMode.Flagged);
+                    UpdateFormMode(buttonOk, BoFormMode.fm_UPDATE_MODE);
 
                     PreencherLayouts();
 
@@ -349,7 +348,7 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
             {
                 if (e.Column.Name == "col" + LayoutImpressao.FieldsName.Nome)
                 {
-                    UpdateFormMode(buttonOk, BoFormMode.Flagged);
+                    UpdateFormMode(buttonOk, BoFormMode.fm_UPDATE_MODE);
                 }
             }
             catch { }
@@ -546,7 +545,7 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
                     AutalizarLayouts(TodosOsLayouts, modelo55);
                 }
 
-                UpdateFormMode(buttonOk, BoFormMode.Flagged);
+                UpdateFormMode(buttonOk, BoFormMode.fm_UPDATE_MODE);
                 PreencherLayouts();
             }
             catch (Exception ex)
@@ -718,7 +717,7 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
                     layout.Update();
 
                 }
-                UpdateFormMode(buttonOk, BoFormMode.Flagged);
+                UpdateFormMode(buttonOk, BoFormMode.fm_UPDATE_MODE);
                 ShowSucessfullMessage("Operação realizada com sucesso.");
                 PreencherLayouts();
             }
@@ -750,7 +749,7 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
                 if (arquivoEditado == null)
                     return;
 
-                UpdateFormMode(buttonOk, BoFormMode.Flagged);
+                UpdateFormMode(buttonOk, BoFormMode.fm_UPDATE_MODE);
                 ShowSucessfullMessage("Operação realizada com sucesso.");
                 PreencherLayouts();
             }
@@ -766,15 +765,15 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
             {
                 switch (FormMode)
                 {
-                    case Nampula.UI.BoFormMode.Normal:
+                    case Nampula.UI.BoFormMode.fm_OK_MODE:
                         this.DialogResult = DialogResult.OK;
                         this.Close();
                         break;
-                    case Nampula.UI.BoFormMode.Flagged:
+                    case Nampula.UI.BoFormMode.fm_UPDATE_MODE:
                         VerificarNomeVazio();
                         AtualizarLayouts();
                         AtualizarSetting();
-                        UpdateFormMode(buttonOk, BoFormMode.Normal);
+                        UpdateFormMode(buttonOk, BoFormMode.fm_OK_MODE);
                         ShowSucessfullMessage("Operação realizada com sucesso.");
                         break;
                 }
@@ -824,7 +823,7 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
 
         private void checkBoxAplicarParaAsFiliais_CheckedChanged(object sender, EventArgs e)
         {
-            UpdateFormMode(buttonOk, BoFormMode.Flagged);
+            UpdateFormMode(buttonOk, BoFormMode.fm_UPDATE_MODE);
         }
 
         private void button1_Click(object sender, EventArgs e)

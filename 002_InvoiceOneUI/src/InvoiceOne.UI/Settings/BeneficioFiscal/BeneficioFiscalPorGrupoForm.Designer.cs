@@ -122,7 +122,7 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
             // vigenciaEdit
             // 
             this.vigenciaEdit.DataSourceInformation = null;
-            this.vigenciaEdit.DataType = Nampula.UI.BoDataType.DatePeriod_Day;
+            this.vigenciaEdit.DataType = Nampula.UI.BoDataType.dt_DATE;
             this.vigenciaEdit.Location = new System.Drawing.Point(151, 104);
             this.vigenciaEdit.Name = "vigenciaEdit";
             this.vigenciaEdit.Properties.AllowMouseWheel = false;

@@ -66,14 +66,14 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
         {
             try
             {
-                if (FormMode == BoFormMode.ReadOnly)
+                if (FormMode == BoFormMode.fm_OK_MODE)
                 {
                     this.DialogResult = DialogResult.OK;
                     this.Close();
                     return;
                 }
 
-                if (FormMode == BoFormMode.Update)
+                if (FormMode == BoFormMode.fm_UPDATE_MODE)
                 {
                     if (MessageBox("Deseja salvar as alterações ?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                     {
@@ -81,13 +81,13 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
                     }
 
                     Salvar();
-                    UpdateFormMode(btnOk, BoFormMode.ReadOnly);
+                    UpdateFormMode(btnOk, BoFormMode.fm_OK_MODE);
                 }
 
-                if (FormMode == BoFormMode.Add)
+                if (FormMode == BoFormMode.fm_ADD_MODE)
                 {
                     Salvar();
-                    UpdateFormMode(btnOk, BoFormMode.ReadOnly);
+                    UpdateFormMode(btnOk, BoFormMode.fm_OK_MODE);
                 }
             }
             catch (Exception ex)
@@ -100,7 +100,7 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
         {
             FillClass();
 
-            if (FormMode == BoFormMode.Add)
+            if (FormMode == BoFormMode.fm_ADD_MODE)
             {
                 BeneficioFiscal.Add();
             }

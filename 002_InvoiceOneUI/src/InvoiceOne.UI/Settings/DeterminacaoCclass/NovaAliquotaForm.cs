@@ -1,7 +1,6 @@
 #region libraries
 
 using Nampula.DI;
-using InvoiceOne.Principal;
 using Nampula.UI;
 using Nampula.UI.Helpers;
 using Nampula.UI.Helpers.Extentions;

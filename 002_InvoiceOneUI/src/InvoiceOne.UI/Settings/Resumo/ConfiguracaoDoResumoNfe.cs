@@ -5,14 +5,14 @@ using System.Windows.Forms;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
-using Obberel.DI;
-using Obberel.UI;
-using Obberel.UI.Helpers.Extentions;
+using Nampula.DI;
+using Nampula.UI;
+using Nampula.UI.Helpers.Extentions;
 using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.Settings.Resumo
 {
-    public class ConfiguracaoDoResumoNfe : Obberel.UI.Form
+    public class ConfiguracaoDoResumoNfe : Nampula.UI.Form
     {
         private List<EmailDoResumo> _emails;
         private List<StatusDoResumo> _status;
@@ -20,27 +20,27 @@ namespace InvoiceOne.UI.Settings.Resumo
         private readonly SettingCompany _empresa;
 
         private System.ComponentModel.IContainer components = null;
-        private Obberel.UI.DataGrid grdStatus;
+        private Nampula.UI.DataGrid grdStatus;
         private DevExpress.XtraGrid.Views.Grid.GridView viewStatus;
         private DevExpress.XtraGrid.Views.Grid.GridView gridView1;
         private System.Windows.Forms.Panel panel1;
-        private Obberel.UI.SpliContainer spliContainer1;
-        private Obberel.UI.Button cmdCancel;
-        private Obberel.UI.Button cmdOk;
-        private Obberel.UI.Button removerBtn;
-        private Obberel.UI.Button novoBtn;
-        private Obberel.UI.DataGrid grdEmail;
+        private Nampula.UI.SpliContainer spliContainer1;
+        private Nampula.UI.Button cmdCancel;
+        private Nampula.UI.Button cmdOk;
+        private Nampula.UI.Button removerBtn;
+        private Nampula.UI.Button novoBtn;
+        private Nampula.UI.DataGrid grdEmail;
         private DevExpress.XtraGrid.Views.Grid.GridView viewEmail;
         private System.Windows.Forms.Panel panel2;
-        private Obberel.UI.Button removerStatusBtn;
-        private Obberel.UI.Button novoStatusBtn;
+        private Nampula.UI.Button removerStatusBtn;
+        private Nampula.UI.Button novoStatusBtn;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Label label2;
 
         public ConfiguracaoDoResumoNfe(SettingCompany empresaLogada)
         {
             InitializeComponent();
-            UpdateFormMode(cmdOk, BoFormMode.ViewMode);
+            UpdateFormMode(cmdOk, BoFormMode.fm_OK_MODE);
             _empresa = empresaLogada;
             _emails = DBInvOne.GetAll<EmailDoResumo>(new KeyValuePair<string, object>(EmailDoResumo.FieldsName.CompanyId, empresaLogada.CompanyId)).ToList();
             _status = DBInvOne.GetAll<StatusDoResumo>(new KeyValuePair<string, object>(StatusDoResumo.FieldsName.CompanyId, empresaLogada.CompanyId)).ToList();
@@ -102,7 +102,7 @@ namespace InvoiceOne.UI.Settings.Resumo
         {
             try
             {
-                if (FormMode == BoFormMode.ViewMode)
+                if (FormMode == BoFormMode.fm_OK_MODE)
                 {
                     DialogResult = DialogResult.OK;
                     Close();
@@ -111,7 +111,7 @@ namespace InvoiceOne.UI.Settings.Resumo
                 {
                     DBInvOne.Save(_emails);
                     DBInvOne.Save(_status);
-                    UpdateFormMode(cmdOk, BoFormMode.ViewMode);
+                    UpdateFormMode(cmdOk, BoFormMode.fm_OK_MODE);
                 }
             }
             catch (Exception ex)
@@ -160,7 +160,7 @@ namespace InvoiceOne.UI.Settings.Resumo
                 emailResumoNfe.Email = email;
 
                 _emails.Add(emailResumoNfe);
-                UpdateFormMode(cmdOk, BoFormMode.SearchMode);
+                UpdateFormMode(cmdOk, BoFormMode.fm_FIND_MODE);
                 ListarEmail();
             }
             catch (Exception ex)
@@ -198,7 +198,7 @@ namespace InvoiceOne.UI.Settings.Resumo
                 {
                     row.StateRecord = eState.Deleted;
                 }
-                UpdateFormMode(cmdOk, BoFormMode.SearchMode);
+                UpdateFormMode(cmdOk, BoFormMode.fm_FIND_MODE);
                 ListarEmail();
             }
             catch (Exception ex)
@@ -235,7 +235,7 @@ namespace InvoiceOne.UI.Settings.Resumo
                     statuDoResumo.Descricao = i.Description;
                     _status.Add(statuDoResumo);
                 }
-                UpdateFormMode(cmdOk, BoFormMode.SearchMode);
+                UpdateFormMode(cmdOk, BoFormMode.fm_FIND_MODE);
                 ListarStatus();
             }
             catch (Exception ex)
@@ -274,7 +274,7 @@ namespace InvoiceOne.UI.Settings.Resumo
                 {
                     row.StateRecord = eState.Deleted;
                 }
-                UpdateFormMode(cmdOk, BoFormMode.SearchMode);
+                UpdateFormMode(cmdOk, BoFormMode.fm_FIND_MODE);
                 ListarStatus();
             }
             catch (Exception ex)
@@ -309,7 +309,7 @@ namespace InvoiceOne.UI.Settings.Resumo
                 }
 
                 row.SetModifyState();
-                UpdateFormMode(cmdOk, BoFormMode.SearchMode);
+                UpdateFormMode(cmdOk, BoFormMode.fm_FIND_MODE);
             }
             catch (Exception ex)
             {
@@ -328,20 +328,20 @@ namespace InvoiceOne.UI.Settings.Resumo
 
         private void InitializeComponent()
         {
-            this.grdStatus = new Obberel.UI.DataGrid();
+            this.grdStatus = new Nampula.UI.DataGrid();
             this.viewStatus = new DevExpress.XtraGrid.Views.Grid.GridView();
             this.gridView1 = new DevExpress.XtraGrid.Views.Grid.GridView();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.removerBtn = new Obberel.UI.Button();
-            this.novoBtn = new Obberel.UI.Button();
-            this.spliContainer1 = new Obberel.UI.SpliContainer();
-            this.grdEmail = new Obberel.UI.DataGrid();
+            this.removerBtn = new Nampula.UI.Button();
+            this.novoBtn = new Nampula.UI.Button();
+            this.spliContainer1 = new Nampula.UI.SpliContainer();
+            this.grdEmail = new Nampula.UI.DataGrid();
             this.viewEmail = new DevExpress.XtraGrid.Views.Grid.GridView();
             this.panel2 = new System.Windows.Forms.Panel();
-            this.removerStatusBtn = new Obberel.UI.Button();
-            this.novoStatusBtn = new Obberel.UI.Button();
-            this.cmdCancel = new Obberel.UI.Button();
-            this.cmdOk = new Obberel.UI.Button();
+            this.removerStatusBtn = new Nampula.UI.Button();
+            this.novoStatusBtn = new Nampula.UI.Button();
+            this.cmdCancel = new Nampula.UI.Button();
+            this.cmdOk = new Nampula.UI.Button();
             this.label1 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this.grdStatus)).BeginInit();

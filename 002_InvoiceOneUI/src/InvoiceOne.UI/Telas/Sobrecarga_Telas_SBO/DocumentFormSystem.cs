@@ -2,35 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using DevExpress.Docs;
 using DevExpress.Pdf;
-using InvoiceOne.DI.Comum;
-using InvoiceOne.DI.Contingencias;
-using InvoiceOne.DI.DataAccess.CustomException;
-using InvoiceOne.DI.Documents;
-using InvoiceOne.DI.Notifications.Resources;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.UI.Language;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.UDOs.UDTs;
-using Nampula.DI.Tabelas;
 using Nampula.UI;
 using SAPbouiCOM;
-using TaxOne.DI.AtorInteressado;
-using TaxOne.DI.Carta_de_Correcao;
-using TaxOne.DI.Comum.Enumerators;
-using TaxOne.DI.DataAccess;
+using ItemEvent = Nampula.UI.ItemEvent;
 using TaxOne.DI.DeclaracaoExportacoes;
-using TaxOne.DI.eConfLog;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Natureza_de_Operacoes;
-using TaxOne.DI.NFe;
 using TaxOne.Dominio;
-using TaxOne.Dominio.InformacoesAdicionaisArquivos;
 using TaxOne.UI.DeclaracaoExportacoes;
-using DocFormat = TaxOne.Dominio.InformacoesAdicionaisArquivos.DocFormat;
-using Font = Nampula.UI.Font;
 
 namespace InvoiceOne.UI.SboForms
 {

@@ -97,10 +97,10 @@ namespace InvoiceOne.UI.Events
             this.cboStatus.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
             new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
             this.cboStatus.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
-            this.cboStatus.ShowTextCombo = Nampula.UI.eShowTextCombo.eIsVisible;
+            this.cboStatus.ShowTextCombo = Nampula.UI.eShowTextCombo.Description;
             this.cboStatus.Size = new System.Drawing.Size(339, 21);
             this.cboStatus.TabIndex = 10;
-            this.cboStatus.ValueAlign = Nampula.UI.eValueAlign.eLeft;
+            this.cboStatus.ValueAlign = Nampula.UI.eValueAlign.Left;
             // 
             // lblStatus
             // 
@@ -215,7 +215,7 @@ namespace InvoiceOne.UI.Events
             // txtBatchId
             // 
             this.txtBatchId.DataSourceInformation = null;
-            this.txtBatchId.DataType = Nampula.UI.BoDataType.dt_NUMBER;
+            this.txtBatchId.DataType = Nampula.UI.BoDataType.dt_LONG_NUMBER;
             this.txtBatchId.Enabled = false;
             this.txtBatchId.Location = new System.Drawing.Point(129, 35);
             this.txtBatchId.Margin = new System.Windows.Forms.Padding(4);
@@ -245,7 +245,7 @@ namespace InvoiceOne.UI.Events
             // txtProcessBatchId
             // 
             this.txtProcessBatchId.DataSourceInformation = null;
-            this.txtProcessBatchId.DataType = Nampula.UI.BoDataType.dt_NUMBER;
+            this.txtProcessBatchId.DataType = Nampula.UI.BoDataType.dt_LONG_NUMBER;
             this.txtProcessBatchId.Location = new System.Drawing.Point(129, 62);
             this.txtProcessBatchId.Margin = new System.Windows.Forms.Padding(4);
             this.txtProcessBatchId.Name = "txtProcessBatchId";
@@ -274,7 +274,7 @@ namespace InvoiceOne.UI.Events
             // txtCompanyId
             // 
             this.txtCompanyId.DataSourceInformation = null;
-            this.txtCompanyId.DataType = Nampula.UI.BoDataType.dt_NUMBER;
+            this.txtCompanyId.DataType = Nampula.UI.BoDataType.dt_LONG_NUMBER;
             this.txtCompanyId.Location = new System.Drawing.Point(129, 8);
             this.txtCompanyId.Margin = new System.Windows.Forms.Padding(4);
             this.txtCompanyId.Name = "txtCompanyId";

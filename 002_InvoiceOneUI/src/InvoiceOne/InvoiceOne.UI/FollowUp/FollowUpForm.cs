@@ -58,74 +58,10 @@ namespace InvoiceOne.UI.FollowUp
         List<StatusConfigNfe> _colorConfig;
 
         private System.ComponentModel.IContainer components;
-        private Nampula.UI.Button cmdOk;
-        private Nampula.UI.SpliContainer spliContainer1;
-        private Nampula.UI.DataGrid grdNfe;
-        private DevExpress.XtraGrid.Views.Grid.GridView ViewNfe;
-        private Nampula.UI.DataGrid grdHist;
-        private DevExpress.XtraGrid.Views.Grid.GridView ViewHist;
-        private Nampula.UI.Button cmdClearFilter;
-        private Nampula.UI.Button cmdList;
-        private Nampula.UI.Button cmdClearList;
-        private Nampula.UI.StaticText lblCompany;
-        private Nampula.UI.EditTextButton txtCompanyName;
-        private Nampula.UI.EditText txtCompanyId;
-        private Nampula.UI.EditTextButton txtCardName;
-        private Nampula.UI.EditText txtCardCode;
-        private Nampula.UI.StaticText lblBusinessPartner;
-        private Nampula.UI.StaticText lblDate;
-        private Nampula.UI.EditText txtDateStart;
-        private Nampula.UI.StaticText lblDateEnd;
-        private Nampula.UI.EditText txtDateEnd;
-        private Nampula.UI.ComboBox cboStatus;
-        private Nampula.UI.StaticText lblStatus;
-        private Nampula.UI.StaticText lblBatch;
-        private Nampula.UI.EditText txtBatch;
-        private Nampula.UI.StaticText lblDocSerie;
-        private Nampula.UI.EditText txtDocSerie;
-        private System.Windows.Forms.Panel panel1;
-        private Nampula.UI.Button retransmitButton;
-        private Nampula.UI.Button cancelButton;
-        private Nampula.UI.Button changeStatusButton;
-        private Nampula.UI.Button chargeBackButton;
-        private Nampula.UI.Button danfeButton;
-        private Nampula.UI.Button disablingButton;
-        private Nampula.UI.Button viewXmlButton;
-        private Nampula.UI.Button emailButton;
-        private System.ComponentModel.BackgroundWorker sendCancelWorker;
-        private System.ComponentModel.BackgroundWorker sendBatchWorker;
-        private System.ComponentModel.BackgroundWorker sendDisablingWorker;
-        private Nampula.UI.StaticText lblSerieStr;
-        private Nampula.UI.EditText txtSerieStr;
-        private Nampula.UI.Button eventosButton;
-        private Nampula.UI.CheckBox exigeNfeImpressa;
-        private Nampula.UI.Button maisAcoesButton;
-        private System.ComponentModel.BackgroundWorker sendXmlWorker;
-        private System.ComponentModel.BackgroundWorker sendEmailWorker;
-        private System.ComponentModel.BackgroundWorker printPdfWorker;
-        private Nampula.UI.StaticText strRota;
-        private Nampula.UI.EditText rotaEdit;
-        private System.ComponentModel.BackgroundWorker atualizarImprecaoWorker;
-        private Nampula.UI.StaticText lblTitular;
-        private Nampula.UI.EditTextButton nomeTitularEdit;
-        private Nampula.UI.EditText codTitularEdit;
-        private System.ComponentModel.BackgroundWorker enviarResumoPorEmailWorker;
-        private Nampula.UI.StaticText lblUF;
-        private Nampula.UI.EditText txtUF;
-        private Nampula.UI.StaticText lblChaveAcesso;
-        private Nampula.UI.EditText txtChaveAcesso;
-        private Nampula.UI.StaticText lblValorTotalMin;
-        private Nampula.UI.EditText txtValorTotalMin;
-        private Nampula.UI.StaticText lblValorTotalMax;
-        private Nampula.UI.EditText txtValorTotalMax;
-        private Nampula.UI.StaticText staticText1;
-        private Nampula.UI.ChooseButton cmdUf;
-        private System.ComponentModel.BackgroundWorker consultarNfeApiWorker;
-        private System.ComponentModel.BackgroundWorker sincronizarWebClientWorker;
 
         public FollowUpForm()
         {
-            Nampula.UI.Permissions.Permission.HasPermission(TaxOne.UI.Permissoes.PermissoesNfe.FollowUp, Nampula.DI.B1.UserPermissions.PermissionType.Read, true);
+            Nampula.UI.Permissions.Permission.HasPermission(TaxOne.UI.Permissoes.PermissoesNfe.FollowUp, Nampula.DI.B1.UserPermissions.PermissionType.View, true);
          
             //Verifica se pelo menos uma empresa foi configurada
             Program.CheckIfExistAnyCompany();

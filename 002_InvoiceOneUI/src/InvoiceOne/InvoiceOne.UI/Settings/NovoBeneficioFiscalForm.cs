@@ -277,26 +277,26 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                if (FormMode == BoFormMode.Find)
+                if (FormMode == BoFormMode.fm_FIND_MODE)
                 {
                     DialogResult = DialogResult.OK;
                     Close();
                     return;
                 }
-                if (FormMode == BoFormMode.WaitForUpdate)
+                if (FormMode == BoFormMode.fm_UPDATE_MODE)
                 {
                     if (MessageBox("Deseja salvar as alterações ?",
                     MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                         return;
                     ValidaCampos();
                     Save();
-                    UpdateFormMode(btnOk, BoFormMode.Find);
+                    UpdateFormMode(btnOk, BoFormMode.fm_FIND_MODE);
                 }
-                if (FormMode == BoFormMode.Add)
+                if (FormMode == BoFormMode.fm_ADD_MODE)
                 {
                     ValidaCampos();
                     Save();
-                    UpdateFormMode(btnOk, BoFormMode.Find);
+                    UpdateFormMode(btnOk, BoFormMode.fm_FIND_MODE);
                 }
 
             }
@@ -428,7 +428,7 @@ namespace InvoiceOne.UI.Settings
             try
             {
                 FillClass();
-                if (FormMode == BoFormMode.Add)
+                if (FormMode == BoFormMode.fm_ADD_MODE)
                 {
                     VerificaOrdem();
 
@@ -463,7 +463,7 @@ namespace InvoiceOne.UI.Settings
 
         private void VerificaOrdem()
         {
-            if (FormMode == BoFormMode.Add)
+            if (FormMode == BoFormMode.fm_ADD_MODE)
             {
                 if (lastOrder == 0)
                 {
@@ -909,10 +909,10 @@ namespace InvoiceOne.UI.Settings
             this.cboEscalaRelevante.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
             new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
             this.cboEscalaRelevante.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
-            this.cboEscalaRelevante.ShowTextCombo = Nampula.UI.eShowTextCombo.stDescription;
+            this.cboEscalaRelevante.ShowTextCombo = Nampula.UI.eShowTextCombo.Description;
             this.cboEscalaRelevante.Size = new System.Drawing.Size(116, 17);
             this.cboEscalaRelevante.TabIndex = 3;
-            this.cboEscalaRelevante.ValueAlign = Nampula.UI.eValueAlign.vaLeft;
+            this.cboEscalaRelevante.ValueAlign = Nampula.UI.eValueAlign.Left;
             // 
             // txtCodigoFabricante
             // 

@@ -3,13 +3,10 @@ using Nampula.UI;
 using InvoiceOne.DI;
 using System.Windows.Forms;
 using TaxOne.Tipos;
-using Nampula.Framework;
 using InvoiceOne.UI.Properties;
 using TaxOne.UI;
 using TaxOne.Comum;
 using Nampula.DI;
-using InvoiceOne.UI.XLReports;
-using InvoiceOne.UI.Reports;
 using Nampula.DI.B1;
 
 namespace InvoiceOne.UI.Events

@@ -469,19 +469,19 @@ namespace InvoiceOne.UI.Events
 
         private void SetUpdateIfNotAddMode()
         {
-            if (!IsFormAddMode()) UpdateFormMode(okButton, BoFormMode.StateFormUpdateMode);
+            if (!IsFormAddMode()) UpdateFormMode(okButton, BoFormMode.fm_UPDATE_MODE);
         }
 
         private bool IsFormAddMode()
         {
-            return FormMode == BoFormMode.StateFormAddMode;
+            return FormMode == BoFormMode.fm_ADD_MODE;
         }
 
         private void btnOk_Click(object sender, EventArgs e)
         {
             try
             {
-                if (FormMode == BoFormMode.StateFormOkMode) { Close(); return; }
+                if (FormMode == BoFormMode.fm_OK_MODE) { Close(); return; }
 
                 var dialog = MessageBox("Confirma o envio do evento Insucesso de entrega ?", MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question);
@@ -497,10 +497,10 @@ namespace InvoiceOne.UI.Events
 
                 switch (FormMode)
                 {
-                    case BoFormMode.StateFormAddMode:
+                    case BoFormMode.fm_ADD_MODE:
                         _eventService.AddEventProofDelivery(_eventProcess, _eventProcessProofDelivery);
                         break;
-                    case BoFormMode.StateFormUpdateMode:
+                    case BoFormMode.fm_UPDATE_MODE:
                         _eventProcess.Update();
                         _eventService.AddHistoric(_eventProcess, null);
                         _eventProcessProofDelivery.Update();
@@ -513,7 +513,7 @@ namespace InvoiceOne.UI.Events
                 _eventProcess.GetByKey();
                 FillControls();
                 ShowSucessfullMessage("Operação realizada com sucesso.");
-                UpdateFormMode(okButton, BoFormMode.StateFormOkMode);
+                UpdateFormMode(okButton, BoFormMode.fm_OK_MODE);
             }
             catch (Exception ex)
             {

@@ -11,12 +11,7 @@ using InvoiceOne.DI.Settings;
 using InvoiceOne.UI.Properties;
 using Nampula.DI;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.DW;
-using Nampula.DI.DW.Fields;
-using Nampula.Framework;
 using Nampula.UI;
-using Nampula.UI.Exceptions;
-using Nampula.UI.Finder;
 using Nampula.UI.Helpers;
 using Nampula.UI.Helpers.Extentions;
 using TaxOne.Tipos;
@@ -334,19 +329,19 @@ namespace InvoiceOne.UI.Events
         private void SetUpdateIfNotAddMode()
         {
             if (!IsFormAddMode())
-                UpdateFormMode(okButton, BoFormMode.Update);
+                UpdateFormMode(okButton, BoFormMode.fm_UPDATE_MODE);
         }
 
         private bool IsFormAddMode()
         {
-            return FormMode == BoFormMode.Add;
+            return FormMode == BoFormMode.fm_ADD_MODE;
         }
 
         private void btnOk_Click(object sender, EventArgs e)
         {
             try
             {
-                if (FormMode == BoFormMode.Browse)
+                if (FormMode == BoFormMode.fm_OK_MODE)
                     Close();
                 else
                 {
@@ -358,11 +353,11 @@ namespace InvoiceOne.UI.Events
 
                     switch (FormMode)
                     {
-                        case BoFormMode.Add:
+                        case BoFormMode.fm_ADD_MODE:
                             _eventService.AddEventFailureDelivery(_eventProcess, _eventProcessFailureDelivery);
                             
                             break;
-                        case BoFormMode.Update:
+                        case BoFormMode.fm_UPDATE_MODE:
                             _eventProcess.Update();
                             _eventService.AddHistoric(_eventProcess);
                             _eventProcessFailureDelivery.Update();
@@ -375,7 +370,7 @@ namespace InvoiceOne.UI.Events
                     _eventProcess.GetByKey();
                     FillControls();
                     ShowSucessfullMessage("Operação realizada com sucesso.");
-                    UpdateFormMode(okButton, BoFormMode.Browse);
+                    UpdateFormMode(okButton, BoFormMode.fm_OK_MODE);
                 }
             }
             catch (Exception ex)

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using InvoiceOne.DI;
-using InvoiceOne.DI.Common;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.DI.Processes;

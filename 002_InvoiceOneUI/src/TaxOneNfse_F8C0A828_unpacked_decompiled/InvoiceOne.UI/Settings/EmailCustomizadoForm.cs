@@ -239,7 +239,7 @@ public class EmailCustomizadoForm : Nampula.UI.Form
 
 	private bool IsFormUpdate()
 	{
-		return _formMode == BoFormMode.Update;
+		return _formMode == BoFormMode.fm_UPDATE_MODE;
 	}
 
 	protected override void Dispose(bool disposing)

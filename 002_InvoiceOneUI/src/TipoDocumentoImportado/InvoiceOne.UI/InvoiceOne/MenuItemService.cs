@@ -93,7 +93,7 @@ namespace InvoiceOne.UI
             }
             catch (Exception ex)
             {
-                MessageExceptionForm.Show(ex.InnerException);
+                MessageExceptionForm.Show(ex.InnerException ?? ex);
             }
         }
 
@@ -106,12 +106,9 @@ namespace InvoiceOne.UI
         }
         private void RemoverMenuDeclaracaoExportacao()
         {
-            var sboGuiApi = new SAPbouiCOM.SboGuiApi();
-            var connectionString = "0030002C0030002C00530041005000420044005F00440061007400650076002C0050004C006F006D0056004900490056";
-            sboGuiApi.Connect(connectionString);
-            var sboApp = sboGuiApi.GetApplication(-1);
+            var sboApp = ApplicationSAP.GetInstance().SAPApp;
             SAPbouiCOM.MenuItem ExportsMenu = sboApp.Menus.Item("2048");
-            foreach(object subMenu in ExportsMenu.SubMenus )
+            foreach(object subMenu in ExportsMenu.SubMenus.Cast<object>().ToList())
             {
                 SAPbouiCOM.MenuItem item = subMenu as SAPbouiCOM.MenuItem;
 

@@ -12,7 +12,7 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.UI
 {
-    public static class Program
+    public static partial class Program
     {
 
         public static void ShowMessageError(Exception ex)
@@ -33,7 +33,7 @@ namespace InvoiceOne.UI
 
         public static string ObterCaminhoDosLogs()
         {
-            return ObterNomeDoDiretorio() + @"\logs\";
+            return Path.Combine(ObterNomeDoDiretorio(), "logs") + Path.DirectorySeparatorChar;
         }
 
         public static string ObterVersao()

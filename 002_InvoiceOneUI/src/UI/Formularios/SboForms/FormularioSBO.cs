@@ -3,7 +3,6 @@ using Nampula.DI.B1.Documents;
 using Nampula.UI;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Events;
-using InvoiceOne.DI.Formularios;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.UI.Language;
@@ -22,7 +21,6 @@ namespace InvoiceOne.UI.SboForms
     using TaxOne.DI.DeclaracaoExportacoes;
     using TaxOne.Tipos;
     using TaxOne.UI.DeclaracaoExportacoes;
-    using TaxOne.UI.Formularios;
 
     public abstract partial class DocumentFormSystem : FormSystem
     {

@@ -27,7 +27,7 @@ namespace InvoiceOne.UI.Settings.ExportacaoIndireta
             FormatarControles();
             FillControls();
             Listar();
-            UpdateFormMode(cmdOk, Nampula.UI.BoFormMode.Exibition);
+            UpdateFormMode(cmdOk, Nampula.UI.BoFormMode.fm_OK_MODE);
         }
 
         #endregion
@@ -62,7 +62,7 @@ namespace InvoiceOne.UI.Settings.ExportacaoIndireta
 
         private void SetUpdateFormMode()
         {
-            UpdateFormMode(cmdOk, Nampula.UI.BoFormMode.Edition);
+            UpdateFormMode(cmdOk, Nampula.UI.BoFormMode.fm_UPDATE_MODE);
         }
 
         private void FormatarUtilizacao(DBTaxOne dbTaxOne)
@@ -227,7 +227,7 @@ namespace InvoiceOne.UI.Settings.ExportacaoIndireta
         {
             try
             {
-                if (this.FormMode == Nampula.UI.BoFormMode.Exibition)
+                if (this.FormMode == Nampula.UI.BoFormMode.fm_OK_MODE)
                 {
                     this.DialogResult = DialogResult.OK;
                     this.Close();
@@ -242,7 +242,7 @@ namespace InvoiceOne.UI.Settings.ExportacaoIndireta
                     this._parametros.Update();
 
                 _parametros = ParametrosDaExportacaoIndireta.ObterParametros();
-                UpdateFormMode(cmdOk, Nampula.UI.BoFormMode.Exibition);
+                UpdateFormMode(cmdOk, Nampula.UI.BoFormMode.fm_OK_MODE);
                 ShowSucessfullMessage("Operação realizada com sucesso.");
             }
             catch (Exception ex)

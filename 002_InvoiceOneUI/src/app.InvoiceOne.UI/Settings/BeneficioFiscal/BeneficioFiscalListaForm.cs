@@ -56,7 +56,7 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
         {
             try
             {
-                using (var formulario = new BeneficioFiscalPorGrupoForm(DBInvOne.CreateObject<BeneficioFiscalGrupo>(), Nampula.UI.BoFormMode.New))
+                using (var formulario = new BeneficioFiscalPorGrupoForm(DBInvOne.CreateObject<BeneficioFiscalGrupo>(), Nampula.UI.BoFormMode.fm_ADD_MODE))
                     if (formulario.ShowDialog(this) != DialogResult.OK)
                         return;
 
@@ -91,7 +91,7 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
 
                 selecionado.StateRecord         = Nampula.DI.eState.Update;
 
-                using (var formulario = new BeneficioFiscalPorGrupoForm(selecionado, Nampula.UI.BoFormMode.Edit))
+                using (var formulario = new BeneficioFiscalPorGrupoForm(selecionado, Nampula.UI.BoFormMode.fm_EDIT_MODE))
                     if (formulario.ShowDialog(this) != DialogResult.OK)
                         return;
 

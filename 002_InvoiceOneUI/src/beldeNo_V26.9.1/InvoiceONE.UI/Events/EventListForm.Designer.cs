@@ -1467,7 +1467,7 @@ namespace InvoiceOne.UI.Events
             this.cboStatus.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
             new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
             this.cboStatus.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
-            this.cboStatus.ShowTextCombo = Nampula.UI.eShowTextCombo.perSelecionadoNaoTabela;
+            this.cboStatus.ShowTextCombo = Nampula.UI.eShowTextCombo.Description;
             this.cboStatus.Size = new System.Drawing.Size(268, 16);
             this.cboStatus.TabIndex = 46;
             this.cboStatus.ValueAlign = Nampula.UI.eValueAlign.Left;
@@ -1611,7 +1611,7 @@ namespace InvoiceOne.UI.Events
             // txtDateEnd
             // 
             this.txtDateEnd.DataSourceInformation = null;
-            this.txtDateEnd.DataType = Nampula.UI.BoDataType.pdt_Date;
+            this.txtDateEnd.DataType = Nampula.UI.BoDataType.dt_DATE;
             this.txtDateEnd.Location = new System.Drawing.Point(660, 12);
             this.txtDateEnd.Name = "txtDateEnd";
             this.txtDateEnd.Properties.AllowMouseWheel = false;
@@ -1660,7 +1660,7 @@ namespace InvoiceOne.UI.Events
             // txtDateStart
             // 
             this.txtDateStart.DataSourceInformation = null;
-            this.txtDateStart.DataType = Nampula.UI.BoDataType.pdt_Date;
+            this.txtDateStart.DataType = Nampula.UI.BoDataType.dt_DATE;
             this.txtDateStart.Location = new System.Drawing.Point(480, 12);
             this.txtDateStart.Name = "txtDateStart";
             this.txtDateStart.Properties.AllowMouseWheel = false;

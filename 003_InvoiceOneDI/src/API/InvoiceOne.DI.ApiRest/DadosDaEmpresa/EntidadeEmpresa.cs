@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TaxOne.Dominio.ConfiguracoesGerais.Entidades;
+using EntidadeSubstitutoTributario = TaxOne.DI.Entidades.EntidadeSubstitutoTributario;
 
 namespace InvoiceOne.DI.ApiRest.DadosDaEmpresa
 {

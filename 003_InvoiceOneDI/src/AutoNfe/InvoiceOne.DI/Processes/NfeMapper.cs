@@ -1317,7 +1317,7 @@ namespace InvoiceOne.DI.Processes
                 }
             }
 
-            ide.tpNF = (TNFeInfNFeIdeTpNF)(notaFiscal.TipoNf == TipoNfEnum.Entrada ? 0 : 1);
+            ide.tpNF = (TNFeInfNFeIdeTpNF)(notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada ? 0 : 1);
             ide.tpNFSpecified = true;
             ide.tpImp = TNFeInfNFeIdeTpImp.Item1;
 

@@ -13,9 +13,9 @@ namespace InvoiceOne.DI.Importers
             FieldsDescription.Id,
             DbType.Int32,
             size: 11,
-            inicialValue: 0,
+            decimals: 0,
             isKey: true,
-            isPK: true);
+            identity: true);
 
         private readonly TableAdapterField m_Ibge = new TableAdapterField(
             FieldsName.Ibge,

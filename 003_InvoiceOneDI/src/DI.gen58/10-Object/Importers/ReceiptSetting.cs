@@ -332,7 +332,7 @@ namespace InvoiceOne.DI.Importers
                 throw new Exception("Documento de Markintg de Entrada não selecionado para inclusão do documento no SAP.");
         }
         private void ValidarProvedorExterno() {
-            if (ProvedorExternoEnum == eProvedorExterno.NaoUsa)
+            if (ProvedorExternoEnum == Processes.ProvedorExternoEnum.Nenhum)
                 return;
 
             if (!HabilitarProvedorExternoTeste && string.IsNullOrEmpty(UrlDeProducaoDoProvedorExterno))
@@ -365,7 +365,7 @@ namespace InvoiceOne.DI.Importers
             if (!HabilitarNftsAdn)
                 return;
 
-            if (AmbienteAdnNfse == eTipoAmbiente.Empty)
+            if (AmbienteAdnNfse == 0)
                 throw new Exception("Ambiente de captura via ADN deve ser informado.");
 
             // Importante para ordenar em UltimoNsu
@@ -410,10 +410,10 @@ namespace InvoiceOne.DI.Importers
             if (!SefazEnabled)
                 return;
 
-            if (AmbienteDfeSefaz == eTipoAmbiente.Empty)
+            if (AmbienteDfeSefaz == 0)
                 throw new Exception("Ambiente de captura via SEFAZ deve ser informado.");
 
-            if (VersaoDfeSefaz == VersaoSchemaDfe.Empty)
+            if (VersaoDfeSefaz == 0)
                 throw new Exception("Versão do Layout de captura via SEFAZ deve ser informado.");
 
             // Importante para ordenar em UltimoNsu
@@ -440,10 +440,10 @@ namespace InvoiceOne.DI.Importers
             if (!SefazCteEnabled)
                 return;
 
-            if (AmbienteCteDaSefaz == eTipoAmbiente.Empty)
+            if (AmbienteCteDaSefaz == 0)
                 throw new Exception("Ambiente de captura via SEFAZ para CT-e deve ser informado.");
 
-            if (VersaoCteDfeSefaz == VersaoSchemaDfeCte.Empty)
+            if (VersaoCteDfeSefaz == 0)
                 throw new Exception("Versão do Layout de captura para CT-e via SEFAZ deve ser informado.");
 
             // Importante para ordenar em UltimoNsu

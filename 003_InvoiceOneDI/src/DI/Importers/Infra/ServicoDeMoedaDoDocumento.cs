@@ -1,7 +1,6 @@
 #region Usings
 
 using Nampula.DI;
-using Nampula.DI.B1.Common.SQL;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.SqlDialects;
 

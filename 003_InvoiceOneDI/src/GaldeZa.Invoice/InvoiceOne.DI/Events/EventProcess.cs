@@ -102,7 +102,7 @@ namespace InvoiceOne.DI.Events
             StatusEnum = ProcessStatusEnum.Process;
         }
 
-        public EventProcessNfe(EventProcessNfe pLetterCorrection)
+        public EventProcessNfe(EventProcessNfe pLetterCorrection) : this()
         {
             CopyBy(pLetterCorrection);
         }
@@ -140,6 +140,14 @@ namespace InvoiceOne.DI.Events
             return eventos.ToList();
         }
 
+
+        public List<EventProcessNfe> GetByStatus(params ProcessStatusEnum[] pStatus)
+        {
+            var tableAdapter = DBInvOne.CreateObject<EventProcessNfe>();
+            var query = new TableQuery(tableAdapter, false);
+            query.Where.Add(new QueryParam(tableAdapter.Collumns[FieldsName.StatusId], eCondition.In, pStatus));
+            return tableAdapter.FillCollection<EventProcessNfe>(query);
+        }
 
         /// <summary>
         /// Retorna todos os eventos associados aos status desejados

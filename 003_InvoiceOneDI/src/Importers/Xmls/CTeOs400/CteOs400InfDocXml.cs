@@ -1,6 +1,7 @@
 using InvoiceOne.DI.Importers.Xmls;
+using System.Linq;
 using TaxOne.Tipos;
-using static CTe_v400;
+using CTe_v400;
 
 namespace InvoiceOne.DI.Importers.Xmls.CTeOs400
 {
@@ -20,7 +21,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTeOs400
                 {
                     TCTeOSInfCteInfCTeNormInfDocRef inf = _cteInf as TCTeOSInfCteInfCTeNormInfDocRef;
                     if (inf == null) return string.Empty;
-                    return (FrameworkExtentions.GetProperty(inf.Items, "nDoc")).To<string>();
+                    return inf.Items?.Where((item, i) => inf.ItemsElementName[i] == ItemsChoiceType.nDoc).FirstOrDefault().To<string>();
                 }
                 return string.Empty;
             }

@@ -1,7 +1,7 @@
 using InvoiceOne.DI.Importers.Xmls;
 using System.Collections.Generic;
 using System.Linq;
-using static CTe_v400;
+using CTe_v400;
 
 namespace InvoiceOne.DI.Importers.Xmls.CTeOs400
 {

@@ -16,7 +16,7 @@ namespace InvoiceOne.DI.Importers.Infra
                                                    ""U_TX_nSeqAdic""
                                               From ""{0}"".""{1}1""
                                               where ""DocEntry"" = {2} 
-                                                  and ""LineNum"" = {3} ", companyDB, line.ObjType.ObterSufixoDaTabela(), line.DocEntry, line.LineNum);
+                                                  and ""LineNum"" = {3} ", companyDB, ObjectService.ObterSufixoDaTabela(line.ObjType), line.DocEntry, line.LineNum);
 
             if (!Connection.Instance.IsHana)
             {
@@ -24,7 +24,7 @@ namespace InvoiceOne.DI.Importers.Infra
                                                    ""U_TX_nSeqAdic""
                                               From ""{0}""..""{1}1""
                                               where ""DocEntry"" = {2} 
-                                                  and ""LineNum"" = {3} ", companyDB, line.ObjType.ObterSufixoDaTabela(), line.DocEntry, line.LineNum);
+                                                  and ""LineNum"" = {3} ", companyDB, ObjectService.ObterSufixoDaTabela(line.ObjType), line.DocEntry, line.LineNum);
             }
             var data = Connection.Instance.Select<CamposDuimp>(queryFormatted);
 

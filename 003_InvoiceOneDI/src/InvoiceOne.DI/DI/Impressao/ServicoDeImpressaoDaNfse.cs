@@ -33,7 +33,7 @@ namespace InvoiceOne.DI.Impressao
             var codigoServico = ObterCodigoDeServico(entidade, sboDoc);
             var impostoIssqn = ObterImpostoNaoRetido(sboDoc, entidade, TipoImpostoEnum.ISSQN_PRECO_SERVICO);
             var issRetido = ObterImpostoRetido(sboDoc, entidade, WtTypeEnum.Iss);
-            var irRetido = ObterImpostoRetido(sboDoc, entidade, WtTypeEnum.Ir);
+            var irRetido = ObterImpostoRetido(sboDoc, entidade, WtTypeEnum.Irrf);
             var csllRetido = ObterImpostoRetido(sboDoc, entidade, WtTypeEnum.Csll);
             var pisRetido = ObterImpostoRetido(sboDoc, entidade, WtTypeEnum.Pis);
             var cofinsRetido = ObterImpostoRetido(sboDoc, entidade, WtTypeEnum.Cofins);
@@ -270,8 +270,8 @@ namespace InvoiceOne.DI.Impressao
                 
                 var where = new WhereCollection
                     {
-                        new QueryParam(documentTaxAmountTypeAux.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equals, issRetido) { Relationship = eRelationship.Or },
-                        new QueryParam(documentTaxAmountTypeAux.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equals, issSubstituto) { Relationship = eRelationship.Or }
+                        new QueryParam(documentTaxAmountTypeAux.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, issRetido) { Relationship = eRelationship.Or },
+                        new QueryParam(documentTaxAmountTypeAux.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, issSubstituto) { Relationship = eRelationship.Or }
                     };
                 where.Relation = eRelationship.And;
                 query.Wheres.Add(where);
@@ -304,7 +304,7 @@ namespace InvoiceOne.DI.Impressao
             var query = new TableQuery(taxAmountType, true, "T0");
             query.Joins.Add(new Join(new TableQuery(taxAuthoritiesType, false, "T1"), new WhereCollection { new QueryParam(taxAmountType.Collumns[DocumentTaxAmount.FieldsName.staType]) { Value1Column = new QueryParam(taxAuthoritiesType.Collumns[TaxAuthoritiesType.FieldsName.AbsId]) } }));
             query.Where.Add(new QueryParam(taxAmountType.Collumns[DocumentTaxAmount.FieldsName.DocEntry], sboDoc.DocEntry));
-            query.Where.Add(new QueryParam(taxAmountType.Collumns[DocumentTaxAmount.FieldsName.RelateType], eCondition.Differ, 11));
+            query.Where.Add(new QueryParam(taxAmountType.Collumns[DocumentTaxAmount.FieldsName.RelateType], eCondition.NotEqual, 11));
             query.Where.Add(new QueryParam(taxAuthoritiesType.Collumns[TaxAuthoritiesType.FieldsName.NfTaxId], taxCategoryId));
 
             var valoresImpostos = taxAmountType.FillCollection<DocumentTaxAmount>(query);
@@ -472,7 +472,7 @@ namespace InvoiceOne.DI.Impressao
 
         private BusinessPartnerAddress ObterEnderecoTomador(BusinessPartner tomador, Entidade entidade)
         {
-            var enderecos = tomador.CardCode.GetBusinessPartnerAddress(eAdresType.B, entidade.CompanyDb);
+            var enderecos = tomador.CardCode.GetBusinessPartnerAddress(eAdresType.atBillTo, entidade.CompanyDb);
             if (enderecos.Any())
             {
                 return enderecos.Where(c => c.Address == tomador.ShipToDef).First();
@@ -561,8 +561,8 @@ namespace InvoiceOne.DI.Impressao
             sboDoc.FillInstallments();
             sboDoc.FillLines(true);
             sboDoc.FillTaxExtension();
-            if (string.IsNullOrEmpty(sboDoc.SerieStr))
-                sboDoc.SerieStr = "0";
+            if (string.IsNullOrEmpty(sboDoc.SeriesStr))
+                sboDoc.SeriesStr = "0";
             return sboDoc;
         }
 

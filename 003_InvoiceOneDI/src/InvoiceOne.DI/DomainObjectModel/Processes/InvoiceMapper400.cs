@@ -1,10 +1,9 @@
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
 using NfeOobj400;
-using Nampula.DI.B1.Documents.Line;
+using static Nampula.DI.B1.Documents.Line;
 using Nampula.DI.B1.Counties;
 using TaxOne.Tipos;
-using Nampula.DI.B1.Utils;
 using TaxOne.Comum;
 using Lib = Nampula.DI;
 
@@ -50,7 +49,7 @@ namespace InvoiceOne.DI.Processes
                 det.vFCPST = linha.ICMSFCombatePobrezaSt.ValorImposto.ParseToString(2);
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.Receipts &&
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada &&
                 _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 det.vBC = 0m.ParseToString(_decimalForTotal);
@@ -256,7 +255,7 @@ namespace InvoiceOne.DI.Processes
                 det.motDesICMSST = null;
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.Receipts &&
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada &&
                 _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 det.vBC = 0m.ParseToString(_decimalForTotal);
@@ -370,7 +369,7 @@ namespace InvoiceOne.DI.Processes
                 det.motDesICMSST = null;
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.Receipts &&
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada &&
                 _opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 det.vBC = 0m.ParseToString(_decimalForTotal);

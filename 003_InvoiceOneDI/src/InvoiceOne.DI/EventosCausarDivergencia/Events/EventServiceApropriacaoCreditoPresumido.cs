@@ -7,7 +7,7 @@ using System.Xml.Linq;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
-using static InvoiceOne.DI.Events.EventoCreditoPresumido;
+using static InvoiceOne.DI.Events.Schemes.EventoCreditoPresumido;
 
 namespace InvoiceOne.DI.Events
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
-using static InvoiceOne.DI.Events.EventoFornecimentoNaoRealizado;
+using static InvoiceOne.DI.Events.Schemes.EventoFornecimentoNaoRealizado;
 
 namespace InvoiceOne.DI.Events
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
-using static InvoiceOne.DI.Events.EventoPerecimentoPerda;
+using static InvoiceOne.DI.Events.Schemes.EventoPerecimentoPerda;
 
 namespace InvoiceOne.DI.Events
 {

@@ -3,7 +3,7 @@ using System.Globalization;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
-using static InvoiceOne.DI.Events.EventoPrevisaoEntrega;
+using static InvoiceOne.DI.Events.Schemes.EventoPrevisaoEntrega;
 
 namespace InvoiceOne.DI.Events
 {

@@ -10,32 +10,32 @@ namespace InvoiceOne.DI.Importers
 
         public DocTypeBaseService()
         {
-            _relationDocs.Add(eDocumentObjectType.NotaFiscalDeEntrada, new List<eDocumentObjectType>() { eDocumentObjectType.PedidoDeCompra, eDocumentObjectType.RecebimentoDeMercadorias });
-            _relationDocs.Add(eDocumentObjectType.DevolucaoDeNotaFiscalDeEntrada, new List<eDocumentObjectType>() { eDocumentObjectType.NotaFiscalDeEntrada, eDocumentObjectType.SolicitacaoDeDevolucaoDeMercadorias });
-            _relationDocs.Add(eDocumentObjectType.RecebimentoDeMercadorias, new List<eDocumentObjectType>() { eDocumentObjectType.PedidoDeCompra, eDocumentObjectType.DevolucaoDeMercadorias });
-            _relationDocs.Add(eDocumentObjectType.DevolucaoDeMercadorias, new List<eDocumentObjectType>() { eDocumentObjectType.RecebimentoDeMercadorias });
-            _relationDocs.Add(eDocumentObjectType.PedidoDeCompra, new List<eDocumentObjectType>());
-            _relationDocs.Add(eDocumentObjectType.PedidoDeVenda, new List<eDocumentObjectType>());
-            _relationDocs.Add(eDocumentObjectType.NotaFiscalDeSaida, new List<eDocumentObjectType>() { eDocumentObjectType.PedidoDeVenda, eDocumentObjectType.Entrega });
-            _relationDocs.Add(eDocumentObjectType.DevolucaoDeNotaFiscalDeSaida, new List<eDocumentObjectType>() { eDocumentObjectType.NotaFiscalDeSaida, eDocumentObjectType.SolicitacaoDeDevolucao });
-            _relationDocs.Add(eDocumentObjectType.Entrega, new List<eDocumentObjectType>() { eDocumentObjectType.PedidoDeVenda });
-            _relationDocs.Add(eDocumentObjectType.Devolucao, new List<eDocumentObjectType>() { eDocumentObjectType.Entrega, eDocumentObjectType.Devolucao });
-            _relationDocs.Add((eDocumentObjectType)(-(int)eDocumentObjectType.NotaFiscalDeEntrada), new List<eDocumentObjectType>() { eDocumentObjectType.PedidoDeCompra, eDocumentObjectType.OfertaDeCompra });
-            _relationDocs.Add((eDocumentObjectType)(-(int)eDocumentObjectType.NotaFiscalDeSaida), new List<eDocumentObjectType>() { eDocumentObjectType.PedidoDeVenda });
+            _relationDocs.Add(eDocumentObjectType.oPurchaseInvoices, new List<eDocumentObjectType>() { eDocumentObjectType.oPurchaseOrders, eDocumentObjectType.oPurchaseDeliveryNotes });
+            _relationDocs.Add(eDocumentObjectType.oPurchaseCreditNotes, new List<eDocumentObjectType>() { eDocumentObjectType.oPurchaseInvoices, eDocumentObjectType.oGoodsReturnRequest });
+            _relationDocs.Add(eDocumentObjectType.oPurchaseDeliveryNotes, new List<eDocumentObjectType>() { eDocumentObjectType.oPurchaseOrders, eDocumentObjectType.oPurchaseReturns });
+            _relationDocs.Add(eDocumentObjectType.oPurchaseReturns, new List<eDocumentObjectType>() { eDocumentObjectType.oPurchaseDeliveryNotes });
+            _relationDocs.Add(eDocumentObjectType.oPurchaseOrders, new List<eDocumentObjectType>());
+            _relationDocs.Add(eDocumentObjectType.oOrders, new List<eDocumentObjectType>());
+            _relationDocs.Add(eDocumentObjectType.oInvoices, new List<eDocumentObjectType>() { eDocumentObjectType.oOrders, eDocumentObjectType.oDeliveryNotes });
+            _relationDocs.Add(eDocumentObjectType.oCreditNotes, new List<eDocumentObjectType>() { eDocumentObjectType.oInvoices, eDocumentObjectType.oReturnRequest });
+            _relationDocs.Add(eDocumentObjectType.oDeliveryNotes, new List<eDocumentObjectType>() { eDocumentObjectType.oOrders });
+            _relationDocs.Add(eDocumentObjectType.oReturns, new List<eDocumentObjectType>() { eDocumentObjectType.oDeliveryNotes, eDocumentObjectType.oReturns });
+            _relationDocs.Add((eDocumentObjectType)(-(int)eDocumentObjectType.oPurchaseInvoices), new List<eDocumentObjectType>() { eDocumentObjectType.oPurchaseOrders, eDocumentObjectType.oPurchaseQuotations });
+            _relationDocs.Add((eDocumentObjectType)(-(int)eDocumentObjectType.oInvoices), new List<eDocumentObjectType>() { eDocumentObjectType.oOrders });
         }
 
         public List<eDocumentObjectType> GetDocInput()
         {
             return new List<eDocumentObjectType>
             {
-                eDocumentObjectType.DevolucaoDeNotaFiscalDeSaida,
-                eDocumentObjectType.Devolucao,
-                eDocumentObjectType.NotaFiscalDeEntrada,
-                eDocumentObjectType.DevolucaoDeNotaFiscalDeEntrada,
-                eDocumentObjectType.RecebimentoDeMercadorias,
-                eDocumentObjectType.DevolucaoDeMercadorias,
-                eDocumentObjectType.PedidoDeCompra,
-                (eDocumentObjectType)(-(int)eDocumentObjectType.NotaFiscalDeEntrada)
+                eDocumentObjectType.oCreditNotes,
+                eDocumentObjectType.oReturns,
+                eDocumentObjectType.oPurchaseInvoices,
+                eDocumentObjectType.oPurchaseCreditNotes,
+                eDocumentObjectType.oPurchaseDeliveryNotes,
+                eDocumentObjectType.oPurchaseReturns,
+                eDocumentObjectType.oPurchaseOrders,
+                (eDocumentObjectType)(-(int)eDocumentObjectType.oPurchaseInvoices)
             };
         }
 
@@ -43,12 +43,12 @@ namespace InvoiceOne.DI.Importers
         {
             return new List<eDocumentObjectType>
             {
-                eDocumentObjectType.NotaFiscalDeEntrada,
-                eDocumentObjectType.DevolucaoDeNotaFiscalDeEntrada,
-                eDocumentObjectType.RecebimentoDeMercadorias,
-                eDocumentObjectType.DevolucaoDeMercadorias,
-                eDocumentObjectType.PedidoDeCompra,
-                (eDocumentObjectType)(-(int)eDocumentObjectType.NotaFiscalDeEntrada)
+                eDocumentObjectType.oPurchaseInvoices,
+                eDocumentObjectType.oPurchaseCreditNotes,
+                eDocumentObjectType.oPurchaseDeliveryNotes,
+                eDocumentObjectType.oPurchaseReturns,
+                eDocumentObjectType.oPurchaseOrders,
+                (eDocumentObjectType)(-(int)eDocumentObjectType.oPurchaseInvoices)
             };
         }
 
@@ -56,12 +56,12 @@ namespace InvoiceOne.DI.Importers
         {
             return new List<eDocumentObjectType>
             {
-                eDocumentObjectType.NotaFiscalDeSaida,
-                eDocumentObjectType.DevolucaoDeNotaFiscalDeSaida,
-                eDocumentObjectType.Entrega,
-                eDocumentObjectType.Devolucao,
-                eDocumentObjectType.PedidoDeVenda,
-                (eDocumentObjectType)(-(int)eDocumentObjectType.NotaFiscalDeSaida)
+                eDocumentObjectType.oInvoices,
+                eDocumentObjectType.oCreditNotes,
+                eDocumentObjectType.oDeliveryNotes,
+                eDocumentObjectType.oReturns,
+                eDocumentObjectType.oOrders,
+                (eDocumentObjectType)(-(int)eDocumentObjectType.oInvoices)
             };
         }
 

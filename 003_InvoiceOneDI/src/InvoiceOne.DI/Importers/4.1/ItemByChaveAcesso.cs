@@ -17,7 +17,7 @@ namespace InvoiceOne.DI.Importers
 
         }
 
-        public ItemByChaveAcesso(ItemByChaveAcesso byChaveAcesso)
+        public ItemByChaveAcesso(ItemByChaveAcesso byChaveAcesso) : this()
         {
             CopyBy(byChaveAcesso);
         }

@@ -19,12 +19,10 @@ using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Itens;
 using Nampula.DI.B1.NotaFiscal;
-using Nampula.DI.B1.UserTables;
 using Nampula.DI.SqlDialects;
 using SAPbobsCOM;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Enums;
 using TaxOne.DI.Helpers;
 using TaxOne.DI.Impostos;
 using TaxOne.DI.Sbo;
@@ -350,7 +348,7 @@ namespace InvoiceOne.DI.Importers.Infra
 				return;
 			}
 
-			var linhasPedido = document.Lines.Where(c => c.BaseType == DocBaseType.PurchaseOrder).ToList();
+			var linhasPedido = document.Lines.Where(c => c.BaseType == DocBaseType.oPurchaseOrders).ToList();
 
 			if ((linhasPedido == null) || !linhasPedido.Any())
 			{
@@ -483,14 +481,14 @@ namespace InvoiceOne.DI.Importers.Infra
 				DocEntry = line.BaseEntry
 			};
 
-			if (!documentToClose.GetByKey() || (documentToClose.DocStatus == eDocStatus.Closed))
+			if (!documentToClose.GetByKey() || (documentToClose.DocStatus == eDocStatus.Close))
 			{
 				return;
 			}
 
 			documentToClose.FillLines();
 
-			if (documentToClose.Lines.Any(c => c.LineStatus != eDocStatus.Closed))
+			if (documentToClose.Lines.Any(c => c.LineStatus != eDocStatus.Close))
 			{
 				_histStore.AddHistoricBy(_docReceived.Id, "Linha do documento base não se encontra totalmente encerrada no SAP para fechamento.", _docReceived.StatusEnum);
 				return;
@@ -940,7 +938,7 @@ namespace InvoiceOne.DI.Importers.Infra
 				return;
 			}
 
-			var documentoBase = doc.Lines.FirstOrDefault(c => (c.BaseEntry > 0) && (c.BaseType != DocBaseType.Null));
+			var documentoBase = doc.Lines.FirstOrDefault(c => (c.BaseEntry > 0) && (c.BaseType != DocBaseType.None));
 			if (documentoBase == null)
 			{
 				return;
@@ -958,7 +956,7 @@ namespace InvoiceOne.DI.Importers.Infra
 				return;
 			}
 
-			if (line.BaseEntry <= 0 || line.BaseType == DocBaseType.Null)
+			if (line.BaseEntry <= 0 || line.BaseType == DocBaseType.None)
 			{
 				return;
 			}
@@ -1013,7 +1011,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			for (var i = 0; i < document.Lines.Count; i++)
 			{
 				var documentLine = document.Lines[i];
-				if (documentLine.BaseEntry <= 0 || documentLine.BaseType == DocBaseType.Null)
+				if (documentLine.BaseEntry <= 0 || documentLine.BaseType == DocBaseType.None)
 				{
 					continue;
 				}
@@ -1120,7 +1118,7 @@ namespace InvoiceOne.DI.Importers.Infra
 				return;
 			}
 
-			var documentoBase = doc.Lines.FirstOrDefault(c => (c.BaseEntry > 0) && (c.BaseType != DocBaseType.Null));
+			var documentoBase = doc.Lines.FirstOrDefault(c => (c.BaseEntry > 0) && (c.BaseType != DocBaseType.None));
 			if (documentoBase == null)
 			{
 				return;
@@ -1132,7 +1130,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			var valoresCabecalho = ObterCamposUsuarioDoDocumentoBase(companyDb, documentoBase.BaseType, documentoBase.BaseEntry, null, cache);
 			AdicionarValoresNasCollumns(doc.Collumns, valoresCabecalho, companyDb, tabelaCabecalho);
 
-			var linhasComDocumentoBase = doc.Lines.Where(c => (c.BaseEntry > 0) && (c.BaseType != DocBaseType.Null));
+			var linhasComDocumentoBase = doc.Lines.Where(c => (c.BaseEntry > 0) && (c.BaseType != DocBaseType.None));
 			foreach (var linha in linhasComDocumentoBase)
 			{
 				var valoresLinha = ObterCamposUsuarioDoDocumentoBase(companyDb, linha.BaseType, linha.BaseEntry, linha.BaseLine, cache);
@@ -1527,7 +1525,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			decimal taxaDeCambio)
 		{
 			var taxCodeDeterminadoPelaUtilizacao = string.Empty;
-			if (line.BaseType != DocBaseType.Null)
+			if (line.BaseType != DocBaseType.None)
 			{
 				sboDoc.Lines.BaseEntry = line.BaseEntry;
 				sboDoc.Lines.BaseLine = line.BaseLine;
@@ -1637,7 +1635,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			}
 
 			var firstBatchNumber = true;
-			if (doc.ObjType == DocBaseType.Quotation)
+			if (doc.ObjType == DocBaseType.oQuotations)
 			{
 				line.BatchNumbes = new List<BatchNumber>();
 			}
@@ -1832,13 +1830,13 @@ namespace InvoiceOne.DI.Importers.Infra
 				return;
 			}
 
-			if (doc.ObjType == DocBaseType.Delivery ||
-			    doc.ObjType == DocBaseType.Return ||
-			    doc.ObjType == DocBaseType.Order ||
-			    doc.ObjType == DocBaseType.PurchaseDelivery ||
-			    doc.ObjType == DocBaseType.PurchaseReturn ||
-			    doc.ObjType == DocBaseType.CreditNote ||
-			    doc.ObjType == DocBaseType.PurchaseOrder)
+			if (doc.ObjType == DocBaseType.oDeliveryNotes ||
+			    doc.ObjType == DocBaseType.oReturns ||
+			    doc.ObjType == DocBaseType.oOrders ||
+			    doc.ObjType == DocBaseType.oPurchaseDeliveryNotes ||
+			    doc.ObjType == DocBaseType.oPurchaseReturns ||
+			    doc.ObjType == DocBaseType.oCreditNotes ||
+			    doc.ObjType == DocBaseType.oPurchaseOrders)
 			{
 				return;
 			}

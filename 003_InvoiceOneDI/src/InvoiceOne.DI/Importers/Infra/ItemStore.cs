@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TaxOne.DI.Sbo;
-using TaxOne.DI.Sql;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 
@@ -202,7 +201,7 @@ namespace InvoiceOne.DI.Importers.Infra
             query.Fields.Add(_fieldCodEanTrib);
             item.Collumns.Add(_fieldCodEanTrib);
 
-            query.Where.Add(new QueryParam(item.Collumns[fieldName], eCondition.With, values));
+            query.Where.Add(new QueryParam(item.Collumns[fieldName], eCondition.In, values));
 
             if (naoProcurarProdutoInativo)
             {
@@ -376,7 +375,7 @@ namespace InvoiceOne.DI.Importers.Infra
 
             query.Where.Add(new QueryParam(tableAdap.Collumns[ItemByChaveAcesso.FieldsName.EntityId], entidadeId));
             query.Where.Add(new QueryParam(tableAdap.Collumns[ItemByChaveAcesso.FieldsName.ChaveNfe], chaveNfe));
-            query.Where.Add(new QueryParam(tableAdap.Collumns[ItemByChaveAcesso.FieldsName.CodigoDoItem], eCondition.With, cProds));
+            query.Where.Add(new QueryParam(tableAdap.Collumns[ItemByChaveAcesso.FieldsName.CodigoDoItem], eCondition.In, cProds));
 
             List<ItemByChaveAcesso> filliAllTableAdapters = tableAdap.FillCollection<ItemByChaveAcesso>(query);
 

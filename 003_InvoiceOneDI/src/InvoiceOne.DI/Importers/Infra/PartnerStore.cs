@@ -1,6 +1,5 @@
 using Nampula.DI;
 using Nampula.DI.B1.BusinessPartners;
-using Nampula.DI.B1.Companies;
 using Nampula.DI.B1.Helpers;
 using SAPbobsCOM;
 using System;
@@ -11,7 +10,6 @@ using TaxOne.DI.Helpers;
 using TaxOne.DI.Sbo;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using TaxOne.Tipos.UI;
 
 namespace InvoiceOne.DI.Importers.Infra
 {

@@ -76,7 +76,7 @@ namespace InvoiceOne.DI.Importers.Xmls
 
         public DateTime DhRecbto
         {
-            get => _cteProc.protCTe.infProt.dhRecbto;
+            get => _cteProc.protCTe.infProt.dhRecbto.To<DateTime>();
             set { }
         }
 

@@ -5,7 +5,7 @@ namespace InvoiceOne.DI.Importers.Xmls
     public class Nfe200AdiXml: IXmlAdi
     {
         private Nfe200.ProcNfe.TNFeInfNFeDetProdDIAdi _adi;
-        public Nfe200AdiXml(ProcNfe.TNFeInfNFeDetProdDIAdi adi)
+        public Nfe200AdiXml(Nfe200.ProcNfe.TNFeInfNFeDetProdDIAdi adi)
         {
             _adi = adi;
         }

@@ -4,29 +4,18 @@ using System.Data;
 using System.Linq;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Models;
-using InvoiceOne.DI.Models.Consts;
 using InvoiceOne.DI.Scripts;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Nampula.DI.B1;
-using Nampula.DI.B1.Business;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.SqlDialects;
 using TaxOne.DI;
 using TaxOne.DI.DeclaracaoExportacoes;
-using TaxOne.DI.EntidadeNotificacaoDfe;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.EntidadeTiposRetorno;
-using TaxOne.Dominio.Contratos;
-using TaxOne.Dominio.Contratos.Entidades;
-using TaxOne.Dominio.Contratos.Templates;
-using TaxOne.Dominio.Entidades;
-using TaxOne.Dominio.ObjetosDeValor;
 using TaxOne.Tipos;
-using TaxOne.Tipos.Extensions;
 using TaxOne.Tipos.Log;
 using Document = Nampula.DI.B1.Documents.Document;
-using Transaction = TaxOne.Dominio.Contratos.Entidades.Transaction;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -258,20 +247,20 @@ namespace InvoiceOne.DI.Processes
                 return false;
             }
 
-            var isManageItem = linha.Item.ManSerNum == eYesNo.tYES || linha.Item.ManBtchNum == eYesNo.tYES;
+            var isManageItem = linha.Item.ManSerNum == eYesNo.Yes || linha.Item.ManBtchNum == eYesNo.Yes;
             return _settingCompany.CreateBatchTag && isManageItem;
         }
 
         private bool DeveriaPreencherLotePorSerie(NotaFiscalLinha linha)
         {
-            return linha.Item.ManSerNum == eYesNo.tYES && _settingCompany.CreateBatchTagProd &&
+            return linha.Item.ManSerNum == eYesNo.Yes && _settingCompany.CreateBatchTagProd &&
                    !_settingCompany.NaoGerarRastreabilidadePorSerie;
         }
 
         private bool DeveriaPreencherLote(NotaFiscalLinha linha)
         {
             var generate = _settingCompany.CreateBatchTagProd || _settingCompany.SetCommentBatch || linha.DevePreencherTagMed;
-            return linha.Item.ManBtchNum == eYesNo.tYES && generate;
+            return linha.Item.ManBtchNum == eYesNo.Yes && generate;
         }
 
         private bool DeveriaPreencherTipoArma(NotaFiscalLinha linha)

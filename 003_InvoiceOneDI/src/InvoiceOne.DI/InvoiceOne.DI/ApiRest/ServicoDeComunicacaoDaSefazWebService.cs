@@ -9,7 +9,6 @@ using InvoiceOne.DI.Importers.DFe;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
-using TaxOne.Sefaz.Servicos.ImpressaoDocEletronico.Nfe;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 

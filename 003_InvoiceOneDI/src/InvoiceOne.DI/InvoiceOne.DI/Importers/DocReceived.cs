@@ -1,4 +1,3 @@
-using TaxOne.Comum.Extensions;
 using InvoiceOne.DI.Settings;
 using TaxOne.Tipos;
 using Nampula.DI;

@@ -9,7 +9,6 @@ using System.Linq;
 using TaxOne.Tipos;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.DI.Models;
-using TaxOne.DI.Sped.Repositories;
 
 namespace InvoiceOne.DI.Processes
 {

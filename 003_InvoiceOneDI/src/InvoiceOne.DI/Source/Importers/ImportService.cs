@@ -6,7 +6,6 @@ using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
-using Nampula.DI.B1.UserTables;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -89,7 +88,7 @@ namespace InvoiceOne.DI.Importers
 
         public void PreencherListaDeAdiantamentos(ReceiptSetting settingReceiv, CompanySource company, Document doc)
         {
-            if (!settingReceiv.AtribuirAdiantamentoVinculado || doc.ObjType == eDocumentObjectType.rlt_Downpayment)
+            if (!settingReceiv.AtribuirAdiantamentoVinculado || doc.ObjType == eDocumentObjectType.oPurchaseDownPayments)
             {
                 return;
             }
@@ -103,9 +102,9 @@ namespace InvoiceOne.DI.Importers
             decimal saldoDocumento = doc.DocTotal;
             var baseEntry = doc.Lines.FirstOrDefault();
 
-            if (baseEntry.BaseType != eDocumentObjectType.rlt_PurchaseOrder
-                && baseEntry.BaseType != eDocumentObjectType.rlt_Downpayment
-                && baseEntry.BaseType != eDocumentObjectType.rlt_Order)
+            if (baseEntry.BaseType != eDocumentObjectType.oPurchaseOrders
+                && baseEntry.BaseType != eDocumentObjectType.oPurchaseDownPayments
+                && baseEntry.BaseType != eDocumentObjectType.oOrders)
             {
                 return;
             }
@@ -113,9 +112,9 @@ namespace InvoiceOne.DI.Importers
             var baseEntryId = baseEntry.BaseEntry;
             var baseType = baseEntry.BaseType.To<int>();
 
-            if (baseEntry.BaseType == eDocumentObjectType.rlt_Downpayment)
+            if (baseEntry.BaseType == eDocumentObjectType.oPurchaseDownPayments)
             {
-                var documentAdiantamento = new Document(company.CompanyDb, eDocumentObjectType.rlt_Downpayment);
+                var documentAdiantamento = new Document(company.CompanyDb, eDocumentObjectType.oPurchaseDownPayments);
                 if (!documentAdiantamento.GetByKey(baseEntry.BaseEntry))
                 {
                     return;
@@ -123,7 +122,7 @@ namespace InvoiceOne.DI.Importers
 
                 documentAdiantamento.FillLines(false);
                 var linhaPedidoAdiantamento = documentAdiantamento.Lines.FirstOrDefault();
-                if (linhaPedidoAdiantamento == null || linhaPedidoAdiantamento.BaseType != eDocumentObjectType.rlt_PurchaseOrder)
+                if (linhaPedidoAdiantamento == null || linhaPedidoAdiantamento.BaseType != eDocumentObjectType.oPurchaseOrders)
                 {
                     return;
                 }
@@ -250,7 +249,7 @@ namespace InvoiceOne.DI.Importers
                 return string.Empty;
             }
 
-            var partner = _partnerService.GetPartnerBy(doc.DBName, eCardType.Supplier, xmlProc.TranspCpfCnpj, false);
+            var partner = _partnerService.GetPartnerBy(doc.DBName, eCardType.cSupplier, xmlProc.TranspCpfCnpj, false);
 
             if (partner == null)
             {
@@ -392,13 +391,13 @@ namespace InvoiceOne.DI.Importers
                 listaDeParcelas.Add(installment);
             }
 
-            var documentoComDocumentoBaseDePedidoDeCompra = doc.Lines.Any(c => c.BaseType == eDocumentObjectType.rlt_Order);
+            var documentoComDocumentoBaseDePedidoDeCompra = doc.Lines.Any(c => c.BaseType == eDocumentObjectType.oOrders);
             var sobrescreverParcelasDoPedidoDeCompra = settingReceiv.UsarParcelasDoPedidoDeVenda && documentoComDocumentoBaseDePedidoDeCompra;
             if (settingReceiv.ValidarQtdParcelaPedidoVenda && doc.Installments != null)
             {
                 if (doc.Lines.Any(c => c.BaseLine > 0))
                 {
-                    var objDocumentBase = B1Helper.GetDocument(doc.Lines.Select(c => c.BaseEntry).FirstOrDefault(), eDocumentObjectType.rlt_Order, company.CompanyDb);
+                    var objDocumentBase = B1Helper.GetDocument(doc.Lines.Select(c => c.BaseEntry).FirstOrDefault(), eDocumentObjectType.oOrders, company.CompanyDb);
                     objDocumentBase.FillLines(true);
                     objDocumentBase.FillInstallments();
 

@@ -40,7 +40,7 @@ namespace InvoiceOne.DI.Importers.CloudDfe
 
         public void GravarHistorico(DocReceived doc, string mensagem)
         {
-            var hist = DocReceivedHist.CreateObject<DocReceivedHist>();
+            var hist = DBInvOne.CreateObject<DocReceivedHist>();
             hist.DocReceivedId = doc.Id;
             hist.DateAdd       = DateTime.Now;
             hist.StatusId      = doc.StatusId;

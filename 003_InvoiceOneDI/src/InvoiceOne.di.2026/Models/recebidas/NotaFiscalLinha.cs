@@ -558,7 +558,7 @@ namespace InvoiceOne.DI.Models
         /// <summary>
         /// Verifica se o item eh de servico.
         /// </summary>
-        public bool IsServiceItem() { return Item.ItemClass == ItemClassType.Serviço; }
+        public bool IsServiceItem() { return Item.ItemClass == ItemClassType.Services; }
 
         public bool NaoCompoeValorTotal()
         {

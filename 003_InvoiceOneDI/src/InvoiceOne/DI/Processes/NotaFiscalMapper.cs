@@ -2,6 +2,7 @@ using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
+using Nampula.DI.B1;
 using Nampula.DI.B1.Administrations;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
@@ -10,17 +11,8 @@ using Nampula.DI.SqlDialects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TaxOne.Nfe.Sefaz.Entities;
 using InvoiceOne.DI;
-using TaxOne.Nfe.Sefaz.Entities.Enums;
-using TaxOne.Nfe.Sefaz.Entities.Nfe.Avulsos;
 using TaxOne.Tipos;
-using TaxOne.Comum.Mensagens;
-using TaxOne.Nfe.Sefaz.Entities.Nfe.Fornecedor;
-using TaxOne.Sefaz.Entities;
-using TaxOne.Sefaz.Entities.Enums;
-using TaxOne.Sefaz.Entities.Remessas;
-using TaxOne.Tipos.ValueObjects;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -188,7 +180,7 @@ namespace InvoiceOne.DI.Processes
         /// </summary>
         private void SetReverseInvoice(Document doc)
         {
-            _notaFiscal.Opcoes.IsReservedInvoice = doc.isIns == eYesNo.eYES;
+            _notaFiscal.Opcoes.IsReservedInvoice = doc.isIns == eYesNo.Yes;
         }
 
         /// <summary>
@@ -196,23 +188,23 @@ namespace InvoiceOne.DI.Processes
         /// </summary>
         private void SetDeliveryByReverseInvoice(Document doc)
         {
-            if (doc.ObjType == eDocumentObjectType.dot_PurchaseDelivery)
+            if (doc.ObjType == eDocumentObjectType.oPurchaseDeliveryNotes)
             {
                 SetFutureReceipt(doc);
                 return;
             }
 
-            if (doc.ObjType != eDocumentObjectType.dot_Delivery)
+            if (doc.ObjType != eDocumentObjectType.oDeliveryNotes)
                 return;
 
-            var lineWithNf = doc.Lines.FirstOrDefault(c => c.BaseType == eDocumentObjectType.dot_Invoice);
+            var lineWithNf = doc.Lines.FirstOrDefault(c => c.BaseType == eDocumentObjectType.oInvoices);
             if (lineWithNf == null)
                 return;
             
             if(_equalOrMoreThenSap92Pl4)
             {
-                var deliveryBase = B1Helper.GetDocument(lineWithNf.BaseEntry, eDocumentObjectType.dot_Invoice, doc.DBName);
-                _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura = deliveryBase.isIns == eYesNo.eYES;
+                var deliveryBase = B1Helper.GetDocument(lineWithNf.BaseEntry, eDocumentObjectType.oInvoices, doc.DBName);
+                _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura = deliveryBase.isIns == eYesNo.Yes;
                 return;
             }
         }
@@ -222,12 +214,12 @@ namespace InvoiceOne.DI.Processes
         /// </summary>
         private void SetFutureReceipt(Document doc)
         {
-            var lineWithReceipt = doc.Lines.FirstOrDefault(c => c.BaseType == eDocumentObjectType.dot_StockReceiptPO);
+            var lineWithReceipt = doc.Lines.FirstOrDefault(c => c.BaseType == eDocumentObjectType.oPurchaseDeliveryNotes);
             if (lineWithReceipt == null)
                 return;
 
-            var futureReceipt = B1Helper.GetDocument(lineWithReceipt.BaseEntry, eDocumentObjectType.dot_StockReceiptPO, doc.DBName);
-            _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura = futureReceipt.isIns == eYesNo.eYES;
+            var futureReceipt = B1Helper.GetDocument(lineWithReceipt.BaseEntry, eDocumentObjectType.oPurchaseDeliveryNotes, doc.DBName);
+            _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura = futureReceipt.isIns == eYesNo.Yes;
         }
 
 

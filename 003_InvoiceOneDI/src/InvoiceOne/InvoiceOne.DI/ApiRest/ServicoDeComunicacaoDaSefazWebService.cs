@@ -305,9 +305,9 @@ namespace InvoiceOne.DI.ApiRest
             var ph = DBInvOne.CreateObject<ProcessHist>();
             var process = DBInvOne.GetByKey<Process>(processBatchId, "Processo");
             ph.CopyBy(processHist);
-            ph.Id = Consts.Zero;
+            ph.Id = 0;
             ph.DateReturn = DateTime.Now;
-            ph.StateRecord = Nampula.DI.eState.Insert;
+            ph.StateRecord = Nampula.DI.eState.New;
             _processService.UpdateStatus(ph);
             if (!_processService.DocWasCanceled(processHist))
                 _processService.CancelSboDocument(processHist, true);

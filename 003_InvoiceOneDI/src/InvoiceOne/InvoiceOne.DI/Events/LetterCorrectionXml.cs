@@ -4,7 +4,7 @@ using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using System;
-using TaxOne.DI.DBTaxOne;
+using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
 

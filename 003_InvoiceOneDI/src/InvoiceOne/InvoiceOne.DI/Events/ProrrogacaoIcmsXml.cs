@@ -6,7 +6,7 @@ using InvoiceOne.DI.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TaxOne.DI.DBTaxOne;
+using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
 

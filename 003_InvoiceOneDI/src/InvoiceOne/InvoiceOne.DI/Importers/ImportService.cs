@@ -7,8 +7,6 @@ using InvoiceOne.DI.Importers.Xmls.CTeOS300;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
-using Nampula.DI.OfflineDrivers;
-using Nampula.DI.ServiceClients;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -16,7 +14,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using TaxOne.Comum.XML;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 
@@ -24,6 +21,8 @@ namespace InvoiceOne.DI.Importers
 {
     public partial class ImportService
     {
+        private static readonly ServicoDeImpressaoPdf SERVICO_DE_IMPRESSAO = new ServicoDeImpressaoPdf();
+
         private DocReceived AddBy(string fileName, ReceiptSettingCfop receiptSettingCfop, IXml xml, CompanySource company, string xmlString, InOrOutEnum inOrOut, string xmlSemFormat, ImportSourceEnum origem = ImportSourceEnum.Pasta)
         {
             var setting = GetRecepitSettingOrEmpty(company.Id);
@@ -442,7 +441,7 @@ namespace InvoiceOne.DI.Importers
             catch (Exception e)
             {
                 var msg = "Erro ao inserir arquivo PDF do documento no disco.\n " + e.Message;
-                _histStore.AddHistoricBy(doc.Id, msg);
+                _histStore.AddHistoricBy(doc.Id, msg, doc.StatusEnum);
                 return;
             }
 

@@ -4,33 +4,17 @@ using System.Data.SqlTypes;
 using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.HeaderFooterFields;
 using Nampula.DI.B1.Helpers;
-using Nampula.DI.B1.MeasuresUnits;
 using Nampula.DI.B1.WithholdingTaxes;
 using Nampula.DI.SqlDialects;
-using Nampula.DI.Tools;
-using TaxOne.DI.Document;
 using TaxOne.DI.Impostos;
-using TaxOne.DI.Impostos.Help.TaxAmount;
 using TaxOne.Tipos;
 using InvoiceOne.DI.Models;
-using Nampula.DI.B1.DocumentSettingsElectronic;
-using Nampula.DI.B1.Country;
-using StringExtentions = Nampula.DI.Tools.StringExtentions;
 using InvoiceOne.DI.Settings;
 using Nampula.DI.B1.Address;
-using Nampula.DI.B1.DocumentTransportationFiscalFormat;
 using System.Linq;
-using Nampula.DI.B1.DocCache;
-using Nampula.DI.Documents;
-using Nampula.DI.Models.Records;
-using TaxOne.DI.Document.Enumerations;
-using TaxOne.DI.Document.History;
-using TaxOne.DI.Document.Interfaces;
 using Process = InvoiceOne.DI.Processes.Process;
 using System.Data;
-using TaxOne.DI.Files;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -306,7 +290,7 @@ namespace InvoiceOne.DI.Processes
             var docImpostoImportacao = GetTaxAmountDontIncludeInPrice(_doc, iiCodigos);
             var docIcms = GetTaxAmount(_doc, icmsCodigos);
 
-            if (_doc.ObjType == SBOObjectType.oDelivery || _doc.ObjType == SBOObjectType.oReturnDelivery)
+            if (_doc.ObjType == eDocumentObjectType.oDeliveryNotes || _doc.ObjType == eDocumentObjectType.oReturns)
             {
                 if (_notaFiscal.Opcoes.IsNfDevolucao)
                 {
@@ -343,23 +327,23 @@ namespace InvoiceOne.DI.Processes
                 docIcms = new DocumentTaxAmount();
             }
 
-            if (_estadosPelaLeiNaoDestacarIcms.Contains(_notaFiscal.Emitente.Endereco.State) && _notaFiscal.Opcoes.IsReservedInvoice && _doc.ObjType != SBOObjectType.oInvoices)
+            if (_estadosPelaLeiNaoDestacarIcms.Contains(_notaFiscal.Emitente.Endereco.State) && _notaFiscal.Opcoes.IsReservedInvoice && _doc.ObjType != eDocumentObjectType.oInvoices)
             {
                 docIcmsSt = new DocumentTaxAmount();
             }
 
-            if (_doc.ObjType == SBOObjectType.oInvoice || _doc.ObjType == SBOObjectType.oCreditNote)
+            if (_doc.ObjType == eDocumentObjectType.oInvoices || _doc.ObjType == eDocumentObjectType.oCreditNotes)
             {
                 // Para Nota Fiscal de Saída de Devolução, a configuração GenerateTagDevolutionIpi deve estar ativa para
                 // somar o valor do imposto no campo vDevTrib ao valor da NFe. A regra é buscada no cadastro de Modelos de NF.
                 // Já para Nota Fiscal de Saída o parâmetro está sempre habilitado.
                 if (_process.GenerateTagDevolutionIpi)
                 {
-                    if (_doc.ObjType == SBOObjectType.oCreditNote && _notaFiscal.Opcoes.IsNfeEstornoAvulso == false)
+                    if (_doc.ObjType == eDocumentObjectType.oCreditNotes && _notaFiscal.Opcoes.IsNfeEstornoAvulso == false)
                     {
                         docIpi = new DocumentTaxAmount();
                     }
-                    else if (_doc.ObjType == SBOObjectType.oInvoice)
+                    else if (_doc.ObjType == eDocumentObjectType.oInvoices)
                     {
                         docIpi = new DocumentTaxAmount();
                     }
@@ -390,22 +374,22 @@ namespace InvoiceOne.DI.Processes
 
             if (_equalOrMoreThenSap92Pl4 && _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura)
             {
-                if ((docIpi.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.ynYes) &&
-                    docIpi.Exempt == YesNoClass.ToYesNoString(eYesNo.ynYes) &&
+                if ((docIpi.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.Yes) &&
+                    docIpi.Exempt == YesNoClass.ToYesNoString(eYesNo.Yes) &&
                     !_notaFiscal.Opcoes.DestacarIpiNaNfeFutura)
                     || bTemIpiEmitido)
                 {
                     docIpi = new DocumentTaxAmount();
                 }
 
-                if (docIcmsSt.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.ynYes) &&
-                    docIcmsSt.Exempt == YesNoClass.ToYesNoString(eYesNo.ynYes) && _notaFiscal.Emitente.Endereco.State != "PR")
+                if (docIcmsSt.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.Yes) &&
+                    docIcmsSt.Exempt == YesNoClass.ToYesNoString(eYesNo.Yes) && _notaFiscal.Emitente.Endereco.State != "PR")
                 {
                     docIcmsSt = new DocumentTaxAmount();
                 }
 
-                if (docIcms.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.ynYes) &&
-                    docIcms.Exempt == YesNoClass.ToYesNoString(eYesNo.ynYes))
+                if (docIcms.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.Yes) &&
+                    docIcms.Exempt == YesNoClass.ToYesNoString(eYesNo.Yes))
                 {
                     docIcms = new DocumentTaxAmount();
                 }
@@ -413,7 +397,7 @@ namespace InvoiceOne.DI.Processes
 
             if (_equalOrMoreThenSap92Pl4 && _notaFiscal.Opcoes.IsReservedInvoice)
             {
-                if (!_notaFiscal.Opcoes.DestacarIpiNaNfeFutura && (docIpi.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.ynYes) && docIpi.Exempt == YesNoClass.ToYesNoString(eYesNo.ynYes)))
+                if (!_notaFiscal.Opcoes.DestacarIpiNaNfeFutura && (docIpi.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.Yes) && docIpi.Exempt == YesNoClass.ToYesNoString(eYesNo.Yes)))
                 {
                     docIpi = new DocumentTaxAmount();
                 }

@@ -1,27 +1,18 @@
 using Nampula.DI.B1;
 using Nampula.DI.B1.Administrations;
 using Nampula.DI.B1.BusinessPartners;
+using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Counties;
-using Nampula.DI.B1.Cities;
 using Nampula.DI.B1.Countries;
-using Nampula.DI.B1.Document;
 using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Itens;
-using Nampula.Global.Query;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TaxOne.DI;
-using TaxOne.DI.DataEntities.XmlReaders;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Services;
-using TaxOne.Dominio.Entidades.Enums;
-using TaxOne.Dominio.Importador.Layouts;
-using TaxOne.Dominio.Sbo.Parceiros;
-using TaxOne.Storage.CTe;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using TaxOne.Tipos.Tributos;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Helpers;
 using InvoiceOne.DI.Importers.Infra;
@@ -279,7 +270,7 @@ namespace InvoiceOne.DI.Importers
             if (item == null)
                 return string.Empty;
 
-            if (item.ItemClass == ItemClassType.Service)
+            if (item.ItemClass == ItemClassType.Services)
                 return string.Empty;
 
             if (receiptSetting.ValidarCodigoNcm)
@@ -544,7 +535,7 @@ namespace InvoiceOne.DI.Importers
             BusinessPartner partner = B1Helper.GetBusinessPartner(receiptSetting.ClienteNfce, company.CompanyDb);
             BusinessPartnerFiscalID fiscalId = B1Helper.GetBusinessPartnerFiscalId(partner.CardCode, company.CompanyDb);
             BusinessPartnerAddress businessPartnerAddress =
-                B1Helper.GetBusinessPartnerAddress(partner.CardCode, partner.ShipToDef, eAdresType.B, company.CompanyDb);
+                B1Helper.GetBusinessPartnerAddress(partner.CardCode, partner.ShipToDef, eAdresType.atBillTo, company.CompanyDb);
             County county = B1Helper.GetCounty(businessPartnerAddress.County.To<int>(), company.CompanyDb);
             Country country = B1Helper.GetCountry(county.Country, company.CompanyDb);
 
@@ -706,7 +697,7 @@ namespace InvoiceOne.DI.Importers
             var county = stor.GetByIbgeCode(company.CompanyDb, business);
             if (county != null)
             {
-                business.CountyId = county.AbsID;
+                business.CountyId = county.AbsId;
                 business.County = county.Code;
                 return;
             }

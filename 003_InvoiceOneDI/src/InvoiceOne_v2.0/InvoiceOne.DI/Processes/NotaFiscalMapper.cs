@@ -12,16 +12,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Taxone.Comum.Dominio.SAP;
 using TaxOne.DI;
 using TaxOne.Tipos;
-using TaxOne.Tipos.Contribuinte;
 using InvoiceOne.DI.Companies;
-using Nampula.DI.B1.Others;
 using TaxOne.DI.Entidades;
-using TaxOne.Tipos.Produto;
-using TaxOne.Tipos.Operacao;
-using TaxOne.DI.Operacoes;
 using InvoiceOne.DI.Helpers;
 using TaxOne.Tipos.Log;
 

@@ -7,31 +7,16 @@ using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
-using Nampula.DI.B1.Administrations.InvoiceOption;
-using Nampula.DI.B1.Administrations.SalesOrderOption;
-using Nampula.DI.B1.AttachFiles;
-using Nampula.DI.B1.Businesses;
 using InvoiceOne.DI.Companies;
 using Nampula.DI.B1.Counties;
-using Nampula.DI.B1.CustomerEquipment;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Employees;
-using Nampula.DI.B1.ExternalDatas.CostCenter;
-using Nampula.DI.B1.ExternalService;
-using Nampula.DI.B1.FieldRules;
-using Nampula.DI.B1.Freights;
 using Nampula.DI.B1.Itens;
-using Nampula.DI.B1.Oaut2;
-using Nampula.DI.B1.Partners;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Services;
-using TaxOne.DI.Services.Interfaces;
-using TaxOne.Nfe.Sefaz.Core;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using Nampula.DI.B1.Administrations;
 using NfeOobj310 = TaxOne.Nfe.Sefaz.Oobj310;
-using Nampula.DI.B1.Documents.NotaFiscal;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -1879,7 +1864,7 @@ namespace InvoiceOne.DI.Processes
                 dest.indIEDest = NfeOobj310.TNFeInfNFeDestIndIEDest.Item9;
                 dest.IE = null;
             }
-            else if (notaFiscal.Destinatario.FiscalIds.IndicadorIeEnum != IndicadorIeEnum.NaoContribuinte)
+            else if (notaFiscal.Destinatario.FiscalIds.IndicadorIeEnum != IndicadorIeEnum.NaoContribuiente)
             {
                 dest.indIEDest = GetIndicadorIeDestinatario(notaFiscal);
 

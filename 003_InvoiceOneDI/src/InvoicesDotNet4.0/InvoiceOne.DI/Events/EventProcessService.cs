@@ -12,10 +12,12 @@ using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using TaxOne.DI.Sbo;
 using TaxOne.Nfe.Sefaz;
+using EventoInsucesso = TaxOne.Nfe.Sefaz.EventoInsucesso;
+using EventoEconfSefaz = TaxOne.Nfe.Sefaz.EventoEconfSefaz;
 
 namespace InvoiceOne.DI.Events
 {
-    public class EventProcessService
+    public partial class EventProcessService
     {
         private static readonly ILog Log = LogFactory.GetLog<EventProcessService>();
 

@@ -25,7 +25,7 @@ namespace InvoiceOne.DI.Events
             public static readonly string PermitirCpfCnpjCompatilharNfe = "PermitirCpfCnpjCompatilharNfe";
             public static readonly string CardCode = "CardCode";
         }
-        private readonly Nampula.DI.TableAdapterField m_Id = new Nampula.DI.TableAdapterField(FieldsName.Id, FieldsDescription.Id, System.Data.DbType.Int64, 11, (object)0, true, true);
+        private readonly Nampula.DI.TableAdapterField m_Id = new Nampula.DI.TableAdapterField(FieldsName.Id, FieldsDescription.Id, System.Data.DbType.Int64, 11, 0, true, true);
         private readonly Nampula.DI.TableAdapterField m_EventId = new Nampula.DI.TableAdapterField(FieldsName.EventId, FieldsDescription.EventId, System.Data.DbType.Int32);
         private readonly Nampula.DI.TableAdapterField m_BatchId = new Nampula.DI.TableAdapterField(FieldsName.BatchId, FieldsDescription.BatchId, System.Data.DbType.Int64);
 

@@ -22,7 +22,7 @@ namespace InvoiceOne.DI.Events
             public static readonly string Reason = "Justificativa";
 
         }
-        private readonly Nampula.DI.TableAdapterField m_Id = new Nampula.DI.TableAdapterField(FieldsName.Id, FieldsDescription.Id, System.Data.DbType.Int64, 11, (object)0, true, true);
+        private readonly Nampula.DI.TableAdapterField m_Id = new Nampula.DI.TableAdapterField(FieldsName.Id, FieldsDescription.Id, System.Data.DbType.Int64, 11, 0, true, true);
         private readonly Nampula.DI.TableAdapterField m_EventId = new Nampula.DI.TableAdapterField(FieldsName.EventId, FieldsDescription.EventId, System.Data.DbType.Int32);
         private readonly Nampula.DI.TableAdapterField m_BatchId = new Nampula.DI.TableAdapterField(FieldsName.BatchId, FieldsDescription.BatchId, System.Data.DbType.Int64);
         private readonly Nampula.DI.TableAdapterField m_Reason = new Nampula.DI.TableAdapterField(FieldsName.Reason, FieldsDescription.Reason, 1000);

@@ -1,4 +1,3 @@
-using EasyDataAcess;
 using InvoiceOne.DI.ApiRest.DadosDaEmpresa;
 using InvoiceOne.DI.Settings;
 using RestSharp;

@@ -1,7 +1,7 @@
 using InvoiceOne.DI.ApiRest.DadosDaEmpresa;
 using InvoiceOne.DI.DadosDaEmpresa;
 using RestSharp;
-using RestSharp.Serializers;
+using RestSharp.Serialization.Json;
 using RestSharp.Validation;
 using System;
 using System.Collections.Generic;

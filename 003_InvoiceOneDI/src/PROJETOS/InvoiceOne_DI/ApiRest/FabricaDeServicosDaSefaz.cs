@@ -1,5 +1,4 @@
 using System;
-using EasyDataAcess;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.DI.Processes;
 
@@ -8,6 +7,14 @@ namespace InvoiceOne.DI.ApiRest
     public class FabricaDeServicosDaSefaz
     {
         private readonly SettingService _settingService = new SettingService();
+
+        public FabricaDeServicosDaSefaz()
+        {
+        }
+
+        public FabricaDeServicosDaSefaz(TaxOne.Tipos.Log.ILog log)
+        {
+        }
 
         public  IServicoDeComunicacaoDaSefaz ObterServicoDeComunicacaoDaSefaz(SettingCompany setting)
         {

@@ -1,5 +1,4 @@
 using InvoiceOne.DI.Events;
-using TaxOne.DI.Events;
 using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.ApiRest

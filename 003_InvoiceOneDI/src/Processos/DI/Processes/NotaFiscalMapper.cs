@@ -3,30 +3,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using Galnotra.PlusDocs.Models;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Scripts;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Nampula.DI.B1;
-using Nampula.DI.B1.AdmInfo;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Frws;
-using Nampula.DI.B1.User;
-using Nampula.DI.Core.Data;
-using Nampula.DI.Tipos;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Pessoas;
-using TaxOne.DI.Utils;
 using TaxOne.Tipos;
-using DocumentoInformacoesAdicionaisRow = Galnotra.PlusDocs.Models.DocumentoInformacoesAdicionaisRow;
-using DocumentoTransmissorRow = Galnotra.PlusDocs.Models.DocumentoTransmissorRow;
-using Estado = Nampula.DI.B1.Frws.Estado;
 using File = System.IO.File;
-using Pessoa = TaxOne.DI.Pessoas.Pessoa;
-using TaxOne.Comum.ValidacaoCertificado;
-using PoaResultado = Galnotra.PlusDocs.Models.PoaResultado;
 
 namespace InvoiceOne.DI.Processes
 {

@@ -6,8 +6,6 @@ using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.ApiRest.WebClient;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
-using TaxOne.Comum.Nfe.Arquivos;
-using TaxOne.Comum.Xml.CteInternal;
 using TaxOne.Cte.Sefaz;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Xml;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Entity;
 using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.ApiRest.Cloud
@@ -175,7 +174,7 @@ namespace InvoiceOne.DI.ApiRest.Cloud
             return xml;
         }
 
-        public (StatusWebClientEnum StatusWebClient, string TipoProcesso) ObterWebClientComTipoProcessoParaEvento(string TipoProcesso)
+        public (StatusWebClientEnum StatusWebClientEnum, string TipoProcessoWebClient) ObterWebClientComTipoProcessoParaEvento(string TipoProcesso)
         {
             if (int.TryParse(TipoProcesso, out int tipoEvento) && EventoReformaTributariaTipos.Contem(tipoEvento))
                 return (StatusWebClientEnum.SincronizadoEvento, TipoProcesso);

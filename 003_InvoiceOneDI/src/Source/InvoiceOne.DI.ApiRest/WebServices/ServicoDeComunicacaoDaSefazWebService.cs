@@ -13,7 +13,6 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Auxiliares;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;

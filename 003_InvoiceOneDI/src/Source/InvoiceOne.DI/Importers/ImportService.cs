@@ -4,13 +4,10 @@ using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.DI.Importers.Xmls.CTeOS300;
 using InvoiceOne.DI.Processes;
 using Nampula.DI;
-using Nampula.DI.B1.Docs;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.Enums;
 using System;
 using System.Linq;
 using TaxOne.Tipos;
-using TaxOne.Tipos.Extensions;
 using TaxOne.Tipos.Log;
 
 namespace InvoiceOne.DI.Importers
@@ -350,7 +347,7 @@ namespace InvoiceOne.DI.Importers
             }
             var objTo = new ReceiptSettingCfop
             {
-                DocType = eDocumentObjectType.PurchaseInvoices,
+                DocType = eDocumentObjectType.oPurchaseInvoices,
                 Draft = docDi || receiptSetting.DocDraftService,
             };
 
@@ -386,7 +383,7 @@ namespace InvoiceOne.DI.Importers
         {
             var objTo = new ReceiptSettingCfop
             {
-                DocType = eDocumentObjectType.Invoices,
+                DocType = eDocumentObjectType.oInvoices,
                 Draft = docDi || receiptSetting.DocDraftService,
             };
 

@@ -213,7 +213,7 @@ namespace InvoiceOne.DI.Processes
 
             query.Where.Add(
                 tipoDeNota == "*"
-                ? new QueryParam(campo, eCondition.NotNull)
+                ? new QueryParam(campo, eCondition.IsNotNull)
                 : new QueryParam(campo, tipoDeNota));
         }
 
@@ -222,7 +222,7 @@ namespace InvoiceOne.DI.Processes
             var table = DBInvOne.CreateObject<ProcessHist>();
             var query = new TableQuery(table, false);
             query.Where.Add(new QueryParam(table.Collumns[ProcessHist.FieldsName.BatchId], pBatchID));
-            query.OrderBy.Add(new OrderBy(new QueryParam(table.Collumns[ProcessHist.FieldsName.DateAdd]), eOrder.Desc));
+            query.OrderBy.Add(new OrderBy(new QueryParam(table.Collumns[ProcessHist.FieldsName.DateAdd]), eOrder.DESC));
             return table.GetData(query);
         }
 
@@ -279,7 +279,7 @@ namespace InvoiceOne.DI.Processes
             var fieldCarrierName = new TableAdapterField()
             {
                 Value = "(T7.[CardName])".ConvertSql(),
-                FieldType = eFieldType._String,
+                FieldType = eFieldType.SQL,
                 Name = "CarrierName",
                 Description = "Nome Transportadora",
             };

@@ -10,7 +10,7 @@ namespace InvoiceOne.DI.Importers
     {
 
         #region Contrutor do Objeto
-        public DocInstallment()
+        public DocInstallment() : base(Definition.TableName)
         {
 
         }

@@ -1,6 +1,6 @@
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.DI.Settings.Importer;
+using static InvoiceOne.DI.Settings.Importer;
 using Nfe_400_RTrib;
 using System;
 using System.Collections.Generic;
@@ -8,9 +8,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Schema;
-using TaxOne.Sefaz.Services;
-using TaxOne.Sefaz.Services.Base;
-using TaxOne.Sefaz.Validations;
 using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Processes
@@ -85,7 +82,7 @@ namespace InvoiceOne.DI.Processes
                 return detProd;
             }
 
-            if (_tipoNf == TipoDocumentoFiscalEnum.Nfe && opcoes.IsNFeComplementoOutrasEscrituracao)
+            if (_tipoNf == TipoDocumentoFiscalEnum.Entrada && opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 detProd.qCom = 0.0M.ParseToString(_decimalForQuantity);
                 detProd.vUnCom = 0.0M.ParseToString(_decimalForPrice);

@@ -1,6 +1,5 @@
 namespace InvoiceOne.UI.FollowUp {
     using System;
-    using Nampula.Framework.UI;
     using Nampula.UI;
     using DevExpress.XtraGrid;
     using DevExpress.XtraGrid.Columns;

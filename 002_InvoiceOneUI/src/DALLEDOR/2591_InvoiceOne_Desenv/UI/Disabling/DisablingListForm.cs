@@ -721,7 +721,7 @@ namespace InvoiceOne.UI.Disabling
             this.cboStatus.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
             new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
             this.cboStatus.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
-            this.cboStatus.ShowTextCombo = Nampula.UI.eShowTextCombo.ShowDescription;
+            this.cboStatus.ShowTextCombo = Nampula.UI.eShowTextCombo.Description;
             this.cboStatus.Size = new System.Drawing.Size(335, 17);
             this.cboStatus.TabIndex = 22;
             this.cboStatus.ValueAlign = Nampula.UI.eValueAlign.Left;

@@ -144,8 +144,8 @@ namespace InvoiceOne.UI.Settings.Excel
 
         private void SetTextOnStatusBar(string mensagem, bool error)
         {
-            var typeErro = error ? BoStatusBarMessageType.Error : BoStatusBarMessageType.None;
-            Application.GetInstance().SetTextOnStatusBar(mensagem, BoMessageTime.Medium, typeErro);
+            var typeErro = error ? BoStatusBarMessageType.smt_Error : BoStatusBarMessageType.smt_None;
+            Application.GetInstance().SetTextOnStatusBar(mensagem, BoMessageTime.bmt_Medium, typeErro);
         }
 
     }

@@ -10,8 +10,6 @@ using Nampula.UI;
 using Nampula.UI.Helpers;
 using Nampula.UI.Helpers.Extentions;
 using TaxOne.Tipos;
-using TaxOne.UI.InfraEstrutura.SAP;
-using TaxPlusDocsEletronicos.DI.DI;
 using TaxOne.DI;
 using TaxOne.DI.DeclaracaoExportacoes;
 

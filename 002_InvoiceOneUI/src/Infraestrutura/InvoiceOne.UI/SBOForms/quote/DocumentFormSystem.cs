@@ -4,55 +4,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using TaxOne.Utilidades.Extencoes;
 using InvoiceOne.DI;
-using InvoiceOne.DI.Adapters.DatabaseAdapter;
-using InvoiceOne.DI.Adapters.DatabaseAdapter.StoredProcedures;
-using InvoiceOne.DI.Adapters.RequestAdapter.Requests;
-using InvoiceOne.DI.CacheService;
-using InvoiceOne.DI.Constants;
-using InvoiceOne.DI.Cte;
 using InvoiceOne.DI.Disabling;
 using InvoiceOne.DI.Events;
-using InvoiceOne.DI.Exports;
-using InvoiceOne.DI.IbptAux;
-using InvoiceOne.DI.Mappers;
-using InvoiceOne.DI.Mappers.InvoiceMapperManifestsEvents;
-using InvoiceOne.DI.Nfe;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Relatorios.RelatoriosFr.DanfeRelatorios;
-using InvoiceOne.DI.Services;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.UI.Events;
 using InvoiceOne.UI.Language;
 using InvoiceOne.UI.Settings;
-using InvoiceOne.UI.Xml;
 using Nampula.DI;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.Exceptions;
-using Nampula.DI.ORM;
-using Nampula.DI.ORM.Cfl;
-using Nampula.DI.ORM.DiObjectService.Criteria;
 using Nampula.UI;
 using Nampula.UI.Helpers;
 using Nampula.UI.Permissions;
-using Nampula.UI.Settings;
-using TaxOne.Comum.Exceptions;
-using TaxOne.DI.AdaptadorEventos.AdaptadorDataBase;
-using TaxOne.DI.Adapters.DbConnector;
-using TaxOne.DI.AdaptadorEventos.AdaptadorDataBase.StoredProcedures;
-using TaxOne.DI.Cte.Requests;
 using TaxOne.DI.DeclaracaoExportacoes;
-using TaxOne.DI.DeclaracaoExportacoes.AdapterDataBase;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Invoice;
-using TaxOne.DI.Services;
-using TaxOne.DI.StompClient;
-using TaxOne.DI.TaxDocument.NotaTecnicaMailingService.AdaptadorDataBase;
-using TaxOne.DI.TaxPlusEnum;
-using TaxOne.DI.Utilidades;
 using TaxOne.Tipos;
-using TaxOne.UI.Notifications;
 using TaxOne.UI.Permissoes;
 
 namespace InvoiceOne.UI.SboForms
@@ -192,7 +159,7 @@ namespace InvoiceOne.UI.SboForms
                 {
                     return;
                 }
-                Permission.HasPermission(PermissoesNfe.FollowUpSendMail, Nampula.DI.B1.UserPermissions.PermissionType.Visualizar);
+                Permission.HasPermission(PermissoesNfe.FollowUpSendMail, Nampula.DI.B1.UserPermissions.PermissionType.View);
                 var messages = _t.T("ConfirmacaoEnvioEmail");
                 if (SboApp.MessageBox(messages, 2, _t.T("Sim"), _t.T("Nao")) != 1) return;
 
@@ -262,13 +229,13 @@ namespace InvoiceOne.UI.SboForms
             switch (visualizarXmlCode)
             {
                 case COMB_BOX_VALUE_XML_ENVIO:
-                    Permission.HasPermission(PermissoesNfe.FollowUpViewXml, Nampula.DI.B1.UserPermissions.PermissionType.Visualizar);
+                    Permission.HasPermission(PermissoesNfe.FollowUpViewXml, Nampula.DI.B1.UserPermissions.PermissionType.View);
                     ViewXml.VisualizarXmlDeEnvio(new List<Process> { process }, folderPath);
 
                     break;
                 case COMB_BOX_VALUE_XML_CANCELAMENTO:
                 {
-                    Permission.HasPermission(PermissoesNfe.FollowUpCancel, Nampula.DI.B1.UserPermissions.PermissionType.Visualizar);
+                    Permission.HasPermission(PermissoesNfe.FollowUpCancel, Nampula.DI.B1.UserPermissions.PermissionType.View);
                     if (!process.IsCanceledProcess())
                         throw new Exception(_t.T("NotaNaoCancelada"));
 
@@ -294,7 +261,7 @@ namespace InvoiceOne.UI.SboForms
                 }
                 case COMB_BOX_VALUE_XML_ESTORNO:
                 {
-                    Permission.HasPermission(PermissoesNfe.FollowUpViewXmlChargeBack, Nampula.DI.B1.UserPermissions.PermissionType.Visualizar);
+                    Permission.HasPermission(PermissoesNfe.FollowUpViewXmlChargeBack, Nampula.DI.B1.UserPermissions.PermissionType.View);
                     var processStatus = DBInvOne.GetByKey<ProcessStatus>(process.StatusId, "Status");
                     if (!process.IsSendChargeBack())
                         throw new Exception(_t.T("NaoEhEstornoStatus").Fmt(processStatus.Description));
@@ -306,7 +273,7 @@ namespace InvoiceOne.UI.SboForms
                 }
                 case COMB_BOX_VALUE_XML_SEFAZ:
                     if (DontCreateItemsForDraft()) return;
-                    Permission.HasPermission(PermissoesNfe.FollowUpViewXml, Nampula.DI.B1.UserPermissions.PermissionType.Visualizar);
+                    Permission.HasPermission(PermissoesNfe.FollowUpViewXml, Nampula.DI.B1.UserPermissions.PermissionType.View);
                     var companySetting = GetCompany();
                     if (process == null)
                         throw new Exception(_t.T("SemXmlParaEmpresa").Fmt(companySetting.CompanyId,
@@ -320,7 +287,7 @@ namespace InvoiceOne.UI.SboForms
                         throw new Exception(_t.T("NotaNaoInutilizada"));
 
 
-                    Permission.HasPermission(PermissoesNfe.FollowUpViewXml, Nampula.DI.B1.UserPermissions.PermissionType.Visualizar);
+                    Permission.HasPermission(PermissoesNfe.FollowUpViewXml, Nampula.DI.B1.UserPermissions.PermissionType.View);
                     var company = GetCompany();
                     if (process == null)
                         throw new Exception(_t.T("SemXmlParaEmpresa").Fmt(company.CompanyId,

@@ -1,8 +1,7 @@
 using System;
 using System.Windows.Forms;
-using Obberel.Framework;
-using Obberel.UI.Helpers;
-using Obberel.UI.Helpers.Extentions;
+using Nampula.UI.Helpers;
+using Nampula.UI.Helpers.Extentions;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes.DeterminacaoCclass;
 using DevExpress.Data;
@@ -11,26 +10,26 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Base;
 using System.Collections.Generic;
-using Obberel.DI;
+using Nampula.DI;
 
 namespace InvoiceOne.UI.Settings.DeterminacaoCclass
 {
-    public class TributacaoCclassForm : Obberel.UI.Form
+    public class TributacaoCclassForm : Nampula.UI.Form
     {
         private System.ComponentModel.IContainer components;
-        private Obberel.UI.SpliContainer spliContainer1;
-        private Obberel.UI.DataGrid grdCst;
+        private Nampula.UI.SpliContainer spliContainer1;
+        private Nampula.UI.DataGrid grdCst;
         private DevExpress.XtraGrid.Views.Grid.GridView viewCst;
         private System.Windows.Forms.Panel panel1;
-        private Obberel.UI.Button importarJsonBtn;
-        private Obberel.UI.DataGrid grdCclassTrib;
+        private Nampula.UI.Button importarJsonBtn;
+        private Nampula.UI.DataGrid grdCclassTrib;
         private DevExpress.XtraGrid.Views.Grid.GridView viewCclassTrib;
-        private Obberel.UI.EditTextButton cstDescEdit;
-        private Obberel.UI.EditText cstIdEdit;
-        private Obberel.UI.StaticText cstLbl;
-        private Obberel.UI.Button cmdOk;
-        private Obberel.UI.Button listarBtn;
-        private Obberel.UI.Button linparFiltrosBtn;
+        private Nampula.UI.EditTextButton cstDescEdit;
+        private Nampula.UI.EditText cstIdEdit;
+        private Nampula.UI.StaticText cstLbl;
+        private Nampula.UI.Button cmdOk;
+        private Nampula.UI.Button listarBtn;
+        private Nampula.UI.Button linparFiltrosBtn;
 
         private readonly ServicoTributacaoCclass _servicoTributacaoCclass = new ServicoTributacaoCclass();
         public TributacaoCclassForm()
@@ -188,19 +187,19 @@ namespace InvoiceOne.UI.Settings.DeterminacaoCclass
         }
         private void InitializeComponent()
         {
-            this.spliContainer1 = new Obberel.UI.SpliContainer();
-            this.grdCst = new Obberel.UI.DataGrid();
+            this.spliContainer1 = new Nampula.UI.SpliContainer();
+            this.grdCst = new Nampula.UI.DataGrid();
             this.viewCst = new DevExpress.XtraGrid.Views.Grid.GridView();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.importarJsonBtn = new Obberel.UI.Button();
-            this.grdCclassTrib = new Obberel.UI.DataGrid();
+            this.importarJsonBtn = new Nampula.UI.Button();
+            this.grdCclassTrib = new Nampula.UI.DataGrid();
             this.viewCclassTrib = new DevExpress.XtraGrid.Views.Grid.GridView();
-            this.listarBtn = new Obberel.UI.Button();
-            this.cstDescEdit = new Obberel.UI.EditTextButton();
-            this.cstIdEdit = new Obberel.UI.EditText();
-            this.cstLbl = new Obberel.UI.StaticText();
-            this.cmdOk = new Obberel.UI.Button();
-            this.linparFiltrosBtn = new Obberel.UI.Button();
+            this.listarBtn = new Nampula.UI.Button();
+            this.cstDescEdit = new Nampula.UI.EditTextButton();
+            this.cstIdEdit = new Nampula.UI.EditText();
+            this.cstLbl = new Nampula.UI.StaticText();
+            this.cmdOk = new Nampula.UI.Button();
+            this.linparFiltrosBtn = new Nampula.UI.Button();
             ((System.ComponentModel.ISupportInitialize)(this.spliContainer1)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.spliContainer1.Panel1)).BeginInit();
             this.spliContainer1.Panel1.SuspendLayout();

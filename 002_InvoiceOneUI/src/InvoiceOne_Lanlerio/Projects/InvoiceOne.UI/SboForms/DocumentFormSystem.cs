@@ -16,7 +16,6 @@ namespace InvoiceOne.UI.SboForms
     using InvoiceOne.DI.Processes;
     using InvoiceOne.DI.Settings;
     using InvoiceOne.UI.FollowUp;
-    using InvoiceOne.UI.SboForms.Template;
     using InvoiceOne.UI.Language;
     using Nampula.DI;
     using Nampula.UI;
@@ -107,7 +106,7 @@ namespace InvoiceOne.UI.SboForms
             {
                 if (this.DontCreateItemsForDraft())
                     return;
-                Permission.HasPermission(PermissoesNfe.FollowUpViewXml, PermissionType.Everyone, true);
+                Permission.HasPermission(PermissoesNfe.FollowUpViewXml, PermissionType.View, true);
                 this.GetItem("txtRef").Click(BoCellClickType.ct_Regular);
                 this.DisableFields();
             }
@@ -255,7 +254,7 @@ namespace InvoiceOne.UI.SboForms
                     return;
                 if (this.DontCreateItemsForDraft())
                     return;
-                Permission.HasPermission(PermissoesNfe.FollowUpViewDanfe, PermissionType.Everyone, true);
+                Permission.HasPermission(PermissoesNfe.FollowUpViewDanfe, PermissionType.View, true);
 
                 var settingCompany = this.GetCompany();
                 var docEntry = this.GetDocFieldValue<int>(Line.FieldsName.DocEntry);
@@ -282,7 +281,7 @@ namespace InvoiceOne.UI.SboForms
                     return;
                 if (DontCreateItemsForDraft())
                     return;
-                Permission.HasPermission(PermissoesNfe.Disabling, PermissionType.Everyone, true);
+                Permission.HasPermission(PermissoesNfe.Disabling, PermissionType.View, true);
                 SettingCompany company = this.GetCompany();
                 var docEntry = this.GetDocFieldValue<int>(Line.FieldsName.DocEntry);
                 var process = ObterProcessOuException(docEntry, company);
@@ -365,7 +364,7 @@ namespace InvoiceOne.UI.SboForms
                     return;
                 if (DontCreateItemsForDraft())
                     return;
-                Permission.HasPermission(PermissoesNfe.FollowUpCancel, PermissionType.Everyone, true);
+                Permission.HasPermission(PermissoesNfe.FollowUpCancel, PermissionType.View, true);
                 var settingCompany = this.GetCompany();
                 var docEntry = this.GetDocFieldValue<int>(Line.FieldsName.DocEntry);
                 var process = ObterProcessOuException(docEntry, settingCompany);
@@ -451,7 +450,7 @@ namespace InvoiceOne.UI.SboForms
                     return;
                 if (this.DontCreateItemsForDraft())
                     return;
-                Permission.HasPermission(PermissoesNfe.FollowUpRetransmission, PermissionType.Everyone, true);
+                Permission.HasPermission(PermissoesNfe.FollowUpRetransmission, PermissionType.View, true);
                 SettingCompany company = this.GetCompany();
                 var docEntry = this.GetDocFieldValue<int>(Line.FieldsName.DocEntry);
                 var process = ObterProcessOuException(docEntry, company);

@@ -7,7 +7,6 @@ using TaxOne.DI.FCI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 
-using Nampula.Framework;
 using Nampula.UI;
 
 using Nampula.DI.B1.Documents;

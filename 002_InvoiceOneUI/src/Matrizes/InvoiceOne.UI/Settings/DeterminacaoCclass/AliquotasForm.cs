@@ -216,7 +216,7 @@ namespace InvoiceOne.UI.Settings.DeterminacaoCclass {
         private void ConfiguraAliquotaPadrao(bool edicao = false)
         {
             var aliquotaPorItem = DBInvOne.CreateObject<AliquotaPadrao>();
-            var mode = edicao ? BoFormMode.Edition : BoFormMode.Add;
+            var mode = edicao ? BoFormMode.fm_UPDATE_MODE : BoFormMode.fm_ADD_MODE;
             if (edicao) {
                 var aliquota = viewPadrao.GetFocusedRow() as AliquotaPadrao;
                 if (aliquota == null || aliquota.Id == 0)
@@ -232,7 +232,7 @@ namespace InvoiceOne.UI.Settings.DeterminacaoCclass {
         private void ConfigurarAliquotaPorItem(bool edicao = false)
         {
             var aliquotaPorItem = DBInvOne.CreateObject<AliquotaItem>();
-            var mode = edicao ? BoFormMode.Edition : BoFormMode.Add;
+            var mode = edicao ? BoFormMode.fm_UPDATE_MODE : BoFormMode.fm_ADD_MODE;
             if (edicao)
             {
                 var aliquota = viewItem.GetFocusedRow() as AliquotaItem;
@@ -249,7 +249,7 @@ namespace InvoiceOne.UI.Settings.DeterminacaoCclass {
         private void ConfigurarAliquotaPorNcm(bool edicao = false)
         {
             var aliquotaPorItem = DBInvOne.CreateObject<AliquotaNcm>();
-            var mode = edicao ? BoFormMode.Edition : BoFormMode.Add;
+            var mode = edicao ? BoFormMode.fm_UPDATE_MODE : BoFormMode.fm_ADD_MODE;
             if (edicao)
             {
                 var aliquota = viewNcm.GetFocusedRow() as AliquotaNcm;

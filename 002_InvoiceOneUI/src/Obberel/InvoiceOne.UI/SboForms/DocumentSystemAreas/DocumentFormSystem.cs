@@ -1,6 +1,6 @@
 using System;
-using Obberel.DI.B1.Version;
-using Obberel.UI;
+using Nampula.DI.B1.Version;
+using Nampula.UI;
 using SAPbouiCOM;
 using TaxOne.Tipos;
 

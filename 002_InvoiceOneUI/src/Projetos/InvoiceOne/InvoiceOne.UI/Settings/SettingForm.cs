@@ -4,14 +4,9 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.UI.Settings.EnableDisable;
-using Nampula.DI.Core.Extentions;
 using Nampula.UI;
 using Nampula.UI.Helpers;
-using Nampula.UI.Helpers.Enum;
 using Nampula.UI.Helpers.Extentions;
-using TaxOne.UI.Settings;
-using TaxPlus.DI.Core.Extentions;
 
 #endregion
 

@@ -83,7 +83,7 @@ namespace InvoiceOne.UI.Events
             _grid.DataSource = _itens;
             FormatarGrid();
 
-            if (_formMode == BoFormMode.View && _statusBloqueados.Contains(_eventProcess.StatusEnum))
+            if (_formMode == BoFormMode.fm_OK_MODE && _statusBloqueados.Contains(_eventProcess.StatusEnum))
             {
                 _view.OptionsBehavior.Editable = false;
                 _btnOk.Enabled = false;
@@ -207,7 +207,7 @@ namespace InvoiceOne.UI.Events
             Controls.Add(lblData);
             Controls.Add(lblHeader);
 
-            if (_formMode == BoFormMode.View && _statusBloqueados.Contains(_eventProcess.StatusEnum))
+            if (_formMode == BoFormMode.fm_OK_MODE && _statusBloqueados.Contains(_eventProcess.StatusEnum))
             {
                 _dtpPrevEntrega.Enabled = false;
                 _btnOk.Enabled = false;

@@ -37,7 +37,7 @@ namespace InvoiceOne.DI.Importers.Xmls
 
         public string EmitCnpj
         {
-            get => _nfeProc.NFe.infNFe.emit.Cnpj;
+            get => (_nfeProc.NFe.infNFe.emit.ItemElementName == ItemChoiceType2.CNPJ ? _nfeProc.NFe.infNFe.emit.Item : string.Empty);
             set { }
         }
 
@@ -98,7 +98,7 @@ namespace InvoiceOne.DI.Importers.Xmls
 
         public DateTime DhRecbto
         {
-            get { return _nfeProc.protNFe.infProt.dhRecbto; }
+            get { return _nfeProc.protNFe.infProt.dhRecbto.MaxLength(25).To<DateTime>(); }
             set { }
 
         }
@@ -193,7 +193,7 @@ namespace InvoiceOne.DI.Importers.Xmls
         public string EmitterCnpj {
             get
             {
-                return _nfeProc.NFe.infNFe.emit.Cnpj;
+                return (_nfeProc.NFe.infNFe.emit.ItemElementName == ItemChoiceType2.CNPJ ? _nfeProc.NFe.infNFe.emit.Item : string.Empty);
             }
             set { }
         }
@@ -379,7 +379,7 @@ namespace InvoiceOne.DI.Importers.Xmls
 
         public string EmitterItem
         {
-            get { return _nfeProc.NFe.infNFe.emit.Cnpj; }
+            get { return _nfeProc.NFe.infNFe.emit.Item; }
             set { }
         }
 

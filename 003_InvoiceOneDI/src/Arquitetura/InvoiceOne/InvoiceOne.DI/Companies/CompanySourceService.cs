@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using TaxOne.DI;
-using TaxOne.DI.IN86.Dominio;
 
 namespace InvoiceOne.DI.Companies
 {

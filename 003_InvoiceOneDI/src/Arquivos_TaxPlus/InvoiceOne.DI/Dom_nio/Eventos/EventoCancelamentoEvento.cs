@@ -3,6 +3,7 @@ using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Settings;
+using InvoiceOne.DI.Events.Schemes;
 
 
 namespace InvoiceOne.DI.Events

@@ -54,11 +54,11 @@ namespace InvoiceOne.DI.Processes
 
             })
             {
-                RelationShip = eJoinRelationShip.And
+                RelationShip = eJoinRelationShip.Inner
             });
 
             arquivoFciItemQuery.Where.Add(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.EntidadeId], company.CompanyId));
-            arquivoFciItemQuery.OrderBy.Add(new OrderBy(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.Desc));
+            arquivoFciItemQuery.OrderBy.Add(new OrderBy(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.DESC));
             var generator = Nampula.DI.SqlDialects.SqlDialectFactory.Generator.GetSelectStatment(arquivoFciItemQuery);
             DataTable ctFciPortal = Connection.Instance.SqlServerQuery(generator.Item1, generator.Item2);
             if (ctFciPortal.Rows.Count <= 0)
@@ -155,13 +155,13 @@ namespace InvoiceOne.DI.Processes
                 },
             })
             {
-                RelationShip = eJoinRelationShip.And
+                RelationShip = eJoinRelationShip.Inner
             });
 
             arquivoFciItemQuery.Where.Add(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.EntidadeId], company.CompanyId));
             arquivoFciItemQuery.Where.Add(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao], eCondition.LessOrEqual, doc.DocDate.LastHour()));
             arquivoFciItemQuery.Where.Add(new QueryParam(arquivoFciItem.Collumns[ArquivoFciItem.FieldsName.CodigoMercadoria], eCondition.In, skus.ToArray()));
-            arquivoFciItemQuery.OrderBy.Add(new OrderBy(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.Desc));
+            arquivoFciItemQuery.OrderBy.Add(new OrderBy(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.DESC));
             var generator = Nampula.DI.SqlDialects.SqlDialectFactory.Generator.GetSelectStatment(arquivoFciItemQuery);
             DataTable table = Connection.Instance.SqlServerQuery(generator.Item1, generator.Item2);
             if (table.Rows.Count <= 0)

@@ -114,7 +114,7 @@ namespace InvoiceOne.DI.Processes.Veiculos
         {
         }
 
-        public VeiculosNovos(VeiculosNovos pVeiculosNovos)
+        public VeiculosNovos(VeiculosNovos pVeiculosNovos) : this()
         {
             CopyBy(pVeiculosNovos);
         }

@@ -6,17 +6,12 @@ using System.Xml;
 using System.Xml.Serialization;
 using Nampula.DI;
 using Nampula.DI.B1;
-using Nampula.Util;
 using InvoiceOne.DI.Models;
 using SAPbobsCOM;
 using TaxOne.Cte.Sefaz;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Fazenda;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
-using TaxOne.Nfe.Sefaz.Info;
-using TaxOne.Nfe.Sefaz.Infrastructure.Response;
 using TaxOne.Sefaz;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.SefazValidador;
 using TaxOne.Nfe.Sefaz.Conversores;
 using TaxOne.Tipos;
 using Ninject;
@@ -29,24 +24,12 @@ using InvoiceOne.DI;
 using Newtonsoft.Json;
 using System.Net.NetworkInformation;
 using System.Collections.Concurrent;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Eletricidade.Sefaz;
-using TaxOne.Eletricidade.Sefaz.Conversores;
-using TaxOne.Nfe.Sefaz.Conversores.Impostos;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Impostos;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.Paf;
 using InvoiceOne.DI.Settings;
 using System.Linq;
-using Nampula.Core.Data;
-using AutoMapper.Configuration.Conventions;
 using System.Timers;
 
-using TaxOne.Tipos.Utilities;
-using TaxOne.CorpUtilitarios.Json.Varejo;
-using Quartz;
-using OfficeOpenXml.FormulaParsing.Utilities;
 using Newtonsoft.Json.Linq;
 using static System.DateTime;
-using SchemaVersao = TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.SchemaVersao;
 using OpenPop.Mime;
 
 namespace InvoiceOne.DI.ApiRest
@@ -199,7 +182,7 @@ namespace InvoiceOne.DI.ApiRest
             ListProcessPag.ForEach(x =>
             {
                 x.ProtocolNumber = nprot ?? x.ProtocolNumber;
-                x.StateRecord = eState.Update;
+                x.StateRecord = eState.Modified;
             });
             eventHistory.ProtocolNumber = nprot ?? processPag?.ProtocolNumber ?? string.Empty;
             eventHistory.StatusIdEnum = ObterStatusDeRetornoParaEvento(nprot, cancelamento);
@@ -228,7 +211,7 @@ namespace InvoiceOne.DI.ApiRest
 
         private void LoadServices()
         {
-            _kernel = new StandardKernel(new ModuloDeConversorDeXml());
+            _kernel = new StandardKernel(new TaxOne.Nfe.Sefaz.Conversores.ModuloDeConversorDeXml());
 
             _kernel.Bind<IAssinador>().To<Assinador>();
             _kernel.Bind<IComunicadorDaSefazDaNotaFiscal>().To<ComunicadorDaSefazDaNotaFiscal>();

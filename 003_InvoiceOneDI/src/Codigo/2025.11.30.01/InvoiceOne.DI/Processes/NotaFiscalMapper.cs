@@ -63,8 +63,8 @@ namespace InvoiceOne.DI.Processes
             linha.ChaveAcessoReferencia = camposDeUsuarioDoItemDaLinha.ChaveAcessoReferencia;
             linha.nItemReferencia = camposDeUsuarioDoItemDaLinha.nItemReferencia;
 
-            var cclassTribRegularCampoDoFormulario = tipoImposto == TaxOne.DI.Impostos.TipoImpostoEnum.Is ? linha.IS?.CclassTrib : linha.CBS?.CclassTrib;
-            var cclassTribRegularLinhaNFe = tipoImposto == TaxOne.DI.Impostos.TipoImpostoEnum.Is ? linha.IS?.CclassTribRegular : linha.CBS?.CclassTribRegular;
+            var cclassTribRegularCampoDoFormulario = tipoImposto == TaxOne.DI.Impostos.TipoImpostoEnum.IS ? linha.IS?.CclassTrib : linha.CBS?.CclassTrib;
+            var cclassTribRegularLinhaNFe = tipoImposto == TaxOne.DI.Impostos.TipoImpostoEnum.IS ? linha.IS?.CclassTribRegular : linha.CBS?.CclassTribRegular;
 
             var cstCbsIbsIsCampoDeUsuario = camposDeUsuarioDoItemDaLinha?.CstCbsIbsIsCampoDeUsuario;
             var cstCbsIbsIsRegularCampoDeUsuario = camposDeUsuarioDoItemDaLinha?.CstCbsIbsIsRegularCampoDeUsuario;
@@ -344,13 +344,13 @@ Select T1.{generator.SetQuote("Text")}
         {
             switch (_doc.ObjType)
             {
-                case eDocumentObjectType.Invoice:
-                case eDocumentObjectType.Credit:
-                case eDocumentObjectType.Delivery:
-                case eDocumentObjectType.Returns:
-                case eDocumentObjectType.PurchaseInvoice:
-                case eDocumentObjectType.PurchaseCredit:
-                case eDocumentObjectType.PurchaseDelivery:
+                case eDocumentObjectType.oInvoices:
+                case eDocumentObjectType.oCreditNotes:
+                case eDocumentObjectType.oDeliveryNotes:
+                case eDocumentObjectType.oReturns:
+                case eDocumentObjectType.oPurchaseInvoices:
+                case eDocumentObjectType.oPurchaseCreditNotes:
+                case eDocumentObjectType.oPurchaseDeliveryNotes:
                     return true;
             }
 

@@ -72,10 +72,10 @@ namespace InvoiceOne.DI.Sbo
                     doc.FillTaxExtension();
                     doc.FillInstallments();
 
-                    if (doc.DocStatus == eDocStatus.bost_Close)
+                    if (doc.DocStatus == eDocStatus.Close)
                     {
                         // Se todas as linhas são somente imposto, o documento nesse caso deve ser reaberto para depois ser cancelado ou gerado o doc de estorno
-                        if (doc.Lines.TrueForAll(c => c.TaxOnly == eYesNo.Y))
+                        if (doc.Lines.TrueForAll(c => c.TaxOnly == eYesNo.Yes))
                         {
                             ReopenDocument(company, pDocType, doc.DocEntry);
                         }
@@ -209,7 +209,7 @@ namespace InvoiceOne.DI.Sbo
         {
             var cancellation = sboCompany.GetBusinessObject((BoObjectTypes)((int)pDocTo)) as Documents;
 
-            if (pDoc.ObjType == eDocumentObjectType.InvoicePrelimType)
+            if (pDoc.ObjType == eDocumentObjectType.oDrafts)
                 cancellation.DocObjectCode = (BoObjectTypes)((int)pDocTo);
 
             cancellation.CardCode = pDoc.CardCode;
@@ -264,7 +264,7 @@ namespace InvoiceOne.DI.Sbo
                 }
 
                 var add = true;
-                if (pDoc.ObjType == eDocumentObjectType.QuotationType)
+                if (pDoc.ObjType == eDocumentObjectType.oQuotations)
                 {
                     line.BatchNumbes = new List<BatchNumber>();
                 }

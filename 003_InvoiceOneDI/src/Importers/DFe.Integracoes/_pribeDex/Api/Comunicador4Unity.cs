@@ -21,7 +21,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Data.Odbc;
 using System.Data.SqlClient;
-using TaxPlus.Documentos.Eletronicos.Integracoes.Taxone.DI.BasesDocEletronicos.IntegracoesAdcionais;
 using RestSharp.Serializers;
 using RestSharp.Extensions;
 using RestSharp.Authenticators;
@@ -247,7 +246,7 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
             {
                 var restRequest = new RestRequest("auth", Method.POST);
                 restRequest.RequestFormat = DataFormat.Json;
-                restRequest.XmlSerializer = new RestSharp.Serializers.JsonSerializer();
+                restRequest.JsonSerializer = new RestSharp.Serialization.Json.JsonSerializer();
                 restRequest.AddHeader("Content-Type", "application/json");
                 restRequest.AddHeader("Accept", "application/json");
 
@@ -291,7 +290,7 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
         {
             var restRequest = new RestRequest($"partnerportalservice/api/documents", Method.POST);
             restRequest.RequestFormat = DataFormat.Json;
-            restRequest.XmlSerializer = new RestSharp.Serializers.JsonSerializer();
+            restRequest.JsonSerializer = new RestSharp.Serialization.Json.JsonSerializer();
             restRequest.AddHeader("token", _token);
             restRequest.AddHeader("x-api-key", _api_key);
             restRequest.AddHeader("Content-Type", "application/json");
@@ -369,7 +368,7 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
         {
             var restRequest = new RestRequest($"partnerportalservice/api/documents/consult-documents-integration", Method.POST);
             restRequest.RequestFormat = DataFormat.Json;
-            restRequest.XmlSerializer = new RestSharp.Serializers.JsonSerializer();
+            restRequest.JsonSerializer = new RestSharp.Serialization.Json.JsonSerializer();
             restRequest.AddHeader("token", _token);
             restRequest.AddHeader("x-api-key", _api_key);
             restRequest.AddHeader("Content-Type", "application/json");
@@ -418,7 +417,7 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
         {
             var restRequest = new RestRequest($"/supplierauthenticationservice/api/suppliers/register-suppliers", Method.POST);
             restRequest.RequestFormat = DataFormat.Json;
-            restRequest.XmlSerializer = new RestSharp.Serializers.JsonSerializer();
+            restRequest.JsonSerializer = new RestSharp.Serialization.Json.JsonSerializer();
             restRequest.AddHeader("token", _token);
             restRequest.AddHeader("x-api-key", _api_key);
             restRequest.AddHeader("Content-Type", "application/json");
@@ -451,7 +450,7 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
         {
             var restRequest = new RestRequest($"supplierauthenticationservice/api/suppliers/register-suppliers", Method.POST);
             restRequest.RequestFormat = DataFormat.Json;
-            restRequest.XmlSerializer = new RestSharp.Serializers.JsonSerializer();
+            restRequest.JsonSerializer = new RestSharp.Serialization.Json.JsonSerializer();
             restRequest.AddHeader("token", _token);
             restRequest.AddHeader("x-api-key", _api_key);
             restRequest.AddHeader("Content-Type", "application/json");

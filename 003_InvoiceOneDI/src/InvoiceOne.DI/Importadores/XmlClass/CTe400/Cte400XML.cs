@@ -1,3 +1,4 @@
+using CTe_v400;
 using InvoiceOne.DI.Importers.Xmls.CTeSimp;
 using System.Collections.Generic;
 using System.Linq;

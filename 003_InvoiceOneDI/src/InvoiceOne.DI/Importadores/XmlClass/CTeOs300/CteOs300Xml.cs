@@ -1,3 +1,4 @@
+using CTe_v300;
 using InvoiceOne.DI.Processes;
 using System;
 using System.Collections.Generic;
@@ -51,7 +52,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTeOS300
         {
             get
             {
-                if (_cteOsProc.CTeOS.infCte.ide.tpAmb != tpAmb.Item1)
+                if (_cteOsProc.CTeOS.infCte.ide.tpAmb != TAmb.Item1)
                     return "2";
                 return "1";
             }
@@ -369,7 +370,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTeOS300
         {
             get
             {
-                if (_cteOsProc.CTeOS.infCte.toma.ItemElementName != ItemChoiceType6.CNPJ)
+                if (_cteOsProc.CTeOS.infCte.toma.ItemElementName != ItemChoiceType3.CNPJ)
                 {
                     return string.Empty;
                 }
@@ -382,7 +383,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTeOS300
         {
             get
             {
-                if (_cteOsProc.CTeOS.infCte.toma.ItemElementName != ItemChoiceType6.CPF)
+                if (_cteOsProc.CTeOS.infCte.toma.ItemElementName != ItemChoiceType3.CPF)
                 {
                     return string.Empty;
                 }
@@ -598,7 +599,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTeOS300
         {
             get
             {
-                if (!string.IsNullOrEmpty(_cteOsProc?.CTeOS?.infCte?.ide?.tpCTe)) return _cteOsProc.CTeOS.infCte.ide.tpCTe;
+                if (!string.IsNullOrEmpty(_cteOsProc?.CTeOS?.infCte?.ide?.tpCTe.ParseEnumToString())) return _cteOsProc.CTeOS.infCte.ide.tpCTe.ParseEnumToString();
                 return "0";
             }
             set { }

@@ -255,17 +255,6 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
                         }
                     }
 
-                    // ObsCont dentro de xobs
-                    if (compl?.xobs?.ObsCont != null && compl.xobs.ObsCont.Any())
-                    {
-                        foreach (var obs in compl.xobs.ObsCont)
-                        {
-                            obsCont.Add((
-                                obs.xCampo?.Trim() ?? string.Empty,
-                                obs.xTexto?.Trim() ?? string.Empty
-                            ));
-                        }
-                    }
                 }
                 catch (Exception ex)
                 {
@@ -406,16 +395,6 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
                 if (_cteProc?.CTe?.infCte?.compl?.ObsCont != null)
                 {
                     foreach (var item in _cteProc?.CTe?.infCte?.compl?.ObsCont)
-                    {
-                        infCpl += item.xTexto.To<string>() + "\n";
-                    }
-
-                    return infCpl;
-                }
-
-                if (_cteProc?.CTe?.infCte?.compl?.xobs?.ObsCont != null)
-                {
-                    foreach (var item in _cteProc?.CTe?.infCte?.compl?.xobs?.ObsCont)
                     {
                         infCpl += item.xTexto.To<string>() + "\n";
                     }
@@ -876,7 +855,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
             {
                 var tomaDoIcms = _cteProc.CTe.infCte.ide.Item as CTe_v300.TCTeInfCteIdeToma4;
 
-                return tomaDoIcms != null && tomaDoIcms.ItemElementName == CTe_v300.ItemChoiceType5.CNPJ
+                return tomaDoIcms != null && tomaDoIcms.ItemElementName == CTe_v300.ItemChoiceType6.CNPJ
                     ? tomaDoIcms.Item
                     : string.Empty;
             }

@@ -1,6 +1,5 @@
 using TaxOne.Tipos;
 using InvoiceOne.DI.Processes;
-using Nfe200;
 using System;
 using System.Collections.Generic;
 using System.Linq;

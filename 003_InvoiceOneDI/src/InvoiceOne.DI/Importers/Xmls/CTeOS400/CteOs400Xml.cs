@@ -1,4 +1,3 @@
-using TaxOne.Nfe.Sefaz.XmlParsers;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 
@@ -11,7 +10,6 @@ using global::System.Linq;
 using global::System.Xml;
 using InvoiceOne.DI.Importers.Xmls.CTeOS300;
 using InvoiceOne.DI.Processes;
-using TaxOne.Sefaz.Ext.XmlParser;
 
 public class CteOs400Xml : IXmlCteOs, IXml
 {
@@ -304,12 +302,12 @@ public class CteOs400Xml : IXmlCteOs, IXml
     public string TomaNomeFant { get => _cteOsProc.CTeOS.infCte.toma.xFant; set { } }
 
     public string TomaCnpj {
-        get => _cteOsProc.CTeOS.infCte.toma.ItemElementName != ItemChoiceType3.CNPJ ? string.Empty : _cteOsProc.CTeOS.infCte.toma.Item;
+        get => _cteOsProc.CTeOS.infCte.toma.ItemElementName != ItemChoiceType8.CNPJ ? string.Empty : _cteOsProc.CTeOS.infCte.toma.Item;
         set { }
     }
 
     public string TomaCpf {
-        get => _cteOsProc.CTeOS.infCte.toma.ItemElementName != ItemChoiceType3.CPF ? string.Empty : _cteOsProc.CTeOS.infCte.toma.Item;
+        get => _cteOsProc.CTeOS.infCte.toma.ItemElementName != ItemChoiceType8.CPF ? string.Empty : _cteOsProc.CTeOS.infCte.toma.Item;
         set { }
     }
 

@@ -1,4 +1,3 @@
-using Nampula.DI.B1.Documents.Taxes;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {

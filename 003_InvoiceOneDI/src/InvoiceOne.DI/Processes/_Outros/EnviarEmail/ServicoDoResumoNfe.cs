@@ -22,17 +22,7 @@ namespace InvoiceOne.DI.Processes
 	using System.Reflection;
 	using TaxOne.DI;
 	using TaxOne.DI.Entidades;
-	using TaxOne.DI.Entidades.Annotations;
-	using TaxOne.DI.Nfe.Sefaz;
-	using TaxOne.DI.Nfe.Services;
-	using TaxOne.DI.Nfe.Settings;
-	using TaxOne.DI.Notifications;
-	using TaxOne.DI.Services.Templates;
-	using TaxOne.DI.Settings;
-	using TaxOne.DI.Util;
 	using TaxOne.Tipos;
-	using TaxOne.Tipos.Annotations;
-	using TaxOne.Util;
 	/// <summary> Serviço feito para enviar resumo das notas fiscais para empresa</summary>
 	public class ServicoDoResumoNfe
 	{

@@ -20,11 +20,6 @@ using System.Xml.Linq;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.DI.Sbo;
-using TaxOne.DI.Xml.Tipos;
-using TaxOne.Dominio.Entidades.Importacao;
-using TaxOne.Nfe.Comum.Tipos;
-using TaxOne.Nfe.Sefaz.Distribuicao.Tipos.Retornos;
-using TaxOne.Sefaz.Enum;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 

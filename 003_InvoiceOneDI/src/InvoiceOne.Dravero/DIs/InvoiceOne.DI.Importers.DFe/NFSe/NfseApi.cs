@@ -18,7 +18,7 @@ namespace InvoiceOne.DI.Importers.DFe.NFSe
             var request = new RestRequest("/DFe/" + requisicao.ultNSU, Method.GET);
 
             request.RequestFormat = DataFormat.Json;
-            request.XmlSerializer = new RestSharp.Serializers.JsonSerializer();
+            request.JsonSerializer = new RestSharp.Serialization.Json.JsonSerializer();
             request.AddParameter("lote", "true", ParameterType.QueryString);
 
             if (!string.IsNullOrWhiteSpace(requisicao.CnpjConsulta))

@@ -5,7 +5,6 @@ using System.Linq;
 using Nampula.DI;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
-using Nampula.DI.B1.Item;
 using Nampula.DI.SqlDialects;
 using TaxOne.DI;
 using TaxOne.DI.FCI;
@@ -60,13 +59,13 @@ namespace InvoiceOne.DI.Processes
                 _entidadeId));
 
             queryTableFci.Where.Add(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao],
-                eCondition.LessThanOrEqual,
+                eCondition.LessOrEqual,
                 _dataDocumento.LastHour()));
 
             queryTableFci.Where.Add(new QueryParam(tableQueryFciItem.Collumns[ArquivoFciItem.FieldsName.CodigoMercadoria],
                 _itemCode));
 
-            queryTableFci.OrderBy.Add(new OrderBy(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.Descending));
+            queryTableFci.OrderBy.Add(new OrderBy(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.DESC));
             #endregion
 
             var list = tableQueryFciItem.FillCollection<ArquivoFciItem>(queryTableFci);
@@ -101,7 +100,7 @@ namespace InvoiceOne.DI.Processes
             queryTableFci.Where.Add(new QueryParam(tableQueryFciItem.Collumns[ArquivoFciItem.FieldsName.CodigoMercadoria],
                 itemCode));
 
-            queryTableFci.OrderBy.Add(new OrderBy(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.Descending));
+            queryTableFci.OrderBy.Add(new OrderBy(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.DESC));
             #endregion
 
             var list = tableQueryFciItem.FillCollection<ArquivoFciItem>(queryTableFci);

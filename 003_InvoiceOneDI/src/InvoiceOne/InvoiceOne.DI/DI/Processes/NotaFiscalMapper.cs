@@ -12,64 +12,24 @@ using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.Administrations;
-using Nampula.DI.B1.AdministrationsInfo;
 using Nampula.DI.B1.AdditionalExpenses;
-using Nampula.DI.B1.BPAddresses;
 using Nampula.DI.B1.BusinessPartners;
-using Nampula.DI.B1.Defaults;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Glossaries;
 using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Itens;
-using Nampula.DI.B1.PaymentMeans;
-using Nampula.DI.B1.Reports.NotaFiscalSaida;
-using Nampula.DI.B1.Services;
-using Nampula.DI.B1.Services.Tributacao;
 using Nampula.DI.B1.Usages;
-using Nampula.DI.B2B;
-using Nampula.DI.CommomObject;
-using Nampula.DI.CommonAdapters;
-using Nampula.DI.FileCopy;
-using Nampula.DI.FtpProtocol;
 using Nampula.DI.SqlDialects;
 using TaxOne.Comum;
-using TaxOne.DI.BuscadorConsumidorFinal;
-using TaxOne.DI.CentralMessages;
-using TaxOne.DI.Destinatario.Ajustes;
-using TaxOne.DI.Enumeradores;
-using TaxOne.DI.Formatacao;
-using TaxOne.DI.Formatacao.Documento;
-using TaxOne.DI.Produtos;
 using Ninject;
-using Nampula.DI.B1.Branches;
-using TaxOne.DI.NFe;
-using TaxOne.DI.Utils;
 using TaxOne.Nfe.Sefaz;
-using TaxOne.Nfe.Sefaz.Recepcao;
 using TaxOne.Nfe.Sefaz.Servicos;
 using TaxOne.Tipos;
-using Bank = Nampula.DI.B1.BankPlatform.Bank;
 using System.Web.UI;
 using Document = Nampula.DI.B1.Documents.Document;
-using Invoice = TaxOne.Nfe.Sefaz.Recepcao.Invoice;
-using InvoiceItem = TaxOne.Nfe.Sefaz.Recepcao.InvoiceItem;
-using InvoiceTax = TaxOne.Nfe.Sefaz.Recepcao.InvoiceTax;
-using InvoiceUtilTax = TaxOne.Nfe.Sefaz.Recepcao.InvoiceUtilTax;
-using Settings = Nampula.DI.B1.Configurations.Settings;
 using System.Web.Services.Protocols;
-using TaxOne.Sefaz.Servicos.Nfe.Services;
 using TaxOne.DI.Cest;
-using TaxOne.Sefaz.Utils;
-using TaxOne.Sefaz.Servicos.Services;
-using TaxOne.Sefaz.Servicos.Utils;
 using RestSharp;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Entidades.Converters;
-using TaxOne.DI.Entidades.Gerenciadores;
-using TaxOne.DI.Entidades.Repository;
-using TaxOne.DI.Entidades.Repository.Sap;
-using TaxOne.DI.Util;
-using TaxOne.DI.Util.LogUtil;
 using TaxOne.Dominio;
 using TaxOne.Sefaz;
 
@@ -95,7 +55,7 @@ namespace InvoiceOne.DI.Processes
                 CodigoCestService.CodigoCestSapFieldName);
 
             _notaFiscal.TotalSoImposto = linhas
-                .Where(c => c.TaxOnly == eYesNo.ynYes)
+                .Where(c => c.TaxOnly == eYesNo.Yes)
                 .Sum(d => d.LineTotal);
 
             var headerTotal = linhas.Sum(c => c.LineTotal);
@@ -386,7 +346,7 @@ namespace InvoiceOne.DI.Processes
                     CheckDateLote(linhaModelo);
                 }
 
-                if (linhaModelo.Item.ManSerNum == eYesNo.ynYes && _settingCompany.InformarVendasVeiculosNovos && !DepositoDefinicaoMapper.EhExpedicaoDireta(_doc.DBName, linha.WhsCode))
+                if (linhaModelo.Item.ManSerNum == eYesNo.Yes && _settingCompany.InformarVendasVeiculosNovos && !DepositoDefinicaoMapper.EhExpedicaoDireta(_doc.DBName, linha.WhsCode))
                     FillDadosVeiculosNovos(linhaModelo, linha);
 
                 linhaModelo.ExportacaoItem = GetDetExportItem(linha);

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using TaxOne.Comum.Xml.Nfe400.identificar;
 using TaxOne.Tipos;
 
 

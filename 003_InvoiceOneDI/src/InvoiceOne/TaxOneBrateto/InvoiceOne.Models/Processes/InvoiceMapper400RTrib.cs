@@ -1,7 +1,4 @@
 using Nampula.DI;
-using Nampula.DI.Enums;
-using Nampula.DI.Fiscal.Tabelas;
-using Nampula.DI.Helpers;
 using Nfe_400_RTrib;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
@@ -11,13 +8,6 @@ using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using TaxOne.Comum;
-using TaxOne.Comum.Nevaton.Interfaces.Fiscal;
-using TaxOne.Comum.Nevaton.Tabelas;
-using TaxOne.Comum.SuporteTecnico.Coletor;
-using TaxOne.Comum.Tabelas;
-using TaxOne.Sefaz.Interfaces.Enums;
-using TaxOne.Sefaz.Interfaces.Html;
-using TaxOne.Sefaz.Interfaces.Xml;
 using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Processes

@@ -18,18 +18,15 @@ using Nampula.DI.B1.AdditionalExpenses;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
-using Nampula.DI.B1.Items;
+using Nampula.DI.B1.Itens;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 using System.IO;
 using TaxOne.DI.Entidades;
 using InvoiceOne.DI.Importers.DFe;
-using TaxOne.DI.Importers.NFSeNacional.Entidade;
-using Nampula.DI.B1.Helpers.SboObject;
 using TaxOne.Nfe.Sefaz;
 using DocReceived = InvoiceOne.DI.Importers.DocReceived;
 using String = System.String;
-using Nampula.DI.Elivros;
 
 
 namespace InvoiceOne.DI.Importers
@@ -55,11 +52,12 @@ namespace InvoiceOne.DI.Importers
         private readonly ImportQueryService _queryService = new ImportQueryService();
         private readonly ServicoDeCamposDeUsuarioDoLayout _servicoCamposUsuarios = new ServicoDeCamposDeUsuarioDoLayout();
         private readonly ServicoDeDocumentosDeReferencia _servicoDeDocumentosDeReferencia = new ServicoDeDocumentosDeReferencia();
+        private readonly ServicoDeCancelamentoDfe _servicoDeCancelamentoDfe = new ServicoDeCancelamentoDfe();
         private string _payToCode = string.Empty;
         private ReceiptSetting _receiptSetting = new ReceiptSetting();
         private List<FoundByEnum> SearchItemsAllMethods = ((FoundByEnum[])Enum.GetValues(typeof(FoundByEnum))).Cast<FoundByEnum>().ToList();
         private List<Settings.Importer> _Importers;
-        private List<(int DocKey, int LineNum)> _lineNuns;
+        private List<(int LineNum, int DocEntry)> _lineNuns;
         private List<AdditionalExpense> _despesadDoSap;
         private List<DocumentAdditionalExpenses> _despesadDoDocumento;
         private DateTime _dataLancRecebimento;
@@ -157,7 +155,7 @@ namespace InvoiceOne.DI.Importers
 
             ReceiptSettingCfop result = new ReceiptSettingCfop
             {
-                DocType = inOrOut == InOrOutEnum.Entrada ? eDocumentObjectType.INVOICE : eDocumentObjectType.INVOICE_CRD,
+                DocType = inOrOut == InOrOutEnum.Entrada ? eDocumentObjectType.oPurchaseInvoices : eDocumentObjectType.oInvoices,
                 Draft = true
             };
 

@@ -71,7 +71,7 @@ namespace InvoiceOne.DI.Events.EventOld
             StatusEnum = ProcessStatusEnum.Process;
         }
 
-        public EventProcess(EventProcess pLetterCorrection) { CopyBy(pLetterCorrection); }
+        public EventProcess(EventProcess pLetterCorrection) : this() { CopyBy(pLetterCorrection); }
 
         /// <summary>
         /// <para>N° do Lote</para>

@@ -1,3 +1,5 @@
+using XsdBauru;
+
 namespace InvoiceOne.DI.Importers.Xmls.NFSe.MunicipiosBetha
 {
     public class BethaItem : IXmlItem

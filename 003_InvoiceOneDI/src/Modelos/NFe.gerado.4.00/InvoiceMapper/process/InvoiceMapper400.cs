@@ -1,11 +1,6 @@
 using Nampula.DI;
 using Nampula.DI.B1.Administrations;
 using Nampula.DI.B1.Employees;
-using Nampula.DI.DataBaseLicense;
-using Nampula.DI.Extentions;
-using Nampula.DI.Licensing;
-using Nampula.DI.Repositories;
-using Nampula.DI.Services;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Models;
 using InvoiceOne.DI.Settings;
@@ -14,7 +9,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Services;
 using TaxOne.Nfe.Sefaz;
 using TaxOne.Tipos;
 
@@ -129,7 +123,7 @@ namespace InvoiceOne.DI.Processes
       }
       if (notaFiscal.DataEntrega > DateTime.MinValue && notaFiscal.DataEntrega.Year > 1900 && !notaFiscal.Opcoes.IsNfce)
         tnfeInfNfeIde1.dPrevEntrega = notaFiscal.DataEntrega.ToString("yyyy-MM-dd");
-      tnfeInfNfeIde1.tpNF = !(notaFiscal.TipoNf == NotaFiscalTipoNfEnum.Entrada) ? NfeOobj400.TNFeInfNFeIdeTpNF.Item1 : NfeOobj400.TNFeInfNFeIdeTpNF.Item0;
+      tnfeInfNfeIde1.tpNF = !(notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada) ? NfeOobj400.TNFeInfNFeIdeTpNF.Item1 : NfeOobj400.TNFeInfNFeIdeTpNF.Item0;
       tnfeInfNfeIde1.tpNFSpecified = true;
       if (notaFiscal.DestinoOperacao != NotaFiscalDestinoOperacaoEnum.Vazio)
       {

@@ -4,10 +4,8 @@ using System.Linq;
 using NfeOobj400;
 using Nampula.DI;
 using InvoiceOne.DI.Models;
-using Nampula.DI.EfetuaBusca;
 using SAPbobsCOM;
 using TaxOne.Tipos;
-using MetodosComuns.Comuns;
 
 namespace InvoiceOne.DI.Processes
 {

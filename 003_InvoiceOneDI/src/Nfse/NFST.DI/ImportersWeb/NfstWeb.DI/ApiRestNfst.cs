@@ -1,15 +1,11 @@
 using InvoiceOne.DI.Importers.NfseWeb.Infra;
 using InvoiceOne.DI.Importers.NfseWeb.InfraApi;
-using Nampula.DI.Context;
 using RestSharp;
 using RestSharp.Serializers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using TaxOne.DI.Comum;
-using TaxOne.DI.Comum.Entidades.Seguranca.Duas;
-using TaxOne.DI.Dominio.Pessoas;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 namespace InvoiceOne.DI.Importers.NfseWeb
@@ -265,7 +261,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             var request = new RestRequest("/v1/certificados", Method.POST)
             {
                 RequestFormat = DataFormat.Json,
-                JsonSerializer = new JsonSerializer(),
+                JsonSerializer = new RestSharp.Serialization.Json.JsonSerializer(),
             };
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("token_sh", opcoes.token);
@@ -442,6 +438,11 @@ namespace InvoiceOne.DI.Importers.NfseWeb
                     { "periodo", periodo }
                 };
             }
+        }
+
+        public RetornoDaRequisicaoDeConsultaNfsp ConsultarServicosPrestados(ParametosDeConsultaNfsp parametros, int pagina)
+        {
+            throw new NotSupportedException();
         }
 
         public T Execute<T>(IRestRequest request) where T: new()

@@ -56,7 +56,7 @@ namespace InvoiceOne.DI.Processes
 
         private bool DeveInformarDuplicada(NotaFiscal notaFiscal)
         {
-            return (notaFiscal.Pagamentos.MetodoDePagamento == MetodoDePagamentoEnum.AVISTA &&
+            return (notaFiscal.Pagamentos.MetodoDePagamento == MetodoDePagamentoEnum.OutroMeioDePagamento &&
                             notaFiscal.Pagamentos.TotalPagamentos == 0 &&
                             string.IsNullOrEmpty(notaFiscal.Pagamentos.MeioDePagamento) &&
                             notaFiscal.Parcelas.Count >= 1);

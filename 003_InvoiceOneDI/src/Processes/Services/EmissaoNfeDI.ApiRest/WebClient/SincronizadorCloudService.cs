@@ -126,7 +126,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
                 {
                     new QueryParam(processHist.Collumns[ProcessHist.FieldsName.BatchId], batchId),
                     new QueryParam(processHist.Collumns[ProcessHist.FieldsName.StatusId], processStatusEnum),
-                    new QueryParam(processHist.Collumns[ProcessHist.FieldsName.XmlDeRetorno], eCondition.ConditionStringIsNotNull)
+                    new QueryParam(processHist.Collumns[ProcessHist.FieldsName.XmlDeRetorno], eCondition.IsNotNull)
                 }
             };
             var retorno = processHist.FillCollection<ProcessHist>(query);

@@ -19,6 +19,15 @@ namespace InvoiceOne.DI.ApiRest
         private readonly ILog _log = LogFactory.GetLog<ServicoAuxiliarDoProcesso>();
         private readonly ProcessService _processService = new ProcessService();
 
+        public ServicoAuxiliarDoProcesso()
+        {
+        }
+
+        public ServicoAuxiliarDoProcesso(ILog log)
+        {
+            _log = log;
+        }
+
         private ProcessStatusEnum[] StatusDeRetorno = {
             ProcessStatusEnum.AwaintingReturn, ProcessStatusEnum.Authorized
         };

@@ -1,6 +1,5 @@
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
-using Nampula.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,9 +5,7 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.DAESP;
 using InvoiceOne.DI.Impressao;
-using InvoiceOne.DI.Senders;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.UI.Settings;
 using Nampula.DI;
@@ -17,7 +15,6 @@ using Nampula.UI.Helpers.Extentions;
 using System.Collections.Generic;
 using System.Linq;
 using TaxOne.Tipos;
-using TaxOne.UI.Helpers;
 
 namespace InvoiceOne.UI.Settings
 {

@@ -1,39 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DevExpress.RichEdit.Export;
-using DevExpress.XtraEditors.ListControl;
 using InvoiceOne.DI;
-using InvoiceOne.DI.Assistants;
 using InvoiceOne.DI.Companies;
-using InvoiceOne.DI.DTO;
-using InvoiceOne.DI.Enum;
 using InvoiceOne.DI.Impressao;
 using InvoiceOne.DI.Settings;
-using Nampula.DI.Exceptions;
 using Nampula.UI;
 using Nampula.UI.Helpers;
 using InvoiceOne.DI.Impressao.Impressora;
-using Nampula.DI.Enumerated.Information;
-using Nampula.DI.Utils;
 using Nampula.DI.B1.Documents;
-using Nampula.Framework;
-using Nampula.Framework.Query;
 using Nampula.UI.Permissions;
-using TaxOne.Dominio.Atributos;
 using TaxOne.UI.Permissoes;
 using Setting = InvoiceOne.DI.Settings.Setting;
 using Nampula.DI.B1.UserPermissions;
-using InvoiceOne.DI.B1;
-using InvoiceOne.DI.Entrada;
 using InvoiceOne.DI.ApiRest.Cloud;
-using TaxOne.Comum.Consts;
-using TaxOne.UI.SettingsWindowsUI;
-using InvoiceOne.DI.DTO.FILEUPLOAD;
 using DevExpress.XtraGrid.Columns;
-using TaxOne.UI.NotaFutura;
-using InvoiceOne.DI.NotaFiscal.NotaFutura;
-using InvoiceOne.DI.Movimentos.NotaFutura;
 
 namespace InvoiceOne.UI.Settings
 {
@@ -451,7 +432,7 @@ namespace InvoiceOne.UI.Settings
         public SettingForm()
         {
 
-            Permission.HasPermission(PermissoesNfe.SettingGeneral, PermissionType.Update, true);
+            Permission.HasPermission(PermissoesNfe.SettingGeneral, PermissionType.ReadAndWrite, true);
             InitializeComponent();
             InitializeForm();
 
@@ -477,7 +458,7 @@ namespace InvoiceOne.UI.Settings
         private void LoadSettingObj()
         {
             _companySeqCodes.Clear();
-            var formMode = BoFormMode.Update;
+            var formMode = BoFormMode.fm_UPDATE_MODE;
             _compService.RefreshCompanySetting();
             if (_settService.Exists())
             {
@@ -486,7 +467,7 @@ namespace InvoiceOne.UI.Settings
             else
             {
                 _setting = DBInvOne.CreateObject<Setting>();
-                formMode = BoFormMode.Add;
+                formMode = BoFormMode.fm_ADD_MODE;
 
             }
 

@@ -32,7 +32,7 @@ namespace InvoiceOne.DI.Importers.Infra
         {
             _entidade = entidade;
             _documento = documento;
-            _categoriasDeIpi = InvoiceOne.DI.Processes.NfTaxCategoryService.GetNotaFiscalCategoryId(TipoImpostoEnum.IPI, entidade.ID);
+            _categoriasDeIpi = InvoiceOne.DI.Processes.NfTaxCategoryService.GetNotaFiscalCategoryId(TipoImpostoEnum.Ipi, entidade.ID);
         }
 
         /// <summary>

@@ -347,7 +347,7 @@ namespace InvoiceOne.DI.Events
 				File.WriteAllText(pathFileXml, xmlContent);
 			}
 
-			Process.Start(pathFileXml);
+			System.Diagnostics.Process.Start(pathFileXml);
 		}
 
 		private EventProcessHistNfe GetHist(EventProcessNfe pEvento)

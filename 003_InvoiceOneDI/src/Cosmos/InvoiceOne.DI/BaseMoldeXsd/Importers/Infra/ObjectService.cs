@@ -17,97 +17,94 @@ namespace InvoiceOne.DI.Importers.Infra
 
             switch (tipoDeObjetoDoDocumento)
             {
-                case eDocumentObjectType.NotaFiscalDeEntradaFornecedor:
-                case eDocumentObjectType.NotaFiscalDeEntradaFornecedorSalesServiceReturn:
-                case eDocumentObjectType.ImportInvoice:
-                case eDocumentObjectType.CorrectionInvoiceReversal:
+                case eDocumentObjectType.oInvoices:
+                case eDocumentObjectType.oCorrectionInvoiceReversal:
                     nomeTabela = "INV"; // Nota de Entrada Fornecedor
                     break;
 
-                case eDocumentObjectType.NotaFiscalDeEntradaDevolucaoFornecedor:
+                case eDocumentObjectType.oCreditNotes:
                     nomeTabela = "RIN"; // Nota de Entrada - Devolução Fornecedor
                     break;
 
-                case eDocumentObjectType.DespachoNotaFiscalEntradaFornecedor:
+                case eDocumentObjectType.oDeliveryNotes:
                     nomeTabela = "DLN"; // Despacho da Nota de Entrada do Fornecedor
                     break;
 
-                case eDocumentObjectType.DevolucaoNotaFiscalEntradaFornecedor:
+                case eDocumentObjectType.oReturns:
                     nomeTabela = "RDN"; // Devolução do Despacho da Nota de Entrada de Fornecedor
                     break;
 
-                case eDocumentObjectType.DevolucaoAuxNotaFiscalEntradaFornecedor:
+                case eDocumentObjectType.oOrders:
                     nomeTabela = "RDR"; // Devolução Auxiliar da Nota de Entrada do Fornecedor
                     break;
 
-                case eDocumentObjectType.Compra:
+                case eDocumentObjectType.oQuotations:
                     nomeTabela = "QUT"; // Compra
                     break;
 
-                case eDocumentObjectType.OrdemDeCompra:
-                case eDocumentObjectType.OrdemDeCompraSalesServiceReturn:
-                case eDocumentObjectType.PurchaseCorrectionInvoice:
-                case eDocumentObjectType.PurchaseCorrectionInvoiceReversal:
+                case eDocumentObjectType.oPurchaseInvoices:
+                case eDocumentObjectType.oCorrectionPurchaseInvoice:
+                case eDocumentObjectType.oCorrectionPurchaseInvoiceReversal:
                     nomeTabela = "PCH"; // Ordem de Compra
                     break;
 
-                case eDocumentObjectType.DevolucaoOrdemDeCompra:
+                case eDocumentObjectType.oPurchaseCreditNotes:
                     nomeTabela = "RPC"; // Devolução Ordem de Compra
                     break;
 
-                case eDocumentObjectType.DespachoOrdemDeCompra:
+                case eDocumentObjectType.oPurchaseDeliveryNotes:
                     nomeTabela = "PDN"; // Despacho Ordem de Compra
                     break;
 
-                case eDocumentObjectType.DevolucaoDespachoOrdemCompra:
+                case eDocumentObjectType.oPurchaseReturns:
                     nomeTabela = "RPD"; // Devolução do Despacho da Ordem de Compra
                     break;
 
-                case eDocumentObjectType.PedidoDeCompra:
+                case eDocumentObjectType.oPurchaseOrders:
                     nomeTabela = "POR"; // Pedido de Compra
                     break;
 
-                case eDocumentObjectType.ImportacaoGuiaNotaFiscal:
+                case eDocumentObjectType.oInventoryGenEntry:
                     nomeTabela = "IGN"; // Importação Guia Nota Fiscal
                     break;
 
-                case eDocumentObjectType.ImportacaoGuiaNotaFiscalEntrada:
+                case eDocumentObjectType.oInventoryGenExit:
                     nomeTabela = "IGE"; // Importação Guia Nota Fiscal Entrada
                     break;
 
-                case eDocumentObjectType.AutomaticWizard:
+                case eDocumentObjectType.oDrafts:
                     nomeTabela = "DRF"; // Automatic Recon Wizard 
                     break;
 
-                case eDocumentObjectType.LandedCosts:
+                case eDocumentObjectType.oLandedCosts:
                     nomeTabela = ""; //Landed Costs
                     break;
 
-                case eDocumentObjectType.DocPagDiferido:
+                case eDocumentObjectType.oPurchaseDownPayments:
                     nomeTabela = "DPO";
                     break;
 
-                case eDocumentObjectType.DocPagCredDiferido:
+                case eDocumentObjectType.oDownPayments:
                     nomeTabela = "DPI";
                     break;
 
-                case eDocumentObjectType.PreliminaryPurchaseQuotationApproval:
+                case eDocumentObjectType.oPurchaseQuotations:
                     nomeTabela = "PQT";
                     break;
 
-                case eDocumentObjectType.PreliminaryPurchaseOrderApproval:
+                case eDocumentObjectType.oBlanketAgreements:
                     nomeTabela = "OAT";
                     break;
 
-                case eDocumentObjectType.PurchaseRequestAccrualEntry:
+                case eDocumentObjectType.oPurchaseRequest:
                     nomeTabela = "PRQ";
                     break;
 
-                case eDocumentObjectType.TaxReclaimCR:
+                case eDocumentObjectType.oReturnRequest:
                     nomeTabela = "RRR";
                     break;
 
-                case eDocumentObjectType.OrdemDeCompraTaxReclaimCR:
+                case eDocumentObjectType.oGoodsReturnRequest:
                     nomeTabela = "PRR";
                     break;
                     

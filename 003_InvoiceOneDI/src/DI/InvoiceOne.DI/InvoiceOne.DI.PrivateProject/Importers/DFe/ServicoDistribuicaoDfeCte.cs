@@ -718,7 +718,7 @@ namespace InvoiceOne.DI.Importers.DFe
             catch (Exception ex)
             {
                 var errorMessage = "Erro ao inserir arquivo PDF do documento no disco.\n " + ex.Message;
-                _histStore.AddHistoricBy(doc.Id, errorMessage);
+                _histStore.AddHistoricBy(doc.Id, errorMessage, doc.StatusEnum);
                 return;
             }
 

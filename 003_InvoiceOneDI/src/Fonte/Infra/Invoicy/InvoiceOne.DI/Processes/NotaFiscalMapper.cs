@@ -5,34 +5,11 @@ using InvoiceOne.DI.Models;
 using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;
-using Nampula.DI.B1.CreditCarts;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Drafts;
-using Nampula.DI.B1.FiscalLayout;
 using Nampula.DI.B1.Helpers;
-using Nampula.DI.B1.Invoices;
-using Nampula.DI.B1.Lines;
-using Nampula.DI.B1.Lines.Fields;
-using Nampula.DI.B1.Models;
-using Nampula.DI.B1.Parameters;
-using Nampula.DI.B1.Payments;
-using TaxOne.Comum.StaticLists;
 using TaxOne.DI;
-using TaxOne.DI.Cnae;
-using TaxOne.DI.Comum;
-using TaxOne.DI.CompanyFiscalLayout;
-using TaxOne.DI.Filiais;
-using TaxOne.DI.Service;
-using TaxOne.Dominio.ModulosNfe;
-using TaxOne.Nfe.CciotNfe.DI.Importers.CiotsNotaFiscal.StaticList;
-using TaxOne.Nfe.Sefaz.DI.FileSystem;
-using TaxOne.Nfe.Sefaz.DI.Settings;
-using TaxOne.Sefaz.DI.Users.Model;
-using TaxOne.Sefaz.DI.Users.Request;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
-using BusinessPartners = Nampula.DI.B1.BusinessPartners.BusinessPartners;
-using Constants = Nampula.DI.B1.Invoices.Constants;
 using Document = Nampula.DI.B1.Documents.Document;
 
 namespace InvoiceOne.DI.Processes
@@ -43,7 +20,7 @@ namespace InvoiceOne.DI.Processes
 
         private NotaFiscalPagamento ObterEntradaDePagamento(int docEntry, int ObjType)
         {
-            if (_doc.ObjType != eDocumentObjectType.Faturas_Clientes) 
+            if (_doc.ObjType != eDocumentObjectType.oInvoices) 
                 return new NotaFiscalPagamento();
             
             var lines = B1Helper.GetAll<IncomingPaymentLine>(_companySource.CompanyDb, 
@@ -58,8 +35,8 @@ namespace InvoiceOne.DI.Processes
             var incomingPayment = new IncomingPayment(_companySource.CompanyDb);
             var incomingPaymentQuery = new TableQuery(incomingPayment, true, "T0");
 
-            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.DocEntry], eCondition.IN, numbers));
-            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.Canceled], eCondition.EQUALS, "N"));
+            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.DocEntry], eCondition.In, numbers));
+            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.Canceled], eCondition.Equal, "N"));
 
             var incomingPayments = incomingPayment.FillCollection<IncomingPayment>(incomingPaymentQuery);
 
@@ -94,7 +71,7 @@ namespace InvoiceOne.DI.Processes
 
         private NotaFiscalPagamento ObterSaidaDePagamento()
         {
-            if (_doc.ObjType != eDocumentObjectType.Faturas_Fornecedores)
+            if (_doc.ObjType != eDocumentObjectType.oPurchaseInvoices)
                 return new NotaFiscalPagamento();
             
             var saidaDePagamentoLines = B1Helper.GetAll<OutgoingPaymentsLine>(_companySource.CompanyDb,
@@ -109,8 +86,8 @@ namespace InvoiceOne.DI.Processes
             var incomingPayment = new OutgoingPayments(_companySource.CompanyDb);
             var incomingPaymentQuery = new TableQuery(incomingPayment, true, "T0");
 
-            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[OutgoingPayments.FieldsName.DocNum], eCondition.IN, numbers));
-            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.Canceled], eCondition.EQUALS, "N"));
+            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[OutgoingPayments.FieldsName.DocNum], eCondition.In, numbers));
+            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.Canceled], eCondition.Equal, "N"));
 
             var outgoingPayments = incomingPayment.FillCollection<OutgoingPayments>(incomingPaymentQuery);
 

@@ -9,7 +9,6 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using TaxOne.Tipos;
-using TaxOne.Tipos.DateTimeExtentionsClasses;
 using static InvoiceOne.DI.Models.NotaFiscalReferencia;
 using Consts = InvoiceOne.DI.Models.Consts;
 using CompanySource = InvoiceOne.DI.Companies.CompanySource;

@@ -204,7 +204,7 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
                 case eDocumentObjectType.oGoodsReturnRequest:
                     sufixo = "PRR";
                     break;
-                case eDocumentObjectType.oBlanketAgreementsObject:
+                case eDocumentObjectType.oBlanketAgreements:
                     sufixo = "OAT";
                     break;
             }

@@ -1,6 +1,7 @@
 using InvoiceOne.DI.Importers.Modelo;
 using InvoiceOne.DI.Importers.NfseWeb.Infra;
 using InvoiceOne.DI.Importers.NfseWeb.InfraApi;
+using InvoiceOne.DI.ServiceCuritibaPr;
 using System;
 using System.Collections.Generic;
 using System.Linq;

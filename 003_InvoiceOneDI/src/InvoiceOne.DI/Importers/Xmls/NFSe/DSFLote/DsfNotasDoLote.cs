@@ -226,7 +226,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.DSFLote
                 var itens = new List<DsfItensDaNota>();
                 for (var i = 0; i < _NOTA_FISCAL.ITENS.Count(); i++)
                 {
-                    itens.Add(new DsfItensDaNota(_NOTA_FISCAL));
+                    itens.Add(new DsfItensDaNota(_NOTA_FISCAL, i));
                 }
                 return itens.ToArray();
             }

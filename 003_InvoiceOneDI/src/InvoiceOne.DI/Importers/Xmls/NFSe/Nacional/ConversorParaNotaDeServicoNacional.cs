@@ -3,14 +3,8 @@ using Nampula.DI;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Helpers;
 using TaxOne.DI;
-using TaxOne.DI.Empresas;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Importers.Xmls;
 using TaxOne.DI.Impostos;
-using TaxOne.DI.ManagerResults;
-using TaxOne.DI.Processes;
-using TaxOne.DI.Properties;
-using TaxOne.DI.Reflections.Helpers;
 using TaxOne.DI.Servicos;
 using TaxOne.Dominio.Nfse.Impressao;
 using TaxOne.Sefaz;
@@ -289,7 +283,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
         private BusinessPartnerAddress ObterEnderecoTomador(BusinessPartner tomador, Entidade entidade)
         {
             var enderecosTomador = B1Helper.GetBusinessPartnerAddress(tomador.CardCode,
-                eAdresType.B, entidade.CompanyDb);
+                eAdresType.atBillTo, entidade.CompanyDb);
             if (enderecosTomador.Any())
             {
                 return enderecosTomador

@@ -4,11 +4,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
 using InvoiceOne.DI.Processes;
-using Nampula.DI.Types;
 using Nfe400;
 using TaxOne.Tipos;
-using TaxOne.Tipos.Enum;
-using TaxOne.Tipos.Extentions;
 using TaxOne.Tipos.Log;
 
 namespace InvoiceOne.DI.Importers.Xmls.Nfe400

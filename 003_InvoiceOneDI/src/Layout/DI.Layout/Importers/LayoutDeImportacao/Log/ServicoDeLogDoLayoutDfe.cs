@@ -99,7 +99,7 @@ namespace InvoiceOne.DI.Importers.LayoutDeImportacao.Log
 
             integracaoTagPadrao
                 .Where(c => c.StateRecord != eState.Unchanged &&
-                            c.StateRecord != eState.DiskOnly)
+                            c.StateRecord != eState.Unchanged)
                 .ToList()
                 .ForEach(f =>
                 {

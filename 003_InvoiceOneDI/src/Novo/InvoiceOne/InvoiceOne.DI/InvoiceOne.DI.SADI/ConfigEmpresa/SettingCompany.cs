@@ -2,9 +2,7 @@ using Nampula.DI;
 using System;
 using TaxOne.Comum.Email.Modelo;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Entidades.Settings;
 using TaxOne.DI.Helpers;
-using TaxOne.Nfe.Sefaz.Gerenciador;
 using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Settings

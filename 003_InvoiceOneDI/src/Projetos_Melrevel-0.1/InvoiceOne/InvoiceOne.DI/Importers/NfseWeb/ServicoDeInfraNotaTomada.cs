@@ -241,7 +241,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
                     continue;
                 }
 
-                var endereco = B1Helper.GetBusinessPartnerAddress(item.CardCode, item.BillToDef, eAdresType.BillTo, entidade.CompanyDb);
+                var endereco = B1Helper.GetBusinessPartnerAddress(item.CardCode, item.BillToDef, eAdresType.atBillTo, entidade.CompanyDb);
                 var idFiscal = B1Helper.GetBusinessPartnerFiscalId(item.CardCode, entidade.CompanyDb);
 
                 var prestador = new ParceiroNfst
@@ -281,7 +281,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
 
             queryBp.Fields.Add(_prestadorDeServico);
             queryBp.Where.Add(new QueryParam(_prestadorDeServico, "Y"));
-            queryBp.Where.Add(new QueryParam(bp.Collumns[BusinessPartner.FieldsName.CardType], CardTypeClass.ToStringEnum(eCardType.Flid)));
+            queryBp.Where.Add(new QueryParam(bp.Collumns[BusinessPartner.FieldsName.CardType], CardTypeClass.ToStringEnum(eCardType.cSupplier)));
             queryBp.Where.Add(new QueryParam(bp.Collumns["validFor"], eCondition.In, "Y"));
 
             return bp.FillCollection<BusinessPartner>(queryBp);
@@ -359,7 +359,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             var query = new TableQuery(entities);
 
             query.Where.Add(new QueryParam(entities.Collumns[IntegracaoNfstHist.FieldsName.IntegracaoId], idMovimento));
-            query.OrderBy.Add(new OrderBy(new QueryParam(entities.Collumns[IntegracaoNfstHist.FieldsName.DateAdd]), eOrder.Descendent));
+            query.OrderBy.Add(new OrderBy(new QueryParam(entities.Collumns[IntegracaoNfstHist.FieldsName.DateAdd]), eOrder.DESC));
             return entities.FillCollection<IntegracaoNfstHist>(query).ToList();
         }
 
@@ -511,7 +511,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             var query = new TableQuery(entities, false,"T0");
             query.Fields = GetCollumns();
             query.Where.Add(new QueryParam(entities.Collumns[DocReceived.FieldsName.ServicoTomadoId], integracaoId));
-            query.OrderBy.Add(new OrderBy(new QueryParam(entities.Collumns[DocReceived.FieldsName.DateAdd]), eOrder.Descendent));
+            query.OrderBy.Add(new OrderBy(new QueryParam(entities.Collumns[DocReceived.FieldsName.DateAdd]), eOrder.DESC));
 
             return entities.GetData(query);
         }
@@ -552,7 +552,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             return c;
         }
 
-        private readonly TableAdapterField _prestadorDeServico = new TableAdapterField("U_TX_PrestServ", "Prestador de Serviços", FieldType.Character);
+        private readonly TableAdapterField _prestadorDeServico = new TableAdapterField("U_TX_PrestServ", "Prestador de Serviços", DbType.String);
 
         private static readonly ILog Log = LogFactory.GetLog<ServicoDeInfraNotaTomada>();
 

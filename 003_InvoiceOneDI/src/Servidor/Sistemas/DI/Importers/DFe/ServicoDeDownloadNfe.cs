@@ -21,13 +21,9 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
 using TaxOne.DI;
-using TaxOne.DI.EnumTypes;
-using TaxOne.DI.Settings;
 using TaxOne.Dominio.Nfe;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Auxiliares;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Nfe.Sefaz.Conversores;
-using TaxOne.Nfe.Sefaz.NotasFiscaisDeProdutos;
 using TaxOne.Sefaz;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
@@ -2095,7 +2091,7 @@ namespace InvoiceOne.DI.Importers.DFe
             // Definit o tipo de Documento e Draft de acordo com a configuração
             var docProc = new ReceiptSettingCfop
             {
-                DocType = eDocumentObjectType.PurchaseInvoice,
+                DocType = eDocumentObjectType.oPurchaseInvoices,
                 Draft = receiptSetting.DocDraftService,
             };
 
@@ -2132,7 +2128,7 @@ namespace InvoiceOne.DI.Importers.DFe
         {
             var docProc = new ReceiptSettingCfop
             {
-                DocType = eDocumentObjectType.PurchaseInvoice,
+                DocType = eDocumentObjectType.oPurchaseInvoices,
                 Draft = receiptSetting.DocDraftService,
             };
             if (receiptSetting.EntityId != 0)

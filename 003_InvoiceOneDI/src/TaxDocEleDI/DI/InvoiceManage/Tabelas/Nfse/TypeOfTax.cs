@@ -22,17 +22,17 @@ namespace InvoiceOne.DI.Importers
         {
             InicialValues = new List<TableAdapter>
                                     {
-                                        new TypeOfTax {ID = WtTypeEnum.PIS, Description = "PIS"},
-                                        new TypeOfTax {ID = WtTypeEnum.COFINS, Description = "COFINS"},
-                                        new TypeOfTax { ID = WtTypeEnum.IR, Description = "IR"},
-                                        new TypeOfTax { ID = WtTypeEnum.CSLL, Description = "CSLL"},
-                                        new TypeOfTax { ID = WtTypeEnum.INSS, Description = "INSS"},
-                                        new TypeOfTax { ID = WtTypeEnum.ISS, Description = "ISS"},
-                                        new TypeOfTax { ID = WtTypeEnum.CSRF, Description = "CSRF"}
+                                        new TypeOfTax {ID = WtTypeEnum.Pis, Description = "PIS"},
+                                        new TypeOfTax {ID = WtTypeEnum.Cofins, Description = "COFINS"},
+                                        new TypeOfTax { ID = WtTypeEnum.Irrf, Description = "IR"},
+                                        new TypeOfTax { ID = WtTypeEnum.Csll, Description = "CSLL"},
+                                        new TypeOfTax { ID = WtTypeEnum.Inss, Description = "INSS"},
+                                        new TypeOfTax { ID = WtTypeEnum.Iss, Description = "ISS"},
+                                        new TypeOfTax { ID = WtTypeEnum.Csrf, Description = "CSRF"}
                                     };
         }
 
-        public TypeOfTax(DocStatus pProcessStatus)
+        public TypeOfTax(TypeOfTax pProcessStatus)
             : this()
         {
             CopyBy(pProcessStatus);

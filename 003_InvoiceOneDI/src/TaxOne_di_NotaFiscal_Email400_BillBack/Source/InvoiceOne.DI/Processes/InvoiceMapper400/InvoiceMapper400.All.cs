@@ -1,6 +1,5 @@
 using System.Data;
 using System.Linq;
-using NfeOobj400.Interop;
 using System.Xml.Serialization;
 using System.Web.Services.Description;
 
@@ -9,16 +8,12 @@ using System.Globalization;
 using InvoiceOne.DI.Models;
 
 using TaxOne.Tipos;
-using TaxOne.Sefaz.NFe400.Util;
 using NfeOobj400;
-using PropertyChanged;
 
 using InvoiceOne.DI.Helpers;
 using InvoiceOne.DI.Settings;
 using TaxOne.Comum;
 using TaxOne.Dominio;
-using TaxOne.Tipos.Enumeradores.NFe;
-using NFe400;
 
 namespace InvoiceOne.DI.Processes
 {

@@ -12,13 +12,9 @@ using InvoiceOne.DI.Settings;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Events.Schemes.CCe;
-using InvoiceOne.DI.Events.Schemes.Cancel;
 using InvoiceOne.DI.Importers;
 using NfeOobj400;
-using InvoiceOne.DI.Events.Schemes.Common;
-using InvoiceOne.DI.Events.Schemes.Disabling;
 using DevExpress.Pdf;
-using InvoiceOne.DI.Events.Schemes.ProrrogacaoIcms;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using System.Net;
@@ -321,7 +317,7 @@ namespace InvoiceOne.DI.ApiRest
                 var evento = DBInvOne.GetByKey<EventProcessNfe>(eventId, "Processo");
                 var process = DBInvOne.GetByKey<Process>(evento.ProcessBatchId, "Processo");
                 _invoiceMapperFactory.CreatInvoiceMapper(process);
-                TEnvEvento eventoCCe = _eventProcessService.ObterEventoDaCartaDeCorrecao(eventId);
+                Events.Schemes.CCe.TEnvEvento eventoCCe = _eventProcessService.ObterEventoDaCartaDeCorrecao(eventId);
                 var empresa = _compService.GetByKey(evento.CompanyId);
                 var parametros = new EventoDeCartaDeCorrecao()
                 {

@@ -6,7 +6,6 @@ using InvoiceOne.DI.Settings;
 using Nampula.DI;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.Json;
 using OpenPop.Pop3.Exceptions;
 using RestSharp.Extensions;
 using System;
@@ -38,7 +37,6 @@ namespace InvoiceOne.DI.ApiRestDfe
         private readonly InvoiceMapper400 _invoiceMapper = new InvoiceMapper400();
         private readonly JavaScriptSerializer _jsonSerializer = new JavaScriptSerializer();
         private readonly Processes.ProcessService _procService = new Processes.ProcessService();
-        private readonly FollowUpService _followNfseService = new FollowUpService();
         private DataTable _hist = new DataTable();
         private static readonly SettingService _settngService = new SettingService();
         private static readonly Impressao.ServicoDeImpressaoPdf _servicoDeImpressao = new Impressao.ServicoDeImpressaoPdf();

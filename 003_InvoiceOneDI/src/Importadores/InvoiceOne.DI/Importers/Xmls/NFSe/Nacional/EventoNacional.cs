@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Xml;
-using TaxOne.Dominio.Enumeradores;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;
 

@@ -1,20 +1,15 @@
-using Nampula.DI.Data.Fields;
-using Nampula.DI.F1;
-using TaxOne.DI.Api.Enums;
-using TaxOne.DI.DadosParciais;
-using TaxOne.DI.Entidades.Enums;
 using TaxOne.Tipos.Log;
 using InvoiceOne.DI.Importers.Infra;
 using InvoiceOne.DI.Importers.Xmls;
 using RestSharp;
-using RestSharp.Extensions.MonoHttp;
-using RestSharp.Serializers;
+using RestSharp.Serialization.Json;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Web;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
 using TaxOne.DI;
@@ -78,7 +73,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.Entrada(ModeloIntegracaoDfeEnum.NFe.To<int>(), "1.00"), Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -121,7 +116,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.Sincronizacao(ModeloIntegracaoDfeEnum.NFe.To<int>(), "1.00"), Method.PUT)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -182,7 +177,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.ManifestoRetorno(ModeloIntegracaoDfeEnum.NFe.To<int>(), "1.00"), Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -255,7 +250,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.Manifesto(ModeloIntegracaoDfeEnum.NFe.To<int>(), "1.00"), Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -337,7 +332,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.Entrada(modeloDfe.ModeloDocumentoId, "1.00"), Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -427,7 +422,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.Saida(modeloDfe.ModeloDocumentoId, "1.00"), Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -522,7 +517,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.Eventos(modeloDfe.ModeloDocumentoId, "1.00"), Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -622,7 +617,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.Utility(modeloDfe.ModeloDocumentoId, "1.00"), Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -910,7 +905,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(_urlProvedor.Danfe(modeloDfe.ModeloDocumentoId, "1.00"), Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();
@@ -971,7 +966,7 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
                 var request = new RestRequest(endpoint, Method.GET)
                 {
                     RequestFormat = DataFormat.Json,
-                    XmlSerializer = new JsonSerializer()
+                    JsonSerializer = new JsonSerializer()
                 };
 
                 var requisicaoEnvio = RequisicaoEnvio();

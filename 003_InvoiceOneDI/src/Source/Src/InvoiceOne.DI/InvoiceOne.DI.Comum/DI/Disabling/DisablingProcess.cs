@@ -1,7 +1,5 @@
 using Nampula.DI;
-using Nampula.DI.B1.SBO;
 using Nampula.DI.SqlDialects;
-using Nampula.DI.SqlDialects.Queries;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +15,7 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Disabling
 {
-    public class DisablingProcess : TableAdapter
+    public partial class DisablingProcess : TableAdapter
     {
         public DisablingProcess() : base(Definition.TableName, false)
         {
@@ -245,7 +243,7 @@ namespace InvoiceOne.DI.Disabling
             var tableQuery = new TableQuery(disablingAdapter, false);
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.CompanyId], eCondition.Equal, CompanyId));
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerialFrom], eCondition.Equal, SerialFrom));
-            tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerialTo], eCondition.LessEqual, SerialTo));
+            tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerialTo], eCondition.LessOrEqual, SerialTo));
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerieStr], eCondition.NotEqual, SerieStr));
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.StatusId], eCondition.NotEqual, (int) ProcessStatusEnum.Disabled));
             var alreadyApproved = disablingAdapter.FillCollection<DisablingProcess>(tableQuery).Any();
@@ -359,7 +357,7 @@ namespace InvoiceOne.DI.Disabling
         #endregion
 
         #region Fields
-        TableAdapterField m_Id = new TableAdapterField(FieldsName.Id, FieldsDescription.Id, DbType.Int32, 11, 0, true, isKey: true);
+        TableAdapterField m_Id = new TableAdapterField(FieldsName.Id, FieldsDescription.Id, DbType.Int32, 11, 0, true, true);
         TableAdapterField m_CompanyId = new TableAdapterField(FieldsName.CompanyId, FieldsDescription.CompanyId, DbType.Int32);
         TableAdapterField m_ModelId = new TableAdapterField(FieldsName.ModelId, FieldsDescription.ModelId, DbType.Int32);
         TableAdapterField m_Year = new TableAdapterField(FieldsName.Year, FieldsDescription.Year, DbType.Int16);

@@ -1,21 +1,11 @@
 namespace InvoiceOne.DI.Processes
 {
-    using DomainOne.TaxHandler;
-    using DomainOneSetup;
-    using DomainOneSetup.BltDI.CompanySetting;
     using InvoiceOne.DI.Models;
-    using Nampula.DI.B1.Documents.SOPs;
-    using Nampula.DI.B1.ItemMasterData;
-    using TaxOne.SefazMaster.Types;
     using TaxOne.Tipos;
     using Nampula.DI;
-    using Nampula.DI.Helpers.Country;
     using InvoiceOne.DI.Helpers;
-    using Nampula.DI.Helpers;
-    using Nampula.DI.CrossOriginInformation;
     using Nampula.DI.B1.Counties;
-    using Nampula.DI.B1.CommonFields;
-    using Nampula.DI.B1.Documents.Line;
+    using static Nampula.DI.B1.Documents.Line;
     using Nampula.DI.B1.Documents;
     //! ************************************************
     // ! <summary>
@@ -29,15 +19,15 @@ namespace InvoiceOne.DI.Processes
         /// <summary>
         /// Número 900
         /// </summary>
-        private TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900 GetDetImpostoIcms900(Models.NotaFiscalLinha linha)
+        private Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900 GetDetImpostoIcms900(Models.NotaFiscalLinha linha)
         {
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900 detImpostoIcmsTributadoIntegralmente = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900();
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900 detImpostoIcmsTributadoIntegralmente = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900();
 
             detImpostoIcmsTributadoIntegralmente.orig = GetDetImpostoIcmsOrig(linha);
             detImpostoIcmsTributadoIntegralmente.origSpecified = true;
 
-            detImpostoIcmsTributadoIntegralmente.CSOSN = TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900CSOSN.Item900;
-            detImpostoIcmsTributadoIntegralmente.modBC = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900ModBC>(GetDetImpostoIcmsmodBC(linha.Icms), "modBC", linha.Icms.TableName);
+            detImpostoIcmsTributadoIntegralmente.CSOSN = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900CSOSN.Item900;
+            detImpostoIcmsTributadoIntegralmente.modBC = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900ModBC>(GetDetImpostoIcmsmodBC(linha.Icms), "modBC", linha.Icms.TableName);
             detImpostoIcmsTributadoIntegralmente.vBC = linha.Icms.BaseCalculo.ParseToString(2);
 
             if (linha.Icms.U_Reducao1 != default(decimal))
@@ -47,10 +37,10 @@ namespace InvoiceOne.DI.Processes
 
             detImpostoIcmsTributadoIntegralmente.pICMS = linha.Icms.Aliquota.ParseToString(2);
             detImpostoIcmsTributadoIntegralmente.vICMS = linha.Icms.ValorImposto.ParseToString(2);
-            detImpostoIcmsTributadoIntegralmente.modBCST = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900ModBCST>(
+            detImpostoIcmsTributadoIntegralmente.modBCST = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900ModBCST>(
                 GetDetImpostoIcmsmodBcSt(linha.IcmsSt, linha), "modBCST", linha.IcmsSt.TableName);
 
-            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsTributadoIntegralmente.modBCST == TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900ModBCST.Item4)
+            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsTributadoIntegralmente.modBCST == Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN900ModBCST.Item4)
             {
                 detImpostoIcmsTributadoIntegralmente.pMVAST = linha.IcmsSt.U_Lucro.ParseToString(2);
             }
@@ -88,13 +78,13 @@ namespace InvoiceOne.DI.Processes
         /// <summary>
         /// Numero 500
         /// </summary>
-        private TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN500 GetDetImpostoIcms500(Models.NotaFiscalLinha linha, Models.NotaFiscalOpcoes opcoes)
+        private Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN500 GetDetImpostoIcms500(Models.NotaFiscalLinha linha, Models.NotaFiscalOpcoes opcoes)
         {
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN500 detImpostoIcmsSt = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN500();
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN500 detImpostoIcmsSt = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN500();
 
             detImpostoIcmsSt.orig = GetDetImpostoIcmsOrig(linha);
 
-            detImpostoIcmsSt.CSOSN = TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN500CSOSN.Item500;
+            detImpostoIcmsSt.CSOSN = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN500CSOSN.Item500;
             detImpostoIcmsSt.vBCSTRet = linha.IcmsRetidoSt.BaseCalculo.ParseToString(2);
             detImpostoIcmsSt.pST = linha.IcmsRetidoSt.Aliquota.ParseToString(2);
             detImpostoIcmsSt.vICMSSTRet = linha.IcmsRetidoSt.ValorImposto.ParseToString(2);
@@ -130,18 +120,18 @@ namespace InvoiceOne.DI.Processes
         /// <summary>
         /// Número 202 ou 203
         /// </summary>
-        private TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202 GetDetImpostoIcms202_203(Models.NotaFiscalLinha linha)
+        private Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202 GetDetImpostoIcms202_203(Models.NotaFiscalLinha linha)
         {
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202 detImpostoIcmsTributadoIntegralmente = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202();
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202 detImpostoIcmsTributadoIntegralmente = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202();
 
             detImpostoIcmsTributadoIntegralmente.orig = GetDetImpostoIcmsOrig(linha);
 
-            detImpostoIcmsTributadoIntegralmente.CSOSN = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202CSOSN>(linha.CstSuffix, "CSOSN", linha.TableName, FieldsName.CSTCode);
+            detImpostoIcmsTributadoIntegralmente.CSOSN = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202CSOSN>(linha.CstSuffix, "CSOSN", linha.TableName, FieldsName.CSTCode);
 
-            detImpostoIcmsTributadoIntegralmente.modBCST = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202ModBCST>(
+            detImpostoIcmsTributadoIntegralmente.modBCST = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202ModBCST>(
                 GetDetImpostoIcmsmodBcSt(linha.IcmsSt, linha), "modBCST", linha.IcmsSt.TableName);
 
-            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsTributadoIntegralmente.modBCST == TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202ModBCST.Item4)
+            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsTributadoIntegralmente.modBCST == Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN202ModBCST.Item4)
             {
                 detImpostoIcmsTributadoIntegralmente.pMVAST = linha.IcmsSt.U_Lucro.ParseToString(2);
             }
@@ -169,17 +159,17 @@ namespace InvoiceOne.DI.Processes
         /// <summary>
         /// Número 201
         /// </summary>
-        private TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201 GetDetImpostoIcms201(Models.NotaFiscalLinha linha)
+        private Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201 GetDetImpostoIcms201(Models.NotaFiscalLinha linha)
         {
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201 detImpostoIcmsTributadoIntegralmente = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201();
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201 detImpostoIcmsTributadoIntegralmente = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201();
 
             detImpostoIcmsTributadoIntegralmente.orig = GetDetImpostoIcmsOrig(linha);
 
-            detImpostoIcmsTributadoIntegralmente.CSOSN = TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201CSOSN.Item201;
-            detImpostoIcmsTributadoIntegralmente.modBCST = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201ModBCST>(
+            detImpostoIcmsTributadoIntegralmente.CSOSN = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201CSOSN.Item201;
+            detImpostoIcmsTributadoIntegralmente.modBCST = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201ModBCST>(
                 GetDetImpostoIcmsmodBcSt(linha.IcmsSt, linha), "modBCST", linha.IcmsSt.TableName);
 
-            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsTributadoIntegralmente.modBCST == TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201ModBCST.Item4)
+            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsTributadoIntegralmente.modBCST == Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN201ModBCST.Item4)
             {
                 detImpostoIcmsTributadoIntegralmente.pMVAST = linha.IcmsSt.U_Lucro.ParseToString(2);
             }
@@ -211,13 +201,13 @@ namespace InvoiceOne.DI.Processes
         /// <summary>
         /// Número 102, 103, 300 ou 400
         /// </summary>
-        private TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102 GetDetImpostoIcms102_103_300_400(Models.NotaFiscalLinha linha)
+        private Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102 GetDetImpostoIcms102_103_300_400(Models.NotaFiscalLinha linha)
         {
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102 detImpostoIcms = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102 detImpostoIcms = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102
             {
                 orig = GetDetImpostoIcmsOrig(linha),
                 origSpecified = true,
-                CSOSN = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102CSOSN>(linha.CstSuffix, "CSOSN", linha.TableName, FieldsName.CSTCode),
+                CSOSN = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN102CSOSN>(linha.CstSuffix, "CSOSN", linha.TableName, FieldsName.CSTCode),
             };
 
             return detImpostoIcms;
@@ -226,12 +216,12 @@ namespace InvoiceOne.DI.Processes
         /// <summary>
         /// Número 101
         /// </summary>
-        private TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101 GetDetImpostoIcms101(Models.NotaFiscalLinha linha)
+        private Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101 GetDetImpostoIcms101(Models.NotaFiscalLinha linha)
         {
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101 detImpostoIcmsSimplesNacional = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101 detImpostoIcmsSimplesNacional = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101
             {
                 orig = GetDetImpostoIcmsOrig(linha),
-                CSOSN = TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101CSOSN.Item101,
+                CSOSN = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSN101CSOSN.Item101,
 
                 //Creditos de ICMS do Simples Nacional
                 pCredSN = linha.AliquotaCredSn.ParseToString(2),
@@ -253,11 +243,11 @@ namespace InvoiceOne.DI.Processes
                 return GetDetImpostoIcmsPart90(linha);
             }
 
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90 detImpostoIcmsDiferido = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90();
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90 detImpostoIcmsDiferido = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90();
 
             detImpostoIcmsDiferido.orig = GetDetImpostoIcmsOrig(linha);
-            detImpostoIcmsDiferido.CST = TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90CST.Item90;
-            detImpostoIcmsDiferido.modBC = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90ModBC>(
+            detImpostoIcmsDiferido.CST = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90CST.Item90;
+            detImpostoIcmsDiferido.modBC = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90ModBC>(
                 GetDetImpostoIcmsmodBC(linha.Icms), "modBC", linha.Icms.TableName);
 
             if (linha.Icms.U_ReduICMS != default(decimal))
@@ -277,11 +267,11 @@ namespace InvoiceOne.DI.Processes
                 detImpostoIcmsDiferido.vFCP = linha.ICMSFCombatePobreza.ValorImposto.ParseToString(2);
             }
 
-            detImpostoIcmsDiferido.modBCST = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90ModBCST>(
+            detImpostoIcmsDiferido.modBCST = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90ModBCST>(
                 GetDetImpostoIcmsmodBcSt(linha.IcmsSt, linha), "modBCST", linha.IcmsSt.TableName);
 
 
-            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsDiferido.modBCST == TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90ModBCST.Item4)
+            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsDiferido.modBCST == Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS90ModBCST.Item4)
             {
                 detImpostoIcmsDiferido.pMVAST = linha.IcmsSt.U_Lucro.ParseToString(2);
             }
@@ -335,11 +325,11 @@ namespace InvoiceOne.DI.Processes
         /// </summary>
         private object GetDetImpostoIcmsPart90(Models.NotaFiscalLinha linha)
         {
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPart detImpostoIcmsDiferido = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPart
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPart detImpostoIcmsDiferido = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPart
             {
                 orig = GetDetImpostoIcmsOrig(linha),
-                CST = TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPartCST.Item90,
-                modBC = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPartModBC>(GetDetImpostoIcmsmodBC(linha.Icms), "modBC", linha.Icms.TableName),
+                CST = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPartCST.Item90,
+                modBC = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPartModBC>(GetDetImpostoIcmsmodBC(linha.Icms), "modBC", linha.Icms.TableName),
                 vBC = linha.Icms.BaseCalculo.ParseToString(2),
                 pICMS = linha.Icms.Aliquota.ParseToString(2),
                 vICMS = linha.Icms.ValorImposto.ParseToString(2),
@@ -350,10 +340,10 @@ namespace InvoiceOne.DI.Processes
                 detImpostoIcmsDiferido.pRedBC = linha.Icms.U_Reducao1.ParseToString(2);
             }
 
-            detImpostoIcmsDiferido.modBCST = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPartModBCST>(
+            detImpostoIcmsDiferido.modBCST = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPartModBCST>(
                 GetDetImpostoIcmsmodBcSt(linha.IcmsSt, linha), "modBCST", linha.IcmsSt.TableName);
 
-            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsDiferido.modBCST == TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPartModBCST.Item4)
+            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsDiferido.modBCST == Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSPartModBCST.Item4)
             {
                 detImpostoIcmsDiferido.pMVAST = linha.IcmsSt.U_Lucro.ParseToString(2);
             }
@@ -368,7 +358,7 @@ namespace InvoiceOne.DI.Processes
             detImpostoIcmsDiferido.vICMSST = linha.IcmsSt.ValorImposto.ParseToString(2);
 
             detImpostoIcmsDiferido.pBCOp = linha.Icms.PercentualOpPropria.ParseToString(2);
-            detImpostoIcmsDiferido.UFST = EnumExtention.ParseEnum<TaxOne.Nfe_400_RTrib.TUf>(_notaFiscal.LocalEntrega.Endereco.State, "icms.UFST", County.Definition.TableName, County.FieldsName.State);
+            detImpostoIcmsDiferido.UFST = EnumExtention.ParseEnum<Nfe_400_RTrib.TUf>(_notaFiscal.LocalEntrega.Endereco.State, "icms.UFST", County.Definition.TableName, County.FieldsName.State);
             return detImpostoIcmsDiferido;
         }
 
@@ -382,11 +372,11 @@ namespace InvoiceOne.DI.Processes
         /// </summary>
         private object GetDetImpostoIcms70(Models.NotaFiscalLinha linha)
         {
-            TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70 detImpostoIcmsRedBC = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70();
+            Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70 detImpostoIcmsRedBC = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70();
 
             detImpostoIcmsRedBC.orig = GetDetImpostoIcmsOrig(linha);
-            detImpostoIcmsRedBC.CST = TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70CST.Item70;
-            detImpostoIcmsRedBC.modBC = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70ModBC>(
+            detImpostoIcmsRedBC.CST = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70CST.Item70;
+            detImpostoIcmsRedBC.modBC = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70ModBC>(
                 GetDetImpostoIcmsmodBC(linha.Icms), "modBC", linha.Icms.TableName);
             detImpostoIcmsRedBC.vBC = linha.Icms.BaseCalculo.ParseToString(2);
             detImpostoIcmsRedBC.pRedBC = linha.Icms.U_Reducao1.ParseToString(2);
@@ -400,10 +390,10 @@ namespace InvoiceOne.DI.Processes
                 detImpostoIcmsRedBC.vFCP = linha.ICMSFCombatePobreza.ValorImposto.ParseToString(2);
             }
 
-            detImpostoIcmsRedBC.modBCST = EnumExtention.ParseEnumItem<TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70ModBCST>(
+            detImpostoIcmsRedBC.modBCST = EnumExtention.ParseEnumItem<Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70ModBCST>(
                 GetDetImpostoIcmsmodBcSt(linha.IcmsSt, linha), "modBCST", linha.IcmsSt.TableName);
 
-            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsRedBC.modBCST == TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70ModBCST.Item4)
+            if (linha.IcmsSt.U_Lucro != default(decimal) && detImpostoIcmsRedBC.modBCST == Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMS70ModBCST.Item4)
             {
                 detImpostoIcmsRedBC.pMVAST = linha.IcmsSt.U_Lucro.ParseToString(2);
             }
@@ -466,10 +456,10 @@ namespace InvoiceOne.DI.Processes
         /// </summary>
         private object GetDetImpostoCombIcms60(Models.NotaFiscalLinha linha, Models.NotaFiscalOpcoes opcoes)
         {
-            var detImpostoIcmsRedST = new TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSST();
+            var detImpostoIcmsRedST = new Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSST();
 
             detImpostoIcmsRedST.orig = GetDetImpostoIcmsOrig(linha);
-            detImpostoIcmsRedST.CST = TaxOne.Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSTCST.Item60;
+            detImpostoIcmsRedST.CST = Nfe_400_RTrib.TNFeInfNFeDetImpostoICMSICMSSTCST.Item60;
             detImpostoIcmsRedST.vBCSTRet = linha.IcmsRetidoSt.BaseCalculo.ParseToString(2);
             detImpostoIcmsRedST.vICMSSTRet = linha.IcmsRetidoSt.ValorImposto.ParseToString(2);
 

@@ -1,9 +1,7 @@
 namespace InvoiceOne.DI.Importers.Xmls.CTe300
 {
     using Nampula.DI.B1;
-    using Nampula.DI.B1.B1Entities.OPMT;
     using Nampula.DI.B1.Documents;
-    using Nampula.DI.B1.Types;
 
     public class Cte300DIXml : IXmlDI
     {

@@ -97,7 +97,7 @@ namespace InvoiceOne.DI.Settings
         /// Construtor deste pojeto.
         /// </summary>
         /// <param name="pIbgeCode">Dados da tabela para criar este projeto.</param>
-        public StateIbgeCode(StateIbgeCode pIbgeCode)
+        public StateIbgeCode(StateIbgeCode pIbgeCode) : this()
         {
             CopyBy(pIbgeCode);
         }

@@ -1,11 +1,7 @@
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.Documents.Taxes;
 using System;
 using System.Linq;
-using TaxOne.Constantes;
-using TaxOne.Sefaz.ConstantesSefaz;
 using TaxOne.Tipos;
-using TaxOne.Tipos.Extended;
 
 
 namespace InvoiceOne.DI.Importers.Xmls

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.CartaDeCorrecao;
 using TaxOne.DI.Entidades;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
 using TaxOne.DI;

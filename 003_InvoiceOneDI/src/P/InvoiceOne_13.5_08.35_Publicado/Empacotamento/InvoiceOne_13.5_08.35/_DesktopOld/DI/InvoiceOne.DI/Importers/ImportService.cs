@@ -54,7 +54,7 @@ namespace InvoiceOne.DI.Importers
                 };
                 novasParcelas.Add(installment);
             }
-            var typeDocBaseEntry = new List<eDocumentObjectType> { eDocumentObjectType.Purchase_Order, eDocumentObjectType.Goods_Receipt_PO, eDocumentObjectType.Blanket_Agreement };
+            var typeDocBaseEntry = new List<eDocumentObjectType> { eDocumentObjectType.oPurchaseOrders, eDocumentObjectType.oPurchaseDeliveryNotes, eDocumentObjectType.oBlanketAgreements };
             bool haveAgrNoInLines = doc.Lines.OfType<ImportLine>().Any(c => c.AgrNo > 0);
             int blanketAgreement = 0;
 
@@ -65,8 +65,8 @@ namespace InvoiceOne.DI.Importers
                 if (listaCodigosDosPedidos.Any() || haveAgrNoInLines)
                 {
                     eDocumentObjectType containerDocType = doc.Lines.Select(c => c.BaseType).FirstOrDefault();
-                    eDocumentObjectType docType = haveAgrNoInLines ? eDocumentObjectType.Blanket_Agreement :
-                                                                     containerDocType == eDocumentObjectType.None ? eDocumentObjectType.Purchase_Order : containerDocType;
+                    eDocumentObjectType docType = haveAgrNoInLines ? eDocumentObjectType.oBlanketAgreements :
+                                                                     containerDocType == eDocumentObjectType.None ? eDocumentObjectType.oPurchaseOrders : containerDocType;
                     if (haveAgrNoInLines)
                         blanketAgreement = doc.Lines.OfType<ImportLine>().FirstOrDefault(c => c.AgrNo > 0).AgrNo;
 
@@ -211,9 +211,9 @@ namespace InvoiceOne.DI.Importers
             return listInstallmnt;
         }
 
-        private Document ObterDocBase(ReceiptSetting settingReceiv, CompanySource company, DocReceived docReceived, List<int> codigosDosPedidos, eDocumentObjectType docType = eDocumentObjectType.Purchase_Order, int idContrato = 0)
+        private Document ObterDocBase(ReceiptSetting settingReceiv, CompanySource company, DocReceived docReceived, List<int> codigosDosPedidos, eDocumentObjectType docType = eDocumentObjectType.oPurchaseOrders, int idContrato = 0)
         {
-            if (docType == eDocumentObjectType.Blanket_Agreement)
+            if (docType == eDocumentObjectType.oBlanketAgreements)
             {
                 BlanketAgreement guardaChuva = _docService.ObterContratoGuardaChuva(company, docType, idContrato);
                 if (guardaChuva != null)
@@ -229,37 +229,37 @@ namespace InvoiceOne.DI.Importers
             switch (settingReceiv.MaisDeUmPedidoDeCompraUsarEnum)
             {
                 case MaisDeUmPedidoDeCompraUsarEnum.UsarOMaisRecente:
-                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais recente.");
+                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais recente.", docReceived.StatusEnum);
                     return docs.OrderByDescending(c => c.DocDate).FirstOrDefault();
 
                 case MaisDeUmPedidoDeCompraUsarEnum.UsarOMaisAntigo:
-                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais antigo.");
+                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais antigo.", docReceived.StatusEnum);
                     return docs.OrderBy(c => c.DocDate).FirstOrDefault();
 
                 case MaisDeUmPedidoDeCompraUsarEnum.NaoFazerNada:
                 default:
-                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi não considerar o pedido");
+                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi não considerar o pedido", docReceived.StatusEnum);
                     return null;
             }
         }
 
         private Document ObterPedidoDeVenda(ReceiptSetting receiptSetting, CompanySource company, DocReceived docReceived, List<int> codigosDosPedidos)
         {
-            List<Document> documents = this._docService.ObterDocumentos(company, eDocumentObjectType.Sales_Order, codigosDosPedidos);
+            List<Document> documents = this._docService.ObterDocumentos(company, eDocumentObjectType.oOrders, codigosDosPedidos);
             if (codigosDosPedidos.Count <= 1)
                 return documents.FirstOrDefault();
 
             switch (receiptSetting.MaisDeUmPedidoDeVendaUsarEnum)
             {
                 case MaisDeUmPedidoDeCompraUsarEnum.UsarOMaisRecente:
-                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais recente");
+                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais recente", docReceived.StatusEnum);
                     return documents.OrderByDescending(c => c.DocDate).FirstOrDefault();
                 case MaisDeUmPedidoDeCompraUsarEnum.UsarOMaisAntigo:
-                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais antigo");
+                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi usar o mais antigo", docReceived.StatusEnum);
                     return documents.OrderBy(c => c.DocDate).FirstOrDefault();
                 case MaisDeUmPedidoDeCompraUsarEnum.NaoFazerNada:
                 default:
-                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi não considerar o pedido");
+                    _histStore.AddHistoricBy(docReceived.Id, "Foi encontrado mais de um pedido base e a opção foi não considerar o pedido", docReceived.StatusEnum);
                     return null;
             }
         }

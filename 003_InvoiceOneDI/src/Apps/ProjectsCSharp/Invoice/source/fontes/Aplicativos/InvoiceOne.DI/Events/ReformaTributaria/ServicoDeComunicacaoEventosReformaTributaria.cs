@@ -3,6 +3,7 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
 using InvoiceOne.DI;
+using InvoiceOne.DI.Events.Schemes;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Tipos;
 using DocsEventoPagamentoIntegral = TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.EventoPagamentoIntegralCreditoPresumido;
@@ -227,9 +228,9 @@ namespace InvoiceOne.DI.Events.ReformaTributaria
             X509Certificate2 certificado,
             TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.IServicoDeAutorizacaoDeNotaFiscalEletronica servicoAutorizacao)
         {
-            EventoPrevisaoEntrega.TEnvEvento evento = _eventProcessService.ObterEventoPrevisaoEntrega(eventId);
+            Schemes.EventoPrevisaoEntrega.TEnvEvento evento = _eventProcessService.ObterEventoPrevisaoEntrega(eventId);
             var processoEvento = _eventProcessService.GetProcessPrevisaoEntrega(eventId);
-            EventoPrevisaoEntrega.TEventoInfEvento infEvento = evento.evento.infEvento;
+            Schemes.EventoPrevisaoEntrega.TEventoInfEvento infEvento = evento.evento.infEvento;
 
             var processo = CriarCabecalho<DocsEventoPrevisaoEntrega>(
                 infEvento.chNFe, infEvento.nSeqEvento, evento.idLote, empresa, setting);
@@ -356,7 +357,7 @@ namespace InvoiceOne.DI.Events.ReformaTributaria
 
             eventProcessHist.EventId = processEvent.Id;
             eventProcessHist.BatchId = processEvent.BatchId;
-            eventProcessHist.ProvedorSefazId = (int)ProvedorSefaz.AmbienteNacional;
+            eventProcessHist.ProvedorSefazId = (int)InvoiceOne.DI.Settings.ProvedorSefazEnum.Sefaz;
             eventProcessHist.EnviromentId = retornoEvento?.tpAmb > 0 ? retornoEvento.tpAmb : setting.EnviromentId;
             eventProcessHist.ReturnId = returnId;
             eventProcessHist.Hist = $"{returnId} - {motivoRetorno}";

@@ -1,0 +1,152 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Disabling;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
+using Nampula.DI;
+using Nampula.UI;
+using TaxOne.DI.Sbo;
+using TaxOne.Tipos;
+using Button = Nampula.UI.Button;
+using ComboBox = Nampula.UI.ComboBox;
+
+namespace InvoiceOne.UI.FollowUp
+{
+    /// <summary>
+    /// A disabling of NF-e numbers (inutilização): added here with status "Enviar Inutilização" for the service to
+    /// send, or edited while not yet disabled (then read only).
+    /// </summary>
+    public class FollowUpDisablingForm : Nampula.UI.Form
+    {
+        private readonly DisablingProcess _disabling;
+        private readonly bool _disabled;
+        private ComboBox cboCompany;
+        private EditText txtModel;
+        private EditText txtYear;
+        private EditText txtSerie;
+        private EditText txtFrom;
+        private EditText txtTo;
+        private EditMemo txtReason;
+        private Button cmdOk;
+        private Button cmdCancel;
+
+        public FollowUpDisablingForm(DisablingProcess disabling, BoFormMode mode, bool disabled)
+        {
+            _disabling = disabling;
+            _disabled = disabled;
+            InitializeComponent();
+            foreach (var setting in DBInvOne.GetAll<SettingCompany>())
+                cboCompany.ValidValues.Add(setting.CompanyId, setting.CompanyId + " - " + setting.CompanyName);
+            UpdateFormMode(cmdOk, mode == BoFormMode.fm_ADD_MODE ? BoFormMode.fm_ADD_MODE : BoFormMode.fm_UPDATE_MODE);
+            if (mode == BoFormMode.fm_ADD_MODE)
+            {
+                txtYear.EditValue = DateTime.Today.Year;
+                if (cboCompany.ValidValues.Count > 0)
+                    cboCompany.Select(cboCompany.ValidValues[0].Value);
+                return;
+            }
+            cboCompany.Select(disabling.CompanyId);
+            txtModel.EditValue = disabling.ModelId;
+            txtYear.EditValue = disabling.Year;
+            txtSerie.EditValue = disabling.SerieStr;
+            txtFrom.EditValue = disabling.SerialFrom;
+            txtTo.EditValue = disabling.SerialTo;
+            txtReason.EditValue = disabling.Reason;
+            cboCompany.Enabled = false;
+            if (_disabled)
+            {
+                foreach (Control control in Controls)
+                    if (control is DevExpress.XtraEditors.BaseEdit)
+                        control.Enabled = false;
+                UpdateFormMode(cmdOk, BoFormMode.fm_OK_MODE);
+            }
+        }
+
+        private void InitializeComponent()
+        {
+            cboCompany = new ComboBox();
+            txtModel = new EditText { DataType = BoDataType.dt_SHORT_NUMBER };
+            txtYear = new EditText { DataType = BoDataType.dt_SHORT_NUMBER };
+            txtSerie = new EditText();
+            txtFrom = new EditText { DataType = BoDataType.dt_LONG_NUMBER };
+            txtTo = new EditText { DataType = BoDataType.dt_LONG_NUMBER };
+            txtReason = new EditMemo();
+            var campos = new Control[] { cboCompany, txtModel, txtYear, txtSerie, txtFrom, txtTo, txtReason };
+            var rotulos = new[] { "Empresa", "Modelo (Seq. Code)", "Ano", "Série", "Número De", "Número Até", "Justificativa" };
+            for (var i = 0; i < campos.Length; i++)
+            {
+                var y = 12 + i * 26;
+                campos[i].Location = new Point(130, y);
+                campos[i].Size = new Size(i == 0 ? 300 : 120, 20);
+                Controls.Add(new StaticText { Text = rotulos[i], Location = new Point(12, y + 3), Size = new Size(115, 14), LinkedTo = campos[i] });
+                Controls.Add(campos[i]);
+            }
+            txtReason.Size = new Size(300, 60);
+            cmdOk = new Button { Location = new Point(12, 240), Size = new Size(75, 23) };
+            cmdCancel = new Button { Text = "Cancelar", Location = new Point(93, 240), Size = new Size(75, 23), DialogResult = DialogResult.Cancel };
+            cmdOk.Click += CmdOkClick;
+            Controls.Add(cmdOk);
+            Controls.Add(cmdCancel);
+            CancelButton = cmdCancel;
+            ClientSize = new Size(444, 275);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            Text = "Inutilização de Numeração";
+        }
+
+        private void CmdOkClick(object sender, EventArgs e)
+        {
+            try
+            {
+                if (FormMode != BoFormMode.fm_OK_MODE)
+                    Save();
+                DialogResult = DialogResult.OK;
+                Close();
+            }
+            catch (Exception ex)
+            {
+                ShowMessageError(ex);
+            }
+        }
+
+        private void Save()
+        {
+            if (cboCompany.Selected == null)
+                throw new Exception("Selecione a empresa.");
+            var reason = txtReason.Text.Trim();
+            if (reason.Length < 15)
+                throw new Exception("A justificativa deve ter no mínimo 15 caracteres.");
+            var from = txtFrom.EditValue.To<int>();
+            var to = txtTo.EditValue.To<int>();
+            if (from <= 0 || to < from)
+                throw new Exception("Informe a faixa de numeração: o número inicial deve ser maior que zero e até o número final.");
+
+            _disabling.CompanyId = cboCompany.Selected.Value.To<int>();
+            _disabling.ModelId = txtModel.EditValue.To<int>();
+            _disabling.Year = txtYear.EditValue.To<int>();
+            _disabling.SerieStr = txtSerie.Text.Trim();
+            _disabling.SerialFrom = from;
+            _disabling.SerialTo = to;
+            _disabling.Reason = reason;
+            _disabling.UserName = Program.GetUserName();
+
+            using (var transaction = new ConnTrans())
+            {
+                if (FormMode == BoFormMode.fm_ADD_MODE)
+                {
+                    _disabling.CheckIfDisabliginIsDuplicate();
+                    _disabling.StatusEnum = ProcessStatusEnum.SendDisabling;
+                    _disabling.Add();
+                    _disabling.UpdateStatus(ProcessStatusEnum.SendDisabling, "Inutilização incluída manualmente");
+                }
+                else
+                {
+                    _disabling.Update();
+                }
+                transaction.Commit();
+            }
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Drawing;
+using System.Text.RegularExpressions;
+using InvoiceOne.UI.Helpers;
+using Nampula.UI;
+
+namespace InvoiceOne.UI.Settings.Resumo
+{
+    /// <summary>Asks for an e-mail address that receives the NF-e summary.</summary>
+    public class InfoEmailForm : Nampula.UI.Form
+    {
+        private readonly EditText txtEmail = new EditText();
+
+        public InfoEmailForm()
+        {
+            var y = LayoutDeCampos.Margem;
+            LayoutDeCampos.Adicionar(this, ref y, LayoutDeCampos.Campo(null, "E-mail", txtEmail));
+            var cmdOk = new Nampula.UI.Button();
+            cmdOk.Click += CmdOkClick;
+            LayoutDeCampos.Botoes(this, y, cmdOk, new Nampula.UI.Button(), "E-mail do Resumo");
+        }
+
+        public string Email { get; private set; }
+
+        private void CmdOkClick(object sender, EventArgs e)
+        {
+            try
+            {
+                var email = txtEmail.Text.Trim();
+                if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
+                    throw new Exception("Informe um e-mail válido.");
+                Email = email;
+                DialogResult = System.Windows.Forms.DialogResult.OK;
+                Close();
+            }
+            catch (Exception ex)
+            {
+                ShowMessageError(ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Processes;
+
+namespace InvoiceOne.UI.Settings.Resumo
+{
+    /// <summary>Picks NF-e statuses for the summary among those not in it yet; Status is the list picked.</summary>
+    public class ListaDeStatusNfeForm : Nampula.UI.Form
+    {
+        private readonly CheckedListBox lstStatus = new CheckedListBox { CheckOnClick = true };
+
+        public ListaDeStatusNfeForm(List<ProcessStatus> statusJaIncluidos)
+        {
+            var incluidos = new HashSet<string>((statusJaIncluidos ?? new List<ProcessStatus>()).Select(s => Convert.ToString(s.ID)));
+            foreach (var status in DBInvOne.GetAll<ProcessStatus>().Where(s => !incluidos.Contains(Convert.ToString(s.ID))))
+                lstStatus.Items.Add(new ItemDeStatus(status));
+            lstStatus.SetBounds(12, 12, 400, 300);
+            lstStatus.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            var cmdOk = new Nampula.UI.Button { Text = "OK", Location = new Point(12, 320), Size = new Size(75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Left };
+            var cmdCancel = new Nampula.UI.Button { Text = "Cancelar", Location = new Point(93, 320), Size = new Size(75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Left, DialogResult = DialogResult.Cancel };
+            cmdOk.Click += (s, e) =>
+            {
+                Status = lstStatus.CheckedItems.Cast<ItemDeStatus>().Select(i => i.Status).ToList();
+                DialogResult = DialogResult.OK;
+                Close();
+            };
+            Controls.AddRange(new Control[] { lstStatus, cmdOk, cmdCancel });
+            CancelButton = cmdCancel;
+            ClientSize = new Size(424, 353);
+            Text = "Status da NF-e";
+        }
+
+        public List<ProcessStatus> Status { get; private set; } = new List<ProcessStatus>();
+
+        private class ItemDeStatus
+        {
+            public ItemDeStatus(ProcessStatus status)
+            {
+                Status = status;
+            }
+
+            public ProcessStatus Status { get; }
+
+            public override string ToString()
+            {
+                return Convert.ToInt32(Status.ID) + " - " + Status.Description;
+            }
+        }
+    }
+}

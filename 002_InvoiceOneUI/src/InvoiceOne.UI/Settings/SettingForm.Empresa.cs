@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Linq;
+using InvoiceOne.DI.Companies;
+using InvoiceOne.DI.Settings;
+using Nampula.DI;
+using Nampula.UI.Helpers.Extentions;
+using TaxOne.DI;
+using TaxOne.DI.Entidades;
+using TaxOne.Tipos;
+
+namespace InvoiceOne.UI.Settings
+{
+    // The company part of the parameters: the company focused in the grid is edited in the company tabs; its
+    // parameters (SettingCompany) exist while it is checked, and are kept when another row is focused.
+    public partial class SettingForm
+    {
+        private int GetCompanyId(int rowHandle)
+        {
+            return viewCompany.IsValidRowHandle(rowHandle) ? viewCompany.GetDataRow(rowHandle)[CompanySource.FieldsName.Id].To<int>() : 0;
+        }
+
+        private SettingCompany GetSettingCompany(int rowHandle)
+        {
+            var companyId = GetCompanyId(rowHandle);
+            return companyId == 0 ? null : _companyGridCheckBox.RecordSels.FirstOrDefault(c => c.CompanyId == companyId);
+        }
+
+        /// <summary>The parameters of the focused company; null when it is not checked.</summary>
+        private SettingCompany GetSettingCompany()
+        {
+            return GetSettingCompany(viewCompany.FocusedRowHandle);
+        }
+
+        /// <summary>The company tabs' values back into the parameters of the company of that row.</summary>
+        private void FillClassEdit(int rowHandle)
+        {
+            var setting = GetSettingCompany(rowHandle);
+            if (setting == null)
+                return;
+            _bindsEdid.FillClass(setting);
+            setting.SetModifyState();
+        }
+
+        /// <summary>Keeps what was edited for the company that lost the focus.</summary>
+        private void ChangeStatusDaGrid(int prevFocusedRowHandle)
+        {
+            FillClassEdit(prevFocusedRowHandle);
+        }
+
+        private void SetVisibleEdit()
+        {
+            tblCompanyEdit.Visible = GetSettingCompany() != null;
+        }
+
+        private void FillControlsEdit()
+        {
+            var setting = GetSettingCompany();
+            if (setting == null)
+                return;
+            _bindsEdid.FillControls(setting);
+            var entidade = DBTaxOne.GetByKey<Entidade>(setting.CompanyId);
+            editTextSelectedEntityNomeFantasia.EditValue = entidade?.NomeFantasia ?? setting.CompanyName;
+            editTextSelectedEntityCNPJ.EditValue = entidade?.CNPJ;
+        }
+
+        /// <summary>The document sequences of the focused company's SAP database, those of NF-e checked.</summary>
+        private void SetSeqCodesGrid()
+        {
+            var companyId = GetCompanyId(viewCompany.FocusedRowHandle);
+            if (companyId == 0 || GetSettingCompany() == null)
+                return;
+            var companyDb = viewCompany.GetFocusedDataRow()[CompanySource.FieldsName.CompanyDb].To<string>();
+            var sequence = new NotaFiscalSequence(companyDb);
+            _seqCodeGridCheckBox.SetDataSource(sequence.FillCollection<NotaFiscalSequence>(new TableQuery(sequence, false)));
+            List<SettingCompanySeqCode> seqCodes;
+            if (!_companySeqCodes.TryGetValue(companyId, out seqCodes))
+                _companySeqCodes[companyId] = seqCodes = new List<SettingCompanySeqCode>();
+            _seqCodeGridCheckBox.RecordSels = seqCodes;
+        }
+    }
+}

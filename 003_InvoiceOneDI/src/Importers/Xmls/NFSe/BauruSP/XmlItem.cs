@@ -1,0 +1,35 @@
+using XsdBauru;
+
+namespace InvoiceOne.DI.Importers.Xmls.NFSe.BauruSP
+{
+    // The single service of a Bauru-SP NFS-e (ABRASF 1.0 Servico, or 2.0 DeclaracaoPrestacaoServico).
+    public class XmlItem : IXmlItem
+    {
+        private readonly tcCompNfse _nfse;
+
+        public XmlItem(tcCompNfse nfse)
+        {
+            _nfse = nfse;
+        }
+
+        private tcDadosServico Servico => _nfse.Nfse.InfNfse.Servico
+            ?? _nfse.Nfse.InfNfse.DeclaracaoPrestacaoServico?.InfDeclaracaoPrestacaoServico?.Servico
+            ?? new tcDadosServico();
+
+        private tcValores Valores => Servico.Valores ?? new tcValores();
+
+        public decimal AliquotaServico => Valores.Aliquota;
+        public string CodigoServico => Servico.ItemListaServico;
+        public string CodigoUnidade => string.Empty;
+        public string DescricaoServico => Servico.Discriminacao;
+        public string LocalPrestacaoServico => string.Empty;
+        public bool ObterItemPeloCodAtividade => false;
+        public string SituacaoTributaria => string.Empty;
+        public string TributadoMunPrestador => string.Empty;
+        public decimal ValorDeducao => decimal.Zero;
+        public decimal ValorIssrf => Servico.IssRetido == 1 || Valores.IssRetido == 1 ? Valores.ValorIss : decimal.Zero;
+        public decimal ValorTributavel => decimal.Zero;
+        public decimal ValorUnitario => Valores.ValorServicos;
+        public int QuantidadeUnidade { get => 1; set { } }
+    }
+}

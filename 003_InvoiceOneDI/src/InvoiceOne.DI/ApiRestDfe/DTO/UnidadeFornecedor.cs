@@ -1,0 +1,20 @@
+namespace InvoiceOne.DI.ApiRestDfe
+{
+    // A unit-of-measure-by-supplier record as the REST API receives it (ServioApiDfe.Cadastrar/AtualizarUnidadeFornecedor).
+    public class UnidadeFornecedor
+    {
+        public int id { get; set; }
+        public int entidadeId { get; set; }
+        public string codigoFornecedor { get; set; }
+        public string nomeFornecedor { get; set; }
+        public string catalogoFornecedor { get; set; }
+        public string codigoItem { get; set; }
+        public string descricaoItem { get; set; }
+        public string unidadeDoItem { get; set; }
+        public string unidadeDoFornecedor { get; set; }
+        public decimal quantidade { get; set; }
+        public int unidadeDoGrupoDeUm { get; set; }
+        public bool quantidadeTributadaDoXml { get; set; }
+        public bool quantidadeCatalogoFornecedor { get; set; }
+    }
+}

@@ -1,0 +1,45 @@
+namespace InvoiceOne.DI.Importers
+{
+    // IBGE code of the municipality whose NFS-e layout is read (MunicipiosNfse seeds them); the first three are not
+    // municipalities: the national NFS-e (ADN, XmlProcService turns it into 0), its events and the ABRASF layout.
+    public enum MunicipioDfeEnum
+    {
+        NotaNacional = 0,
+        EventoNacional = 1,
+        NfseAbrasf = 2,
+        MunicipioAcarauCe = 2300200,
+        MunicipioAguaDoceSc = 4200408,
+        MunicipioAnanindeuaPa = 1500800,
+        MunicipioAracajuSe = 2800308,
+        MunicipioAracatiCe = 2301109,
+        MunicipioArujaSp = 3503901,
+        MunicipioBarueriSp = 3505708,
+        MunicipioBauruSp = 3506003,
+        MunicipioBelemPa = 1501402,
+        MunicipioBeloHorizonteMg = 3106200,
+        MunicipioBomJardimDaSerraSc = 4202503,
+        MunicipioBrasiliaDf = 5300108,
+        MunicipioCampinasSp = 3509502,
+        MunicipioCampoGrandeMs = 5002704,
+        MunicipioCuritibaPr = 4106902,
+        MunicipioDuqueDeCaxiasRj = 3301702,
+        MunicipioFlorianopolisSc = 4205407,
+        MunicipioFortalezaCe = 2304400,
+        MunicipioGoianiaGo = 5208707,
+        MunicipioIbiporaPr = 4109807,
+        MunicipioItajaiSc = 4208203,
+        MunicipioItaremaCe = 2306256,
+        MunicipioMaceioAl = 2704302,
+        MunicipioManausAm = 1302603,
+        MunicipioNatalRn = 2408102,
+        MunicipioPalmasTo = 1721000,
+        MunicipioParanaguaPr = 4118204,
+        MunicipioPortoAlegreRs = 4314902,
+        MunicipioRecifePe = 2611606,
+        MunicipioRioDeJaneiroRj = 3304557,
+        MunicipioSaoLuisMa = 2111300,
+        MunicipioSaoPauloSp = 3550308,
+        MunicipioTeresina = 2211001,
+        MunicipioTianguaCe = 2313401,
+    }
+}

@@ -1,0 +1,15 @@
+namespace InvoiceOne.DI.Processes
+{
+    // Kind of exchange with SEFAZ whose attempts ServicoDeValidacaoDeComunicacaoSefaz counts.
+    public enum InteracaoSefazEnum
+    {
+        Autorizacao = 1,
+        RetornoAutorizacao = 2,
+        Cancelamento = 3,
+        RetornoCancelamento = 4,
+        CartaDeCorrecao = 5,
+        RetornoCartaDeCorrecao = 6,
+        Inutilizacao = 7,
+        RetornoInutilizacao = 8
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TaxOne.DI;
+using TaxOne.DI.Entidades;
+using InvoiceOne.DI.Arquivos;
+using InvoiceOne.DI.Processes;
+
+namespace InvoiceOne.DI.Settings
+{
+    // Folders of the company's files (SEFAZ XML, DANFE) and the checks of its setting row.
+    public partial class SettingCompany
+    {
+        private Entidade ObtenhaEntidade()
+        {
+            return DBTaxOne.GetByKey<Entidade>(CompanyId, "Entidade");
+        }
+
+        // Default folder of a kind of file ("xml", "danfe") of the company: <program folder>\Arquivos\<CompanyDb>\<tipo>.
+        private static string ObtenhCaminhoPara(Entidade entidade, string tipo)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Arquivos", entidade.CompanyDb ?? string.Empty, tipo);
+        }
+
+        private static void CriarDiretorioCasoNaoExistir(string diretorio)
+        {
+            if (!string.IsNullOrWhiteSpace(diretorio) && !Directory.Exists(diretorio))
+            {
+                Directory.CreateDirectory(diretorio);
+            }
+        }
+
+        // A company that already has documents keeps its setting.
+        private void CheckIfExistsRecord()
+        {
+            var processos = DBInvOne.GetAll<Process>(new KeyValuePair<string, object>(Process.FieldsName.CompanyId, CompanyId));
+            if (processos != null && processos.Any())
+            {
+                throw new Exception("Existem documentos para esta empresa. A configuração não pode ser removida.");
+            }
+        }
+
+        public string ObterCaminhoDoXmlSefaz(string nomeDoArquivo, DateTime dataDeAutorizacao, bool paraGravacao = false)
+        {
+            return DiretorioPorPeriodo.ObterCaminhoDoArquivo(PathToSefazXml, dataDeAutorizacao, CriarSubpastasPorPeriodo, nomeDoArquivo, paraGravacao);
+        }
+
+        public string ObterCaminhoDoDanfe(string nomeDoArquivo, DateTime dataDeAutorizacao, bool paraGravacao = false)
+        {
+            return DiretorioPorPeriodo.ObterCaminhoDoArquivo(PathToDanfe, dataDeAutorizacao, CriarSubpastasPorPeriodo, nomeDoArquivo, paraGravacao);
+        }
+
+        public string ObterDiretorioDoDanfe(DateTime dataDeAutorizacao, string nomeDoArquivo, bool paraGravacao = false)
+        {
+            return DiretorioPorPeriodo.ObterDiretorio(PathToDanfe, dataDeAutorizacao, CriarSubpastasPorPeriodo, nomeDoArquivo, paraGravacao);
+        }
+
+        // The simplified DANFE goes to its own folder, or to the DANFE folder when none is set.
+        public string ObterDiretorioDoDanfeSimplificado(DateTime dataDeAutorizacao, string nomeDoArquivo, bool paraGravacao = false)
+        {
+            var diretorio = string.IsNullOrWhiteSpace(DiretorioDanfeSimplificado) ? PathToDanfe : DiretorioDanfeSimplificado;
+            return DiretorioPorPeriodo.ObterDiretorio(diretorio, dataDeAutorizacao, CriarSubpastasPorPeriodo, nomeDoArquivo, paraGravacao);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Nampula.DI.B1.WithholdingTaxes
+{
+    // kind of a withheld tax (WTTypeId); InvoiceOne's TypeOfTax table seeds its rows from these values
+    public enum WtTypeEnum
+    {
+        Pis = 1,
+        Cofins = 2,
+        Irrf = 3,
+        Csll = 4,
+        Inss = 5,
+        Iss = 6,
+        Csrf = 7,
+    }
+}

@@ -1,0 +1,39 @@
+using Nampula.UI.Helpers.Extentions;
+using TaxOne.DI;
+using TaxOne.DI.CartoesDeCredito;
+using TaxOne.DI.Entidades;
+using TaxOne.DI.ModelosFiscais;
+
+namespace TaxOne.UI.Configuracoes
+{
+    // The TaxOne registers of the add-on's "Configuração" menu.
+
+    public class frmEntidadeLista : CadastroEmGradeForm<Entidade>
+    {
+        public frmEntidadeLista() : base("Cadastro de Entidades")
+        {
+        }
+    }
+
+    public class frmResponsavelLista : CadastroEmGradeForm<Responsavel>
+    {
+        public frmResponsavelLista() : base("Cadastro de Responsável")
+        {
+        }
+    }
+
+    public class frmModeloNotaFiscalLista : CadastroEmGradeForm<ModeloFiscalReferencia>
+    {
+        public frmModeloNotaFiscalLista() : base("Cadastro de Modelo Fiscal")
+        {
+        }
+    }
+
+    public class CartoesCreditoForm : CadastroEmGradeForm<CartoesCredito>
+    {
+        public CartoesCreditoForm() : base("Cadastro de Cartões de Crédito",
+            DBTaxOne.Instance.CreateFormatGridParam<Entidade>(CartoesCredito.FieldsName.EntidadeId, Entidade.FieldsName.ID, Entidade.FieldsName.RazaoSocial))
+        {
+        }
+    }
+}
