@@ -135,7 +135,7 @@ namespace Nampula.UI
             {
                 _box.Items.Clear();
                 foreach (var v in ValidValues)
-                    _box.Items.Add(ShowTextCombo == eShowTextCombo.Both ? v.Value + " - " + v.Description : v.Description);
+                    _box.Items.Add(ShowTextCombo == eShowTextCombo.Both ? v.Value + " - " + v.Description : ShowTextCombo == eShowTextCombo.Id ? v.Value : v.Description);
             }
             finally
             {

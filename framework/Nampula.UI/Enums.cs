@@ -62,7 +62,8 @@ namespace Nampula.UI
     public enum eShowTextCombo
     {
         Description,
-        Both
+        Both,
+        Id
     }
 
     public enum eValueAlign

@@ -19,6 +19,11 @@ namespace Nampula.UI
 
         public BoFormMode FormMode { get; set; } = BoFormMode.fm_OK_MODE;
 
+        public void SetShowInTaskBar(bool pShow)
+        {
+            ShowInTaskbar = pShow;
+        }
+
         public void UpdateFormMode(Button pButton, BoFormMode pMode)
         {
             FormMode = pMode;

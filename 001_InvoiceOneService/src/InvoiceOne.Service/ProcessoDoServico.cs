@@ -317,8 +317,8 @@ namespace InvoiceOne.Service
             }
         }
 
-        /// <summary>Stops the service (and those that depend on it); with aguardar, waits until it has stopped.</summary>
-        public static void Parar(string nomeDoServico, bool aguardar)
+        /// <summary>Stops the service (and those that depend on it); with byStop, waits until it has stopped.</summary>
+        public static void Parar(string nomeDoServico, bool byStop)
         {
             using (var servico = new ServiceController(nomeDoServico))
             {
@@ -329,7 +329,7 @@ namespace InvoiceOne.Service
 
                 Log.Info("Parando o serviço [" + nomeDoServico + "]");
                 servico.Stop();
-                if (aguardar)
+                if (byStop)
                 {
                     servico.WaitForStatus(ServiceControllerStatus.Stopped, TempoDeEsperaDoStatus);
                 }

@@ -248,7 +248,7 @@ namespace InvoiceOne.DI
             obj.SaveLines(pList);
         }
 
-        internal static object DatabaseName()
+        internal static string DatabaseName()
         {
             return Instance.DataBaseName;
         }

@@ -27,7 +27,7 @@ namespace InvoiceOne.DI.Processes
     {
         private List<DocumentTaxAmount> GetTaxPerCategory(IEnumerable<int> categoryIds)
         {
-            var staTypes = _taxAutorithies.Where(c => categoryIds.Contains(c.NfTaxId.To<int>())).Select(c => c.Id);
+            var staTypes = _taxAutorithies.Where(c => categoryIds.Contains(c.NfTaxId.To<int>())).Select(c => c.AbsId);
 
             return _taxAmounts.Where(c => staTypes.Contains(c.staType)).ToList();
         }

@@ -8,6 +8,12 @@ namespace Nampula.DI.B1.Documents
     // what SAP Business One keeps for each marketing-document type: table suffix (OINV/INV1 -> "INV"), name and direction
     public static class DocumentObjectType
     {
+        /// <summary>The object type of an ObjType number.</summary>
+        public static eDocumentObjectType ToDocumentObjectTypeEnum(this int pObjType)
+        {
+            return (eDocumentObjectType)pObjType;
+        }
+
         private class Info
         {
             public string Sufix;

@@ -10,5 +10,6 @@ namespace Nampula.DI.B1.WithholdingTaxes
         Inss = 5,
         Iss = 6,
         Csrf = 7,
+        IssSubstituto = 8,
     }
 }

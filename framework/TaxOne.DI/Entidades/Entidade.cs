@@ -316,6 +316,12 @@ namespace TaxOne.DI.Entidades
         // the entity's responsible persons (loaded by the callers when needed)
         public List<EntidadeResponsavel> Responsaveis { get; set; }
 
+        // loads the entity's lines (its responsible persons) before it is worked on and saved
+        public void FillLines()
+        {
+            Responsaveis = DBTaxOne.GetAll<EntidadeResponsavel>(new KeyValuePair<string, object>(EntidadeResponsavel.FieldsName.Entidade, ID));
+        }
+
         public PartnerTelephoneEnum PartnerTelEnum
         {
             get { return (PartnerTelephoneEnum)PartnerTelephoneId; }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 
 namespace InvoiceOne.Service.Extensions
 {
@@ -13,11 +11,6 @@ namespace InvoiceOne.Service.Extensions
         public static void ExecutarInfinitamente(this BackgroundWorker backgroundWorker, DefinicaoDeServico definicaoDeServico, Action action, int? intervaloEmMilisegundos = null)
         {
             ProcessoDoServico.ExecutarInfinitamente(backgroundWorker, definicaoDeServico, action, intervaloEmMilisegundos);
-        }
-
-        public static bool ListNulaOuVazia<T>(this IEnumerable<T> lista)
-        {
-            return lista == null || !lista.Any();
         }
     }
 }

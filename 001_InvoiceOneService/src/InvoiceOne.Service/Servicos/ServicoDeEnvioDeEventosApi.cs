@@ -28,7 +28,7 @@ namespace InvoiceOne.Service.Servicos
             new ServicoDeValidacaoDeComunicacaoSefaz();
 
         private static readonly ILog Log =
-            LogService.GetLogger(typeof(ServicoDeEnvioDeEventosApi));
+            LogFactory.GetLogger(typeof(ServicoDeEnvioDeEventosApi));
 
         private readonly ProcessService _processService =
             new ProcessService();

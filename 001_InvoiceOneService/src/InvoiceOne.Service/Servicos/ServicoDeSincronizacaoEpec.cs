@@ -131,7 +131,7 @@ namespace InvoiceOne.Service.Servicos
                     {
                         var setting = _settingService.GetSettingByCompanyId(process.CompanyId);
 
-                        if (!setting.ApiEnabled || setting.ProvedorSefazIdEnum != ProvedorSefazEnum.SefazEmMassaSoap)
+                        if (!setting.ApiEnabled || setting.ProvedorSefazIdEnum != ProvedorSefazEnum.Sefaz)
                             continue;
 
                         Log.DebugFormat($"Enviando sincronização epec do lote [{process.BatchId}]");

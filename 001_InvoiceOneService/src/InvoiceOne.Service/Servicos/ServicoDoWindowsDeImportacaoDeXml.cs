@@ -179,7 +179,7 @@ namespace InvoiceOne.Service.Servicos
                     return;
                 }
 
-                _importService.ProcessXmlFile(isOutput, recepitSetting, fileInfo, ref index, "Serviço");
+                _importService.ProcessXmlFile(isOutput, recepitSetting, fileInfo, ref index, "Serviço", true);
 
                 if (AtingiuConsumo())
                 {

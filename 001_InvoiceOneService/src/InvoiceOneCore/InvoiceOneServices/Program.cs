@@ -16,6 +16,7 @@ using log4net.Repository.Hierarchy;
 using Nampula.DI;
 using Nampula.UI;
 using Nampula.UI.DinamicInterface;
+using Nampula.UI.Inject;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Scripts;
@@ -80,9 +81,6 @@ namespace InvoiceOne.Service
             ServicoDeInclusaoDeDocumentoNoSap.DefinicaoDeServico,
             ServicoDoWindowsParaServicoTomado.DefinicaoDeServico,
             ServicoDoWindowsParaServicoTomadoRetorno.DefinicaoDeServico,
-            ServicoDoWindowsDeImportacaoDeEcf.DefinicaoDeServico,
-            ServicoDoWindowsDeIntegracaoPdvMVarandas.DefinicaoDeServico,
-            ServicoDeRegularidadeDoParceiroDoSap.DefinicaoDeServico,
             ServicoDoWindowsDeServicosPrestados.DefinicaoDeServico,
         };
 

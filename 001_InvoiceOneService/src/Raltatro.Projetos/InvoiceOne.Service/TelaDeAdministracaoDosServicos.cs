@@ -15,6 +15,7 @@ using System.Windows.Forms;
 using DbServerType = Nampula.DI.DbServerType;
 using TaxOne.Tipos;
 using Nampula.UI;
+using Application = System.Windows.Forms.Application;
 
 namespace InvoiceOne.Service
 {

@@ -195,7 +195,7 @@ namespace InvoiceOne.UI.Events
         }
         void SetProcessBatch(long pProcessBatchId)
         {
-            if(!string.IsNullOrEmpty(txtProcessBatchId.Text ) && _eventProcess.StateRecord != eState.screc_Unknown)
+            if(!string.IsNullOrEmpty(txtProcessBatchId.Text ) && _eventProcess.StateRecord != eState.Unchanged)
                 return;
             var numSeqEvent = _eventProcess.GetNextNumSeq(pProcessBatchId, (int)EventTypeEnum.PagamentoIntegralCreditoPresumido);
             txtNumSeqEvent.EditValue = numSeqEvent;

@@ -5,10 +5,10 @@ namespace InvoiceOne.UI.SboForms
     public class CreditNotesForm : DocumentFormSystem
     {
         public CreditNotesForm()
-               : base(eDocumentObjectType.odoCreditNotes, DocumentUniqueIDType.CreditNoteFormID)
+               : base(eDocumentObjectType.oCreditNotes, DocumentUniqueIDType.CreditNoteFormID)
         {
-            AddComplement(eDocumentObjectType.odoReturns);
-            AddComplement(eDocumentObjectType.odoInvoices);
+            AddComplement(eDocumentObjectType.oReturns);
+            AddComplement(eDocumentObjectType.oInvoices);
             WhitoutDraft = true;
         }
     }

@@ -15,6 +15,11 @@ using ItemEvent = Nampula.UI.ItemEvent;
 using TaxOne.DI.Entidades;
 using Nampula.UI;
 using Nampula.DI.B1.Documents;
+using BoFormMode = SAPbouiCOM.BoFormMode;
+using BoMessageTime = SAPbouiCOM.BoMessageTime;
+using BoStatusBarMessageType = SAPbouiCOM.BoStatusBarMessageType;
+using ComboBox = SAPbouiCOM.ComboBox;
+using EditText = SAPbouiCOM.EditText;
 
 namespace InvoiceOne.UI.SboForms
 {
@@ -610,7 +615,7 @@ namespace InvoiceOne.UI.SboForms
         private Document GetDocDraft()
         {
             var document = Nampula.DI.B1.Helpers.B1Helper.GetDocument(GetDocFieldValue<int>(Line.FieldsName.DocEntry),
-                eDocumentObjectType.bodt_Draft, Program.GetCompanyDb());
+                eDocumentObjectType.oDrafts, Program.GetCompanyDb());
             document.FillLines(false);
             return document;
         }

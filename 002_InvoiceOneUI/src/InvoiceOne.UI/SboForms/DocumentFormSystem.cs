@@ -23,6 +23,10 @@ using DataTable = System.Data.DataTable;
 using Form = SAPbouiCOM.Form;
 using ItemEvent = Nampula.UI.ItemEvent;
 using EditText = SAPbouiCOM.EditText;
+using BoFormMode = SAPbouiCOM.BoFormMode;
+using BoMessageTime = SAPbouiCOM.BoMessageTime;
+using BoSearchKey = SAPbouiCOM.BoSearchKey;
+using ComboBox = SAPbouiCOM.ComboBox;
 
 namespace InvoiceOne.UI.SboForms
 {
@@ -136,9 +140,9 @@ namespace InvoiceOne.UI.SboForms
             {
                 switch ((eDocumentObjectType)objType)
                 {
-                    case eDocumentObjectType.PurchaseInvoice:
+                    case eDocumentObjectType.oPurchaseInvoices:
                         return SboApp.Forms.GetForm(DocumentUniqueIDType.PurchaseInvoiceFormID.To<string>(), 1);
-                    case eDocumentObjectType.PurchaseCreditNotes:
+                    case eDocumentObjectType.oPurchaseCreditNotes:
                         return SboApp.Forms.GetForm(DocumentUniqueIDType.PurchaseCreditNotesFormID.To<string>(), 1);
                     default:
                         return null;
@@ -400,7 +404,7 @@ namespace InvoiceOne.UI.SboForms
             {
                 if (!GetItem("cmdEstorn").Enabled) return;
 
-                Nampula.UI.Permissions.Permission.HasPermission(PermissoesNfe.FollowUpChargeBack, Nampula.DI.B1.UserPermissions.PermissionType.ReadAndWrite, throwException: true);
+                Nampula.UI.Permissions.Permission.HasPermission(PermissoesNfe.FollowUpChargeBack, Nampula.DI.B1.UserPermissions.PermissionType.ReadAndWrite, pThrowException: true);
 
                 string msg = _t.T("MensagemConfirmacaoEstorno");
                 if (SboApp.MessageBox(msg, 2,

@@ -5,9 +5,9 @@ namespace InvoiceOne.UI.SboForms
     public class PurchaseDeliveryNotesForm : DocumentFormSystem
     {
         public PurchaseDeliveryNotesForm()
-               : base(eDocumentObjectType.odoPurchaseDeliveryNotes, DocumentUniqueIDType.PurchaseDeliveryNotesFormID)
+               : base(eDocumentObjectType.oPurchaseDeliveryNotes, DocumentUniqueIDType.PurchaseDeliveryNotesFormID)
         {
-            AddComplement(eDocumentObjectType.odoPurchaseInvoices);
+            AddComplement(eDocumentObjectType.oPurchaseInvoices);
         }
     }
 }

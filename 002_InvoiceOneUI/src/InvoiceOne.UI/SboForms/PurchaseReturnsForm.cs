@@ -5,9 +5,9 @@ namespace InvoiceOne.UI.SboForms
     public class PurchaseReturnsForm : DocumentFormSystem
     {
         public PurchaseReturnsForm()
-               : base(eDocumentObjectType.odoPurchaseReturns, DocumentUniqueIDType.PurchaiseReturnFormID)
+               : base(eDocumentObjectType.oPurchaseReturns, DocumentUniqueIDType.PurchaiseReturnFormID)
         {
-            AddComplement(eDocumentObjectType.odoPurchaseDeliveryNotes);
+            AddComplement(eDocumentObjectType.oPurchaseDeliveryNotes);
             WhitoutDraft = true;
         }
     }

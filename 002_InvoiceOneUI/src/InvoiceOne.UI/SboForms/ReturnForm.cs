@@ -5,9 +5,9 @@ namespace InvoiceOne.UI.SboForms
     public class ReturnForm : DocumentFormSystem
     {
         public ReturnForm()
-               : base(eDocumentObjectType.odoReturns, DocumentUniqueIDType.invoiceNfeFormID)
+               : base(eDocumentObjectType.oReturns, DocumentUniqueIDType.invoiceNfeFormID)
         {
-            AddComplement(eDocumentObjectType.odoCreditNotes);
+            AddComplement(eDocumentObjectType.oCreditNotes);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace InvoiceOne.UI.Settings
             components = new Container();
             SuspendLayout();
             var pages = new List<KeyValuePair<XtraTabPage, List<Control>>>();
-            DataGrid ultimoGrid = null;
+            Nampula.UI.DataGrid ultimoGrid = null;
             foreach (var campo in GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
                 .Where(f => f.DeclaringType == typeof(SettingForm)).OrderBy(f => f.MetadataToken))
             {
@@ -45,7 +45,7 @@ namespace InvoiceOne.UI.Settings
                 var controle = (Control)Activator.CreateInstance(campo.FieldType);
                 controle.Name = campo.Name;
                 campo.SetValue(this, controle);
-                if (controle is DataGrid grid)
+                if (controle is Nampula.UI.DataGrid grid)
                     ultimoGrid = grid;
                 if (controle is XtraTabPage page)
                 {
@@ -182,7 +182,7 @@ namespace InvoiceOne.UI.Settings
             {
                 var controle = itens[i];
                 int altura;
-                if (controle is DataGrid)
+                if (controle is Nampula.UI.DataGrid)
                 {
                     controle.SetBounds(8, y, 880, 200);
                     controle.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;

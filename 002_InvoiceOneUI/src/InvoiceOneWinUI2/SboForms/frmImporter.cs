@@ -8,6 +8,7 @@ using Nampula.UI.Helpers.Extentions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.SboForms
 {
@@ -127,24 +128,24 @@ namespace InvoiceOne.UI.SboForms
         {
             SetFormMode(BoFormMode.fm_UPDATE_MODE);
             var impter = viewImp.GetSelected<DI.Settings.Importer>();
-            if (impter.StateRecord == Nampula.DI.eState.NoneRecord)
-                impter.StateRecord = Nampula.DI.eState.UpdateRecord;
+            if (impter.StateRecord == Nampula.DI.eState.Unchanged)
+                impter.StateRecord = Nampula.DI.eState.Modified;
         }
 
         private void gridEditAdd_OnRemoveList(object sender, GridViewEditableEventArgs e)
         {
             SetFormMode(BoFormMode.fm_UPDATE_MODE);
             var impter = viewImp.GetSelected<DI.Settings.Importer>();
-            if (impter.StateRecord == Nampula.DI.eState.NoneRecord)
-                impter.StateRecord = Nampula.DI.eState.UpdateRecord;
+            if (impter.StateRecord == Nampula.DI.eState.Unchanged)
+                impter.StateRecord = Nampula.DI.eState.Modified;
         }
 
         private void gridEditAdd_OnAddList(object sender, GridViewEditableEventArgs e)
         {
             SetFormMode(BoFormMode.fm_UPDATE_MODE);
             var impter = viewImp.GetSelected<DI.Settings.Importer>();
-            if (impter.StateRecord == Nampula.DI.eState.NoneRecord)
-                impter.StateRecord = Nampula.DI.eState.UpdateRecord;
+            if (impter.StateRecord == Nampula.DI.eState.Unchanged)
+                impter.StateRecord = Nampula.DI.eState.Modified;
         }
 
         private void gridEditImp_OnAddList(object sender, GridViewEditableEventArgs e)

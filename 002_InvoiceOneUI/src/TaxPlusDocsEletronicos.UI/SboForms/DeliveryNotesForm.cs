@@ -4,9 +4,9 @@ namespace InvoiceOne.UI.SboForms
 {
     public class DeliveryNotesForm : DocumentFormSystem
     {
-        public DeliveryNotesForm() : base(eDocumentObjectType.DeliveryNotes, DocumentUniqueIDType.DeliveryNotesFormID)
+        public DeliveryNotesForm() : base(eDocumentObjectType.oDeliveryNotes, DocumentUniqueIDType.DeliveryNotesFormID)
         {
-            AddComplement(eDocumentObjectType.Invoice);
+            AddComplement(eDocumentObjectType.oInvoices);
         }
     }
 }

@@ -4,9 +4,9 @@ namespace InvoiceOne.UI.SboForms
 {
     public class InvoiceForm : DocumentFormSystem
     {
-        public InvoiceForm() : base(eDocumentObjectType.Invoice, DocumentUniqueIDType.InvoiceFormID)
+        public InvoiceForm() : base(eDocumentObjectType.oInvoices, DocumentUniqueIDType.InvoiceFormID)
         {
-            AddComplement(eDocumentObjectType.DeliveryNotes);
+            AddComplement(eDocumentObjectType.oDeliveryNotes);
         }
     }
 }

@@ -4,9 +4,9 @@ namespace InvoiceOne.UI.SboForms
 {
     public class InvoicePurchaiseForm : DocumentFormSystem
     {
-        public InvoicePurchaiseForm() : base(eDocumentObjectType.PurchaseInvoice, DocumentUniqueIDType.PurchaseInvoiceFormID)
+        public InvoicePurchaiseForm() : base(eDocumentObjectType.oPurchaseInvoices, DocumentUniqueIDType.PurchaseInvoiceFormID)
         {
-            AddComplement(eDocumentObjectType.PurchaseDeliveryNotes);
+            AddComplement(eDocumentObjectType.oPurchaseDeliveryNotes);
         }
 
     }

@@ -4,7 +4,7 @@ namespace InvoiceOne.UI.SboForms
 {
     public class InvoiceReserveForm : DocumentFormSystem
     {
-        public InvoiceReserveForm() : base(eDocumentObjectType.InvoiceReserve, DocumentUniqueIDType.InvoiceReserveFormID)
+        public InvoiceReserveForm() : base(eDocumentObjectType.oInvoices, DocumentUniqueIDType.InvoiceReserveFormID)
         {
         }
     }

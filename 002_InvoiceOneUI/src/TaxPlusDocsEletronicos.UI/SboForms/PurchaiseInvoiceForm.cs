@@ -4,7 +4,7 @@ namespace InvoiceOne.UI.SboForms
 {
     public class PurchaiseInvoiceForm : DocumentFormSystem
     {
-        public PurchaiseInvoiceForm() : base(eDocumentObjectType.PurchaseInvoice, DocumentUniqueIDType.PurchaseInvoiceReserveFormID)
+        public PurchaiseInvoiceForm() : base(eDocumentObjectType.oPurchaseInvoices, DocumentUniqueIDType.PurchaseInvoiceReserveFormID)
         {
         }
 

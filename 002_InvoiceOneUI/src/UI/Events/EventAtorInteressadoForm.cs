@@ -340,9 +340,9 @@ namespace InvoiceOne.UI.Events
         }
         private void SetProcessBatch(long pProcessBatchId)
         {
-            if (!(string.IsNullOrEmpty(txtProcessBatchId.Text) || _eventProcess.StateRecord == eState.smAdd))
+            if (!(string.IsNullOrEmpty(txtProcessBatchId.Text) || _eventProcess.StateRecord == eState.New))
                 return;
-            int numEquenceOfStatus = _eventProcess.GetNextNumSeq(pProcessBatchId, EventTypeEnum.AtorInteressado.To<int>());
+            int numEquenceOfStatus = _eventProcess.GetNextNumSeq(pProcessBatchId, EventTypeEnum.AtorInteressadoNfe.To<int>());
             if (numEquenceOfStatus > 20)
                 throw new Exception("Já foram lançadas 20 eventos de ator interessado para a nota.");
             txtNumSeqEvent.EditValue = numEquenceOfStatus;
@@ -449,8 +449,8 @@ namespace InvoiceOne.UI.Events
             if (FormMode != BoFormMode.fm_ADD_MODE)
                 return;
 
-            _eventProcess.EventTypeEnum = EventTypeEnum.AtorInteressado;
-            _eventProcess.EventTypeId = EventTypeEnum.AtorInteressado.To<int>();
+            _eventProcess.EventTypeEnum = EventTypeEnum.AtorInteressadoNfe;
+            _eventProcess.EventTypeId = EventTypeEnum.AtorInteressadoNfe.To<int>();
         }
 
         private void cancelButton_Click(object sender, EventArgs e)

@@ -24,6 +24,7 @@ using Nampula.UI.Helpers.Extentions;
 using Nampula.UI.Permissions;
 using TaxOne.UI.Permissoes;
 using TaxOne.Tipos;
+using Process = InvoiceOne.DI.Processes.Process;
 
 namespace InvoiceOne.UI.Events
 {
@@ -124,7 +125,7 @@ namespace InvoiceOne.UI.Events
 
                 var eventNfe = DBInvOne.CreateObject<EventProcessNfe>();
                 var eventCorrection = DBInvOne.CreateObject<EventProcessLetterCorrectionNfe>();
-                eventNfe.EventTypeEnum = EventTypeEnum.CorrectionLetter;
+                eventNfe.EventTypeEnum = EventTypeEnum.LetterCorrection;
 
                 var eventCorrectionForm = new EventLetterCorrectionForm(eventNfe, eventCorrection, BoFormMode.fm_ADD_MODE);
                 eventCorrectionForm.Show();
@@ -440,7 +441,7 @@ namespace InvoiceOne.UI.Events
                     }
                 }
                 if (!string.IsNullOrEmpty(NaoAutorisado))
-                    MessageBox("Documento(s): " + NaoAutorisado + " nao autorizado!", icon: MessageBoxIcon.Asterisk);
+                    MessageBox("Documento(s): " + NaoAutorisado + " nao autorizado!", pIcon: MessageBoxIcon.Asterisk);
             }
             catch (Exception err)
             {
@@ -492,7 +493,7 @@ namespace InvoiceOne.UI.Events
 
                 if (e.Cancelled)
                 {
-                    MessageBox("O pedido de retransmissão foi cancelado pelo usuário", icon: MessageBoxIcon.Asterisk);
+                    MessageBox("O pedido de retransmissão foi cancelado pelo usuário", pIcon: MessageBoxIcon.Asterisk);
                 }
                 else if (e.Error != null)
                 {
@@ -525,7 +526,7 @@ namespace InvoiceOne.UI.Events
 
                 if (e.Cancelled)
                 {
-                    MessageBox("O pedido de consulta do XML na SEFAZ foi cancelado pelo usuário", icon: MessageBoxIcon.Asterisk);
+                    MessageBox("O pedido de consulta do XML na SEFAZ foi cancelado pelo usuário", pIcon: MessageBoxIcon.Asterisk);
                 }
                 else if (e.Error != null)
                 {

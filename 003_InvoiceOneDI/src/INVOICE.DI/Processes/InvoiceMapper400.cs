@@ -344,7 +344,7 @@ namespace InvoiceOne.DI.Processes
                 case "40":
                 case "41":
                 case "50":
-                    icmsItem = GetDetImpostoIcms40_41_50(linha, linha.CstSuffix.ParseEnumItem<global::NfeOobj400.TNFeInfNFeDetImpostoICMSICMS40CST>("CST", tableName: linha.TableName, columnName: Nampula.DI.B1.Documents.Line.FieldsName.CSTCode));
+                    icmsItem = GetDetImpostoIcms40_41_50(linha, linha.CstSuffix.ParseEnumItem<global::NfeOobj400.TNFeInfNFeDetImpostoICMSICMS40CST>("CST", tableName: linha.TableName, fieldName: Nampula.DI.B1.Documents.Line.FieldsName.CSTCode));
                     break;
 
                 case "51":

@@ -8,6 +8,7 @@ using Nampula.DI.B1.Helpers;
 using Nampula.DI.B1.Version;
 using Nampula.DI.SqlDialects;
 using TaxOne.DI;
+using TaxOne.DI.Boletos;
 using TaxOne.DI.Helpers;
 using TaxOne.DI.Sbo;
 using TaxOne.Tipos;

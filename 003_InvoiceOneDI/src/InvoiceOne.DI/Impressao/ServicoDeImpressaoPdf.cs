@@ -25,12 +25,9 @@ using TaxOne.Cte.Sefaz;
 using TaxOne.Dominio.CTe.ReconhecimentoDeTranspoteEletronico.Sefaz;
 using TaxOne.Dominio.CTe.ReconhecimentoDeTranspoteEletronico.Sefaz.Impressao;
 using TaxOne.Dominio.CTe.Sefaz.Impressao;
-using TaxOne.Dominio.Nfce.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Dominio.Nfe.Impressoes;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.Impressao;
-using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz.NFe;
 using TaxOne.Dominio.Nfse.Impressao;
 using TaxOne.Nfe.Sefaz;
 using TaxOne.Nfe.Sefaz.Conversores;
@@ -106,7 +103,7 @@ namespace InvoiceOne.DI.Impressao
             }
             bool danfeCompleta = settingCompany.VersaoDanfeSimplificada == VERSAO_DANFE_SIMPLIFICADA_TIPO_2;
             NotaFiscalEletronica notaFiscalEletronica = ObterNotaFiscalEletronica(xml);
-            bool exigePdfParaEstabelecimento = notaFiscalEletronica.ide_tpEmis != Consts.EMISSAO_NORMAL;
+            bool exigePdfParaEstabelecimento = notaFiscalEletronica.ide_tpEmis != Models.Consts.EMISSAO_NORMAL;
           
             var nomeDoArquivo = danfeCompleta == true ? "danfe_simplificada_tipo2_v001.frx" : "danfe_nfe400_retrato_simplifcada_v001.frx";
             var reportContent = ObterArquivo(nomeDoArquivo);

@@ -8,7 +8,7 @@ namespace InvoiceOne.DI.Models
     // Names with "U_" are columns of the SAP tables; names without it are field aliases (CUFD.AliasID).
     public static class Consts
     {
-        public const string EMISSAO_NORMAL = "1";
+        public const int EMISSAO_NORMAL = 1;
         public const int DecimalForQuantityCombustivel = 4;
 
         // finNFe of the debit and credit notes, tpNFDebito of the debit notes (NT 2025.002).

@@ -55,6 +55,18 @@ namespace InvoiceOne.DI.Models
 
         public bool IsOperacaoExterior() => IsExporter || IsImporter;
 
+        // The ids as the NF-e takes them: digits (and the letters of the new CNPJ) only.
+        internal void RemoveSimbols()
+        {
+            Cnpj = Cnpj.NoSimbols().NoSpaces();
+            Cpf = Cpf.NoSimbols().NoSpaces();
+            InscricaoEstadual = InscricaoEstadual.NoSimbols().NoSpaces();
+            InscricaoEstatualST = InscricaoEstatualST.NoSimbols().NoSpaces();
+            InscricaoMunicipal = InscricaoMunicipal.NoSimbols().NoSpaces();
+            Suframa = Suframa.NoSimbols().NoSpaces();
+            Cnae = Cnae.NoSimbols().NoSpaces();
+        }
+
         // indFinal = 1: as informed, else a person (CPF) or a partner that does not pay ICMS.
         public bool IsConsumidor()
         {

@@ -193,7 +193,7 @@ public partial class InvoiceMapper400 : IInvoiceMapper
 
         if (linha.ICMSCreditoPresumido.GerarCreditoPresumido) // CreditoPresumido
         {
-            prod.gCred = new TNFeInfNFeDetProdGCred
+            prod.gCred = new[] { new TNFeInfNFeDetProdGCred
                          {
                              cCredPresumido = linha.ICMSCreditoPresumido.CodigoCreditoPresumido,
                              pCredPresumido = linha.ICMSCreditoPresumido.NaoDestacarTagPcVcPresumido
@@ -202,7 +202,7 @@ public partial class InvoiceMapper400 : IInvoiceMapper
                              vCredPresumido = linha.ICMSCreditoPresumido.NaoDestacarTagPcVcPresumido
                                                   ? decimal.Zero.ParseToString(2)
                                                   : linha.ICMSCreditoPresumido.ValorImposto.ParseToString(2)
-                         };
+                         } };
         }
 
 

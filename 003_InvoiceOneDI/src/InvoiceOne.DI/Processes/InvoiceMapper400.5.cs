@@ -113,7 +113,7 @@ namespace InvoiceOne.DI.Processes
                 }
             }
 
-            if ((notaFiscal.TipoNf == TNF.Entrada) && notaFiscal.Opcoes.IsNFeComplementoOutrasEscrituracao)
+            if ((notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada) && notaFiscal.Opcoes.IsNFeComplementoOutrasEscrituracao)
             {
                 ide.finNFe = TFinNFe.Item2;
             }

@@ -4,6 +4,7 @@ using System.Linq;
 using Nampula.DI;
 using TaxOne.Tipos.Log;
 using InvoiceOne.DI.ApiRest;
+using InvoiceOne.DI.Settings;
 
 namespace InvoiceOne.DI.Processes
 {
@@ -39,7 +40,8 @@ namespace InvoiceOne.DI.Processes
             new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(setting).EnvioParaSefaz(batchId, setting);
         }
 
-        // Replies of SEFAZ to the notes waiting for their return; ProcessReturn then applies each one.
+        // Replies of SEFAZ to the notes waiting for their return, for ProcessReturn to apply. The API channels only
+        // download the reply (somenteDownload); the SEFAZ web-service channel applies it itself, so it is not handed back.
         public List<ProcessHist> GetProcessReturn()
         {
             var hists = new List<ProcessHist>();
@@ -49,7 +51,7 @@ namespace InvoiceOne.DI.Processes
                 {
                     var setting = SettingService.GetSettingByCompanyId(process.CompanyId);
                     var hist = new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(setting).LerORetornoEnvio(process, setting, true);
-                    if (hist != null)
+                    if (hist != null && setting.ProvedorSefazIdEnum != ProvedorSefazEnum.Sefaz)
                     {
                         hist.BatchId = process.BatchId;
                         hists.Add(hist);
@@ -63,7 +65,8 @@ namespace InvoiceOne.DI.Processes
             return hists;
         }
 
-        // Cancel and disabling requests waiting for their return: reads SEFAZ's answer and hands the history it left.
+        // Cancel and disabling requests waiting for their return: the channel reads SEFAZ's answer and applies it
+        // (history, status, cancel of the SAP document), so nothing is left for ProcessReturn.
         public List<ProcessHist> GetProcessCancelReturn()
         {
             var hists = new List<ProcessHist>();
@@ -73,11 +76,6 @@ namespace InvoiceOne.DI.Processes
                 {
                     var setting = SettingService.GetSettingByCompanyId(process.CompanyId);
                     new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(setting).LeiaORetornoDaSefaz(process.BatchId, setting);
-                    var hist = GetProcessHist(process.BatchId);
-                    if (hist.BatchId == process.BatchId)
-                    {
-                        hists.Add(hist);
-                    }
                 }
                 catch (Exception ex)
                 {

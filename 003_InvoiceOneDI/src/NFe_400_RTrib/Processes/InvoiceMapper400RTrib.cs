@@ -284,7 +284,7 @@ namespace InvoiceOne.DI.Processes
 
             var compraGov = new TCompraGov
             {
-                tpEnteGov = notaFiscal.TipoEnteGovernamental.To<int>(),
+                tpEnteGov = notaFiscal.TipoEnteGovernamental.To<int>().ParseEnumItem<TEnteGov>(),
                 pRedutor = notaFiscal.Linhas.Max(c => c.CBS?.ReducaoAliquotaGoverno)?.ParseToString(2),
                 tpOperGov = ObterTipoDeOperacaoGovernamental(notaFiscal.TipoOperacaoGovernamental),
                 refDFeAnt = ObterChavesDoDFeAnterior(notaFiscal),

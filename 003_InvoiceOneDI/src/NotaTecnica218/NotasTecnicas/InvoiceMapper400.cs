@@ -79,7 +79,7 @@ namespace InvoiceOne.DI.Processes
                 }
             }
 
-            if (notaFiscal.Opcoes.IsNFeComplementoOutrasEscrituracao && notaFiscal.TipoNf == TipoNf.Entrada)
+            if (notaFiscal.Opcoes.IsNFeComplementoOutrasEscrituracao && notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada)
             {
                 internalICMSTot.vBC = 0m.ParseToString(this._decimalForTotal);
                 internalICMSTot.vProd = 0m.ParseToString(this._decimalForTotal);

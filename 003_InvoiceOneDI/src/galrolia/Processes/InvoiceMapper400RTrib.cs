@@ -213,7 +213,8 @@ namespace InvoiceOne.DI.Processes
                 var nfeTranspVeicTransp = new Nfe_400_RTrib.TVeiculo()
                 {
                     placa = notaFiscal.VeiculoPlaca.NoSimbols().MaxLength(8).SafeTrim(),
-                    UF = string.IsNullOrEmpty(notaFiscal.VeiculoUf) ? null : notaFiscal.VeiculoUf.SafeTrim()
+                    UF = string.IsNullOrEmpty(notaFiscal.VeiculoUf) ? default(Nfe_400_RTrib.TUf) : notaFiscal.VeiculoUf.SafeTrim().ParseEnum<Nfe_400_RTrib.TUf>(),
+                    UFSpecified = !string.IsNullOrEmpty(notaFiscal.VeiculoUf)
                 };
 
                 if (!string.IsNullOrWhiteSpace(notaFiscal.CodigoAntt))

@@ -19,5 +19,13 @@ namespace TaxOne.Dominio.Arquivos
         {
             return GetHashSha1(conteudo).SequenceEqual(GetHashSha1(outroConteudo));
         }
+
+        public static bool CompareHashBetweenContent(byte[] conteudo, byte[] outroConteudo)
+        {
+            using (var sha1 = SHA1.Create())
+            {
+                return sha1.ComputeHash(conteudo ?? new byte[0]).SequenceEqual(sha1.ComputeHash(outroConteudo ?? new byte[0]));
+            }
+        }
     }
 }

@@ -68,7 +68,7 @@ namespace InvoiceOne.UI.Events
             try
             {
                 var uploadFilters = GetEventsFilter();
-                uploadFilters.EventType = EventTypeEnum.Suspensao_De_ICMS_Pedido_De_Prorrogacao_First_Deadline;
+                uploadFilters.EventType = EventTypeEnum.PedidoProrrogacao1Prazo;
                 SuspensaoProrrogacao(uploadFilters);
             }
             catch (Exception exception)
@@ -82,7 +82,7 @@ namespace InvoiceOne.UI.Events
             try
             {
                 var uploadFilters = GetEventsFilter();
-                uploadFilters.EventType = EventTypeEnum.Suspensao_De_ICMS_Pedido_De_Prorrogacao_Second_Deadline;
+                uploadFilters.EventType = EventTypeEnum.PedidoProrrogacao2Prazo;
                 SuspensaoProrrogacao(uploadFilters);
             }
             catch (Exception exception)
@@ -546,7 +546,7 @@ namespace InvoiceOne.UI.Events
         private void NovoAtorBtn_Click(object sender, EventArgs e)
         {
             var eventProcess = DBInvOne.CreateObject<EventProcessNfe>();
-            eventProcess.EventTypeEnum = EventTypeEnum.Ator_Interessado_Attach;
+            eventProcess.EventTypeEnum = EventTypeEnum.AtorInteressadoNfe;
 
             new EventAtorInteressadoForm(eventProcess, BoFormMode.fm_ADD_MODE, null).Show();
         }

@@ -275,9 +275,9 @@ public partial class EventoEconfForm : Form
 
 	private void SetProcessBatch(long pProcessBatchId)
 	{
-		if (string.IsNullOrEmpty(txtProcessBatchId.Text) | (((TableAdapter)_eventProcess).StateRecord == eState.eAdd))
+		if (string.IsNullOrEmpty(txtProcessBatchId.Text) | (((TableAdapter)_eventProcess).StateRecord == eState.New))
 		{
-			int nextNumSeq = _eventProcess.GetNextNumSeq(pProcessBatchId, (int)InvoiceOne.DI.Events.EventTypeEnum.EventoEconf);
+			int nextNumSeq = _eventProcess.GetNextNumSeq(pProcessBatchId, (int)InvoiceOne.DI.Events.EventTypeEnum.Econf);
 			txtNumSeqEvent.EditValue = nextNumSeq;
 			txtBatchId.EditValue = _eventProcess.GetBatchId(((object)txtNumSeqEvent.EditValue).To<int>(), pProcessBatchId);
 		}
@@ -335,7 +335,7 @@ public partial class EventoEconfForm : Form
 	public void FillClass()
 	{
 		_binds.FillClass(_eventProcess);
-		_eventProcess.EventTypeEnum = InvoiceOne.DI.Events.EventTypeEnum.EventoEconf;
+		_eventProcess.EventTypeEnum = InvoiceOne.DI.Events.EventTypeEnum.Econf;
 	}
 
 	private void lnkDocEntry_Click(object sender, EventArgs e)

@@ -23,6 +23,7 @@ using Nampula.UI;
 using Nampula.UI.Helpers.Extentions;
 using InvoiceOne.UI.FollowUp;
 using BoLinkedObject = Nampula.UI.BoLinkedObject;
+using Process = InvoiceOne.DI.Processes.Process;
 
 namespace InvoiceOne.UI.FollowUp
 {

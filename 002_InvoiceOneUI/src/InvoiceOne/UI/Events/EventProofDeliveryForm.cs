@@ -427,10 +427,10 @@ namespace InvoiceOne.UI.Events
 
         private void SetProcessBatch(long pProcessBatchId)
         {
-            if (string.IsNullOrEmpty(txtProcessBatchId.Text) | _eventProcess.StateRecord == eState.tsStateNew)
+            if (string.IsNullOrEmpty(txtProcessBatchId.Text) | _eventProcess.StateRecord == eState.New)
             {
 
-                var numSeqEvent = _eventProcess.GetNextNumSeq(pProcessBatchId, EventTypeEnum.ComprovacaoEntrega.To<int>());
+                var numSeqEvent = _eventProcess.GetNextNumSeq(pProcessBatchId, EventTypeEnum.CanhotoDigital.To<int>());
 
                 txtNumSeqEvent.EditValue = numSeqEvent;
                 txtBatchId.EditValue = _eventProcess.GetBatchId(txtNumSeqEvent.EditValue.To<int>(), pProcessBatchId);
@@ -562,7 +562,7 @@ namespace InvoiceOne.UI.Events
             _eventProcessProofDelivery.LatGps = LatitudeEditText.Text.Equals(semDados) ? string.Empty : LatitudeEditText.Text.FormatarCasasDecimais(10, "en-US");
             _eventProcessProofDelivery.LongGps = LongitudeEditText.Text.Equals(semDados) ? string.Empty : LongitudeEditText.Text.FormatarCasasDecimais(10, "en-US");
 
-            _eventProcess.EventTypeId = EventTypeEnum.ComprovacaoEntrega.To<int>();
+            _eventProcess.EventTypeId = EventTypeEnum.CanhotoDigital.To<int>();
         }
 
         private void FormatFieldsEvent()

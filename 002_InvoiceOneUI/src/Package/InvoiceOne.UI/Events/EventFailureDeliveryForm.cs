@@ -283,9 +283,9 @@ namespace InvoiceOne.UI.Events
 
         private void SetProcessBatch(long pProcessBatchId)
         {
-            if (String.IsNullOrEmpty(txtProcessBatchId.Text) || _eventProcess.StateRecord == eState.Browse)
+            if (String.IsNullOrEmpty(txtProcessBatchId.Text) || _eventProcess.StateRecord == eState.Unchanged)
             {
-                var nextNumSeq = _eventProcess.GetNextNumSeq(pProcessBatchId, (int) EventTypeEnum.Manifest_InsucessoDeEntrega );
+                var nextNumSeq = _eventProcess.GetNextNumSeq(pProcessBatchId, (int) EventTypeEnum.FailureDelivery );
                 txtNumSeqEvent.EditValue = nextNumSeq;
                 txtBatchId.EditValue = _eventProcess.GetBatchId(txtNumSeqEvent.EditValue.To<int>(), pProcessBatchId);
             }
@@ -421,7 +421,7 @@ namespace InvoiceOne.UI.Events
 
             _eventProcessFailureDelivery.LatGps = LatitudeEditText.Text.Equals(defultValue) ? string.Empty : LatitudeEditText.Text.FormatarCasasDecimais(10, "en-US");           
             _eventProcessFailureDelivery.LongGps = LongitudeEditText.Text.Equals(defultValue) ? string.Empty : LongitudeEditText.Text.FormatarCasasDecimais(10, "en-US");
-            _eventProcess.EventTypeId = EventTypeEnum.Manifest_InsucessoDeEntrega.To<int>();
+            _eventProcess.EventTypeId = EventTypeEnum.FailureDelivery.To<int>();
 
         }
 

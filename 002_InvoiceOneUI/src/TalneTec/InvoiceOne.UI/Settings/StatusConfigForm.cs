@@ -74,7 +74,7 @@ namespace InvoiceOne.UI.Settings
                 if (conf == null)
                     return;
 
-                if ((int)conf.StateRecord == (int)Nampula.DI.eState.Selected )
+                if ((int)conf.StateRecord == (int)Nampula.DI.eState.Unchanged )
                 {
                     conf.StateRecord = Nampula.DI.eState.Modified;
                 }

@@ -21,6 +21,10 @@ namespace InvoiceOne.UI.SboForms
     using TaxOne.DI.DeclaracaoExportacoes;
     using TaxOne.Tipos;
     using TaxOne.UI.DeclaracaoExportacoes;
+    using BoMessageTime = SAPbouiCOM.BoMessageTime;
+    using BoStatusBarMessageType = SAPbouiCOM.BoStatusBarMessageType;
+    using ComboBox = SAPbouiCOM.ComboBox;
+    using EditText = SAPbouiCOM.EditText;
 
     public abstract partial class DocumentFormSystem : FormSystem
     {
@@ -318,12 +322,12 @@ namespace InvoiceOne.UI.SboForms
             if (docEntry == 0 || _formExport == null || _declaracaoExportacao == null)
                 return;
 
-            if (_declaracaoExportacao.StateRecord == eState.StateInsert)
+            if (_declaracaoExportacao.StateRecord == eState.New)
             {
                 if (_declaracaoExportacao.FillClass)
                     _declaracaoExportacao.Add();
             }
-            else if (_declaracaoExportacao.StateRecord == eState.StateUpdate)
+            else if (_declaracaoExportacao.StateRecord == eState.Modified)
                 _declaracaoExportacao.Update();
 
             var docNum = GetDocFieldValue<int>(Document.FieldsName.DocNum);
@@ -334,7 +338,7 @@ namespace InvoiceOne.UI.SboForms
 
             foreach (var item in _declaracaoExportacao?.Itens)
             {
-                if (_declaracaoExportacao.StateRecord == eState.StateInsert || item.StateRecord == eState.StateInsert)
+                if (_declaracaoExportacao.StateRecord == eState.New || item.StateRecord == eState.New)
                     item.GetByKey();
 
                 item.DocEntry = docEntry;
@@ -345,7 +349,7 @@ namespace InvoiceOne.UI.SboForms
                 item.ObjType = DocType.To<int>() == -13 ? 13 : DocType.To<int>();
                 item.SeqCode = seqCode;
 
-                if (item.StateRecord == eState.StateNotLoaded)
+                if (item.StateRecord == eState.Unchanged)
                     item.Remove();
                 else
                 {
@@ -371,7 +375,7 @@ namespace InvoiceOne.UI.SboForms
             foreach (var item in _formImport.Imps)
             {
                 item.DocEntry = docEntry;
-                item.StateRecord = eState.StateUpdate;
+                item.StateRecord = eState.Modified;
                 item.Update();
             }
         }

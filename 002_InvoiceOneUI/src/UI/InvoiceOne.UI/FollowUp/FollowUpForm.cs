@@ -30,7 +30,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 			}
 			else if (e.Error != null)
 			{
-				ShowMessageError(e.Error, showMessages: false);
+				ShowMessageError(e.Error, false);
 			}
 			else
 			{
@@ -40,7 +40,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -54,7 +54,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -75,7 +75,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 			}
 			else if (e.Error != null)
 			{
-				ShowMessageError(e.Error, showMessages: false);
+				ShowMessageError(e.Error, false);
 			}
 			else
 			{
@@ -85,7 +85,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -99,7 +99,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -120,7 +120,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 			}
 			else if (e.Error != null)
 			{
-				ShowMessageError(e.Error, showMessages: false);
+				ShowMessageError(e.Error, false);
 			}
 			else
 			{
@@ -130,7 +130,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -146,7 +146,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		}
 		catch (Exception exception)
 		{
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -160,7 +160,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -181,7 +181,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 			}
 			else if (e.Error != null)
 			{
-				ShowMessageError(e.Error, showMessages: false);
+				ShowMessageError(e.Error, false);
 			}
 			else
 			{
@@ -191,7 +191,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -205,7 +205,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -226,7 +226,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 			}
 			else if (e.Error != null)
 			{
-				ShowMessageError(e.Error, showMessages: false);
+				ShowMessageError(e.Error, false);
 			}
 			else
 			{
@@ -236,7 +236,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -250,7 +250,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 
@@ -271,7 +271,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 			}
 			else if (e.Error != null)
 			{
-				ShowMessageError(e.Error, showMessages: false);
+				ShowMessageError(e.Error, false);
 			}
 			else
 			{
@@ -281,7 +281,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, showMessages: false);
+			ShowMessageError(exception, false);
 		}
 	}
 

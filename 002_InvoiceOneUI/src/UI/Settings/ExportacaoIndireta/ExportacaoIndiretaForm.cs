@@ -118,7 +118,7 @@ namespace InvoiceOne.UI.Settings.ExportacaoIndireta
                 if (!this.ConfirmQuertion("Deseja remover a configuração selecionada?"))
                     return;
 
-                controleDeExportacao.StateRecord = Nampula.DI.eState.Removed;
+                controleDeExportacao.StateRecord = Nampula.DI.eState.Delete;
 
                 DBTaxOne.Save(controleDeExportacao);
 
@@ -193,7 +193,7 @@ namespace InvoiceOne.UI.Settings.ExportacaoIndireta
                 if (!this.ConfirmQuertion("Deseja remover a configuração selecionada?"))
                     return;
 
-                utilizacao.StateRecord = Nampula.DI.eState.Removed;
+                utilizacao.StateRecord = Nampula.DI.eState.Delete;
 
                 DBTaxOne.Save(utilizacao);
 

@@ -1,4 +1,5 @@
 using Nampula.DI;
+using Nampula.DI.Extentiosn;
 using Nampula.DI.B1.Administrations;
 using Nampula.DI.B1.Itens;
 using Nampula.DI.B1.Usages;
@@ -373,7 +374,7 @@ namespace InvoiceOne.DI.Processes
 
             queryItem.Where.Add(new QueryParam(item.Collumns[Item.FieldsName.ItemCode], eCondition.In, _doc.Lines.Select(c => c.ItemCode).ToArray()));
 
-            _items = item.FillCollection(queryItem, (reader, item1) =>
+            _items = item.FillCollection<Item>(queryItem, (reader, item1) =>
             {
                 TableAdapterField fieldExpIpi = new TableAdapterField(_fieldExpIpi);
                 TableAdapterField fieldCodAnvi = new TableAdapterField(_fieldCodAnvi);

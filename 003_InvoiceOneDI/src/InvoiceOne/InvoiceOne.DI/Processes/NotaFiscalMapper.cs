@@ -484,7 +484,7 @@ namespace InvoiceOne.DI.Processes
                          + valorDasOutras
                          + valorTotalIpiDevolvido;
 
-            if (_notaFiscal.TipoNf == NotaFiscal.TipoNfeNfe.Entrada && _settingCompany.ConsiderarVcideVlrTotalNfeEntrada)
+            if (_notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada && _settingCompany.ConsiderarVcideVlrTotalNfeEntrada)
             {
                 decimal valorIcmsCide = _notaFiscal.Linhas.Sum(l => l.IcmsCide.TemImposto ? l.IcmsCide.ValorImposto : 0);
                 totalNf += valorIcmsCide;
@@ -507,7 +507,7 @@ namespace InvoiceOne.DI.Processes
                 totalNf -= vICMSDeson;
             }
 
-            if (_settingCompany.SomarVafrmmAoTotalNfEntrada && _notaFiscal.TipoNf == NotaFiscal.TipoNfeNfe.Entrada)
+            if (_settingCompany.SomarVafrmmAoTotalNfEntrada && _notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada)
             {
                 decimal valorAFRMM = _notaFiscal.Linhas.Sum(l => (l.DeclaracoesImportacao ?? new List<NotaFiscalLinhaDi>()).Sum(di => di.ValorAfrmm));
 

@@ -7,7 +7,7 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas
 {
     // The identifying data of an NF-e/NFC-e read from its XML (ide, emit, dest, totals) and its lot.
-    public class NotaFiscalEletronica
+    public partial class NotaFiscalEletronica
     {
         public ulong IdLote { get; set; }
         public short indSinc { get; set; }

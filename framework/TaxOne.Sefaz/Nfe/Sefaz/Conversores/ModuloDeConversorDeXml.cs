@@ -1,4 +1,5 @@
 using Ninject.Modules;
+using TaxOne.Dominio.Nfe.Impressoes;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 
 namespace TaxOne.Nfe.Sefaz.Conversores
@@ -9,6 +10,7 @@ namespace TaxOne.Nfe.Sefaz.Conversores
         public override void Load()
         {
             Bind<IConversoresDeXmlDosEventos>().To<ConversoresDeXmlDosEventos>();
+            Bind<IConversoresDeXml>().To<ConversoresDeXml>();
         }
     }
 }

@@ -12,7 +12,6 @@ using TaxOne.DI.ImpressoraFiscal;
 using TaxOne.DI.ImpressoraFiscal.DataImport;
 using TaxOne.DI.ImpressoraFiscal.IntegracaoWelmeLor;
 using TaxOne.Tipos.Log;
-using TaxOne.Tipos.Extensions;
 using System.ComponentModel;
 
 namespace InvoiceOne.Service.Servicos

@@ -21,6 +21,7 @@ using TaxOne.DI.DeclaracaoExportacoes;
 using TaxOne.DI.Entidades;
 using TaxOne.Tipos;
 using TaxOne.UI.Permissoes;
+using ComboBox = SAPbouiCOM.ComboBox;
 
 namespace InvoiceOne.UI.SboForms
 {

@@ -11,6 +11,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Base;
 using System.Collections.Generic;
 using Nampula.DI;
+using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.Settings.DeterminacaoCclass
 {

@@ -28,6 +28,10 @@ namespace InvoiceOne.UI.SboForms
     using FormStartPosition = System.Windows.Forms.FormStartPosition;
     using ItemEvent = Nampula.UI.ItemEvent;
     using BoEventTypes = Nampula.UI.BoEventTypes;
+    using BoFormMode = SAPbouiCOM.BoFormMode;
+    using BoMessageTime = SAPbouiCOM.BoMessageTime;
+    using BoStatusBarMessageType = SAPbouiCOM.BoStatusBarMessageType;
+    using EditText = SAPbouiCOM.EditText;
 
     public abstract partial class DocumentFormSystem : FormSystem
     {

@@ -137,16 +137,16 @@ namespace InvoiceOne.UI.Events
                 {
                     switch (eventTypeId)
                     {
-                        case (int)EventTypeEnum.Cce:
+                        case (int)EventTypeEnum.LetterCorrection:
                             dataCCe.ImportRow(row);
                             break;
-                        case (int)EventTypeEnum.AtorInteressado:
+                        case (int)EventTypeEnum.AtorInteressadoNfe:
                             dataAtorInteressado.ImportRow(row);
                             break;
                         case (int)EventTypeEnum.FailureDelivery:
                             dataFailureDelivery.ImportRow(row);
                             break;
-                        case (int)EventTypeEnum.ProofDelivery:
+                        case (int)EventTypeEnum.CanhotoDigital:
                             comprovanteEntrega.ImportRow(row);
                             break;
                         case (int)EventTypeEnum.Econf:

@@ -3,6 +3,11 @@ using Nampula.DI.B1.Version;
 using Nampula.UI;
 using SAPbouiCOM;
 using TaxOne.Tipos;
+using BoDataType = SAPbouiCOM.BoDataType;
+using Button = SAPbouiCOM.Button;
+using ComboBox = SAPbouiCOM.ComboBox;
+using EditText = SAPbouiCOM.EditText;
+using StaticText = SAPbouiCOM.StaticText;
 
 namespace InvoiceOne.UI.SboForms
 {

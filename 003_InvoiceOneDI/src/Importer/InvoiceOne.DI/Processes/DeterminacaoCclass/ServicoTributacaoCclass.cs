@@ -49,7 +49,7 @@ namespace InvoiceOne.DI.Processes.DeterminacaoCclass
             var request = new RestRequest("/consultas/classTrib", Method.GET)
             {
                 RequestFormat = DataFormat.Json,
-                XmlSerializer = new RestSharp.Serializers.JsonSerializer(),
+                JsonSerializer = new RestSharp.Serialization.Json.JsonSerializer(),
             };
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("Accept", "*/*");
@@ -61,7 +61,7 @@ namespace InvoiceOne.DI.Processes.DeterminacaoCclass
         {
             List<(Tributacao Tributacao, ClassificacaoTributaria Linha)> lista = JsonConvert
                 .DeserializeObject<List<Tributacao>>(json)
-                .SelectMany(t => t.classificacoesTributarias, (t, l) => (t, l))
+                .SelectMany(t => t.classificacoesTributarias, (t, l) => (Tributacao: t, Linha: l))
                 .Where(x => AplicaAoDocumento(x.Linha))
                 .GroupBy(x => x.Tributacao.CST)
                 .Select(g => g.First())

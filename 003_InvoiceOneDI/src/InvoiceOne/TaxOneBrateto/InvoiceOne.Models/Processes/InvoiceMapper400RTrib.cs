@@ -228,7 +228,7 @@ namespace InvoiceOne.DI.Processes
 
             if (notaFiscal.InformaIcmsPrevistoNoPagamentoAntecipado())
             {
-                TNFeInfNFeDetImpostoICMS icmsPrevisto = this.GetDetImpostoIcmsPrevisto(linha, opcoes);
+                TNFeInfNFeDetImpostoICMS icmsPrevisto = GetDetImpostoIcmsPrevisto(linha, opcoes);
                 if (icmsPrevisto != null)
                 {
                     list.Add(icmsPrevisto);

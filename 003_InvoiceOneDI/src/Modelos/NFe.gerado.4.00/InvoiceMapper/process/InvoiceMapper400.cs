@@ -95,8 +95,8 @@ namespace InvoiceOne.DI.Processes
       tnfeInfNfeIde1.nNF = notaFiscal.NumeroNf.ToString(CultureInfo.InvariantCulture).MaxLength(9);
       tnfeInfNfeIde1.cMunFG = notaFiscal.CodigoIbge;
       SetFinNfe(notaFiscal, notaFiscalCfop1, tnfeInfNfeIde1);
-      this.RemoverNFrefNaoReferenciadoNoXml(notaFiscal, tnfeInfNfeIde1);
-      this.AplicarRegraDFeReferenciado(notaFiscal, tnfeInfNfeIde1);
+      RemoverNFrefNaoReferenciadoNoXml(notaFiscal, tnfeInfNfeIde1);
+      AplicarRegraDFeReferenciado(notaFiscal, tnfeInfNfeIde1);
       this.SetRefSigilo(notaFiscal, tnfeInfNfeIde1);
       DateTime dateTime = tnfeInfNfeIde1.mod == NfeOobj400.TMod.Item65 ? notaFiscal.DataEmissaoNfce : notaFiscal.DataEmissaoNfe;
       tnfeInfNfeIde1.dhEmi = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(dateTime, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
@@ -125,12 +125,12 @@ namespace InvoiceOne.DI.Processes
         tnfeInfNfeIde1.dPrevEntrega = notaFiscal.DataEntrega.ToString("yyyy-MM-dd");
       tnfeInfNfeIde1.tpNF = !(notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada) ? NfeOobj400.TNFeInfNFeIdeTpNF.Item1 : NfeOobj400.TNFeInfNFeIdeTpNF.Item0;
       tnfeInfNfeIde1.tpNFSpecified = true;
-      if (notaFiscal.DestinoOperacao != NotaFiscalDestinoOperacaoEnum.Vazio)
+      if (notaFiscal.DestinoOperacao != (int)NotaFiscalDestinoOperacaoEnum.Vazio)
       {
         tnfeInfNfeIde1.idDestSpecified = true;
-        if (notaFiscal.DestinoOperacao == NotaFiscalDestinoOperacaoEnum.OperacaoInterna)
+        if (notaFiscal.DestinoOperacao == (int)NotaFiscalDestinoOperacaoEnum.OperacaoInterna)
           tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item1;
-        else if (notaFiscal.DestinoOperacao == NotaFiscalDestinoOperacaoEnum.OperacaoInterestadual)
+        else if (notaFiscal.DestinoOperacao == (int)NotaFiscalDestinoOperacaoEnum.OperacaoInterestadual)
           tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item2;
         else
           tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item3;
@@ -170,7 +170,7 @@ namespace InvoiceOne.DI.Processes
         return;
       NfeOobj400.TCompraGov tcompraGov = new NfeOobj400.TCompraGov()
       {
-        tpEnteGov = notaFiscal.TipoEnteGovernamental.To<int>(),
+        tpEnteGov = notaFiscal.TipoEnteGovernamental.To<int>().ParseEnumItem<NfeOobj400.TEnteGov>(),
         pRedutor = notaFiscal.Linhas.Max<NotaFiscalLinha>((Func<NotaFiscalLinha, Decimal?>) (c => c.CBS?.ReducaoAliquotaGoverno))?.ParseToString(2)
       };
       tcompraGov.tpOperGov = InvoiceMapper400.ObterTipoDeOperacaoGovernamental(notaFiscal.TipoOperacaoGovernamental);

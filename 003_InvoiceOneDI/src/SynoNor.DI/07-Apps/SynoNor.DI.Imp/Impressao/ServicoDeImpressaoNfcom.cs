@@ -45,7 +45,8 @@ namespace InvoiceOne.DI.Impressao
                     infNFCom = ObterInfNFCom(nfcom),
                     infNFComSupl = ObterInfNFComSupl(nfcomProcImportado.NFCom.infNFComSupl)
                 },
-                protNFCom = ObterProtNFCom(nfcomProcImportado.protNFCom)
+                protNFCom = ObterProtNFCom(nfcomProcImportado.protNFCom),
+                versao = nfcomProcImportado.versao
             };
         }
 
@@ -1028,7 +1029,7 @@ namespace InvoiceOne.DI.Impressao
                     {
                         CNPJ = gNF.CNPJ.ToStringEmpty(),
                         CompetEmis = gNF.CompetEmis.ToStringEmpty(),
-                        hash115 = gNF.hash115.ToString(),
+                        hash115 = gNF.hash115.ToStringEmpty(),
                         mod = gNF.mod.ParseEnumTo<int>(),
                         nNF = gNF.nNF.ToStringEmpty(),
                         serie = gNF.serie.ToStringEmpty()
@@ -1229,7 +1230,7 @@ namespace InvoiceOne.DI.Impressao
             {
                 CNPJ = gSubObj.CNPJ.FormataCpfCnpj(),
                 CompetEmis = gSubObj.CompetEmis.ToStringEmpty(),
-                hash115 = gSubObj.hash115.ToString(),
+                hash115 = gSubObj.hash115.ToStringEmpty(),
                 mod = gSubObj.mod.To<int>(),
                 nNF = gSubObj.nNF.ToStringEmpty(),
                 serie = gSubObj.serie.ToStringEmpty()

@@ -1,4 +1,5 @@
 using Nampula.DI;
+using Nampula.DI.Extentiosn;
 using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
@@ -234,7 +235,7 @@ namespace InvoiceOne.DI.Processes
                 taxAmountQuery.Wheres.Add(whereTaxOne);
             }
 
-            var taxAmounts = documentTaxAmount.FillCollection(taxAmountQuery, (reader, taxAmount) =>
+            var taxAmounts = documentTaxAmount.FillCollection<DocumentTaxAmount>(taxAmountQuery, (reader, taxAmount) =>
             {
                 var valueIcmsDiferido = new TableAdapterField(fieldIcmsDiferido);
                 var valorIcmsDesonerado = new TableAdapterField(fieldValorIcmsDesonerado);

@@ -111,7 +111,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string AssinanteComprovante { get; set; }
         public string LatGPS { get; set; }
         public string LongGPS { get; set; }
-        public string HashComprovante { get; set; }
+        public byte[] HashComprovante { get; set; }
         public string nProt { get; set; }
 
         public override string DescricaoDoEvento => TipoDoProcesso == "110131" ? "Cancelamento Comprovante de Entrega da NF-e" : "Comprovante de Entrega da NF-e";
@@ -134,7 +134,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
                 XmlDaSefaz.Adicionar(detEvento, "longGPS", LongGPS);
             }
 
-            XmlDaSefaz.Adicionar(detEvento, "hashComprovante", HashComprovante);
+            XmlDaSefaz.Adicionar(detEvento, "hashComprovante", HashComprovante == null ? null : Convert.ToBase64String(HashComprovante));
             XmlDaSefaz.Adicionar(detEvento, "dhHashComprovante", XmlDaSefaz.DataW3C(DataDoEvento));
         }
     }
@@ -163,7 +163,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string MensagemFalhaEntrega { get; set; }
         public string LatGPS { get; set; }
         public string LongGPS { get; set; }
-        public string HashMotivoFalhaEntrega { get; set; }
+        public byte[] HashMotivoFalhaEntrega { get; set; }
         public string HashDataHoraFalhaEntrega { get; set; }
         public string nProt { get; set; }
 
@@ -190,7 +190,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
                 XmlDaSefaz.Adicionar(detEvento, "longGPS", LongGPS);
             }
 
-            XmlDaSefaz.Adicionar(detEvento, "hashTentativaEntrega", HashMotivoFalhaEntrega);
+            XmlDaSefaz.Adicionar(detEvento, "hashTentativaEntrega", HashMotivoFalhaEntrega == null ? null : Convert.ToBase64String(HashMotivoFalhaEntrega));
             if (!string.IsNullOrEmpty(HashDataHoraFalhaEntrega))
                 XmlDaSefaz.Adicionar(detEvento, "dhHashTentativaEntrega", HashDataHoraFalhaEntrega);
         }

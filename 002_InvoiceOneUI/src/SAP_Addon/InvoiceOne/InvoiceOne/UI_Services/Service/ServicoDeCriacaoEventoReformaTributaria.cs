@@ -3,6 +3,7 @@ using InvoiceOne.DI.Processes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.Services
 {
@@ -285,7 +286,7 @@ namespace InvoiceOne.UI.Services
                 eventoDePrincipal.DocEntry = processo.DocEntry;
                 eventoDePrincipal.Serial = nota.Serial;
                 eventoDePrincipal.DocType = processo.DocType;
-                eventoDePrincipal.EventTypeEnum = EventTypeEnum.ApropriacaoCreditoPresumido;
+                eventoDePrincipal.EventTypeEnum = EventTypeEnum.CreditoPresumido;
 
                 var numseqevent = eventoDePrincipal.GetNextNumSeq(nota.ProcessBatchId, 211110);
                 eventoDePrincipal.NumSeqEvent = numseqevent;

@@ -15,6 +15,7 @@ using Setting = InvoiceOne.DI.Settings.Setting;
 using Nampula.DI.B1.UserPermissions;
 using InvoiceOne.DI.ApiRest.Cloud;
 using DevExpress.XtraGrid.Columns;
+using Nampula.UI.Helpers.Extentions;
 
 namespace InvoiceOne.UI.Settings
 {

@@ -7,6 +7,8 @@ using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
 using Nampula.DI.B1.Helpers;
+using Nampula.DI.B1.Payments;
+using CartoesDeCredito = TaxOne.DI.CartoesDeCredito;
 using TaxOne.DI;
 using TaxOne.Tipos;
 using TaxOne.Tipos.Log;

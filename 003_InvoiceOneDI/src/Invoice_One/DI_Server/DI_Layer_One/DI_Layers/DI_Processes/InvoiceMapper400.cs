@@ -438,7 +438,8 @@ namespace InvoiceOne.DI.Processes
                 var veiculo = new TVeiculo
                 {
                     placa = notaFiscal.VeiculoPlaca.NoSimbols().MaxLength(8).SafeTrim(),
-                    UF = string.IsNullOrEmpty(notaFiscal.VeiculoUf) ? null : notaFiscal.VeiculoUf.SafeTrim(),
+                    UF = string.IsNullOrEmpty(notaFiscal.VeiculoUf) ? default(NfeOobj400.TUf) : notaFiscal.VeiculoUf.SafeTrim().ParseEnum<NfeOobj400.TUf>(),
+                    UFSpecified = !string.IsNullOrEmpty(notaFiscal.VeiculoUf),
                 };
 
                 if (!string.IsNullOrWhiteSpace(notaFiscal.CodigoAntt))

@@ -2,9 +2,9 @@ using System;
 using Nampula.DI;
 using Nampula.DI.SqlDialects;
 
-namespace InvoiceOne.DI.Processes
+namespace TaxOne.DI.Boletos
 {
-    // The document and the company options the boleto check needs (BankPlus options of SettingCompany).
+    // The document and the company options the boleto check needs (the BankPlus options of the company setting).
     public class DadosDoBoleto
     {
         public int DocEntry { get; set; }

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using TaxOne.Tipos;
+
+namespace TaxOne.Dominio.Nfcom.Sefaz
+{
+    // Values of the NFCom layout's decimal types, as written in the XML (dot separator).
+    public static class ExtensoesParaDecimais
+    {
+        // TDec_1204Opc: up to 12 integer digits and up to 4 decimal places.
+        public static string ParseTo_TDec_1204Opc(decimal? value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return Math.Round(value.Value, 4, MidpointRounding.AwayFromZero).ToString("0.####", CultureInfo.InvariantCulture);
+        }
+    }
+
+    // Texts of the NFCom XML as its printout shows them.
+    public static class ExtensoesParaImpressao
+    {
+        private static readonly CultureInfo CulturaBrasileira = new CultureInfo("pt-BR");
+
+        // Masks of the state registration (IE) by state and number of digits; '#' is a digit.
+        private static readonly Dictionary<string, string> MascarasDeIe = new Dictionary<string, string>
+        {
+            { "AC13", "##.###.###/###-##" }, { "AM9", "##.###.###-#" }, { "BA8", "######-##" }, { "BA9", "#######-##" },
+            { "CE9", "########-#" }, { "DF13", "###########-##" }, { "ES9", "###.###.##-#" }, { "GO9", "##.###.###-#" },
+            { "MG13", "###.###.###/####" }, { "MS9", "##.###.###-#" }, { "MT11", "##########-#" }, { "PA9", "##-######-#" },
+            { "PB9", "########-#" }, { "PE9", "#######-##" }, { "PR10", "########-##" }, { "RJ8", "##.###.##-#" },
+            { "RN9", "##.###.###-#" }, { "RN10", "##.#.###.###-#" }, { "RO14", "#############-#" }, { "RR9", "########-#" },
+            { "RS10", "###/#######" }, { "SC9", "###.###.###" }, { "SE9", "########-#" }, { "SP12", "###.###.###.###" },
+            { "TO11", "##########-#" }
+        };
+
+        // Access key in groups of four digits.
+        public static string FormataChaveAcesso(this string value, string separador)
+        {
+            var numeros = value.FiltrarNumeros();
+            if (string.IsNullOrEmpty(numeros))
+            {
+                return string.Empty;
+            }
+
+            var grupos = Enumerable.Range(0, (numeros.Length + 3) / 4)
+                .Select(i => numeros.Substring(i * 4, Math.Min(4, numeros.Length - i * 4)));
+            return string.Join(separador, grupos);
+        }
+
+        // Date and time of the XML as written (its offset left aside): dd/MM/yyyy HH:mm:ss; a date alone: dd/MM/yyyy.
+        public static string ToDateTimePtBr(this string value)
+        {
+            var data = value.ParseToDateTimeIgnoreUtc();
+            if (data == null)
+            {
+                return value.ToStringEmpty();
+            }
+
+            return data.Value.ToString(value.Trim().Length > 10 ? "dd/MM/yyyy HH:mm:ss" : "dd/MM/yyyy", CulturaBrasileira);
+        }
+
+        // The date part of a date or date-time of the XML: dd/MM/yyyy.
+        public static string ToDatePtBr(this string value)
+        {
+            var data = value.ParseToDateTimeIgnoreUtc();
+            if (data == null)
+            {
+                return value.ToStringEmpty();
+            }
+
+            return data.Value.ToString("dd/MM/yyyy", CulturaBrasileira);
+        }
+
+        public static string FiltrarNumeros(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return new string(value.Where(char.IsDigit).ToArray());
+        }
+
+        // At most maxLength characters; null when there is no text.
+        public static string MaxLengthOrNull(this string value, int maxLength)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return null;
+            }
+
+            return value.Length > maxLength ? value.Substring(0, maxLength) : value;
+        }
+
+        // State registration with the mask of its state; as written when there is no mask for it ("ISENTO", other sizes).
+        public static string FormatarInscricaoEstadual(this string value, string uf)
+        {
+            var numeros = value.FiltrarNumeros();
+            string mascara;
+            if (string.IsNullOrEmpty(numeros) || numeros.Length != value.Trim().Length
+                || !MascarasDeIe.TryGetValue((uf ?? string.Empty).Trim().ToUpperInvariant() + numeros.Length, out mascara))
+            {
+                return value;
+            }
+
+            var digito = 0;
+            return new string(mascara.Select(c => c == '#' ? numeros[digito++] : c).ToArray());
+        }
+    }
+}

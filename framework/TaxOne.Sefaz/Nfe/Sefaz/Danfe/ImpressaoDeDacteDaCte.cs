@@ -1,0 +1,32 @@
+using System.IO;
+using FastReport;
+using TaxOne.Dominio.CTe.ReconhecimentoDeTranspoteEletronico.Sefaz.Impressao;
+using TaxOne.Dominio.CTe.Sefaz.Impressao;
+
+namespace TaxOne.Nfe.Sefaz.Danfe
+{
+    // DACTE of the CT-e/CT-e OS: the layout receives the parameters, the CT-e, its value components and documents.
+    public class ImpressaoDeDacteDaCte : IImpressaoDeDacteDaCte
+    {
+        public string GerarDanfe(string caminho, MemoryStream layout, ParametrosDeImpressao parametrosDeImpressao, bool ajustarDpiNoPdf)
+        {
+            return RelatorioDoFastReport.Gravar(caminho, ajustarDpiNoPdf, () =>
+            {
+                using (var report = ObterReport(layout, parametrosDeImpressao))
+                {
+                    return RelatorioDoFastReport.ExportarPdf(report);
+                }
+            });
+        }
+
+        public Report ObterReport(MemoryStream layout, ParametrosDeImpressao parametrosDeImpressao)
+        {
+            var cte = parametrosDeImpressao.CTe;
+            return RelatorioDoFastReport.Preparar(layout,
+                "ParametrosDeImpressao", new[] { parametrosDeImpressao },
+                "CTe", new[] { cte },
+                "Componentes", cte.Componentes,
+                "DocumentosOriginarios", cte.DocumentosOriginarios);
+        }
+    }
+}
