@@ -32,6 +32,7 @@ namespace Nampula.DI
     public enum eJoinRelationShip
     {
         Inner,
-        Left
+        Left,
+        Full
     }
 }

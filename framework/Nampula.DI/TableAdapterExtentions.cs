@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
 
 namespace Nampula.DI
 {
@@ -15,6 +17,22 @@ namespace Nampula.DI
         {
             foreach (var record in pRecords)
                 record.StateRecord = pState;
+        }
+
+        /// <summary>The records as a table: one column per field (named as the field), one row per record.</summary>
+        public static DataTable ToDataTable<T>(this IEnumerable<T> pRecords) where T : TableAdapter, new()
+        {
+            var table = new DataTable();
+            foreach (var field in new T().Collumns)
+                table.Columns.Add(field.Name, typeof(object));
+            foreach (var record in pRecords)
+            {
+                var row = table.NewRow();
+                foreach (var field in record.Collumns)
+                    row[field.Name] = field.Value ?? DBNull.Value;
+                table.Rows.Add(row);
+            }
+            return table;
         }
     }
 }

@@ -10,13 +10,14 @@ namespace Nampula.UI
 {
     public class ValidValue
     {
-        public ValidValue(string value, string description)
+        public ValidValue(object value, string description)
         {
             Value = value;
             Description = description;
         }
 
-        public string Value { get; }
+        // The value as added (an enum member, an id...), so callers can cast it back.
+        public object Value { get; }
         public string Description { get; set; }
     }
 
@@ -26,7 +27,7 @@ namespace Nampula.UI
 
         public ValidValue Add(object value, string description)
         {
-            var v = new ValidValue(Convert.ToString(value), description);
+            var v = new ValidValue(value, description);
             Add(v);
             return v;
         }
@@ -115,16 +116,21 @@ namespace Nampula.UI
                     return;
                 }
             }
-            var text = value is Enum ? Convert.ToInt32(value).ToString() : Convert.ToString(value);
+            var text = Key(value);
             for (var i = 0; i < ValidValues.Count; i++)
             {
-                if (ValidValues[i].Value == text)
+                if (Key(ValidValues[i].Value) == text)
                 {
                     _box.SelectedIndex = i;
                     return;
                 }
             }
             _box.SelectedIndex = -1;
+        }
+
+        private static string Key(object value)
+        {
+            return value is Enum ? Convert.ToInt32(value).ToString() : Convert.ToString(value);
         }
 
         private void Fill()
@@ -135,7 +141,7 @@ namespace Nampula.UI
             {
                 _box.Items.Clear();
                 foreach (var v in ValidValues)
-                    _box.Items.Add(ShowTextCombo == eShowTextCombo.Both ? v.Value + " - " + v.Description : ShowTextCombo == eShowTextCombo.Id ? v.Value : v.Description);
+                    _box.Items.Add(ShowTextCombo == eShowTextCombo.Both ? v.Value + " - " + v.Description : ShowTextCombo == eShowTextCombo.Id ? Convert.ToString(v.Value) : v.Description);
             }
             finally
             {

@@ -6,7 +6,8 @@ namespace Nampula.UI
         fm_OK_MODE,
         fm_UPDATE_MODE,
         fm_FIND_MODE,
-        fm_EDIT_MODE
+        fm_EDIT_MODE,
+        fm_PRINT_MODE
     }
 
     public enum BoDataType

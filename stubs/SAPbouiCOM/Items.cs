@@ -133,6 +133,9 @@ namespace SAPbouiCOM
 
         public int ForeColor { get; set; } = -1;
 
+        // Whether a combo box item shows the valid value's description instead of its value.
+        public bool DisplayDesc { get; set; }
+
         public void Click(BoCellClickType ClickType = BoCellClickType.ct_Regular)
         {
             Form.Window.ClickItem(this);

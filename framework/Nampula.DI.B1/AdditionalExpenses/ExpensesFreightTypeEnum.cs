@@ -6,5 +6,6 @@ namespace Nampula.DI.B1.AdditionalExpenses
         expFreight = 1,
         expInsurance = 2,
         expTotalExpns = 3,
+        Ipi = 4,
     }
 }

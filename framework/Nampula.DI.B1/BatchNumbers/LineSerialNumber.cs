@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Nampula.DI.B1.Documents;
 
 namespace Nampula.DI.B1.BatchNumbers
@@ -44,6 +45,18 @@ namespace Nampula.DI.B1.BatchNumbers
         { }
 
         public Int32 SystemSerialNumber { get => SysSerial; set => SysSerial = value; }
+
+        // the serial's internal number (OSRI.IntrSerial of the item and system serial)
+        public String InternalSerialNumber
+        {
+            get
+            {
+                var generator = SqlDialects.SqlDialectFactory.Generator;
+                var sql = $"Select {generator.SetQuote("IntrSerial")} From {generator.MakeFullTableName(DBName, "OSRI")} " +
+                          $"Where {generator.SetQuote("ItemCode")} = '{ItemCode?.Replace("'", "''")}' And {generator.SetQuote("SysSerial")} = {SysSerial}";
+                return Connection.Instance.Query(sql, r => r.IsDBNull(0) ? null : r.GetString(0)).FirstOrDefault();
+            }
+        }
 
         internal static List<LineSerialNumber> GetBy(string pDBName, eDocumentObjectType pObjType, int pDocEntry, int pLineNum)
         {

@@ -38,6 +38,7 @@ namespace Nampula.DI.B1.Documents
             public static readonly String ShipToCode = "ShipToCode";
             public static readonly String Serial = "Serial";
             public static readonly String SeriesStr = "SeriesStr";
+            public static readonly String WeightUnit = "WeightUnit";
             public static readonly String SubStr = "SubStr";
             public static readonly String Model = "Model";
             public static readonly String SeqCode = "SeqCode";
@@ -79,6 +80,7 @@ namespace Nampula.DI.B1.Documents
             public static readonly String ShipToCode = "Endereço de Entrega";
             public static readonly String Serial = "Nº da Nota Fiscal";
             public static readonly String SeriesStr = "Série";
+            public static readonly String WeightUnit = "Unidade de Peso";
             public static readonly String SubStr = "Subsérie";
             public static readonly String Model = "Modelo";
             public static readonly String SeqCode = "Sequência";
@@ -118,6 +120,7 @@ namespace Nampula.DI.B1.Documents
         private readonly TableAdapterField m_ShipToCode = new TableAdapterField(FieldsName.ShipToCode, FieldsDescription.ShipToCode, 50);
         private readonly TableAdapterField m_Serial = new TableAdapterField(FieldsName.Serial, FieldsDescription.Serial, DbType.Int32);
         private readonly TableAdapterField m_SeriesStr = new TableAdapterField(FieldsName.SeriesStr, FieldsDescription.SeriesStr, 3);
+        private readonly TableAdapterField m_WeightUnit = new TableAdapterField(FieldsName.WeightUnit, FieldsDescription.WeightUnit, DbType.Int16);
         private readonly TableAdapterField m_SubStr = new TableAdapterField(FieldsName.SubStr, FieldsDescription.SubStr, 3);
         private readonly TableAdapterField m_Model = new TableAdapterField(FieldsName.Model, FieldsDescription.Model, DbType.Int32);
         private readonly TableAdapterField m_SeqCode = new TableAdapterField(FieldsName.SeqCode, FieldsDescription.SeqCode, DbType.Int32);
@@ -231,6 +234,7 @@ namespace Nampula.DI.B1.Documents
         public String ShipToCode { get => m_ShipToCode.GetString(); set => m_ShipToCode.Value = value; }
         public Int32 Serial { get => m_Serial.GetInt32(); set => m_Serial.Value = value; }
         public String SeriesStr { get => m_SeriesStr.GetString(); set => m_SeriesStr.Value = value; }
+        public short WeightUnit { get => m_WeightUnit.GetInt16(); set => m_WeightUnit.Value = value; }
         public String SubStr { get => m_SubStr.GetString(); set => m_SubStr.Value = value; }
         public eDocumentModelID Model { get => (eDocumentModelID)m_Model.GetInt32(); set => m_Model.Value = (Int32)value; }
         public Int32 SeqCode { get => m_SeqCode.GetInt32(); set => m_SeqCode.Value = value; }

@@ -52,6 +52,7 @@ namespace Nampula.DI.B1.Documents
             public static readonly String SubCatNum = "SubCatNum";
             public static readonly String CodeBars = "CodeBars";
             public static readonly String FreeTxt = "FreeTxt";
+            public static readonly String LegalText = "LegalText";
             public static readonly String SlpCode = "SlpCode";
             public static readonly String DocDate = "DocDate";
         }
@@ -99,6 +100,7 @@ namespace Nampula.DI.B1.Documents
             public static readonly String SubCatNum = "Nº do Catálogo do Parceiro";
             public static readonly String CodeBars = "Código de Barras";
             public static readonly String FreeTxt = "Texto Livre";
+            public static readonly String LegalText = "Texto Legal";
             public static readonly String SlpCode = "Vendedor";
             public static readonly String DocDate = "Data do Documento";
         }
@@ -144,6 +146,7 @@ namespace Nampula.DI.B1.Documents
         private readonly TableAdapterField m_SubCatNum = new TableAdapterField(FieldsName.SubCatNum, Description.SubCatNum, 50);
         private readonly TableAdapterField m_CodeBars = new TableAdapterField(FieldsName.CodeBars, Description.CodeBars, 254);
         private readonly TableAdapterField m_FreeTxt = new TableAdapterField(FieldsName.FreeTxt, Description.FreeTxt, 100);
+        private readonly TableAdapterField m_LegalText = new TableAdapterField(FieldsName.LegalText, Description.LegalText, 254);
         private readonly TableAdapterField m_SlpCode = new TableAdapterField(FieldsName.SlpCode, Description.SlpCode, DbType.Int32);
         private readonly TableAdapterField m_DocDate = new TableAdapterField(FieldsName.DocDate, Description.DocDate, DbType.DateTime);
 
@@ -227,6 +230,7 @@ namespace Nampula.DI.B1.Documents
         public String SubCatNum { get => m_SubCatNum.GetString(); set => m_SubCatNum.Value = value; }
         public String CodeBars { get => m_CodeBars.GetString(); set => m_CodeBars.Value = value; }
         public String FreeTxt { get => m_FreeTxt.GetString(); set => m_FreeTxt.Value = value; }
+        public String LegalText { get => m_LegalText.GetString(); set => m_LegalText.Value = value; }
         public Int32 SlpCode { get => m_SlpCode.GetInt32(); set => m_SlpCode.Value = value; }
         public DateTime DocDate { get => m_DocDate.GetDateTime(); set => m_DocDate.Value = value; }
     }

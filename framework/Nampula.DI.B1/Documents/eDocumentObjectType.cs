@@ -25,6 +25,7 @@ namespace Nampula.DI.B1.Documents
         oCorrectionInvoiceReversal = 166,
         oDownPayments = 203,
         oPurchaseDownPayments = 204,
+        oInventoryPosting = 10000071,
         oReturnRequest = 234000031,
         oGoodsReturnRequest = 234000032,
         oPurchaseQuotations = 540000006,

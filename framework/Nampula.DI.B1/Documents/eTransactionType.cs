@@ -5,5 +5,6 @@ namespace Nampula.DI.B1.Documents
     {
         Sales = 1,
         Purchase = 2,
+        Exportation = 3,
     }
 }

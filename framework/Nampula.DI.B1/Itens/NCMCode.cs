@@ -18,7 +18,7 @@ namespace Nampula.DI.B1.Itens
             public static readonly String Descrip = "Descrip";
         }
 
-        private struct FieldsDescription
+        public struct FieldsDescription
         {
             public static readonly String AbsEntry = "Código";
             public static readonly String NcmCode = "NCM";

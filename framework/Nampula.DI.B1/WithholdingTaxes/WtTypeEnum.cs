@@ -11,5 +11,12 @@ namespace Nampula.DI.B1.WithholdingTaxes
         Iss = 6,
         Csrf = 7,
         IssSubstituto = 8,
+        // tax-type categories that TaxAmountStore filters apart (values follow the ones above: not from SAP's seed)
+        FederalTax = 9,
+        StateTax = 10,
+        CityTax = 11,
+        RetailOperations = 12,
+        Deferral = 13,
+        FreightRetention = 14,
     }
 }

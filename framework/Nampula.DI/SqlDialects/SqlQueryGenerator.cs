@@ -109,7 +109,7 @@ namespace Nampula.DI.SqlDialects
 
             foreach (var join in pQuery.Joins)
             {
-                sb.Append(join.RelationShip == eJoinRelationShip.Left ? " LEFT JOIN " : " INNER JOIN ");
+                sb.Append(join.RelationShip == eJoinRelationShip.Left ? " LEFT JOIN " : join.RelationShip == eJoinRelationShip.Full ? " FULL OUTER JOIN " : " INNER JOIN ");
                 sb.Append(Source(join.Query, pCtx));
                 var on = Conditions(join.Where ?? new WhereCollection(), pCtx);
                 var inner = Conditions(join.Query.Where, pCtx);

@@ -5,7 +5,7 @@ namespace Nfe200
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeExporta
     {
-        public TUfEmi UFEmbarq { get; set; }
+        public TUf UFEmbarq { get; set; }
         public string xLocEmbarq { get; set; }
     }
 }

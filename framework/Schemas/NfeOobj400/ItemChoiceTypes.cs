@@ -50,6 +50,13 @@ namespace NfeOobj400
     }
 
     [XmlType(Namespace = "http://www.oobj.com.br/nfe", IncludeInSchema = false)]
+    public enum ItemChoiceType6
+    {
+        vICMS,
+        vICMSDeson
+    }
+
+    [XmlType(Namespace = "http://www.oobj.com.br/nfe", IncludeInSchema = false)]
     public enum ItemsChoiceType
     {
         vBC,

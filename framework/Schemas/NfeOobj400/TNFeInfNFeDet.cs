@@ -362,11 +362,15 @@ namespace NfeOobj400
     {
         public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS40CST CST { get; set; }
-        public string vICMSDeson { get; set; }
-        public string motDesICMS { get; set; }
-        public TNFeInfNFeDetImpostoICMSICMS40IndDeduzDeson indDeduzDeson { get; set; }
+        // Oobj layout: choice between the 2.00 element vICMS and vICMSDeson
+        [XmlElement("vICMS", typeof(string))]
+        [XmlElement("vICMSDeson", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
         [XmlIgnore]
-        public bool indDeduzDesonSpecified { get; set; }
+        public ItemChoiceType6 ItemElementName { get; set; }
+        public string motDesICMS { get; set; }
+        public string indDeduzDeson { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
@@ -1122,15 +1126,6 @@ namespace NfeOobj400
         Item41,
         [XmlEnum("50")]
         Item50
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS40IndDeduzDeson
-    {
-        [XmlEnum("0")]
-        Item0,
-        [XmlEnum("1")]
-        Item1
     }
 
     [XmlType(Namespace = "http://www.oobj.com.br/nfe")]

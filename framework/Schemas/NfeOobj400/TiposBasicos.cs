@@ -228,24 +228,6 @@ namespace NfeOobj400
     }
 
     [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS20IndDeduzDeson
-    {
-        [XmlEnum("0")]
-        Item0,
-        [XmlEnum("1")]
-        Item1
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS30IndDeduzDeson
-    {
-        [XmlEnum("0")]
-        Item0,
-        [XmlEnum("1")]
-        Item1
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
     public enum TIndDoacao
     {
         [XmlEnum("1")]

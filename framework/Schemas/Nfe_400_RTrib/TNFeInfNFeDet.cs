@@ -459,16 +459,10 @@ namespace Nfe_400_RTrib
         public string pFCPST { get; set; }
         public string vFCPST { get; set; }
         public string vICMSDeson { get; set; }
-        public TNFeInfNFeDetImpostoICMSICMS70MotDesICMS motDesICMS { get; set; }
-        [XmlIgnore]
-        public bool motDesICMSSpecified { get; set; }
-        public TNFeInfNFeDetImpostoICMSICMS70IndDeduzDeson indDeduzDeson { get; set; }
-        [XmlIgnore]
-        public bool indDeduzDesonSpecified { get; set; }
+        public string motDesICMS { get; set; }
+        public string indDeduzDeson { get; set; }
         public string vICMSSTDeson { get; set; }
-        public TNFeInfNFeDetImpostoICMSICMS70MotDesICMSST motDesICMSST { get; set; }
-        [XmlIgnore]
-        public bool motDesICMSSTSpecified { get; set; }
+        public string motDesICMSST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
@@ -505,16 +499,10 @@ namespace Nfe_400_RTrib
         public string pFCPST { get; set; }
         public string vFCPST { get; set; }
         public string vICMSDeson { get; set; }
-        public TNFeInfNFeDetImpostoICMSICMS90MotDesICMS motDesICMS { get; set; }
-        [XmlIgnore]
-        public bool motDesICMSSpecified { get; set; }
-        public TNFeInfNFeDetImpostoICMSICMS90IndDeduzDeson indDeduzDeson { get; set; }
-        [XmlIgnore]
-        public bool indDeduzDesonSpecified { get; set; }
+        public string motDesICMS { get; set; }
+        public string indDeduzDeson { get; set; }
         public string vICMSSTDeson { get; set; }
-        public TNFeInfNFeDetImpostoICMSICMS90MotDesICMSST motDesICMSST { get; set; }
-        [XmlIgnore]
-        public bool motDesICMSSTSpecified { get; set; }
+        public string motDesICMSST { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
@@ -1213,37 +1201,6 @@ namespace Nfe_400_RTrib
     }
 
     [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS70MotDesICMS
-    {
-        [XmlEnum("3")]
-        Item3,
-        [XmlEnum("9")]
-        Item9,
-        [XmlEnum("12")]
-        Item12
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS70IndDeduzDeson
-    {
-        [XmlEnum("0")]
-        Item0,
-        [XmlEnum("1")]
-        Item1
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS70MotDesICMSST
-    {
-        [XmlEnum("3")]
-        Item3,
-        [XmlEnum("9")]
-        Item9,
-        [XmlEnum("12")]
-        Item12
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
     public enum TNFeInfNFeDetImpostoICMSICMS90CST
     {
         [XmlEnum("90")]
@@ -1280,37 +1237,6 @@ namespace Nfe_400_RTrib
         Item5,
         [XmlEnum("6")]
         Item6
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS90MotDesICMS
-    {
-        [XmlEnum("3")]
-        Item3,
-        [XmlEnum("9")]
-        Item9,
-        [XmlEnum("12")]
-        Item12
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS90IndDeduzDeson
-    {
-        [XmlEnum("0")]
-        Item0,
-        [XmlEnum("1")]
-        Item1
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSICMS90MotDesICMSST
-    {
-        [XmlEnum("3")]
-        Item3,
-        [XmlEnum("9")]
-        Item9,
-        [XmlEnum("12")]
-        Item12
     }
 
     [XmlType(Namespace = "http://www.oobj.com.br/nfe")]

@@ -600,7 +600,7 @@ namespace TaxOne.Nfe.Sefaz.Oobj310
         public string vBCUFDest { get; set; }
         public string pFCPUFDest { get; set; }
         public string pICMSUFDest { get; set; }
-        public TNFeInfNFeDetImpostoICMSUFDestPICMSInter pICMSInter { get; set; }
+        public string pICMSInter { get; set; }
         public string pICMSInterPart { get; set; }
         public string vFCPUFDest { get; set; }
         public string vICMSUFDest { get; set; }
@@ -1299,16 +1299,5 @@ namespace TaxOne.Nfe.Sefaz.Oobj310
         Item98,
         [XmlEnum("99")]
         Item99
-    }
-
-    [XmlType(Namespace = "http://www.oobj.com.br/nfe")]
-    public enum TNFeInfNFeDetImpostoICMSUFDestPICMSInter
-    {
-        [XmlEnum("4.00")]
-        Item400,
-        [XmlEnum("7.00")]
-        Item700,
-        [XmlEnum("12.00")]
-        Item1200
     }
 }

@@ -15,7 +15,7 @@ namespace TaxOne.Nfe.Sefaz.Oobj310
     {
         public TAmb tpAmb { get; set; }
         public string chNFe { get; set; }
-        public string dhRecbto { get; set; }
+        public System.DateTime dhRecbto { get; set; }
         public string nProt { get; set; }
         public string cStat { get; set; }
         public string xMotivo { get; set; }

@@ -9,6 +9,8 @@ namespace TaxOne.Nfe.Sefaz.Oobj310
         public string cStat { get; set; }
         public string xMotivo { get; set; }
         public TCodUfIBGE cUF { get; set; }
+        // Oobj return file: the batch (idLote) the receipt answers
+        public string idLote { get; set; }
         public string dhRecbto { get; set; }
         [XmlElement("protNFe")]
         public TProtNFe[] protNFe { get; set; }

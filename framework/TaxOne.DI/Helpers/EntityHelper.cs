@@ -22,7 +22,7 @@ namespace TaxOne.DI.Helpers
             return pEntidades.Where(c => PodeListar(c, pCompanyDb, filiais)).ToList();
         }
 
-        public static TableQuery GetQueryChooseEntity(TableQuery pQuery, string pCompanyDb, string pUserName)
+        public static TableQuery GetQueryChooseEntity(this TableQuery pQuery, string pCompanyDb, string pUserName)
         {
             pQuery.Where.Clear();
 

@@ -180,6 +180,20 @@ namespace TaxOne.Tipos
             return Math.Round(value, casasDecimais, MidpointRounding.AwayFromZero);
         }
 
+        public static decimal FormatDecimalHelp(this decimal value, int casasDecimais)
+        {
+            return Math.Round(value, casasDecimais);
+        }
+
+        // A number typed by the user (in the current culture or with a dot) written with the given decimals in the given culture.
+        public static string FormatarCasasDecimais(this string value, int casasDecimais, string cultura)
+        {
+            decimal numero;
+            if (!decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out numero))
+                numero = decimal.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture);
+            return numero.ToString("F" + casasDecimais, CultureInfo.GetCultureInfo(cultura));
+        }
+
         public static decimal ParseDecimalXml(this string value)
         {
             if (string.IsNullOrWhiteSpace(value))

@@ -12,6 +12,11 @@ namespace TaxOne.Tipos
             return new DateTime(data.Year, data.Month, Math.Max(1, Math.Min(dia, ultimoDia)), data.Hour, data.Minute, data.Second);
         }
 
+        public static DateTime FirstHour(this DateTime data)
+        {
+            return data.Date;
+        }
+
         public static DateTime LastHour(this DateTime data)
         {
             return data.Date.AddDays(1).AddSeconds(-1);

@@ -5,7 +5,7 @@ namespace DevExpress.Data
 
     public enum ColumnSortOrder { None, Ascending }
 
-    public enum UnboundColumnType { Bound, Object }
+    public enum UnboundColumnType { Bound, Boolean, Object }
 }
 
 namespace DevExpress.Data.Mask

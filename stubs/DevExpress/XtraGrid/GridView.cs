@@ -210,6 +210,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
         }
 
+        public void BestFitColumns(bool applyAutoWidth)
+        {
+            BestFitColumns();
+        }
+
         public void BestFitColumns()
         {
             var g = Grid;
@@ -231,6 +236,11 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             var grouped = Columns.FirstOrDefault(c => c.GroupIndex >= 0);
             return grouped == null ? null : GetRowCellValue(rowHandle, grouped);
+        }
+
+        public object GetGroupRowValue(int rowHandle, GridColumn column)
+        {
+            return GetRowCellValue(rowHandle, column);
         }
     }
 }

@@ -176,7 +176,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public ColumnViewOptionsFind OptionsFind { get; } = new ColumnViewOptionsFind();
         public FormatRuleCollection FormatRules { get; } = new FormatRuleCollection();
 
-        public IEnumerable<GridColumn> VisibleColumns
+        public List<GridColumn> VisibleColumns
         {
             get { return Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToList(); }
         }

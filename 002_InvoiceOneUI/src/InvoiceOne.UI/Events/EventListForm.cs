@@ -208,7 +208,7 @@ namespace InvoiceOne.UI.Events
         private ParametrosDoEvento _parametros;
 
         private readonly TabSelectEventEnum _tabSelect;
-        private ProcessStatusEnum[] _statusEnum = {ProcessStatusEnum.Autorizada, ProcessStatusEnum.UtilizacaoDenegada};
+        private ProcessStatusEnum[] _statusEnum = {ProcessStatusEnum.Authorized, ProcessStatusEnum.Denegaded};
         private long _batchIdSelect;
         private const string BtnRetCaption = "XML de Envio";
         private const string BtnEnvCaption = "XML de Retorno";
@@ -313,7 +313,7 @@ namespace InvoiceOne.UI.Events
             var joinCardCode = new QueryParam(busPar.Collumns[BusinessPartner.FieldsName.CardCode])
             { Value1Column = new QueryParam(busPartId.Collumns[BusinessPartnerFiscalID.FieldsName.CardCode]) };
 
-            var onSAddTypeB = new QueryParam(busPartId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType]) { Value1 = AdresTypeClass.ToString(eAdresType.atB) };
+            var onSAddTypeB = new QueryParam(busPartId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType]) { Value1 = AdresTypeClass.ToString(eAdresType.atBillTo) };
             var onStreet = new QueryParam(busPartId.Collumns[BusinessPartnerFiscalID.FieldsName.Address]) { Value1 = string.Empty };
 
             var where = new WhereCollection { joinCardCode, onSAddTypeB, onStreet };
@@ -408,8 +408,8 @@ namespace InvoiceOne.UI.Events
             };
 
             joins.Add(new Join(tableDoc, where));
-            tableQuery.Joins.Last().RelationShip = eJoinRelationShip.And;
-            if (pStatus != ProcessStatusEnum.Todos)
+            tableQuery.Joins.Last().RelationShip = eJoinRelationShip.Inner;
+            if (pStatus != ProcessStatusEnum.None)
             {
                 tableQuery.Where.Add(new QueryParam(process.Collumns[Process.FieldsName.StatusId],
                     pStatus.To<int>()));

@@ -363,7 +363,7 @@ namespace InvoiceOne.UI.FollowUp
 
                     var invoiceCancel = new InvoiceMapperCancel(process);
                     //equivale ao status de NFE autorizado e cancelado
-                    if (process.StatusIdEnum == ProcessStatusEnum.AUTORIZADO_CANCELADO)
+                    if (process.StatusIdEnum == ProcessStatusEnum.AuthorizedCancel)
                     {
                         var nomeXml = new InvoiceMapperEventCancel(process).ObterXmlCancelado(folderPath);
                         if (string.IsNullOrEmpty(nomeXml))
@@ -533,12 +533,12 @@ namespace InvoiceOne.UI.FollowUp
             IEnumerable<long> batchesSelecteds = GetBatchesSelecteds();
 
             var processes = GetProcessBy(batchesSelecteds).ToList();
-            if (processes.Any(c => c.StatusIdEnum == ProcessStatusEnum.CANCELADA_SEFAZ) && !Confirm("Existem documentos cancelados/inutilizados na SEFAZ aguardando cancelamento no SAP.\nDeseja cancelá-los?"))
+            if (processes.Any(c => c.StatusIdEnum == ProcessStatusEnum.Canceled) && !Confirm("Existem documentos cancelados/inutilizados na SEFAZ aguardando cancelamento no SAP.\nDeseja cancelá-los?"))
             {
-                processes = processes.Where(c => c.StatusIdEnum != ProcessStatusEnum.CANCELADA_SEFAZ).ToList();
+                processes = processes.Where(c => c.StatusIdEnum != ProcessStatusEnum.Canceled).ToList();
             }
 
-            if (processes.Any(c => c.StatusIdEnum != ProcessStatusEnum.CANCELADA_SEFAZ) && !Confirm("Deseja realmente transmitir/retransmitir as NFe's selecionadas? "))
+            if (processes.Any(c => c.StatusIdEnum != ProcessStatusEnum.Canceled) && !Confirm("Deseja realmente transmitir/retransmitir as NFe's selecionadas? "))
             {
                 return;
             }

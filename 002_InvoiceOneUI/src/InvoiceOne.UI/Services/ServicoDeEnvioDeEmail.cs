@@ -82,7 +82,7 @@ namespace InvoiceOne.UI.Services
                     try
                     {
                         // Envio de e-mail
-                        _sendMailService.SendMail(batchId, false, false, InvoiceOne.DI.Settings.EnvioDeEmailStatusEnum.NaoProcessado);
+                        _sendMailService.SendMail(batchId, false, false, InvoiceOne.DI.Settings.EnvioDeEmailStatusEnum.Nenhum);
                         this.AnuncieProgressso($"[{tick}] E-mail enviado ...", batchId, batches);
                     }
                     catch (Exception exception)

@@ -114,7 +114,7 @@ namespace InvoiceOne.UI.Services
         {
             if (enviadoParaImpressora is false)
             {
-                this._auxiliarDeImpressao.AtualizarStatusProcesso(batchId, StatusImpressaoEnum.Erro, "Arquivo do " + this.ObterNomeDoDocumento(simplificada) + " não encontrado para impressão.");
+                this._auxiliarDeImpressao.AtualizarStatusProcesso(batchId, StatusImpressaoEnum.ErroImpressao, "Arquivo do " + this.ObterNomeDoDocumento(simplificada) + " não encontrado para impressão.");
                 return;
             }
 
@@ -129,7 +129,7 @@ namespace InvoiceOne.UI.Services
         {
             this._auxiliarDeImpressao.AtualizarStatusProcesso(
                 batchId,
-                StatusImpressaoEnum.Erro,
+                StatusImpressaoEnum.ErroImpressao,
                 "Erro na impressão manual do " + this.ObterNomeDoDocumento(simplificada) + ". Impressora: " + printDialog.PrinterSettings.PrinterName + ". Erro: " + exception.Message);
         }
 

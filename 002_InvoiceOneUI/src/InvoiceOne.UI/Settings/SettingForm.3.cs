@@ -18,15 +18,15 @@ namespace InvoiceOne.UI.Settings
         private void AlterarVisibilidadeDeCampoQuandoApiCloudAlterada()
         {
             var provedorEmAmbienteDev = (ProvedorSefazEnum)apiSefazComboBox?.Selected?.Value;
-            var cloudInvent = provedorEmAmbienteDev == ProvedorSefazEnum.CloudInvent;
-            var ambienteDev = provedorEmAmbienteDev == ProvedorSefazEnum.AmbienteDev;
+            var cloudInvent = provedorEmAmbienteDev == ProvedorSefazEnum.CloudFiori;
+            var ambienteDev = provedorEmAmbienteDev == ProvedorSefazEnum.CloudFiori;
 
             int companyId = viewCompany.GetFocusedDataRow()[CompanySource.FieldsName.Id].To<int>();
 
             var settingCompany = _companyGridCheckBox.RecordSels
                 .FirstOrDefault(c => c.CompanyId == companyId) ?? new SettingCompany();
 
-            settingCompany.ApiEnabled = provedorEmAmbienteDev != ProvedorSefazEnum.TaxPlusEsferizado;
+            settingCompany.ApiEnabled = provedorEmAmbienteDev != ProvedorSefazEnum.Sefaz;
 
             if (!settingCompany.ApiEnabled)
             {
@@ -215,7 +215,7 @@ namespace InvoiceOne.UI.Settings
                 var settingCompany = _companyGridCheckBox.RecordSels
                     .FirstOrDefault(c => c.CompanyId == companyId) ?? new SettingCompany();
 
-                settingCompany.ApiEnabled = tipoProvedor != ProvedorSefazEnum.TaxPlusEsferizado;
+                settingCompany.ApiEnabled = tipoProvedor != ProvedorSefazEnum.Sefaz;
 
                 if (settingCompany.ApiEnabled)
                 {
@@ -227,7 +227,7 @@ namespace InvoiceOne.UI.Settings
                     txtPathToSend.Enabled = txtPathToReturn.Enabled = cmdPathToSend.Enabled = cmdPathToReturn.Enabled = true;
                 }
 
-                var apiVersaoLegado = tipoProvedor != ProvedorSefazEnum.AmbienteDev;
+                var apiVersaoLegado = tipoProvedor != ProvedorSefazEnum.CloudFiori;
 
                 if (!settingCompany.ApiEnabled || apiSefazComboBox?.Selected?.Value == null)
                 {
@@ -241,9 +241,9 @@ namespace InvoiceOne.UI.Settings
 
                 licenciamentoBtn.Visible = licencaAtivaCheckBox.Visible = licenciamentoStaticTex.Visible = dtUltimaConsultaStr.Visible = dataLicenciamentoEdit.Visible = settingCompany.ApiEnabled && licencimento;
                 tentativasDeConsultaStatic.Visible = tentativasDeConsultasCombo.Visible = tempoDeEsperaStatic.Visible = combotempoDeEspera.Visible = apiTestUrlCheckBox.Visible = emailAutomaticoCheckBox.Visible = apiTestButton.Visible = settingCompany.ApiEnabled && apiVersaoLegado;
-                staticUrlApiCloud.Visible = editTextUrlApiCloud.Visible = buttonCadastrarAtualizarEmpresa.Visible = settingCompany.ApiEnabled && tipoProvedor == ProvedorSefazEnum.CloudInvent;
+                staticUrlApiCloud.Visible = editTextUrlApiCloud.Visible = buttonCadastrarAtualizarEmpresa.Visible = settingCompany.ApiEnabled && tipoProvedor == ProvedorSefazEnum.CloudFiori;
                 apiTokenStatic.Visible = apiTokenEdit.Visible = apiSecretStatic.Visible = apiSecretEdit.Visible = settingCompany.ApiEnabled && apiVersaoLegado;
-                urlApiConfiguradaStatic.Visible = urlApiConfiguradaEdit.Visible = urlApiConfiguradaTesteStatic.Visible = urlApiConfiguradaTesteEdit.Visible = settingCompany.ApiEnabled && tipoProvedor == ProvedorSefazEnum.ApiConfigurada;
+                urlApiConfiguradaStatic.Visible = urlApiConfiguradaEdit.Visible = urlApiConfiguradaTesteStatic.Visible = urlApiConfiguradaTesteEdit.Visible = settingCompany.ApiEnabled && tipoProvedor == ProvedorSefazEnum.ApiRestPersonalizado;
                 txtPathToSend.Enabled = txtPathToReturn.Enabled = false;
 
                 AlterarVisibilidadeDeCampoQuandoApiCloudAlterada();

@@ -38,17 +38,17 @@ namespace InvoiceOne.UI.Settings
 		private void FormatControls()
 		{
 			DBInvOne dBInvOne = new DBInvOne();
-			cboEnviroment.FillValues<ProcessEnviroment, ProcessEnviromentEnum>(dBInvOne, ProcessEnviromentEnum.Homologacao);
+			cboEnviroment.FillValues<ProcessEnviroment, ProcessEnviromentEnum>(dBInvOne, ProcessEnviromentEnum.Ratification);
 			cboTaxRegime.FillValues<TaxRegime, TaxRegimeEnum>(dBInvOne, TaxRegimeEnum.Normal);
-			regTribCombo.FillValues<TaxRegimeIss, TaxRegimeIssEnum>(dBInvOne, TaxRegimeIssEnum.Normal);
+			regTribCombo.FillValues<TaxRegimeIss, TaxRegimeIssEnum>(dBInvOne, TaxRegimeIssEnum.None);
 			tipoEmissaoCombo.FillValues<EmissionType, EmissionTypeEnum>(dBInvOne, EmissionTypeEnum.Normal);
 			tipoEmissaoNfceCombo.FillValues<EmissionTypeNfce, EmissionTypeNfceEnum>(dBInvOne, EmissionTypeNfceEnum.Normal);
-			tipoLayoutCombo.FillValues<LayoutVersion, LayoutVersionEnum>(dBInvOne, LayoutVersionEnum.PL_009);
-			tipoLayoutNfceCombo.FillValues<LayoutVersion, LayoutVersionEnum>(dBInvOne, LayoutVersionEnum.PL_009);
-			servicosCombo.FillValues<FilaDeAutorizacaoNfe, FilaDeAutorizacaoNfeEnum>(dBInvOne, FilaDeAutorizacaoNfeEnum.SINCRONO);
-			qrCodeNfceEdit.FillValues<VersaoQrCodeNfce, QrCodeNfceEnum>(dBInvOne, QrCodeNfceEnum.V_2_00);
+			tipoLayoutCombo.FillValues<LayoutVersion, LayoutVersionEnum>(dBInvOne, LayoutVersionEnum.v400);
+			tipoLayoutNfceCombo.FillValues<LayoutVersion, LayoutVersionEnum>(dBInvOne, LayoutVersionEnum.v400);
+			servicosCombo.FillValues<FilaDeAutorizacaoNfe, FilaDeAutorizacaoNfeEnum>(dBInvOne, FilaDeAutorizacaoNfeEnum.NAO_USAR_FILA);
+			qrCodeNfceEdit.FillValues<VersaoQrCodeNfce, QrCodeNfceEnum>(dBInvOne, QrCodeNfceEnum.QrCode2);
 			autenticacaoCombo.FillValues<ProvedorDeEmail, ProvedorDeEmailEnum>(dBInvOne, ProvedorDeEmailEnum.Smtp);
-			cboDanfeSimplificada.FillValues<VersaoDanfeSimplificada, VersaoDanfeSimplificadaEnum>(dBInvOne, VersaoDanfeSimplificadaEnum.PadraoSAP);
+			cboDanfeSimplificada.FillValues<VersaoDanfeSimplificada, VersaoDanfeSimplificadaEnum>(dBInvOne, VersaoDanfeSimplificadaEnum.Normal);
 			FillValuesQuery();
 			FillTempoDeEspera();
 			_companyGridCheckBox = new GridViewCheckBox<SettingCompany, CompanySource>(viewCompany, SettingCompany.FieldsName.CompanyId, CompanySource.FieldsName.Id, new List<string>
@@ -112,7 +112,7 @@ namespace InvoiceOne.UI.Settings
 				}
 				else if (!settingCompany.ApiEnabled)
 				{
-					apiSefazComboBox.Select(ProvedorSefazEnum.SemProvedor.To<int>());
+					apiSefazComboBox.Select(ProvedorSefazEnum.Sefaz.To<int>());
 				}
 				else
 				{
@@ -121,7 +121,7 @@ namespace InvoiceOne.UI.Settings
 			}
 			catch
 			{
-				apiSefazComboBox.Select(ProvedorSefazEnum.SemProvedor.To<int>());
+				apiSefazComboBox.Select(ProvedorSefazEnum.Sefaz.To<int>());
 			}
 		}
 
@@ -359,7 +359,7 @@ namespace InvoiceOne.UI.Settings
 				clientSecretStr.Visible = flag;
 				clientIdEdit.Visible = flag;
 				clientIdStr.Visible = flag;
-				bool tenantVisible = provedorDeEmailEnum == ProvedorDeEmailEnum.AzureAAD && mailEnabledCheckBox.Checked;
+				bool tenantVisible = provedorDeEmailEnum == ProvedorDeEmailEnum.MicrosoftOutlookApi && mailEnabledCheckBox.Checked;
 				tenantIdEdit.Visible = tenantVisible;
 				tenantIdStr.Visible = tenantVisible;
 			}

@@ -70,8 +70,8 @@ namespace InvoiceOne.UI.SboForms
 
         private void SetVisibleTipoEmissao()
         {
-            var mostraCamposContingencia = ((EmissionTypeEnum) tipoEmissaoCombo.Selected.Value) != EmissionTypeEnum.NORMAL ||
-                                           ((EmissionTypeNfceEnum) tipoEmissaoNfceCombo.Selected.Value) != EmissionTypeNfceEnum.NORMAL;
+            var mostraCamposContingencia = ((EmissionTypeEnum) tipoEmissaoCombo.Selected.Value) != EmissionTypeEnum.Normal ||
+                                           ((EmissionTypeNfceEnum) tipoEmissaoNfceCombo.Selected.Value) != EmissionTypeNfceEnum.Normal;
 
             this.justificativaContingenciaStatic.Visible = this.justificativaContingenciaEdit.Visible = dataHoraContingenciaStatic.Visible =
                 dataHoraContingenciaEdit.Visible = mostraCamposContingencia;
@@ -89,7 +89,7 @@ namespace InvoiceOne.UI.SboForms
                 var tipoEmissaoNfe = (EmissionTypeEnum) tipoEmissaoCombo.Selected.Value;
                 var tipoEmissaoNfce = (EmissionTypeNfceEnum) tipoEmissaoNfceCombo.Selected.Value;
 
-                var mostraCamposContingencia = tipoEmissaoNfe != EmissionTypeEnum.NORMAL || tipoEmissaoNfce != EmissionTypeNfceEnum.NORMAL;
+                var mostraCamposContingencia = tipoEmissaoNfe != EmissionTypeEnum.Normal || tipoEmissaoNfce != EmissionTypeNfceEnum.Normal;
 
                 this.dataHoraContingenciaStatic.Visible = this.dataHoraContingenciaEdit.Visible = this.justificativaContingenciaEdit.Visible =
                     this.justificativaContingenciaStatic.Visible = mostraCamposContingencia;

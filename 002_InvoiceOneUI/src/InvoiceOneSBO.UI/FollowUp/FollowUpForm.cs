@@ -226,7 +226,7 @@ namespace InvoiceOne.UI.FollowUp
             queryBp.Fields.Add(fiscalID.Collumns[BusinessPartnerFiscalID.FieldsName.TaxId0]);
             queryBp.Fields.Add(fiscalID.Collumns[BusinessPartnerFiscalID.FieldsName.TaxId4]);
             var where1 = new QueryParam(businessPartner.Collumns[BusinessPartner.FieldsName.CardCode]) { Value1Column = new QueryParam(fiscalID.Collumns[BusinessPartnerFiscalID.FieldsName.CardCode]) };
-            var where3 = new QueryParam(fiscalID.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType]) { Value1 = AdresTypeClass.ToString(eAdresType.atBoth) };
+            var where3 = new QueryParam(fiscalID.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType]) { Value1 = AdresTypeClass.ToString(eAdresType.atBillTo) };
             var where2 = new QueryParam(fiscalID.Collumns[BusinessPartnerFiscalID.FieldsName.Address]) { Value1 = string.Empty };
             var wheres = new WhereCollection { where1, where3, where2 };
             queryBp.Joins.Add(new Join(queryFisc, wheres));
@@ -365,7 +365,7 @@ namespace InvoiceOne.UI.FollowUp
             txtSerieStr.Text = string.Empty;
             codTitularEdit.Text = string.Empty;
             nomeTitularEdit.Text = string.Empty;
-            cboStatus.Select(((ProcessStatusEnum.Todos).To<int>()), BoSearchKey.psk_Index);
+            cboStatus.Select(((ProcessStatusEnum.None).To<int>()), BoSearchKey.psk_Index);
             txtUF.Text = string.Empty;
             txtChaveAcesso.Text = string.Empty;
             txtValorTotalMin.Text = string.Empty;

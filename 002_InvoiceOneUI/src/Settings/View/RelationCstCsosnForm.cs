@@ -70,8 +70,8 @@ namespace InvoiceOne.UI.Settings
                 GridViewExtension
                     .CreateFormatGridParam<CstCsosnSource>
                     (new DBInvOne(), SettingRelationCstCsosn.FieldsName.SourceId,
-                        CstCsosnSourceEnum.FieldsName.ID,
-                        CstCsosnSourceEnum.FieldsName.Description);
+                        CstCsosnSource.FieldsName.ID,
+                        CstCsosnSource.FieldsName.Description);
 
             _gridViewEditRelationCstCsosn =
                 new GridViewEditable<SettingRelationCstCsosn>

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using TaxOne.DI.Dimob;
 using TaxOne.Tipos;
 using TaxOne.UI;
 
@@ -25,7 +26,7 @@ namespace InvoiceOne.UI.Events
         private readonly EventProcessAtorInteressado _eventProcessAtorInteressado;
         private readonly Dictionary<string, Control> _binds = new Dictionary<string, Control>();
         private readonly Dictionary<string, Control> _bindsAtor = new Dictionary<string, Control>();
-        private readonly ProcessStatusEnum[] _statusEnum = { ProcessStatusEnum.Autorizada, ProcessStatusEnum.Cancelada };
+        private readonly ProcessStatusEnum[] _statusEnum = { ProcessStatusEnum.Authorized, ProcessStatusEnum.Canceled };
 
         private System.ComponentModel.IContainer components = null;
         private Nampula.UI.Button cancelButton;
@@ -85,7 +86,7 @@ namespace InvoiceOne.UI.Events
             {
                 txtProcessBatchId.Enabled = false;
                 txtNumLote.Enabled = false;
-                if (_eventProcess.StatusEnum == ProcessStatusEnum.Autorizada)
+                if (_eventProcess.StatusEnum == ProcessStatusEnum.Authorized)
                 {
                     txtCpfCnpj.Enabled = false;
                     PermitirCnpjCpfCheck.Enabled = false;
@@ -278,7 +279,7 @@ namespace InvoiceOne.UI.Events
                 new QueryParam(daoDocument.Collumns[Document.FieldsName.ObjType]) { Value1Column = new QueryParam(daoProcess.Collumns[Process.FieldsName.DocType]) }
             };
             jns.Add(new Join(qry, docConditions));
-            query.Joins.Last().RelationShip = Nampula.DI.eJoinRelationShip.jrFullOutJoin;
+            query.Joins.Last().RelationShip = Nampula.DI.eJoinRelationShip.Full;
 
             if (pStatus != ProcessStatusEnum.None)
                 query.Where.Add(new QueryParam(daoProcess.Collumns[Process.FieldsName.StatusId], pStatus.To<int>()));

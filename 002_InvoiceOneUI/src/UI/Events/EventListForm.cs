@@ -170,10 +170,10 @@ namespace InvoiceOne.UI.Events
         {
             switch (statusEnum)
             {
-                case ProcessStatusEnum.Erro:
-                case ProcessStatusEnum.Nova:
-                case ProcessStatusEnum.Rejeitado:
-                case ProcessStatusEnum.Denegado:
+                case ProcessStatusEnum.ErrorInternal:
+                case ProcessStatusEnum.Process:
+                case ProcessStatusEnum.Rejected:
+                case ProcessStatusEnum.Denegaded:
                     return true;
                 default:
                     return false;
@@ -383,7 +383,7 @@ namespace InvoiceOne.UI.Events
                     throw new Exception("Não há linhas selecionadas.");
                 var eventos = selectedEvents.Select(x => DBInvOne.GetByKey<EventProcessNfe>(x.Field<int>(EventProcessNfe.FieldsName.Id), "Evento")).ToList();
 
-                if (eventos.Any(c => c.StatusId != (int)ProcessStatusEnum.Autorizado)) throw new Exception("Selecione apenas documento autorizados!");
+                if (eventos.Any(c => c.StatusId != (int)ProcessStatusEnum.Authorized)) throw new Exception("Selecione apenas documento autorizados!");
                 VerificaRecepingSetting(eventos);
 
                 List<long> batchIds = eventos.Select(c => c.BatchId).ToList();
@@ -432,7 +432,7 @@ namespace InvoiceOne.UI.Events
                 foreach (var row in selectedEvents)
                 {
                     EventProcessNfe eventProcess = DBInvOne.GetByKey<EventProcessNfe>(row.Field<int>(EventProcessNfe.FieldsName.Id)) ?? throw new Exception("Nenhuma linha foi selecionda!");
-                    if (eventProcess.StatusEnum != ProcessStatusEnum.Autorizado)
+                    if (eventProcess.StatusEnum != ProcessStatusEnum.Authorized)
                         NaoAutorisado += $"{eventProcess.BatchId},";
                     else
                     {

@@ -43,7 +43,7 @@ namespace InvoiceOne.UI.Services
 					throw new Exception(string.Format("Não encontrado Configuração da Empresa com o código [{0}]", bachIds.Key));
 				}
 
-				if (setting.ProvedorSefazIdEnum == ProvedorSefazEnum.InHouse)
+				if (setting.ProvedorSefazIdEnum == ProvedorSefazEnum.Sefaz)
 				{
 					ObterXmlCartaCorrecaoInHouse(bachIds, setting);
 					if (!Xmls.Any() || Xmls == null)
@@ -77,7 +77,7 @@ namespace InvoiceOne.UI.Services
 				ev.Process = _serviceProcess.GetProcess(ev.ProcessBatchId);
 				var chaveNfeSaida = ev.Process.KeyNfe;
 				var dataHoraSaida = ev.DateHourEvent;
-				var idLoteCarta = $"110110{dataHoraSaida:yyyy:MM:dd:HH:mm:ss}{chaveNfeSaida}".RemoveCharacter(':');
+				var idLoteCarta = $"110110{dataHoraSaida:yyyy:MM:dd:HH:mm:ss}{chaveNfeSaida}".RemoveCharacter(":");
 
 				foreach (var path in allFilesPaths)
 				{

@@ -84,7 +84,7 @@ namespace InvoiceOne.DI.Importers.Xmls
         public string InfCpl { get => (_nfeProc.NFe.infNFe.infAdic ?? new Nfe310.TNFeInfNFeInfAdic()).infCpl; set { } }
         public decimal TotalNf { get => _nfeProc.NFe.infNFe.total.ICMSTot.vNF.ParseDecimalXml(); set { } }
         public string InfAdFisco { get => (_nfeProc.NFe.infNFe.infAdic ?? new Nfe310.TNFeInfNFeInfAdic()).infAdFisco; set { } }
-        public List<(string XCampo, string XTexto)> ObsCont { get => new List<(string XCampo, string XTexto)>(); set { } }
+        public List<(string, string)> ObsCont { get => new List<(string, string)>(); set { } }
         public int Serial { get => _nfeProc.NFe.infNFe.ide.nNF.To<int>(); set { } }
         public string SeriesStr { get => _nfeProc.NFe.infNFe.ide.serie; set { } }
         public int Model { get => _nfeProc.NFe.infNFe.ide.mod.ParseEnumToString().To<int>(); set { } }
@@ -207,7 +207,7 @@ namespace InvoiceOne.DI.Importers.Xmls
         public void Deserializer()
         {
             var nfeSerializer = new InvoiceOne.DI.Processes.XmlSerializer<Nfe310.TNfeProc>();
-            var xml = XmlString.RemoverNameSpaces();
+            var xml = XmlString.RemoverNameSpaces().Replace("<nfeProc ", "<nfeProc xmlns=\"http://www.portalfiscal.inf.br/nfe\" ");
             _nfeProc = nfeSerializer.Deserialize(xml);
         }
 

@@ -1000,7 +1000,7 @@ Retorno da API : " + emitirInutilizacao.Mensagem + "\n "
                 var xmlDanfe = _invoiceMapper.ObterXmlParaImpressao(process);
 
                 servicoDeDanfeCustomizado.ObterFileNameDanfeCustomizada(process, xmlDanfe, setting);
-                _processService.AtualizarStatusParaEnvioDeEmail(process, true);
+                _processService.AtualizarPedidoParaGerarArquivos(process.BatchId, false, _processService.ObterStatusDoEmail(process.StatusIdEnum));
             }
             else
             {
@@ -1070,7 +1070,7 @@ Retorno da API : " + emitirInutilizacao.Mensagem + "\n "
             try
             {
                 var caminho = _servicoDeImpressao.ObterArquivoPdfSimplificado(
-                    process, xml, setting.DiretorioDanfeSimplificado, chaveAcesso);
+                    process, xml, setting, chaveAcesso, setting.DiretorioDanfeSimplificado);
 
                 var mensagemCustomizada = $"Danfe Simplificado salvo com sucesso no caminho {caminho}";
                 _log.InfoFormat(mensagemCustomizada);
@@ -1359,7 +1359,7 @@ Retorno da API : " + emitirInutilizacao.Mensagem + "\n "
                     return;
                 }
 
-                _processService.RemoverCacelamento(process.BatchId);
+                _processService.RemoverCancelamento(process.BatchId);
             }
             catch (Exception e)
             {

@@ -20,6 +20,8 @@ namespace InvoiceOne.DI.Importers
                     return new XmlRioDeBauruSP();
                 case MunicipioDfeEnum.EventoNacional:
                     return new EventoNacional();
+                case MunicipioDfeEnum.NotaNacional:
+                    return new NacionalMapper();
                 default:
                     return EhLayoutDsf(ibgeCode) ? new DsfLoteMapper() : null;
             }

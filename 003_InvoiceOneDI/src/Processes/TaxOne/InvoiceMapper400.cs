@@ -109,7 +109,7 @@ namespace InvoiceOne.DI.Processes
                 icms.motDesICMS = linha.Icms.DescricaoDaDesoneracao;
                 icms.ItemElementName = NfeOobj400.ItemChoiceType6.vICMSDeson;
                 icms.Item = linha.Icms.ValorDesoneracao.ParseToString(2);
-                icms.indDeduzDeson = (_opcoes.DeveConsiderarNt2023004 ? (NfeOobj400.TNFeInfNFeDetImpostoICMSICMS40IndDeduzDeson?)linha.Icms.IndicadorIcmsDesonerado : null);
+                icms.indDeduzDeson = (_opcoes.DeveConsiderarNt2023004 ? linha.Icms.IndicadorIcmsDesonerado : null);
             }
             return icms;
         }
@@ -143,7 +143,7 @@ namespace InvoiceOne.DI.Processes
             {
                 icms30.vICMSDeson = linha.Icms.ValorDesoneracao.ParseToString(2);
                 icms30.motDesICMS = linha.Icms.DescricaoDaDesoneracao;
-                icms30.indDeduzDeson = (_opcoes.DeveConsiderarNt2023004 ? (NfeOobj400.TNFeInfNFeDetImpostoICMSICMS30IndDeduzDeson?)linha.Icms.IndicadorIcmsDesonerado : null);
+                icms30.indDeduzDeson = (_opcoes.DeveConsiderarNt2023004 ? linha.Icms.IndicadorIcmsDesonerado : null);
             }
             else
             {
@@ -177,7 +177,7 @@ namespace InvoiceOne.DI.Processes
             {
                 icms20.vICMSDeson = linha.Icms.ValorDesoneracao.ParseToString(2);
                 icms20.motDesICMS = linha.Icms.DescricaoDaDesoneracao;
-                icms20.indDeduzDeson = (_opcoes.DeveConsiderarNt2023004 ? (NfeOobj400.TNFeInfNFeDetImpostoICMSICMS20IndDeduzDeson?)linha.Icms.IndicadorIcmsDesonerado : null);
+                icms20.indDeduzDeson = (_opcoes.DeveConsiderarNt2023004 ? linha.Icms.IndicadorIcmsDesonerado : null);
             }
             else
             {

@@ -22,8 +22,13 @@ namespace Nampula.UI.Helpers.Extentions
             where TDomain : TableAdapterDomain<TEnum>, new()
             where TEnum : struct
         {
-            pCombo.FillValues<TDomain>(pDataBase, TableAdapterDomain<TEnum>.FieldsName.ID, TableAdapterDomain<TEnum>.FieldsName.Description);
-            pCombo.Select(Convert.ToInt32(pSelected));
+            // The values are the enum's members, so callers can cast Selected.Value back to TEnum.
+            var table = new TDomain { DBName = pDataBase?.DataBaseName };
+            var values = new Dictionary<object, string>();
+            foreach (DataRow row in table.GetData(new TableQuery(table)).Rows)
+                values[Enum.ToObject(typeof(TEnum), Convert.ToInt32(row[TableAdapterDomain<TEnum>.FieldsName.ID]))] = Convert.ToString(row[TableAdapterDomain<TEnum>.FieldsName.Description]);
+            pCombo.FillValues(values);
+            pCombo.Select(pSelected);
         }
 
         public static void FillValues<T>(this ComboBox pCombo, DataBaseAdapter pDataBase, string pIdField, string pDescriptionField) where T : TableAdapter, new()

@@ -35,10 +35,9 @@ namespace InvoiceOne.UI
             var invoice = _invoiceMapperFactory.CreatInvoiceMapper(process).GetCreatedXml(process, false);
             switch (setting.ProvedorSefazIdEnum)
             {
-                case ProvedorSefazEnum.TecnoSpeedApi:
-                case ProvedorSefazEnum.TecnoSpeedBeta:
-                case ProvedorSefazEnum.TecnoSpeedHomolog:
-                case ProvedorSefazEnum.TecnoSpeedProd2023:
+                case ProvedorSefazEnum.ApiRest:
+                case ProvedorSefazEnum.ApiRestPersonalizado:
+                case ProvedorSefazEnum.CloudFiori:
                     return invoice;
                 case ProvedorSefazEnum.Sefaz:
                     return _fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(setting).VisualizarXmlDeEnvio(process, invoice, setting, folderPath, true);
@@ -131,7 +130,7 @@ namespace InvoiceOne.UI
 
         private static string ObterNomePorEvento(EventTypeEnum evento)
         {
-            if (evento == EventTypeEnum.Inutilizacao  || evento == EventTypeEnum.InutilizacaoHomolog)
+            if (evento == EventTypeEnum.Inutilizacao)
                 return string.Empty;
 
             return string.Format("-{0}-", evento.To<int>());

@@ -43,7 +43,7 @@ namespace InvoiceOne.UI.Services
             bool incluirStatusDocumento = false)
         {
             List<SettingCompany> companies = companyId > 0
-                ? DBInvOne.GetAll<SettingCompany>(conditions: new[] { new KeyValuePair<string, object>(SettingCompany.FieldsName.CompanyId, companyId) })
+                ? DBInvOne.GetAll<SettingCompany>(new[] { new KeyValuePair<string, object>(SettingCompany.FieldsName.CompanyId, companyId) })
                 : DBInvOne.GetAll<SettingCompany>();
 
             if (companies.IsEmpty())
@@ -166,12 +166,12 @@ namespace InvoiceOne.UI.Services
 
             if (dataInicio.HasValue)
             {
-                query.Where.Add(new QueryParam(processModel.Collumns[Process.FieldsName.CreateDate], eCondition.MoreOrEqualTo, dataInicio.Value.Date));
+                query.Where.Add(new QueryParam(processModel.Collumns[Process.FieldsName.CreateDate], eCondition.GreaterOrEquals, dataInicio.Value.Date));
             }
 
             if (dataFim.HasValue)
             {
-                query.Where.Add(new QueryParam(processModel.Collumns[Process.FieldsName.CreateDate], eCondition.LessOrEqualTo, dataFim.Value.Date.LastHour()));
+                query.Where.Add(new QueryParam(processModel.Collumns[Process.FieldsName.CreateDate], eCondition.LessOrEqual, dataFim.Value.Date.LastHour()));
             }
 
             return processModel

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using FastReport;
 using FastReport.Export.Pdf;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.CartaDeCorrecao;
 
 namespace InvoiceOne.UI.Settings.DanfeCustomizado
 {

@@ -218,7 +218,7 @@ public partial class EventoEconfForm : Form
 			Value1Column = new QueryParam(pTableAdapter.Collumns[global::InvoiceOne.DI.Processes.Process.FieldsName.DocType])
 		});
 		joins.Add(new Join(pTableQuery, pWheres));
-		tableQuery.Joins.Last().RelationShip = eJoinRelationShip.eLeftJoin;
+		tableQuery.Joins.Last().RelationShip = eJoinRelationShip.Left;
 		if ((int)pStatus != 0)
 		{
 			tableQuery.Where.Add(new QueryParam(pTableAdapter.Collumns[global::InvoiceOne.DI.Processes.Process.FieldsName.StatusId], ((object)pStatus).To<int>()));

@@ -48,10 +48,10 @@ namespace InvoiceOne.UI.FollowUp
 
         readonly ProcessStatusEnum[] _completedDocumentStatus =
         {
-            ProcessStatusEnum.NFeAutorizada,
-            ProcessStatusEnum.NFeCancelada,
-            ProcessStatusEnum.TransmitidaManualmenteSemANFe,
-            ProcessStatusEnum.NFeDevolucaoAutorizada
+            ProcessStatusEnum.Authorized,
+            ProcessStatusEnum.Canceled,
+            ProcessStatusEnum.NotProcessSefaz,
+            ProcessStatusEnum.AuthorizedChargeBack
         };
 
         Tradutor _t;

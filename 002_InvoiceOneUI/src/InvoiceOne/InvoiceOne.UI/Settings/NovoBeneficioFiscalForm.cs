@@ -60,7 +60,7 @@ namespace InvoiceOne.UI.Settings
             var db = new DBInvOne();
             this.cboEscalaRelevante.FillValues<ScaleRelevance
                , ScaleRelevanceEnum
-               >(db, ScaleRelevanceEnum.Todos);
+               >(db, ScaleRelevanceEnum.NenhumSelecionado);
 
         }
 

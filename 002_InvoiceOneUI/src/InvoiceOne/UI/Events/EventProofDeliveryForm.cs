@@ -170,7 +170,7 @@ namespace InvoiceOne.UI.Events
 
             var param2 = new QueryParam(bpFiscalId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType])
             {
-                Value1 = BusinessPartnerFiscalID.AdresTypeClass.ToString(eAdresType.atBillToFiscalID)
+                Value1 = AdresTypeClass.ToString(eAdresType.atBillTo)
             };
 
             var param3 = new QueryParam(bpFiscalId.Collumns[BusinessPartnerFiscalID.FieldsName.Address])
@@ -343,7 +343,7 @@ namespace InvoiceOne.UI.Events
             var doc = new Document(pCompany.CompanyDb, pObjTpe.IdEnum);
             Process process = DBInvOne.CreateObject<Process>();
 
-            var sqlQuery = new TableQuery(process, notUseDb: false, "T0") { Fields = GetCollumns("T0", "T1") };
+            var sqlQuery = new TableQuery(process, false, "T0") { Fields = GetCollumns("T0", "T1") };
 
             var join = sqlQuery.Joins;
 
@@ -363,7 +363,7 @@ namespace InvoiceOne.UI.Events
 
             join.Add(new Join(doc2, where));
 
-            sqlQuery.Joins.Last().RelationShip = eJoinRelationShip.Or;
+            sqlQuery.Joins.Last().RelationShip = eJoinRelationShip.Left;
 
             if (pStatus != 0) sqlQuery.Where.Add(new QueryParam(process.Collumns[Process.FieldsName.StatusId], pStatus.To<int>()));
 
@@ -374,7 +374,7 @@ namespace InvoiceOne.UI.Events
 
         private TableAdapterFieldCollection GetCollumns(string pAliasProces, string pAliasDocument)
         {
-            var process = new TableQuery(new Process(), notUseDb: true, pAliasProces);
+            var process = new TableQuery(new Process(), true, pAliasProces);
             var doc = new TableQuery(new Document(), true, pAliasDocument);
 
             TableAdapterFieldCollection collumns =

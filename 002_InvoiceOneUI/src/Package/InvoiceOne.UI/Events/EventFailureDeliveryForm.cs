@@ -219,7 +219,7 @@ namespace InvoiceOne.UI.Events
                 }
             }));
 
-            sqlProcess.Joins.Last().RelationShip = eJoinRelationShip.LeftJoin;
+            sqlProcess.Joins.Last().RelationShip = eJoinRelationShip.Left;
 
             if (pStatus != ProcessStatusEnum.Nenhum)
             {

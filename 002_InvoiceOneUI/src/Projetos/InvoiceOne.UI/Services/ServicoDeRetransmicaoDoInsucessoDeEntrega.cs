@@ -122,7 +122,7 @@ namespace InvoiceOne.UI.Services
             var indiceDoProcessCorrente = (todosOsLotes.IndexOf(process) + 1);
             var totalDeLotes = todosOsLotes.Count;
             _controleDeEnvioManualWorker.ReportProgress(indiceDoProcessCorrente,
-                new UI.StatusDoProgressoDeEnvio
+                new StatusDoProgressoDeEnvio
                     {
                         LoteCorrente = process,
                         IndiceDoLoteCorrente = indiceDoProcessCorrente,

@@ -119,7 +119,7 @@ namespace InvoiceOne.UI.Settings
             {
                 var settingOrigem = _settService.GetSettingByCompanyId(entidade.ID);
 
-                if (settingOrigem.ProvedorSefazIdEnum == ProvedorSefazEnum.Cloud)
+                if (settingOrigem.ProvedorSefazIdEnum == ProvedorSefazEnum.CloudFiori)
                 {
                     var erro = settingOrigem.VerificarLicenciamentoParaReplicar();
 

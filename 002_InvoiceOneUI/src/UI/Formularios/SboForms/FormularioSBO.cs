@@ -104,16 +104,16 @@ namespace InvoiceOne.UI.SboForms
         {
             ProcessStatusEnum[] processosFinalizados =
             {
-                ProcessStatusEnum.Cancelado,
-                ProcessStatusEnum.Aceito,
-                ProcessStatusEnum.Rejeitado,
-                ProcessStatusEnum.ContingenciadoPendente,
-                ProcessStatusEnum.RetornoEnviada
+                ProcessStatusEnum.Canceled,
+                ProcessStatusEnum.Authorized,
+                ProcessStatusEnum.Rejected,
+                ProcessStatusEnum.AuthorizedEpec,
+                ProcessStatusEnum.Denegaded
             };
 
-            if (process.StatusIdEnum == ProcessStatusEnum.Aceito && process.IsCanceled)
+            if (process.StatusIdEnum == ProcessStatusEnum.Authorized && process.IsCanceled)
             {
-                ProcessHist processHistCancelada = ObterUltimoHistorico(process.BatchId, ProcessStatusEnum.Cancelando);
+                ProcessHist processHistCancelada = ObterUltimoHistorico(process.BatchId, ProcessStatusEnum.WaitingCancel);
                 if (!string.IsNullOrEmpty(processHistCancelada.KeyNfe))
                     return new Tuple<ProcessHist, string>(processHistCancelada, processHistCancelada.ProtocolNumber);
             }
@@ -121,8 +121,8 @@ namespace InvoiceOne.UI.SboForms
             if (processosFinalizados.Contains(process.StatusIdEnum))
             {
                 var processHist = ObterUltimoHistorico(process.BatchId, process.StatusIdEnum);
-                var isRejeitada = process.StatusIdEnum == ProcessStatusEnum.Rejeitado && !string.IsNullOrEmpty(processHist.Hist);
-                var isRetornoEnviado = process.StatusIdEnum == ProcessStatusEnum.RetornoEnviada && !string.IsNullOrEmpty(processHist.Hist);
+                var isRejeitada = process.StatusIdEnum == ProcessStatusEnum.Rejected && !string.IsNullOrEmpty(processHist.Hist);
+                var isRetornoEnviado = process.StatusIdEnum == ProcessStatusEnum.Denegaded && !string.IsNullOrEmpty(processHist.Hist);
 
                 if (!string.IsNullOrEmpty(processHist.KeyNfe) || isRejeitada || isRetornoEnviado)
                     return new Tuple<ProcessHist, string>(processHist, processHist.ProtocolNumber ?? string.Empty);
@@ -134,7 +134,7 @@ namespace InvoiceOne.UI.SboForms
                     .ToList();
             RemoverHistoricosDeSincronizacao(processHistoricosSemFiltro);
 
-            ProcessHist ultimoHistorico = processHistoricosSemFiltro.LastOrDefault(c => c.StatusIdEnum != ProcessStatusEnum.Salvo);
+            ProcessHist ultimoHistorico = processHistoricosSemFiltro.LastOrDefault(c => c.StatusIdEnum != ProcessStatusEnum.Process);
             if (ultimoHistorico == null)
             {
                 ultimoHistorico = new ProcessHist();
@@ -159,7 +159,7 @@ namespace InvoiceOne.UI.SboForms
             var item = DBInvOne.GetAll<ProcessHist>(
                     new KeyValuePair<string, object>(ProcessHist.FieldsName.BatchId, batch))
                 .OrderBy(c => c.DateAdd)
-                .LastOrDefault(c => c.StatusIdEnum != ProcessStatusEnum.Salvo);
+                .LastOrDefault(c => c.StatusIdEnum != ProcessStatusEnum.Process);
 
             if (item == null)
             {
@@ -186,7 +186,7 @@ namespace InvoiceOne.UI.SboForms
 
             var collection = item.FillCollection<ProcessHist>(query);
 
-            if (status == ProcessStatusEnum.Cancelando)
+            if (status == ProcessStatusEnum.WaitingCancel)
             {
                 var itemCancelado = collection.OrderBy(c => c.DateAdd)
                     .LastOrDefault(c => !string.IsNullOrWhiteSpace(c.Hist));
@@ -199,14 +199,14 @@ namespace InvoiceOne.UI.SboForms
                 return itemCancelado;
             }
 
-            if (status == ProcessStatusEnum.Rejeitado)
+            if (status == ProcessStatusEnum.Rejected)
             {
                 return collection.OrderByDescending(c => c.DateAdd)
                                    .FirstOrDefault(c => !string.IsNullOrEmpty(c.Hist))
                                    ?? new ProcessHist();
             }
 
-            if (status == ProcessStatusEnum.RetornoEnviada)
+            if (status == ProcessStatusEnum.Denegaded)
             {
                 var itemRetorno = collection.OrderByDescending(c => c.DateAdd)
                                    .FirstOrDefault(c => !string.IsNullOrEmpty(c.Hist));

@@ -252,7 +252,7 @@ namespace InvoiceOne.UI
             processHist.DateAdd = DateTime.Now;
             processHist.BatchId = batchId;
             processHist.Hist = message;
-            processHist.StatusIdEnum = ProcessStatusEnum.PendenteEnvio;
+            processHist.StatusIdEnum = ProcessStatusEnum.Impressao;
             processHist.Machine = Environment.MachineName;
             processHist.UserName = Connection.Instance.ConnectionParameter.UserName;
             processHist.Add();
@@ -266,7 +266,7 @@ namespace InvoiceOne.UI
 
         private void CheckIfStatusCodeIsDisabled(ProcessStatusEnum statusCode)
         {
-            if (statusCode == ProcessStatusEnum.AutorizadaComRejeicao)
+            if (statusCode == ProcessStatusEnum.Rejected)
                 throw new Exception("O documento não foi autorizado.");
         }
 
@@ -358,7 +358,7 @@ namespace InvoiceOne.UI
         public string ObterXmlPdf(Process process, SettingCompany settingCompany, bool simplificado = false)
         {
             var xml = string.Empty;
-            if (process.StatusIdEnum != ProcessStatusEnum.Autorizada)
+            if (process.StatusIdEnum != ProcessStatusEnum.Authorized)
             {
                 xml = _invoiceMapper.ObterXmlParaImpressao(process); //rejeitada, denegada, inutilizada, contingência, adicionadas ao lote e xml de envio
                 return xml;
@@ -385,7 +385,7 @@ namespace InvoiceOne.UI
                 var process = DBInvOne.GetByKey<Process>(btchId, "Documento");
                 try
                 {
-                    if (process.StatusIdEnum != ProcessStatusEnum.Cancelado)
+                    if (process.StatusIdEnum != ProcessStatusEnum.Canceled)
                         continue;
 
                     var settingCompany = _fabricaDeServicos.GetSettingByCompanyId(process.CompanyId);

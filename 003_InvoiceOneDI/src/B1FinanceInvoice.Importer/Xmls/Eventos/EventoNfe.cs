@@ -108,7 +108,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Eventos
         public string InfCpl { get; set; }
         public decimal TotalNf { get; set; }
         public string InfAdFisco { get; set; }
-        public List<(string xTexto, string xCampo)> ObsCont { get; set; }
+        public List<(string, string)> ObsCont { get; set; }
         public int Serial { get; set; }
         public string SeriesStr { get; set; }
 

@@ -200,7 +200,7 @@ namespace InvoiceOne.DI.Importers.Xmls
         /// <summary>
         /// ObsCont extraídos de <CTeSimp><infCte><compl><ObsCont>.
         /// </summary>
-        public List<(string xCampo, string xTexto)> ObsCont
+        public List<(string, string)> ObsCont
         {
             get
             {
@@ -230,7 +230,7 @@ namespace InvoiceOne.DI.Importers.Xmls
             get
             {
                 return ObsCont
-                           .FirstOrDefault(o => string.Equals(o.xCampo, "cProd", StringComparison.OrdinalIgnoreCase))
+                           .FirstOrDefault(o => string.Equals(o.Item1, "cProd", StringComparison.OrdinalIgnoreCase))
                            .Item2
                        ?? string.Empty; // tupla não nula → .Item2 nunca dá NRE
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
@@ -9,7 +10,7 @@ namespace InvoiceOne.DI.Importers.Xmls
         string ChNFe { get; }
         IXmlCobranca[] Cob { get; }
         string CodigoExportador { get; }
-        string CodigoLayout { get; }
+        string CodigoLayout { get; set; }
         string CstForIcms { get; }
         void Deserializer();
         string DestBairro { get; }
@@ -63,6 +64,7 @@ namespace InvoiceOne.DI.Importers.Xmls
         int Model { get; }
         int ModFrete { get; }
         string NatOp { get; }
+        List<(string, string)> ObsCont { get; }
         string Nf { get; }
         IXmlReference[] NFref { get; }
         bool Nfse { get; }
@@ -83,7 +85,7 @@ namespace InvoiceOne.DI.Importers.Xmls
         decimal VCargaAverb { get; }
         IXmlVol[] Vol { get; }
         IXmlVPrest VPrest { get; }
-        string XmlString { get; }
+        string XmlString { get; set; }
         XmlTypeEnum XmlType { get; }
     }
 }

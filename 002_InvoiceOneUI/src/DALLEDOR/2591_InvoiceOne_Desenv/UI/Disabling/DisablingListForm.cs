@@ -91,7 +91,7 @@ namespace InvoiceOne.UI.Disabling
         {
             var objDBInvOne = new DBInvOne();
             
-            cboStatus.FillValues<ProcessStatus, ProcessStatusEnum>(objDBInvOne, ProcessStatusEnum.Undefined);
+            cboStatus.FillValues<ProcessStatus, ProcessStatusEnum>(objDBInvOne, ProcessStatusEnum.None);
             var parStatus = GridViewExtension.CreateFormatGridParam<ProcessStatus>(objDBInvOne, DisablingProcessHist.FieldsName.StatusId, ProcessStatus.FieldsName.ID, ProcessStatus.FieldsName.Description);
             var parEnviroment = GridViewExtension.CreateFormatGridParam<ProcessEnviroment>(objDBInvOne, DisablingProcessHist.FieldsName.EnviromentId, ProcessEnviroment.FieldsName.ID, ProcessEnviroment.FieldsName.Description);
             
@@ -201,7 +201,7 @@ namespace InvoiceOne.UI.Disabling
 
                 var status = row.Field<int>(DisablingProcess.FieldsName.StatusId).To<ProcessStatusEnum>();
 
-                retransmitButton.Enabled = (status != ProcessStatusEnum.Approved);
+                retransmitButton.Enabled = (status != ProcessStatusEnum.Disabled);
 
                 FillHist(id);
             }
@@ -252,7 +252,7 @@ namespace InvoiceOne.UI.Disabling
             if (companyId != 0)
                 par.Add(new KeyValuePair<string, object>(DisablingProcess.FieldsName.CompanyId, txtCompanyId.EditValue.To<int>()));
 
-            if (cboStatus.Selected.Value.To<int>() != ProcessStatusEnum.Undefined.To<int>())
+            if (cboStatus.Selected.Value.To<int>() != ProcessStatusEnum.None.To<int>())
                 par.Add(new KeyValuePair<string, object>(DisablingProcess.FieldsName.StatusId, cboStatus.Selected.Value.To<int>()));
 
             if (year != 0)
@@ -276,7 +276,7 @@ namespace InvoiceOne.UI.Disabling
             txtCompanyName.Text = string.Empty;
             txtYear.Text = string.Empty;
 
-            cboStatus.Select(ProcessStatusEnum.Undefined.To<int>(), BoSearchKey.psk_Index);
+            cboStatus.Select(ProcessStatusEnum.None.To<int>(), BoSearchKey.psk_Index);
         }
 
         private void ClearList()
@@ -312,7 +312,7 @@ namespace InvoiceOne.UI.Disabling
                 Permission.HasPermission(PermissoesNfe.DisablingChangeStatus, PermissionType.ReadAndWrite, true);
                 var batches = GetBatchesSelecteds();
 
-                var status = ProcessStatusEnum.Undefined;
+                var status = ProcessStatusEnum.None;
                 using (var form = new FollowUpStatusForm())
                 {
                     if (form.ShowDialog(this) == DialogResult.Cancel)
@@ -364,7 +364,7 @@ namespace InvoiceOne.UI.Disabling
                 if (disabling == null)
                     throw new Exception(@"Não há linhas selecionadas.");
 
-                var isDiasbled = (disabling.StatusEnum == ProcessStatusEnum.Approved);
+                var isDiasbled = (disabling.StatusEnum == ProcessStatusEnum.Disabled);
                 using (var frmDis = new FollowUpDisablingForm(disabling, BoFormMode.fm_EDIT_MODE, isDiasbled))
                 {
                     if (frmDis.ShowDialog(this) != DialogResult.OK) 

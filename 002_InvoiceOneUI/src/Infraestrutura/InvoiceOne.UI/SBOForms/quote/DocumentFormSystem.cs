@@ -173,7 +173,7 @@ namespace InvoiceOne.UI.SboForms
                 {
                     _sendMailService.SendMail(process.BatchId, false, false);
                     Nampula.UI.Application.GetInstance().SetTextOnStatusBar(_t.T("EmailEnviadoSucesso"),
-                        Nampula.UI.BoMessageTime.bmt_Short);
+                        Nampula.UI.BoMessageTime.bmt_Short, Nampula.UI.BoStatusBarMessageType.smt_Success);
                 }, _t.T("MensagemAguardandoEnvioEmail"));
             }
             catch (Exception ex)
@@ -242,7 +242,7 @@ namespace InvoiceOne.UI.SboForms
 
                     var mapper =
                         new InvoiceMapperCancel(process);
-                    if (process.StatusIdEnum == ProcessStatusEnum.CanceladoEvento)
+                    if (process.StatusIdEnum == ProcessStatusEnum.Canceled)
                     {
                         var cancelado =
                             new InvoiceMapperEventCancel(process).ObterXmlCancelado(

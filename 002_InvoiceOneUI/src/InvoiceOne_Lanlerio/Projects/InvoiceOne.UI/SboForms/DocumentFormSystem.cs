@@ -472,8 +472,8 @@ namespace InvoiceOne.UI.SboForms
                     {
                         ProcService.ReSend(process);
                         process = this.ObterProcessOuException(docEntry, company);
-                        if (process.StatusIdEnum == ProcessStatusEnum.ADescartar ||
-                            process.StatusIdEnum == ProcessStatusEnum.CanceladoNaoImportado)
+                        if (process.StatusIdEnum == ProcessStatusEnum.SendCancel ||
+                            process.StatusIdEnum == ProcessStatusEnum.WaitingCancel)
                         {
                             _telaDeDocumentoDoSapParaEnvioManualDaNfe.SendCancelManualClick();
                         }

@@ -438,7 +438,7 @@ namespace InvoiceOne.UI.Events
             txtDateStart.EditValue = null;
             txtDateEnd.EditValue = null;
             txtBatch.EditValue = null;
-            cboStatus.Select(ProcessStatusEnum.WaitingProcess.To<int>());
+            cboStatus.Select(ProcessStatusEnum.Process.To<int>());
             FillDates();
         }
     }

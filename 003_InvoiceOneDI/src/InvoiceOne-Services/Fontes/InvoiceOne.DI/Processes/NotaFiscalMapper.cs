@@ -6,11 +6,8 @@ using Nampula.DI;
 using Nampula.DI.B1;
 using Nampula.DI.B1.BusinessPartners;
 using Nampula.DI.B1.Documents;
-using Nampula.DI.B1.FinanceChargesCodes;
-using Nampula.DI.B1.Utils;
-using Nampula.DI.Logs;
+using Nampula.DI.Extentiosn;
 using Nampula.DI.SqlDialects;
-using Nampula.DI.Transport.Messages;
 using Ninject;
 using System;
 using System.Collections.Generic;
@@ -19,15 +16,8 @@ using System.Linq;
 using System.Transactions;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
-using TaxOne.DI.Scripts;
-using TaxOne.DI.Sds.Repository;
-using TaxOne.DI.Sped.Repositories;
 using TaxOne.Dominio;
 using TaxOne.Tipos;
-using TipoEntidade = TaxOne.Dominio.TipoEntidade;
-using Nampula.DI.Localizations.Brazil.EInvoice.Enumerations;
-using Nampula.DI.B1.EDocument;
-using TaxOne.Dominio.Utils;
 
 namespace InvoiceOne.DI.Processes {
     public partial class NotaFiscalMapper {

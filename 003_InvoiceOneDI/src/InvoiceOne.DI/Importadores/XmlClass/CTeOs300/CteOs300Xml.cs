@@ -183,7 +183,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTeOS300
             set { }
         }
 
-        public List<(string xCampo, string xTexto)> ObsCont
+        public List<(string, string)> ObsCont
         {
             get => new List<(string xCampo, string xTexto)>();
             set { }

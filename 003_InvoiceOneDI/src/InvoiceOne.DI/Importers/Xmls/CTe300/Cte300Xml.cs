@@ -233,7 +233,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
             set { }
         }
 
-        public List<(string Campo, string Texto)> ObsCont
+        public List<(string, string)> ObsCont
         {
             get
             {
@@ -271,9 +271,9 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
             get
             {
                 var obs = ObsCont.FirstOrDefault(o =>
-                    string.Equals(o.Campo, "cProd", StringComparison.OrdinalIgnoreCase));
+                    string.Equals(o.Item1, "cProd", StringComparison.OrdinalIgnoreCase));
 
-                return obs.Texto ?? string.Empty;
+                return obs.Item2 ?? string.Empty;
             }
 
             set { }

@@ -212,7 +212,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe400
             set { }
         }
 
-        public List<(string xCampo, string xTexto)> ObsCont
+        public List<(string, string)> ObsCont
         {
             get
             {

@@ -63,7 +63,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe
         decimal ValorReembolsado { get; }
         decimal ValorRps { get; }
         decimal ValorTotal { get; }
-        string XmlString { get; }
+        string XmlString { get; set; }
         DateTime DataNfse { get; set; }
         XmlTypeEnum XmlType { get; }
     }

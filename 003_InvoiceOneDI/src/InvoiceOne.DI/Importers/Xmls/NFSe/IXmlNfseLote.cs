@@ -10,7 +10,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe
         bool IsValidXml();
         IXmlNfse[] ListaDeNotas { get; }
         string RootTag { get; }
-        string XmlString { get; }
+        string XmlString { get; set; }
         XmlTypeEnum XmlType { get; }
     }
 }

@@ -53,7 +53,7 @@ namespace InvoiceOne.DI.Importers.Xmls.ResNfe400
         public string InfCpl { get => string.Empty; set { } }
         public decimal TotalNf { get => _resNfe.vNF.ParseDecimalXml(); set { } }
         public string InfAdFisco { get => string.Empty; set { } }
-        public List<(string indicador, string observacao)> ObsCont
+        public List<(string, string)> ObsCont
         {
             get => new List<(string indicador, string observacao)>();
             set { }

@@ -136,7 +136,6 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
             switch (tipoDeObjetoDoDocumento)
             {
                 case eDocumentObjectType.oInvoices:
-                case eDocumentObjectType.oServiceInvoices:
                 case eDocumentObjectType.oCorrectionInvoice:
                 case eDocumentObjectType.oCorrectionInvoiceReversal:
                     sufixo = "INV";
@@ -157,7 +156,6 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
                     sufixo = "QUT";
                     break;
                 case eDocumentObjectType.oPurchaseInvoices:
-                case eDocumentObjectType.oServicePurchaseInvoices:
                 case eDocumentObjectType.oCorrectionPurchaseInvoice:
                 case eDocumentObjectType.oCorrectionPurchaseInvoiceReversal:
                     sufixo = "PCH";

@@ -16,6 +16,8 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
     [XmlType(Namespace = "http://www.sped.fazenda.gov.br/nfse")]
     public class TCInfNFSe
     {
+        public string xLocEmi { get; set; }
+        public string nNFSe { get; set; }
         public string cLocIncid { get; set; }
         public string dhProc { get; set; }
         public TCEmitente emit { get; set; }
@@ -81,10 +83,34 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
         public string nDPS { get; set; }
         public string dCompet { get; set; }
         public TCInfoPrestador prest { get; set; }
+        public TCInfoPessoa toma { get; set; }
         public TCServ serv { get; set; }
         public TCInfoValores valores { get; set; }
         [XmlAttribute(DataType = "ID")]
         public string Id { get; set; }
+    }
+
+    // tomador (toma): endereço nacional em end/endNac (cMun, CEP)
+    [XmlType(Namespace = "http://www.sped.fazenda.gov.br/nfse")]
+    public class TCInfoPessoa
+    {
+        public string CNPJ { get; set; }
+        public string CPF { get; set; }
+        public string IM { get; set; }
+        public string xNome { get; set; }
+        public TCEndereco end { get; set; }
+        public string fone { get; set; }
+        public string email { get; set; }
+    }
+
+    [XmlType(Namespace = "http://www.sped.fazenda.gov.br/nfse")]
+    public class TCEndereco
+    {
+        public TCEnderNac endNac { get; set; }
+        public string xLgr { get; set; }
+        public string nro { get; set; }
+        public string xCpl { get; set; }
+        public string xBairro { get; set; }
     }
 
     [XmlType(Namespace = "http://www.sped.fazenda.gov.br/nfse")]

@@ -229,7 +229,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFCom
         public void Deserializer()
         {
             var serializer = new XmlSerializer<nfcomProc>();
-            var xmlClean = XmlString.RemoverNameSpaces();
+            var xmlClean = XmlString.RemoverNameSpaces().Replace("<nfcomProc ", "<nfcomProc xmlns=\"http://www.portalfiscal.inf.br/nfcom\" ");
             _nfcomProc = serializer.Deserialize(xmlClean);
         }
 

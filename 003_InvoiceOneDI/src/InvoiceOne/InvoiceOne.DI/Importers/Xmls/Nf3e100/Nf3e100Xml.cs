@@ -299,7 +299,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Nf3e100
 
         public void Deserializer()
         {
-            var xml = XmlString.RemoverNameSpaces();
+            var xml = XmlString.RemoverNameSpaces().Replace("<nf3eProc ", "<nf3eProc xmlns=\"http://www.portalfiscal.inf.br/nf3e\" ");
             _nfeProc = _xmlSerializer.Deserialize(xml);
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TaxOne.DI.Entidades;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
+using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.CartaDeCorrecao;
 using TaxOne.DI;
 
 namespace InvoiceOne.UI.Settings.DanfeCustomizado
