@@ -6,6 +6,7 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Nampula.DI.SqlDialects;
 using Npgsql;
 
@@ -132,6 +133,36 @@ namespace Nampula.DI
             return pValue;
         }
 
+        /// <summary>
+        /// The HANA stand-in (PostgreSQL) lacks HANA's column-list DDL: ALTER TABLE t ALTER|ADD (c type, ...)
+        /// becomes ALTER TABLE t ALTER COLUMN c TYPE type, ... | ADD c type, ... Any other statement runs as written.
+        /// </summary>
+        internal static string HanaDdlParaPostgreSql(string pSql)
+        {
+            var m = Regex.Match(pSql, @"^\s*(ALTER\s+TABLE\s+\S+)\s+(ALTER|ADD)\s*\((.*)\)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (!m.Success)
+                return pSql;
+            var colunas = new List<string>();
+            int nivel = 0, inicio = 0;
+            var lista = m.Groups[3].Value;
+            for (int i = 0; i <= lista.Length; i++)
+            {
+                if (i == lista.Length || (lista[i] == ',' && nivel == 0))
+                {
+                    colunas.Add(lista.Substring(inicio, i - inicio).Trim());
+                    inicio = i + 1;
+                }
+                else if (lista[i] == '(') nivel++;
+                else if (lista[i] == ')') nivel--;
+            }
+            var alterar = m.Groups[2].Value.Equals("ALTER", StringComparison.OrdinalIgnoreCase);
+            return m.Groups[1].Value + " " + string.Join(", ", colunas.Select(c =>
+            {
+                var partes = Regex.Match(c, @"^(""[^""]+""|\S+)\s+(.*)$", RegexOptions.Singleline);
+                return alterar ? "ALTER COLUMN " + partes.Groups[1].Value + " TYPE " + partes.Groups[2].Value : "ADD " + c;
+            }));
+        }
+
         /// <summary>Runs pAction with an open command; inside the thread's transaction when there is one.</summary>
         internal TResult Execute<TResult>(string pSql, IEnumerable<DbParameter> pParams, Func<DbCommand, TResult> pAction)
         {
@@ -143,7 +174,7 @@ namespace Nampula.DI
                     SqlDialectFactory.Dialect.ChangeDatabaseIfNeeded(con);
                 using (var cmd = con.CreateCommand())
                 {
-                    cmd.CommandText = pSql;
+                    cmd.CommandText = IsHana ? HanaDdlParaPostgreSql(pSql) : pSql;
                     cmd.CommandTimeout = 0;
                     if (trans != null)
                         cmd.Transaction = trans.DbTransaction;
