@@ -9,7 +9,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe
     {
         public static ClaimsPrincipal GetUserFromApiKey(string tokenApi)
         {
-            if (string.IsNullOrEmpty(tokenApi) || !ServiceConfig.TokenApi.Equals(tokenApi))
+            if (!ServiceConfig.TokenApi.Equals(tokenApi))
             {
                 return null;
             }
