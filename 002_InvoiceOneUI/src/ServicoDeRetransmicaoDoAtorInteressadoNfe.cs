@@ -77,28 +77,28 @@ namespace InvoiceOne.UI.Services
 
                 var processseDeEnvio = new[]
                 {
-                    ProcessStatusEnum.AguardandoRetransmissao,
+                    ProcessStatusEnum.AwaitingRetransmission,
                     ProcessStatusEnum.Analise,
                     ProcessStatusEnum.AguardandoRetornoAutomaticoSefaz,
                     ProcessStatusEnum.FalhaNaComunicacao,
                     ProcessStatusEnum.Erro,
                     ProcessStatusEnum.Finalizado,
-                    ProcessStatusEnum.Rejeitado,
+                    ProcessStatusEnum.Rejected,
                     ProcessStatusEnum.RejeicaoPorDuplicidadeSerial,
                     ProcessStatusEnum.NaoFoiPossivelEnviar,
-                    ProcessStatusEnum.Processando,
+                    ProcessStatusEnum.Process,
                     ProcessStatusEnum.Nulo
                 };
 
                 var processosRetransmissao = new[]
                 {
-                    ProcessStatusEnum.Cancelamento_Rejeitado,
+                    ProcessStatusEnum.CancelRejected,
                     ProcessStatusEnum.NaoFoiPossivelEnviar,
                     ProcessStatusEnum.Finalizado_Integracao,
                     ProcessStatusEnum.Finalizado,
                     ProcessStatusEnum.RejeicaoPorDuplicidadeSerial,
                     ProcessStatusEnum.UsuarioSemPermissao,
-                    ProcessStatusEnum.Rejeitado,
+                    ProcessStatusEnum.Rejected,
                     ProcessStatusEnum.AguardandoCancelamentoProcessamentoSap,
                     ProcessStatusEnum.Nulo
                 };

@@ -107,6 +107,8 @@ namespace SAPbobsCOM
                     return new Attachments2(this);
                 case BoObjectTypes.oAlternateCatNum:
                     return new AlternateCatNum(this);
+                case BoObjectTypes.oUserFields:
+                    return new UserFieldsMD(this);
                 default:
                     return new Documents(this, (int)Object);
             }

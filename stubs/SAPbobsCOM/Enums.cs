@@ -20,6 +20,7 @@ namespace SAPbobsCOM
         oInventoryGenExit = 60,
         oStockTransfer = 67,
         oAlternateCatNum = 73,
+        oUserFields = 152,
         oDrafts = 112,
         oCorrectionPurchaseInvoice = 163,
         oCorrectionPurchaseInvoiceReversal = 164,

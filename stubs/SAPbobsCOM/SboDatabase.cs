@@ -120,6 +120,15 @@ namespace SAPbobsCOM
             return columns;
         }
 
+        // Drops the remembered columns of a table whose columns changed.
+        public void Forget(string table)
+        {
+            lock (_columns)
+            {
+                _columns.Remove(table);
+            }
+        }
+
         public List<SboRow> Select(NpgsqlConnection connection, string table, string where, params object[] values)
         {
             var rows = new List<SboRow>();

@@ -80,7 +80,7 @@ namespace InvoiceOne.UI.Events
             ConfigurarLookUp(EventProcessEconfPag.FieldsName.PaymentIndicator, Enum.GetValues(typeof(PaymentIndicatorEnum)).Cast<PaymentIndicatorEnum>()
                 .Select(pi => new { Key = (int)pi, Value = pi.GetDescription() }));
 
-            ConfigurarLookUp(EventProcessEconfPag.FieldsName.CardOperatorCode, Enum.GetValues(typeof(BandCartaoEnum)).Cast<BandCartaoEnum>()
+            ConfigurarLookUp(EventProcessEconfPag.FieldsName.CardOperatorCode, Enum.GetValues(typeof(BandeiraCartaoEnum)).Cast<BandeiraCartaoEnum>()
                 .Select(bd => new { Key = ((int)bd).ToString(), Value = bd.GetDescription() }));
 
             LoteEconfView.OptionsBehavior.Editable = true;

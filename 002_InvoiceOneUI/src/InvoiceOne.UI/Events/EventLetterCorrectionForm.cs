@@ -34,7 +34,7 @@ namespace InvoiceOne.UI.Events
         public ProcessStatusEnum[] StatusEnum = new ProcessStatusEnum[]
         {
                 ProcessStatusEnum.Authorized,
-                ProcessStatusEnum.WithLetterCorrection
+                ProcessStatusEnum.Authorized
         };
 
         public EventLetterCorrectionForm(EventProcessNfe pEventProcess, EventProcessLetterCorrectionNfe pLetterCorrection, BoFormMode pFormMode)

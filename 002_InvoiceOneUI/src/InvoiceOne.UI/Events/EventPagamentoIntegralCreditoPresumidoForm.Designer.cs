@@ -25,8 +25,8 @@ namespace InvoiceOne.UI.Events
         private readonly Dictionary<string, Control> _binds = new Dictionary<string, Control>();
         private readonly ProcessStatusEnum[] _statusEnum = new[]
         {
-            ProcessStatusEnum.Autorizada,
-            ProcessStatusEnum.Homologada
+            ProcessStatusEnum.Authorized,
+            ProcessStatusEnum.Authorized
         };
         #endregion
 

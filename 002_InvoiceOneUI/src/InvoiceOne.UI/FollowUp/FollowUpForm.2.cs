@@ -361,20 +361,20 @@ namespace InvoiceOne.UI.FollowUp
                         throw new Exception("Nota Fiscal selecionada não está cancelada ou em processo de cancelamento.");
                     }
 
-                    var invoiceCancel = new InvoiceMapperCancel(process);
+                    var invoiceCancel = new InvoiceMapperEventCancel(process);
                     //equivale ao status de NFE autorizado e cancelado
                     if (process.StatusIdEnum == ProcessStatusEnum.AuthorizedCancel)
                     {
                         var nomeXml = new InvoiceMapperEventCancel(process).ObterXmlCancelado(folderPath);
                         if (string.IsNullOrEmpty(nomeXml))
                         {
-                            nomeXml = invoiceCancel.CreateXml(folderPath);
+                            nomeXml = new FileService().WriteFile(System.IO.Path.Combine(folderPath, "cancNFe" + process.KeyNfe + ".xml"), invoiceCancel.ObterXmlDeCancelamento());
                         }
                         ViewXml.ViewfileName(nomeXml);
                     }
                     else
                     {
-                        ViewXml.ViewfileName(invoiceCancel.CreateXml(folderPath));
+                        ViewXml.ViewfileName(new FileService().WriteFile(System.IO.Path.Combine(folderPath, "cancNFe" + process.KeyNfe + ".xml"), invoiceCancel.ObterXmlDeCancelamento()));
                     }
                 }
                 ShowSucessfullMessage("Operação realizada com sucesso.");

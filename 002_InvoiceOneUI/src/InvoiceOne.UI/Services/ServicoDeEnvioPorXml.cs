@@ -78,8 +78,8 @@ namespace InvoiceOne.UI.Services
                 var statusPermitidosDeRetornoNfe = new[] { ProcessStatusEnum.Waiting_Sefaz_Return, ProcessStatusEnum.Processing_Pipeline, ProcessStatusEnum.Numbering, ProcessStatusEnum.Automatic_Cancellation, ProcessStatusEnum.Numbering, ProcessStatusEnum.Reduced_Invoice, ProcessStatusEnum.Validation, ProcessStatusEnum.Validation_Error };
                 var statusDeFinalizacao = new[]
                 {
-                    ProcessStatusEnum.Cancelled, ProcessStatusEnum.Automatic_Cancellation, ProcessStatusEnum.Reject, ProcessStatusEnum.Send_Error, ProcessStatusEnum.Processed, ProcessStatusEnum.Warning,
-                    ProcessStatusEnum.Cancellation_Error, ProcessStatusEnum.VoucherError, ProcessStatusEnum.Voucher, ProcessStatusEnum.Reduced_Invoice, ProcessStatusEnum.Cancellation_Rejected,
+                    ProcessStatusEnum.Canceled, ProcessStatusEnum.Automatic_Cancellation, ProcessStatusEnum.Rejected, ProcessStatusEnum.Send_Error, ProcessStatusEnum.Processed, ProcessStatusEnum.Warning,
+                    ProcessStatusEnum.Cancellation_Error, ProcessStatusEnum.VoucherError, ProcessStatusEnum.Voucher, ProcessStatusEnum.Reduced_Invoice, ProcessStatusEnum.CancelRejected,
                     ProcessStatusEnum.Disabled, ProcessStatusEnum.Contingency, ProcessStatusEnum.Sent_Doubt, ProcessStatusEnum.Disabled_Error, ProcessStatusEnum.Error_DateExpired
                 };
 

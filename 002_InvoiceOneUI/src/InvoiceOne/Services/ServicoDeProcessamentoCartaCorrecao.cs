@@ -45,7 +45,7 @@ namespace InvoiceOne.UI.Services
 
                 foreach (var evento in agrupandoPorEmpresa)
                 {
-                    if (evento.StatusEnum == ProcessStatusEnum.Author)
+                    if (evento.StatusEnum == ProcessStatusEnum.Authorized)
                     {
                         var message = $"A retransmissão do lote [{evento.BatchId}] não é possível pois este evento já foi autorizado";
                         _eventProcessService.AddHistoric(evento, message);
@@ -71,9 +71,9 @@ namespace InvoiceOne.UI.Services
             {
                 var tick = 0;
 
-                var statusDeProcessamento = new[] { ProcessStatusEnum.WaittAssinature, ProcessStatusEnum.SignatureError, ProcessStatusEnum.SendSefaz, ProcessStatusEnum.Cancelled, ProcessStatusEnum.ServiceUnavailable, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.SendQueue, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.Denied, ProcessStatusEnum.Exclude };
+                var statusDeProcessamento = new[] { ProcessStatusEnum.WaittAssinature, ProcessStatusEnum.SignatureError, ProcessStatusEnum.SendSefaz, ProcessStatusEnum.Canceled, ProcessStatusEnum.ServiceUnavailable, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.SendQueue, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.Denegaded, ProcessStatusEnum.Exclude };
                 var statusDeEspera = new[] { ProcessStatusEnum.Sended, ProcessStatusEnum.RecSefaz, ProcessStatusEnum.NoAuthor, ProcessStatusEnum.Exclude };
-                var statusFinais = new[] { ProcessStatusEnum.WaittSendSefaz, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.Author, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.SendQueue, ProcessStatusEnum.ErrorStructXml, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.AuthRetrans, ProcessStatusEnum.Exclude };
+                var statusFinais = new[] { ProcessStatusEnum.WaittSendSefaz, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.Authorized, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.SendQueue, ProcessStatusEnum.ErrorStructXml, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.AuthRetrans, ProcessStatusEnum.Exclude };
 
                 
 

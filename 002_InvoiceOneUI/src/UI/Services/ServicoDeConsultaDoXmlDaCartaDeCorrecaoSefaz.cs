@@ -155,7 +155,7 @@ namespace InvoiceOne.UI.Services
 					ProcessStatusEnum.CancelaInutilizando,
 					ProcessStatusEnum.Disabled,
 					ProcessStatusEnum.CancelamentoOk,
-					ProcessStatusEnum.CancelamentoNegado,
+					ProcessStatusEnum.CancelRejected,
 					ProcessStatusEnum.DisablingErrorSAP,
 					ProcessStatusEnum.Erro
 				};

@@ -31,6 +31,8 @@ namespace InvoiceOne.DI.Events
         CreditoPresumido = 25,
         CancelamentoDeEvento = 26,
         PerecimentoPerdaTransporteFornecedor = 27,
-        FornecimentoNaoRealizadoPagamentoAntecipado = 28
+        FornecimentoNaoRealizadoPagamentoAntecipado = 28,
+        // History rows of the cloud synchronization (the add-on's FormularioSBO leaves them out of a document's history).
+        Sincronizacao = 29
     }
 }

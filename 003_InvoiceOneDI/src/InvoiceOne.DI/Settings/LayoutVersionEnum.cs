@@ -4,6 +4,8 @@ namespace InvoiceOne.DI.Settings
     public enum LayoutVersionEnum
     {
         v310 = 0,
-        v400 = 1
+        v400 = 1,
+        // Layout of the motor-software integration (the add-on's SettingForm turns product traceability off for it).
+        MotorSoftware = 2
     }
 }

@@ -32,7 +32,7 @@ namespace InvoiceOne.DI.Settings
         }
 
         // A company that already has documents keeps its setting.
-        private void CheckIfExistsRecord()
+        public void CheckIfExistsRecord()
         {
             var processos = DBInvOne.GetAll<Process>(new KeyValuePair<string, object>(Process.FieldsName.CompanyId, CompanyId));
             if (processos != null && processos.Any())

@@ -21,8 +21,8 @@ namespace InvoiceOne.UI.Services
         public const string StatusDocumentoFieldName = "StatusDocumento";
 
         private static readonly ProcessStatusEnum[] StatusAutorizados = {
-            ProcessStatusEnum.Autorizado,
-            ProcessStatusEnum.AutorizadoComCCe
+            ProcessStatusEnum.Authorized,
+            ProcessStatusEnum.Authorized
         };
 
         private static readonly int[] StatusAutorizadosInt = StatusAutorizados.Select(s => s.To<int>()).ToArray();

@@ -38,7 +38,7 @@ namespace InvoiceOne.UI.Services
 
                 foreach (var retransmitirEvento in empresaEventos)
                 {
-                    if (retransmitirEvento.StatusEnum == ProcessStatusEnum.Autorizado)
+                    if (retransmitirEvento.StatusEnum == ProcessStatusEnum.Authorized)
                     {
                         var message = $"A retransmissão do lote [{retransmitirEvento.BatchId}] não é possível pois este evento já foi autorizado";
                         _eventProcessService.AddHistoric(retransmitirEvento, message);
@@ -64,13 +64,13 @@ namespace InvoiceOne.UI.Services
             {
                 var inspecionaSeEevento = 0;
 
-                var aguardandoRetransmissao = new[] { ProcessStatusEnum.AguardandoRetransmissao, ProcessStatusEnum.EmProcessamento,
+                var aguardandoRetransmissao = new[] { ProcessStatusEnum.AwaitingRetransmission, ProcessStatusEnum.Process,
                                                         ProcessStatusEnum.SomenteSaida, ProcessStatusEnum.IssueSefaz, ProcessStatusEnum.ErroXmlEnvio,
                                                         ProcessStatusEnum.ProntoParaAssinar, ProcessStatusEnum.ProntoParaEnviar, ProcessStatusEnum.EnviandoParaSefaz,
-                                                        ProcessStatusEnum.Cancelando, ProcessStatusEnum.ConsultandoLote, ProcessStatusEnum.Nenhum };
+                                                        ProcessStatusEnum.Cancelando, ProcessStatusEnum.ConsultandoLote, ProcessStatusEnum.None };
 
-                var statusPermitido = new[] { ProcessStatusEnum.ProcessarCancelamento, ProcessStatusEnum.Cancelando, ProcessStatusEnum.Autorizado, ProcessStatusEnum.ProntoParaAssinar,
-                    ProcessStatusEnum.EnviandoParaSefaz, ProcessStatusEnum.Rejeitado, ProcessStatusEnum.ProntoParaEnviar, ProcessStatusEnum.Denegado, ProcessStatusEnum.Nenhum};
+                var statusPermitido = new[] { ProcessStatusEnum.ProcessarCancelamento, ProcessStatusEnum.Cancelando, ProcessStatusEnum.Authorized, ProcessStatusEnum.ProntoParaAssinar,
+                    ProcessStatusEnum.EnviandoParaSefaz, ProcessStatusEnum.Rejected, ProcessStatusEnum.ProntoParaEnviar, ProcessStatusEnum.Denegaded, ProcessStatusEnum.None};
 
                 var retransmitirEvento = ObterEvento(evento.Id);
 

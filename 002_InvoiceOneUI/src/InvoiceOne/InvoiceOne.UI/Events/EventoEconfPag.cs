@@ -120,7 +120,7 @@ public partial class EventoEconfForm : Form
 			DisplayMember = "Value"
 		};
 		gridColumn2.ColumnEdit = columnEdit2;
-		var dataSource3 = (from bd in Enum.GetValues(typeof(BandCartaoEnum)).Cast<BandCartaoEnum>()
+		var dataSource3 = (from bd in Enum.GetValues(typeof(BandeiraCartaoEnum)).Cast<BandeiraCartaoEnum>()
 			select new { Key = ((int)bd).ToString(), Value = bd.GetDescription() }).ToList();
 		GridColumn gridColumn3 = EconfPagView.Columns[EventProcessEconfPag.FieldsName.CardOperatorCode];
 		RepositoryItemLookUpEdit columnEdit3 = new RepositoryItemLookUpEdit

@@ -30,7 +30,7 @@ namespace InvoiceOne.UI.Events
         private readonly SettingService _settingService = new();
         private readonly EventProcessNfe _eventProcess;
         private readonly EventProcessProofDelivery _eventProcessProofDelivery;
-        private readonly ProcessStatusEnum[] _statusEnum = [ProcessStatusEnum.Autorized, ProcessStatusEnum.EventSended];
+        private readonly ProcessStatusEnum[] _statusEnum = [ProcessStatusEnum.Authorized, ProcessStatusEnum.EventSended];
 
         public EventProofDeliveryForm(EventProcessNfe pEventProcess, BoFormMode pFormMode, EventProcessProofDelivery? eventProofDelivery = null)
         {

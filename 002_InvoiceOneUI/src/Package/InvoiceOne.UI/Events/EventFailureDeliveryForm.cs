@@ -32,8 +32,8 @@ namespace InvoiceOne.UI.Events
 
         private readonly ProcessStatusEnum[] _statusEnum = new[]
         {
-            ProcessStatusEnum.FinalizadoSucesso,
-            ProcessStatusEnum.FinalizadoSucessoContigencia,
+            ProcessStatusEnum.Authorized,
+            ProcessStatusEnum.AuthorizedEpec,
         };
 
         public EventFailureDeliveryForm(EventProcessNfe pEventProcess, BoFormMode pFormMode, EventProcessFailureDelivery eventFailure = null)
@@ -221,7 +221,7 @@ namespace InvoiceOne.UI.Events
 
             sqlProcess.Joins.Last().RelationShip = eJoinRelationShip.Left;
 
-            if (pStatus != ProcessStatusEnum.Nenhum)
+            if (pStatus != ProcessStatusEnum.None)
             {
                 sqlProcess.Where.Add(new QueryParam(processExpr.Collumns[Process.FieldsName.StatusId], pStatus.To<int>()));
             }

@@ -44,7 +44,7 @@ namespace InvoiceOne.UI.Services
                 
                 foreach (var evento in eventos)
                 {
-                    if (evento.StatusEnum == ProcessStatusEnum.NFeAutorizada)
+                    if (evento.StatusEnum == ProcessStatusEnum.Authorized)
                     {
                         const string mensagem = "A retransmissão do lote [{0}] não é possível pois este evento já foi autorizado";
                         _eventProcessService.AddHistoric(evento, string.Format(mensagem, evento.BatchId));
@@ -65,9 +65,9 @@ namespace InvoiceOne.UI.Services
                 var count = 0;
                 var statusDeEnvio = new[] { ProcessStatusEnum.DadosComProblemas, ProcessStatusEnum.AssinandoXML, ProcessStatusEnum.ErroFatal, ProcessStatusEnum.ErroRejeicao, ProcessStatusEnum.ErroRejeicaoPrecisaReenviar, ProcessStatusEnum.EnviadoParaSefaz,
                     ProcessStatusEnum.RecebidoRetorno, ProcessStatusEnum.RecebidoRetornoValidado, ProcessStatusEnum.ValidandoRetorno, ProcessStatusEnum.Novo};
-                var statusParaSair = new[] { ProcessStatusEnum.NFeCancelada, ProcessStatusEnum.RecebidoRetornoValidado,
-                    ProcessStatusEnum.NFeAutorizada, ProcessStatusEnum.ErroRejeicaoPrecisaReenviar, ProcessStatusEnum.RecebidoRetorno, ProcessStatusEnum.EnviadoSefazFS,
-                    ProcessStatusEnum.EnviadoParaSefaz, ProcessStatusEnum.NFeDenegada, ProcessStatusEnum.Novo, ProcessStatusEnum.DadosComProblemas};
+                var statusParaSair = new[] { ProcessStatusEnum.Canceled, ProcessStatusEnum.RecebidoRetornoValidado,
+                    ProcessStatusEnum.Authorized, ProcessStatusEnum.ErroRejeicaoPrecisaReenviar, ProcessStatusEnum.RecebidoRetorno, ProcessStatusEnum.EnviadoSefazFS,
+                    ProcessStatusEnum.EnviadoParaSefaz, ProcessStatusEnum.Denegaded, ProcessStatusEnum.Novo, ProcessStatusEnum.DadosComProblemas};
                 var evt = ObterEvento(evento.Id);
                 _fabricaDeServicos.VerificaSeEnviarApiEstaHabilitadoParaEmpresa(evento.CompanyId);
                 var company = _fabricaDeServicos.GetSettingByCompanyId(evt.CompanyId);
@@ -89,7 +89,7 @@ namespace InvoiceOne.UI.Services
                             trans.Complete();
                         }
                     }
-                    if (evt.StatusEnum == ProcessStatusEnum.AguardandoCancelamento)
+                    if (evt.StatusEnum == ProcessStatusEnum.WaitingCancel)
                     {
                         AnuncieProgressso(string.Format("[{0} Segundos] Enviando cancelamento para a SEFAZ ... ", count), evt.BatchId, brachIds);
                         using (var trans = TransManager.GetTrans("default", true))

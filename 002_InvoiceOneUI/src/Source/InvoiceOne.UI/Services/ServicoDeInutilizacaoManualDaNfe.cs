@@ -57,7 +57,7 @@ namespace InvoiceOne.UI.Services
                 var count = 0;
                 var notAllowStatus = new[]
                 {
-                    ProcessStatusEnum.WaitForReturn,
+                    ProcessStatusEnum.AwaintingReturn,
                     ProcessStatusEnum.DisablingAlreadyOnQueue,
                     ProcessStatusEnum.Authorized,
                     ProcessStatusEnum.CancellationAlreadyOnQueue,
@@ -66,11 +66,11 @@ namespace InvoiceOne.UI.Services
                 var allowStatus = new[]
                 {
                     ProcessStatusEnum.NotSend,
-                    ProcessStatusEnum.WaitForDisabling,
+                    ProcessStatusEnum.WaitingDisabling,
                     ProcessStatusEnum.WaitForResend,
                     ProcessStatusEnum.Contingency,
                     ProcessStatusEnum.WaitForSend,
-                    ProcessStatusEnum.WaitForCancel,
+                    ProcessStatusEnum.WaitingCancel,
                     ProcessStatusEnum.RetentionOrDenegation,
                     ProcessStatusEnum.Exception,
                     ProcessStatusEnum.Disabled,
@@ -82,11 +82,11 @@ namespace InvoiceOne.UI.Services
                     ProcessStatusEnum.NotDisabled,
                     ProcessStatusEnum.Disabled,
                     ProcessStatusEnum.Authorized,
-                    ProcessStatusEnum.WaitForCancel,
+                    ProcessStatusEnum.WaitingCancel,
                     ProcessStatusEnum.Exception,
-                    ProcessStatusEnum.Rejection,
+                    ProcessStatusEnum.Rejected,
                     ProcessStatusEnum.RetentionOrDenegation,
-                    ProcessStatusEnum.Cancelled,
+                    ProcessStatusEnum.Canceled,
                     ProcessStatusEnum.NotCompleted
                 };
 
@@ -130,7 +130,7 @@ namespace InvoiceOne.UI.Services
                             try
                             {
                                 AnuncieProgressso($"[{count}] Verificando retorno na SEFAZ ... ", batchId, batchIds);
-                                servico.LeiaORetornoDaSefaz(busyProccess, setting);
+                                (servico as ServicoDeComunicacaoDaSefazApi)?.LeiaORetornoDaSefaz(busyProccess, setting);
                             }
                             catch (Exception e)
                             {
@@ -208,7 +208,7 @@ namespace InvoiceOne.UI.Services
                 var count = 0;
                 var notAllowStatus = new[]
                 {
-                    ProcessStatusEnum.WaitForReturn,
+                    ProcessStatusEnum.AwaintingReturn,
                     ProcessStatusEnum.DisablingAlreadyOnQueue,
                     ProcessStatusEnum.Authorized,
                     ProcessStatusEnum.CancellationAlreadyOnQueue,
@@ -217,11 +217,11 @@ namespace InvoiceOne.UI.Services
                 var allowStatus = new[]
                 {
                     ProcessStatusEnum.NotSend,
-                    ProcessStatusEnum.WaitForDisabling,
+                    ProcessStatusEnum.WaitingDisabling,
                     ProcessStatusEnum.WaitForResend,
                     ProcessStatusEnum.Contingency,
                     ProcessStatusEnum.WaitForSend,
-                    ProcessStatusEnum.WaitForCancel,
+                    ProcessStatusEnum.WaitingCancel,
                     ProcessStatusEnum.RetentionOrDenegation,
                     ProcessStatusEnum.Exception,
                     ProcessStatusEnum.Disabled,
@@ -233,11 +233,11 @@ namespace InvoiceOne.UI.Services
                     ProcessStatusEnum.NotDisabled,
                     ProcessStatusEnum.Disabled,
                     ProcessStatusEnum.Authorized,
-                    ProcessStatusEnum.WaitForCancel,
+                    ProcessStatusEnum.WaitingCancel,
                     ProcessStatusEnum.Exception,
-                    ProcessStatusEnum.Rejection,
+                    ProcessStatusEnum.Rejected,
                     ProcessStatusEnum.RetentionOrDenegation,
-                    ProcessStatusEnum.Cancelled,
+                    ProcessStatusEnum.Canceled,
                     ProcessStatusEnum.NotCompleted
                 };
 
@@ -324,11 +324,11 @@ namespace InvoiceOne.UI.Services
                 {
                     ProcessStatusEnum.NotDisabled,
                     ProcessStatusEnum.Disabled,
-                    ProcessStatusEnum.WaitForCancel,
+                    ProcessStatusEnum.WaitingCancel,
                     ProcessStatusEnum.Exception,
-                    ProcessStatusEnum.Rejection,
+                    ProcessStatusEnum.Rejected,
                     ProcessStatusEnum.RetentionOrDenegation,
-                    ProcessStatusEnum.Cancelled,
+                    ProcessStatusEnum.Canceled,
                     ProcessStatusEnum.NotCompleted
                 };
 

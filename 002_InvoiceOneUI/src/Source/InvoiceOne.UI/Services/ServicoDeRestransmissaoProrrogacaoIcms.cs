@@ -39,11 +39,11 @@ namespace InvoiceOne.UI.Services
                 {
                     if (setting == null)
                         throw new Exception($"Não encontrado Configuração da Empresa com o código [{item.CompanyId}]");
-                    if (item.StatusId == (int)ProcessStatusEnum.WaitForCancel
+                    if (item.StatusId == (int)ProcessStatusEnum.WaitingCancel
                         || item.StatusId == (int)ProcessStatusEnum.WaitForCancelUndo)
                         item.SetWaitForReturn();
 
-                    if (item.StatusId == (int)ProcessStatusEnum.Registered)
+                    if (item.StatusId == (int)ProcessStatusEnum.Registrado)
                     {
                         var historico = $"A retransmissão de número [{item.Id}] não foi possível pois este evento já foi deferido";
                         _eventoProrrogacao.AddHistoric(item, historico);
@@ -63,17 +63,17 @@ namespace InvoiceOne.UI.Services
             {
                 ProcessStatusEnum.WaitForCancelDisabling,
                 ProcessStatusEnum.NotSend,
-                ProcessStatusEnum.WaitForReturn,
+                ProcessStatusEnum.AwaintingReturn,
                 ProcessStatusEnum.Exception,
-                ProcessStatusEnum.WaitForCancel,
+                ProcessStatusEnum.WaitingCancel,
                 ProcessStatusEnum.WaitForCancelUndo
             };
             var statusParaAbort = new[]
             {
                 ProcessStatusEnum.NotCompleted,
-                ProcessStatusEnum.WaitForCancel,
+                ProcessStatusEnum.WaitingCancel,
                 ProcessStatusEnum.WaitForCancelUndo,
-                ProcessStatusEnum.Registered,
+                ProcessStatusEnum.Registrado,
                 ProcessStatusEnum.RenewalFailed,
                 ProcessStatusEnum.RenewalRejected,
                 ProcessStatusEnum.Exception,

@@ -395,7 +395,7 @@ namespace InvoiceOne.UI
                 catch (Exception ex)
                 {
                     var message = "Não foi possível salvar o Danfe Cancelado para o documento " + process.KeyNfe + ". Erro: " + ex.Message + ".";
-                    _processService.AddHistoricBy(btchId, message);
+                    _processService.AddHistoricBy(btchId, message, process.StatusIdEnum);
                 }
             }
         }

@@ -20,7 +20,7 @@ namespace InvoiceOne.DI.Importers
         {
             foreach (XmlTypeEnum value in Enum.GetValues(typeof(XmlTypeEnum)))
             {
-                if (value != XmlTypeEnum.Unknown)
+                if (value != XmlTypeEnum.Unknown && value != XmlTypeEnum.None)
                 {
                     IXml xmlValido = XmlFactory.CreateBy(value);
                     xmlValido.XmlString = xmlstring;
@@ -49,7 +49,7 @@ namespace InvoiceOne.DI.Importers
 
             foreach (XmlTypeEnum value in Enum.GetValues(typeof(XmlTypeEnum)))
             {
-                if (value != XmlTypeEnum.Unknown)
+                if (value != XmlTypeEnum.Unknown && value != XmlTypeEnum.None)
                 {
                     IXml xmlValido = XmlFactory.CreateBy(value);
                     xmlValido.XmlString = xmlstring;
@@ -69,7 +69,7 @@ namespace InvoiceOne.DI.Importers
             string retornoTags = string.Empty;
             foreach (XmlTypeEnum value in Enum.GetValues(typeof(XmlTypeEnum)))
             {
-                if (value != XmlTypeEnum.Unknown)
+                if (value != XmlTypeEnum.Unknown && value != XmlTypeEnum.None)
                 {
                     IXml xmlValido = XmlFactory.CreateBy(value);
                     retornoTags = retornoTags + ", " + xmlValido.RootTag;
@@ -85,7 +85,7 @@ namespace InvoiceOne.DI.Importers
         {
             foreach (XmlTypeEnum value in Enum.GetValues(typeof(XmlTypeEnum)))
             {
-                if (value != XmlTypeEnum.Unknown)
+                if (value != XmlTypeEnum.Unknown && value != XmlTypeEnum.None)
                 {
                     var xmlValido = XmlFactory.CreateBy(value);
                     xmlValido.XmlString = xmlString;

@@ -25,7 +25,7 @@ namespace InvoiceOne.UI.Events
         private readonly EventProcessService _eventService = new EventProcessService();
         private readonly ProcessStatusEnum[] _statusBloqueados = new[]
         {
-            ProcessStatusEnum.AUTHORIZED, ProcessStatusEnum.AWAITING_BROADCAST
+            ProcessStatusEnum.Authorized, ProcessStatusEnum.AWAITING_BROADCAST
         };
 
         public EventImportacaoAlcZfmForm(EventProcessNfe eventProcess, BoFormMode formMode)

@@ -241,7 +241,7 @@ namespace InvoiceOne.UI.SboForms
                         throw new Exception(_t.T("NotaNaoCancelada"));
 
                     var mapper =
-                        new InvoiceMapperCancel(process);
+                        new InvoiceMapperEventCancel(process);
                     if (process.StatusIdEnum == ProcessStatusEnum.Canceled)
                     {
                         var cancelado =
@@ -249,14 +249,14 @@ namespace InvoiceOne.UI.SboForms
                                 folderPath);
                         if (string.IsNullOrEmpty(cancelado))
                         {
-                            cancelado = mapper.CreateXml(folderPath);
+                            cancelado = new FileService().WriteFile(System.IO.Path.Combine(folderPath, "cancNFe" + process.KeyNfe + ".xml"), mapper.ObterXmlDeCancelamento());
                         }
 
                         ViewXml.ViewfileName(cancelado);
                     }
                     else
                     {
-                        ViewXml.ViewfileName(mapper.CreateXml(folderPath));
+                        ViewXml.ViewfileName(new FileService().WriteFile(System.IO.Path.Combine(folderPath, "cancNFe" + process.KeyNfe + ".xml"), mapper.ObterXmlDeCancelamento()));
                     }
                     break;
                 }
