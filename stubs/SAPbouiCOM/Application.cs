@@ -101,7 +101,10 @@ namespace SAPbouiCOM
                     Server = ServerName,
                     CompanyDB = DatabaseName,
                     UserName = UserName,
-                    DbServerType = SAPbobsCOM.BoDataServerTypes.dst_HANADB
+                    DbServerType = SAPbobsCOM.BoDataServerTypes.dst_HANADB,
+                    // the stand-in SAP server's own database login (the HANA stand-in, as SAPbobsCOM uses it)
+                    DbUserName = "postgres",
+                    DbPassword = "invoiceone"
                 };
                 if (_diCompany.Connect() != 0)
                 {
