@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Settings;
+using TaxOne.DI;
+using TaxOne.DI.Entidades;
+using TaxOne.DI.General;
+
+namespace InvoiceOne.Tests.Infra
+{
+    // The issuing company, made once per run: the TaxOne Entidade of the SAP company (São Paulo), its A1 certificate and
+    // its InvoiceOne settings (NF-e 4.00 through the SEFAZ web services, homologação).
+    public static class EmpresaDeTeste
+    {
+        public const string Cnpj = "11222333000181";
+        private static SettingCompany _empresa;
+
+        public static SettingCompany Obter()
+        {
+            if (_empresa != null)
+                return _empresa;
+            BancoDeTeste.Iniciar();
+            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"OCNT\" (\"AbsId\",\"Code\",\"Name\",\"State\",\"Country\",\"IbgeCode\") VALUES (3550308,'3550308','São Paulo','SP','BR','3550308')");
+            var tipo = DBTaxOne.CreateObject<AddressType>();
+            tipo.Name = "Praça";
+            tipo.Add();
+            var entidade = DBTaxOne.CreateObject<Entidade>();
+            entidade.TipoEndereco = tipo.Id;
+            entidade.RazaoSocial = "EMPRESA TESTE LTDA";
+            entidade.NomeFantasia = "EMPRESA TESTE";
+            entidade.CNPJ = Cnpj;
+            entidade.IE = "111111111119";
+            entidade.UF = "SP";
+            entidade.Pais = "Brasil";
+            entidade.Municipio = 3550308;
+            entidade.MunicipioDescricao = "São Paulo";
+            entidade.MunicipioCodigoIBGE = "3550308";
+            entidade.CEP = "01001000";
+            entidade.Endereco = "da Sé";
+            entidade.Numero = "1";
+            entidade.Bairro = "Sé";
+            entidade.CompanyDb = BancoDeTeste.CompanyDb;
+            entidade.Add();
+            CertificadoDeTeste.Cadastrar(entidade.ID);
+
+            // the settings row, then the company's (Setting.Add with companies also rewrites SAP's SBO_SP_TransactionNotification,
+            // which the SAP company stand-in does not have)
+            DBInvOne.CreateObject<Setting>().Add();
+            var empresa = DBInvOne.CreateObject<SettingCompany>();
+            empresa.CompanyId = entidade.ID;
+            empresa.CompanyDb = BancoDeTeste.CompanyDb;
+            empresa.CompanyName = entidade.NomeFantasia;
+            empresa.EnviromentIdEnum = ProcessEnviromentEnum.Ratification;
+            empresa.LayoutVersionEnum = LayoutVersionEnum.v400;
+            empresa.ProvedorSefazIdEnum = ProvedorSefazEnum.Sefaz;
+            empresa.Add();
+            _empresa = new SettingService().GetSettingByCompanyId(entidade.ID);
+            return _empresa;
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Diagnostics;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace InvoiceOne.Tests.Infra
+{
+    // The local SEFAZ stand-in (stubs/sefaz, SefazLocal.exe) on 127.0.0.1:18350, where framework/TaxOne.Sefaz/ServicosDaSefaz.xml
+    // points: started once per run (unless one is already listening) and stopped when the test domain ends.
+    public static class SefazDeTeste
+    {
+        public const int Porta = 18350;
+        private static readonly object Trava = new object();
+        private static Process _processo;
+
+        public static void Garantir()
+        {
+            lock (Trava)
+            {
+                if (Escutando())
+                    return;
+                var exe = typeof(SefazLocal.Program).Assembly.Location;
+                _processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {Porta}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                _processo.OutputDataReceived += (s, e) => { };
+                _processo.ErrorDataReceived += (s, e) => { };
+                _processo.BeginOutputReadLine();
+                _processo.BeginErrorReadLine();
+                AppDomain.CurrentDomain.DomainUnload += (s, e) => Parar();
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => Parar();
+                for (var i = 0; i < 100 && !Escutando(); i++)
+                    Thread.Sleep(100);
+                if (!Escutando())
+                    throw new InvalidOperationException("SefazLocal não abriu a porta " + Porta);
+            }
+        }
+
+        private static void Parar()
+        {
+            try
+            {
+                if (_processo != null && !_processo.HasExited)
+                    _processo.Kill();
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+
+        private static bool Escutando()
+        {
+            try
+            {
+                using (var cliente = new TcpClient())
+                {
+                    cliente.Connect("127.0.0.1", Porta);
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+    }
+}
