@@ -99,7 +99,7 @@ BEGIN
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(sfx || '1'), sfx || '1');
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "LineNum" INTEGER, "ExpnsCode" INTEGER, "LineTotal" NUMERIC(21,6), "TaxCode" VARCHAR(8), "BaseGroup" INTEGER, "ObjType" VARCHAR(20))', sfx || '2');
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(sfx || '2'), sfx || '2');
-        EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "LineNum" INTEGER, "ExpnsCode" INTEGER, "LineTotal" NUMERIC(21,6), "TaxCode" VARCHAR(8))', sfx || '3');
+        EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "LineNum" INTEGER, "ExpnsCode" INTEGER, "LineTotal" NUMERIC(21,6), "TaxCode" VARCHAR(8), "DistrbMthd" VARCHAR(1))', sfx || '3');
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(sfx || '3'), sfx || '3');
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "LineNum" INTEGER, "staType" INTEGER, "RelateType" INTEGER, "StaCode" VARCHAR(8), "StcCode" VARCHAR(8), "TaxRate" NUMERIC(21,6), "TaxSum" NUMERIC(21,6), "BaseSum" NUMERIC(21,6), "NonDdctPrc" NUMERIC(21,6), "TaxInPrice" VARCHAR(1), "Exempt" VARCHAR(1), "U_Base" NUMERIC(21,6), "U_Lucro" NUMERIC(21,6), "U_Reducao1" NUMERIC(21,6), "U_ReduICMS" NUMERIC(21,6), "U_PrecoMin" NUMERIC(21,6), "TaxOnRI" VARCHAR(1))', sfx || '4');
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(sfx || '4'), sfx || '4');
