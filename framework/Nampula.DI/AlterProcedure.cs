@@ -28,7 +28,9 @@ namespace Nampula.DI
             if (missing.Count == 0)
                 return;
             var begin = text.IndexOf("begin", StringComparison.CurrentCultureIgnoreCase);
-            text = text.Insert(begin, string.Join(";" + Environment.NewLine, missing) + ";" + Environment.NewLine);
+            if (begin < 0)
+                return;
+            text = text.Insert(begin + "begin".Length, Environment.NewLine + string.Join(";" + Environment.NewLine, missing) + ";");
             Execute(text, pCompanyDb);
         }
 
