@@ -135,10 +135,14 @@ namespace Nampula.DI
 
         /// <summary>
         /// The HANA stand-in (PostgreSQL) lacks HANA's column-list DDL: ALTER TABLE t ALTER|ADD (c type, ...)
-        /// becomes ALTER TABLE t ALTER COLUMN c TYPE type, ... | ADD c type, ... Any other statement runs as written.
+        /// becomes ALTER TABLE t ALTER COLUMN c TYPE type, ... | ADD c type, ... The project's procedures are functions there:
+        /// CALL "schema"."name"(args) becomes SELECT * FROM "schema"."name"(args). Any other statement runs as written.
         /// </summary>
         internal static string HanaDdlParaPostgreSql(string pSql)
         {
+            var call = Regex.Match(pSql, @"^\s*CALL\s+(""[^""]+""(\s*\.\s*""[^""]+"")?\s*\(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (call.Success)
+                return "SELECT * FROM " + call.Groups[1].Value;
             var m = Regex.Match(pSql, @"^\s*(ALTER\s+TABLE\s+\S+)\s+(ALTER|ADD)\s*\((.*)\)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!m.Success)
                 return pSql;

@@ -200,14 +200,22 @@ namespace Nampula.DI
             var suffix = Connection.Instance.IsHana ? ".hana.sql" : ".sql";
             foreach (var file in pProcedure.Files)
             {
-                var resource = assembly.GetManifestResourceNames().FirstOrDefault(r => r.EndsWith("." + file + suffix, StringComparison.OrdinalIgnoreCase) || r.Equals(file + suffix, StringComparison.OrdinalIgnoreCase));
+                // the HANA stand-in (PostgreSQL) runs the file's ".pg.sql" version when there is one
+                var names = assembly.GetManifestResourceNames();
+                var resource = (Connection.Instance.IsHana ? FindResource(names, file + ".pg.sql") : null) ?? FindResource(names, file + suffix);
                 if (resource == null)
                     continue;
                 if (pProcedure.OnlyCreate && pProcedure.Exists())
                     continue;
                 using (var reader = new StreamReader(assembly.GetManifestResourceStream(resource)))
-                    Connection.Instance.SqlServerExecute(reader.ReadToEnd());
+                    Connection.Instance.SqlServerExecute((resource.EndsWith(".pg.sql", StringComparison.OrdinalIgnoreCase)
+                        ? $"SELECT set_config('search_path', '\"{pProcedure.DBName}\", public', true);\n" : "") + reader.ReadToEnd());
             }
+        }
+
+        static string FindResource(string[] pNames, string pFile)
+        {
+            return pNames.FirstOrDefault(r => r.EndsWith("." + pFile, StringComparison.OrdinalIgnoreCase) || r.Equals(pFile, StringComparison.OrdinalIgnoreCase));
         }
     }
 }

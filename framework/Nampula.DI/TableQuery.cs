@@ -15,7 +15,8 @@ namespace Nampula.DI
 
         /// <param name="pIncludeAllMyColumns">true: Fields starts with every column of the table; false: empty (all columns
         /// are read, SELECT *, until fields are added).</param>
-        public TableQuery(TableAdapter pTable, bool pIncludeAllMyColumns = false, string alias = null)
+        /// <param name="alias">T0 unless told: the callers take columns of the main table from other TableQuery objects without alias.</param>
+        public TableQuery(TableAdapter pTable, bool pIncludeAllMyColumns = false, string alias = "T0")
         {
             Table = pTable;
             m_Alias = alias;

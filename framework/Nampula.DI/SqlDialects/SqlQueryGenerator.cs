@@ -96,7 +96,7 @@ namespace Nampula.DI.SqlDialects
                 if (pQuery.Table != null && string.IsNullOrEmpty(pQuery.Alias))
                     pQuery.Alias = "TQ0";
                 for (var i = 0; i < pQuery.Joins.Count; i++)
-                    if (pQuery.Joins[i].Query.Table != null && string.IsNullOrEmpty(pQuery.Joins[i].Query.Alias))
+                    if (pQuery.Joins[i].Query.Table != null && (string.IsNullOrEmpty(pQuery.Joins[i].Query.Alias) || pQuery.Joins[i].Query.Alias == pQuery.Alias))
                         pQuery.Joins[i].Query.Alias = "TQ" + (i + 1);
             }
             var sb = new StringBuilder("SELECT ");
