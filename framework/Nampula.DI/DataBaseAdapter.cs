@@ -198,10 +198,10 @@ namespace Nampula.DI
         {
             var assembly = Assembly ?? GetType().Assembly;
             var suffix = Connection.Instance.IsHana ? ".hana.sql" : ".sql";
+            var names = assembly.GetManifestResourceNames();
             foreach (var file in pProcedure.Files)
             {
                 // the HANA stand-in (PostgreSQL) runs the file's ".pg.sql" version when there is one
-                var names = assembly.GetManifestResourceNames();
                 var resource = (Connection.Instance.IsHana ? FindResource(names, file + ".pg.sql") : null) ?? FindResource(names, file + suffix);
                 if (resource == null)
                     continue;

@@ -26,7 +26,7 @@ namespace InvoiceOne.Tests.Import
         [Fact]
         public void NfeRecebidaViraDocumentoRecebidoEXmlInvalidoEhSeparado()
         {
-            FuncoesDoBancoDeTeste.Criar();
+            BancoDeTeste.Iniciar();
             var logradouro = DBTaxOne.CreateObject<AddressType>();
             logradouro.Name = "Rua";
             logradouro.Add();
