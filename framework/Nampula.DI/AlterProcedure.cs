@@ -30,7 +30,7 @@ namespace Nampula.DI
             var begin = text.IndexOf("begin", StringComparison.CurrentCultureIgnoreCase);
             if (begin < 0)
                 return;
-            text = text.Insert(begin + "begin".Length, Environment.NewLine + string.Join(";" + Environment.NewLine, missing) + ";");
+            text = text.Insert(begin, string.Join(";" + Environment.NewLine, missing) + ";" + Environment.NewLine);
             Execute(text, pCompanyDb);
         }
 

@@ -136,10 +136,14 @@ namespace Nampula.DI
         /// <summary>
         /// The HANA stand-in (PostgreSQL) lacks HANA's column-list DDL: ALTER TABLE t ALTER|ADD (c type, ...)
         /// becomes ALTER TABLE t ALTER COLUMN c TYPE type, ... | ADD c type, ... The project's procedures are functions there:
-        /// CALL "schema"."name"(args) becomes SELECT * FROM "schema"."name"(args). Any other statement runs as written.
+        /// CALL "schema"."name"(args) becomes SELECT * FROM "schema"."name"(args). A procedure of a company changed in place
+        /// (AlterProcedure: a PL/pgSQL function read back and run again) gets the HANA SQLScript lines written into it:
+        /// :variable becomes variable, CALL "schema"."name" becomes PERFORM, NVARCHAR/NCHAR VARCHAR/CHAR. Any other statement runs as written.
         /// </summary>
         internal static string HanaDdlParaPostgreSql(string pSql)
         {
+            if (Regex.IsMatch(pSql, @"^\s*CREATE\s+OR\s+REPLACE\s+FUNCTION\s", RegexOptions.IgnoreCase))
+                return Regex.Replace(pSql, @"(?<![:\w]):(?=[A-Za-z_])|\bCALL(?=\s+"")|\bN(?=(VAR)?CHAR\b)", v => v.Length > 1 ? "PERFORM" : "", RegexOptions.IgnoreCase);
             var call = Regex.Match(pSql, @"^\s*CALL\s+(""[^""]+""(\s*\.\s*""[^""]+"")?\s*\(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (call.Success)
                 return "SELECT * FROM " + call.Groups[1].Value;
@@ -245,7 +249,20 @@ namespace Nampula.DI
             return Execute(pSql, pParams, cmd =>
             {
                 var list = new List<T>();
+                // in a transaction its one connection is shared: the rows are read first, so that the mapping may query again
+                var rows = new DataTable();
                 using (var reader = cmd.ExecuteReader())
+                {
+                    if (ThreadTransaction.Current == null)
+                    {
+                        while (reader.Read())
+                            list.Add(pMap(reader));
+                        return list;
+                    }
+                    new DataSet { EnforceConstraints = false }.Tables.Add(rows);
+                    rows.Load(reader);
+                }
+                using (var reader = rows.CreateDataReader())
                     while (reader.Read())
                         list.Add(pMap(reader));
                 return list;

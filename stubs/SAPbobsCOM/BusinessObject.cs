@@ -1,6 +1,7 @@
 // Stand-in for the SAP Business One DI API (SAPbobsCOM): what the business objects share. A business object
 // is a header row and its child tables, kept by SAP column name; Add/Update/GetByKey write and read them in
-// the SAP company tables of the database stand-in, GetAsXML/Browser.ReadXml use the DI API's XML layout
+// the SAP company tables of the database stand-in (calling its SBO_SP_TransactionNotification as SAP does),
+// GetAsXML/Browser.ReadXml use the DI API's XML layout
 // (BOM/BO/AdmInfo, one element per table, one row element per row).
 using System;
 using System.Collections.Generic;
@@ -59,7 +60,7 @@ namespace SAPbobsCOM
 
         public int Add()
         {
-            return Run(connection =>
+            return Run("A", connection =>
             {
                 var key = Header[KeyColumn];
                 if (key == null || Convert.ToString(key, CultureInfo.InvariantCulture).Length == 0 || IsZero(key))
@@ -87,7 +88,12 @@ namespace SAPbobsCOM
 
         public int Update()
         {
-            return Run(connection =>
+            return Update("U");
+        }
+
+        internal int Update(string transactionType)
+        {
+            return Run(transactionType, connection =>
             {
                 if (Header[KeyColumn] == null)
                 {
@@ -106,7 +112,7 @@ namespace SAPbobsCOM
 
         internal int Delete()
         {
-            return Run(connection =>
+            return Run("D", connection =>
             {
                 foreach (var child in Children)
                 {
@@ -178,7 +184,7 @@ namespace SAPbobsCOM
             }
         }
 
-        private int Run(Action<NpgsqlConnection> action)
+        private int Run(string transactionType, Action<NpgsqlConnection> action)
         {
             try
             {
@@ -186,6 +192,7 @@ namespace SAPbobsCOM
                 using (var transaction = connection.BeginTransaction())
                 {
                     action(connection);
+                    Notify(connection, transactionType, Header[KeyColumn]);
                     transaction.Commit();
                 }
 
@@ -195,6 +202,27 @@ namespace SAPbobsCOM
             catch (Exception e)
             {
                 return Company.SetError(e);
+            }
+        }
+
+        // SAP calls the company's SBO_SP_TransactionNotification in the transaction of each change (A add, U update, D removal,
+        // C cancel, L close) with the object type and key; an error other than 0 undoes the change and is the DI API's error.
+        internal void Notify(NpgsqlConnection connection, string transactionType, object key)
+        {
+            var sql = "SELECT * FROM " + Company.Database.Table("SBO_SP_TransactionNotification") + "(@p0, @p1, 1, @p2, @p3)";
+            using (var command = new NpgsqlCommand(sql, connection))
+            {
+                command.Parameters.AddWithValue("p0", ObjectType.ToString(CultureInfo.InvariantCulture));
+                command.Parameters.AddWithValue("p1", transactionType);
+                command.Parameters.AddWithValue("p2", KeyColumn);
+                command.Parameters.AddWithValue("p3", Convert.ToString(key, CultureInfo.InvariantCulture));
+                using (var reader = command.ExecuteReader())
+                {
+                    if (reader.Read() && reader.GetInt32(0) != 0)
+                    {
+                        throw new SboException(reader.GetInt32(0), Convert.ToString(reader.GetValue(1), CultureInfo.InvariantCulture));
+                    }
+                }
             }
         }
 

@@ -112,16 +112,17 @@ namespace SAPbobsCOM
         {
             Header["CANCELED"] = "Y";
             Header["DocStatus"] = "C";
-            return Update();
+            return Update("C");
         }
 
         public int Close()
         {
             Header["DocStatus"] = "C";
-            return Update();
+            return Update("L");
         }
 
-        // The cancellation document: a copy of the header and lines; adding it marks this one as cancelled.
+        // The cancellation document: a copy of the header and lines; adding it marks this one as cancelled (SAP's
+        // notification: A for the cancellation document, C for this one).
         public Documents CreateCancellationDocument()
         {
             if (DocEntry == 0)
@@ -151,6 +152,7 @@ namespace SAPbobsCOM
             original["CANCELED"] = "Y";
             original["DocStatus"] = "C";
             Company.Database.Update(connection, HeaderTable, original, new[] { "DocEntry" });
+            Notify(connection, "C", _cancelled.DocEntry);
         }
     }
 

@@ -20,6 +20,15 @@ CREATE OR REPLACE FUNCTION public.seconds_between(timestamptz, timestamptz) RETU
 CREATE OR REPLACE FUNCTION public.current_identity_value() RETURNS bigint
     LANGUAGE sql VOLATILE AS 'SELECT lastval()';
 
+-- HANA compares a character string with a number as numbers (SAP's "ObjType" '13' with InvoiceOne's "DocType" 13)
+CREATE OR REPLACE FUNCTION public.hana_eq(text, integer) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '=' AND oprleft = 'text'::regtype AND oprright = 'integer'::regtype) THEN
+        CREATE OPERATOR public.= (LEFTARG = text, RIGHTARG = integer, FUNCTION = public.hana_eq);
+    END IF;
+END $$;
+
 -- Column types HANA has and PostgreSQL lacks (without length: a PostgreSQL domain takes none)
 DO $$ BEGIN
     IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'nclob') THEN CREATE DOMAIN public.nclob AS text; END IF;

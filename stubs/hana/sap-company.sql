@@ -17,6 +17,7 @@ CREATE TABLE IF NOT EXISTS "IBT1" ("ItemCode" VARCHAR(50), "BatchNum" VARCHAR(36
 CREATE TABLE IF NOT EXISTS "ITL1" ("LogEntry" INTEGER, "ItemCode" VARCHAR(50), "SysNumber" INTEGER, "Quantity" NUMERIC(21,6), "AllocQty" NUMERIC(21,6));
 CREATE TABLE IF NOT EXISTS "ITM1" ("ItemCode" VARCHAR(50), "PriceList" INTEGER, "Price" NUMERIC(21,6));
 CREATE TABLE IF NOT EXISTS "NNM1" ("Series" INTEGER, "SeriesName" VARCHAR(20), "ObjectCode" VARCHAR(20), "DocSubType" VARCHAR(2));
+CREATE TABLE IF NOT EXISTS "NFN1" ("SeqCode" INTEGER, "SeqName" VARCHAR(100), "Model" INTEGER);
 CREATE TABLE IF NOT EXISTS "OADM" ("Code" INTEGER, "MltpBrnchs" VARCHAR(1), "SumDec" INTEGER, "PriceDec" INTEGER, "QtyDec" INTEGER, "HldCode" VARCHAR(20));
 CREATE TABLE IF NOT EXISTS "OBFI" ("ID" INTEGER, "Code" VARCHAR(10), "Descr" VARCHAR(254));
 CREATE TABLE IF NOT EXISTS "OBPL" ("BPLId" INTEGER, "Disabled" VARCHAR(1), "State" VARCHAR(3));
@@ -72,6 +73,10 @@ CREATE TABLE IF NOT EXISTS "TCD3" ("AbsId" INTEGER, "Tcd2Id" INTEGER, "TaxCode" 
 CREATE TABLE IF NOT EXISTS "TCD5" ("Tcd3Id" INTEGER, "UsageCode" INTEGER, "Type" VARCHAR(1), "TaxCode" VARCHAR(8), "ExpTaxCode" VARCHAR(8));
 CREATE TABLE IF NOT EXISTS "UGP1" ("UgpEntry" INTEGER, "UomEntry" INTEGER, "BaseQty" NUMERIC(21,6));
 CREATE TABLE IF NOT EXISTS "USR6" ("UserCode" VARCHAR(25), "BPLId" INTEGER);
+-- users (the add-on's SAP session is "manager", a superuser), their authorisations and the authorisation tree
+CREATE TABLE IF NOT EXISTS "OUSR" ("USERID" INTEGER, "USER_CODE" VARCHAR(25), "U_NAME" VARCHAR(155), "SUPERUSER" VARCHAR(1));
+CREATE TABLE IF NOT EXISTS "USR3" ("UserLink" INTEGER, "PermId" VARCHAR(20), "Permission" VARCHAR(1));
+CREATE TABLE IF NOT EXISTS "OUPT" ("AbsId" INTEGER, "PermId" VARCHAR(20), "Name" VARCHAR(100), "Father" VARCHAR(20), "Options" VARCHAR(1), "IsItem" VARCHAR(1));
 
 -- HANA takes an unquoted table name (FROM "SBO".OITM) as upper case, PostgreSQL as lower case: a view of that name
 -- (simple, so it can be written too) lets the project's SQL name the tables either way
@@ -124,3 +129,52 @@ CREATE OR REPLACE VIEW odrf AS SELECT * FROM "ODRF";
 -- a company always has its one row of company details (OADM) and of version (CINF: SAP Business One 10.0 PL04)
 INSERT INTO "OADM" ("Code", "MltpBrnchs", "SumDec", "PriceDec", "QtyDec") SELECT 1, 'N', 2, 2, 2 WHERE NOT EXISTS (SELECT 1 FROM "OADM");
 INSERT INTO "CINF" ("Version") SELECT 1000040 WHERE NOT EXISTS (SELECT 1 FROM "CINF");
+INSERT INTO "OUSR" ("USERID", "USER_CODE", "U_NAME", "SUPERUSER") SELECT 1, 'manager', 'manager', 'Y' WHERE NOT EXISTS (SELECT 1 FROM "OUSR");
+
+-- the fiscal models of SAP's Brazilian localization that the NF-e rules read (ONFM: 39 is the NF-e, model 55)
+INSERT INTO "ONFM" ("AbsEntry", "NfmCode") SELECT 39, '55' WHERE NOT EXISTS (SELECT 1 FROM "ONFM" WHERE "AbsEntry" = 39);
+
+-- the draft a document was added from (SAP fills "draftKey" when a draft becomes a document)
+DO $$
+DECLARE
+    sfx TEXT;
+BEGIN
+    FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "draftKey" INTEGER', 'O' || sfx);
+        EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower('O' || sfx), 'O' || sfx);
+    END LOOP;
+END
+$$;
+
+-- SBO_SP_TransactionNotification, as SAP creates it in a company: SAP calls it in the transaction of every add (A),
+-- update (U), removal (D), cancel (C) and close (L) of a business object, and an error other than 0 undoes the change.
+-- Add-ons write their calls before its return values. HANA's SQLScript procedure is a PL/pgSQL function here;
+-- the HANA lines the add-ons write into it run through Nampula.DI's stand-in translation (Connection.HanaDdlParaPostgreSql).
+DO $$
+BEGIN
+    IF to_regproc(quote_ident(current_schema()) || '."SBO_SP_TransactionNotification"') IS NULL THEN
+        CREATE FUNCTION "SBO_SP_TransactionNotification" (object_type varchar(30), transaction_type char(1),
+            num_of_cols_in_key int, list_of_key_cols_tab_del varchar(255), list_of_cols_val_tab_del varchar(255))
+        RETURNS TABLE (error int, error_message varchar(200)) LANGUAGE plpgsql AS $f$
+DECLARE
+BEGIN
+    error := 0;
+    error_message := N'Ok';
+    -- ADD YOUR CODE HERE
+    -- Select the return values
+    RETURN NEXT;
+END
+$f$;
+    END IF;
+END
+$$;
+
+-- tables the NF-e mapping and the cancel read by raw SQL: bar codes per unit (OBCD, ITM12), the tax codes' predefined
+-- texts (OSTA, OPDT), the internal reconciliations of a document (ITR1)
+CREATE TABLE IF NOT EXISTS "OBCD" ("BcdEntry" INTEGER, "BcdCode" VARCHAR(254), "BcdName" VARCHAR(100), "ItemCode" VARCHAR(50), "UomEntry" INTEGER);
+CREATE TABLE IF NOT EXISTS "ITM12" ("ItemCode" VARCHAR(50), "UomType" VARCHAR(1), "UomEntry" INTEGER, "BcdEntDft" INTEGER);
+CREATE TABLE IF NOT EXISTS "OSTA" ("Code" VARCHAR(8), "Name" VARCHAR(100), "TextCode" INTEGER);
+CREATE TABLE IF NOT EXISTS "OPDT" ("AbsEntry" INTEGER, "Text" TEXT);
+CREATE TABLE IF NOT EXISTS "ITR1" ("ReconNum" INTEGER, "SrcObjTyp" VARCHAR(20), "SrcObjAbs" INTEGER, "ReconSum" NUMERIC(21,6));
+-- the weight units a company is created with (OWGT)
+INSERT INTO "OWGT" ("UnitCode", "UnitDisply", "WightInMG") SELECT * FROM (VALUES (1, 'mg', 1), (2, 'g', 1000), (3, 'kg', 1000000), (4, 't', 1000000000)) v WHERE NOT EXISTS (SELECT 1 FROM "OWGT");

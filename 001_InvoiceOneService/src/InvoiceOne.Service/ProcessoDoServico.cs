@@ -285,6 +285,13 @@ namespace InvoiceOne.Service
         {
             try
             {
+                if (SemGerenciadorDeServicos)
+                {
+                    var saida = Sc("query " + nomeDoServico);
+                    return !saida.Contains("SERVICE_NAME") ? (ServiceControllerStatus?)null
+                        : saida.Contains("RUNNING") ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
+                }
+
                 using (var servico = new ServiceController(nomeDoServico))
                 {
                     return servico.Status;
@@ -298,9 +305,29 @@ namespace InvoiceOne.Service
         #endregion
 
         #region Controle
+        // Mono has no service control manager: the sc stand-in (stubs/sc on PATH) starts, stops and reports the services.
+        private static bool SemGerenciadorDeServicos => Environment.OSVersion.Platform != PlatformID.Win32NT;
+
+        private static string Sc(string argumentos)
+        {
+            using (var sc = System.Diagnostics.Process.Start(new ProcessStartInfo("SC", argumentos) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                var saida = sc.StandardOutput.ReadToEnd();
+                sc.WaitForExit();
+                return saida;
+            }
+        }
+
         /// <summary>Starts the service; with aguardar, waits until it runs.</summary>
         public static void Iniciar(string nomeDoServico, bool aguardar)
         {
+            if (SemGerenciadorDeServicos)
+            {
+                if (ObterStatusDoServico(nomeDoServico) == ServiceControllerStatus.Stopped)
+                    Sc("start " + nomeDoServico);
+                return;
+            }
+
             using (var servico = new ServiceController(nomeDoServico))
             {
                 if (servico.Status != ServiceControllerStatus.Stopped)
@@ -320,6 +347,12 @@ namespace InvoiceOne.Service
         /// <summary>Stops the service (and those that depend on it); with byStop, waits until it has stopped.</summary>
         public static void Parar(string nomeDoServico, bool byStop)
         {
+            if (SemGerenciadorDeServicos)
+            {
+                Sc("stop " + nomeDoServico);
+                return;
+            }
+
             using (var servico = new ServiceController(nomeDoServico))
             {
                 if (servico.Status == ServiceControllerStatus.Stopped || servico.Status == ServiceControllerStatus.StopPending)

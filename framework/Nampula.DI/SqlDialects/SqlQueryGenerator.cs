@@ -104,14 +104,26 @@ namespace Nampula.DI.SqlDialects
                 sb.Append("DISTINCT ");
             if (pQuery.Top > 0 && !m_IsHana)
                 sb.Append($"TOP {pQuery.Top} ");
-            sb.Append(pQuery.Fields == null || pQuery.Fields.Count == 0 || pQuery.Fields.AllFields ? "*" : string.Join(", ", pQuery.Fields.Select(SelectField)));
+            var fields = pQuery.Fields == null || pQuery.Fields.Count == 0 || pQuery.Fields.AllFields ? "*" : string.Join(", ", pQuery.Fields.Select(SelectField));
+            // only user fields that the table does not declare (U_..., no owner): they are read with the table's own columns
+            if (fields != "*" && pQuery.Table != null && pQuery.Joins.Count == 0 && !pQuery.Distinct
+                && pQuery.Fields.All(f => f.Owner == null && f.FieldType != eFieldType.SQL && pQuery.Table.Collumns.Find(c => c.Name == f.Name) == null))
+                fields = (string.IsNullOrEmpty(pQuery.Alias) ? "*" : pQuery.Alias + ".*") + ", " + fields;
+            sb.Append(fields);
             sb.Append(" FROM ").Append(Source(pQuery, pCtx));
 
             foreach (var join in pQuery.Joins)
             {
                 sb.Append(join.RelationShip == eJoinRelationShip.Left ? " LEFT JOIN " : join.RelationShip == eJoinRelationShip.Full ? " FULL OUTER JOIN " : " INNER JOIN ");
                 sb.Append(Source(join.Query, pCtx));
+                // a table object joined twice (T5, T7) answers in each ON clause with the alias of that join
+                var owner = join.Query.Table;
+                var ownerAlias = owner?.QueryAlias;
+                if (owner != null)
+                    owner.QueryAlias = join.Query.Alias;
                 var on = Conditions(join.Where ?? new WhereCollection(), pCtx);
+                if (owner != null)
+                    owner.QueryAlias = ownerAlias;
                 var inner = Conditions(join.Query.Where, pCtx);
                 var all = new[] { on, inner }.Where(c => !string.IsNullOrEmpty(c)).ToList();
                 sb.Append(" ON ").Append(all.Count == 0 ? "1 = 1" : string.Join(" AND ", all.Select(c => $"({c})")));

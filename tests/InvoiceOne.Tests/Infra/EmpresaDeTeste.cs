@@ -9,7 +9,7 @@ using TaxOne.DI.General;
 namespace InvoiceOne.Tests.Infra
 {
     // The issuing company, made once per run: the TaxOne Entidade of the SAP company (São Paulo), its A1 certificate and
-    // its InvoiceOne settings (NF-e 4.00 through the SEFAZ web services, homologação).
+    // its InvoiceOne settings (NF-e 4.00 through the SEFAZ web services, homologação, regime normal, queue 1 of the send/return services).
     public static class EmpresaDeTeste
     {
         public const string Cnpj = "11222333000181";
@@ -53,6 +53,8 @@ namespace InvoiceOne.Tests.Infra
             empresa.EnviromentIdEnum = ProcessEnviromentEnum.Ratification;
             empresa.LayoutVersionEnum = LayoutVersionEnum.v400;
             empresa.ProvedorSefazIdEnum = ProvedorSefazEnum.Sefaz;
+            empresa.TaxRegimeIdEnum = TaxRegimeEnum.Normal;
+            empresa.FilaServicoId = (int)FilaDeAutorizacaoNfeEnum.Fila01;
             empresa.Add();
             _empresa = new SettingService().GetSettingByCompanyId(entidade.ID);
             return _empresa;

@@ -31,11 +31,12 @@ namespace InvoiceOne.Tests.Infra
                     $"INSERT INTO {s}\"OCNT\" (\"AbsId\",\"Code\",\"Name\",\"State\",\"Country\",\"IbgeCode\") VALUES (3304557,'3304557','Rio de Janeiro','RJ','BR','3304557');" +
                     $"INSERT INTO {s}\"OITM\" (\"ItemCode\",\"ItemName\",\"ItemClass\",\"NCMCode\",\"ProductSrc\",\"CodeBars\") VALUES ('I001','PRODUTO TESTE','2',1,0,'SEM GTIN');" +
                     $"INSERT INTO {s}\"ONCM\" (\"AbsEntry\",\"NcmCode\",\"Descrip\") VALUES (1,'84713012','Computadores');" +
-                    $"INSERT INTO {s}\"OCFP\" (\"AbsEntry\",\"Code\",\"Descrip\") VALUES (1,'6102','Venda de mercadoria adquirida');");
+                    $"INSERT INTO {s}\"OCFP\" (\"AbsEntry\",\"Code\",\"Descrip\") VALUES (1,'6102','Venda de mercadoria adquirida');" +
+                    $"INSERT INTO {s}\"OUSG\" (\"ID\",\"Usage\",\"Descr\") VALUES (1,'Venda','Venda de mercadoria');");
             if (docEntry == 0)
                 BancoDeTeste.Sql(
-                    $"INSERT INTO {s}\"OINV\" (\"DocEntry\",\"DocNum\",\"CANCELED\",\"DocStatus\",\"ObjType\",\"DocDate\",\"DocDueDate\",\"TaxDate\",\"DocTime\",\"CardCode\",\"CardName\",\"DocTotal\",\"Serial\",\"SeriesStr\",\"Model\",\"PayToCode\",\"ShipToCode\") " +
-                    $"VALUES ({n},{n},'N','O','13',CURRENT_DATE,CURRENT_DATE,CURRENT_DATE,1000,'C001','CLIENTE TESTE LTDA',100,{Numeracao + n},'1',39,'COBRANCA','ENTREGA');" +
+                    $"INSERT INTO {s}\"OINV\" (\"DocEntry\",\"DocNum\",\"CANCELED\",\"DocStatus\",\"ObjType\",\"DocDate\",\"DocDueDate\",\"TaxDate\",\"DocTime\",\"CardCode\",\"CardName\",\"DocTotal\",\"Serial\",\"SeriesStr\",\"Model\",\"PayToCode\",\"ShipToCode\",\"WeightUnit\") " +
+                    $"VALUES ({n},{n},'N','O','13',CURRENT_DATE,CURRENT_DATE,CURRENT_DATE,1000,'C001','CLIENTE TESTE LTDA',100,{Numeracao + n},'1',39,'COBRANCA','ENTREGA',3);" +
                     $"INSERT INTO {s}\"INV1\" (\"DocEntry\",\"LineNum\",\"ObjType\",\"ItemCode\",\"Dscription\",\"Quantity\",\"Price\",\"PriceBefDi\",\"LineTotal\",\"Usage\",\"CFOPCode\",\"CSTCode\",\"CSTfIPI\",\"CSTfPIS\",\"CSTfCOFINS\",\"unitMsr\",\"DocDate\") " +
                     $"VALUES ({n},0,'13','I001','PRODUTO TESTE',1,100,100,100,1,'6102','000','53','07','07','UN',CURRENT_DATE);" +
                     $"INSERT INTO {s}\"INV12\" (\"DocEntry\",\"ObjectType\",\"Incoterms\") VALUES ({n},'13','9');");

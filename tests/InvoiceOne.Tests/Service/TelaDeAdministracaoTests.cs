@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using InvoiceOne.Service.Configuration;
@@ -12,33 +11,84 @@ using Xunit;
 namespace InvoiceOne.Tests.Service
 {
     // `InvoiceOne.Service.exe --admin` (Program.Main) under Xvfb: the admin screen opens with its tabs and the
-    // configuration file menu, and closes. (Under the test runner StartApplication takes the test assembly on the command
-    // line for a SAP connection string: ClienteSapDeTeste gives that session a real company.)
+    // configuration file menu; "Testar Conexão" reaches the database stand-in, and reports the failure of a wrong password.
+    // (Under the test runner StartApplication takes the test assembly on the command line for a SAP connection string:
+    // ClienteSapDeTeste gives that session a real company.)
     public class TelaDeAdministracaoTests
     {
         [Fact]
         public void AdminAbreATelaComAbasEMenuDoArquivoDeConfiguracao()
         {
-            BancoDeTeste.Iniciar();
             var textos = new List<string>();
+            NaTela(new List<string>(), tela =>
+            {
+                foreach (var controle in Todos(tela))
+                {
+                    textos.Add(controle.Text);
+                    if (controle.ContextMenuStrip != null)
+                        textos.AddRange(controle.ContextMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
+                }
+            });
+
+            Assert.Contains("Monitor de Serviço", textos);
+            Assert.Contains("Autorização", textos);
+            Assert.Contains("Importar", textos);
+            Assert.Contains("Exportar", textos);
+        }
+
+        [Fact]
+        public void TestarConexaoChegaAoBancoERecusaSenhaErrada()
+        {
+            var dialogos = new List<string>();
+            var senha = ServiceConfig.DBPassword;
+            NaTela(dialogos, tela => TestarConexao(tela, "senha-errada"), tela => TestarConexao(tela, senha));
+
+            Assert.Equal(2, dialogos.Count);
+            Assert.Contains("password authentication failed", dialogos[0]);
+            Assert.StartsWith("MessageBoxForm", dialogos[1]);
+        }
+
+        private static void TestarConexao(Form tela, string senha)
+        {
+            Todos(tela).Single(c => c.Name == "senhaEdit").Text = senha;
+            Todos(tela).Single(c => c.Name == "companyDbEdit").Text = BancoDeTeste.CompanyDb;
+            ((Button)Todos(tela).Single(c => c.Name == "testarButton")).PerformClick();
+        }
+
+        // Runs --admin; once the screen shows, each step in turn (the dialogs they open are noted, as type and texts, and
+        // closed), then closes the screen.
+        private static void NaTela(List<string> dialogos, params Action<Form>[] passos)
+        {
+            BancoDeTeste.Iniciar();
             Exception erro = null;
             var ui = new Thread(() =>
             {
                 ClienteSapDeTeste.Conectar();
+                var proximo = 0;
+                var ocupado = false;
                 EventHandler aoFicarOcioso = null;
                 aoFicarOcioso = (s, e) =>
                 {
-                    var tela = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "TelaDeAdministracaoDosServicos");
-                    if (tela == null || !tela.Visible)
-                        return;
-                    System.Windows.Forms.Application.Idle -= aoFicarOcioso;
-                    foreach (var controle in Todos(tela))
+                    var formularios = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList();
+                    var tela = formularios.FirstOrDefault(f => f.GetType().Name == "TelaDeAdministracaoDosServicos");
+                    var dialogo = formularios.FirstOrDefault(f => f.Modal && f.Visible && f != tela);
+                    if (dialogo != null)
                     {
-                        textos.Add(controle.Text);
-                        if (controle.ContextMenuStrip != null)
-                            textos.AddRange(controle.ContextMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
+                        dialogos.Add(dialogo.GetType().Name + ": " + string.Join(" | ", Todos(dialogo).Select(c => c.Text)));
+                        dialogo.Close();
+                        return;
                     }
-                    tela.Close();
+                    if (tela == null || !tela.Visible || ocupado)
+                        return;
+                    ocupado = true;
+                    if (proximo < passos.Length)
+                        passos[proximo++](tela);
+                    else
+                    {
+                        System.Windows.Forms.Application.Idle -= aoFicarOcioso;
+                        tela.Close();
+                    }
+                    ocupado = false;
                 };
                 System.Windows.Forms.Application.Idle += aoFicarOcioso;
                 try
@@ -53,12 +103,8 @@ namespace InvoiceOne.Tests.Service
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
 
-            Assert.True(ui.Join(TimeSpan.FromSeconds(90)), "a tela de administração não abriu ou não fechou");
+            Assert.True(ui.Join(TimeSpan.FromSeconds(120)), "a tela de administração não abriu ou não fechou");
             Assert.Null(erro);
-            Assert.Contains("Monitor de Serviço", textos);
-            Assert.Contains("Autorização", textos);
-            Assert.Contains("Importar", textos);
-            Assert.Contains("Exportar", textos);
         }
 
         private static IEnumerable<Control> Todos(Control pai)

@@ -122,7 +122,7 @@ namespace InvoiceOne.Service.Servicos
             //pegando as integrações a serem integradas
             var integracoes = _servicoIntegracao.ObterPorStatus(StatusParaIntegracao);
 
-            if (!integracoes.Any())
+            if (integracoes == null || !integracoes.Any())
             {
                 Log.InfoFormat($"Não existe integração NFST.");
                 GC.Collect(0);

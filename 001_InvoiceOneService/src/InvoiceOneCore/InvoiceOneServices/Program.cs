@@ -251,6 +251,7 @@ namespace InvoiceOne.Service
             connectionParameter.IsHostedEnvironment = ServiceConfig.IsCcc;
             if (ServiceConfig.IsCcc == false)
             {
+                connectionParameter.CompanyDb = ServiceConfig.CompanyDb;
                 return TestarConexao(connectionParameter, throwEx);
             }
 

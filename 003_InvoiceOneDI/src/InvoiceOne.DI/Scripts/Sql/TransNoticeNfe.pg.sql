@@ -1,9 +1,10 @@
 -- HANA stand-in (PostgreSQL) version of TransNoticeNfe.hana.sql (same rules as TransNoticeNfe.sql).
--- db_name is the SAP company schema.
+-- db_name is the SAP company schema; called from it (SBO_SP_TransactionNotification), the function keeps the schema it was
+-- created in (DBInvOne) for its own tables, as a HANA procedure does.
 CREATE OR REPLACE FUNCTION "TransNoticeNfe" (db_name text, object_type text, transaction_type text,
     num_of_cols_in_key int, list_of_key_cols_tab_del text, list_of_cols_val_tab_del text)
 RETURNS void
-LANGUAGE plpgsql AS $$
+LANGUAGE plpgsql SET search_path FROM CURRENT AS $$
 DECLARE
     v_tbl text; v_obj_type int; v_doc_entry int; v_seq_code int; v_model text; v_canceled text; v_base_entry int;
     v_company_id int; v_enviroment_id int; v_layout_id int; v_emission_id int; v_provedor_id int; v_batch_id bigint;

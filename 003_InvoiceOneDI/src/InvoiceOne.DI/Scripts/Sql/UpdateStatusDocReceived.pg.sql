@@ -2,7 +2,7 @@
 CREATE OR REPLACE FUNCTION "UpdateStatusDocReceived" (db_name text, object_type text, transaction_type text,
     num_of_cols_in_key int, list_of_key_cols_tab_del text, list_of_cols_val_tab_del text)
 RETURNS void
-LANGUAGE plpgsql AS $$
+LANGUAGE plpgsql SET search_path FROM CURRENT AS $$
 DECLARE
     v_tbl text; v_doc_entry int; v_draft_key int; v_doc_num int;
 BEGIN

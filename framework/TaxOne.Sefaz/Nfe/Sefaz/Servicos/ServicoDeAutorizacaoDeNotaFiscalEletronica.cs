@@ -85,8 +85,12 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             if (idLote != null && string.IsNullOrWhiteSpace(idLote.InnerText))
                 idLote.InnerText = chave.IdLote.ToString();
 
+            // the mappers' envelope (oobj layout) also carries tpAmb and tpEmis: the SEFAZ's has idLote, indSinc and the NF-e only
+            foreach (var extra in enviNFe.ChildNodes.OfType<XmlElement>().Where(c => c.LocalName == "tpAmb" || c.LocalName == "tpEmis").ToList())
+                enviNFe.RemoveChild(extra);
             var infNFe = XmlDaSefaz.Elemento(enviNFe, "infNFe");
             var ide = XmlDaSefaz.Elemento(infNFe, "ide");
+            Definir(ide, "tpAmb", chave.ide_tpAmb.ToString());
             infNFe.RemoveAttribute("Id");
             infNFe.RemoveAttribute("versao");
             infNFe.SetAttribute("versao", "4.00");
@@ -464,6 +468,8 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             short.TryParse(XmlDaSefaz.Valor(raiz, "indSinc"), out var indSinc);
             var infNFe = XmlDaSefaz.Elemento(raiz, "infNFe");
             var versao = infNFe?.GetAttribute("versao");
+            // the environment the mappers give is the envelope's (oobj layout), which ide does not repeat
+            var tpAmbDoLote = raiz.ChildNodes.OfType<XmlElement>().FirstOrDefault(c => c.LocalName == "tpAmb");
 
             return new T
             {
@@ -481,7 +487,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
                 ide_tpNF = XmlDaSefaz.ValorShort(ide, "tpNF"),
                 ide_tpEmis = XmlDaSefaz.ValorShort(ide, "tpEmis"),
                 ide_cDV = XmlDaSefaz.ValorShort(ide, "cDV"),
-                ide_tpAmb = XmlDaSefaz.ValorShort(ide, "tpAmb"),
+                ide_tpAmb = XmlDaSefaz.ValorShort(tpAmbDoLote ?? ide, "tpAmb"),
                 ide_dhCont = XmlDaSefaz.ValorData(ide, "dhCont"),
                 ide_xJust = XmlDaSefaz.Valor(ide, "xJust"),
                 emit_CNPJ = XmlDaSefaz.Valor(emit, "CNPJ"),

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Xml;
+using InvoiceOne.DI;
+using InvoiceOne.DI.ApiRest;
+using InvoiceOne.DI.Importers.DFe;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
+using InvoiceOne.Tests.Infra;
+using TaxOne.Nfe.Sefaz.Conversores;
+using TaxOne.Sefaz;
+using Xunit;
+
+namespace InvoiceOne.Tests.NFe
+{
+    // Authorisation, cancel and disabling at the SEFAZ (the local stand-in), the way the send queues (ServicoDoWindowsDeEnvioDeNfe1..10,
+    // cancel and disabling services) and the manual screens hand a queued Process to the SEFAZ communication service.
+    public class TransmissaoTests
+    {
+        private const string Justificativa = "Erro de digitacao no pedido do cliente";
+
+        private static Process Enviar(Process process)
+        {
+            SefazDeTeste.Garantir();
+            var empresa = new SettingService().GetSettingByCompanyId(process.CompanyId);
+            empresa.EnvioViaServico = true;
+            new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(empresa).EnvioParaSefaz(process.BatchId, empresa);
+            return DBInvOne.GetByKey<Process>(process.BatchId);
+        }
+
+        [Fact]
+        public void NotaDaFilaEhAutorizadaComProtocolo()
+        {
+            var lote = Enviar(NotaDeTeste.Nova());
+
+            Assert.Equal(ProcessStatusEnum.Authorized, lote.StatusIdEnum);
+            Assert.Matches("^[0-9]{15}$", lote.ProtocolNumber);
+            Assert.Matches("^[0-9]{44}$", lote.KeyNfe);
+        }
+
+        [Fact]
+        public void NotaAutorizadaEhCancelada()
+        {
+            var lote = Enviar(NotaDeTeste.Nova());
+            new ProcessService().SendToCancel(new List<Process> { lote }, EmpresaDeTeste.Obter(), Justificativa, lote.ProtocolNumber, false);
+
+            Assert.Equal(ProcessStatusEnum.Canceled, Enviar(lote).StatusIdEnum);
+        }
+
+        [Fact]
+        public void NotaAlteradaDepoisDeAssinadaEhRejeitada()
+        {
+            SefazDeTeste.Garantir();
+            var process = NotaDeTeste.Nova();
+            var empresa = EmpresaDeTeste.Obter();
+            // the lot as the send path signs it (the XML view of the add-on shows the same), then its total changed
+            var xml = new InvoiceMapperFactory().CreatInvoiceMapper(process).GetCreatedXml(process, false);
+            var lote = new XmlDocument();
+            lote.LoadXml(new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(empresa).VisualizarXmlDeEnvio(process, xml, empresa, null, true)
+                .Replace("<vNF>100.00</vNF>", "<vNF>10.00</vNF>"));
+
+            var resposta = new ComunicadorBaseDaSefaz(new UrlDoServicos()).Enviar("NFeAutorizacao4", 35, 2, lote, new ServicoDoCertificado().CarregarCertificadoMais(process.CompanyId));
+
+            Assert.Equal("297", XmlDaSefaz.Valor(XmlDaSefaz.Elemento(resposta.Retorno, "protNFe"), "cStat"));
+        }
+    }
+}
