@@ -177,10 +177,12 @@ namespace SAPbouiCOM
             ClickMenu(MenuUID);
         }
 
-        // Opens the form of a user-defined object (a blank form of that type).
+        // Opens the form of a business object (its number as FormObjectType) with that key, or of a user-defined object (a blank one).
         public Form OpenForm(BoFormObjectEnum FormObjectType, string ObjectType, string ObjectKey)
         {
-            return OpenDocument(ObjectType, ObjectType, 0);
+            var objectType = FormObjectType == BoFormObjectEnum.fo_UserDefinedObject ? ObjectType : ((int)FormObjectType).ToString(CultureInfo.InvariantCulture);
+            int.TryParse(ObjectKey, NumberStyles.Integer, CultureInfo.InvariantCulture, out var key);
+            return OpenDocument(DocumentForms.Types.FirstOrDefault(t => t[1] == objectType)?[0] ?? objectType, objectType, key);
         }
 
         internal void ClickMenu(string uid)
@@ -205,12 +207,13 @@ namespace SAPbouiCOM
         internal Form OpenDocument(string formType, string objectType, int docEntry)
         {
             var form = new Form(this, formType, objectType, Forms.NextTypeCount(formType));
+            Forms.Add(form);
             if (!RaiseItem(form, BoEventTypes.et_FORM_LOAD, string.Empty, true))
             {
+                Forms.Remove(form);
                 return null;
             }
 
-            Forms.Add(form);
             if (docEntry != 0)
             {
                 form.Load(docEntry);

@@ -236,7 +236,9 @@ namespace SAPbouiCOM
             var inPane = (item.FromPane == 0 && item.ToPane == 0) || (item.FromPane <= _form.PaneLevel && _form.PaneLevel <= item.ToPane);
             control.Visible = item.Visible && inPane;
             control.Enabled = item.Enabled && (!item.EditableModes.HasValue || (item.EditableModes.Value & ModeFlag(_form.Mode)) != 0);
-            control.SetBounds(item.Left, item.Top, item.Width, item.Type == BoFormItemTypes.it_STATIC ? item.Height : Math.Max(item.Height, 23));
+            // a folder grouped with another shows as the next tab of that group
+            var left = item.Specific is Folder grouped && grouped.Group != null && _form.Items.Find(grouped.Group) is Item first ? Math.Max(item.Left, first.Left + first.Width) : item.Left;
+            control.SetBounds(left, item.Top, item.Width, item.Type == BoFormItemTypes.it_STATIC ? item.Height : Math.Max(item.Height, 23));
             if (item.ForeColor != -1)
             {
                 control.ForeColor = Color.FromArgb(item.ForeColor | unchecked((int)0xFF000000));

@@ -181,7 +181,8 @@ namespace Nampula.UI.Helpers
             if (before.Cancel) return;
             var table = GetData(Query);
             var rows = table.Rows.Cast<DataRow>().Where(r => table.Columns.Contains(_keyField) && Convert.ToString(r[_keyField]) == text).ToList();
-            if (rows.Count == 1)
+            // the same record listed twice (a query made of several that overlap) is one
+            if (rows.Select(r => string.Join("\u0001", r.ItemArray)).Distinct().Count() == 1)
                 Finish(rows[0]);
             else
                 ShowList();

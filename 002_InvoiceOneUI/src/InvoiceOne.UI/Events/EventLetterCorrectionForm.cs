@@ -306,7 +306,7 @@ namespace InvoiceOne.UI.Events
 
         private void SetProcessBatch(long pProcessBatchId)
         {
-            if (!(string.IsNullOrEmpty(this.txtProcessBatchId.Text) || this._eventProcess.StateRecord == eState.Unchanged))
+            if (!(string.IsNullOrEmpty(this.txtProcessBatchId.Text) || this._eventProcess.StateRecord == eState.New))
                 return;
 
 

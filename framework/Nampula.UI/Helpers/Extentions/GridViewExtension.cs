@@ -34,9 +34,11 @@ namespace Nampula.UI.Helpers.Extentions
         /// <summary>Columns of the view from the fields (caption = description); a value in a params pair is shown by its description.</summary>
         public static void FormatGrid(this GridView pView, TableAdapterFieldCollection pFields, params KeyValuePair<string, Dictionary<object, string>>[] pFormats)
         {
-            pView.Columns.Clear();
+            // the table's columns take the place of those of the same field; columns the caller added stay
             foreach (var field in pFields)
             {
+                var old = pView.Columns.ColumnByFieldName(field.Name);
+                if (old != null) pView.Columns.Remove(old);
                 var column = new GridColumn { FieldName = field.Name, Caption = field.Description ?? field.Name, Name = "col" + field.Name, Visible = true };
                 column.OptionsColumn.AllowEdit = false;
                 var type = TableAdapterTypeDescriptor.TypeOf(field.DbType);

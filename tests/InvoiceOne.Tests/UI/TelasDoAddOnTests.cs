@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using DevExpress.XtraGrid.Views.Grid;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Disabling;
+using InvoiceOne.DI.Events;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.Tests.Infra;
+using Xunit;
+using static InvoiceOne.Tests.UI.AddOnDeTeste;
+
+namespace InvoiceOne.Tests.UI
+{
+    // The add-on's screens, opened from its menu in the SAP client stand-in and used as the user does.
+    public class TelasDoAddOnTests
+    {
+        private const string Raiz = "TaxPlus NF-e / NFC-e";
+
+        private static void Autorizar(Process nota)
+        {
+            BancoDeTeste.Sql($"UPDATE \"DBInvOne\".\"Process\" SET \"StatusId\" = {(int)ProcessStatusEnum.Authorized}, \"KeyNfe\" = '3526{nota.BatchId:D40}' WHERE \"BatchId\" = {nota.BatchId}");
+        }
+
+        [Fact]
+        public void FollowUpListaAsNfesERetransmiteUma()
+        {
+            var nota = NotaDeTeste.Nova();
+            Menu(Raiz, "Acompanhamento de Documentos (Follow-Up)");
+            var tela = Tela<InvoiceOne.UI.FollowUp.FollowUpForm>();
+            Na(() =>
+            {
+                Clicar(tela, "cmdList");
+                var lista = Campo<GridView>(tela, "ViewNfe");
+                lista.FocusedRowHandle = Enumerable.Range(0, lista.RowCount).Single(i => Convert.ToInt64(lista.GetRowCellValue(i, "BatchId")) == nota.BatchId);
+                Clicar(tela, "retransmitButton");
+            });
+            Esperar(() => !Campo<System.ComponentModel.BackgroundWorker>(tela, "sendBatchWorker").IsBusy);
+            Assert.Equal(ProcessStatusEnum.AwaitingRetransmission, DBInvOne.GetByKey<Process>(nota.BatchId, null).StatusIdEnum);
+        }
+
+        [Fact]
+        public void AdministracaoDeEventosIncluiCartaDeCorrecao()
+        {
+            var nota = NotaDeTeste.Nova();
+            Autorizar(nota);
+            Menu(Raiz, "Administração de Eventos");
+            Na(() => Clicar(Tela<InvoiceOne.UI.Events.EventListForm>(), "novoCceBtn"));
+            var carta = Tela<InvoiceOne.UI.Events.EventLetterCorrectionForm>();
+            Na(() =>
+            {
+                Digitar(carta, "txtCompanyId", nota.CompanyId);
+                Digitar(carta, "txtProcessBatchId", nota.BatchId);
+                Campo<Nampula.UI.EditMemo>(carta, "txtReason").Text = "Correção do endereço de entrega do destinatário";
+                Clicar(carta, "okButton");
+            });
+            var evento = DBInvOne.GetAll<EventProcessNfe>().Single(e => e.ProcessBatchId == nota.BatchId);
+            Assert.Equal(EventTypeEnum.LetterCorrection, evento.EventTypeEnum);
+            Assert.Equal(1, evento.NumSeqEvent);
+        }
+
+        [Fact]
+        public void InutilizacaoListaEIncluiUmaFaixa()
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"NFN1\" VALUES (7, 'NF-e série 1', 39)");
+            Menu(Raiz, "Inutilização de Numeração");
+            var lista = Tela<InvoiceOne.UI.Disabling.DisablingListForm>();
+            Na(() => Clicar(lista, "cmdNew"));
+            var inutilizacao = Tela<InvoiceOne.UI.FollowUp.FollowUpDisablingForm>();
+            Na(() =>
+            {
+                Digitar(inutilizacao, "txtModel", 7);
+                Digitar(inutilizacao, "txtSerie", "1");
+                Digitar(inutilizacao, "txtFrom", 901);
+                Digitar(inutilizacao, "txtTo", 905);
+                Campo<Nampula.UI.EditMemo>(inutilizacao, "txtReason").Text = "Numeração pulada por falha do sistema";
+                Clicar(inutilizacao, "cmdOk");
+            });
+            var incluida = DBInvOne.GetAll<DisablingProcess>().Single(d => d.SerialFrom == 901);
+            Assert.Equal(empresa.CompanyId, incluida.CompanyId);
+            Assert.Equal(ProcessStatusEnum.SendDisabling, incluida.StatusEnum);
+            Esperar(() => Campo<GridView>(lista, "viewDis").RowCount == 1);
+        }
+
+        [Fact]
+        public void ConfiguracaoAbreSuasTelasEGravaUmParametro()
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            var telas = Na(() => Nampula.UI.ApplicationSAP.GetInstance().SAPApp.Menus.Item("43520").SubMenus.Cast<SAPbouiCOM.MenuItem>().Single(m => m.String == Raiz)
+                .SubMenus.Cast<SAPbouiCOM.MenuItem>().Single(m => m.String == "Configuração").SubMenus.Cast<SAPbouiCOM.MenuItem>()
+                .Where(m => m.SubMenus.Count == 0 && m.String != "Log" && !m.String.StartsWith("Criar")).Select(m => m.String).ToList());
+            foreach (var nome in telas)
+            {
+                var antes = Mensagens.Count;
+                var abertas = Na(() => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList());
+                Menu(Raiz, "Configuração", nome);
+                Assert.False(Mensagens.Skip(antes).Any(m => m.Contains("Exception")), nome + ": " + string.Join(" | ", Mensagens.Skip(antes)));
+                Assert.True(Na(() => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => !f.Modal && !abertas.Contains(f))), nome + " não abriu");
+            }
+            var parametros = Tela<InvoiceOne.UI.Settings.SettingForm>();
+            Na(() =>
+            {
+                Campo<GridView>(parametros, "viewCompany").FocusedRowHandle = 0;
+                Campo<Nampula.UI.EditText>(parametros, "codeBarSourceFieldNameEditText").EditValue = "U_EAN";
+                Clicar(parametros, "cmdOk");
+            });
+            Assert.Equal("U_EAN", new InvoiceOne.DI.Settings.SettingService().GetSettingByCompanyId(empresa.CompanyId).CodeBarSourceFieldName);
+        }
+
+        [Fact]
+        public void NotaFiscalDoSapMostraAPastaDaNfe()
+        {
+            var nota = NotaDeTeste.Nova();
+            Autorizar(nota);
+            BancoDeTeste.Sql($"UPDATE \"{BancoDeTeste.CompanyDb}\".\"OINV\" SET \"SeqCode\" = -1 WHERE \"DocEntry\" = {nota.DocEntry}");
+            // the SAP fiscal model of the NF-e (ONFM 39) in "Cadastro de Modelo Fiscal"
+            var modelo = TaxOne.DI.DBTaxOne.CreateObject<TaxOne.DI.ModelosFiscais.ModeloFiscalReferencia>();
+            modelo.ModeloFiscal = "55";
+            modelo.Referencia = 39;
+            modelo.Add();
+            var campos = Na(() =>
+            {
+                var sap = Nampula.UI.ApplicationSAP.GetInstance().SAPApp;
+                var nf = sap.OpenForm((SAPbouiCOM.BoFormObjectEnum)13, "", nota.DocEntry.ToString());
+                nf.Items.Item("Inv_Nfe").Click();
+                return new[] { "txtKeyNfe", "txtBatch" }.Select(c => ((SAPbouiCOM.EditText)nf.Items.Item(c).Specific).Value).ToArray();
+            });
+            Assert.Equal(new[] { $"3526{nota.BatchId:D40}", nota.BatchId.ToString() }, campos);
+        }
+    }
+}
