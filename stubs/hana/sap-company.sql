@@ -178,3 +178,5 @@ CREATE TABLE IF NOT EXISTS "OPDT" ("AbsEntry" INTEGER, "Text" TEXT);
 CREATE TABLE IF NOT EXISTS "ITR1" ("ReconNum" INTEGER, "SrcObjTyp" VARCHAR(20), "SrcObjAbs" INTEGER, "ReconSum" NUMERIC(21,6));
 -- the weight units a company is created with (OWGT)
 INSERT INTO "OWGT" ("UnitCode", "UnitDisply", "WightInMG") SELECT * FROM (VALUES (1, 'mg', 1), (2, 'g', 1000), (3, 'kg', 1000000), (4, 't', 1000000000)) v WHERE NOT EXISTS (SELECT 1 FROM "OWGT");
+-- the countries a company is created with (OCRY; here only Brazil, the one the documents use)
+INSERT INTO "OCRY" ("Code", "Name") SELECT 'BR', 'Brasil' WHERE NOT EXISTS (SELECT 1 FROM "OCRY" WHERE "Code" = 'BR');

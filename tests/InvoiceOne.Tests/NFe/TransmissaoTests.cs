@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
+using System.Xml.Linq;
+using System.Xml.Schema;
 using InvoiceOne.DI;
 using InvoiceOne.DI.ApiRest;
 using InvoiceOne.DI.Importers.DFe;
@@ -8,6 +11,7 @@ using InvoiceOne.DI.Settings;
 using InvoiceOne.Tests.Infra;
 using TaxOne.Nfe.Sefaz.Conversores;
 using TaxOne.Sefaz;
+using TaxOne.Tipos;
 using Xunit;
 
 namespace InvoiceOne.Tests.NFe
@@ -35,6 +39,12 @@ namespace InvoiceOne.Tests.NFe
             Assert.Equal(ProcessStatusEnum.Authorized, lote.StatusIdEnum);
             Assert.Matches("^[0-9]{15}$", lote.ProtocolNumber);
             Assert.Matches("^[0-9]{44}$", lote.KeyNfe);
+            // the lot as it went to the SEFAZ follows the official layout
+            var esquemas = new XmlSchemaSet();
+            esquemas.Add(null, Path.Combine(BancoDeTeste.Schemas, "nfe", "PL_009_V4", "enviNFe_v4.00.xsd"));
+            var erros = new List<string>();
+            XDocument.Parse(lote.XmlEnvAssinado.UnZipStr()).Validate(esquemas, (s, e) => erros.Add(e.Message));
+            Assert.Equal("", string.Join("\n", erros));
         }
 
         [Fact]
@@ -44,6 +54,31 @@ namespace InvoiceOne.Tests.NFe
             new ProcessService().SendToCancel(new List<Process> { lote }, EmpresaDeTeste.Obter(), Justificativa, lote.ProtocolNumber, false);
 
             Assert.Equal(ProcessStatusEnum.Canceled, Enviar(lote).StatusIdEnum);
+        }
+
+        [Fact]
+        public void NotaAssincronaEhAutorizadaNoRetornoComOProtocoloECancelada()
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            empresa.IndSinc = true;
+            empresa.Update();
+            try
+            {
+                // the send gets the receipt (103); the return service (ServicoDoWindowsDeRetornoDeNfe1..) reads the protocol by it
+                var lote = Enviar(NotaDeTeste.Nova());
+                Assert.Equal(ProcessStatusEnum.AwaintingReturn, lote.StatusIdEnum);
+                new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(empresa).LeiaORetornoDaSefaz(lote.BatchId, empresa);
+                lote = DBInvOne.GetByKey<Process>(lote.BatchId);
+                Assert.Equal(ProcessStatusEnum.Authorized, lote.StatusIdEnum);
+                Assert.Contains("<nProt>" + lote.ProtocolNumber + "</nProt>", lote.XmlSefaz.UnZipStr());
+                new ProcessService().SendToCancel(new List<Process> { lote }, empresa, Justificativa, lote.ProtocolNumber, false);
+                Assert.Equal(ProcessStatusEnum.Canceled, Enviar(lote).StatusIdEnum);
+            }
+            finally
+            {
+                empresa.IndSinc = false;
+                empresa.Update();
+            }
         }
 
         [Fact]

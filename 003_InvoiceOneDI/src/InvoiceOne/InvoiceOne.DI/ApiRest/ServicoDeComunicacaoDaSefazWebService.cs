@@ -205,6 +205,7 @@ namespace InvoiceOne.DI.ApiRest
                 historico.DataDeAutorizacao = protocolDeRecebimento.infProt_dhRecbto;
 
             historico.EventTypeEnum = eventTypeEnum;
+            historico.Autorizacao = true;
 
             string hist = $"Cód. {protocolDeRecebimento.infProt_cStat} - {protocolDeRecebimento.infProt_xMotivo}";
 

@@ -8,6 +8,7 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas;
 using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 using TaxOne.Nfe.Sefaz.Conversores;
 using TaxOne.Sefaz;
+using TaxOne.Tipos;
 
 namespace TaxOne.Nfe.Sefaz.Servicos
 {
@@ -88,9 +89,19 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             // the mappers' envelope (oobj layout) also carries tpAmb and tpEmis: the SEFAZ's has idLote, indSinc and the NF-e only
             foreach (var extra in enviNFe.ChildNodes.OfType<XmlElement>().Where(c => c.LocalName == "tpAmb" || c.LocalName == "tpEmis").ToList())
                 enviNFe.RemoveChild(extra);
+            // the oobj layout also lets a field go empty (<fone/>) and gives the payment group its own total (pag/vPag, tPag, card):
+            // the SEFAZ's has no empty elements and only detPag and vTroco in pag
+            foreach (var vazio in enviNFe.SelectNodes(".//*[not(*) and not(@*) and not(normalize-space())]").OfType<XmlElement>().ToList())
+                vazio.ParentNode.RemoveChild(vazio);
             var infNFe = XmlDaSefaz.Elemento(enviNFe, "infNFe");
+            foreach (var pag in infNFe.ChildNodes.OfType<XmlElement>().Where(c => c.LocalName == "pag"))
+                foreach (var extra in pag.ChildNodes.OfType<XmlElement>().Where(c => c.LocalName != "detPag" && c.LocalName != "vTroco").ToList())
+                    pag.RemoveChild(extra);
             var ide = XmlDaSefaz.Elemento(infNFe, "ide");
             Definir(ide, "tpAmb", chave.ide_tpAmb.ToString());
+            // verProc (version of the issuing program) is the integrator's in the oobj layout
+            if (XmlDaSefaz.Elemento(ide, "verProc") == null)
+                Definir(ide, "verProc", ("TaxOne " + typeof(ServicoDeAutorizacaoDeNotaFiscalEletronica).Assembly.GetName().Version).MaxLength(20));
             infNFe.RemoveAttribute("Id");
             infNFe.RemoveAttribute("versao");
             infNFe.SetAttribute("versao", "4.00");
@@ -220,7 +231,8 @@ namespace TaxOne.Nfe.Sefaz.Servicos
                 xMotivo = XmlDaSefaz.Valor(retorno, "xMotivo"),
                 cUF = XmlDaSefaz.ValorShort(retorno, "cUF"),
                 dhRecbto = XmlDaSefaz.ValorData(retorno, "dhRecbto"),
-                XmlEnvio = resposta.XmlEnvio,
+                // the lot this receipt answers: the history that authorises keeps it as its XML sent (the process's signed lot)
+                XmlEnvio = string.IsNullOrWhiteSpace(requisicao.XmlDoEnvioAssinado) ? resposta.XmlEnvio : requisicao.XmlDoEnvioAssinado,
                 XmlRetorno = resposta.XmlRetorno,
                 url = resposta.Url
             };
@@ -533,8 +545,8 @@ namespace TaxOne.Nfe.Sefaz.Servicos
                 return;
             }
 
-            // a missing element goes in its place of the layout: cNF after cUF, cDV after tpEmis, dhCont/xJust after verProc
-            var anterior = nome == "cNF" ? "cUF" : nome == "cDV" ? "tpEmis" : nome == "dhCont" ? "verProc" : nome == "xJust" ? "dhCont" : null;
+            // a missing element goes in its place of the layout: cNF after cUF, cDV after tpEmis, verProc after procEmi, dhCont/xJust after verProc
+            var anterior = nome == "cNF" ? "cUF" : nome == "cDV" ? "tpEmis" : nome == "verProc" ? "procEmi" : nome == "dhCont" ? "verProc" : nome == "xJust" ? "dhCont" : null;
             elemento = ide.OwnerDocument.CreateElement(nome, Ns);
             elemento.InnerText = valor;
             var referencia = anterior == null ? null : ide.ChildNodes.OfType<XmlElement>().FirstOrDefault(c => c.LocalName == anterior);
