@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using InvoiceOne.Service.Configuration;
@@ -56,11 +57,34 @@ namespace InvoiceOne.Tests.Service
         }
 
         // Runs --admin; once the screen shows, each step in turn (the dialogs they open are noted, as type and texts, and
-        // closed), then closes the screen.
+        // closed, once: a closed one shows for a while yet), then closes the screen.
+        // It is a program of its own: it gets its own SAP client session, Nampula application and connection, the add-on's put back after.
         private static void NaTela(List<string> dialogos, params Action<Form>[] passos)
         {
-            BancoDeTeste.Iniciar();
+            AddOnDeTeste.Iniciar();
+            var estaticos = new[] { typeof(SAPbouiCOM.SboGuiApi), typeof(Nampula.UI.ApplicationSAP), typeof(Nampula.UI.Application) }
+                .Select(t => t.GetField(t == typeof(SAPbouiCOM.SboGuiApi) ? "_application" : "s_instance", BindingFlags.Static | BindingFlags.NonPublic)).ToList();
+            var doAddOn = estaticos.Select(f => f.GetValue(null)).ToList();
+            var conexao = Nampula.DI.Connection.Instance.ConnectionParameter;
+            estaticos.ForEach(f => f.SetValue(null, null));
+            AddOnDeTeste.OutroPrograma = true;
+            try
+            {
+                Executar(dialogos, passos);
+            }
+            finally
+            {
+                AddOnDeTeste.OutroPrograma = false;
+                Nampula.DI.Connection.Instance.ConnectionParameter = conexao;
+                for (var i = 0; i < estaticos.Count; i++)
+                    estaticos[i].SetValue(null, doAddOn[i]);
+            }
+        }
+
+        private static void Executar(List<string> dialogos, Action<Form>[] passos)
+        {
             Exception erro = null;
+            var vistos = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList();
             var ui = new Thread(() =>
             {
                 ClienteSapDeTeste.Conectar();
@@ -70,11 +94,12 @@ namespace InvoiceOne.Tests.Service
                 aoFicarOcioso = (s, e) =>
                 {
                     var formularios = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList();
-                    var tela = formularios.FirstOrDefault(f => f.GetType().Name == "TelaDeAdministracaoDosServicos");
-                    var dialogo = formularios.FirstOrDefault(f => f.Modal && f.Visible && f != tela);
+                    var tela = formularios.LastOrDefault(f => f.GetType().Name == "TelaDeAdministracaoDosServicos");
+                    var dialogo = formularios.FirstOrDefault(f => f.Modal && f.Visible && f != tela && !vistos.Contains(f));
                     if (dialogo != null)
                     {
                         dialogos.Add(dialogo.GetType().Name + ": " + string.Join(" | ", Todos(dialogo).Select(c => c.Text)));
+                        vistos.Add(dialogo);
                         dialogo.Close();
                         return;
                     }

@@ -17,6 +17,7 @@ namespace InvoiceOne.Tests.UI
     {
         public static readonly List<string> Mensagens = new List<string>();
         private static readonly HashSet<WinForms.Form> Respondidos = new HashSet<WinForms.Form>();
+        public static volatile bool OutroPrograma;
         private static WinForms.Control _janela;
         private static Exception _erro;
 
@@ -30,6 +31,9 @@ namespace InvoiceOne.Tests.UI
             typeof(SAPbouiCOM.SboGuiApi).GetField("_application", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             var ui = new Thread(() =>
             {
+                // Mono's WinForms posts every thread's SynchronizationContext work (a BackgroundWorker's end...) to the
+                // first thread that used it: this one, which lasts the run (the admin screen's tests start it first)
+                WinForms.WindowsFormsSynchronizationContext.AutoInstall = true;
                 ClienteSapDeTeste.Conectar();
                 _janela = new WinForms.Control();
                 _janela.CreateControl();
@@ -130,9 +134,12 @@ namespace InvoiceOne.Tests.UI
             typeof(WinForms.Control).GetMethod("OnLeave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controle, new object[] { EventArgs.Empty });
         }
 
-        // Each tick answers the dialog in front (a dialog under another one waits for its turn).
+        // Each tick answers the dialog in front (a dialog under another one waits for its turn), unless another program's
+        // screen is on (its dialogs are its own).
         private static void ResponderDialogos()
         {
+            if (OutroPrograma)
+                return;
             foreach (var dialogo in WinForms.Application.OpenForms.Cast<WinForms.Form>().Where(f => f.Modal && f.Enabled && f.IsHandleCreated && !f.IsDisposed).ToList())
             {
                 var botao = dialogo.Controls.OfType<WinForms.Button>().FirstOrDefault(b => b.DialogResult == WinForms.DialogResult.Yes) ?? dialogo.AcceptButton as WinForms.Button;

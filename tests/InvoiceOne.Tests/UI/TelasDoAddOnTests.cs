@@ -98,6 +98,8 @@ namespace InvoiceOne.Tests.UI
                 Assert.True(Na(() => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => !f.Modal && !abertas.Contains(f))), nome + " não abriu");
             }
             var parametros = Tela<InvoiceOne.UI.Settings.SettingForm>();
+            // an edit moves the screen to update mode only once it shows (SetUpdateModeIfNoAdd)
+            Esperar(() => parametros.Visible);
             Na(() =>
             {
                 Campo<GridView>(parametros, "viewCompany").FocusedRowHandle = 0;
