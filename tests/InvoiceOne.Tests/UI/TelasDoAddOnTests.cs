@@ -104,8 +104,10 @@ namespace InvoiceOne.Tests.UI
             {
                 Campo<GridView>(parametros, "viewCompany").FocusedRowHandle = 0;
                 Campo<Nampula.UI.EditText>(parametros, "codeBarSourceFieldNameEditText").EditValue = "U_EAN";
-                Clicar(parametros, "cmdOk");
             });
+            // as the user sees it: the edit puts the screen in update mode, then OK saves
+            Esperar(() => parametros.FormMode == Nampula.UI.BoFormMode.fm_UPDATE_MODE, 10);
+            Na(() => Clicar(parametros, "cmdOk"));
             Assert.Equal("U_EAN", new InvoiceOne.DI.Settings.SettingService().GetSettingByCompanyId(empresa.CompanyId).CodeBarSourceFieldName);
         }
 
