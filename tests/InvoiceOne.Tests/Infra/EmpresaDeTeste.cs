@@ -43,8 +43,8 @@ namespace InvoiceOne.Tests.Infra
             entidade.Add();
             CertificadoDeTeste.Cadastrar(entidade.ID);
 
-            // the settings row, then the company's (Setting.Add with companies also rewrites SAP's SBO_SP_TransactionNotification,
-            // which the SAP company stand-in does not have)
+            // the settings row, then the company's (the rewrite of SAP's SBO_SP_TransactionNotification, which saving the settings
+            // with the company's sequences does, is NotificacaoDoSapTests')
             DBInvOne.CreateObject<Setting>().Add();
             var empresa = DBInvOne.CreateObject<SettingCompany>();
             empresa.CompanyId = entidade.ID;
