@@ -65,7 +65,8 @@ namespace InvoiceOne.Tests.Service
             var estaticos = new[] { typeof(SAPbouiCOM.SboGuiApi), typeof(Nampula.UI.ApplicationSAP), typeof(Nampula.UI.Application) }
                 .Select(t => t.GetField(t == typeof(SAPbouiCOM.SboGuiApi) ? "_application" : "s_instance", BindingFlags.Static | BindingFlags.NonPublic)).ToList();
             var doAddOn = estaticos.Select(f => f.GetValue(null)).ToList();
-            var conexao = Nampula.DI.Connection.Instance.ConnectionParameter;
+            // a copy: the screen's Testar Conexão changes the parameters it finds
+            var conexao = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Nampula.DI.Connection.Instance.ConnectionParameter, null);
             estaticos.ForEach(f => f.SetValue(null, null));
             AddOnDeTeste.OutroPrograma = true;
             try
@@ -75,7 +76,7 @@ namespace InvoiceOne.Tests.Service
             finally
             {
                 AddOnDeTeste.OutroPrograma = false;
-                Nampula.DI.Connection.Instance.ConnectionParameter = conexao;
+                Nampula.DI.Connection.Instance.ConnectionParameter = (Nampula.DI.ConnectionParameter)conexao;
                 for (var i = 0; i < estaticos.Count; i++)
                     estaticos[i].SetValue(null, doAddOn[i]);
             }
@@ -93,7 +94,18 @@ namespace InvoiceOne.Tests.Service
                 EventHandler aoFicarOcioso = null;
                 aoFicarOcioso = (s, e) =>
                 {
-                    var formularios = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList();
+                    List<Form> formularios = null;
+                    while (formularios == null)
+                    {
+                        try
+                        {
+                            formularios = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList();
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            // the add-on's thread opened or closed a form meanwhile: read again
+                        }
+                    }
                     var tela = formularios.LastOrDefault(f => f.GetType().Name == "TelaDeAdministracaoDosServicos");
                     var dialogo = formularios.FirstOrDefault(f => f.Modal && f.Visible && f != tela && !vistos.Contains(f));
                     if (dialogo != null)
