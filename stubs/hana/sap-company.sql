@@ -99,6 +99,8 @@ DECLARE
 BEGIN
     FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "DocNum" INTEGER, "CANCELED" VARCHAR(1), "DocStatus" VARCHAR(1), "ObjType" VARCHAR(20), "DocDate" TIMESTAMP, "DocDueDate" TIMESTAMP, "TaxDate" TIMESTAMP, "DocTime" INTEGER, "CardCode" VARCHAR(15), "CardName" VARCHAR(100), "NumAtCard" VARCHAR(100), "DocTotal" NUMERIC(21,6), "NfeValue" NUMERIC(21,6), "DiscSum" NUMERIC(21,6), "DiscPrcnt" NUMERIC(21,6), "Comments" VARCHAR(254), "JrnlMemo" VARCHAR(50), "GroupNum" INTEGER, "PeyMethod" VARCHAR(15), "Installmnt" INTEGER, "SlpCode" INTEGER, "OwnerCode" INTEGER, "Project" VARCHAR(20), "PayToCode" VARCHAR(50), "ShipToCode" VARCHAR(50), "Serial" INTEGER, "SeriesStr" VARCHAR(3), "WeightUnit" SMALLINT, "SubStr" VARCHAR(3), "Model" INTEGER, "SeqCode" INTEGER, "BPLId" INTEGER, "isIns" VARCHAR(1), "Header" VARCHAR(4000), "Footer" VARCHAR(4000), "BPChCode" VARCHAR(15), "BPChCntc" INTEGER, "VersionNum" VARCHAR(11))', 'O' || sfx);
+        -- the draft a document was added from (SAP fills "draftKey" when a draft becomes a document)
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "draftKey" INTEGER', 'O' || sfx);
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower('O' || sfx), 'O' || sfx);
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "LineNum" INTEGER, "FreeChrgBP" VARCHAR(1), "U_TX_ItemKit" VARCHAR(20), "ObjType" VARCHAR(20), "LineStatus" VARCHAR(1), "ItemCode" VARCHAR(50), "Dscription" VARCHAR(200), "Quantity" NUMERIC(21,6), "OpenCreQty" NUMERIC(21,6), "Price" NUMERIC(21,6), "PriceBefDi" NUMERIC(21,6), "DiscPrcnt" NUMERIC(21,6), "LineTotal" NUMERIC(21,6), "Currency" VARCHAR(3), "Rate" NUMERIC(21,6), "WhsCode" VARCHAR(8), "BaseEntry" INTEGER, "BaseType" INTEGER, "BaseLine" INTEGER, "Usage" INTEGER, "CFOPCode" VARCHAR(6), "CSTCode" VARCHAR(6), "CSTfIPI" VARCHAR(2), "CSTfPIS" VARCHAR(2), "CSTfCOFINS" VARCHAR(2), "TaxCode" VARCHAR(8), "TaxOnly" VARCHAR(1), "WtLiable" VARCHAR(1), "AcctCode" VARCHAR(15), "OcrCode" VARCHAR(8), "OcrCode2" VARCHAR(8), "OcrCode3" VARCHAR(8), "OcrCode4" VARCHAR(8), "OcrCode5" VARCHAR(8), "unitMsr" VARCHAR(100), "NumPerMsr" NUMERIC(21,6), "UomEntry" INTEGER, "UomCode" VARCHAR(20), "TreeType" VARCHAR(1), "SubCatNum" VARCHAR(50), "CodeBars" VARCHAR(254), "FreeTxt" VARCHAR(100), "LegalText" VARCHAR(254), "SlpCode" INTEGER, "DocDate" TIMESTAMP)', sfx || '1');
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(sfx || '1'), sfx || '1');
@@ -133,18 +135,6 @@ INSERT INTO "OUSR" ("USERID", "USER_CODE", "U_NAME", "SUPERUSER") SELECT 1, 'man
 
 -- the fiscal models of SAP's Brazilian localization that the NF-e rules read (ONFM: 39 is the NF-e, model 55)
 INSERT INTO "ONFM" ("AbsEntry", "NfmCode") SELECT 39, '55' WHERE NOT EXISTS (SELECT 1 FROM "ONFM" WHERE "AbsEntry" = 39);
-
--- the draft a document was added from (SAP fills "draftKey" when a draft becomes a document)
-DO $$
-DECLARE
-    sfx TEXT;
-BEGIN
-    FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
-        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "draftKey" INTEGER', 'O' || sfx);
-        EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower('O' || sfx), 'O' || sfx);
-    END LOOP;
-END
-$$;
 
 -- SBO_SP_TransactionNotification, as SAP creates it in a company: SAP calls it in the transaction of every add (A),
 -- update (U), removal (D), cancel (C) and close (L) of a business object, and an error other than 0 undoes the change.
