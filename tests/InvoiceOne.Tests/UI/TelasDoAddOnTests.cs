@@ -102,7 +102,9 @@ namespace InvoiceOne.Tests.UI
             Esperar(() => parametros.Visible);
             Na(() =>
             {
-                Campo<GridView>(parametros, "viewCompany").FocusedRowHandle = 0;
+                // the test company's row: other tests may have added companies of their own
+                var empresas = Campo<GridView>(parametros, "viewCompany");
+                empresas.FocusedRowHandle = Enumerable.Range(0, empresas.RowCount).Single(i => Convert.ToInt32(empresas.GetRowCellValue(i, "Id")) == empresa.CompanyId);
                 Campo<Nampula.UI.EditText>(parametros, "codeBarSourceFieldNameEditText").EditValue = "U_EAN";
             });
             // as the user sees it: the edit puts the screen in update mode, then OK saves
