@@ -160,6 +160,7 @@ namespace TaxOne.DI.Entidades
             public static readonly String UsarUnidadeMedidaPadraoSap8 = "UsarUnidadeMedidaPadraoSap8";
             public static readonly String PriceListPmc = "PriceListPmc";
             public static readonly String PartnerTelephoneId = "PartnerTelephoneId";
+            public static readonly String RegularizacaoDeParceiroDeNegocio = "RegularizacaoDeParceiroDeNegocio";
         }
 
         private TableAdapterField m_ID = new TableAdapterField(FieldsName.ID, "Código", DbType.Int32, 11, 0, true, true);
@@ -308,6 +309,7 @@ namespace TaxOne.DI.Entidades
         private TableAdapterField m_UsarUnidadeMedidaPadraoSap8 = new TableAdapterField(FieldsName.UsarUnidadeMedidaPadraoSap8, "Usar Unidade de Medida Padrão do SAP 8", DbType.Boolean);
         private TableAdapterField m_PriceListPmc = new TableAdapterField(FieldsName.PriceListPmc, "Lista de Preço PMC", DbType.Int32);
         private TableAdapterField m_PartnerTelephoneId = new TableAdapterField(FieldsName.PartnerTelephoneId, "Telefone do Parceiro", DbType.Int32);
+        private TableAdapterField m_RegularizacaoDeParceiroDeNegocio = new TableAdapterField(FieldsName.RegularizacaoDeParceiroDeNegocio, "Regularização de Parceiro de Negócio", DbType.Boolean);
 
         public Entidade() : base(Definition.TableName, false)
         {
@@ -474,5 +476,6 @@ namespace TaxOne.DI.Entidades
         public Boolean UsarUnidadeMedidaPadraoSap8 { get => m_UsarUnidadeMedidaPadraoSap8.GetBoolean(); set => m_UsarUnidadeMedidaPadraoSap8.Value = value; }
         public Int32 PriceListPmc { get => m_PriceListPmc.GetInt32(); set => m_PriceListPmc.Value = value; }
         public Int32 PartnerTelephoneId { get => m_PartnerTelephoneId.GetInt32(); set => m_PartnerTelephoneId.Value = value; }
+        public Boolean RegularizacaoDeParceiroDeNegocio { get => m_RegularizacaoDeParceiroDeNegocio.GetBoolean(); set => m_RegularizacaoDeParceiroDeNegocio.Value = value; }
     }
 }

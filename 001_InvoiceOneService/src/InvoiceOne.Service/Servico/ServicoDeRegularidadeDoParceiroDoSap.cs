@@ -6,8 +6,6 @@ using System.ComponentModel;
 using System.ServiceProcess;
 using System.Threading;
 using TaxOne.Dominio.ConfiguracoesGerais.Entidades;
-using TaxOne.Dominio.Entidades.Empresas;
-using TaxOne.Dominio.Interfaces.Repositorios.Entidades;
 using TaxOne.Dominio.Regularidade;
 using TaxOne.Dominio.Sbo.Empresas;
 using TaxOne.Dominio.Sbo.Parceiros;
@@ -163,7 +161,7 @@ namespace InvoiceOne.Service.Servicos
         {
             ProcessoDoServico.AtualizarConsumoDoServico(DefinicaoDeServico.NomeDoServico);
             var memoria = ProcessoDoServico.ObterConsumoDoServico(DefinicaoDeServico.NomeDoServico);
-            return memoria > 600;
+            return memoria > Convert.ToInt64(ServiceConfig.LimiteDeConsumo);
         }
 
         protected override void Dispose(bool disposing)

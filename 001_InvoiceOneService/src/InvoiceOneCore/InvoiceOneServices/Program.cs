@@ -82,6 +82,9 @@ namespace InvoiceOne.Service
             ServicoDoWindowsParaServicoTomado.DefinicaoDeServico,
             ServicoDoWindowsParaServicoTomadoRetorno.DefinicaoDeServico,
             ServicoDoWindowsDeServicosPrestados.DefinicaoDeServico,
+            ServicoDeRegularidadeDoParceiroDoSap.DefinicaoDeServico,
+            ServicoDoWindowsDeIntegracaoPdvMVarandas.DefinicaoDeServico,
+            ServicoDoWindowsDeImportacaoDeEcf.DefinicaoDeServico,
         };
 
         static void Main(string[] arg)

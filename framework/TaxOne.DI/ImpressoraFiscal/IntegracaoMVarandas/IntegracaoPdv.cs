@@ -25,6 +25,7 @@ namespace TaxOne.DI.ImpressoraFiscal.IntegracaoMVarandas
             public static readonly String Caminho = "Caminho";
             public static readonly String FiltrarDocMvPorDataDeSaida = "FiltrarDocMvPorDataDeSaida";
             public static readonly String StatusId = "StatusId";
+            public static readonly String Url = "Url";
             public static readonly String DateAdd = "DateAdd";
         }
 
@@ -40,6 +41,7 @@ namespace TaxOne.DI.ImpressoraFiscal.IntegracaoMVarandas
         private TableAdapterField m_Caminho = new TableAdapterField(FieldsName.Caminho, "Caminho", 254);
         private TableAdapterField m_FiltrarDocMvPorDataDeSaida = new TableAdapterField(FieldsName.FiltrarDocMvPorDataDeSaida, "Filtrar por Data de Saída", DbType.Boolean);
         private TableAdapterField m_StatusId = new TableAdapterField(FieldsName.StatusId, "Status", DbType.Int32);
+        private TableAdapterField m_Url = new TableAdapterField(FieldsName.Url, "URL do Movimento", 1000);
         private TableAdapterField m_DateAdd = new TableAdapterField(FieldsName.DateAdd, "Data de Inclusão", DbType.DateTime);
 
         public IntegracaoPdv() : base(Definition.TableName, false)
@@ -64,6 +66,7 @@ namespace TaxOne.DI.ImpressoraFiscal.IntegracaoMVarandas
         public String Caminho { get => m_Caminho.GetString(); set => m_Caminho.Value = value; }
         public Boolean FiltrarDocMvPorDataDeSaida { get => m_FiltrarDocMvPorDataDeSaida.GetBoolean(); set => m_FiltrarDocMvPorDataDeSaida.Value = value; }
         public Int32 StatusId { get => m_StatusId.GetInt32(); set => m_StatusId.Value = value; }
+        public String Url { get => m_Url.GetString(); set => m_Url.Value = value; }
         public DateTime DateAdd { get => m_DateAdd.GetDateTime(); set => m_DateAdd.Value = value; }
     }
 }

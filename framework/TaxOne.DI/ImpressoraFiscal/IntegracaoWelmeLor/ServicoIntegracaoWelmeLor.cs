@@ -1,0 +1,19 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
+namespace TaxOne.DI.ImpressoraFiscal.IntegracaoWelmeLor
+{
+    public class ServicoIntegracaoWelmeLor
+    {
+        // Extracts the files of the zip beside it (so the folder's import finds them), then removes the zip.
+        public void ExtrairRemoverArquivos(string caminhoDoZip)
+        {
+            var pasta = Path.GetDirectoryName(caminhoDoZip);
+            using (var zip = ZipFile.OpenRead(caminhoDoZip))
+                foreach (var entrada in zip.Entries.Where(e => e.Name != ""))
+                    entrada.ExtractToFile(Path.Combine(pasta, entrada.Name), true);
+            File.Delete(caminhoDoZip);
+        }
+    }
+}
