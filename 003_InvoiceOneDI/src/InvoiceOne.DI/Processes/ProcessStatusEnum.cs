@@ -1,6 +1,7 @@
 namespace InvoiceOne.DI.Processes
 {
-    // Values of the ProcessStatus table (ProcessStatus.cs seeds them in this order).
+    // Values of the ProcessStatus table (ProcessStatus.cs seeds them in this order; the ICMS extension ones as EventoProrrogacaoServico and
+    // SerivicoDeCancelamentoProrrogacao write and read them: 35/36 request deferred/refused, 42/43 its cancel deferred/refused).
     public enum ProcessStatusEnum
     {
         None = 0,
@@ -37,17 +38,17 @@ namespace InvoiceOne.DI.Processes
         AuthorizedEpec = 31,
         AwaintingReturnEpec = 32,
         RejectedEpec = 33,
-        Deferido = 34,
-        Indeferido = 35,
-        Registrado = 36,
-        CancelamentoRegistrado = 37,
-        CancelamentoRegistradoSEFAZ = 38,
-        CancelamentoDeferido = 39,
-        CancelamentoIndeferido = 40,
+        Deferido = 35,
+        Indeferido = 36,
+        Registrado = 37,
+        CancelamentoRegistrado = 38,
+        CancelamentoRegistradoSEFAZ = 39,
+        CancelamentoDeferido = 42,
+        CancelamentoIndeferido = 43,
         Impressao = 41,
-        EmTransmissao = 42,
+        EmTransmissao = 40,
         // Statuses the add-on's manual-send services (002: retransmission, cancelling, disabling, events) check.
-        AWAITING_BROADCAST = 43,
+        AWAITING_BROADCAST = 190,
         AgProcessamentoCancelar = 44,
         AguardandoCancelamentoProcessamentoSap = 45,
         AguardandoRetornoAutomaticoSefaz = 46,

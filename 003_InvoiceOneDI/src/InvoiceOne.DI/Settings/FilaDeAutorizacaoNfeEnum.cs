@@ -1,6 +1,7 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the FilaDeAutorizacaoNfe table (FilaDeAutorizacaoNfe.cs seeds them in this order); the last ones are used by the code only.
+    // Values of the FilaDeAutorizacaoNfe table (FilaDeAutorizacaoNfe.cs seeds them in this order). NAO_USAR_FILA is queue 00, served by the API send/return services
+    // (ServicoDeComunicacaoApi, ServicoDeComunicacaoRetornoApi), not by the numbered queue services.
     public enum FilaDeAutorizacaoNfeEnum
     {
         Fila00 = 0,
@@ -14,6 +15,6 @@ namespace InvoiceOne.DI.Settings
         Fila08 = 8,
         Fila09 = 9,
         Fila10 = 10,
-        NAO_USAR_FILA = -1
+        NAO_USAR_FILA = Fila00
     }
 }
