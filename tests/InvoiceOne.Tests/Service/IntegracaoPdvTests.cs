@@ -37,6 +37,7 @@ namespace InvoiceOne.Tests.Service
             var pasta = Loja("LOJA01", out var data);
             var entidade = DBTaxOne.CreateObject<Entidade>();
             entidade.RazaoSocial = "LOJA PDV LTDA";
+            entidade.TipoEndereco = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId).TipoEndereco; // as the settings screen lists it
             entidade.UsarDownloadAutomaticoEcf = true;
             entidade.CodigoEmpresaEcf = "LOJA01";
             entidade.UsuarioEcf = "caixa";
