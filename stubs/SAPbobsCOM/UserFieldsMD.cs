@@ -59,6 +59,9 @@ namespace SAPbobsCOM
                 }
 
                 db.Query("ALTER TABLE " + db.Table(TableName) + " ADD COLUMN " + SboDatabase.Quote(column) + " " + type);
+                // registered in CUFD, where SAP lists a table's user fields
+                db.Query("INSERT INTO " + db.Table("CUFD") + " (\"TableID\", \"FieldID\", \"AliasID\", \"Descr\") SELECT '" + TableName + "', COALESCE(MAX(\"FieldID\") + 1, 0), '" +
+                         Name + "', '" + (Description ?? string.Empty).Replace("'", "''") + "' FROM " + db.Table("CUFD") + " WHERE \"TableID\" = '" + TableName + "'");
                 db.Forget(TableName);
                 return _company.SetError(0, string.Empty);
             }
