@@ -3,6 +3,7 @@
 // table (INV1, ...), the tax extension and address extension to its table 12 (INV12, ...) when present.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using NpgsqlConnection = Npgsql.NpgsqlConnection;
 
 namespace SAPbobsCOM
@@ -136,8 +137,47 @@ namespace SAPbobsCOM
             cancellation.Header.Remove("DocEntry");
             cancellation.Header.Remove("DocNum");
             cancellation.Header["CANCELED"] = "C";
+            cancellation.Header["DocStatus"] = "C";
             cancellation.Lines.Load(Lines.Rows.ConvertAll(r => r.Copy()));
             return cancellation;
+        }
+
+        // O que o SAP preenche ao incluir o documento: aberto e não cancelado, a hora da inclusão, a unidade de peso padrão
+        // da empresa (OADM); nas linhas o tipo de objeto do documento, a
+        // data, a situação aberta, o preço, o total (quantidade x preço) e as quantidades em aberto; o total do documento.
+        internal override void Adding(NpgsqlConnection connection)
+        {
+            Default(Header, "CANCELED", "N");
+            Default(Header, "DocStatus", "O");
+            Default(Header, "DocTime", DateTime.Now.Hour * 100 + DateTime.Now.Minute);
+            if (Company.Database.Columns(connection, "OADM").ContainsKey("WeightUnit"))
+            {
+                Default(Header, "WeightUnit", Company.Database.Scalar(connection, "SELECT \"WeightUnit\" FROM " + Company.Database.Table("OADM")));
+            }
+
+            var total = 0d;
+            foreach (var row in Lines.Rows.Where(r => r.Names.Any(n => n != "DocEntry" && n != "LineNum")))
+            {
+                row["ObjType"] = Header.S("ObjType");
+                Default(row, "DocDate", Header["DocDate"]);
+                Default(row, "LineStatus", "O");
+                Default(row, "Price", row.Has("PriceBefDi") ? row.D("PriceBefDi") * (1 - row.D("DiscPrcnt") / 100) : row.Has("LineTotal") && row.D("Quantity") != 0 ? row.D("LineTotal") / row.D("Quantity") : 0);
+                Default(row, "PriceBefDi", row["Price"]);
+                Default(row, "LineTotal", Math.Round(row.D("Quantity") * row.D("Price"), 2));
+                Default(row, "OpenQty", row["Quantity"]);
+                Default(row, "OpenCreQty", row["Quantity"]);
+                total += row.D("LineTotal");
+            }
+
+            Default(Header, "DocTotal", total + Expenses.Rows.Sum(r => r.D("LineTotal")) - Header.D("DiscSum"));
+        }
+
+        private static void Default(SboRow row, string name, object value)
+        {
+            if (row.S(name).Length == 0)
+            {
+                row[name] = value;
+            }
         }
 
         internal override void Added(NpgsqlConnection connection)

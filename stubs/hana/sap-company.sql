@@ -18,7 +18,7 @@ CREATE TABLE IF NOT EXISTS "ITL1" ("LogEntry" INTEGER, "ItemCode" VARCHAR(50), "
 CREATE TABLE IF NOT EXISTS "ITM1" ("ItemCode" VARCHAR(50), "PriceList" INTEGER, "Price" NUMERIC(21,6));
 CREATE TABLE IF NOT EXISTS "NNM1" ("Series" INTEGER, "SeriesName" VARCHAR(20), "ObjectCode" VARCHAR(20), "DocSubType" VARCHAR(2));
 CREATE TABLE IF NOT EXISTS "NFN1" ("SeqCode" INTEGER, "SeqName" VARCHAR(100), "Model" INTEGER);
-CREATE TABLE IF NOT EXISTS "OADM" ("Code" INTEGER, "MltpBrnchs" VARCHAR(1), "SumDec" INTEGER, "PriceDec" INTEGER, "QtyDec" INTEGER, "HldCode" VARCHAR(20));
+CREATE TABLE IF NOT EXISTS "OADM" ("Code" INTEGER, "MltpBrnchs" VARCHAR(1), "SumDec" INTEGER, "PriceDec" INTEGER, "QtyDec" INTEGER, "HldCode" VARCHAR(20), "WeightUnit" SMALLINT);
 CREATE TABLE IF NOT EXISTS "OBFI" ("ID" INTEGER, "Code" VARCHAR(10), "Descr" VARCHAR(254));
 CREATE TABLE IF NOT EXISTS "OBPL" ("BPLId" INTEGER, "Disabled" VARCHAR(1), "State" VARCHAR(3));
 CREATE TABLE IF NOT EXISTS "OBTN" ("ItemCode" VARCHAR(50), "SysNumber" INTEGER, "DistNumber" VARCHAR(36), "ExpDate" TIMESTAMP, "MnfDate" TIMESTAMP);
@@ -102,7 +102,7 @@ BEGIN
         -- the draft a document was added from (SAP fills "draftKey" when a draft becomes a document)
         EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "draftKey" INTEGER', 'O' || sfx);
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower('O' || sfx), 'O' || sfx);
-        EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "LineNum" INTEGER, "FreeChrgBP" VARCHAR(1), "U_TX_ItemKit" VARCHAR(20), "ObjType" VARCHAR(20), "LineStatus" VARCHAR(1), "ItemCode" VARCHAR(50), "Dscription" VARCHAR(200), "Quantity" NUMERIC(21,6), "OpenCreQty" NUMERIC(21,6), "Price" NUMERIC(21,6), "PriceBefDi" NUMERIC(21,6), "DiscPrcnt" NUMERIC(21,6), "LineTotal" NUMERIC(21,6), "Currency" VARCHAR(3), "Rate" NUMERIC(21,6), "WhsCode" VARCHAR(8), "BaseEntry" INTEGER, "BaseType" INTEGER, "BaseLine" INTEGER, "Usage" INTEGER, "CFOPCode" VARCHAR(6), "CSTCode" VARCHAR(6), "CSTfIPI" VARCHAR(2), "CSTfPIS" VARCHAR(2), "CSTfCOFINS" VARCHAR(2), "TaxCode" VARCHAR(8), "TaxOnly" VARCHAR(1), "WtLiable" VARCHAR(1), "AcctCode" VARCHAR(15), "OcrCode" VARCHAR(8), "OcrCode2" VARCHAR(8), "OcrCode3" VARCHAR(8), "OcrCode4" VARCHAR(8), "OcrCode5" VARCHAR(8), "unitMsr" VARCHAR(100), "NumPerMsr" NUMERIC(21,6), "UomEntry" INTEGER, "UomCode" VARCHAR(20), "TreeType" VARCHAR(1), "SubCatNum" VARCHAR(50), "CodeBars" VARCHAR(254), "FreeTxt" VARCHAR(100), "LegalText" VARCHAR(254), "SlpCode" INTEGER, "DocDate" TIMESTAMP)', sfx || '1');
+        EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "LineNum" INTEGER, "FreeChrgBP" VARCHAR(1), "U_TX_ItemKit" VARCHAR(20), "ObjType" VARCHAR(20), "LineStatus" VARCHAR(1), "ItemCode" VARCHAR(50), "Dscription" VARCHAR(200), "Quantity" NUMERIC(21,6), "OpenCreQty" NUMERIC(21,6), "OpenQty" NUMERIC(21,6), "Price" NUMERIC(21,6), "PriceBefDi" NUMERIC(21,6), "DiscPrcnt" NUMERIC(21,6), "LineTotal" NUMERIC(21,6), "Currency" VARCHAR(3), "Rate" NUMERIC(21,6), "WhsCode" VARCHAR(8), "BaseEntry" INTEGER, "BaseType" INTEGER, "BaseLine" INTEGER, "Usage" INTEGER, "CFOPCode" VARCHAR(6), "CSTCode" VARCHAR(6), "CSTfIPI" VARCHAR(2), "CSTfPIS" VARCHAR(2), "CSTfCOFINS" VARCHAR(2), "TaxCode" VARCHAR(8), "TaxOnly" VARCHAR(1), "WtLiable" VARCHAR(1), "AcctCode" VARCHAR(15), "OcrCode" VARCHAR(8), "OcrCode2" VARCHAR(8), "OcrCode3" VARCHAR(8), "OcrCode4" VARCHAR(8), "OcrCode5" VARCHAR(8), "unitMsr" VARCHAR(100), "NumPerMsr" NUMERIC(21,6), "UomEntry" INTEGER, "UomCode" VARCHAR(20), "TreeType" VARCHAR(1), "SubCatNum" VARCHAR(50), "CodeBars" VARCHAR(254), "FreeTxt" VARCHAR(100), "LegalText" VARCHAR(254), "SlpCode" INTEGER, "DocDate" TIMESTAMP)', sfx || '1');
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(sfx || '1'), sfx || '1');
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I ("DocEntry" INTEGER, "LineNum" INTEGER, "ExpnsCode" INTEGER, "LineTotal" NUMERIC(21,6), "TaxCode" VARCHAR(8), "BaseGroup" INTEGER, "ObjType" VARCHAR(20))', sfx || '2');
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(sfx || '2'), sfx || '2');
@@ -128,8 +128,8 @@ $$;
 ALTER TABLE "ODRF" ADD COLUMN IF NOT EXISTS "WddStatus" VARCHAR(1);
 CREATE OR REPLACE VIEW odrf AS SELECT * FROM "ODRF";
 
--- a company always has its one row of company details (OADM) and of version (CINF: SAP Business One 10.0 PL04)
-INSERT INTO "OADM" ("Code", "MltpBrnchs", "SumDec", "PriceDec", "QtyDec") SELECT 1, 'N', 2, 2, 2 WHERE NOT EXISTS (SELECT 1 FROM "OADM");
+-- a company always has its one row of company details (OADM, unidade de peso padrão kg) and of version (CINF: SAP Business One 10.0 PL04)
+INSERT INTO "OADM" ("Code", "MltpBrnchs", "SumDec", "PriceDec", "QtyDec", "WeightUnit") SELECT 1, 'N', 2, 2, 2, 3 WHERE NOT EXISTS (SELECT 1 FROM "OADM");
 INSERT INTO "CINF" ("Version") SELECT 1000040 WHERE NOT EXISTS (SELECT 1 FROM "CINF");
 INSERT INTO "OUSR" ("USERID", "USER_CODE", "U_NAME", "SUPERUSER") SELECT 1, 'manager', 'manager', 'Y' WHERE NOT EXISTS (SELECT 1 FROM "OUSR");
 
@@ -170,3 +170,36 @@ CREATE TABLE IF NOT EXISTS "ITR1" ("ReconNum" INTEGER, "SrcObjTyp" VARCHAR(20), 
 INSERT INTO "OWGT" ("UnitCode", "UnitDisply", "WightInMG") SELECT * FROM (VALUES (1, 'mg', 1), (2, 'g', 1000), (3, 'kg', 1000000), (4, 't', 1000000000)) v WHERE NOT EXISTS (SELECT 1 FROM "OWGT");
 -- the countries a company is created with (OCRY; here only Brazil, the one the documents use)
 INSERT INTO "OCRY" ("Code", "Name") SELECT 'BR', 'Brasil' WHERE NOT EXISTS (SELECT 1 FROM "OCRY" WHERE "Code" = 'BR');
+
+-- TaxOne (add-on fiscal que o InvoiceOne pressupõe instalado na empresa): os campos de usuário que ele cria nas tabelas
+-- do SAP e que o código lê sempre, cada um com sua linha em CUFD (onde SAP registra os campos de usuário): nos itens
+-- (OITM: EX TIPI, código Anvisa, GTIN tributável) e no cabeçalho de cada documento de marketing (indicadores de
+-- exigibilidade e de incentivo fiscal do ISS)
+DO $$
+DECLARE
+    f TEXT[];
+    sfx TEXT;
+    campos TEXT[] := ARRAY[['OITM','TX_ExIpi','VARCHAR(10)','EX TIPI','A'], ['OITM','TX_CodAnvi','VARCHAR(20)','Código Anvisa','A'],
+                           ['OITM','TX_CodEANTrib','VARCHAR(20)','Código CEAN Tributável','A']];
+BEGIN
+    FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
+        campos := campos || ARRAY[['O' || sfx,'TX_IndExiNfe','VARCHAR(2)','Indicador de Exigibilidade do ISS','A'], ['O' || sfx,'TX_IndIncentivo','VARCHAR(2)','Indicador de Incentivo Fiscal','A']];
+    END LOOP;
+    FOREACH f SLICE 1 IN ARRAY campos LOOP
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS %I %s', f[1], 'U_' || f[2], f[3]);
+        INSERT INTO "CUFD" ("TableID", "FieldID", "AliasID", "Descr", "EditType")
+            SELECT f[1], (SELECT COUNT(*) FROM "CUFD" WHERE "TableID" = f[1]), f[2], f[4], f[5]
+            WHERE NOT EXISTS (SELECT 1 FROM "CUFD" WHERE "TableID" = f[1] AND "AliasID" = f[2]);
+    END LOOP;
+END
+$$;
+-- as visões simples de nome minúsculo passam a mostrar as colunas novas
+DO $$
+DECLARE
+    t TEXT;
+BEGIN
+    FOREACH t IN ARRAY ARRAY['OITM','OINV','ORIN','ODLN','ORDN','ORDR','OQUT','ODPI','OCSI','OCSV','ORRR','OIGE','OPCH','ORPC','OPDN','ORPD','OPOR','OPQT','OPRQ','ODPO','OCPI','OCPV','OPRR','OIGN','ODRF'] LOOP
+        EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(t), t);
+    END LOOP;
+END
+$$;

@@ -580,9 +580,10 @@ namespace SefazLocal
             return raiz?.SelectSingleNode(".//*[local-name()='" + nome + "']")?.InnerText ?? string.Empty;
         }
 
+        // Data e hora de Brasília (UTC-03:00, sem horário de verão), como a SEFAZ responde
         private static string Agora()
         {
-            return DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture);
+            return DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromHours(-3)).ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture);
         }
     }
 }

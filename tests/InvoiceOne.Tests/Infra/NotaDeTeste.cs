@@ -1,11 +1,16 @@
 using System;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
 using Nampula.DI.B1.Documents;
+using SAPbobsCOM;
+using TaxOne.DI;
+using TaxOne.DI.Entidades;
+using TaxOne.DI.Sbo;
 
 namespace InvoiceOne.Tests.Infra
 {
-    // A SAP A/R invoice (OINV/INV1, one line of one item without GTIN to one customer) of the test company and its NF-e queue entry
+    // A SAP A/R invoice (added through the DI API, one line of one item without GTIN to one customer) of the test company and its NF-e queue entry
     // (Process, as TransNoticeNfe puts it there when SAP adds the document). Each call makes a new invoice and number,
     // or, given an invoice's DocEntry, one more queue entry for that invoice.
     public static class NotaDeTeste
@@ -21,8 +26,6 @@ namespace InvoiceOne.Tests.Infra
             var n = docEntry > 0 ? docEntry : ++_docEntry;
             if (docEntry == 0 && n == 1)
                 BancoDeTeste.Sql(
-                    // TaxOne's user fields on the items, which the mapper always reads
-                    $"ALTER TABLE {s}\"OITM\" ADD \"U_TX_ExIpi\" VARCHAR(10), ADD \"U_TX_CodAnvi\" VARCHAR(20);" +
                     $"INSERT INTO {s}\"OCRD\" (\"CardCode\",\"CardName\",\"CardType\",\"E_Mail\",\"BillToDef\",\"ShipToDef\") VALUES ('C001','CLIENTE TESTE LTDA','C','cliente@teste.com.br','COBRANCA','ENTREGA');" +
                     $"INSERT INTO {s}\"CRD1\" (\"CardCode\",\"Address\",\"AdresType\",\"AddrType\",\"Street\",\"StreetNo\",\"Block\",\"ZipCode\",\"City\",\"County\",\"State\",\"Country\") VALUES " +
                     "('C001','COBRANCA','B','Rua','Rua das Flores','100','Centro','20010000','Rio de Janeiro','3304557','RJ','BR')," +
@@ -36,12 +39,7 @@ namespace InvoiceOne.Tests.Infra
                     "INSERT INTO \"SBO_TaxOne\".\"BacenCountry\" (\"Id\",\"Name\",\"BacenCode\") VALUES ('BR','Brasil','1058');" +
                     $"INSERT INTO {s}\"OUSG\" (\"ID\",\"Usage\",\"Descr\") VALUES (1,'Venda','Venda de mercadoria');");
             if (docEntry == 0)
-                BancoDeTeste.Sql(
-                    $"INSERT INTO {s}\"OINV\" (\"DocEntry\",\"DocNum\",\"CANCELED\",\"DocStatus\",\"ObjType\",\"DocDate\",\"DocDueDate\",\"TaxDate\",\"DocTime\",\"CardCode\",\"CardName\",\"DocTotal\",\"Serial\",\"SeriesStr\",\"Model\",\"PayToCode\",\"ShipToCode\",\"WeightUnit\") " +
-                    $"VALUES ({n},{n},'N','O','13',CURRENT_DATE,CURRENT_DATE,CURRENT_DATE,1000,'C001','CLIENTE TESTE LTDA',100,{Numeracao + n},'1',39,'COBRANCA','ENTREGA',3);" +
-                    $"INSERT INTO {s}\"INV1\" (\"DocEntry\",\"LineNum\",\"ObjType\",\"ItemCode\",\"Dscription\",\"Quantity\",\"Price\",\"PriceBefDi\",\"LineTotal\",\"Usage\",\"CFOPCode\",\"CSTCode\",\"CSTfIPI\",\"CSTfPIS\",\"CSTfCOFINS\",\"unitMsr\",\"DocDate\") " +
-                    $"VALUES ({n},0,'13','I001','PRODUTO TESTE',1,100,100,100,1,'6102','0.00','53','07','07','UN',CURRENT_DATE);" +
-                    $"INSERT INTO {s}\"INV12\" (\"DocEntry\",\"ObjectType\",\"Incoterms\") VALUES ({n},'13','9');");
+                n = Incluir(empresa, Numeracao + n);
             var process = DBInvOne.CreateObject<Process>();
             process.BatchId = Convert.ToInt64(BancoDeTeste.Sql("SELECT COALESCE(MAX(\"BatchId\"), 0) + 1 FROM \"DBInvOne\".\"Process\""));
             process.CompanyId = empresa.CompanyId;
@@ -53,6 +51,38 @@ namespace InvoiceOne.Tests.Infra
             process.LayoutVersion = "4.00";
             process.Add();
             return process;
+        }
+
+        // The invoice as a SAP user enters it (customer, dates, sequence, a line of item, quantity and price, fiscal data),
+        // added through the DI API: SAP fills its object types, status, totals and open quantities.
+        private static int Incluir(SettingCompany empresa, int numero)
+        {
+            SboCompanyService.Instance.AddCompany(DBTaxOne.GetByKey<Entidade>(empresa.CompanyId, "Empresa"));
+            var sap = SboCompanyService.Instance[empresa.CompanyDb];
+            var fatura = (Documents)sap.GetBusinessObject(BoObjectTypes.oInvoices);
+            fatura.CardCode = "C001";
+            fatura.CardName = "CLIENTE TESTE LTDA";
+            fatura.DocDate = fatura.DocDueDate = fatura.TaxDate = DateTime.Today;
+            fatura.SequenceSerial = numero;
+            fatura.SeriesString = "1";
+            fatura.SequenceModel = "39";
+            fatura.PayToCode = "COBRANCA";
+            fatura.ShipToCode = "ENTREGA";
+            fatura.Lines.ItemCode = "I001";
+            fatura.Lines.ItemDescription = "PRODUTO TESTE";
+            fatura.Lines.Quantity = 1;
+            fatura.Lines.UnitPrice = 100;
+            fatura.Lines.Usage = "1";
+            fatura.Lines.CFOPCode = "6102";
+            fatura.Lines.CSTCode = "0.00";
+            fatura.Lines.CSTforIPI = "53";
+            fatura.Lines.CSTforPIS = "07";
+            fatura.Lines.CSTforCOFINS = "07";
+            fatura.Lines.MeasureUnit = "UN";
+            fatura.TaxExtension.Incoterms = "9";
+            if (fatura.Add() != 0)
+                throw new InvalidOperationException(sap.GetLastErrorDescription());
+            return int.Parse(sap.GetNewObjectKey());
         }
     }
 }
