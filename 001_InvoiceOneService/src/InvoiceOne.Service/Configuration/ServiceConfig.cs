@@ -246,7 +246,8 @@ namespace InvoiceOne.Service.Configuration
             lock (Trava)
             {
                 GravarConfigImpressaoGlobal();
-                Configuracao.Save(ConfigurationSaveMode.Modified);
+                // Full: o Mono 6.8 omite, no modo Modified, a seção <invoiceOneService> lida e não alterada
+                Configuracao.Save(ConfigurationSaveMode.Full);
                 ConfigurationManager.RefreshSection("appSettings");
             }
         }
