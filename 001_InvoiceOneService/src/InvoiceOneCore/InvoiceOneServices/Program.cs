@@ -89,7 +89,9 @@ namespace InvoiceOne.Service
 
         static void Main(string[] arg)
         {
-            if (Environment.UserInteractive || new[] { "--install", "--uninstall", "--admin", "--console" }.Contains(arg.FirstOrDefault()))
+            // No Mono, Environment.UserInteractive é sempre false: serviço é só o que o mono-service inicia
+            var iniciadoPeloMonoService = Path.GetFileName(Environment.GetCommandLineArgs()[0]).StartsWith("mono-service", StringComparison.OrdinalIgnoreCase);
+            if (Environment.UserInteractive || Type.GetType("Mono.Runtime") != null && !iniciadoPeloMonoService)
             {
                 ExecutarStandAlone(arg);
                 return;
