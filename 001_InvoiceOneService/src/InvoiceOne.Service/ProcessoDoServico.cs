@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Management;
+using System.Runtime.InteropServices;
 using System.ServiceProcess;
+using System.Text;
 using System.Threading;
 using InvoiceOne.Service.Configuration;
 using Nampula.DI;
@@ -129,11 +132,12 @@ namespace InvoiceOne.Service
         /// <summary>Reads the memory of every running service's process.</summary>
         public static void AtualizarMoemoria()
         {
+            var processos = SemGerenciadorDeServicos ? ProcessosDestaInstalacao() : null;
             foreach (var servico in Program.ListaDeServicos)
             {
                 try
                 {
-                    var idDoProcesso = ObterIdDoProcesso(servico);
+                    var idDoProcesso = ObterIdDoProcesso(servico, processos);
                     if (idDoProcesso == null)
                     {
                         ConsumoDosServicos[servico.NomeDoServico] = 0;
@@ -154,10 +158,10 @@ namespace InvoiceOne.Service
         }
 
         /// <summary>
-        /// Process of a service: from the service control manager (Windows), otherwise the process whose command line holds
-        /// the service's command (mono-service on Linux).
+        /// Process of a service: from the service control manager (Windows), otherwise the process of this installation
+        /// whose command line holds the service's command (mono-service on Linux).
         /// </summary>
-        private static int? ObterIdDoProcesso(DefinicaoDeServico servico)
+        private static int? ObterIdDoProcesso(DefinicaoDeServico servico, Dictionary<int, string[]> processos)
         {
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
@@ -173,13 +177,23 @@ namespace InvoiceOne.Service
                 return null;
             }
 
-            if (string.IsNullOrWhiteSpace(servico.Commando) || !Directory.Exists("/proc"))
+            if (string.IsNullOrWhiteSpace(servico.Commando))
             {
                 return null;
             }
 
-            var nomeDoExecutavel = Path.GetFileName(typeof(ProcessoDoServico).Assembly.Location);
-            foreach (var diretorio in Directory.GetDirectories("/proc"))
+            return processos.Where(p => p.Value.Contains(servico.Commando)).Select(p => (int?)p.Key).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Processos do Mono (id e argumentos) que carregaram o executável desta instalação: o Mono mapeia o assembly, então
+        /// o caminho completo do exe aparece em /proc/id/maps, qualquer que seja a pasta de onde foi iniciado.
+        /// </summary>
+        private static Dictionary<int, string[]> ProcessosDestaInstalacao()
+        {
+            var processos = new Dictionary<int, string[]>();
+            var caminhoDoExecutavel = typeof(ProcessoDoServico).Assembly.Location;
+            foreach (var diretorio in Directory.Exists("/proc") ? Directory.GetDirectories("/proc") : new string[0])
             {
                 if (!int.TryParse(Path.GetFileName(diretorio), out var id))
                 {
@@ -189,9 +203,10 @@ namespace InvoiceOne.Service
                 try
                 {
                     var argumentos = File.ReadAllText(Path.Combine(diretorio, "cmdline")).Split('\0');
-                    if (argumentos.Any(a => a.EndsWith(nomeDoExecutavel, StringComparison.OrdinalIgnoreCase)) && argumentos.Contains(servico.Commando))
+                    if (Path.GetFileName(argumentos[0]).StartsWith("mono", StringComparison.OrdinalIgnoreCase)
+                        && File.ReadLines(Path.Combine(diretorio, "maps")).Any(l => l.EndsWith(" " + caminhoDoExecutavel)))
                     {
-                        return id;
+                        processos[id] = argumentos;
                     }
                 }
                 catch (IOException)
@@ -202,7 +217,39 @@ namespace InvoiceOne.Service
                 }
             }
 
-            return null;
+            return processos;
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int readlink(string caminho, byte[] destino, int tamanho);
+
+        /// <summary>Arquivos mantidos abertos pelos processos desta instalação (no Windows o próprio Delete os recusa).</summary>
+        private static HashSet<string> ArquivosAbertosPelosServicos()
+        {
+            var abertos = new HashSet<string>();
+            foreach (var id in SemGerenciadorDeServicos ? ProcessosDestaInstalacao().Keys : Enumerable.Empty<int>())
+            {
+                try
+                {
+                    foreach (var descritor in Directory.GetFiles("/proc/" + id + "/fd"))
+                    {
+                        var destino = new byte[4096];
+                        var tamanho = readlink(descritor, destino, destino.Length);
+                        if (tamanho > 0)
+                        {
+                            abertos.Add(Encoding.UTF8.GetString(destino, 0, tamanho));
+                        }
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+            }
+
+            return abertos;
         }
 
         /// <summary>Size (MB) of the logs folder.</summary>
@@ -226,7 +273,8 @@ namespace InvoiceOne.Service
                 return;
             }
 
-            foreach (var arquivo in diretorio.GetFiles("*", SearchOption.AllDirectories))
+            var abertos = ArquivosAbertosPelosServicos();
+            foreach (var arquivo in diretorio.GetFiles("*", SearchOption.AllDirectories).Where(a => !abertos.Contains(a.FullName)))
             {
                 try
                 {
@@ -287,9 +335,16 @@ namespace InvoiceOne.Service
             {
                 if (SemGerenciadorDeServicos)
                 {
-                    var saida = Sc("query " + nomeDoServico);
-                    return !saida.Contains("SERVICE_NAME") ? (ServiceControllerStatus?)null
-                        : saida.Contains("RUNNING") ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
+                    lock (TravaDoStatus)
+                    {
+                        if (_statusDosServicos == null || DateTime.UtcNow - _statusLidoEm >= ValidadeDoStatus)
+                        {
+                            _statusLidoEm = DateTime.UtcNow;
+                            _statusDosServicos = LerStatusDeTodosOsServicos();
+                        }
+
+                        return _statusDosServicos.TryGetValue(nomeDoServico, out var status) ? status : (ServiceControllerStatus?)null;
+                    }
                 }
 
                 using (var servico = new ServiceController(nomeDoServico))
@@ -302,11 +357,37 @@ namespace InvoiceOne.Service
                 return null;
             }
         }
+
+        /// <summary>Estado de cada serviço instalado, numa só consulta "SC query" (sem nome: todos os serviços).</summary>
+        private static Dictionary<string, ServiceControllerStatus> LerStatusDeTodosOsServicos()
+        {
+            var status = new Dictionary<string, ServiceControllerStatus>();
+            string nome = null;
+            foreach (var linha in Sc("query").Split('\n').Select(l => l.Trim()))
+            {
+                if (linha.StartsWith("SERVICE_NAME:"))
+                {
+                    nome = linha.Substring("SERVICE_NAME:".Length).Trim();
+                }
+                else if (nome != null && linha.StartsWith("STATE"))
+                {
+                    status[nome] = linha.Contains("RUNNING") ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
+                }
+            }
+
+            return status;
+        }
         #endregion
 
         #region Controle
         // Mono has no service control manager: the sc stand-in (stubs/sc on PATH) starts, stops and reports the services.
         private static bool SemGerenciadorDeServicos => Environment.OSVersion.Platform != PlatformID.Win32NT;
+
+        // Os timers da tela (800 ms, um por aba) e o monitor leem o estado da mesma consulta enquanto ela vale
+        private static readonly TimeSpan ValidadeDoStatus = TimeSpan.FromMilliseconds(800);
+        private static readonly object TravaDoStatus = new object();
+        private static Dictionary<string, ServiceControllerStatus> _statusDosServicos;
+        private static DateTime _statusLidoEm;
 
         private static string Sc(string argumentos)
         {
@@ -314,6 +395,11 @@ namespace InvoiceOne.Service
             {
                 var saida = sc.StandardOutput.ReadToEnd();
                 sc.WaitForExit();
+                if (argumentos != "query")
+                {
+                    _statusDosServicos = null;
+                }
+
                 return saida;
             }
         }
