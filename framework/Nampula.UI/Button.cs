@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Nampula.UI
@@ -19,6 +20,10 @@ namespace Nampula.UI
             // 7.5 pt: Mono draws no caption when the text does not fit the 21-pixel height SAP's buttons have
             Font = new Font("Tahoma", 7.5F);
             Size = new Size(75, 21);
+            // o Mono (TextBoxControl) não desenha a linha de texto que não cabe inteira na área do botão, como nos
+            // botões de 19 pixels das telas: sem essa opção o texto é desenhado centrado, mesmo que passe da área
+            var formato = typeof(ButtonBase).GetField("text_format_flags", BindingFlags.Instance | BindingFlags.NonPublic);
+            formato?.SetValue(this, (TextFormatFlags)formato.GetValue(this) & ~TextFormatFlags.TextBoxControl);
         }
 
         /// <summary>When false the button does not take the focus when clicked (like SAP's buttons).</summary>
