@@ -98,6 +98,7 @@ namespace Nampula.DI
             var generator = SqlDialectFactory.Dialect;
             var statment = generator.GetInsertStatment(this);
             var identity = Collumns.FirstOrDefault(c => c.IsIdentity);
+            var identityValue = identity?.Value;
             if (identity == null)
                 Connection.Instance.SqlServerExecute(statment.Item1, statment.Item2);
             else if (!Connection.Instance.IsHana)
@@ -112,6 +113,13 @@ namespace Nampula.DI
                 }
             }
             StateRecord = eState.Unchanged;
+            // desfeita a transação, o registro volta a ser novo, sem o código que o banco lhe deu
+            ThreadTransaction.AoDesfazer(() =>
+            {
+                StateRecord = eState.New;
+                if (identity != null)
+                    identity.Value = identityValue;
+            });
             OnAfterAdd?.Invoke(this, NewEventArgs());
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 
@@ -20,6 +21,8 @@ namespace Nampula.DI
         bool m_OwnsTransaction;
         bool m_Doomed;
         bool m_Done;
+        // o que o rollback desfaz nos objetos gravados na transação do banco (o Add devolve o registro a novo)
+        readonly List<Action> m_AoDesfazer = new List<Action>();
 
         internal ThreadTransaction(bool pAtomic)
         {
@@ -48,6 +51,23 @@ namespace Nampula.DI
 
         public IDbConnection Connection => DbConnection;
 
+        // pAcao é executada se a transação do banco aberta na thread for desfeita
+        internal static void AoDesfazer(Action pAcao)
+        {
+            var root = s_current?.Root;
+            if (root?.m_DbTransaction != null)
+                root.m_AoDesfazer.Add(pAcao);
+        }
+
+        // desfaz a transação do banco e depois os objetos gravados nela
+        static void Desfazer(ThreadTransaction pRoot, DbTransaction pTransaction)
+        {
+            pTransaction.Rollback();
+            foreach (var acao in pRoot.m_AoDesfazer)
+                acao();
+            pRoot.m_AoDesfazer.Clear();
+        }
+
         public void Commit()
         {
             if (m_Done)
@@ -64,9 +84,10 @@ namespace Nampula.DI
                     {
                         if (root.m_Doomed)
                         {
-                            transaction.Rollback();
+                            Desfazer(root, transaction);
                             throw new DataException("Transação cancelada: uma transação interna não foi concluída.");
                         }
+                        root.m_AoDesfazer.Clear();
                         transaction.Commit();
                     }
                 }
@@ -91,7 +112,7 @@ namespace Nampula.DI
                     var transaction = root.m_DbTransaction;
                     root.m_DbTransaction = null;
                     using (transaction)
-                        transaction.Rollback();
+                        Desfazer(root, transaction);
                 }
                 else if (Root.m_DbTransaction != null)
                     Root.m_Doomed = true;
