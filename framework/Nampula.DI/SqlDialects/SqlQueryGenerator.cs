@@ -111,11 +111,27 @@ namespace Nampula.DI.SqlDialects
                 fields = (string.IsNullOrEmpty(pQuery.Alias) ? "*" : pQuery.Alias + ".*") + ", " + fields;
             sb.Append(fields);
             sb.Append(" FROM ").Append(Source(pQuery, pCtx));
+            sb.Append(Joins(pQuery, pCtx));
 
+            var where = WhereClause(pQuery, pCtx);
+            if (!string.IsNullOrEmpty(where))
+                sb.Append(" WHERE ").Append(where);
+
+            if (pQuery.OrderBy.Count > 0)
+                sb.Append(" ORDER BY ").Append(string.Join(", ", pQuery.OrderBy.Select(o => FieldRef(o.Field.Field) + (o.Order == eOrder.DESC ? " DESC" : ""))));
+
+            if (pQuery.Top > 0 && m_IsHana)
+                sb.Append($" LIMIT {pQuery.Top}");
+            return sb.ToString();
+        }
+
+        string Joins(TableQuery pQuery, Context pCtx)
+        {
+            var sb = new StringBuilder();
             foreach (var join in pQuery.Joins)
             {
                 sb.Append(join.RelationShip == eJoinRelationShip.Left ? " LEFT JOIN " : join.RelationShip == eJoinRelationShip.Full ? " FULL OUTER JOIN " : " INNER JOIN ");
-                sb.Append(Source(join.Query, pCtx));
+                sb.Append(JoinSource(join.Query, pCtx));
                 // a table object joined twice (T5, T7) answers in each ON clause with the alias of that join
                 var owner = join.Query.Table;
                 var ownerAlias = owner?.QueryAlias;
@@ -128,17 +144,15 @@ namespace Nampula.DI.SqlDialects
                 var all = new[] { on, inner }.Where(c => !string.IsNullOrEmpty(c)).ToList();
                 sb.Append(" ON ").Append(all.Count == 0 ? "1 = 1" : string.Join(" AND ", all.Select(c => $"({c})")));
             }
-
-            var where = WhereClause(pQuery, pCtx);
-            if (!string.IsNullOrEmpty(where))
-                sb.Append(" WHERE ").Append(where);
-
-            if (pQuery.OrderBy.Count > 0)
-                sb.Append(" ORDER BY ").Append(string.Join(", ", pQuery.OrderBy.Select(o => FieldRef(o.Field.Field) + (o.Order == eOrder.DESC ? " DESC" : ""))));
-
-            if (pQuery.Top > 0 && m_IsHana)
-                sb.Append($" LIMIT {pQuery.Top}");
             return sb.ToString();
+        }
+
+        // Uma tabela juntada que tem as suas próprias junções vai entre parênteses com elas: (T1 INNER JOIN T2 ON ...).
+        string JoinSource(TableQuery pQuery, Context pCtx)
+        {
+            if (pQuery.Joins.Count == 0)
+                return Source(pQuery, pCtx);
+            return "(" + Source(pQuery, pCtx) + Joins(pQuery, pCtx) + ")";
         }
 
         string SelectField(TableAdapterField pField)

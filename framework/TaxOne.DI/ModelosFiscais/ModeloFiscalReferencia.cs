@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Nampula.DI;
 
@@ -24,6 +25,10 @@ namespace TaxOne.DI.ModelosFiscais
 
         public ModeloFiscalReferencia() : base(Definition.TableName, false)
         {
+            // o modelo fiscal do SAP (ONFM) a que a NF-e corresponde: 39, modelo 55
+            InicialValue = true;
+            InicialFieldName = FieldsName.Referencia;
+            OnBeforeLoadValues += (s, e) => InicialValues = new List<TableAdapter> { new ModeloFiscalReferencia { ModeloFiscal = "55", Referencia = 39 } };
         }
 
         public Int32 Id { get => m_Id.GetInt32(); set => m_Id.Value = value; }

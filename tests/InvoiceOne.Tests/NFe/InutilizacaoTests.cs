@@ -1,9 +1,17 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.ServiceProcess;
+using System.Threading;
 using InvoiceOne.DI;
 using InvoiceOne.DI.ApiRest;
+using InvoiceOne.DI.Disabling;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
+using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
+using InvoiceOne.Tests.Service;
 using Xunit;
 
 namespace InvoiceOne.Tests.NFe
@@ -36,6 +44,65 @@ namespace InvoiceOne.Tests.NFe
 
             // cStat 256 (a number of the range already disabled), whose status comes from the MessageReturn seed
             Assert.Equal(ProcessStatusEnum.Rejected, Inutilizar(NotaDeTeste.Nova(primeira.DocEntry)));
+        }
+
+        // Faixas incluídas como a tela de inutilização (FollowUpDisablingForm) as inclui, enviadas pelo serviço --send_disabling;
+        // a mesma faixa incluída de novo é recusada pela SEFAZ (cStat 256) e a mensagem fica no histórico.
+        [Fact]
+        public void ServicoInutilizaAsFaixasDaTelaERecusaAFaixaRepetida()
+        {
+            var inicio = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 50;
+            var faixas = new[] { Faixa(inicio, inicio + 2), Faixa(inicio + 3, inicio + 3) };
+            Enviar(faixas);
+            Assert.All(faixas, f => Assert.Equal((ProcessStatusEnum.Disabled, 102), Situacao(f)));
+
+            var repetida = Faixa(inicio, inicio + 2);
+            Enviar(repetida);
+            Assert.Equal((ProcessStatusEnum.Rejected, 256), Situacao(repetida));
+            Assert.Contains("já está inutilizada", Historico(repetida).Hist);
+        }
+
+        // Uma faixa da sequência de NF-e do SAP (NFN1, modelo 39), salva como a tela a salva.
+        private static DisablingProcess Faixa(int de, int ate)
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"NFN1\" SELECT 8, 'NF-e série 2', 39 WHERE NOT EXISTS (SELECT 1 FROM \"{BancoDeTeste.CompanyDb}\".\"NFN1\" WHERE \"SeqCode\" = 8)");
+            var faixa = DBInvOne.CreateObject<DisablingProcess>();
+            faixa.CompanyId = empresa.CompanyId;
+            faixa.ModelId = 8;
+            faixa.Year = DateTime.Today.Year;
+            faixa.SerieStr = "2";
+            faixa.SerialFrom = de;
+            faixa.SerialTo = ate;
+            faixa.Reason = "Numeracao pulada por erro no SAP";
+            faixa.UserName = "testes";
+            faixa.CheckIfDisabliginIsDuplicate();
+            faixa.StatusEnum = ProcessStatusEnum.SendDisabling;
+            faixa.Add();
+            faixa.UpdateStatus(ProcessStatusEnum.SendDisabling, "Inutilização incluída manualmente");
+            return faixa;
+        }
+
+        // Uma passada do serviço --send_disabling, até as faixas saírem da fila.
+        private static void Enviar(params DisablingProcess[] faixas)
+        {
+            SefazDeTeste.Garantir();
+            ServiceConfig.LimiteDeConsumo = "100000";
+            var servico = ApiDeRecebimentoTests.IniciarServico("--send_disabling");
+            for (var i = 0; i < 300 && faixas.Any(f => DBInvOne.GetByKey<DisablingProcess>(f.Id).StatusEnum == ProcessStatusEnum.SendDisabling); i++)
+                Thread.Sleep(100);
+            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+        }
+
+        private static DisablingProcessHist Historico(DisablingProcess faixa)
+        {
+            return DBInvOne.GetAll<DisablingProcessHist>(new KeyValuePair<string, object>(DisablingProcessHist.FieldsName.DisablingId, faixa.Id))
+                .OrderBy(h => h.Id).Last();
+        }
+
+        private static (ProcessStatusEnum, int) Situacao(DisablingProcess faixa)
+        {
+            return (DBInvOne.GetByKey<DisablingProcess>(faixa.Id).StatusEnum, Historico(faixa).ReturnId);
         }
     }
 }
