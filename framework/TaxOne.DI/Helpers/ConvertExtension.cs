@@ -13,6 +13,8 @@ namespace TaxOne.DI.Helpers
                 return pSql;
 
             var sql = Regex.Replace(pSql, @"\[([^\]]+)\]\s*\.\.\s*\[([^\]]+)\]", "\"$1\".\"$2\"");
+            // os apelidos das tabelas (T0, T1, ...) ficam sem aspas, como o SqlQueryGenerator os escreve
+            sql = Regex.Replace(sql, @"\[(T\d+)\]", "$1");
             sql = Regex.Replace(sql, @"\[([^\]]*)\]", "\"$1\"");
             sql = Regex.Replace(sql, @"\bWITH\s*\(\s*(NOLOCK|UPDLOCK|ROWLOCK|READPAST)(\s*,\s*(NOLOCK|UPDLOCK|ROWLOCK|READPAST))*\s*\)", string.Empty, RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "IFNULL(", RegexOptions.IgnoreCase);
