@@ -47,6 +47,53 @@ namespace InvoiceOne.Tests.Service
             }
         }
 
+        // Duas NF-e autorizadas no envio síncrono (o padrão) pelo serviço --send1_nfe, com o e-mail da empresa ligado: o retorno
+        // da fila (--return1_nfe) grava o procNFe e a DANFE das marcadas para gerar arquivos e o --send_email_nfe manda cada uma.
+        [Fact]
+        public void NotasAutorizadasNoEnvioSincronoSaoEnviadasComXmlEDanfe()
+        {
+            using (var smtp = new SmtpDeTeste())
+            {
+                var empresa = ConfigurarEmail(smtp);
+                empresa.MailEnabled = true;
+                empresa.PathToSefazXml = empresa.PathToDanfe;
+                empresa.Update();
+                try
+                {
+                    SefazDeTeste.Garantir();
+                    var notas = new[] { NotaDeTeste.Nova(), NotaDeTeste.Nova() };
+                    Process Lote(Process n) => DBInvOne.GetByKey<Process>(n.BatchId);
+                    Rodar("--send1_nfe", () => notas.All(n => Lote(n).StatusIdEnum == ProcessStatusEnum.Authorized));
+                    Rodar("--return1_nfe", () => notas.All(n => Lote(n).EmailStatusIdEnum == EnvioDeEmailStatusEnum.AguardandoEnvioDeAutorizacao));
+                    Rodar("--send_email_nfe", () => notas.All(n => Lote(n).EmailStatusIdEnum == EnvioDeEmailStatusEnum.EnviadoAutorizacao));
+
+                    var mensagens = smtp.Mensagens.Select(m => MimeMessage.Load(new MemoryStream(Encoding.UTF8.GetBytes(m))).Attachments.OfType<MimePart>().ToList()).ToList();
+                    foreach (var nota in notas.Select(Lote))
+                    {
+                        var anexos = mensagens.Single(a => a.Any(x => x.FileName.StartsWith("procNFe") && Texto(x).Contains("<chNFe>" + nota.KeyNfe + "</chNFe>")));
+                        Assert.Contains(anexos, a => a.FileName.StartsWith("procNFe") && Texto(a).Contains("<nProt>" + nota.ProtocolNumber + "</nProt>"));
+                        Assert.Contains(anexos, a => a.FileName.EndsWith(".pdf") && Texto(a).StartsWith("%PDF"));
+                    }
+                }
+                finally
+                {
+                    empresa.MailEnabled = false;
+                    empresa.PathToSefazXml = null;
+                    empresa.Update();
+                }
+            }
+        }
+
+        // Um serviço, como o Program o inicia, até a condição valer (ou o tempo acabar).
+        private static void Rodar(string comando, Func<bool> pronto, int milissegundos = 30000)
+        {
+            ServiceConfig.LimiteDeConsumo = "100000";
+            var servico = ApiDeRecebimentoTests.IniciarServico(comando);
+            for (var i = 0; i < milissegundos / 100 && !pronto(); i++)
+                System.Threading.Thread.Sleep(100);
+            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+        }
+
         private static string Texto(MimePart anexo)
         {
             var conteudo = new MemoryStream();
@@ -64,6 +111,15 @@ namespace InvoiceOne.Tests.Service
             processo.StatusIdEnum = ProcessStatusEnum.Authorized;
             processo.EmailStatusIdEnum = EnvioDeEmailStatusEnum.AguardandoEnvioDeAutorizacao;
             processo.Update();
+            var empresa = ConfigurarEmail(smtp);
+            File.WriteAllText(Path.Combine(empresa.PathToDanfe, NfeDeTeste.Chave + ".pdf"), "%PDF-1.4 DANFE");
+            Rodar("--send_email_nfe", () => smtp.Conversa.Length > 0); // OnStop waits for the pass to end
+            return processo.BatchId;
+        }
+
+        // The company's SMTP at smtp and its DANFE folder.
+        private static SettingCompany ConfigurarEmail(SmtpDeTeste smtp)
+        {
             var empresa = EmpresaDeTeste.Obter();
             empresa.ProvedorDeEmailIdEnum = TaxOne.Comum.Email.Modelo.ProvedorDeEmailEnum.Smtp;
             empresa.MailSmtpAddress = "127.0.0.1";
@@ -74,13 +130,7 @@ namespace InvoiceOne.Tests.Service
             empresa.PathToDanfe = Path.Combine(Path.GetTempPath(), "invoiceone-danfe");
             empresa.Update();
             Directory.CreateDirectory(empresa.PathToDanfe);
-            File.WriteAllText(Path.Combine(empresa.PathToDanfe, NfeDeTeste.Chave + ".pdf"), "%PDF-1.4 DANFE");
-            ServiceConfig.LimiteDeConsumo = "100000";
-
-            var servico = ApiDeRecebimentoTests.IniciarServico("--send_email_nfe");
-            Assert.NotEmpty(smtp.Conversa);
-            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null); // waits for the pass to end
-            return processo.BatchId;
+            return empresa;
         }
     }
 }

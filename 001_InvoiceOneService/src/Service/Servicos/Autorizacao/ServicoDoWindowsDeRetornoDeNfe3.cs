@@ -165,9 +165,9 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
                 #region retornar mensagem da leitura
 
+                if (StatusDeRetorno.Contains(processo.StatusIdEnum))
                 try
                 {
-                    if (!StatusDeRetorno.Contains(processo.StatusIdEnum)) continue;
 
                     Log.DebugFormat($"Verificando retorno da nota na SEFAZ ... Lote [{processo.BatchId}]");
 

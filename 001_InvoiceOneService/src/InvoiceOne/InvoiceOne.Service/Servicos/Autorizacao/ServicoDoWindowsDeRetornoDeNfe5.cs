@@ -168,13 +168,9 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     break;
                 }
 
+                if (StatusDeRetorno.Contains(processo.StatusIdEnum))
                 try
                 {
-                    if (!StatusDeRetorno.Contains(processo.StatusIdEnum))
-                    {
-                        continue;
-                    }
-
                     Log.DebugFormat($"Verificando retorno da nota na SEFAZ ... Lote [{processo.BatchId}]");
 
                     var configuracaoDaEmpresa = _settingService.GetSettingByCompanyId(processo.CompanyId);
