@@ -1,38 +1,39 @@
 namespace InvoiceOne.DI.Events
 {
-    // Values of the EventType table (EventType.cs seeds them in this order); the last ones are used by the code only.
+    // Valores da tabela EventType (EventType.cs os semeia): o código do evento na SEFAZ (tpEvento), que as telas, o wizard
+    // e os serviços gravam em EventTypeId e passam a GetNextNumSeq; os que não são eventos da SEFAZ ficam com números baixos.
     public enum EventTypeEnum
     {
         None = 0,
-        LetterCorrection = 1,
-        Cancel = 2,
+        LetterCorrection = 110110,
+        Cancel = 110111,
         Autorizacao = 3,
         Inutilizacao = 4,
-        Epec = 5,
+        Epec = 110140,
         ProcessamentoDeLote = 6,
-        CanhotoDigital = 7,
-        CancelamentoDoCanhotoDigital = 8,
-        PedidoProrrogacao1Prazo = 9,
-        PedidoProrrogacao2Prazo = 10,
-        CancelamentoProrrogacao1Prazo = 11,
-        CancelamentoProrrogacao2Prazo = 12,
-        RespostaProrrogacao1Prazo = 13,
-        RespostaProrrogacao2Prazo = 14,
-        RespostaCancelProrrogacao1Prazo = 15,
-        RespostaCancelProrrogacao2Prazo = 16,
-        AtorInteressadoNfe = 17,
-        FailureDelivery = 18,
-        CancelEventFailureDelivery = 19,
-        Econf = 20,
-        CancelEventEconf = 21,
-        PagamentoIntegralCreditoPresumido = 22,
-        ImportacaoAlcZfmNaoConvertidaIsencao = 23,
-        PrevisaoEntrega = 24,
-        CreditoPresumido = 25,
-        CancelamentoDeEvento = 26,
-        PerecimentoPerdaTransporteFornecedor = 27,
-        FornecimentoNaoRealizadoPagamentoAntecipado = 28,
-        // History rows of the cloud synchronization (the add-on's FormularioSBO leaves them out of a document's history).
+        CanhotoDigital = 110130,
+        CancelamentoDoCanhotoDigital = 110131,
+        PedidoProrrogacao1Prazo = 111500,
+        PedidoProrrogacao2Prazo = 111501,
+        CancelamentoProrrogacao1Prazo = 111502,
+        CancelamentoProrrogacao2Prazo = 111503,
+        RespostaProrrogacao1Prazo = 411500,
+        RespostaProrrogacao2Prazo = 411501,
+        RespostaCancelProrrogacao1Prazo = 411502,
+        RespostaCancelProrrogacao2Prazo = 411503,
+        AtorInteressadoNfe = 110150,
+        FailureDelivery = 110192,
+        CancelEventFailureDelivery = 110193,
+        Econf = 110750,
+        CancelEventEconf = 110751,
+        PagamentoIntegralCreditoPresumido = 112110,
+        ImportacaoAlcZfmNaoConvertidaIsencao = 112120,
+        PrevisaoEntrega = 112150,
+        CreditoPresumido = 211110,
+        CancelamentoDeEvento = 110001,
+        PerecimentoPerdaTransporteFornecedor = 112130,
+        FornecimentoNaoRealizadoPagamentoAntecipado = 112140,
+        // Linhas de histórico da sincronização com a nuvem (o FormularioSBO do add-on as deixa fora do histórico do documento).
         Sincronizacao = 29
     }
 }

@@ -114,7 +114,7 @@ BEGIN
     UPDATE "Process" SET "IsCanceled" = TRUE, "StatusId" = 8, "AtualizadoViaTrans" = TRUE WHERE "BatchId" = :batch_id;
 
     INSERT INTO "ProcessHist" ("BatchId", "EnviromentId", "StatusId", "Hist", "DateAdd", "UserName", "Machine", "EventType", "NumSeq")
-    SELECT :batch_id, :enviroment_id, 8, 'Documento cancelado no SAP.', CURRENT_TIMESTAMP, CURRENT_USER, '', 2,
+    SELECT :batch_id, :enviroment_id, 8, 'Documento cancelado no SAP.', CURRENT_TIMESTAMP, CURRENT_USER, '', 110111,
            IFNULL(MAX("NumSeq"), 0) + 1
-      FROM "ProcessHist" WHERE "BatchId" = :batch_id AND "EventType" = 2;
+      FROM "ProcessHist" WHERE "BatchId" = :batch_id AND "EventType" = 110111;
 END;

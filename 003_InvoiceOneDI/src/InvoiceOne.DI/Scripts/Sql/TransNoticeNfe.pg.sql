@@ -80,8 +80,8 @@ BEGIN
     END IF;
     UPDATE "Process" SET "IsCanceled" = TRUE, "StatusId" = 8, "AtualizadoViaTrans" = TRUE WHERE "BatchId" = v_batch_id;
     INSERT INTO "ProcessHist" ("BatchId", "EnviromentId", "StatusId", "Hist", "DateAdd", "UserName", "Machine", "EventType", "NumSeq")
-    SELECT v_batch_id, v_enviroment_id, 8, 'Documento cancelado no SAP.', CURRENT_TIMESTAMP, CURRENT_USER, '', 2,
+    SELECT v_batch_id, v_enviroment_id, 8, 'Documento cancelado no SAP.', CURRENT_TIMESTAMP, CURRENT_USER, '', 110111,
            COALESCE(MAX("NumSeq"), 0) + 1
-      FROM "ProcessHist" WHERE "BatchId" = v_batch_id AND "EventType" = 2;
+      FROM "ProcessHist" WHERE "BatchId" = v_batch_id AND "EventType" = 110111;
 END;
 $$;

@@ -96,7 +96,7 @@ BEGIN
     UPDATE dbo.Process SET IsCanceled = 1, StatusId = 8, AtualizadoViaTrans = 1 WHERE BatchId = @batchId;
 
     INSERT INTO dbo.ProcessHist (BatchId, EnviromentId, StatusId, Hist, DateAdd, UserName, Machine, EventType, NumSeq)
-    SELECT @batchId, @enviromentId, 8, N'Documento cancelado no SAP.', GETDATE(), SUSER_SNAME(), HOST_NAME(), 2,
+    SELECT @batchId, @enviromentId, 8, N'Documento cancelado no SAP.', GETDATE(), SUSER_SNAME(), HOST_NAME(), 110111,
            ISNULL(MAX(NumSeq), 0) + 1
-      FROM dbo.ProcessHist WHERE BatchId = @batchId AND EventType = 2;
+      FROM dbo.ProcessHist WHERE BatchId = @batchId AND EventType = 110111;
 END
