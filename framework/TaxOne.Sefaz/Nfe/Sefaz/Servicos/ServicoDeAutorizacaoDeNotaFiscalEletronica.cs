@@ -482,6 +482,8 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             var versao = infNFe?.GetAttribute("versao");
             // the environment the mappers give is the envelope's (oobj layout), which ide does not repeat
             var tpAmbDoLote = raiz.ChildNodes.OfType<XmlElement>().FirstOrDefault(c => c.LocalName == "tpAmb");
+            // o tipo de emissão em vigor (EPEC, contingências) é o do envelope (layout oobj) quando ele o traz
+            var tpEmisDoLote = raiz.ChildNodes.OfType<XmlElement>().FirstOrDefault(c => c.LocalName == "tpEmis");
 
             return new T
             {
@@ -497,7 +499,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
                 ide_nNF = XmlDaSefaz.ValorLong(ide, "nNF"),
                 ide_dhEmi = DataDeEmissao(ide),
                 ide_tpNF = XmlDaSefaz.ValorShort(ide, "tpNF"),
-                ide_tpEmis = XmlDaSefaz.ValorShort(ide, "tpEmis"),
+                ide_tpEmis = XmlDaSefaz.ValorShort(tpEmisDoLote ?? ide, "tpEmis"),
                 ide_cDV = XmlDaSefaz.ValorShort(ide, "cDV"),
                 ide_tpAmb = XmlDaSefaz.ValorShort(tpAmbDoLote ?? ide, "tpAmb"),
                 ide_dhCont = XmlDaSefaz.ValorData(ide, "dhCont"),
