@@ -559,8 +559,8 @@ namespace InvoiceOne.UI.Events
             _eventProcessProofDelivery.HashDateTimeProofDelivery = _eventProcessProofDelivery.DateTimeProofDelivery = $"{DateTimeEventProofDeliveryTxt.DateTimeOffset:yyyy-MM-ddTHH:mm:sszzz}";
 
             var semDados = ".";
-            _eventProcessProofDelivery.LatGps = LatitudeEditText.Text.Equals(semDados) ? string.Empty : LatitudeEditText.Text.FormatarCasasDecimais(10, "en-US");
-            _eventProcessProofDelivery.LongGps = LongitudeEditText.Text.Equals(semDados) ? string.Empty : LongitudeEditText.Text.FormatarCasasDecimais(10, "en-US");
+            _eventProcessProofDelivery.LatGps = LatitudeEditText.Text.Equals(semDados) ? string.Empty : LatitudeEditText.Text.FormatarCasasDecimais(6, "en-US");
+            _eventProcessProofDelivery.LongGps = LongitudeEditText.Text.Equals(semDados) ? string.Empty : LongitudeEditText.Text.FormatarCasasDecimais(6, "en-US");
 
             _eventProcess.EventTypeId = EventTypeEnum.CanhotoDigital.To<int>();
         }

@@ -419,8 +419,8 @@ namespace InvoiceOne.UI.Events
 
             string defultValue = ".";
 
-            _eventProcessFailureDelivery.LatGps = LatitudeEditText.Text.Equals(defultValue) ? string.Empty : LatitudeEditText.Text.FormatarCasasDecimais(10, "en-US");           
-            _eventProcessFailureDelivery.LongGps = LongitudeEditText.Text.Equals(defultValue) ? string.Empty : LongitudeEditText.Text.FormatarCasasDecimais(10, "en-US");
+            _eventProcessFailureDelivery.LatGps = LatitudeEditText.Text.Equals(defultValue) ? string.Empty : LatitudeEditText.Text.FormatarCasasDecimais(6, "en-US");           
+            _eventProcessFailureDelivery.LongGps = LongitudeEditText.Text.Equals(defultValue) ? string.Empty : LongitudeEditText.Text.FormatarCasasDecimais(6, "en-US");
             _eventProcess.EventTypeId = EventTypeEnum.FailureDelivery.To<int>();
 
         }
