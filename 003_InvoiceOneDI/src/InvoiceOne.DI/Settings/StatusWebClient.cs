@@ -27,7 +27,9 @@ namespace InvoiceOne.DI.Settings
         PendenteEconf = 19,
         SincronizadoEconf = 20,
         Processo = 21,
-        AguardandoProcessamento = 22
+        AguardandoProcessamento = 22,
+        AguardandoSincronizacao = 23,
+        AguardandoCalculoDeImposto = 24
     }
     /// <summary>
     /// Classe de domínio ao qual representa a tabela: StatusWebClient
@@ -71,7 +73,9 @@ namespace InvoiceOne.DI.Settings
                 new StatusWebClient {ID = StatusWebClientEnum.PendenteInsucessoEntrega, Description = "Pendente (Insucesso Entrega)"},
                 new StatusWebClient {ID = StatusWebClientEnum.SincronizadoInsucessoEntrega, Description = "Sincronizado (Insucesso Entrega)"},
                 new StatusWebClient {ID = StatusWebClientEnum.PendenteEvento, Description = "Pendente (Evento Reforma Tributária)"},
-                new StatusWebClient {ID = StatusWebClientEnum.SincronizadoEvento, Description = "Sincronizado (Evento Reforma Tributária)"}
+                new StatusWebClient {ID = StatusWebClientEnum.SincronizadoEvento, Description = "Sincronizado (Evento Reforma Tributária)"},
+                new StatusWebClient {ID = StatusWebClientEnum.AguardandoSincronizacao, Description = "Aguardando Sincronização"},
+                new StatusWebClient {ID = StatusWebClientEnum.AguardandoCalculoDeImposto, Description = "Aguardando Cálculo de Imposto"}
             };
         }
 

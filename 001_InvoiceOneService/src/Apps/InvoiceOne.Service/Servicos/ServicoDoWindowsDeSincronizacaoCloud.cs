@@ -35,8 +35,8 @@ namespace InvoiceOne.Service.Servicos
       private readonly FabricaDeServicosDaSefaz _fabricaDeServicos;
       private readonly SincronizadorCloudService _servicoAuxiliar;
 
-      public StatusWebClientEnum[] StatusDeEnvioWebClient = { StatusWebClientEnum.PendenteAutorizacao, StatusWebClientEnum.PendenteCancelamento, StatusWebClientEnum.PendenteInutilizacao, StatusWebClientEnum.AguardandoProcessamento };
-      public StatusWebClientEnum[] StatusDeEnvioEventoWebClient = { StatusWebClientEnum.PendenteCartaDeCorrecao, StatusWebClientEnum.PendenteProrrogacao, StatusWebClientEnum.PendenteAtorInteressado, StatusWebClientEnum.PendenteInsucessoEntrega, StatusWebClientEnum.PendenteEvento, StatusWebClientEnum.PendenteEconf };
+      public StatusWebClientEnum[] StatusDeEnvioWebClient = { StatusWebClientEnum.AguardandoSincronizacao, StatusWebClientEnum.AguardandoCalculoDeImposto };
+      public StatusWebClientEnum[] StatusDeEnvioEventoWebClient = { StatusWebClientEnum.AguardandoSincronizacao };
 
       private const int LimiteDeExecucaoDosLogs = 5;
       private const int LimiteDeTentativasPorNota = 5;
