@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.Configuration.Internal;
 using System.Diagnostics;
 using System.Net.Sockets;
 using System.Reflection;
@@ -6,7 +9,8 @@ using System.Threading;
 
 namespace InvoiceOne.Tests.ServidoresExternos
 {
-    // Starts a stand-in of stubs/ (its exe, under mono) once for the run, when nothing listens on its port yet.
+    // Starts a stand-in of stubs/ (its exe, under mono) once for the run, when nothing listens on its port yet; sets the
+    // appSetting that points the code at it.
     internal static class ServidorLocal
     {
         public static void Garantir(Assembly servidor, int porta, string argumentos = "")
@@ -17,6 +21,34 @@ namespace InvoiceOne.Tests.ServidoresExternos
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { processo.Kill(); } catch (InvalidOperationException) { } };
             for (var i = 0; i < 50 && !Escutando(porta); i++)
                 Thread.Sleep(200);
+        }
+
+        // An appSetting of the run (the test runner's configuration holds none of the programs' settings): Mono's
+        // ConfigurationManager reads its sections through a configuration system that this one wraps.
+        public static void Configurar(string chave, string valor)
+        {
+            lock (Trava)
+            {
+                if (_configuracoes == null)
+                {
+                    _configuracoes = new Configuracoes { AppSettings = new NameValueCollection(ConfigurationManager.AppSettings) };
+                    _configuracoes.Anterior = (IInternalConfigSystem)typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic)
+                        .Invoke(null, new object[] { _configuracoes });
+                }
+                _configuracoes.AppSettings[chave] = valor;
+            }
+        }
+
+        private static readonly object Trava = new object();
+        private static Configuracoes _configuracoes;
+
+        private class Configuracoes : IInternalConfigSystem
+        {
+            public IInternalConfigSystem Anterior;
+            public NameValueCollection AppSettings;
+            public bool SupportsUserConfig => Anterior.SupportsUserConfig;
+            public object GetSection(string configKey) => configKey == "appSettings" ? AppSettings : Anterior.GetSection(configKey);
+            public void RefreshConfig(string sectionName) => Anterior.RefreshConfig(sectionName);
         }
 
         private static bool Escutando(int porta)

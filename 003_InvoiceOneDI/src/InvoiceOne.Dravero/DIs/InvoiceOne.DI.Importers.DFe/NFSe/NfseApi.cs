@@ -13,7 +13,7 @@ namespace InvoiceOne.DI.Importers.DFe.NFSe
     {
         public RetornoDaRequsicaoDfe ConsultaDFe(RequisicaoDfe requisicao)
         {
-            var client = new RestClient(requisicao.tpAmb == 2 ? "https://adn.producaorestrita.nfse.gov.br/contribuintes":"https://adn.nfse.gov.br/contribuintes");
+            var client = new RestClient(requisicao.tpAmb == 2 ? System.Configuration.ConfigurationManager.AppSettings["InvoiceOne_DI_AdnProducaoRestrita_Contribuintes"] ?? "https://adn.producaorestrita.nfse.gov.br/contribuintes":System.Configuration.ConfigurationManager.AppSettings["InvoiceOne_DI_Adn_Contribuintes"] ?? "https://adn.nfse.gov.br/contribuintes");
             client.ClientCertificates = new System.Security.Cryptography.X509Certificates.X509CertificateCollection { requisicao.Certificate2 };
             var request = new RestRequest("/DFe/" + requisicao.ultNSU, Method.GET);
 
