@@ -19,7 +19,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             return new ApiRestNfst();
         }
 
-        public IApiRestNfse ObterApiNfsp(int codigoIbge)
+        public ApiBeloHorizonteMg ObterApiNfsp(int codigoIbge)
         {
             if (codigoIbge == (int)MunicipioDfeEnum.MunicipioBeloHorizonteMg)
             {

@@ -440,11 +440,6 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             }
         }
 
-        public RetornoDaRequisicaoDeConsultaNfsp ConsultarServicosPrestados(ParametosDeConsultaNfsp parametros, int pagina)
-        {
-            throw new NotSupportedException();
-        }
-
         public T Execute<T>(IRestRequest request) where T: new()
         {
             try
