@@ -5,7 +5,15 @@ namespace CTe_v300
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
     public class TCTeInfCteCompl
     {
-        public string xObs { get; set; }
+        [XmlElement("xObs")]
+        public TCTeInfCteComplXObs xobs { get; set; }
+        [XmlElement("ObsCont")]
+        public TCTeInfCteComplObsCont[] ObsCont { get; set; }
+    }
+
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteComplXObs
+    {
         [XmlElement("ObsCont")]
         public TCTeInfCteComplObsCont[] ObsCont { get; set; }
     }

@@ -233,7 +233,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
             set { }
         }
 
-        public List<(string, string)> ObsCont
+        public List<(string Campo, string Texto)> ObsCont
         {
             get
             {
@@ -255,6 +255,17 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
                         }
                     }
 
+                    // ObsCont dentro de xobs
+                    if (compl?.xobs?.ObsCont != null && compl.xobs.ObsCont.Any())
+                    {
+                        foreach (var obs in compl.xobs.ObsCont)
+                        {
+                            obsCont.Add((
+                                obs.xCampo?.Trim() ?? string.Empty,
+                                obs.xTexto?.Trim() ?? string.Empty
+                            ));
+                        }
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -266,14 +277,17 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
             set { }
         }
 
+        // IXml declara a lista sem nomes nos elementos da tupla
+        List<(string, string)> IXml.ObsCont => ObsCont;
+
         public string CodigoProdObs
         {
             get
             {
                 var obs = ObsCont.FirstOrDefault(o =>
-                    string.Equals(o.Item1, "cProd", StringComparison.OrdinalIgnoreCase));
+                    string.Equals(o.Campo, "cProd", StringComparison.OrdinalIgnoreCase));
 
-                return obs.Item2 ?? string.Empty;
+                return obs.Texto ?? string.Empty;
             }
 
             set { }
@@ -395,6 +409,16 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
                 if (_cteProc?.CTe?.infCte?.compl?.ObsCont != null)
                 {
                     foreach (var item in _cteProc?.CTe?.infCte?.compl?.ObsCont)
+                    {
+                        infCpl += item.xTexto.To<string>() + "\n";
+                    }
+
+                    return infCpl;
+                }
+
+                if (_cteProc?.CTe?.infCte?.compl?.xobs?.ObsCont != null)
+                {
+                    foreach (var item in _cteProc?.CTe?.infCte?.compl?.xobs?.ObsCont)
                     {
                         infCpl += item.xTexto.To<string>() + "\n";
                     }
