@@ -22,7 +22,7 @@ namespace Nfe200.ProcNfe
         public string NCM { get; set; }
         public string CEST { get; set; }
         public string EXTIPI { get; set; }
-        public string CFOP { get; set; }
+        public TCfop CFOP { get; set; }
         public string uCom { get; set; }
         public string qCom { get; set; }
         public string vUnCom { get; set; }

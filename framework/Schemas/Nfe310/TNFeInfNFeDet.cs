@@ -22,7 +22,8 @@ namespace Nfe310
         public string NCM { get; set; }
         public string CEST { get; set; }
         public string EXTIPI { get; set; }
-        public string CFOP { get; set; }
+        // a enumeração TCfop do leiaute 2.00 (mesmos códigos)
+        public Nfe200.TCfop CFOP { get; set; }
         public string uCom { get; set; }
         public string qCom { get; set; }
         public string vUnCom { get; set; }

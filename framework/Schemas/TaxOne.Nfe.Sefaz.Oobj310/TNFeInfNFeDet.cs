@@ -22,7 +22,7 @@ namespace TaxOne.Nfe.Sefaz.Oobj310
         public string NCM { get; set; }
         public string CEST { get; set; }
         public string EXTIPI { get; set; }
-        public string CFOP { get; set; }
+        public TCfop CFOP { get; set; }
         public string uCom { get; set; }
         public string qCom { get; set; }
         public string vUnCom { get; set; }
@@ -144,7 +144,7 @@ namespace TaxOne.Nfe.Sefaz.Oobj310
     [XmlType(AnonymousType = true, Namespace = "http://www.oobj.com.br/nfe")]
     public class TNFeInfNFeDetProdComb
     {
-        public string cProdANP { get; set; }
+        public TcProdANP cProdANP { get; set; }
         public string qTemp { get; set; }
         public TUf UFCons { get; set; }
     }

@@ -95,7 +95,7 @@ namespace InvoiceOne.DI.Importers.Xmls
 
         public string CFOP
         {
-            get => _det.prod.CFOP;
+            get => _det.prod.CFOP.ParseEnumToString();
             set { }
         }
 

@@ -104,7 +104,7 @@ namespace InvoiceOne.DI.Importers.Xmls
 
         public string CFOP
         {
-            get { return _det.prod.CFOP; }
+            get { return _det.prod.CFOP.ParseEnumToString(); }
             set { }
         }
 

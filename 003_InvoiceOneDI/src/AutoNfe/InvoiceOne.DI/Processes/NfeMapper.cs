@@ -1047,7 +1047,7 @@ namespace InvoiceOne.DI.Processes
                 cEANTrib = linha.EanTrib,
                 xProd = linha.Descricao,
                 NCM = linha.Ncm.MaxLength(8),
-                CFOP = linha.Cfop.Code.SafeTrim()
+                CFOP = linha.Cfop.Code.ParseEnumItem<TCfop>(nameof(TNFeInfNFeDetProd.CFOP), tableName: linha.TableName, fieldName: Line.FieldsName.CFOPCode)
             };
             prod.uCom = linha.UnidadeCom;
             if (opcoes.IsRessarcimentoIcmsSt)

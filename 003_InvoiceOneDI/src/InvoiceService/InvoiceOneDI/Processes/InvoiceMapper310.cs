@@ -1425,7 +1425,7 @@ namespace InvoiceOne.DI.Processes
             det.NCM = linha.Ncm.MaxLength(8);
             if (!string.IsNullOrEmpty(linha.Cest))
                 det.CEST = linha.Cest;
-            det.CFOP = linha.Cfop.Code.SafeTrim();
+            det.CFOP = EnumExtention.ParseEnumItem<NfeOobj310.TCfop>(linha.Cfop.Code, "CFOP", linha.TableName, Line.FieldsName.CFOPCode);
             det.uCom = linha.UnidadeCom;
 
             if (opcoes.IsRessarcimentoIcmsSt)
@@ -1515,7 +1515,7 @@ namespace InvoiceOne.DI.Processes
         {
             var comb = new List<NfeOobj310.TNFeInfNFeDetProdComb>();
             var tNFeInfNFeDetProdComb = new NfeOobj310.TNFeInfNFeDetProdComb();
-            tNFeInfNFeDetProdComb.cProdANP = linha.CodigoProdANP;
+            tNFeInfNFeDetProdComb.cProdANP = EnumExtention.ParseEnum<NfeOobj310.TcProdANP>(linha.CodigoProdANP, "cProdANP", BrazilFuelIndexer.Definition.TableName, BrazilFuelIndexer.FieldsName.Code);
             if (linha.QuantidadeTemp.To<decimal>() > 0)
                 tNFeInfNFeDetProdComb.qTemp = linha.QuantidadeTemp;
             tNFeInfNFeDetProdComb.UFCons = EnumExtention.ParseEnum<NfeOobj310.TUf>(linha.UFCons, "UFCons", County.Definition.TableName, County.FieldsName.State);
