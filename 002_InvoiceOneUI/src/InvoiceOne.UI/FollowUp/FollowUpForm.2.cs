@@ -361,20 +361,20 @@ namespace InvoiceOne.UI.FollowUp
                         throw new Exception("Nota Fiscal selecionada não está cancelada ou em processo de cancelamento.");
                     }
 
-                    var invoiceCancel = new InvoiceMapperEventCancel(process);
+                    var invoiceCancel = new InvoiceMapperCancel(process);
                     //equivale ao status de NFE autorizado e cancelado
-                    if (process.StatusIdEnum == ProcessStatusEnum.AuthorizedCancel)
+                    if (process.StatusIdEnum == ProcessStatusEnum.AUTORIZADO_CANCELADO)
                     {
                         var nomeXml = new InvoiceMapperEventCancel(process).ObterXmlCancelado(folderPath);
                         if (string.IsNullOrEmpty(nomeXml))
                         {
-                            nomeXml = new FileService().WriteFile(System.IO.Path.Combine(folderPath, "cancNFe" + process.KeyNfe + ".xml"), invoiceCancel.ObterXmlDeCancelamento());
+                            nomeXml = invoiceCancel.CreateXml(folderPath);
                         }
                         ViewXml.ViewfileName(nomeXml);
                     }
                     else
                     {
-                        ViewXml.ViewfileName(new FileService().WriteFile(System.IO.Path.Combine(folderPath, "cancNFe" + process.KeyNfe + ".xml"), invoiceCancel.ObterXmlDeCancelamento()));
+                        ViewXml.ViewfileName(invoiceCancel.CreateXml(folderPath));
                     }
                 }
                 ShowSucessfullMessage("Operação realizada com sucesso.");

@@ -241,22 +241,22 @@ namespace InvoiceOne.UI.SboForms
                         throw new Exception(_t.T("NotaNaoCancelada"));
 
                     var mapper =
-                        new InvoiceMapperEventCancel(process);
-                    if (process.StatusIdEnum == ProcessStatusEnum.Canceled)
+                        new InvoiceMapperCancel(process);
+                    if (process.StatusIdEnum == ProcessStatusEnum.CanceladoEvento)
                     {
                         var cancelado =
                             new InvoiceMapperEventCancel(process).ObterXmlCancelado(
                                 folderPath);
                         if (string.IsNullOrEmpty(cancelado))
                         {
-                            cancelado = new FileService().WriteFile(System.IO.Path.Combine(folderPath, "cancNFe" + process.KeyNfe + ".xml"), mapper.ObterXmlDeCancelamento());
+                            cancelado = mapper.CreateXml(folderPath);
                         }
 
                         ViewXml.ViewfileName(cancelado);
                     }
                     else
                     {
-                        ViewXml.ViewfileName(new FileService().WriteFile(System.IO.Path.Combine(folderPath, "cancNFe" + process.KeyNfe + ".xml"), mapper.ObterXmlDeCancelamento()));
+                        ViewXml.ViewfileName(mapper.CreateXml(folderPath));
                     }
                     break;
                 }
