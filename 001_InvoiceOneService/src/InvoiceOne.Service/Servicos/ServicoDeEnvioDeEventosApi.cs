@@ -41,29 +41,29 @@ namespace InvoiceOne.Service.Servicos
 
         private static readonly ProcessStatusEnum[] StatusDeEnvio = new[]
         {
-            ProcessStatusEnum.Process,
-            ProcessStatusEnum.AwaintingCancelRetransmission,
-            ProcessStatusEnum.SendCancel,
-            ProcessStatusEnum.AwaintingCancelRetransmission,
-            ProcessStatusEnum.AwaintingCancelRetransmission,
-            ProcessStatusEnum.CancelRetransmitted
+            ProcessStatusEnum.StatusPendentePreenchimentoRetorno,
+            ProcessStatusEnum.StatusPreenchimentoRetornoEmAndamento,
+            ProcessStatusEnum.StatusRetornoPendente,
+            ProcessStatusEnum.StatusPreenchimentoRetornoPendente,
+            ProcessStatusEnum.StatusPreenchimentoRetornoEmAndamento,
+            ProcessStatusEnum.StatusNaoHaDadosSalvos
         };
 
         private static readonly ProcessStatusEnum[] StatusDeRetorno = new[]
         {
-            ProcessStatusEnum.WaitingCancel,
-            ProcessStatusEnum.AwaintingReturn
+            ProcessStatusEnum.StatusNotaPendenteNoSefaz,
+            ProcessStatusEnum.StatusInsucessoAoEnviarCartaCorrecao
         };
 
         private static readonly ProcessStatusEnum[] StatusDeConclusao = new[]
         {
-            ProcessStatusEnum.Authorized,
-            ProcessStatusEnum.Rejected,
+            ProcessStatusEnum.StatusFinalizado,
+            ProcessStatusEnum.StatusErroImpeditivo,
         };
 
         public static readonly DefinicaoDeServico DefinicaoDeServico =
             new DefinicaoDeServico(
-                "TaxPlusNfeEventosApi",
+                "SERVICO DE PROCESSOS DE EVENTOS API REST",
                 "InvoiceOne - [API Rest] Realiza os processos de eventos de notas",
                 DefinicaoDeServico.StatusServico.Parado,
                 new TimeSpan(0, 0, 0, 0, milliseconds: Convert.ToInt32(ServiceConfig.DelayDeExecucao))) { ClasseDoServico = typeof(ServicoDeEnvioDeEventosApi), Commando = "--api_eventos_nfe", ServicoDependencia = InvoiceOneServiceMonitor.DefinicaoDeServico.NomeDoServico };
@@ -145,13 +145,13 @@ namespace InvoiceOne.Service.Servicos
                 return StatusDeEnvio
                     .Where(
                         s =>
-                           s == ProcessStatusEnum.SendCancel ||
-                           s == ProcessStatusEnum.AwaintingCancelRetransmission ||
-                           s == ProcessStatusEnum.AwaintingCancelRetransmission ||
-                           s == ProcessStatusEnum.CancelRetransmitted)
+                           s == ProcessStatusEnum.StatusRetornoPendente ||
+                           s == ProcessStatusEnum.StatusPreenchimentoRetornoPendente ||
+                           s == ProcessStatusEnum.StatusPreenchimentoRetornoEmAndamento ||
+                           s == ProcessStatusEnum.StatusNaoHaDadosSalvos)
                     .Concat(StatusDeRetorno
-                        .Where(s => s == ProcessStatusEnum.WaitingCancel ||
-                        s == ProcessStatusEnum.AwaintingReturn))
+                        .Where(s => s == ProcessStatusEnum.StatusNotaPendenteNoSefaz ||
+                        s == ProcessStatusEnum.StatusInsucessoAoEnviarCartaCorrecao))
                 .ToArray();
             }
         }
@@ -225,17 +225,17 @@ namespace InvoiceOne.Service.Servicos
             var statusParaEnviar = StatusDeEnvio
                 .Where(
                     s =>
-                        s == ProcessStatusEnum.SendCancel ||
-                        s == ProcessStatusEnum.AwaintingCancelRetransmission ||
-                        s == ProcessStatusEnum.AwaintingCancelRetransmission ||
-                        s == ProcessStatusEnum.CancelRetransmitted)
+                        s == ProcessStatusEnum.StatusRetornoPendente ||
+                        s == ProcessStatusEnum.StatusPreenchimentoRetornoPendente ||
+                        s == ProcessStatusEnum.StatusPreenchimentoRetornoEmAndamento ||
+                        s == ProcessStatusEnum.StatusNaoHaDadosSalvos)
                 .ToArray();
 
             var statusParaRetorno = StatusDeRetorno
                 .Where(
                     s =>
-                        s == ProcessStatusEnum.WaitingCancel ||
-                        s == ProcessStatusEnum.AwaintingReturn)
+                        s == ProcessStatusEnum.StatusNotaPendenteNoSefaz ||
+                        s == ProcessStatusEnum.StatusInsucessoAoEnviarCartaCorrecao)
                 .ToArray();
 
             var processo = _processService.GetProcess(batchId);

@@ -194,6 +194,30 @@ namespace InvoiceOne.DI.Processes
         WaittSendSefaz = 186,
         Warning = 187,
         XSignError = 188,
-        ZipFile = 189
+        ZipFile = 189,
+        // Estados que os serviços de eventos da API, de retorno (5) e de envio (2) consultam
+        StatusPendentePreenchimentoRetorno = 191,
+        StatusPreenchimentoRetornoEmAndamento = 192,
+        StatusRetornoPendente = 193,
+        StatusPreenchimentoRetornoPendente = 194,
+        StatusNaoHaDadosSalvos = 195,
+        StatusNotaPendenteNoSefaz = 196,
+        StatusInsucessoAoEnviarCartaCorrecao = 197,
+        StatusFinalizado = 198,
+        StatusErroImpeditivo = 199,
+        TimeoutComunicacaoSefaz = 200,
+        AutorizadoUsoNf = 201,
+        BatchAssignedForSending = 202,
+        BatchAwaitingReceipt = 203,
+        BatchReceived = 204,
+        BatchInsufficientRequests = 205,
+        BatchInAnalysis = 206,
+        // Outros nomes dos mesmos estados
+        Processing = AwaintingReturn,
+        ProcessandoWs = AwaintingReturn,
+        BatchAwaitingSend = Process,
+        BatchAllocated = EmTransmissao,
+        CanceladoEvento = Canceled,
+        AUTORIZADO_CANCELADO = AuthorizedCancel
     }
 }

@@ -36,12 +36,12 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         public ProcessStatusEnum[] StatusDeEnvio = new ProcessStatusEnum[6]
         {
-            ProcessStatusEnum.Process,
-            ProcessStatusEnum.AwaitingRetransmission,
-            ProcessStatusEnum.Retransmitted,
-            ProcessStatusEnum.ChargeBackRequest,
-            ProcessStatusEnum.AwaitingChargeBackRetransmission,
-            ProcessStatusEnum.Process
+            ProcessStatusEnum.BatchAwaitingSend,
+            ProcessStatusEnum.BatchAssignedForSending,
+            ProcessStatusEnum.BatchAwaitingReceipt,
+            ProcessStatusEnum.BatchReceived,
+            ProcessStatusEnum.BatchInsufficientRequests,
+            ProcessStatusEnum.BatchInAnalysis
         };
 
         private IContainer components;
@@ -165,7 +165,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     }
                     var serviceOfCommunication = _fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(settingCompany);
                     if (balancearEnvio)
-                        _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.EmTransmissao, "Documento alocado para transmissão.\n" + ServiceName);
+                        _servicoAuxiliar.AddHist(process.BatchId, ProcessStatusEnum.BatchAllocated, "Documento alocado para transmissão.\n" + ServiceName);
                     var company = settingCompany;
                     serviceOfCommunication.EnvioParaSefaz(process.BatchId, company);
                 }

@@ -45,7 +45,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         private DateTime _ultimaExecucao;
 
-        public ProcessStatusEnum[] StatusDeRetorno = { ProcessStatusEnum.AwaintingReturn, ProcessStatusEnum.AwaintingReturn };
+        public ProcessStatusEnum[] StatusDeRetorno = { ProcessStatusEnum.Processing, ProcessStatusEnum.Processed };
 
         private IContainer components;
 

@@ -41,9 +41,9 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         public ProcessStatusEnum[] StatusDeRetorno = new[]
         {
-            ProcessStatusEnum.AwaintingReturn,
-            ProcessStatusEnum.AwaintingReturn,
-            ProcessStatusEnum.AwaintingReturn
+            ProcessStatusEnum.TimeoutComunicacaoSefaz,
+            ProcessStatusEnum.ProcessandoWs,
+            ProcessStatusEnum.AutorizadoUsoNf
         };
 
         /// <summary>
