@@ -84,9 +84,10 @@ namespace TaxOne.UI.Permissoes
         }
 
         /// <summary>
-        /// Starts the licence client for the add-on's database and checks the licence of every company (CNPJ/CPF)
-        /// registered in TaxOne. A company without licence is told on the status bar; its NF-e are refused when they
-        /// are sent (the licence checks of the sending stay in force). True when every company is licensed.
+        /// Inicia o cliente de licença no banco do add-on e verifica a licença de cada empresa (CNPJ/CPF) cadastrada
+        /// no TaxOne. As empresas sem licença são apenas avisadas na barra de status: nada as impede de enviar NF-e
+        /// (a verificação de licenciamento do envio responde true e o Program ignora este retorno).
+        /// Retorna true quando todas as empresas estão licenciadas.
         /// </summary>
         public bool CheckLicense(string addOnDbName)
         {
