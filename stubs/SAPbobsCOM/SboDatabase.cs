@@ -1,10 +1,11 @@
 // Stand-in for the SAP Business One DI API (SAPbobsCOM): where the stand-in server keeps its company databases.
 // The SAP company database is a PostgreSQL schema named as Company.CompanyDB in the database stand-in; the
-// SAP server's own set-up (like the SLD of a real server) gives the database, user and password: the
-// environment variable SAPBOBSCOM_DB may hold a whole Npgsql connection string, otherwise the host of
-// Company.Server is used with port 5432, database invoiceone, user postgres, password invoiceone.
+// SAP server's own set-up (like the SLD of a real server) gives the database, user and password: the host of
+// Company.Server with port 5432, user postgres, password invoiceone, and the database that the programs' own
+// Nampula.DI takes (appSetting Nampula.HanaDatabase of the program's config, default invoiceone).
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -20,13 +21,6 @@ namespace SAPbobsCOM
         public SboDatabase(string server, string schema)
         {
             Schema = schema;
-            var fromEnvironment = Environment.GetEnvironmentVariable("SAPBOBSCOM_DB");
-            if (!string.IsNullOrEmpty(fromEnvironment))
-            {
-                _connectionString = fromEnvironment;
-                return;
-            }
-
             var host = server ?? string.Empty;
             if (host.Contains("@"))
             {
@@ -52,7 +46,7 @@ namespace SAPbobsCOM
             {
                 Host = host,
                 Port = 5432,
-                Database = "invoiceone",
+                Database = ConfigurationManager.AppSettings["Nampula.HanaDatabase"] ?? "invoiceone",
                 Username = "postgres",
                 Password = "invoiceone"
             }.ToString();
