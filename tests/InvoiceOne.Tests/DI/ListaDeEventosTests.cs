@@ -16,13 +16,11 @@ namespace InvoiceOne.Tests.DI
         public void ListarTrazOEventoComODocumentoEOParceiro()
         {
             var nota = NotaDeTeste.Nova();
-            var evento = DBInvOne.CreateObject<EventProcessNfe>();
-            evento.CompanyId = nota.CompanyId;
-            evento.ProcessBatchId = nota.BatchId;
-            evento.EventTypeEnum = EventTypeEnum.LetterCorrection;
-            evento.StatusEnum = ProcessStatusEnum.Process;
-            evento.DateHourEvent = DateTime.Now;
-            evento.Add();
+            DBInvOne.Save(new EventProcessNfe
+            {
+                CompanyId = nota.CompanyId, ProcessBatchId = nota.BatchId, EventTypeEnum = EventTypeEnum.LetterCorrection,
+                StatusEnum = ProcessStatusEnum.Process, DateHourEvent = DateTime.Now
+            });
 
             var linhas = new EventProcessSearch().GetEventsByFilters(new EventFilters { CompanyId = nota.CompanyId, CompanyDb = BancoDeTeste.CompanyDb, BatchId = nota.BatchId });
 
