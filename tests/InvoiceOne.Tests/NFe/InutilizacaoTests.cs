@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.ServiceProcess;
-using System.Threading;
 using InvoiceOne.DI;
 using InvoiceOne.DI.ApiRest;
 using InvoiceOne.DI.Disabling;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
-using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
 using InvoiceOne.Tests.Service;
 using Xunit;
@@ -83,15 +80,41 @@ namespace InvoiceOne.Tests.NFe
             return faixa;
         }
 
-        // Uma passada do serviço --send_disabling, até as faixas saírem da fila.
+        // O serviço --send_disabling, até as faixas saírem da fila.
         private static void Enviar(params DisablingProcess[] faixas)
         {
             SefazDeTeste.Garantir();
-            ServiceConfig.LimiteDeConsumo = "100000";
-            var servico = ApiDeRecebimentoTests.IniciarServico("--send_disabling");
-            for (var i = 0; i < 300 && faixas.Any(f => DBInvOne.GetByKey<DisablingProcess>(f.Id).StatusEnum == ProcessStatusEnum.SendDisabling); i++)
-                Thread.Sleep(100);
-            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+            EnvioDeEmailTests.Rodar("--send_disabling", () => faixas.All(f => DBInvOne.GetByKey<DisablingProcess>(f.Id).StatusEnum != ProcessStatusEnum.SendDisabling));
+        }
+
+        // Empresa que envia de forma assíncrona: a resposta da SEFAZ à inutilização do número de uma NF-e, guardada na pasta da
+        // SEFAZ (respInut-<lote>.xml), é aplicada pelo serviço --return_disabling.
+        [Fact]
+        public void RetornoDaInutilizacaoAplicaARespostaGuardadaNaPasta()
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            empresa.IndSinc = true;
+            empresa.PathToSefazXml = Path.Combine(Path.GetTempPath(), "invoiceone-sefaz-" + Guid.NewGuid().ToString("N"));
+            empresa.Update();
+            Directory.CreateDirectory(empresa.PathToSefazXml);
+            try
+            {
+                var nota = NotaDeTeste.Nova();
+                new ProcessService().SendToDisabling(new List<Process> { nota }, "Numero pulado por erro de digitacao no SAP");
+                File.WriteAllText(new DisablingMapperReturn().ObterArquivosRetornoInut(nota.BatchId),
+                    "<retInutNFe versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infInut><tpAmb>2</tpAmb><cStat>102</cStat>" +
+                    "<xMotivo>Inutilização de número homologado</xMotivo><nProt>135260000000001</nProt></infInut></retInutNFe>");
+
+                EnvioDeEmailTests.Rodar("--return_disabling", () => DBInvOne.GetByKey<Process>(nota.BatchId).StatusIdEnum == ProcessStatusEnum.Disabled);
+
+                Assert.Equal(ProcessStatusEnum.Disabled, DBInvOne.GetByKey<Process>(nota.BatchId).StatusIdEnum);
+            }
+            finally
+            {
+                empresa.IndSinc = false;
+                empresa.PathToSefazXml = null;
+                empresa.Update();
+            }
         }
 
         private static DisablingProcessHist Historico(DisablingProcess faixa)

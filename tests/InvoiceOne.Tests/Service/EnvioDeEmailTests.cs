@@ -85,7 +85,7 @@ namespace InvoiceOne.Tests.Service
         }
 
         // Um serviço, como o Program o inicia, até a condição valer (ou o tempo acabar).
-        private static void Rodar(string comando, Func<bool> pronto, int milissegundos = 30000)
+        internal static void Rodar(string comando, Func<bool> pronto, int milissegundos = 30000)
         {
             ServiceConfig.LimiteDeConsumo = "100000";
             var servico = ApiDeRecebimentoTests.IniciarServico(comando);
