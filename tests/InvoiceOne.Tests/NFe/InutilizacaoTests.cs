@@ -49,14 +49,23 @@ namespace InvoiceOne.Tests.NFe
         public void ServicoInutilizaAsFaixasDaTelaERecusaAFaixaRepetida()
         {
             var inicio = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 50;
-            var faixas = new[] { Faixa(inicio, inicio + 2), Faixa(inicio + 3, inicio + 3) };
-            Enviar(faixas);
-            Assert.All(faixas, f => Assert.Equal((ProcessStatusEnum.Disabled, 102), Situacao(f)));
+            var faixas = new List<DisablingProcess> { Faixa(inicio, inicio + 2), Faixa(inicio + 3, inicio + 3) };
+            try
+            {
+                Enviar(faixas.ToArray());
+                Assert.All(faixas, f => Assert.Equal((ProcessStatusEnum.Disabled, 102), Situacao(f)));
 
-            var repetida = Faixa(inicio, inicio + 2);
-            Enviar(repetida);
-            Assert.Equal((ProcessStatusEnum.Rejected, 256), Situacao(repetida));
-            Assert.Contains("já está inutilizada", Historico(repetida).Hist);
+                faixas.Add(Faixa(inicio, inicio + 2));
+                Enviar(faixas.Last());
+                Assert.Equal((ProcessStatusEnum.Rejected, 256), Situacao(faixas.Last()));
+                Assert.Contains("já está inutilizada", Historico(faixas.Last()).Hist);
+            }
+            finally
+            {
+                // a lista da tela de inutilização (outros testes) fica como estava
+                var ids = string.Join(",", faixas.Select(f => f.Id));
+                BancoDeTeste.Sql($"DELETE FROM \"DBInvOne\".\"DisablingProcessHist\" WHERE \"DisablingId\" IN ({ids}); DELETE FROM \"DBInvOne\".\"DisablingProcess\" WHERE \"Id\" IN ({ids})");
+            }
         }
 
         // Uma faixa da sequência de NF-e do SAP (NFN1, modelo 39), salva como a tela a salva.
