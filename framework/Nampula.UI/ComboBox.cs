@@ -86,6 +86,9 @@ namespace Nampula.UI
 
         public object DataSourceInformation { get; set; }
 
+        /// <summary>Valor selecionado ao preencher o combo (FillValues): o que um campo vazio mostra.</summary>
+        internal object ValorPadrao { get; set; }
+
         public event EventHandler SelectedValueChanged;
 
         public ValidValue Selected

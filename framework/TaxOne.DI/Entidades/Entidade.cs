@@ -356,7 +356,8 @@ namespace TaxOne.DI.Entidades
         public String Numero { get => m_Numero.GetString(); set => m_Numero.Value = value; }
         public String Complemento { get => m_Complemento.GetString(); set => m_Complemento.Value = value; }
         public String Bairro { get => m_Bairro.GetString(); set => m_Bairro.Value = value; }
-        public Int32 TipoEndereco { get => m_TipoEndereco.GetInt32(); set => m_TipoEndereco.Value = value; }
+        // sem tipo de endereço o campo fica vazio (o banco grava 0 num inteiro sem valor): null
+        public Int32? TipoEndereco { get => m_TipoEndereco.GetInt32() == 0 ? (Int32?)null : m_TipoEndereco.GetInt32(); set => m_TipoEndereco.Value = value; }
         public String FoneDDD { get => m_FoneDDD.GetString(); set => m_FoneDDD.Value = value; }
         public String Fone { get => m_Fone.GetString(); set => m_Fone.Value = value; }
         public String FaxDDD { get => m_FaxDDD.GetString(); set => m_FaxDDD.Value = value; }

@@ -2,6 +2,7 @@ using Nampula.UI.Helpers.Extentions;
 using TaxOne.DI;
 using TaxOne.DI.CartoesDeCredito;
 using TaxOne.DI.Entidades;
+using TaxOne.DI.General;
 using TaxOne.DI.ModelosFiscais;
 
 namespace TaxOne.UI.Configuracoes
@@ -10,7 +11,8 @@ namespace TaxOne.UI.Configuracoes
 
     public class frmEntidadeLista : CadastroEmGradeForm<Entidade>
     {
-        public frmEntidadeLista() : base("Cadastro de Entidades")
+        public frmEntidadeLista() : base("Cadastro de Entidades",
+            DBTaxOne.Instance.CreateFormatGridParam<AddressType>(Entidade.FieldsName.TipoEndereco, AddressType.FieldsName.Id, AddressType.FieldsName.Name))
         {
         }
     }

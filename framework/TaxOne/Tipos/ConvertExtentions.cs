@@ -24,6 +24,12 @@ namespace TaxOne.Tipos
             return convertido == null ? valorPadrao : (T)convertido;
         }
 
+        // Texto de um inteiro que pode faltar, na cultura dada: vazio quando não há valor.
+        public static string ToString(this int? value, IFormatProvider provider)
+        {
+            return value.HasValue ? value.Value.ToString(provider) : string.Empty;
+        }
+
         private static object Converter(object value, Type tipo)
         {
             if (value == null || value is DBNull)

@@ -17,7 +17,16 @@ namespace InvoiceOne.UI.Settings
     public partial class SettingForm
     {
         private static readonly string[] s_sufixos = { "CheckBox", "Checkbox", "checkBox", "Check", "Chck", "Chk", "Btn", "Button", "Static", "Str", "Lbl", "Edit", "Combo", "ComboBox", "Tex", "Text", "Page", "Tab" };
-        private static readonly string[] s_prefixos = { "chck", "chk", "lbl", "cmd", "txt", "cbo", "btn", "check", "tbl", "tbp", "tab" };
+        private static readonly string[] s_prefixos = { "chck", "chk", "chs", "lbl", "cmd", "txt", "cbo", "btn", "check", "tbl", "tbp", "tab" };
+
+        // Controles declarados entre os de outra aba: a aba a que pertencem
+        private static readonly Dictionary<string, string> s_abaDe = new[]
+        {
+            "staticText1", "txtPathToDanfe", "chsPathToDanfe", "pathToDanfeButton", "pathToNfeImportStatic", "pathToNfeImportEdit",
+            "pathToSefazButton", "pathToSefazStatic", "pathToSefazEdit", "pathToViewXmlButton", "pathToViewXmlStatic", "pathToViewXmlEdit",
+            "staticText3", "pathExportacaoLoteDanfeEdit", "chsPathToDanfeLote"
+        }.ToDictionary(n => n, n => "directoryPage").Concat(new Dictionary<string, string> { { "servicosStatic", "tblConfCompany" }, { "servicosCombo", "tblConfCompany" } })
+            .ToDictionary(p => p.Key, p => p.Value);
 
         private void InitializeComponent()
         {
@@ -85,11 +94,18 @@ namespace InvoiceOne.UI.Settings
             tblCompanyEditData.Controls.Add(tblOutros);
             EmailActiveTabPage.Dock = DockStyle.Fill;
             tabEmailPage.Controls.Add(EmailActiveTabPage);
+            // os diretórios e a fila declarados entre os controles de outras abas vão para a aba a que pertencem
+            foreach (var page in pages)
+                foreach (var controle in page.Value.Where(c => s_abaDe.ContainsKey(c.Name)).ToList())
+                {
+                    page.Value.Remove(controle);
+                    pages.First(p => p.Key.Name == s_abaDe[controle.Name]).Value.Add(controle);
+                }
             foreach (var page in pages)
             {
                 var destino = page.Key == tabEmailPage ? SmtpConfigTabPage : page.Key;
                 if (page.Key != tabCompany)
-                    Dispor(destino, page.Value, destino.Controls.Count > 0 ? destino.Controls.Cast<Control>().Max(c => c.Bottom) + 8 : 8);
+                    Dispor(destino, Agrupar(page.Value), destino.Controls.Count > 0 ? destino.Controls.Cast<Control>().Max(c => c.Bottom) + 8 : 8);
             }
 
             lblCompanies.Text = "Empresas (marque as que emitem NF-e / NFC-e)";
@@ -173,14 +189,14 @@ namespace InvoiceOne.UI.Settings
             ResumeLayout(false);
         }
 
-        /// <summary>One line per control (a label beside the field after it, a choose button beside its field), in columns.</summary>
-        private static void Dispor(Control pagina, List<Control> itens, int topo)
+        /// <summary>Uma linha por grupo (rótulo, campo, botão de escolha) e por controle solto, em colunas.</summary>
+        private static void Dispor(Control pagina, List<Control[]> linhas, int topo)
         {
             const int largura = 450, limite = 330;
             int x = 8, y = topo;
-            for (var i = 0; i < itens.Count; i++)
+            foreach (var linha in linhas)
             {
-                var controle = itens[i];
+                var controle = linha[1];
                 int altura;
                 if (controle is Nampula.UI.DataGrid)
                 {
@@ -191,30 +207,28 @@ namespace InvoiceOne.UI.Settings
                     topo = y;
                     continue;
                 }
-                if (controle is Label rotulo && i + 1 < itens.Count && Campo(itens[i + 1]))
+                if (linha[0] != null)
                 {
-                    rotulo.SetBounds(x, y + 3, 195, 16);
-                    pagina.Controls.Add(rotulo);
-                    controle = itens[++i];
-                    if (rotulo is Nampula.UI.StaticText texto)
+                    linha[0].SetBounds(x, y + 3, 195, 16);
+                    pagina.Controls.Add(linha[0]);
+                    if (linha[0] is Nampula.UI.StaticText texto)
                         texto.LinkedTo = controle;
                 }
                 if (Campo(controle))
                 {
                     altura = controle is Nampula.UI.EditMemo ? 60 : 20;
                     controle.SetBounds(x + 200, y, 210, altura);
-                    pagina.Controls.Add(controle);
-                    if (i + 1 < itens.Count && (itens[i + 1] is Nampula.UI.ChooseButton || itens[i + 1] is Nampula.UI.LinkedButton))
-                    {
-                        itens[++i].SetBounds(x + 414, y, 22, 20);
-                        pagina.Controls.Add(itens[i]);
-                    }
                 }
                 else
                 {
                     altura = controle is System.Windows.Forms.Button ? 23 : 18;
                     controle.SetBounds(x, y, controle is System.Windows.Forms.Button ? 200 : 436, altura);
-                    pagina.Controls.Add(controle);
+                }
+                pagina.Controls.Add(controle);
+                if (linha[2] != null)
+                {
+                    linha[2].SetBounds(x + 414, y, 22, 20);
+                    pagina.Controls.Add(linha[2]);
                 }
                 y += altura + 5;
                 if (y > limite)
@@ -223,6 +237,39 @@ namespace InvoiceOne.UI.Settings
                     y = topo;
                 }
             }
+        }
+
+        /// <summary>Junta a cada campo o seu rótulo e o seu botão de escolha: o de mesmo nome (sem prefixo e sufixo) ou,
+        /// na falta, o vizinho na ordem da declaração; os demais controles ficam sós, na ordem.</summary>
+        private static List<Control[]> Agrupar(List<Control> itens)
+        {
+            var usados = new HashSet<Control>();
+            var grupos = new Dictionary<Control, Control[]>();
+            Func<Control, bool> rotulo = c => c is Label;
+            Func<Control, bool> botao = c => c is Nampula.UI.ChooseButton || c is Nampula.UI.LinkedButton;
+            foreach (var campo in itens.Where(Campo))
+            {
+                var i = itens.IndexOf(campo);
+                Func<Func<Control, bool>, Control> achar = tipo =>
+                    itens.FirstOrDefault(c => tipo(c) && !usados.Contains(c) && Raiz(c.Name) == Raiz(campo.Name))
+                    ?? new[] { i - 1, i + 1 }.Where(j => j >= 0 && j < itens.Count).Select(j => itens[j]).FirstOrDefault(c => tipo(c) && !usados.Contains(c)
+                        && !itens.Any(o => o != campo && Campo(o) && Raiz(o.Name) == Raiz(c.Name)));
+                var grupo = new[] { achar(rotulo), campo, null };
+                if (grupo[0] != null)
+                    usados.Add(grupo[0]);
+                grupo[2] = achar(botao);
+                if (grupo[2] != null)
+                    usados.Add(grupo[2]);
+                if (grupo[0] != null && Regex.IsMatch(grupo[0].Name, @"^(staticText|label)\d+$"))
+                    grupo[0].Text = Titulo(campo.Name);
+                grupos[campo] = grupo;
+            }
+            return itens.Where(c => !usados.Contains(c)).Select(c => grupos.ContainsKey(c) ? grupos[c] : new[] { null, c, null }).ToList();
+        }
+
+        private static string Raiz(string nome)
+        {
+            return Titulo(nome).Replace(" ", "").ToLowerInvariant();
         }
 
         private static bool Campo(Control controle)

@@ -14,6 +14,7 @@ namespace Nampula.UI.Helpers.Extentions
             pCombo.ValidValues.Clear();
             foreach (var v in pValues)
                 pCombo.ValidValues.Add(v.Key, v.Value);
+            pCombo.ValorPadrao = pSelected;
             if (pSelected != null) pCombo.Select(pSelected);
         }
 
@@ -27,8 +28,7 @@ namespace Nampula.UI.Helpers.Extentions
             var values = new Dictionary<object, string>();
             foreach (DataRow row in table.GetData(new TableQuery(table)).Rows)
                 values[Enum.ToObject(typeof(TEnum), Convert.ToInt32(row[TableAdapterDomain<TEnum>.FieldsName.ID]))] = Convert.ToString(row[TableAdapterDomain<TEnum>.FieldsName.Description]);
-            pCombo.FillValues(values);
-            pCombo.Select(pSelected);
+            pCombo.FillValues(values, pSelected);
         }
 
         public static void FillValues<T>(this ComboBox pCombo, DataBaseAdapter pDataBase, string pIdField, string pDescriptionField) where T : TableAdapter, new()
@@ -81,7 +81,11 @@ namespace Nampula.UI.Helpers.Extentions
         private static void SetValue(Control pControl, TableAdapterField pField)
         {
             var value = pField.IsNull ? null : pField.Value;
-            if (pControl is ComboBox combo) combo.Select(value is bool b ? (b ? "Y" : "N") : value);
+            // um campo sem valor (registro novo) mostra o valor padrão com que o combo foi preenchido; sem padrão, o combo fica como está
+            if (pControl is ComboBox combo)
+            {
+                if (value != null || combo.ValorPadrao != null) combo.Select(value is bool b ? (b ? "Y" : "N") : value ?? combo.ValorPadrao);
+            }
             else if (pControl is System.Windows.Forms.CheckBox check) check.Checked = pField.GetBool();
             else if (pControl is DevExpress.XtraEditors.BaseEdit edit) edit.EditValue = value;
             else pControl.Text = pField.GetString();
