@@ -27,7 +27,6 @@ namespace Nampula.UI.Helpers
     public class GridViewEditable<T> where T : TableAdapter, new()
     {
         private readonly GridView _view;
-        private BindingList<T> _binding;
         private List<T> _lines;
 
         public GridViewEditable(GridView pView, List<T> pLines, params KeyValuePair<string, Dictionary<object, string>>[] pFormats)
@@ -74,8 +73,8 @@ namespace Nampula.UI.Helpers
         /// <summary>Shows the lines again (after Lines changed outside the grid).</summary>
         public void FillAll()
         {
-            _binding = new BindingList<T>(_lines);
-            if (_view.GridControl != null) _view.GridControl.DataSource = _binding;
+            // a grade mostra a própria lista: as telas leem DataSource como List<T>
+            if (_view.GridControl != null) _view.GridControl.DataSource = _lines;
         }
 
         private void AddLine()

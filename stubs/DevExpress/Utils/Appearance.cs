@@ -56,7 +56,8 @@ namespace DevExpress.Utils
         public Color BackColor2 { get; set; }
         public Color ForeColor { get { return _foreColor; } set { _foreColor = value; Options.UseForeColor = true; OnChanged(); } }
         public Color BorderColor { get; set; }
-        public Font Font { get { return _font; } set { _font = value; OnChanged(); } }
+        // sem fonte própria, a fonte padrão (nunca nula, como no DevExpress); a que se dá passa a ser usada
+        public Font Font { get { return _font ?? SystemFonts.DefaultFont; } set { _font = value; Options.UseFont = true; OnChanged(); } }
         public System.Drawing.Drawing2D.LinearGradientMode GradientMode { get; set; }
         public Image Image { get; set; }
         public AppearanceOptions Options { get; } = new AppearanceOptions();

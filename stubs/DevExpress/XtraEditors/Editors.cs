@@ -110,7 +110,8 @@ namespace DevExpress.XtraEditors
             var ap = focused && Properties.AppearanceFocused.Options.UseBackColor ? Properties.AppearanceFocused : Properties.Appearance;
             if (!Enabled && Properties.AppearanceDisabled.Options.UseBackColor) ap = Properties.AppearanceDisabled;
             else if (Properties.ReadOnly && !focused && Properties.AppearanceReadOnly.Options.UseBackColor) ap = Properties.AppearanceReadOnly;
-            if (ap.Options.UseBackColor && !ap.BackColor.IsEmpty) Box.BackColor = ap.BackColor;
+            // a caixa de texto não aceita cor transparente: mostra o fundo do formulário
+            if (ap.Options.UseBackColor && !ap.BackColor.IsEmpty) Box.BackColor = ap.BackColor.A < 255 ? (Parent != null && Parent.BackColor.A == 255 ? Parent.BackColor : SystemColors.Control) : ap.BackColor;
             if (Properties.Appearance.Options.UseFont && Properties.Appearance.Font != null) Box.Font = Properties.Appearance.Font;
             Box.TextAlign = Properties.Appearance.TextOptions.HAlignment == HorzAlignment.Far ? HorizontalAlignment.Right
                 : Properties.Appearance.TextOptions.HAlignment == HorzAlignment.Center ? HorizontalAlignment.Center : HorizontalAlignment.Left;

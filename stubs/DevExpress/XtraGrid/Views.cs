@@ -165,6 +165,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public const int InvalidRowHandle = -2147483648;
         private int _lastFocused = InvalidRowHandle;
         private object _lastFocusedObject;
+        private bool _encerrando;
 
         protected ColumnView()
         {
@@ -288,7 +289,7 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             if (!a.BackColor.IsEmpty) style.BackColor = a.BackColor;
             if (!a.ForeColor.IsEmpty) style.ForeColor = a.ForeColor;
-            if (a.Font != null) style.Font = a.Font;
+            if (a.Options.UseFont) style.Font = a.Font;
         }
 
         internal void OnColumnsChanged()
@@ -418,15 +419,33 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public bool CloseEditor()
         {
-            return Grid == null || Grid.EndEdit();
+            if (Grid == null || _encerrando) return true;
+            _encerrando = true;
+            try
+            {
+                return Grid.EndEdit();
+            }
+            finally
+            {
+                _encerrando = false;
+            }
         }
 
+        // o fim da edição dispara CellValueChanged, cujo tratador pode pedir de novo o fim da edição: esse pedido não repete
         public bool UpdateCurrentRow()
         {
-            if (Grid == null) return true;
-            Grid.EndEdit();
-            var cm = Grid.DataSource == null || Grid.BindingContext == null ? null : Grid.BindingContext[Grid.DataSource];
-            cm?.EndCurrentEdit();
+            if (Grid == null || _encerrando) return true;
+            _encerrando = true;
+            try
+            {
+                Grid.EndEdit();
+                var cm = Grid.DataSource == null || Grid.BindingContext == null ? null : Grid.BindingContext[Grid.DataSource];
+                cm?.EndCurrentEdit();
+            }
+            finally
+            {
+                _encerrando = false;
+            }
             return true;
         }
 

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using InvoiceOne.DI.Impressao.Impressora;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
@@ -39,6 +41,9 @@ namespace InvoiceOne.UI.Settings
                 return;
             _bindsEdid.FillClass(setting);
             setting.SetModifyState();
+            // as impressoras da empresa (aba Impressão) são gravadas com ela
+            if (ImpressaoGrid.DataSource is BindingList<ConfiguracaoDeImpressao> impressoras && impressoras.Any())
+                _AuxiliarDeImpressao.SalvarConfiguracoes(impressoras.ToList());
         }
 
         /// <summary>Keeps what was edited for the company that lost the focus.</summary>
