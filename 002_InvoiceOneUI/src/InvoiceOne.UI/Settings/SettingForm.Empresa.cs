@@ -62,6 +62,13 @@ namespace InvoiceOne.UI.Settings
             var setting = GetSettingCompany();
             if (setting == null)
                 return;
+            // empresa recém-marcada: nome e banco vêm da sua linha na grade
+            if (string.IsNullOrEmpty(setting.CompanyDb))
+            {
+                var linha = viewCompany.GetFocusedDataRow();
+                setting.CompanyDb = linha[CompanySource.FieldsName.CompanyDb].To<string>();
+                setting.CompanyName = linha[CompanySource.FieldsName.Name].To<string>();
+            }
             _bindsEdid.FillControls(setting);
             var entidade = DBTaxOne.GetByKey<Entidade>(setting.CompanyId);
             editTextSelectedEntityNomeFantasia.EditValue = entidade?.NomeFantasia ?? setting.CompanyName;
