@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using InvoiceOne.DI.Impressao.Impressora;
 using InvoiceOne.DI.Companies;
 using InvoiceOne.DI.Settings;
 using Nampula.DI;
@@ -39,6 +41,9 @@ namespace InvoiceOne.UI.Settings
                 return;
             _bindsEdid.FillClass(setting);
             setting.SetModifyState();
+            // as impressoras da empresa (aba Impressão) são gravadas com ela
+            if (ImpressaoGrid.DataSource is BindingList<ConfiguracaoDeImpressao> impressoras && impressoras.Any())
+                _AuxiliarDeImpressao.SalvarConfiguracoes(impressoras.ToList());
         }
 
         /// <summary>Keeps what was edited for the company that lost the focus.</summary>
@@ -57,6 +62,13 @@ namespace InvoiceOne.UI.Settings
             var setting = GetSettingCompany();
             if (setting == null)
                 return;
+            // empresa recém-marcada: nome e banco vêm da sua linha na grade
+            if (string.IsNullOrEmpty(setting.CompanyDb))
+            {
+                var linha = viewCompany.GetFocusedDataRow();
+                setting.CompanyDb = linha[CompanySource.FieldsName.CompanyDb].To<string>();
+                setting.CompanyName = linha[CompanySource.FieldsName.Name].To<string>();
+            }
             _bindsEdid.FillControls(setting);
             var entidade = DBTaxOne.GetByKey<Entidade>(setting.CompanyId);
             editTextSelectedEntityNomeFantasia.EditValue = entidade?.NomeFantasia ?? setting.CompanyName;
