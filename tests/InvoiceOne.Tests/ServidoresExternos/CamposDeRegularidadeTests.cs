@@ -25,7 +25,7 @@ namespace InvoiceOne.Tests.ServidoresExternos
             var sap = "\"" + BancoDeTeste.CompanyDb + "\".";
             SemOsCampos(sap);
             BancoDeTeste.Sql($"INSERT INTO {sap}\"OCRD\" (\"CardCode\") VALUES ('G1');" +
-                             $"INSERT INTO {sap}\"CRD7\" (\"CardCode\",\"TaxId0\") VALUES ('G1','44555666000181');" +
+                             $"INSERT INTO {sap}\"CRD7\" (\"CardCode\",\"TaxId0\") VALUES ('G1','33444555000181');" +
                              $"INSERT INTO {sap}\"ORDR\" (\"DocEntry\",\"CardCode\",\"CANCELED\",\"DocStatus\") VALUES (951,'G1','N','O')");
             ServidorLocal.Garantir(typeof(RegularidadeLocal.Program).Assembly, 18370);
             ServiceConfig.LimiteDeConsumo = "100000";
