@@ -284,6 +284,7 @@ namespace TaxOne.Tipos
             return value == null ? string.Empty : new string(value.Where(char.IsDigit).ToArray());
         }
 
+        // O texto que segue a posição, descartado o que vem antes dela (o número da NFS-e depois do ano); vazio quando é mais curto.
         public static string BeforeIndexOrEmpty(this string value, int posicao)
         {
             if (value == null || value.Length < posicao)
@@ -291,7 +292,7 @@ namespace TaxOne.Tipos
                 return string.Empty;
             }
 
-            return value.Substring(0, posicao);
+            return value.Substring(posicao);
         }
 
         // Cuts at maxLength, ending with "..." when the text is longer.

@@ -24,13 +24,15 @@ namespace InvoiceOne.Tests.ServidoresExternos
         }
 
         // An appSetting of the run (the test runner's configuration holds none of the programs' settings): Mono's
-        // ConfigurationManager reads its sections through a configuration system that this one wraps.
+        // ConfigurationManager reads its sections through a configuration system that this one wraps, after System.Web's
+        // (which a SOAP client puts in place the first time one is made).
         public static void Configurar(string chave, string valor)
         {
             lock (Trava)
             {
                 if (_configuracoes == null)
                 {
+                    new InvoiceOne.DI.Importers.NfseWeb.ApiInvent.BeloHorizonteMg.NfseWSService().Dispose();
                     _configuracoes = new Configuracoes { AppSettings = new NameValueCollection(ConfigurationManager.AppSettings) };
                     _configuracoes.Anterior = (IInternalConfigSystem)typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic)
                         .Invoke(null, new object[] { _configuracoes });
