@@ -31,9 +31,9 @@ namespace InvoiceOne.Service.Servicos
         private readonly BackgroundWorker _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
         private DateTime _ultimaExecucao;
 
-        public IntegracaoNfstStatusEnum[] StatusDeEnvio = new[] { IntegracaoNfstStatusEnum.AguardandoRetorno };
+        public IntegracaoNfstStatusEnum[] StatusDeEnvio = new[] { IntegracaoNfstStatusEnum.EmProcessamento };
 
-        public IntegracaoNfstStatusEnum[] StatusDeRetorno = new[] { IntegracaoNfstStatusEnum.EmProcessamento };
+        public IntegracaoNfstStatusEnum[] StatusDeRetorno = new[] { IntegracaoNfstStatusEnum.AguardandoRetorno };
 
         public IntegracaoNfstStatusEnum[] StatusParaIntegracao = new[] {
             IntegracaoNfstStatusEnum.AguardandoRetorno,

@@ -17,7 +17,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
         private readonly ILog _log = LogFactory.GetLog<ApiRestNfst>();
         public ApiRestNfst()
         {
-            this._baseUrl = "https://api.nfse.tecnospeed.com.br";
+            this._baseUrl = System.Configuration.ConfigurationManager.AppSettings["InvoiceOne_DI_Tecnospeed_ApiNfse"] ?? "https://api.nfse.tecnospeed.com.br";
         }
         public RetornoDownloadXml DownloadXml(OpcoesDownloadXml opcoes)
         {

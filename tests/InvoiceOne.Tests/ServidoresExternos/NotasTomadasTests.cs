@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.ServiceProcess;
+using System.Threading;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Importers;
+using InvoiceOne.DI.Importers.NfseWeb.Infra;
+using InvoiceOne.Service.Configuration;
+using InvoiceOne.Tests.Infra;
+using InvoiceOne.Tests.Service;
+using TaxOne.DI;
+using TaxOne.DI.Entidades;
+using Xunit;
+
+namespace InvoiceOne.Tests.ServidoresExternos
+{
+    // The return service of the services taken (--servicotomado_ret_api) started as Program starts a service: a new
+    // query of a company's notes taken (as --servicotomado_api makes it) is registered at the NFS-e API (stubs/nfst),
+    // then its return is read and the note it brings joins the received documents.
+    public class NotasTomadasTests
+    {
+        [Fact]
+        public void ServicoRegistraAConsultaELeANotaDoRetorno()
+        {
+            var api = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nfst-" + Guid.NewGuid().ToString("N"))).FullName;
+            var ontem = DateTime.Today.AddDays(-1);
+            File.WriteAllText(Path.Combine(api, "1.json"), Nota("NFST0001", "55666777000123", ontem));
+            File.WriteAllText(Path.Combine(api, "2.json"), Nota("NFST0002", "33444555000172", ontem)); // another taker's
+            ServidorLocal.Garantir(typeof(NfstLocal.Program).Assembly, 18411, $"--dir \"{api}\"");
+            ServidorLocal.Configurar("InvoiceOne_DI_Tecnospeed_ApiNfse", "http://127.0.0.1:18411");
+            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
+            entidade.ID = 0;
+            entidade.CNPJ = "55666777000123";
+            entidade.IM = "12345678";
+            entidade.Add();
+            CertificadoDeTeste.Cadastrar(entidade.ID);
+            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
+            configuracao.EntityId = entidade.ID;
+            configuracao.HabilitarNfts = true;
+            configuracao.TokenNfts = "token-da-software-house";
+            configuracao.Add();
+            var integracao = DBInvOne.CreateObject<IntegracaoNfst>(); // as NovaIntegracao makes it for a municipality without provider
+            integracao.EntidadeId = entidade.ID;
+            integracao.StatusIdEnum = IntegracaoNfstStatusEnum.EmProcessamento;
+            integracao.PeriodoInicio = ontem;
+            integracao.PeriodoFim = ontem;
+            integracao.DateAdd = DateTime.Today;
+            integracao.CodigoIbge = 3550308;
+            integracao.ImTomador = entidade.IM;
+            DBInvOne.Save(integracao);
+            ServiceConfig.LimiteDeConsumo = "100000";
+
+            var servico = ApiDeRecebimentoTests.IniciarServico("--servicotomado_ret_api");
+            for (var i = 0; i < 150 && Status(integracao) != IntegracaoNfstStatusEnum.Processado; i++)
+                Thread.Sleep(200);
+            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+
+            Assert.Equal(IntegracaoNfstStatusEnum.Processado, Status(integracao));
+            var recebidos = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidade.ID));
+            Assert.Equal(new[] { "NFST0001" }, recebidos.Select(r => r.KeyNfe));
+        }
+
+        private static IntegracaoNfstStatusEnum Status(IntegracaoNfst integracao)
+        {
+            return DBInvOne.GetByKey<IntegracaoNfst>(integracao.Id).StatusIdEnum;
+        }
+
+        // A note taken as the NFS-e API lists it: a São Paulo provider's service to the taker, authorised that day.
+        private static string Nota(string codigoVerificacao, string tomador, DateTime data)
+        {
+            return "{\"Id\":\"" + codigoVerificacao + "\",\"Modelo\":\"NFSE\",\"ValorServicos\":\"100.00\",\"ValorReembolso\":0,\"ValorDeducoes\":\"0\",\"Xml\":\"\"," +
+                   "\"Prestador\":{\"cpfCnpj\":\"99888777000166\",\"razaoSocial\":\"PRESTADOR LTDA\",\"nomeFantasia\":\"PRESTADOR\",\"inscricaoMunicipal\":\"87654321\"," +
+                   "\"endereco\":{\"endereco\":\"Rua Direita\",\"numero\":\"1\",\"bairro\":\"Sé\",\"codigoCidade\":\"3550308\",\"cep\":\"01002000\",\"uf\":\"SP\"}}," +
+                   "\"Tomador\":{\"cpfCnpj\":\"" + tomador + "\",\"razaoSocial\":\"TOMADOR LTDA\",\"inscricaoMunicipal\":\"12345678\"," +
+                   "\"endereco\":{\"endereco\":\"Praça da Sé\",\"numero\":\"2\",\"bairro\":\"Sé\",\"codigoCidade\":\"3550308\",\"cep\":\"01001000\",\"uf\":\"SP\"}}," +
+                   "\"Retencao\":{\"pis\":0,\"cofins\":0,\"inss\":0,\"ir\":0,\"csll\":0}," +
+                   "\"Servicos\":[{\"situacao\":\"AUTORIZADA\",\"discriminacaoServico\":\"Manutenção de sistemas\",\"itemListaServico\":\"1.07\"," +
+                   "\"nfse\":{\"numero\":\"" + codigoVerificacao.Substring(4) + "\",\"dataAutorizacao\":\"" + data.ToString("yyyy-MM-dd") + "T10:00:00\",\"codigoVerificacao\":\"" + codigoVerificacao + "\"}," +
+                   "\"iss\":{\"aliquota\":2,\"retido\":0,\"valor\":2}}]}";
+        }
+    }
+}
