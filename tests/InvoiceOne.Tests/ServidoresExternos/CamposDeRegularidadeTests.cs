@@ -1,10 +1,6 @@
 using System;
-using System.Reflection;
-using System.ServiceProcess;
-using System.Threading;
 using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
-using InvoiceOne.Tests.Service;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using Xunit;
@@ -31,10 +27,7 @@ namespace InvoiceOne.Tests.ServidoresExternos
             ServiceConfig.LimiteDeConsumo = "100000";
             try
             {
-                var servico = ApiDeRecebimentoTests.IniciarServico("--rfp_sap");
-                for (var i = 0; i < 300 && Situacao(sap) == null; i++)
-                    Thread.Sleep(200);
-                typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+                ServidorLocal.ExecutarServico("--rfp_sap", () => Situacao(sap) != null);
 
                 Assert.Equal(3L, BancoDeTeste.Sql($"SELECT COUNT(*) FROM {sap}\"CUFD\" WHERE \"TableID\" = 'OCRD' AND \"AliasID\" LIKE 'TX_Reg%'"));
                 Assert.Equal("ATIVA " + DateTime.Today.ToString("yyyy-MM-dd"), Situacao(sap));

@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.ServiceProcess;
-using System.Threading;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Importers;
 using InvoiceOne.DI.Importers.NfseWeb.Infra;
 using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
-using InvoiceOne.Tests.Service;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using Xunit;
@@ -53,10 +49,7 @@ namespace InvoiceOne.Tests.ServidoresExternos
             DBInvOne.Save(integracao);
             ServiceConfig.LimiteDeConsumo = "100000";
 
-            var servico = ApiDeRecebimentoTests.IniciarServico("--servicotomado_ret_api");
-            for (var i = 0; i < 150 && Status(integracao) != IntegracaoNfstStatusEnum.Processado; i++)
-                Thread.Sleep(200);
-            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+            ServidorLocal.ExecutarServico("--servicotomado_ret_api", () => Status(integracao) == IntegracaoNfstStatusEnum.Processado);
 
             Assert.Equal(IntegracaoNfstStatusEnum.Processado, Status(integracao));
             var recebidos = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidade.ID));

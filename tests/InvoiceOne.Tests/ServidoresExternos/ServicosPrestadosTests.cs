@@ -1,16 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.ServiceProcess;
-using System.Threading;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Importers;
 using InvoiceOne.DI.Importers.NfseWeb;
 using InvoiceOne.DI.Importers.NfseWeb.Infra;
 using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
-using InvoiceOne.Tests.Service;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using Xunit;
@@ -52,10 +48,7 @@ namespace InvoiceOne.Tests.ServidoresExternos
             configuracao.Add();
             ServiceConfig.LimiteDeConsumo = "100000";
 
-            var servico = ApiDeRecebimentoTests.IniciarServico("--nfse_servprestados");
-            for (var i = 0; i < 150 && DBInvOne.GetByKey<ReceiptSetting>(entidade.ID).UltimoNumeroConsultado == "202600000000001"; i++)
-                Thread.Sleep(200);
-            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+            ServidorLocal.ExecutarServico("--nfse_servprestados", () => DBInvOne.GetByKey<ReceiptSetting>(entidade.ID).UltimoNumeroConsultado != "202600000000001");
 
             Assert.Equal(new[] { "NFSeBH000002.xml", "NFSeBH000003.xml" }, Directory.GetFiles(saida).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Contains("<Numero>202600000000003</Numero>", File.ReadAllText(Path.Combine(saida, "NFSeBH000003.xml")));

@@ -53,6 +53,15 @@ namespace InvoiceOne.Tests.ServidoresExternos
             public void RefreshConfig(string sectionName) => Anterior.RefreshConfig(sectionName);
         }
 
+        // A service of Program started as Program starts it, left running until the condition holds (at most a minute), then stopped.
+        public static void ExecutarServico(string commando, Func<bool> ate)
+        {
+            var servico = InvoiceOne.Tests.Service.ApiDeRecebimentoTests.IniciarServico(commando);
+            for (var i = 0; i < 300 && !ate(); i++)
+                Thread.Sleep(200);
+            typeof(System.ServiceProcess.ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+        }
+
         private static bool Escutando(int porta)
         {
             try

@@ -1,14 +1,10 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.ServiceProcess;
-using System.Threading;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
-using InvoiceOne.Tests.Service;
 using TaxOne.Tipos;
 using Xunit;
 
@@ -32,27 +28,18 @@ namespace InvoiceOne.Tests.ServidoresExternos
             var notas = new[] { Autorizada(), Autorizada() };
             ServiceConfig.LimiteDeConsumo = "100000";
 
-            Executar(() => Historico(notas[0]).Contains("Erro"));
+            ServidorLocal.ExecutarServico("--sinc_cloud_nfe", () => Historico(notas[0]).Contains("Erro"));
             Assert.Contains("Token ou secret inválido.", Historico(notas[0]));
             Assert.Equal(StatusWebClientEnum.AguardandoSincronizacao, DBInvOne.GetByKey<Process>(notas[1].BatchId, "Processo").StatusWebClientIdEnum);
 
             empresa.SecretApiCanhotoDigital = "segredo";
             empresa.Update();
-            Executar(() => DBInvOne.GetByKey<Process>(notas[1].BatchId, "Processo").StatusWebClientIdEnum == StatusWebClientEnum.SincronizadoAutorizacao);
+            ServidorLocal.ExecutarServico("--sinc_cloud_nfe", () => DBInvOne.GetByKey<Process>(notas[1].BatchId, "Processo").StatusWebClientIdEnum == StatusWebClientEnum.SincronizadoAutorizacao);
             foreach (var nota in notas)
             {
                 Assert.Equal(StatusWebClientEnum.SincronizadoAutorizacao, DBInvOne.GetByKey<Process>(nota.BatchId, "Processo").StatusWebClientIdEnum);
                 Assert.Equal(nota.XmlSefaz.UnZipStr(), File.ReadAllText(Path.Combine(pasta, "tk-empresa", EmpresaDeTeste.Cnpj, nota.KeyNfe + ".xml")));
             }
-        }
-
-        // The service from its start until the condition holds (at most a minute), then stopped.
-        private static void Executar(Func<bool> condicao)
-        {
-            var servico = ApiDeRecebimentoTests.IniciarServico("--sinc_cloud_nfe");
-            for (var i = 0; i < 300 && !condicao(); i++)
-                Thread.Sleep(200);
-            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
         }
 
         private static string Historico(Process nota)
