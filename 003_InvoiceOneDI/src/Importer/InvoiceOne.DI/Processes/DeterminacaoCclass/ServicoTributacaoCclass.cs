@@ -42,7 +42,7 @@ namespace InvoiceOne.DI.Processes.DeterminacaoCclass
 
         private string ObterArquivoConfig(X509Certificate2 certificado)
         {
-            var client = new RestClient("https://cff.svrs.rs.gov.br/api/v1");
+            var client = new RestClient(System.Configuration.ConfigurationManager.AppSettings["InvoiceOne_DI_Svrs_CffApi"] ?? "https://cff.svrs.rs.gov.br/api/v1");
 
             client.ClientCertificates = new X509CertificateCollection(new X509Certificate[] { certificado });
 
