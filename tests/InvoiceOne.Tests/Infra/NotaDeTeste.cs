@@ -16,28 +16,15 @@ namespace InvoiceOne.Tests.Infra
     public static class NotaDeTeste
     {
         private static int _docEntry;
+        private static bool _cadastrado;
         // NF-e numbers of this run (the SEFAZ stand-in remembers, while it runs, the numbers it authorised or disabled)
         private static readonly int Numeracao = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100;
 
         public static Process Nova(int docEntry = 0)
         {
             var empresa = EmpresaDeTeste.Obter();
-            var s = "\"" + BancoDeTeste.CompanyDb + "\".";
             var n = docEntry > 0 ? docEntry : ++_docEntry;
-            if (docEntry == 0 && n == 1)
-                BancoDeTeste.Sql(
-                    $"INSERT INTO {s}\"OCRD\" (\"CardCode\",\"CardName\",\"CardType\",\"E_Mail\",\"BillToDef\",\"ShipToDef\") VALUES ('C001','CLIENTE TESTE LTDA','C','cliente@teste.com.br','COBRANCA','ENTREGA');" +
-                    $"INSERT INTO {s}\"CRD1\" (\"CardCode\",\"Address\",\"AdresType\",\"AddrType\",\"Street\",\"StreetNo\",\"Block\",\"ZipCode\",\"City\",\"County\",\"State\",\"Country\") VALUES " +
-                    "('C001','COBRANCA','B','Rua','Rua das Flores','100','Centro','20010000','Rio de Janeiro','3304557','RJ','BR')," +
-                    "('C001','ENTREGA','S','Rua','Rua das Flores','100','Centro','20010000','Rio de Janeiro','3304557','RJ','BR');" +
-                    $"INSERT INTO {s}\"CRD7\" (\"CardCode\",\"Address\",\"AddrType\",\"TaxId0\",\"TaxId1\") VALUES ('C001','','S','33444555000172','ISENTO');" +
-                    $"INSERT INTO {s}\"OCNT\" (\"AbsId\",\"Code\",\"Name\",\"State\",\"Country\",\"IbgeCode\") VALUES (3304557,'3304557','Rio de Janeiro','RJ','BR','3304557');" +
-                    $"INSERT INTO {s}\"OITM\" (\"ItemCode\",\"ItemName\",\"ItemClass\",\"NCMCode\",\"ProductSrc\") VALUES ('I001','PRODUTO TESTE','2',1,0);" +
-                    $"INSERT INTO {s}\"ONCM\" (\"AbsEntry\",\"NcmCode\",\"Descrip\") VALUES (1,'84713012','Computadores');" +
-                    $"INSERT INTO {s}\"OCFP\" (\"AbsEntry\",\"Code\",\"Descrip\") VALUES (1,'6102','Venda de mercadoria adquirida');" +
-                    // TaxOne's BACEN code of SAP's country BR
-                    "INSERT INTO \"SBO_TaxOne\".\"BacenCountry\" (\"Id\",\"Name\",\"BacenCode\") VALUES ('BR','Brasil','1058');" +
-                    $"INSERT INTO {s}\"OUSG\" (\"ID\",\"Usage\",\"Descr\") VALUES (1,'Venda','Venda de mercadoria');");
+            Cadastrar();
             if (docEntry == 0)
                 n = Incluir(empresa, Numeracao + n);
             var process = DBInvOne.CreateObject<Process>();
@@ -51,6 +38,28 @@ namespace InvoiceOne.Tests.Infra
             process.LayoutVersion = "4.00";
             process.Add();
             return process;
+        }
+
+        // The customer C001 (Rio de Janeiro) and the item I001 of the invoices, made once per run.
+        public static void Cadastrar()
+        {
+            if (_cadastrado)
+                return;
+            _cadastrado = true;
+            var s = "\"" + BancoDeTeste.CompanyDb + "\".";
+            BancoDeTeste.Sql(
+                $"INSERT INTO {s}\"OCRD\" (\"CardCode\",\"CardName\",\"CardType\",\"E_Mail\",\"BillToDef\",\"ShipToDef\") VALUES ('C001','CLIENTE TESTE LTDA','C','cliente@teste.com.br','COBRANCA','ENTREGA');" +
+                $"INSERT INTO {s}\"CRD1\" (\"CardCode\",\"Address\",\"AdresType\",\"AddrType\",\"Street\",\"StreetNo\",\"Block\",\"ZipCode\",\"City\",\"County\",\"State\",\"Country\") VALUES " +
+                "('C001','COBRANCA','B','Rua','Rua das Flores','100','Centro','20010000','Rio de Janeiro','3304557','RJ','BR')," +
+                "('C001','ENTREGA','S','Rua','Rua das Flores','100','Centro','20010000','Rio de Janeiro','3304557','RJ','BR');" +
+                $"INSERT INTO {s}\"CRD7\" (\"CardCode\",\"Address\",\"AddrType\",\"TaxId0\",\"TaxId1\") VALUES ('C001','','S','33444555000172','ISENTO');" +
+                $"INSERT INTO {s}\"OCNT\" (\"AbsId\",\"Code\",\"Name\",\"State\",\"Country\",\"IbgeCode\") VALUES (3304557,'3304557','Rio de Janeiro','RJ','BR','3304557');" +
+                $"INSERT INTO {s}\"OITM\" (\"ItemCode\",\"ItemName\",\"ItemClass\",\"NCMCode\",\"ProductSrc\") VALUES ('I001','PRODUTO TESTE','2',1,0);" +
+                $"INSERT INTO {s}\"ONCM\" (\"AbsEntry\",\"NcmCode\",\"Descrip\") VALUES (1,'84713012','Computadores');" +
+                $"INSERT INTO {s}\"OCFP\" (\"AbsEntry\",\"Code\",\"Descrip\") VALUES (1,'6102','Venda de mercadoria adquirida');" +
+                // TaxOne's BACEN code of SAP's country BR
+                "INSERT INTO \"SBO_TaxOne\".\"BacenCountry\" (\"Id\",\"Name\",\"BacenCode\") VALUES ('BR','Brasil','1058');" +
+                $"INSERT INTO {s}\"OUSG\" (\"ID\",\"Usage\",\"Descr\") VALUES (1,'Venda','Venda de mercadoria');");
         }
 
         // The invoice as a SAP user enters it (customer, dates, sequence, a line of item, quantity and price, fiscal data),

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
+using InvoiceOne.Tests.Infra;
+using SAPbobsCOM;
+using TaxOne.DI;
+using TaxOne.DI.Entidades;
+using TaxOne.DI.Sbo;
+using InvoiceOne.DI.ApiRest;
+using TaxOne.Tipos;
+using Xunit;
+
+namespace InvoiceOne.Tests.DI
+{
+    // A document added through the DI API with only what a SAP user enters (customer, date, sequence, lines of item,
+    // quantity and price): the send queue maps it from its line table and totals, and the cancel finds it open and
+    // with nothing returned.
+    public class DocumentoIncluidoPelaDiTests
+    {
+        private static Company Sap()
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            NotaDeTeste.Cadastrar();
+            SboCompanyService.Instance.AddCompany(DBTaxOne.GetByKey<Entidade>(empresa.CompanyId, "Empresa"));
+            return SboCompanyService.Instance[empresa.CompanyDb];
+        }
+
+        private static int Fatura(Company sap, int numero, params double[] quantidadeEPreco)
+        {
+            var fatura = (Documents)sap.GetBusinessObject(BoObjectTypes.oInvoices);
+            fatura.CardCode = "C001";
+            fatura.DocDate = DateTime.Today;
+            fatura.SequenceSerial = numero;
+            fatura.SeriesString = "1";
+            fatura.SequenceModel = "39";
+            fatura.TaxExtension.Incoterms = "9"; // freight mode, as the user picks it
+            for (var i = 0; i < quantidadeEPreco.Length; i += 2)
+            {
+                if (i > 0)
+                    fatura.Lines.Add();
+                fatura.Lines.ItemCode = "I001";
+                fatura.Lines.Quantity = quantidadeEPreco[i];
+                fatura.Lines.UnitPrice = quantidadeEPreco[i + 1];
+                // the line's usage and CFOP, as the user picks them (SAP's tax determination is not in the stand-in)
+                fatura.Lines.Usage = "1";
+                fatura.Lines.CFOPCode = "6102";
+            }
+            Assert.Equal(0, fatura.Add());
+            return int.Parse(sap.GetNewObjectKey());
+        }
+
+        private static Process Enviar(int docEntry)
+        {
+            SefazDeTeste.Garantir();
+            var lote = NotaDeTeste.Nova(docEntry);
+            var empresa = new SettingService().GetSettingByCompanyId(lote.CompanyId);
+            empresa.EnvioViaServico = true;
+            new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(empresa).EnvioParaSefaz(lote.BatchId, empresa);
+            return DBInvOne.GetByKey<Process>(lote.BatchId);
+        }
+
+        private static string Total(Process lote, string campo)
+        {
+            XNamespace nfe = "http://www.portalfiscal.inf.br/nfe";
+            return XDocument.Parse(lote.XmlEnvAssinado.UnZipStr()).Root.Element(nfe + "NFe").Element(nfe + "infNFe")
+                .Element(nfe + "total").Element(nfe + "ICMSTot").Element(nfe + campo).Value;
+        }
+
+        [Fact]
+        public void FaturasIncluidasPelaDiSaoAutorizadasComOsTotaisDasLinhas()
+        {
+            var sap = Sap();
+            var numero = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 90;
+            var primeira = Enviar(Fatura(sap, numero, 2, 35.5));
+            var segunda = Enviar(Fatura(sap, numero + 1, 3, 10, 1, 0.25));
+
+            Assert.Equal(ProcessStatusEnum.Authorized, primeira.StatusIdEnum);
+            Assert.Equal(ProcessStatusEnum.Authorized, segunda.StatusIdEnum);
+            Assert.Equal(new[] { "71.00", "71.00" }, new[] { Total(primeira, "vProd"), Total(primeira, "vNF") });
+            Assert.Equal(new[] { "30.25", "30.25" }, new[] { Total(segunda, "vProd"), Total(segunda, "vNF") });
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using System.Xml.Schema;
+using InvoiceOne.DI;
+using InvoiceOne.DI.ApiRest;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
+using InvoiceOne.Tests.Infra;
+using TaxOne.Tipos;
+using Xunit;
+
+namespace InvoiceOne.Tests.NFe
+{
+    // The cancel of an authorised NF-e of an invoice added through the DI API: the cancel finds the invoice open with nothing
+    // returned, and the procEventoNFe kept in its history (the event and the SEFAZ answer) follows the official layout.
+    public class ProcEventoTests
+    {
+        private static Process Enviar(Process process)
+        {
+            SefazDeTeste.Garantir();
+            var empresa = new SettingService().GetSettingByCompanyId(process.CompanyId);
+            empresa.EnvioViaServico = true;
+            new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(empresa).EnvioParaSefaz(process.BatchId, empresa);
+            return DBInvOne.GetByKey<Process>(process.BatchId);
+        }
+
+        [Fact]
+        public void CancelamentoGuardaProcEventoNoLeiauteOficial()
+        {
+            var lote = Enviar(NotaDeTeste.Nova());
+            new ProcessService().SendToCancel(new List<Process> { lote }, EmpresaDeTeste.Obter(), "Erro de digitacao no pedido do cliente", lote.ProtocolNumber, false);
+            Assert.Equal(ProcessStatusEnum.Canceled, Enviar(lote).StatusIdEnum);
+
+            var historico = DBInvOne.GetAll<ProcessHist>(new KeyValuePair<string, object>(Process.FieldsName.BatchId, lote.BatchId))
+                .Single(h => h.StatusIdEnum == ProcessStatusEnum.Canceled && h.XmlProcEvento != null && h.XmlProcEvento.Length > 0);
+            var esquemas = new XmlSchemaSet();
+            esquemas.Add(null, Path.Combine(BancoDeTeste.Schemas, "nfe", "PL_009_V4", "procEventoCancNFe_v1.00.xsd"));
+            var erros = new List<string>();
+            XDocument.Parse(historico.XmlProcEvento.UnZipStr()).Validate(esquemas, (s, e) => erros.Add(e.Message));
+            Assert.Equal("", string.Join("\n", erros));
+        }
+    }
+}
