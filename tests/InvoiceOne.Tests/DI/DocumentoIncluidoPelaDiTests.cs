@@ -1,23 +1,20 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Linq;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Settings;
 using InvoiceOne.Tests.Infra;
+using InvoiceOne.Tests.NFe;
 using SAPbobsCOM;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using TaxOne.DI.Sbo;
-using InvoiceOne.DI.ApiRest;
 using TaxOne.Tipos;
 using Xunit;
 
 namespace InvoiceOne.Tests.DI
 {
     // A document added through the DI API with only what a SAP user enters (customer, date, sequence, lines of item,
-    // quantity and price): the send queue maps it from its line table and totals, and the cancel finds it open and
-    // with nothing returned.
+    // quantity and price): the send queue maps it from its line table and its totals.
     public class DocumentoIncluidoPelaDiTests
     {
         private static Company Sap()
@@ -52,16 +49,6 @@ namespace InvoiceOne.Tests.DI
             return int.Parse(sap.GetNewObjectKey());
         }
 
-        private static Process Enviar(int docEntry)
-        {
-            SefazDeTeste.Garantir();
-            var lote = NotaDeTeste.Nova(docEntry);
-            var empresa = new SettingService().GetSettingByCompanyId(lote.CompanyId);
-            empresa.EnvioViaServico = true;
-            new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(empresa).EnvioParaSefaz(lote.BatchId, empresa);
-            return DBInvOne.GetByKey<Process>(lote.BatchId);
-        }
-
         private static string Total(Process lote, string campo)
         {
             XNamespace nfe = "http://www.portalfiscal.inf.br/nfe";
@@ -74,8 +61,8 @@ namespace InvoiceOne.Tests.DI
         {
             var sap = Sap();
             var numero = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 90;
-            var primeira = Enviar(Fatura(sap, numero, 2, 35.5));
-            var segunda = Enviar(Fatura(sap, numero + 1, 3, 10, 1, 0.25));
+            var primeira = TransmissaoTests.Enviar(NotaDeTeste.Nova(Fatura(sap, numero, 2, 35.5)));
+            var segunda = TransmissaoTests.Enviar(NotaDeTeste.Nova(Fatura(sap, numero + 1, 3, 10, 1, 0.25)));
 
             Assert.Equal(ProcessStatusEnum.Authorized, primeira.StatusIdEnum);
             Assert.Equal(ProcessStatusEnum.Authorized, segunda.StatusIdEnum);

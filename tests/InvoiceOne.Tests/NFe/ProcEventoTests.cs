@@ -4,9 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.Schema;
 using InvoiceOne.DI;
-using InvoiceOne.DI.ApiRest;
 using InvoiceOne.DI.Processes;
-using InvoiceOne.DI.Settings;
 using InvoiceOne.Tests.Infra;
 using TaxOne.Tipos;
 using Xunit;
@@ -17,21 +15,12 @@ namespace InvoiceOne.Tests.NFe
     // returned, and the procEventoNFe kept in its history (the event and the SEFAZ answer) follows the official layout.
     public class ProcEventoTests
     {
-        private static Process Enviar(Process process)
-        {
-            SefazDeTeste.Garantir();
-            var empresa = new SettingService().GetSettingByCompanyId(process.CompanyId);
-            empresa.EnvioViaServico = true;
-            new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(empresa).EnvioParaSefaz(process.BatchId, empresa);
-            return DBInvOne.GetByKey<Process>(process.BatchId);
-        }
-
         [Fact]
         public void CancelamentoGuardaProcEventoNoLeiauteOficial()
         {
-            var lote = Enviar(NotaDeTeste.Nova());
+            var lote = TransmissaoTests.Enviar(NotaDeTeste.Nova());
             new ProcessService().SendToCancel(new List<Process> { lote }, EmpresaDeTeste.Obter(), "Erro de digitacao no pedido do cliente", lote.ProtocolNumber, false);
-            Assert.Equal(ProcessStatusEnum.Canceled, Enviar(lote).StatusIdEnum);
+            Assert.Equal(ProcessStatusEnum.Canceled, TransmissaoTests.Enviar(lote).StatusIdEnum);
 
             var historico = DBInvOne.GetAll<ProcessHist>(new KeyValuePair<string, object>(Process.FieldsName.BatchId, lote.BatchId))
                 .Single(h => h.StatusIdEnum == ProcessStatusEnum.Canceled && h.XmlProcEvento != null && h.XmlProcEvento.Length > 0);

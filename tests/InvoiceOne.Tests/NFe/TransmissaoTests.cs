@@ -22,7 +22,7 @@ namespace InvoiceOne.Tests.NFe
     {
         private const string Justificativa = "Erro de digitacao no pedido do cliente";
 
-        private static Process Enviar(Process process)
+        internal static Process Enviar(Process process)
         {
             SefazDeTeste.Garantir();
             var empresa = new SettingService().GetSettingByCompanyId(process.CompanyId);
