@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.ServiceProcess;
 using System.Threading;
 using InvoiceOne.Service;
-using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
 using Xunit;
 
@@ -21,7 +19,7 @@ namespace InvoiceOne.Tests.Service
         private readonly string _scDir = Environment.GetEnvironmentVariable("SC_DIR");
         private readonly List<string> _iniciados = new List<string>();
 
-        private static readonly Type Program = typeof(ServiceConfig).Assembly.GetType("InvoiceOne.Service.Program");
+        private static readonly Type Program = typeof(InvoiceOne.Service.Configuration.ServiceConfig).Assembly.GetType("InvoiceOne.Service.Program");
         private static IEnumerable<DefinicaoDeServico> Lista => (IEnumerable<DefinicaoDeServico>)Program.GetField("ListaDeServicos", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 
         public ControleDeServicosTests()
@@ -62,12 +60,12 @@ namespace InvoiceOne.Tests.Service
             var envio = Lista.Single(d => d.Commando == "--send1_nfe");
             Instalados();
             _iniciados.AddRange(new[] { envio.NomeDoServico, envio.ServicoDependencia });
-            Assert.Equal(ServiceControllerStatus.Stopped, ProcessoDoServico.ObterStatusDoServico(envio.ServicoDependencia));
+            Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Stopped, ProcessoDoServico.ObterStatusDoServico(envio.ServicoDependencia));
 
             ProcessoDoServico.Iniciar(envio.NomeDoServico, false);
 
-            Assert.Equal(ServiceControllerStatus.Running, ProcessoDoServico.ObterStatusDoServico(envio.ServicoDependencia));
-            Assert.Equal(ServiceControllerStatus.Running, ProcessoDoServico.ObterStatusDoServico(envio.NomeDoServico));
+            Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Running, ProcessoDoServico.ObterStatusDoServico(envio.ServicoDependencia));
+            Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Running, ProcessoDoServico.ObterStatusDoServico(envio.NomeDoServico));
         }
     }
 }
