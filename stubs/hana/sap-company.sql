@@ -173,14 +173,15 @@ INSERT INTO "OCRY" ("Code", "Name") SELECT 'BR', 'Brasil' WHERE NOT EXISTS (SELE
 
 -- TaxOne (add-on fiscal que o InvoiceOne pressupõe instalado na empresa): os campos de usuário que ele cria nas tabelas
 -- do SAP e que o código lê sempre, cada um com sua linha em CUFD (onde SAP registra os campos de usuário): nos itens
--- (OITM: EX TIPI, código Anvisa, GTIN tributável) e no cabeçalho de cada documento de marketing (indicadores de
--- exigibilidade e de incentivo fiscal do ISS)
+-- (OITM: EX TIPI, código Anvisa, GTIN tributável), nos parceiros (OCRD: a última resposta do provedor de regularidade)
+-- e no cabeçalho de cada documento de marketing (indicadores de exigibilidade e de incentivo fiscal do ISS)
 DO $$
 DECLARE
     f TEXT[];
     sfx TEXT;
     campos TEXT[] := ARRAY[['OITM','TX_ExIpi','VARCHAR(10)','EX TIPI','A'], ['OITM','TX_CodAnvi','VARCHAR(20)','Código Anvisa','A'],
-                           ['OITM','TX_CodEANTrib','VARCHAR(20)','Código CEAN Tributável','A']];
+                           ['OITM','TX_CodEANTrib','VARCHAR(20)','Código CEAN Tributável','A'], ['OCRD','TX_RegSituacao','VARCHAR(20)','Situação','A'],
+                           ['OCRD','TX_RegDescricao','VARCHAR(254)','Descrição','A'], ['OCRD','TX_RegDataConsulta','TIMESTAMP','Consulta','D']];
 BEGIN
     FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
         campos := campos || ARRAY[['O' || sfx,'TX_IndExiNfe','VARCHAR(2)','Indicador de Exigibilidade do ISS','A'], ['O' || sfx,'TX_IndIncentivo','VARCHAR(2)','Indicador de Incentivo Fiscal','A']];
@@ -198,7 +199,7 @@ DO $$
 DECLARE
     t TEXT;
 BEGIN
-    FOREACH t IN ARRAY ARRAY['OITM','OINV','ORIN','ODLN','ORDN','ORDR','OQUT','ODPI','OCSI','OCSV','ORRR','OIGE','OPCH','ORPC','OPDN','ORPD','OPOR','OPQT','OPRQ','ODPO','OCPI','OCPV','OPRR','OIGN','ODRF'] LOOP
+    FOREACH t IN ARRAY ARRAY['OITM','OCRD','OINV','ORIN','ODLN','ORDN','ORDR','OQUT','ODPI','OCSI','OCSV','ORRR','OIGE','OPCH','ORPC','OPDN','ORPD','OPOR','OPQT','OPRQ','ODPO','OCPI','OCPV','OPRR','OIGN','ODRF'] LOOP
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(t), t);
     END LOOP;
 END

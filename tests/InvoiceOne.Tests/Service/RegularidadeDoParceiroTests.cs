@@ -8,6 +8,7 @@ using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
+using TaxOne.DI.Sbo;
 using Xunit;
 
 namespace InvoiceOne.Tests.Service
@@ -25,12 +26,23 @@ namespace InvoiceOne.Tests.Service
             entidade.UserName = "manager";
             entidade.Update();
             var sap = "\"" + BancoDeTeste.CompanyDb + "\".";
-            BancoDeTeste.Sql($"ALTER TABLE {sap}\"OCRD\" ADD COLUMN \"U_TX_RegSituacao\" VARCHAR(20), ADD COLUMN \"U_TX_RegDescricao\" VARCHAR(254), ADD COLUMN \"U_TX_RegDataConsulta\" TIMESTAMP;" +
-                $"INSERT INTO {sap}\"CUFD\" VALUES ('OCRD',0,'TX_RegSituacao','Situação','A'),('OCRD',1,'TX_RegDescricao','Descrição','A'),('OCRD',2,'TX_RegDataConsulta','Consulta','D');" +
+            BancoDeTeste.Sql(
                 $"INSERT INTO {sap}\"OCRD\" (\"CardCode\",\"UpdateDate\",\"U_TX_RegSituacao\",\"U_TX_RegDataConsulta\") VALUES ('R1',NULL,NULL,NULL)," + // never consulted
                 "('R2',NULL,NULL,NULL),('R3',CURRENT_DATE,'ATIVA',CURRENT_DATE-1),('R4',CURRENT_DATE-1,'ATIVA',CURRENT_DATE),('R5',NULL,NULL,NULL);" + // R3 changed since, R4 not
-                $"INSERT INTO {sap}\"CRD7\" (\"CardCode\",\"TaxId0\") VALUES ('R1','11.222.333/0001-81'),('R2','11222333000100'),('R3','44555666000181'),('R4','11222333000181'),('R5','11222333000181');" +
-                $"INSERT INTO {sap}\"ORDR\" (\"DocEntry\",\"CardCode\",\"CANCELED\",\"DocStatus\") VALUES (901,'R1','N','O'),(902,'R2','N','O'),(903,'R3','N','O'),(904,'R4','N','O'),(905,'R5','N','C')");
+                $"INSERT INTO {sap}\"CRD7\" (\"CardCode\",\"TaxId0\") VALUES ('R1','11.222.333/0001-81'),('R2','11222333000100'),('R3','44555666000181'),('R4','11222333000181'),('R5','11222333000181');");
+            // the partners' sales orders, added through the DI API (R5's closed)
+            SboCompanyService.Instance.AddCompany(entidade);
+            foreach (var parceiro in new[] { "R1", "R2", "R3", "R4", "R5" })
+            {
+                var pedido = (SAPbobsCOM.Documents)SboCompanyService.Instance[entidade.CompanyDb].GetBusinessObject(SAPbobsCOM.BoObjectTypes.oOrders);
+                pedido.CardCode = parceiro;
+                pedido.DocDate = DateTime.Today;
+                pedido.Lines.ItemCode = "I001";
+                pedido.Lines.Quantity = 1;
+                Assert.Equal(0, pedido.Add());
+                if (parceiro == "R5")
+                    Assert.Equal(0, pedido.Close());
+            }
             Provedor("11222333000181", "INAPTA;Omissa de declarações");
             Provedor("44555666000181", "SUSPENSA;Pendente de regularização");
             ServiceConfig.LimiteDeConsumo = "100000";
