@@ -1,6 +1,7 @@
 // Stand-in for the SAP Business One DI API (SAPbobsCOM): business partners (OCRD, addresses CRD1,
 // payment methods CRD2, fiscal ids CRD7). Without a CardCode, Add numbers the partner (C/F + number).
 using System.Globalization;
+using System.Linq;
 using NpgsqlConnection = Npgsql.NpgsqlConnection;
 
 namespace SAPbobsCOM
@@ -42,6 +43,21 @@ namespace SAPbobsCOM
         public bool GetByKey(string CardCode)
         {
             return Load(CardCode);
+        }
+
+        // O que o SAP preenche ao incluir o parceiro: ativo, e os identificadores fiscais do parceiro (não de um endereço)
+        // com endereço vazio
+        internal override void Adding(NpgsqlConnection connection)
+        {
+            if (Header.S("validFor").Length == 0)
+            {
+                Header["validFor"] = "Y";
+            }
+
+            foreach (var row in FiscalTaxID.Rows.Where(r => r.Count > 0 && !r.Has("Address")))
+            {
+                row["Address"] = string.Empty;
+            }
         }
 
         internal override object NewKey(NpgsqlConnection connection)

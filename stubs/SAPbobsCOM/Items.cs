@@ -13,6 +13,15 @@ namespace SAPbobsCOM
         public int NCMCode { get => Header.I("NCMCode"); set => Header["NCMCode"] = value; }
         public string SupplierCatalogNo { get => Header.S("SuppCatNum"); set => Header["SuppCatNum"] = value; }
 
+        // O SAP inclui o item ativo
+        internal override void Adding(Npgsql.NpgsqlConnection connection)
+        {
+            if (Header.S("validFor").Length == 0)
+            {
+                Header["validFor"] = "Y";
+            }
+        }
+
         public bool GetByKey(string ItemCode)
         {
             return Load(ItemCode);
