@@ -35,11 +35,9 @@ namespace InvoiceOne.Tests.UI
         {
             EmpresaDeTeste.Obter();
             Assert.Contains(DBTaxOne.GetAll<AddressType>(), t => t.Name == "Rua");
+            // uma filial cadastrada sem tipo de endereço
             var entidade = DBTaxOne.CreateObject<Entidade>();
             entidade.RazaoSocial = "FILIAL SEM TIPO DE ENDERECO LTDA";
-            entidade.NomeFantasia = "FILIAL SEM TIPO";
-            entidade.CNPJ = "11222333000262";
-            entidade.UF = "SP";
             entidade.CompanyDb = BancoDeTeste.CompanyDb;
             entidade.Add();
             var antes = Mensagens.Count;
