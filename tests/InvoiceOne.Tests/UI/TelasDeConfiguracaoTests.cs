@@ -40,6 +40,8 @@ namespace InvoiceOne.Tests.UI
             entidade.RazaoSocial = "FILIAL SEM TIPO DE ENDERECO LTDA";
             entidade.CompanyDb = BancoDeTeste.CompanyDb;
             entidade.Add();
+            // a tela lista as empresas ao abrir: uma aberta antes (por outro teste) não tem a filial
+            Na(() => Application.OpenForms.OfType<InvoiceOne.UI.Settings.SettingForm>().ToList().ForEach(f => f.Close()));
             var antes = Mensagens.Count;
             Menu(Raiz, "Configuração", "Parâmetros Gerais");
             var tela = Tela<InvoiceOne.UI.Settings.SettingForm>();

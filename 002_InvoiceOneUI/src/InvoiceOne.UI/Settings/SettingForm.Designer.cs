@@ -257,6 +257,13 @@ namespace InvoiceOne.UI.Settings
                 var grupo = new[] { achar(rotulo), campo, null };
                 if (grupo[0] != null)
                     usados.Add(grupo[0]);
+                else
+                {
+                    // campo sem rótulo declarado: um rótulo com o seu nome, visível com ele
+                    var novo = new Label { Text = Titulo(campo.Name) };
+                    campo.VisibleChanged += (s, e) => novo.Visible = campo.Visible;
+                    grupo[0] = novo;
+                }
                 grupo[2] = achar(botao);
                 if (grupo[2] != null)
                     usados.Add(grupo[2]);
