@@ -1,11 +1,14 @@
 // Small stand-in for DevExpress (DevExpress.Pdf): keeps, appends and saves PDF files as bytes.
-// It cannot render, merge, encrypt or print PDF content: a merge keeps the first document, watermark drawing
-// and encryption are not applied, and printing only writes a trace line.
+// It cannot render, merge or encrypt PDF content: a merge keeps the first document, watermark drawing and
+// encryption are not applied. Printing draws the pages with poppler's pdftoppm (Debian poppler-utils) and prints
+// the images through System.Drawing.Printing.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -189,9 +192,42 @@ namespace DevExpress.Pdf
             File.WriteAllBytes(fileName, _parts.Count > 0 ? _parts[0] : Encoding.ASCII.GetBytes("%PDF-1.4\n%%EOF\n"));
         }
 
+        // Imprime o documento na impressora e com as cópias de settings: cada página vira imagem (pdftoppm) e é
+        // desenhada na página da impressora, ajustada a ela.
         public void Print(PdfPrinterSettings settings)
         {
-            System.Diagnostics.Trace.WriteLine("PdfDocumentProcessor stand-in: print of " + Document.Pages.Count + " page(s) to '" + settings?.Settings?.PrinterName + "' not performed.");
+            var pasta = Path.Combine(Path.GetTempPath(), "pdf-print-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            try
+            {
+                var arquivo = Path.Combine(pasta, "documento.pdf");
+                SaveDocument(arquivo);
+                using (var pdftoppm = Process.Start(new ProcessStartInfo("pdftoppm", "-r 150 -png \"" + arquivo + "\" \"" + Path.Combine(pasta, "pagina") + "\"") { UseShellExecute = false }))
+                {
+                    pdftoppm.WaitForExit();
+                    if (pdftoppm.ExitCode != 0)
+                        throw new InvalidOperationException("pdftoppm não leu o documento (saída " + pdftoppm.ExitCode + ").");
+                }
+                var paginas = Directory.GetFiles(pasta, "pagina*.png").OrderBy(p => p, StringComparer.Ordinal).ToList();
+                var atual = 0;
+                using (var impressao = new PrintDocument { PrinterSettings = settings.Settings })
+                {
+                    impressao.PrintPage += (s, e) =>
+                    {
+                        using (var imagem = Image.FromFile(paginas[atual]))
+                        {
+                            var escala = Math.Min((float)e.PageBounds.Width / imagem.Width, (float)e.PageBounds.Height / imagem.Height);
+                            e.Graphics.DrawImage(imagem, 0, 0, imagem.Width * escala, imagem.Height * escala);
+                        }
+                        e.HasMorePages = ++atual < paginas.Count;
+                    };
+                    impressao.Print();
+                }
+            }
+            finally
+            {
+                Directory.Delete(pasta, true);
+            }
         }
 
         public void Dispose()
