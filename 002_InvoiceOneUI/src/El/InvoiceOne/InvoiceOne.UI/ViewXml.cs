@@ -113,7 +113,11 @@ namespace InvoiceOne.UI
             if (!File.Exists(fileName))
                 throw new Exception(string.Format("O arquivo xml [{0}] que está tentando abrir não existe.", fileName));
 
-            System.Diagnostics.Process.Start(fileName);
+            // o Mono no Linux não entrega o arquivo ao programa que abre arquivos da área de trabalho: chama o xdg-open com ele
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "\"" + fileName + "\"");
+            else
+                System.Diagnostics.Process.Start(fileName);
         }
 
         public static void ViewfileName(long batchId, string caminho, string xml, bool envio, EventTypeEnum evento)
