@@ -72,7 +72,8 @@ namespace SAPbouiCOM
 
             var pane = _form.PaneLevel;
             _form.Application.RaiseItem(_form, BoEventTypes.et_CLICK, item.UniqueID, false);
-            if (item.Type == BoFormItemTypes.it_BUTTON || item.Type == BoFormItemTypes.it_FOLDER)
+            // o botão com lista (ButtonCombo) é pressionado quando se escolhe um valor dela
+            if (item.Type == BoFormItemTypes.it_BUTTON || item.Type == BoFormItemTypes.it_BUTTON_COMBO || item.Type == BoFormItemTypes.it_FOLDER)
             {
                 if (!_form.Application.RaiseItem(_form, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, true))
                 {
