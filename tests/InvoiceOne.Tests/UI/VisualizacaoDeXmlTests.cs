@@ -12,8 +12,9 @@ using static InvoiceOne.Tests.UI.AddOnDeTeste;
 
 namespace InvoiceOne.Tests.UI
 {
-    // "Visualizar XML" › XML da SEFAZ, no acompanhamento de documentos e na nota fiscal do SAP: o arquivo vai ao programa
-    // da área de trabalho que abre arquivos (xdg-open), aqui um xdg-open de teste, à frente no PATH, que anota o que recebeu.
+    // "Visualizar XML" › XML da SEFAZ, no acompanhamento de documentos e na nota fiscal do SAP, e DANFE › Visualizar: o
+    // arquivo vai ao programa da área de trabalho que abre arquivos (xdg-open), aqui um xdg-open de teste, à frente no
+    // PATH, que anota o que recebeu.
     public class VisualizacaoDeXmlTests
     {
         private static Process NotaAutorizada()
@@ -48,21 +49,38 @@ namespace InvoiceOne.Tests.UI
             }
         }
 
+        // No acompanhamento de documentos, a nota listada e escolhida, a opção do menu do botão.
+        private static string ArquivoAbertoPeloAcompanhamento(long batchId, string botao, int opcao)
+        {
+            Menu("TaxPlus NF-e / NFC-e", "Acompanhamento de Documentos (Follow-Up)");
+            var tela = Tela<InvoiceOne.UI.FollowUp.FollowUpForm>();
+            return ArquivoAberto(() =>
+            {
+                Clicar(tela, "cmdList");
+                var lista = Campo<GridView>(tela, "ViewNfe");
+                lista.FocusedRowHandle = Enumerable.Range(0, lista.RowCount).Single(i => Convert.ToInt64(lista.GetRowCellValue(i, "BatchId")) == batchId);
+                Campo<System.Windows.Forms.Control>(tela, botao).ContextMenuStrip.Items[opcao].PerformClick();
+            });
+        }
+
         [Fact]
         public void XmlDaSefazDoAcompanhamentoVaiAoProgramaQueAbreArquivos()
         {
             var nota = NotaAutorizada();
-            Menu("TaxPlus NF-e / NFC-e", "Acompanhamento de Documentos (Follow-Up)");
-            var tela = Tela<InvoiceOne.UI.FollowUp.FollowUpForm>();
-            var arquivo = ArquivoAberto(() =>
-            {
-                Clicar(tela, "cmdList");
-                var lista = Campo<GridView>(tela, "ViewNfe");
-                lista.FocusedRowHandle = Enumerable.Range(0, lista.RowCount).Single(i => Convert.ToInt64(lista.GetRowCellValue(i, "BatchId")) == nota.BatchId);
-                Campo<System.Windows.Forms.Control>(tela, "viewXmlButton").ContextMenuStrip.Items[3].PerformClick();
-            });
+            var arquivo = ArquivoAbertoPeloAcompanhamento(nota.BatchId, "viewXmlButton", 3);
             Assert.EndsWith(".xml", arquivo);
             Assert.Equal(NfeDeTeste.NfeProc(), File.ReadAllText(arquivo));
+        }
+
+        [Fact]
+        public void DanfeDoAcompanhamentoVaiAoProgramaQueAbreArquivos()
+        {
+            var nota = NotaAutorizada();
+            var pasta = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "invoiceone-danfe-" + Guid.NewGuid().ToString("N"))).FullName;
+            BancoDeTeste.Sql($"UPDATE \"DBInvOne\".\"SettingCompany\" SET \"PathToDanfe\" = '{pasta}' WHERE \"CompanyId\" = {nota.CompanyId}");
+            File.WriteAllText(Path.Combine(pasta, NfeDeTeste.Chave + ".pdf"), "%PDF-1.4\n%%EOF\n");
+            var arquivo = ArquivoAbertoPeloAcompanhamento(nota.BatchId, "danfeButton", 0);
+            Assert.Equal(Path.Combine(pasta, NfeDeTeste.Chave + ".pdf"), arquivo);
         }
 
         [Fact]

@@ -72,14 +72,14 @@ namespace InvoiceOne.UI
                         TenteSalvarDanfeCancelado(new List<long> { process.BatchId });
 
                     if (!recriarDanfe)
-                        System.Diagnostics.Process.Start(fileName);
+                        ViewXml.ViewfileName(fileName);
 
                     return;
                 }
                 
                 var file = GetFileName(settingCompany.GetPathToDanfe(), process.KeyNfe);
                 ChekcIfExistFieldName(file);
-                System.Diagnostics.Process.Start(file);
+                ViewXml.ViewfileName(file);
                 return;
             }
 
@@ -90,7 +90,7 @@ namespace InvoiceOne.UI
 
                 var file = GetFileName(settingCompany.GetPathToDanfe(), process.KeyNfe);
                 ChekcIfExistFieldName(file);
-                System.Diagnostics.Process.Start(file);
+                ViewXml.ViewfileName(file);
                 return;
             }
 
@@ -103,7 +103,7 @@ namespace InvoiceOne.UI
                     xml = _servicoDeDanfeCustomizado.ObterXmlAutorizadoDaProcess(settingCompany, process);
                 var file = _servicoDeDanfeCustomizado.ObterFileNameDanfeCustomizada(process, xml, settingCompany, false);
                 ChekcIfExistFieldName(file);
-                System.Diagnostics.Process.Start(file);
+                ViewXml.ViewfileName(file);
                 return;
             }
 
@@ -116,7 +116,7 @@ namespace InvoiceOne.UI
 
                     TenteSalvarDanfeCancelado(new List<long> { process.BatchId });
 
-                    System.Diagnostics.Process.Start(GetFileName(settingCompany.GetPathToDanfe(), process.KeyNfe));
+                    ViewXml.ViewfileName(GetFileName(settingCompany.GetPathToDanfe(), process.KeyNfe));
 
                     return;
                 }
@@ -140,14 +140,14 @@ namespace InvoiceOne.UI
                     TenteSalvarDanfeCancelado(new List<long> { process.BatchId });
 
                 if (!recriarDanfe)
-                    System.Diagnostics.Process.Start(fileName);
+                    ViewXml.ViewfileName(fileName);
 
                 return;
             }
 
             var arquivoPdf = GetFileName(settingCompany.GetPathToDanfe(), process.KeyNfe);
             ChekcIfExistFieldName(arquivoPdf);
-            System.Diagnostics.Process.Start(arquivoPdf);
+            ViewXml.ViewfileName(arquivoPdf);
         }
 
         private void GerarPdfViaServico(SettingCompany settingCompany, Process process)
@@ -164,7 +164,7 @@ namespace InvoiceOne.UI
             }
 
             ChekcIfExistFieldName(arquivoPdf);
-            System.Diagnostics.Process.Start(arquivoPdf);
+            ViewXml.ViewfileName(arquivoPdf);
         }
 
 
@@ -410,7 +410,7 @@ namespace InvoiceOne.UI
 
             var fileNameXml = _invoiceMapper.ObterXmlMockParaPreVisualizacao(process);
 
-            System.Diagnostics.Process.Start(_servicoDeImpressao.ObterArquivoPdfProcess(process, 
+            ViewXml.ViewfileName(_servicoDeImpressao.ObterArquivoPdfProcess(process, 
                                                                         settingCompany, 
                                                                         fileNameXml,
                                                                         "PL_009k_NT2023_001_v120", 
