@@ -45,7 +45,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         private DateTime _ultimaExecucao;
 
-        public ProcessStatusEnum[] StatusDeRetorno = { ProcessStatusEnum.AwaintingReturn, ProcessStatusEnum.AwaintingReturn };
+        public ProcessStatusEnum[] StatusDeRetorno = { ProcessStatusEnum.Processing, ProcessStatusEnum.Processed };
 
         private IContainer components;
 
@@ -165,9 +165,9 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
                 #region retornar mensagem da leitura
 
+                if (StatusDeRetorno.Contains(processo.StatusIdEnum))
                 try
                 {
-                    if (!StatusDeRetorno.Contains(processo.StatusIdEnum)) continue;
 
                     Log.DebugFormat($"Verificando retorno da nota na SEFAZ ... Lote [{processo.BatchId}]");
 

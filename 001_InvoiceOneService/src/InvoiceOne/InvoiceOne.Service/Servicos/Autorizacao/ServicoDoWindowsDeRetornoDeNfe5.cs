@@ -41,9 +41,9 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
 
         public ProcessStatusEnum[] StatusDeRetorno = new[]
         {
-            ProcessStatusEnum.AwaintingReturn,
-            ProcessStatusEnum.AwaintingReturn,
-            ProcessStatusEnum.AwaintingReturn
+            ProcessStatusEnum.TimeoutComunicacaoSefaz,
+            ProcessStatusEnum.ProcessandoWs,
+            ProcessStatusEnum.AutorizadoUsoNf
         };
 
         /// <summary>
@@ -168,13 +168,9 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     break;
                 }
 
+                if (StatusDeRetorno.Contains(processo.StatusIdEnum))
                 try
                 {
-                    if (!StatusDeRetorno.Contains(processo.StatusIdEnum))
-                    {
-                        continue;
-                    }
-
                     Log.DebugFormat($"Verificando retorno da nota na SEFAZ ... Lote [{processo.BatchId}]");
 
                     var configuracaoDaEmpresa = _settingService.GetSettingByCompanyId(processo.CompanyId);
