@@ -185,12 +185,12 @@ namespace TaxOne.Tipos
             return Math.Round(value, casasDecimais);
         }
 
-        // A number typed by the user (in the current culture or with a dot) written with the given decimals in the given culture.
+        // Um número digitado na cultura dada (a da máscara do campo) ou na cultura atual, escrito com as casas decimais dadas naquela cultura.
         public static string FormatarCasasDecimais(this string value, int casasDecimais, string cultura)
         {
             decimal numero;
-            if (!decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out numero))
-                numero = decimal.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture);
+            if (!decimal.TryParse(value, NumberStyles.Number, CultureInfo.GetCultureInfo(cultura), out numero))
+                numero = decimal.Parse(value, NumberStyles.Number, CultureInfo.CurrentCulture);
             return numero.ToString("F" + casasDecimais, CultureInfo.GetCultureInfo(cultura));
         }
 

@@ -283,7 +283,7 @@ namespace InvoiceOne.UI.Events
 
         private void SetProcessBatch(long pProcessBatchId)
         {
-            if (String.IsNullOrEmpty(txtProcessBatchId.Text) || _eventProcess.StateRecord == eState.Unchanged)
+            if (String.IsNullOrEmpty(txtProcessBatchId.Text) || _eventProcess.StateRecord == eState.New)
             {
                 var nextNumSeq = _eventProcess.GetNextNumSeq(pProcessBatchId, (int) EventTypeEnum.FailureDelivery );
                 txtNumSeqEvent.EditValue = nextNumSeq;
