@@ -1,0 +1,59 @@
+using System;
+using System.Reflection;
+using System.ServiceProcess;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
+using InvoiceOne.Service.Configuration;
+using InvoiceOne.Tests.Infra;
+using Xunit;
+
+namespace InvoiceOne.Tests.Service
+{
+    // O resumo das NF-e do dia (--servicoenvioresumomovimentos): o relatório RelatorioResumoNotas.frx em PDF, mandado aos
+    // e-mails configurados pelo SMTP da empresa, com os status que a configuração do resumo do add-on grava.
+    public class ResumoDeMovimentoTests
+    {
+        [Fact]
+        public void ResumoChegaAoSmtpComOPdf()
+        {
+            using (var smtp = new SmtpDeTeste())
+            {
+                NotaDeTeste.Nova();
+                var empresa = EmpresaDeTeste.Obter();
+                // o que a tela "Configuração do Resumo" grava: um e-mail e um status
+                var email = DBInvOne.CreateObject<EmailDoResumo>();
+                email.CompanyId = empresa.CompanyId;
+                email.Email = "gerente@empresateste.com.br";
+                email.Add();
+                var status = DBInvOne.CreateObject<StatusDoResumo>();
+                status.CompanyId = empresa.CompanyId;
+                status.StatusId = (int)ProcessStatusEnum.Process;
+                status.Descricao = "Em processamento";
+                status.Add();
+                empresa.EnviarResumoNfe = true;
+                empresa.UltimoResumoNfe = DateTime.Today.AddDays(-1);
+                empresa.MailSmtpAddress = "127.0.0.1";
+                empresa.MailSmtpPort = smtp.Porta;
+                empresa.MailSmtpMail = "nfe@empresateste.com.br";
+                empresa.Update();
+                ServiceConfig.LimiteDeConsumo = "100000";
+                try
+                {
+                    var servico = ApiDeRecebimentoTests.IniciarServico("--servicoenvioresumomovimentos");
+                    Assert.NotEmpty(smtp.Conversa);
+                    typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+                }
+                finally
+                {
+                    empresa.EnviarResumoNfe = false;
+                    empresa.Update();
+                }
+
+                var mensagem = string.Join("\n", smtp.Mensagens);
+                Assert.Contains("gerente@empresateste.com.br", mensagem);
+                Assert.Contains("application/pdf", mensagem);
+            }
+        }
+    }
+}
