@@ -72,3 +72,12 @@ BEGIN
     WHERE n.nspname = schema_name AND p.proname = object_name
     LIMIT 1;
 END $$;
+
+-- HANA compara INTEGER com NVARCHAR convertendo o texto (o DocType inteiro do InvoiceOne com o ObjType texto do SAP)
+CREATE OR REPLACE FUNCTION public.hana_int_eq_varchar(integer, character varying) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT $1 = $2::integer $$;
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '=' AND oprleft = 'integer'::regtype AND oprright = 'character varying'::regtype) THEN
+        CREATE OPERATOR public.= (LEFTARG = integer, RIGHTARG = character varying, FUNCTION = public.hana_int_eq_varchar);
+    END IF;
+END $$;

@@ -24,7 +24,9 @@ namespace TaxOne.Api.Servicos
 
         public List<NotaFiscalConsultaRetorno> ObterDocumentos(Requisicao requisicao)
         {
-            return ObterProcessos(requisicao).Select(p => new NotaFiscalConsultaRetorno
+            // total, número, cliente e empresa vêm da consulta do documento no SAP (ServioApiDfe.ObterDocumento); o que ela não
+            // acha (outros tipos de documento) responde com os dados do processo
+            return ObterProcessos(requisicao).Select(p => ObterDocumentoDoSap(p, requisicao) ?? new NotaFiscalConsultaRetorno
             {
                 BatchId = p.BatchId,
                 StatusId = p.StatusId,
@@ -34,6 +36,12 @@ namespace TaxOne.Api.Servicos
                 CreateDate = p.CreateDate,
                 DocEntry = p.DocEntry
             }).ToList();
+        }
+
+        private NotaFiscalConsultaRetorno ObterDocumentoDoSap(Process processo, Requisicao requisicao)
+        {
+            var documento = _servicoApiDfe.ObterDocumento(new Parametros { entidadeId = processo.CompanyId, batchId = processo.BatchId, ambiente = requisicao.companyDb });
+            return documento.BatchId == processo.BatchId ? documento : null;
         }
 
         public RetornoDaRequisicao Retransmitir(Requisicao requisicao)
