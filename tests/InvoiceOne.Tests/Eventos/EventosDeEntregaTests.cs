@@ -13,22 +13,52 @@ namespace InvoiceOne.Tests.Eventos
     {
         private static EventProcessNfe IncluirEEnviar(Process nota, string botao, EventTypeEnum tipo, System.Action<System.Windows.Forms.Form> preencher)
         {
+            var antes = Mensagens.Count;
             Menu("TaxPlus NF-e / NFC-e", "Administração de Eventos");
             Na(() => Clicar(Tela<InvoiceOne.UI.Events.EventListForm>(), botao));
             var tela = Na(() => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Last());
+            Na(() => Digitar(tela, "txtCompanyId", nota.CompanyId));
+            EscolherANota(tela, nota);
             Na(() =>
             {
-                Digitar(tela, "txtCompanyId", nota.CompanyId);
-                Digitar(tela, "txtProcessBatchId", nota.BatchId);
                 Campo<DevExpress.XtraEditors.TextEdit>(tela, "LatitudeEditText").Text = "-23.550520";
                 Campo<DevExpress.XtraEditors.TextEdit>(tela, "LongitudeEditText").Text = "-46.633309";
                 preencher(tela);
                 Clicar(tela, "okButton");
             });
             var evento = DBInvOne.GetAll<EventProcessNfe>().SingleOrDefault(e => e.ProcessBatchId == nota.BatchId && e.EventTypeEnum == tipo);
-            Assert.True(evento != null, string.Join(" | ", Mensagens));
+            Assert.True(evento != null, string.Join(" | ", Mensagens.Skip(antes)));
             new EventProcessService().TrySendEvent(evento.Id, evento.BatchId);
             return DBInvOne.GetByKey<EventProcessNfe>(evento.Id);
+        }
+
+        // O lote digitado abre a lista de notas autorizadas quando há mais de uma linha dele: o usuário escolhe a da nota.
+        private static void EscolherANota(System.Windows.Forms.Form tela, Process nota)
+        {
+            OutroPrograma = true;
+            try
+            {
+                var digitar = System.Threading.Tasks.Task.Run(() => Na(() => Digitar(tela, "txtProcessBatchId", nota.BatchId)));
+                Nampula.UI.Helpers.ChooseFromListForm lista = null;
+                for (var i = 0; i < 100 && !digitar.IsCompleted && lista == null; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    lista = System.Windows.Forms.Application.OpenForms.OfType<Nampula.UI.Helpers.ChooseFromListForm>().FirstOrDefault(f => f.IsHandleCreated);
+                }
+                if (lista != null)
+                    Na(() =>
+                    {
+                        var linhas = Campo<DevExpress.XtraGrid.Views.Grid.GridView>(lista, "_view");
+                        linhas.FocusedRowHandle = Enumerable.Range(0, linhas.RowCount).First(i =>
+                            System.Convert.ToInt64(linhas.GetRowCellValue(i, "BatchId")) == nota.BatchId && !(linhas.GetRowCellValue(i, "CardName") is System.DBNull));
+                        lista.GetType().GetMethod("Choose", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(lista, null);
+                    });
+                digitar.Wait();
+            }
+            finally
+            {
+                OutroPrograma = false;
+            }
         }
 
         [Fact]
