@@ -1,0 +1,92 @@
+using System.Linq;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Events;
+using InvoiceOne.DI.Processes;
+using Xunit;
+using static InvoiceOne.Tests.UI.AddOnDeTeste;
+
+namespace InvoiceOne.Tests.Eventos
+{
+    // Insucesso de entrega e comprovante de entrega (canhoto) incluídos pelas telas da aba Entregas da Administração de
+    // Eventos, com a posição GPS e a imagem, e enviados como o serviço de eventos os envia à SEFAZ local.
+    public class EventosDeEntregaTests
+    {
+        private static EventProcessNfe IncluirEEnviar(Process nota, string botao, EventTypeEnum tipo, System.Action<System.Windows.Forms.Form> preencher)
+        {
+            var antes = Mensagens.Count;
+            Menu("TaxPlus NF-e / NFC-e", "Administração de Eventos");
+            Na(() => Clicar(Tela<InvoiceOne.UI.Events.EventListForm>(), botao));
+            var tela = Na(() => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Last());
+            Na(() => Digitar(tela, "txtCompanyId", nota.CompanyId));
+            EscolherANota(tela, nota);
+            Na(() =>
+            {
+                Campo<DevExpress.XtraEditors.TextEdit>(tela, "LatitudeEditText").Text = "-23.550520";
+                Campo<DevExpress.XtraEditors.TextEdit>(tela, "LongitudeEditText").Text = "-46.633309";
+                preencher(tela);
+                Clicar(tela, "okButton");
+            });
+            var evento = DBInvOne.GetAll<EventProcessNfe>().SingleOrDefault(e => e.ProcessBatchId == nota.BatchId && e.EventTypeEnum == tipo);
+            Assert.True(evento != null, string.Join(" | ", Mensagens.Skip(antes)));
+            new EventProcessService().TrySendEvent(evento.Id, evento.BatchId);
+            return DBInvOne.GetByKey<EventProcessNfe>(evento.Id);
+        }
+
+        // O lote digitado abre a lista de notas autorizadas quando há mais de uma linha dele: o usuário escolhe a da nota.
+        private static void EscolherANota(System.Windows.Forms.Form tela, Process nota)
+        {
+            OutroPrograma = true;
+            try
+            {
+                var digitar = System.Threading.Tasks.Task.Run(() => Na(() => Digitar(tela, "txtProcessBatchId", nota.BatchId)));
+                Nampula.UI.Helpers.ChooseFromListForm lista = null;
+                for (var i = 0; i < 100 && !digitar.IsCompleted && lista == null; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    lista = System.Windows.Forms.Application.OpenForms.OfType<Nampula.UI.Helpers.ChooseFromListForm>().FirstOrDefault(f => f.IsHandleCreated);
+                }
+                if (lista != null)
+                    Na(() =>
+                    {
+                        var linhas = Campo<DevExpress.XtraGrid.Views.Grid.GridView>(lista, "_view");
+                        linhas.FocusedRowHandle = Enumerable.Range(0, linhas.RowCount).First(i =>
+                            System.Convert.ToInt64(linhas.GetRowCellValue(i, "BatchId")) == nota.BatchId && !(linhas.GetRowCellValue(i, "CardName") is System.DBNull));
+                        lista.GetType().GetMethod("Choose", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(lista, null);
+                    });
+                digitar.Wait();
+            }
+            finally
+            {
+                OutroPrograma = false;
+            }
+        }
+
+        [Fact]
+        public void InsucessoComGpsECanhotoSaoGravadosERegistrados()
+        {
+            var nota = CartaDeCorrecaoTests.NotaAutorizada();
+            var insucesso = IncluirEEnviar(nota, "NewFailureDeliveryBtn", EventTypeEnum.FailureDelivery, tela =>
+            {
+                Digitar(tela, "NumFailureTxt", 1);
+                Digitar(tela, "ReasonChoose", 1);
+                // a imagem da tentativa de entrega, como o botão de anexo a carrega
+                var falha = Campo<EventProcessFailureDelivery>(tela, "_eventProcessFailureDelivery");
+                falha.ImageFileName = "tentativa.png";
+                falha.ImageFile = System.Text.Encoding.ASCII.GetBytes("iVBORw0KGgo=");
+            });
+            var canhoto = IncluirEEnviar(nota, "NewProofDeliveryBtn", EventTypeEnum.CanhotoDigital, tela =>
+            {
+                Digitar(tela, "ResponsibleDocTxt", "Maria da Silva");
+                Digitar(tela, "DocumentNumberResponsibleTxt", "12345678909");
+                var comprovante = Campo<EventProcessProofDelivery>(tela, "_eventProcessProofDelivery");
+                comprovante.ImageFileName = "canhoto.png";
+                comprovante.ImageFile = System.Text.Encoding.ASCII.GetBytes("iVBORw0KGgo=");
+            });
+
+            Assert.Equal("-23.550520", DBInvOne.GetAll<EventProcessFailureDelivery>().Single(i => i.BatchId == insucesso.BatchId).LatGps);
+            Assert.Equal(1, insucesso.NumSeqEvent);
+            Assert.Equal(ProcessStatusEnum.Authorized, insucesso.StatusEnum);
+            Assert.Equal(ProcessStatusEnum.Authorized, canhoto.StatusEnum);
+        }
+    }
+}
