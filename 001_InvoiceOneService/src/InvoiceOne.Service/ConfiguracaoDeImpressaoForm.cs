@@ -6,7 +6,7 @@ using InvoiceOne.Service.Configuration;
 
 namespace InvoiceOne.Service
 {
-    /// <summary>Printer settings of the DANFE printing service (ServiceConfig.ConfigImpressaoGlobal).</summary>
+    /// <summary>Impressoras do serviço de impressão da DANFE (ServiceConfig.ConfigImpressaoGlobal).</summary>
     public class ConfiguracaoDeImpressaoForm : Nampula.UI.Form
     {
         private readonly ConfiguracaoDeImpressaoGlobal _configuracao;
@@ -36,7 +36,7 @@ namespace InvoiceOne.Service
             }
             catch (Exception)
             {
-                // no printing system: the printer name is typed
+                // sem sistema de impressão: o nome da impressora é digitado
             }
 
             var salvarButton = new System.Windows.Forms.Button { Text = "Salvar", Left = 225, Top = 190, Width = 84 };

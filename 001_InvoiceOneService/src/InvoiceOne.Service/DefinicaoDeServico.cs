@@ -3,7 +3,7 @@ using System;
 namespace InvoiceOne.Service
 {
     /// <summary>
-    /// One Windows service of InvoiceOne.Service.exe: its SC name, the class that runs it and the command that picks it.
+    /// Um serviço do Windows do InvoiceOne.Service.exe: seu nome no SC, a classe que o executa e o comando que o escolhe.
     /// </summary>
     public class DefinicaoDeServico
     {
@@ -25,31 +25,31 @@ namespace InvoiceOne.Service
             Intervalo = intervalo;
         }
 
-        /// <summary>Name of the service in the service control manager (sc create NAME).</summary>
+        /// <summary>Nome do serviço no gerenciador de serviços (sc create NOME).</summary>
         public string NomeDoServico { get; set; }
 
         public Type ClasseDoServico { get; set; }
 
-        /// <summary>Command line argument that runs this service (--send1_nfe, ...).</summary>
+        /// <summary>Argumento da linha de comando que executa este serviço (--send1_nfe, ...).</summary>
         public string Commando { get; set; }
 
-        /// <summary>Display name; the part between [ ] names its tab in the admin screen and ends its log file name.</summary>
+        /// <summary>Nome de exibição; o trecho entre [ ] dá nome à sua aba na tela de administração e termina o nome do seu arquivo de log.</summary>
         public string NomeDeExibicao { get; set; }
 
         public string NomeDeUsuario { get; set; }
 
-        /// <summary>Service this one depends on (sc create ... depend=).</summary>
+        /// <summary>Serviço do qual este depende (sc create ... depend=).</summary>
         public string ServicoDependencia { get; set; }
 
-        /// <summary>One of the authorization queue services (shown on the "Autorização" tab).</summary>
+        /// <summary>Um dos serviços das filas de autorização (mostrado na aba "Autorização").</summary>
         public bool ServicoDeAutorizacao { get; set; }
 
-        /// <summary>Keeps running when the database can't be reached (the monitor).</summary>
+        /// <summary>Continua executando quando o banco não responde (o monitor).</summary>
         public bool NaoPararParaBancoDeDados { get; set; }
 
         public StatusServico Status { get; set; }
 
-        /// <summary>Wait between two passes when the service has no parameters of its own.</summary>
+        /// <summary>Espera entre duas execuções quando o serviço não tem parâmetros próprios.</summary>
         public TimeSpan? Intervalo { get; set; }
 
         public DateTime UltimaExecucao { get; set; }

@@ -2,7 +2,7 @@ using TaxOne.Dominio.ConfiguracoesGerais.Entidades;
 
 namespace InvoiceOne.Service
 {
-    /// <summary>Binds, for the TaxOne services, the SAP company, its user and the database connection (Program.SetStartup).</summary>
+    /// <summary>Liga, para os serviços do TaxOne, a empresa SAP, seu usuário e a conexão com o banco (Program.SetStartup).</summary>
     public interface ISetStartup
     {
         void Start(string databaseName, int userId, string userName, Entidade entidade);

@@ -5,7 +5,7 @@ namespace InvoiceOne.Service
     internal partial class InvoiceOneServiceMonitor
     {
         /// <summary>
-        /// True when tempoEmMilisegundos (TempoMinimoExecucaoServico when not set) have passed since ultimaExecucao.
+        /// True quando tempoEmMilisegundos (TempoMinimoExecucaoServico quando não informado) já passaram desde ultimaExecucao.
         /// </summary>
         public static bool EhHoraDeExecutar(int? tempoEmMilisegundos, DateTime ultimaExecucao)
         {

@@ -14,8 +14,8 @@ using TaxOne.Tipos.Log;
 namespace InvoiceOne.Service
 {
     /// <summary>
-    /// Life of the services: the endless loop each one runs, their memory, their state in the service control manager,
-    /// and starting / stopping them (admin screen and monitor).
+    /// Vida dos serviços: o laço sem fim que cada um executa, sua memória, seu estado no gerenciador de serviços,
+    /// e o iniciar / parar deles (tela de administração e monitor).
     /// </summary>
     public static class ProcessoDoServico
     {
@@ -23,14 +23,14 @@ namespace InvoiceOne.Service
         private static readonly TimeSpan TempoDeEsperaDoStatus = TimeSpan.FromSeconds(60);
         private const int TempoPadraoEmSegundos = 15;
 
-        /// <summary>Memory (MB) of each service, by its name.</summary>
+        /// <summary>Memória (MB) de cada serviço, pelo seu nome.</summary>
         private static readonly ConcurrentDictionary<string, long> ConsumoDosServicos = new ConcurrentDictionary<string, long>();
 
         #region Execução
         /// <summary>
-        /// Runs the action until the worker is cancelled, waiting the service's "Executar a Cada N Segundos" between passes.
-        /// While the database can't be reached the pass is skipped and the connection tried again (except for the
-        /// services that don't need it).
+        /// Executa a ação até o worker ser cancelado, esperando o "Executar a Cada N Segundos" do serviço entre as execuções.
+        /// Enquanto o banco não responde a execução é pulada e a conexão tentada de novo (menos nos
+        /// serviços que não precisam dele).
         /// </summary>
         public static void ExecutarInfinitamente(BackgroundWorker backgroundWorker, DefinicaoDeServico definicaoDeServico, Action action)
         {
@@ -54,7 +54,7 @@ namespace InvoiceOne.Service
             }
         }
 
-        /// <summary>Older form: the action paces itself (InvoiceOneServiceMonitor.EhHoraDeExecutar); the loop ticks every ms.</summary>
+        /// <summary>Forma antiga: a ação controla o próprio intervalo (InvoiceOneServiceMonitor.EhHoraDeExecutar); o laço roda a cada ms.</summary>
         public static void ExecutarInfinitamente(BackgroundWorker backgroundWorker, string nomeDoServico, Action action, int? milisegundos = null)
         {
             var intervalo = TimeSpan.FromMilliseconds(milisegundos ?? InvoiceOneServiceMonitor.TempoDeEsperaEmMilisegundos);
@@ -88,7 +88,7 @@ namespace InvoiceOne.Service
             return definicaoDeServico.Intervalo ?? TimeSpan.FromSeconds(TempoPadraoEmSegundos);
         }
 
-        /// <summary>A failed connection test leaves the server empty (Program.TestarConexao): then it is tried again.</summary>
+        /// <summary>Um teste de conexão que falhou deixa o servidor vazio (Program.TestarConexao): então ele é tentado de novo.</summary>
         private static bool BancoDeDadosDisponivel(DefinicaoDeServico definicaoDeServico)
         {
             if (!string.IsNullOrEmpty(Connection.Instance.ConnectionParameter.Server))
@@ -111,7 +111,7 @@ namespace InvoiceOne.Service
         #endregion
 
         #region Memória
-        /// <summary>Records the memory of the calling process as the given service's.</summary>
+        /// <summary>Registra a memória do processo que chama como sendo a do serviço informado.</summary>
         public static void AtualizarConsumoDoServico(string nomeDoServico)
         {
             using (var processo = System.Diagnostics.Process.GetCurrentProcess())
@@ -120,13 +120,13 @@ namespace InvoiceOne.Service
             }
         }
 
-        /// <summary>Memory (MB) last recorded for the service, 0 when unknown.</summary>
+        /// <summary>Memória (MB) registrada por último para o serviço, 0 quando desconhecida.</summary>
         public static long ObterConsumoDoServico(string nomeDoServico)
         {
             return ConsumoDosServicos.TryGetValue(nomeDoServico, out var consumo) ? consumo : 0;
         }
 
-        /// <summary>Reads the memory of every running service's process.</summary>
+        /// <summary>Lê a memória do processo de cada serviço em execução.</summary>
         public static void AtualizarMoemoria()
         {
             foreach (var servico in Program.ListaDeServicos)
@@ -154,8 +154,8 @@ namespace InvoiceOne.Service
         }
 
         /// <summary>
-        /// Process of a service: from the service control manager (Windows), otherwise the process whose command line holds
-        /// the service's command (mono-service on Linux).
+        /// Processo de um serviço: pelo gerenciador de serviços (Windows), senão o processo cuja linha de comando tem
+        /// o comando do serviço (mono-service no Linux).
         /// </summary>
         private static int? ObterIdDoProcesso(DefinicaoDeServico servico)
         {
@@ -205,7 +205,7 @@ namespace InvoiceOne.Service
             return null;
         }
 
-        /// <summary>Size (MB) of the logs folder.</summary>
+        /// <summary>Tamanho (MB) da pasta de logs.</summary>
         public static long ObterConsumoInMegaBiteDoDiretorioDeLog()
         {
             var diretorio = new DirectoryInfo(Program.ObterCaminhoDosLogs());
@@ -217,7 +217,7 @@ namespace InvoiceOne.Service
             return EmMegaBytes(diretorio.GetFiles("*", SearchOption.AllDirectories).Sum(f => f.Length));
         }
 
-        /// <summary>Deletes the log files (those still open by a service are left).</summary>
+        /// <summary>Apaga os arquivos de log (os que um serviço ainda mantém abertos ficam).</summary>
         public static void RemoverLogsDe()
         {
             var diretorio = new DirectoryInfo(Program.ObterCaminhoDosLogs());
@@ -275,7 +275,7 @@ namespace InvoiceOne.Service
             }
         }
 
-        /// <summary>State in the service control manager; Stopped when the service is not installed or can't be read.</summary>
+        /// <summary>Estado no gerenciador de serviços; Stopped quando o serviço não está instalado ou não pode ser lido.</summary>
         public static ServiceControllerStatus ObterStatusDoServico(string nomeDoServico)
         {
             return LerStatus(nomeDoServico) ?? ServiceControllerStatus.Stopped;
@@ -305,7 +305,7 @@ namespace InvoiceOne.Service
         #endregion
 
         #region Controle
-        // Mono has no service control manager: the sc stand-in (stubs/sc on PATH) starts, stops and reports the services.
+        // o Mono não tem gerenciador de serviços: o substituto do sc (stubs/sc no PATH) inicia, para e informa os serviços.
         private static bool SemGerenciadorDeServicos => Environment.OSVersion.Platform != PlatformID.Win32NT;
 
         private static string Sc(string argumentos)
@@ -318,7 +318,7 @@ namespace InvoiceOne.Service
             }
         }
 
-        /// <summary>Starts the service; with aguardar, waits until it runs.</summary>
+        /// <summary>Inicia o serviço; com aguardar, espera até que ele execute.</summary>
         public static void Iniciar(string nomeDoServico, bool aguardar)
         {
             if (SemGerenciadorDeServicos)
@@ -344,7 +344,7 @@ namespace InvoiceOne.Service
             }
         }
 
-        /// <summary>Stops the service (and those that depend on it); with byStop, waits until it has stopped.</summary>
+        /// <summary>Para o serviço (e os que dependem dele); com byStop, espera até que tenha parado.</summary>
         public static void Parar(string nomeDoServico, bool byStop)
         {
             if (SemGerenciadorDeServicos)

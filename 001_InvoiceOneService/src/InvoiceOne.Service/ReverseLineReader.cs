@@ -6,8 +6,8 @@ using System.Text;
 namespace InvoiceOne.Service
 {
     /// <summary>
-    /// Lines of a text file from the last to the first, read in blocks from the end (the tail of a large log).
-    /// The file is opened shared, so a service may keep writing it.
+    /// Linhas de um arquivo texto da última para a primeira, lidas em blocos a partir do fim (o final de um log grande).
+    /// O arquivo é aberto compartilhado, assim um serviço pode continuar escrevendo nele.
     /// </summary>
     public class ReverseLineReader : IEnumerable<string>
     {

@@ -7,7 +7,7 @@ using InvoiceOne.Service.Servicos.Database;
 
 namespace InvoiceOne.Service
 {
-    /// <summary>SAP company databases of a hosted (CCC) installation and the {ambiente} the API reaches each by.</summary>
+    /// <summary>Bancos de empresas SAP de uma instalação hospedada (CCC) e o {ambiente} pelo qual a API chega a cada um.</summary>
     public class TelaDeConfiguracaDeBancoDeDadosDoSapForm : Nampula.UI.Form
     {
         private readonly DataGridView _bancosGrid = new DataGridView();

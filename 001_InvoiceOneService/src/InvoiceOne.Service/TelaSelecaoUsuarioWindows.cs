@@ -5,7 +5,7 @@ using InvoiceOne.Service.Configuration;
 
 namespace InvoiceOne.Service
 {
-    /// <summary>Windows account the services log on as: kept in the configuration and set on each service (sc config ... obj=).</summary>
+    /// <summary>Conta do Windows com que os serviços executam: guardada na configuração e aplicada a cada serviço (sc config ... obj=).</summary>
     public class TelaSelecaoUsuarioWindows : Nampula.UI.Form
     {
         private readonly TextBox _usuarioEdit = new TextBox { Left = 100, Top = 15, Width = 250 };

@@ -2,7 +2,7 @@ using InvoiceOne.DI.Impressao.Impressora;
 
 namespace InvoiceOne.Service.Configuration
 {
-    /// <summary>Printer settings of the DANFE printing service, kept in the configuration file.</summary>
+    /// <summary>Impressoras do serviço de impressão da DANFE, guardadas no arquivo de configuração.</summary>
     public class ConfiguracaoDeImpressaoGlobal
     {
         public PerfilDeRecursosEnum PerfilDeRecursosEnum { get; set; }

@@ -1,11 +1,11 @@
 namespace InvoiceOne.Service.Configuration
 {
-    /// <summary>Settings of one service kept in the configuration file (admin screen: Ativo, "Executar a Cada N Segundos").</summary>
+    /// <summary>Parâmetros de um serviço guardados no arquivo de configuração (tela de administração: Ativo, "Executar a Cada N Segundos").</summary>
     public class ParametrosDoServico
     {
         public string NomeDoServico { get; set; }
 
-        /// <summary>Seconds between two passes of the service.</summary>
+        /// <summary>Segundos entre duas execuções do serviço.</summary>
         public int? TempoExecucaoServico { get; set; }
 
         public bool Ativo { get; set; }

@@ -13,10 +13,10 @@ using Newtonsoft.Json;
 namespace InvoiceOne.Service.Configuration
 {
     /// <summary>
-    /// Settings of InvoiceOne.Service, kept in the exe's configuration file (InvoiceOne.Service.exe.config beside the exe).
-    /// Connection and API settings are the section &lt;invoiceOneService&gt; (ConnectionParamElement); the others
-    /// (server type, balancing, printing, each service's parameters) are keys of &lt;appSettings&gt;.
-    /// Read once per process; the admin screen writes them with Save().
+    /// Configuração do InvoiceOne.Service, guardada no arquivo de configuração do exe (InvoiceOne.Service.exe.config ao lado do exe).
+    /// A conexão e a API ficam na seção &lt;invoiceOneService&gt; (ConnectionParamElement); o resto
+    /// (tipo de servidor, balanceamento, impressão, parâmetros de cada serviço) são chaves de &lt;appSettings&gt;.
+    /// Lida uma vez por processo; a tela de administração grava com Save().
     /// </summary>
     public static class ServiceConfig
     {
@@ -65,7 +65,7 @@ namespace InvoiceOne.Service.Configuration
             set { Gravar("serverType", value); }
         }
 
-        /// <summary>Server as the driver takes it: "server\instance" on SQL Server, the server alone on HANA.</summary>
+        /// <summary>Servidor como o driver o recebe: "servidor\instância" no SQL Server, só o servidor no HANA.</summary>
         public static string DBServerName
         {
             get
@@ -127,7 +127,7 @@ namespace InvoiceOne.Service.Configuration
             set { Conexao.WindowsPassword = value; }
         }
 
-        /// <summary>SAP company databases of a hosted (CCC) installation, kept as JSON in dbConfigurados.</summary>
+        /// <summary>Bancos de empresas SAP de uma instalação hospedada (CCC), guardados em JSON em dbConfigurados.</summary>
         public static IEnumerable<BancoDeDadosSap> BancoDeDadosConfigurados
         {
             get
@@ -142,26 +142,26 @@ namespace InvoiceOne.Service.Configuration
         #endregion
 
         #region Execução dos serviços
-        /// <summary>Memory limit of a service, in MB.</summary>
+        /// <summary>Limite de memória de um serviço, em MB.</summary>
         public static string LimiteDeConsumo
         {
             get { return Conexao.LimiteDeConsumo; }
             set { Conexao.LimiteDeConsumo = value; }
         }
 
-        /// <summary>Milliseconds between two passes of the services that pace themselves (EhHoraDeExecutar).</summary>
+        /// <summary>Milissegundos entre duas execuções dos serviços que controlam o próprio intervalo (EhHoraDeExecutar).</summary>
         public static int? TempoExecucaoServico => Conexao.TempoExecucaoServico;
 
         public static bool InfLogProcesso => Conexao.InfLogProcesso;
 
-        /// <summary>Authorization queues reserve their documents in the database (ServicoAuxiliarDoProcesso).</summary>
+        /// <summary>As filas de autorização reservam seus documentos no banco (ServicoAuxiliarDoProcesso).</summary>
         public static bool BalancearEnvio
         {
             get { return LerBool("balancearEnvio", false); }
             set { Gravar("balancearEnvio", value); }
         }
 
-        /// <summary>Milliseconds between two passes of the events API service.</summary>
+        /// <summary>Milissegundos entre duas execuções do serviço de eventos da API.</summary>
         public static int DelayDeExecucao => LerInt("delayDeExecucao") ?? 15000;
 
         public static ParametrosDoServico ObterParametrosDoServico(string nomeDoServico)
@@ -195,7 +195,7 @@ namespace InvoiceOne.Service.Configuration
             set { Conexao.PortaApi = value; }
         }
 
-        /// <summary>Requests the API serves at once (0: no limit).</summary>
+        /// <summary>Requisições que a API atende ao mesmo tempo (0: sem limite).</summary>
         public static int ApiMaxConcurrentRequests => LerInt("apiMaxConcurrentRequests") ?? 10;
         #endregion
 
@@ -251,7 +251,7 @@ namespace InvoiceOne.Service.Configuration
             }
         }
 
-        /// <summary>Replaces the configuration file with the given one and reads it again.</summary>
+        /// <summary>Troca o arquivo de configuração pelo informado e o lê de novo.</summary>
         public static void ImportarArquivoDeConfiguracao(string arquivo)
         {
             lock (Trava)
@@ -263,7 +263,7 @@ namespace InvoiceOne.Service.Configuration
             }
         }
 
-        /// <summary>Saves the settings and copies the configuration file into the given folder.</summary>
+        /// <summary>Grava a configuração e copia o arquivo de configuração para a pasta informada.</summary>
         public static void ExportarArquivoDeConfiguracao(string pasta)
         {
             Save();

@@ -2,7 +2,7 @@ using System.Configuration;
 
 namespace InvoiceOne.Service.Configuration
 {
-    /// <summary>Section &lt;invoiceOneService&gt; of InvoiceOne.Service.exe.config: the connection and API settings.</summary>
+    /// <summary>Seção &lt;invoiceOneService&gt; do InvoiceOne.Service.exe.config: a conexão e a API.</summary>
     public class ServiceConfigSection : ConfigurationSection
     {
         public const string NomeDaSecao = "invoiceOneService";

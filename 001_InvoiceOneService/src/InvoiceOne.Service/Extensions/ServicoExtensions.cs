@@ -6,7 +6,7 @@ namespace InvoiceOne.Service.Extensions
     public static class ServicoExtensions
     {
         /// <summary>
-        /// ProcessoDoServico.ExecutarInfinitamente on this worker; intervaloEmMilisegundos replaces the service's own wait.
+        /// ProcessoDoServico.ExecutarInfinitamente neste worker; intervaloEmMilisegundos substitui a espera do próprio serviço.
         /// </summary>
         public static void ExecutarInfinitamente(this BackgroundWorker backgroundWorker, DefinicaoDeServico definicaoDeServico, Action action, int? intervaloEmMilisegundos = null)
         {

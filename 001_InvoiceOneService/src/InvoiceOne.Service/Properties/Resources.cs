@@ -2,7 +2,7 @@ using System.Drawing;
 
 namespace InvoiceOne.Service.Properties
 {
-    // The project's resources. The logo image itself is not in the first commit: the admin screen shows no picture.
+    // Recursos do projeto. A imagem do logotipo não está no primeiro commit: a tela de administração não mostra figura.
     internal static class Resources
     {
         internal static Bitmap logo_service_nfe

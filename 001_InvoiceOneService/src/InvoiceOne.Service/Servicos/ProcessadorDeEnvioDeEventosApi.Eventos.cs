@@ -11,8 +11,8 @@ namespace InvoiceOne.Service.Servicos
     internal static partial class ProcessadorDeEnvioDeEventosApi
     {
         /// <summary>
-        /// Hands each event of the type still to be sent or awaiting its return to processadorEvento, with the batches found.
-        /// eventoDaNfe: NF-e events (ObterEventosPorStatus); otherwise the tax reform events.
+        /// Entrega a processadorEvento cada evento do tipo ainda a enviar ou aguardando retorno, com os lotes encontrados.
+        /// eventoDaNfe: eventos da NF-e (ObterEventosPorStatus); senão os eventos da reforma tributária.
         /// </summary>
         private static void ProcessarEvento(BackgroundWorker backgroundWorker, EventProcessNfe processEventService, ILog log, EventTypeEnum tipoEvento, Action<EventProcessNfe, List<long>> processadorEvento, bool eventoDaNfe)
         {

@@ -5,7 +5,7 @@ namespace InvoiceOne.Service.Servicos
 {
     internal partial class ServicoDoWindowsDeEnvioDeNotas
     {
-        /// <summary>Sends the NF-e waiting to be sent or re-sent (as the cancel service does for its own).</summary>
+        /// <summary>Envia as NF-e aguardando envio ou reenvio (como o serviço de cancelamento faz com as suas).</summary>
         private void ExecutarEnvioDeNota()
         {
             if (AtingiuConsumo())

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace InvoiceOne.UI.Events
 {
-    /// <summary>A payment (parcela) of a payment reconciliation event (ECONF): added to the event's list or changed in it.</summary>
+    /// <summary>Um pagamento (parcela) de um evento de conciliação financeira (ECONF): incluído na lista do evento ou alterado nela.</summary>
     public class EconfPagForm : Nampula.UI.Form
     {
         private readonly EventProcessNfe _evento;

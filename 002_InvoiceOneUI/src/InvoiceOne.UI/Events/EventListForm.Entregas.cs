@@ -19,8 +19,8 @@ using TaxOne.UI.Permissoes;
 
 namespace InvoiceOne.UI.Events
 {
-    // The tabs of the delivery failure (Insucesso de Entrega), delivery proof (Comprovante de Entrega) and payment
-    // reconciliation (ECONF) events, the interested party's status/XML buttons and the form's close button.
+    // As abas dos eventos de insucesso de entrega, comprovante de entrega e conciliação
+    // financeira (ECONF), os botões de status/XML do ator interessado e o botão de fechar da tela.
     public partial class EventListForm
     {
         private void btnClose_Click(object sender, EventArgs e)
@@ -28,7 +28,7 @@ namespace InvoiceOne.UI.Events
             Close();
         }
 
-        /// <summary>Asks to confirm sending the selected events; true when the user declines.</summary>
+        /// <summary>Pede confirmação para enviar os eventos selecionados; true quando o usuário recusa.</summary>
         private bool DialogMessageSendEvent()
         {
             return MessageBox("Deseja realmente transmitir o(s) evento(s) selecionado(s) para a SEFAZ?",
@@ -306,7 +306,7 @@ namespace InvoiceOne.UI.Events
             });
         }
 
-        /// <summary>An authorised event is cancelled by sending it again as its cancelling event type.</summary>
+        /// <summary>Um evento autorizado é cancelado enviando-o de novo como o tipo de evento que o cancela.</summary>
         private void CancelEvent(GridView eventView, EventTypeEnum cancelType, BackgroundWorker worker)
         {
             RunSafe(() =>

@@ -7,7 +7,7 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.Events
 {
-    /// <summary>Asks for the new status of the selected ICMS extension requests.</summary>
+    /// <summary>Pede o novo status dos pedidos de prorrogação do ICMS selecionados.</summary>
     public class EventoProrrogacaoIcmsStatusForm : Nampula.UI.Form
     {
         private readonly Nampula.UI.ComboBox cboStatus = new Nampula.UI.ComboBox();

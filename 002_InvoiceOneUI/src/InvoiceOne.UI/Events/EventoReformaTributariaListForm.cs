@@ -19,8 +19,8 @@ using DataGrid = Nampula.UI.DataGrid;
 namespace InvoiceOne.UI.Events
 {
     /// <summary>
-    /// The events of the tax reform (Reforma Tributária) of the NF-e in a period: new ones are made by the wizard,
-    /// each opens in the screen of its kind, the full payment of presumed credit is retransmitted from here.
+    /// Os eventos da reforma tributária das NF-e de um período: os novos são feitos pelo assistente,
+    /// cada um abre na tela do seu tipo, o pagamento integral do crédito presumido é retransmitido daqui.
     /// </summary>
     public class EventoReformaTributariaListForm : Nampula.UI.Form
     {

@@ -15,8 +15,8 @@ using ComboBox = Nampula.UI.ComboBox;
 namespace InvoiceOne.UI.FollowUp
 {
     /// <summary>
-    /// A disabling of NF-e numbers (inutilização): added here with status "Enviar Inutilização" for the service to
-    /// send, or edited while not yet disabled (then read only).
+    /// Uma inutilização de numeração de NF-e: incluída aqui com status "Enviar Inutilização" para o serviço
+    /// enviar, ou editada enquanto ainda não inutilizada (depois, só leitura).
     /// </summary>
     public class FollowUpDisablingForm : Nampula.UI.Form
     {

@@ -9,7 +9,7 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.FollowUp
 {
-    /// <summary>Asks for the new status of the selected NF-e processes (or events, or disablings).</summary>
+    /// <summary>Pede o novo status dos processos de NF-e selecionados (ou eventos, ou inutilizações).</summary>
     public class FollowUpStatusForm : Nampula.UI.Form
     {
         private Nampula.UI.StaticText lblStatus;

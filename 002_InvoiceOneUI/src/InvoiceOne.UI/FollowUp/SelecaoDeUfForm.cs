@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace InvoiceOne.UI.FollowUp
 {
-    /// <summary>Picks the states (UF) the Follow-Up filters by; Ufs is their list separated by commas.</summary>
+    /// <summary>Escolhe os estados (UF) pelos quais o Follow-Up filtra; Ufs é a lista deles separada por vírgulas.</summary>
     public class SelecaoDeUfForm : Nampula.UI.Form
     {
         private static readonly string[] s_ufs =

@@ -7,14 +7,14 @@ using Button = Nampula.UI.Button;
 
 namespace InvoiceOne.UI.Helpers
 {
-    /// <summary>Lays out the add-on's small editing dialogs: one label and control per line, OK/Cancelar below.</summary>
+    /// <summary>Monta os pequenos diálogos de edição do add-on: um rótulo e um controle por linha, OK/Cancelar embaixo.</summary>
     internal static class LayoutDeCampos
     {
         public const int Margem = 12;
         public const int LarguraRotulo = 170;
         public const int LarguraCampo = 260;
 
-        /// <summary>Adds the lines from the top y; returns the binds (field → control) and the y after them.</summary>
+        /// <summary>Inclui as linhas a partir do y do topo; retorna as ligações (campo → controle) e o y depois delas.</summary>
         public static Dictionary<string, Control> Adicionar(Control pai, ref int y, params Tuple<string, string, Control>[] campos)
         {
             var binds = new Dictionary<string, Control>();
@@ -38,7 +38,7 @@ namespace InvoiceOne.UI.Helpers
             return Tuple.Create(campo, rotulo, controle);
         }
 
-        /// <summary>OK and Cancelar at y; the form gets its size, Cancel button and dialog look.</summary>
+        /// <summary>OK e Cancelar em y; a tela recebe seu tamanho, botão Cancel e aparência de diálogo.</summary>
         public static void Botoes(Nampula.UI.Form form, int y, Button ok, Button cancelar, string titulo)
         {
             ok.Location = new Point(Margem, y + 6);

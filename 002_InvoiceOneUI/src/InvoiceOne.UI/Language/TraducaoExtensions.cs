@@ -11,7 +11,7 @@ namespace InvoiceOne.UI.Language
     {
         private static readonly ConditionalWeakTable<GridView, HashSet<string>> s_colunasTraduzidas = new ConditionalWeakTable<GridView, HashSet<string>>();
 
-        /// <summary>Fills the combo with the values of a grid format (id, description), the descriptions translated.</summary>
+        /// <summary>Preenche o combo com os valores de um formato de grade (id, descrição), com as descrições traduzidas.</summary>
         public static void PreencherComboBoxTraduzido(KeyValuePair<string, Dictionary<object, string>> formato, ComboBox combo, Tradutor t)
         {
             combo.ValidValues.Clear();
@@ -38,7 +38,7 @@ namespace InvoiceOne.UI.Language
                 combo.Select(selecionado);
         }
 
-        /// <summary>Shows the texts of an enum column translated: its description, or else the enum member's name, as key.</summary>
+        /// <summary>Mostra traduzidos os textos de uma coluna de enum: sua descrição, ou senão o nome do membro do enum, como chave.</summary>
         public static void TraduzirColunaEnum<TEnum>(this GridView view, string campo, Tradutor t) where TEnum : struct
         {
             if (!s_colunasTraduzidas.GetOrCreateValue(view).Add(campo))

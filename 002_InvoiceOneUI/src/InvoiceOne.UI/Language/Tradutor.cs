@@ -3,7 +3,7 @@ using System.Resources;
 
 namespace InvoiceOne.UI.Language
 {
-    /// <summary>Translates the texts of a screen by its resource set (Strings.resx); a key with no text is shown as is.</summary>
+    /// <summary>Traduz os textos de uma tela pelo seu conjunto de recursos (Strings.resx); uma chave sem texto é mostrada como está.</summary>
     public class Tradutor
     {
         private readonly ResourceManager _recursos;

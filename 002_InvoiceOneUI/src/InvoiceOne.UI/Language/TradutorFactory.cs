@@ -4,7 +4,7 @@ namespace InvoiceOne.UI.Language
 {
     public static class TradutorFactory
     {
-        /// <summary>The translator of a screen: InvoiceOne.UI.Language.{formulario}.Strings in Portuguese, .en.Strings otherwise.</summary>
+        /// <summary>O tradutor de uma tela: InvoiceOne.UI.Language.{formulario}.Strings em português, .en.Strings nos demais idiomas.</summary>
         public static Tradutor Criar(string formulario, bool isPt)
         {
             var nome = "InvoiceOne.UI.Language." + formulario + (isPt ? "" : ".en") + ".Strings";

@@ -3,8 +3,8 @@ using Nampula.DI.B1.Documents;
 namespace InvoiceOne.UI.SboForms
 {
     /// <summary>
-    /// The business partner's address form SAP opens over a purchase invoice or credit note: DocumentFormSystem's
-    /// FORM_LOAD (CreateButtonEvent) handles it for the document beneath; the NF-e folder is not added to it.
+    /// A tela de endereço do parceiro que o SAP abre sobre uma nota fiscal de entrada ou devolução: o FORM_LOAD do
+    /// DocumentFormSystem (CreateButtonEvent) a trata pelo documento de baixo; a pasta NF-e não é incluída nela.
     /// </summary>
     public class AddressPartner : DocumentFormSystem
     {

@@ -6,8 +6,8 @@ using System.Windows.Forms;
 namespace InvoiceOne.UI.Services
 {
     /// <summary>
-    /// Shows the progress of a background job (its StatusDoProgressoDeEnvio reports) from the first report until the
-    /// job ends; Cancelar asks the job to stop.
+    /// Mostra o andamento de um trabalho em segundo plano (o que seu StatusDoProgressoDeEnvio informa) do primeiro aviso até o
+    /// fim do trabalho; Cancelar pede que o trabalho pare.
     /// </summary>
     public class StatusDoProgressoForm : Nampula.UI.Form
     {

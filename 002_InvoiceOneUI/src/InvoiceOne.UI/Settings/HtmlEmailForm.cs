@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace InvoiceOne.UI.Settings
 {
-    /// <summary>Edits the HTML of an e-mail template, starting from the given one; html is the text confirmed.</summary>
+    /// <summary>Edita o HTML de um modelo de e-mail, a partir do informado; html é o texto confirmado.</summary>
     public class HtmlEmailForm : Nampula.UI.Form
     {
         public string html;

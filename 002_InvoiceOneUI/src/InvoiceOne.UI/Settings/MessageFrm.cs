@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace InvoiceOne.UI.Settings
 {
-    /// <summary>Shows a long informative text.</summary>
+    /// <summary>Mostra um texto informativo longo.</summary>
     public class MessageFrm : Nampula.UI.Form
     {
         public MessageFrm(string mensagem)

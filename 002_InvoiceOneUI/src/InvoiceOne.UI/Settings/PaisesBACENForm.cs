@@ -3,7 +3,7 @@ using TaxOne.UI;
 
 namespace InvoiceOne.UI.Settings
 {
-    /// <summary>The countries with their BACEN and SISCOMEX codes (TaxOne's BacenCountry table).</summary>
+    /// <summary>Os países com seus códigos BACEN e SISCOMEX (tabela BacenCountry do TaxOne).</summary>
     public class PaisesBACENForm : CadastroEmGradeForm<BacenCountry>
     {
         public PaisesBACENForm() : base("Cadastro de Países - BACEN")

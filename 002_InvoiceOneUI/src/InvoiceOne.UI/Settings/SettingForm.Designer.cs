@@ -11,9 +11,9 @@ using DevExpress.XtraTab;
 
 namespace InvoiceOne.UI.Settings
 {
-    // The layout of the general parameters screen. Its ~370 controls are the fields of the "Controles" region; they
-    // are created here in their declaration order, which is the order of the tabs they belong to: each control goes
-    // on the tab page declared before it, one line each (a label beside its field), in columns.
+    // O leiaute da tela de parâmetros gerais. Seus ~370 controles são os campos da região "Controles"; eles
+    // são criados aqui na ordem de declaração, que é a ordem das abas a que pertencem: cada controle vai
+    // na aba declarada antes dele, um por linha (um rótulo ao lado do seu campo), em colunas.
     public partial class SettingForm
     {
         private static readonly string[] s_sufixos = { "CheckBox", "Checkbox", "checkBox", "Check", "Chck", "Chk", "Btn", "Button", "Static", "Str", "Lbl", "Edit", "Combo", "ComboBox", "Tex", "Text", "Page", "Tab" };
@@ -173,7 +173,7 @@ namespace InvoiceOne.UI.Settings
             ResumeLayout(false);
         }
 
-        /// <summary>One line per control (a label beside the field after it, a choose button beside its field), in columns.</summary>
+        /// <summary>Uma linha por controle (um rótulo ao lado do campo seguinte, um botão de escolha ao lado do seu campo), em colunas.</summary>
         private static void Dispor(Control pagina, List<Control> itens, int topo)
         {
             const int largura = 450, limite = 330;

@@ -10,8 +10,8 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.Settings
 {
-    // The company part of the parameters: the company focused in the grid is edited in the company tabs; its
-    // parameters (SettingCompany) exist while it is checked, and are kept when another row is focused.
+    // A parte da empresa nos parâmetros: a empresa focada na grade é editada nas abas da empresa; seus
+    // parâmetros (SettingCompany) existem enquanto ela está marcada e são mantidos quando outra linha recebe o foco.
     public partial class SettingForm
     {
         private int GetCompanyId(int rowHandle)
@@ -25,13 +25,13 @@ namespace InvoiceOne.UI.Settings
             return companyId == 0 ? null : _companyGridCheckBox.RecordSels.FirstOrDefault(c => c.CompanyId == companyId);
         }
 
-        /// <summary>The parameters of the focused company; null when it is not checked.</summary>
+        /// <summary>Os parâmetros da empresa focada; null quando ela não está marcada.</summary>
         private SettingCompany GetSettingCompany()
         {
             return GetSettingCompany(viewCompany.FocusedRowHandle);
         }
 
-        /// <summary>The company tabs' values back into the parameters of the company of that row.</summary>
+        /// <summary>Os valores das abas da empresa de volta nos parâmetros da empresa daquela linha.</summary>
         private void FillClassEdit(int rowHandle)
         {
             var setting = GetSettingCompany(rowHandle);
@@ -41,7 +41,7 @@ namespace InvoiceOne.UI.Settings
             setting.SetModifyState();
         }
 
-        /// <summary>Keeps what was edited for the company that lost the focus.</summary>
+        /// <summary>Guarda o que foi editado para a empresa que perdeu o foco.</summary>
         private void ChangeStatusDaGrid(int prevFocusedRowHandle)
         {
             FillClassEdit(prevFocusedRowHandle);
@@ -63,7 +63,7 @@ namespace InvoiceOne.UI.Settings
             editTextSelectedEntityCNPJ.EditValue = entidade?.CNPJ;
         }
 
-        /// <summary>The document sequences of the focused company's SAP database, those of NF-e checked.</summary>
+        /// <summary>As sequências de documentos do banco SAP da empresa focada, marcadas as de NF-e.</summary>
         private void SetSeqCodesGrid()
         {
             var companyId = GetCompanyId(viewCompany.FocusedRowHandle);

@@ -3,8 +3,8 @@ using SAPbobsCOM;
 
 namespace InvoiceOne.UI.Settings
 {
-    // Creates in a SAP company the user fields the add-on reads: the new-vehicle data (NF-e group veicProd)
-    // kept on the vehicle's serial number (OSRN, read by VeiculosNovos).
+    // Cria numa empresa SAP os campos de usuário que o add-on lê: os dados de veículo novo (grupo veicProd da NF-e)
+    // guardados no número de série do veículo (OSRN, lido por VeiculosNovos).
     public class UserFieldsCreateProxy
     {
         private const int CampoJaExiste = -2035;

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.ApiRest
 {
-    // Environment and XML layout of a REST provider call; their lower-case names go in the URL
+    // Ambiente e leiaute XML de uma chamada ao provedor REST; seus nomes em minúsculas vão na URL
     // ("/{ambiente}/...", "?layout=sefaz|oobj").
     public enum EmitirDfeOptionsAmbiente
     {

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.ApiRest
 {
-    // The REST provider's NF-e calls (ApiRest and its Oobj / Cloud variants), as the Api channel and 002's setting form use them.
+    // As chamadas de NF-e do provedor REST (ApiRest e suas variantes Oobj / Cloud), como o canal Api e a tela de parâmetros do 002 as usam.
     public interface IApiRestDeNotas
     {
         bool TestConnection();

@@ -5,8 +5,8 @@ using InvoiceOne.DI.Settings;
 
 namespace InvoiceOne.DI.ApiRest
 {
-    // The channel FabricaDeServicosDaSefaz hands out: ServicoDeComunicacaoDaSefazWebService (SEFAZ directly)
-    // or ServicoDeComunicacaoDaSefazApi (REST provider).
+    // O canal que a FabricaDeServicosDaSefaz entrega: ServicoDeComunicacaoDaSefazWebService (direto na SEFAZ)
+    // ou ServicoDeComunicacaoDaSefazApi (provedor REST).
     public interface IServicoDeComunicacaoDaSefaz
     {
         void EnvioParaSefaz(long pBatchId, SettingCompany setting);

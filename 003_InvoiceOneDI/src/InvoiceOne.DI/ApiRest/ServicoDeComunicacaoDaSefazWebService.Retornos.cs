@@ -5,8 +5,8 @@ namespace InvoiceOne.DI.ApiRest
 {
     public partial class ServicoDeComunicacaoDaSefazWebService
     {
-        // The cancel event is answered at once by the SEFAZ (EmitirEventoDeCancelamentoDaNotaNaSefaz); a cancel
-        // still waiting here lost that answer: the situation of the NF-e by its key tells whether it is cancelled.
+        // O evento de cancelamento é respondido na hora pela SEFAZ (EmitirEventoDeCancelamentoDaNotaNaSefaz); um cancelamento
+        // ainda aguardando aqui perdeu essa resposta: a situação da NF-e pela chave diz se está cancelada.
         private void LerORetornoDoCancelamento(Process lote, SettingCompany setting)
         {
             var historico = LerORetornoProtocolo(lote, setting);
@@ -18,8 +18,8 @@ namespace InvoiceOne.DI.ApiRest
             }
         }
 
-        // The disabling is answered at once too (cStat 102): use that answer when it was kept, else ask again;
-        // a number already disabled comes back homologated as well.
+        // A inutilização também é respondida na hora (cStat 102): usa essa resposta quando foi guardada, senão pergunta de novo;
+        // um número já inutilizado também volta homologado.
         private void LerORetornoDaInutilizacao(Process lote, SettingCompany setting)
         {
             var historico = ObterHistInutAutorizada(lote.BatchId, out var histInut);

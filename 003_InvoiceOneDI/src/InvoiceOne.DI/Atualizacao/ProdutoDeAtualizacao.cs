@@ -3,7 +3,7 @@ using Nampula.DI;
 
 namespace InvoiceOne.DI.Atualizacao
 {
-    // A product whose updates are published by a manifest (ProdutosDeAtualizacao lists them).
+    // Um produto cujas atualizações são publicadas por um manifesto (ProdutosDeAtualizacao os lista).
     public class ProdutoDeAtualizacao
     {
         public ProdutoDeAtualizacao(string nome, string descricao, string arquivoDeManifesto, string pasta, string modulo, Func<DataBaseAdapter> bancoDeDados, bool principal)

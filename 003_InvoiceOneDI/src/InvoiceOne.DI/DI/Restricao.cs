@@ -6,9 +6,9 @@ using System.Linq;
 
 namespace InvoiceOne.DI.Importers.DFe.Restricao
 {
-    // A rule that keeps a received document out of SAP: a script run against the document about to be added
-    // (RestricaoService; it answers 1 when the document may go in) or an automatic rule applied at download
-    // (item or business partner not found). It applies to the entities linked in RestricaoEntidade.
+    // Uma regra que mantém um documento recebido fora do SAP: um script executado sobre o documento prestes a ser incluído
+    // (RestricaoService; responde 1 quando o documento pode entrar) ou uma regra automática aplicada no download
+    // (item ou parceiro não encontrado). Vale para as entidades ligadas em RestricaoEntidade.
     public class Restricao : TableAdapter
     {
         private const int REGRA_SCRIPT = 1;

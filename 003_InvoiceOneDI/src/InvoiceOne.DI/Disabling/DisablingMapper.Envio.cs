@@ -4,8 +4,8 @@ namespace InvoiceOne.DI.Disabling
 {
     public partial class DisablingMapper
     {
-        // Sends the disabling through the company's SEFAZ channel, which records the reply and the new status:
-        // a note's own disabling goes as its process, a number range as its DisablingProcess.
+        // Envia a inutilização pelo canal da SEFAZ da empresa, que registra a resposta e o novo status:
+        // a inutilização de uma nota vai como o seu processo, uma faixa de números como o seu DisablingProcess.
         public void CreateXmlAndUpdateStatus()
         {
             var servico = new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(_settingCompany);

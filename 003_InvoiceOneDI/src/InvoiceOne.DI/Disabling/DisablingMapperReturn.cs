@@ -10,10 +10,10 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Disabling
 {
-    // The SEFAZ answer to a disabling (inutilização) request, as a DisablingProcessHist: for a disabling of a range
-    // (DisablingId) it goes to that DisablingProcess; for the number of an NF-e process (BatchId) to the process,
-    // whose SAP document is cancelled once the number is disabled (cStat 102).
-    // The answers are also kept as files respInut-<lote>.xml / respInutnfce-<lote>.xml in the company's SEFAZ folder.
+    // A resposta da SEFAZ a um pedido de inutilização, como DisablingProcessHist: numa inutilização de faixa
+    // (DisablingId) vai para aquele DisablingProcess; para o número de um processo de NF-e (BatchId) vai para o processo,
+    // cujo documento do SAP é cancelado assim que o número é inutilizado (cStat 102).
+    // As respostas também ficam nos arquivos respInut-<lote>.xml / respInutnfce-<lote>.xml na pasta da SEFAZ da empresa.
     public class DisablingMapperReturn
     {
         private const int InutilizacaoHomologada = 102;
@@ -58,7 +58,7 @@ namespace InvoiceOne.DI.Disabling
             new ProcessService().ProcessReturn(processHist);
         }
 
-        // Answers kept as files for the NF-e processes still waiting for their disabling.
+        // Respostas guardadas em arquivo para os processos de NF-e que ainda aguardam sua inutilização.
         public List<DisablingProcessHist> GetRespInutFiles()
         {
             var aguardando = DBInvOne.GetAll<Process>(new KeyValuePair<string, object>(Process.FieldsName.IsDisabling, true))

@@ -7,7 +7,7 @@ namespace InvoiceOne.DI.Disabling
 {
     public partial class DisablingProcess
     {
-        // Number-range disablings waiting to be sent or re-sent (the disabling send service's queue).
+        // Inutilizações de faixa aguardando envio ou reenvio (a fila do serviço de envio de inutilização).
         public List<DisablingProcess> GetProcessPending()
         {
             var disabling = DBInvOne.CreateObject<DisablingProcess>();

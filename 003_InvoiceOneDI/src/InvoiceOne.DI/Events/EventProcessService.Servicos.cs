@@ -6,7 +6,7 @@ using InvoiceOne.DI.Settings;
 
 namespace InvoiceOne.DI.Events
 {
-    // What 001's event services (ServicoDoWindowsDeEnvioDeEvento, ServicoDoWindowsDoRetornoDeEvento) ask of this class.
+    // O que os serviços de eventos do 001 (ServicoDoWindowsDeEnvioDeEvento, ServicoDoWindowsDoRetornoDeEvento) pedem a esta classe.
     public partial class EventProcessService
     {
         public void TrySendEvent(int eventId, long batchId)

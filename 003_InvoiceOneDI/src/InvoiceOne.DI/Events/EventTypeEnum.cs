@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Events
 {
-    // Values of the EventType table (EventType.cs seeds them in this order); the last ones are used by the code only.
+    // Valores da tabela EventType (EventType.cs os semeia nesta ordem); os últimos são usados só pelo código.
     public enum EventTypeEnum
     {
         None = 0,
@@ -32,7 +32,7 @@ namespace InvoiceOne.DI.Events
         CancelamentoDeEvento = 26,
         PerecimentoPerdaTransporteFornecedor = 27,
         FornecimentoNaoRealizadoPagamentoAntecipado = 28,
-        // History rows of the cloud synchronization (the add-on's FormularioSBO leaves them out of a document's history).
+        // Linhas de histórico da sincronização com a nuvem (o FormularioSBO do add-on as deixa fora do histórico de um documento).
         Sincronizacao = 29
     }
 }

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Events
 {
-    // tpMotivo of the NF-e delivery failure event (Insucesso na Entrega, 110192).
+    // tpMotivo do evento de insucesso na entrega da NF-e (110192).
     public enum MotivoInsucessoDeEntregaEnum
     {
         DestinatarioAusente = 1,

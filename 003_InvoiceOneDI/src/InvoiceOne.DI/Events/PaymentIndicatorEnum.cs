@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace InvoiceOne.DI.Events
 {
-    // Payment indicator of an ECONF payment line (EventProcessEconfPag.PaymentIndicator): the indPag codes.
+    // Indicador de pagamento de uma linha de pagamento do ECONF (EventProcessEconfPag.PaymentIndicator): os códigos de indPag.
     public enum PaymentIndicatorEnum
     {
         [Description("Pagamento à Vista")]

@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace InvoiceOne.DI.Events
 {
-    // Means of payment of an ECONF payment line (EventProcessEconfPag.PaymentType): the NF-e tPag codes.
+    // Meio de pagamento de uma linha de pagamento do ECONF (EventProcessEconfPag.PaymentType): os códigos de tPag da NF-e.
     public enum PaymentTypeEnum
     {
         [Description("Dinheiro")]

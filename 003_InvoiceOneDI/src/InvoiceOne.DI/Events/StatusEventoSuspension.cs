@@ -1,7 +1,7 @@
 namespace InvoiceOne.DI.Events
 {
-    // Status of an ICMS suspension extension request (EventoProrrogacaoSuspensaoIcms.Status): registered here,
-    // registered at SEFAZ (awaiting the answer), rejected, granted.
+    // Status de um pedido de prorrogação da suspensão do ICMS (EventoProrrogacaoSuspensaoIcms.Status): registrado aqui,
+    // registrado na SEFAZ (aguardando a resposta), indeferido, deferido.
     public enum StatusEventoSuspension
     {
         Registrado = 1,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Helpers
 {
-    // Codes the NFC-e consultation URLs are keyed by: "{cUF}_{tpAmb}" (IBGE code of the state, SEFAZ environment).
+    // Códigos pelos quais as URLs de consulta da NFC-e são indexadas: "{cUF}_{tpAmb}" (código IBGE do estado, ambiente da SEFAZ).
     public static class Validate
     {
         public const int Producao = 1;

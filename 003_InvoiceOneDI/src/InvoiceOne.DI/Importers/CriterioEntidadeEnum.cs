@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the CriterioDePesquisaEntidade table (CriterioDePesquisaEntidade.cs seeds them in this order); the last ones are used by the code only.
+    // Valores da tabela CriterioDePesquisaEntidade (CriterioDePesquisaEntidade.cs os semeia nesta ordem); os últimos são usados só pelo código.
     public enum CriterioEntidadeEnum
     {
         Nenhum = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the DocReceivedEvent table (DocReceivedEvent.cs seeds them in this order).
+    // Valores da tabela DocReceivedEvent (DocReceivedEvent.cs os semeia nesta ordem).
     public enum DocReceivedEventEnum
     {
         CienciaDaOperacao = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the DocReceivedStatus table (DocReceivedStatus.cs seeds them in this order).
+    // Valores da tabela DocReceivedStatus (DocReceivedStatus.cs os semeia nesta ordem).
     public enum DocReceivedStatusEnum
     {
         None = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the DocReceivedStatusIntegracao table (DocReceivedStatusIntegracao.cs seeds them in this order).
+    // Valores da tabela DocReceivedStatusIntegracao (DocReceivedStatusIntegracao.cs os semeia nesta ordem).
     public enum DocReceivedStatusIntegracaoEnum
     {
         Nenhum = 0,

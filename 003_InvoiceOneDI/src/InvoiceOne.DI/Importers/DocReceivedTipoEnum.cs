@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the DocReceivedTipo table (DocReceivedTipo.cs seeds them in this order).
+    // Valores da tabela DocReceivedTipo (DocReceivedTipo.cs os semeia nesta ordem).
     public enum DocReceivedTipoEnum
     {
         Todos = 0,

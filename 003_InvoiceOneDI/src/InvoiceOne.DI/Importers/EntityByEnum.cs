@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the EntityBy table (EntityBy.cs seeds them in this order).
+    // Valores da tabela EntityBy (EntityBy.cs os semeia nesta ordem).
     public enum EntityByEnum
     {
         none = 0,

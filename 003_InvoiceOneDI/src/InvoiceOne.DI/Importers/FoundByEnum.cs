@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the FoundBy table (FoundBy.cs seeds them in this order).
+    // Valores da tabela FoundBy (FoundBy.cs os semeia nesta ordem).
     public enum FoundByEnum
     {
         None = 0,

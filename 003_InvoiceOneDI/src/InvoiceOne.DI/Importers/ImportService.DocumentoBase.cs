@@ -10,14 +10,14 @@ namespace InvoiceOne.DI.Importers
 {
     public partial class ImportService
     {
-        // Receipt setting of a company (key: EntityId); a blank one when the company has none yet.
+        // Configuração de recebimento de uma empresa (chave: EntityId); uma em branco quando a empresa ainda não tem.
         public ReceiptSetting GetRecepitSettingOrEmpty(int companyId)
         {
             return DBInvOne.GetByKey<ReceiptSetting>(companyId) ?? DBInvOne.CreateObject<ReceiptSetting>();
         }
 
-        // A line linked to a line of a base document (purchase order, delivery) must be the same item, the base
-        // line still open, and quantity and price within what the receipt setting allows.
+        // Uma linha ligada a uma linha de documento base (pedido de compra, recebimento) precisa ser do mesmo item, com a linha
+        // base ainda aberta, e quantidade e preço dentro do que a configuração de recebimento permite.
         private void ValidadeBaseDoc(Line baseLine, Line targetLine, ReceiptSetting receiptSetting)
         {
             if (baseLine == null || targetLine == null)
@@ -61,8 +61,8 @@ namespace InvoiceOne.DI.Importers
             return quantidade == 0 ? 0 : linha.LineTotal / quantidade;
         }
 
-        // The base document's own additional expenses (freight, insurance... of its header) go to the new document
-        // (PreencherDespesasAdicionaisDoDocumento); read once per import.
+        // As despesas adicionais do próprio documento base (frete, seguro... do cabeçalho) vão para o novo documento
+        // (PreencherDespesasAdicionaisDoDocumento); lidas uma vez por importação.
         private void SetDespesasAdicionais(Line baseLine)
         {
             if (_despesadDoDocumento != null && _despesadDoDocumento.Any())
@@ -78,7 +78,7 @@ namespace InvoiceOne.DI.Importers
                 .ToList();
         }
 
-        // Rows of a document's additional expenses (read with the line-expense columns) as expenses of the new line.
+        // Linhas de despesas adicionais de um documento (lidas com as colunas de despesa da linha) como despesas da nova linha.
         private List<DocumentLinesAdditionalExpenses> ObterDespesasDoc(DataTable result)
         {
             var despesas = new List<DocumentLinesAdditionalExpenses>();
@@ -99,7 +99,7 @@ namespace InvoiceOne.DI.Importers
             return despesas;
         }
 
-        // The expenses of the base line are repeated on the new line (an expense already there is kept as it is).
+        // As despesas da linha base são repetidas na nova linha (uma despesa que já está lá fica como está).
         private void ConsiderarDespesaDoc(Line targetLine, List<DocumentLinesAdditionalExpenses> despesasDaBase, string dbName)
         {
             if (targetLine.AdditionalExpenses == null)

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the ImportSource table (ImportSource.cs seeds them in this order).
+    // Valores da tabela ImportSource (ImportSource.cs os semeia nesta ordem).
     public enum ImportSourceEnum
     {
         Pasta = 0,

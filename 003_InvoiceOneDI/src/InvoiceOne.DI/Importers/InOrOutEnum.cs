@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the InOrOut table (InOrOut.cs seeds them in this order).
+    // Valores da tabela InOrOut (InOrOut.cs os semeia nesta ordem).
     public enum InOrOutEnum
     {
         Entrada = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the ItemSource table (ItemSource.cs seeds them in this order).
+    // Valores da tabela ItemSource (ItemSource.cs os semeia nesta ordem).
     public enum ItemSourceEnum
     {
         NacionalExceto3e5 = 0,

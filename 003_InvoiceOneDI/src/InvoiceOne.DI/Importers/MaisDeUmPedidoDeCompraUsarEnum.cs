@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the MaisDeUmPedidoDeCompraUsar table (MaisDeUmPedidoDeCompraUsar.cs seeds them in this order).
+    // Valores da tabela MaisDeUmPedidoDeCompraUsar (MaisDeUmPedidoDeCompraUsar.cs os semeia nesta ordem).
     public enum MaisDeUmPedidoDeCompraUsarEnum
     {
         NaoFazerNada = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the MetodoAdministracaoPorLote table (MetodoAdministracaoPorLote.cs seeds them in this order).
+    // Valores da tabela MetodoAdministracaoPorLote (MetodoAdministracaoPorLote.cs os semeia nesta ordem).
     public enum MetodoAdminPorLoteEnum
     {
         EmTodasAsTransacoes = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the ModeloIntegracaoDfe table (ModeloIntegracaoDfe.cs seeds them in this order).
+    // Valores da tabela ModeloIntegracaoDfe (ModeloIntegracaoDfe.cs os semeia nesta ordem).
     public enum ModeloIntegracaoDfeEnum
     {
         Nenhum = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the MotivoDaRejeicaoNfse table (MotivoDaRejeicaoNfse.cs seeds them in this order).
+    // Valores da tabela MotivoDaRejeicaoNfse (MotivoDaRejeicaoNfse.cs os semeia nesta ordem).
     public enum MotivoDaRejeicaoNfseEnum
     {
         Nenhum = 0,

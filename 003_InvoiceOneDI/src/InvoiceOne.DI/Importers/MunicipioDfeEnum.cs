@@ -1,7 +1,7 @@
 namespace InvoiceOne.DI.Importers
 {
-    // IBGE code of the municipality whose NFS-e layout is read (MunicipiosNfse seeds them); the first three are not
-    // municipalities: the national NFS-e (ADN, XmlProcService turns it into 0), its events and the ABRASF layout.
+    // Código IBGE do município cujo leiaute de NFS-e é lido (MunicipiosNfse os semeia); os três primeiros não são
+    // municípios: a NFS-e nacional (ADN, que o XmlProcService transforma em 0), seus eventos e o leiaute ABRASF.
     public enum MunicipioDfeEnum
     {
         NotaNacional = 0,

@@ -4,8 +4,8 @@ using Nampula.DI;
 
 namespace InvoiceOne.DI.Importers
 {
-    // User field of the receipt setting: the SAP user field (UserFieldName) of the document or of its lines
-    // (UserFieldTableId) that gets the value found at XPath in the received XML of the given type.
+    // Campo de usuário da configuração de recebimento: o campo de usuário do SAP (UserFieldName) do documento ou das suas linhas
+    // (UserFieldTableId) que recebe o valor encontrado no XPath do XML recebido do tipo informado.
     public class ReceiptSettingUserField : TableAdapter
     {
         public struct Definition
@@ -98,7 +98,7 @@ namespace InvoiceOne.DI.Importers
             set { m_XPath.Value = value; }
         }
 
-        // Value read from the XML for this field; not stored.
+        // Valor lido do XML para este campo; não é gravado.
         public string UserFieldValue { get; set; }
     }
 }

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the StatusUploadDfeCloud table (StatusUploadDfeCloud.cs seeds them in this order).
+    // Valores da tabela StatusUploadDfeCloud (StatusUploadDfeCloud.cs os semeia nesta ordem).
     public enum StatusUploadDfeCloudEnum
     {
         Pendente = 0,

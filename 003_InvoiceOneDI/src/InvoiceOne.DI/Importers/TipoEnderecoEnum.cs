@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Which address of the partner the receipt setting uses (ReceiptSetting.TipoEnd).
+    // Qual endereço do parceiro a configuração de recebimento usa (ReceiptSetting.TipoEnd).
     public enum TipoEnderecoEnum
     {
         Entrega = 0,

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace InvoiceOne.DI.Importers
 {
-    // Freight modes of the NF-e (modFrete) with their descriptions, shown with a received document's freight.
+    // Modalidades de frete da NF-e (modFrete) com suas descrições, mostradas com o frete de um documento recebido.
     public class TipoFrete : TableAdapterDomain<TipoFreteEnum>
     {
         public TipoFrete() : base(Definition.TableName)

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Values of the UserTableType table (UserTableType.cs seeds them in this order).
+    // Valores da tabela UserTableType (UserTableType.cs os semeia nesta ordem).
     public enum UserTableTypeEnum
     {
         Document = 0,

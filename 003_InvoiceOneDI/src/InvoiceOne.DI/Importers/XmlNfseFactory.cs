@@ -5,9 +5,9 @@ using InvoiceOne.DI.Importers.Xmls.NFSe.Nacional;
 
 namespace InvoiceOne.DI.Importers
 {
-    // Reader of an NFS-e XML by the IBGE code of the municipality whose layout it follows (MunicipioDfeEnum):
-    // ABRASF (CompNfse: Bauru, Rio de Janeiro, external providers), the national events and the DSF layout (one
-    // NOTA_FISCAL, or a NOTAS_FISCAIS batch). null when no reader of that layout is at hand.
+    // Leitor de um XML de NFS-e pelo código IBGE do município cujo leiaute ele segue (MunicipioDfeEnum):
+    // ABRASF (CompNfse: Bauru, Rio de Janeiro, provedores externos), os eventos nacionais e o leiaute DSF (uma
+    // NOTA_FISCAL, ou um lote NOTAS_FISCAIS). null quando não há leitor desse leiaute.
     public static class XmlNfseFactory
     {
         public static IXmlNfse CreateBy(int ibgeCode)
@@ -32,7 +32,7 @@ namespace InvoiceOne.DI.Importers
             return EhLayoutDsf(ibgeCode) ? new DsfLoteNfse() : null;
         }
 
-        // a note that came in a batch is kept by itself (one NOTA_FISCAL)
+        // uma nota que veio num lote é guardada sozinha (uma NOTA_FISCAL)
         public static IXmlNfse ObterNfseEmitidaEmLote(int ibgeCode)
         {
             return EhLayoutDsf(ibgeCode) ? new DsfLoteMapper() : CreateBy(ibgeCode);

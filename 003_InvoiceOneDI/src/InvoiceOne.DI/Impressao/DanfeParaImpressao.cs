@@ -2,11 +2,11 @@ using System;
 using InvoiceOne.DI.Impressao.Impressora;
 using InvoiceOne.DI.Processes;
 
-// The callers name this namespace: AuxiliarDeImpressao and ServicoDeImpressora (here) import it, and the printing
-// service of InvoiceOne.Service refers to it as Impressao.DanfeParaImpressao from InvoiceOne.Service.Servicos.
+// Os chamadores nomeiam este namespace: AuxiliarDeImpressao e ServicoDeImpressora (aqui) o importam, e o serviço
+// de impressão do InvoiceOne.Service o referencia como Impressao.DanfeParaImpressao a partir de InvoiceOne.Service.Servicos.
 namespace InvoiceOne.Service.Servicos.Impressao
 {
-    // A DANFE PDF waiting in the print queue, with the printer settings of its company, series and model
+    // Um PDF de DANFE aguardando na fila de impressão, com as impressoras da sua empresa, série e modelo
     // (AuxiliarDeImpressao.ObterDanfeParaImpressao).
     public class DanfeParaImpressao
     {

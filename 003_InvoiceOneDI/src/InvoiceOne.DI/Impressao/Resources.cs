@@ -2,9 +2,9 @@ using System.Text;
 
 namespace InvoiceOne.DI.Impressao
 {
-    // The standard DANFE/DANFC-e layouts (FastReport .frx) that every company with a customised DANFE starts from:
-    // a page in the format of the model with the data sources the printing registers (the note, its items,
-    // duplicates, volumes and payments); the user edits them afterwards (LayoutImpressao).
+    // Os leiautes padrão de DANFE/DANFC-e (FastReport .frx) dos quais parte toda empresa com DANFE customizada:
+    // uma página no formato do modelo com as fontes de dados que a impressão registra (a nota, seus itens,
+    // duplicatas, volumes e pagamentos); o usuário os edita depois (LayoutImpressao).
     public static class Resources
     {
         public static byte[] danfe_nfe400_retrato_simples_v001 => Layout("danfe_nfe400_retrato_simples_v001", 210, 297);

@@ -4,14 +4,14 @@ using Nampula.DI.B1.Documents;
 
 namespace InvoiceOne.DI.Models
 {
-    // Fixed values of the NF-e model: SAP user fields the mappers read (U_TX_*), and code lists of the NF-e layout.
-    // Names with "U_" are columns of the SAP tables; names without it are field aliases (CUFD.AliasID).
+    // Valores fixos do modelo da NF-e: campos de usuário do SAP que os mapeadores leem (U_TX_*) e listas de códigos do leiaute da NF-e.
+    // Nomes com "U_" são colunas das tabelas do SAP; nomes sem ele são aliases de campo (CUFD.AliasID).
     public static class Consts
     {
         public const int EMISSAO_NORMAL = 1;
         public const int DecimalForQuantityCombustivel = 4;
 
-        // finNFe of the debit and credit notes, tpNFDebito of the debit notes (NT 2025.002).
+        // finNFe das notas de débito e crédito, tpNFDebito das notas de débito (NT 2025.002).
         public const string FINALIDADE_NOTA_CREDITO = "5";
         public const string FINALIDADE_NOTA_DEBITO = "6";
         public const string TIPO_DEBITO_PAGAMENTO_ANTECIPADO = "06";
@@ -22,7 +22,7 @@ namespace InvoiceOne.DI.Models
         public static readonly DateTime VIGENCIA_PRODUCAO_PAGAMENTO_ANTECIPADO = new DateTime(2026, 1, 1);
         public static readonly DateTime VIGENCIA_HOMOLOGACAO_PAGAMENTO_ANTECIPADO = new DateTime(2025, 7, 1);
 
-        // Fields of the document tax lines (INV4) and of the lines.
+        // Campos das linhas de imposto do documento (INV4) e das linhas.
         public const string CampoIndicadorDeDesoneracao = "U_TX_IndDeson";
         public const string CampoDescricaoDaDesoneracao = "U_TX_MotDesICMS";
         public const string CampoValorIcmsDesonerado = "U_TX_vICMSDeson";
@@ -62,7 +62,7 @@ namespace InvoiceOne.DI.Models
             public static readonly string CnpjCpfAutorizado = "U_TX_CnpjCpfAutXml";
         }
 
-        // DIFAL fields (ICMSUFDest group) of the document tax lines.
+        // Campos do DIFAL (grupo ICMSUFDest) das linhas de imposto do documento.
         public struct CamposIcmsOperacaoInterstadual
         {
             public static readonly string BaseCalculoUfDestinatario = "U_TX_vBCUFDest";
@@ -90,10 +90,10 @@ namespace InvoiceOne.DI.Models
             CamposIcmsOperacaoInterstadual.ValorIcmsPartilhaUfRemetente
         };
 
-        // Fuel fields of the lines (comb group).
+        // Campos de combustível das linhas (grupo comb).
         public static readonly List<string> ListaCamposCombustivel = new List<string> { "TX_pGLP", "TX_pGNn", "TX_pGNi", "TX_vPart", "TX_UFCons" };
 
-        // CSOSN of the Simples Nacional and ICMS CSTs.
+        // CSOSN do Simples Nacional e CSTs do ICMS.
         public const string IcmsSn101 = "101";
         public const string IcmsSn102 = "102";
         public const string IcmsSn103 = "103";
@@ -105,7 +105,7 @@ namespace InvoiceOne.DI.Models
         public static readonly List<string> CstMonofasicos = new List<string> { "02", "15", "53" };
         public static readonly List<string> CstMonofasicosSt = new List<string> { "61" };
 
-        // ANP codes of the fuels with ICMS monofásico (LC 192/2022).
+        // Códigos ANP dos combustíveis com ICMS monofásico (LC 192/2022).
         public static readonly List<string> CodigosAnp = new List<string>
         {
             "210203001", "210203002", "210203003", "210203004", "210203005", "220101001", "220101002",
@@ -114,7 +114,7 @@ namespace InvoiceOne.DI.Models
             "420201001", "420201003", "420301001", "420301002", "820101001", "820101010", "820101034"
         };
 
-        // Fiscal models of the referenced producer/model 1 notes.
+        // Modelos fiscais das notas de produtor/modelo 1 referenciadas.
         public static readonly List<string> Modelo1NfeLista = new List<string> { "1", "01", "1A", "01A" };
 
         public static readonly List<string> CfopsDeExportacao = new List<string>
@@ -134,10 +134,10 @@ namespace InvoiceOne.DI.Models
             "7556"
         };
 
-        // Returns of consignment: CFOPs of devolução that still are not a return note.
+        // Retornos de consignação: CFOPs de devolução que ainda não são nota de devolução.
         public static readonly List<string> CfopsDevolucaoExcecao = new List<string> { "5918", "5919", "6918", "6919" };
 
-        // CFOPs allowed in the retTransp group.
+        // CFOPs permitidos no grupo retTransp.
         public static readonly List<string> CfopsServicoDeTransporte = new List<string>
         {
             "5351", "5352", "5353", "5354", "5355", "5356", "5357", "5359", "5360", "5931", "5932",
@@ -155,7 +155,7 @@ namespace InvoiceOne.DI.Models
             eDocumentObjectType.oPurchaseReturns, eDocumentObjectType.oPurchaseCreditNotes
         };
 
-        // IBS/CBS: CST -> group of the gIBSCBS the mapper fills.
+        // IBS/CBS: CST -> grupo do gIBSCBS que o mapeador preenche.
         public static readonly Dictionary<int, string> GrupoCst = new Dictionary<int, string>
         {
             { 0, "000" }, { 10, "000" }, { 11, "000" }, { 200, "200" }, { 210, "200" }, { 220, "200" }, { 221, "200" },

@@ -2,7 +2,7 @@ using InvoiceOne.DI.Processes;
 
 namespace InvoiceOne.DI.Models
 {
-    // What InvoiceMapperFactory hands out: InvoiceMapper310, InvoiceMapper400 and InvoiceMapper400RTrib.
+    // O que o InvoiceMapperFactory entrega: InvoiceMapper310, InvoiceMapper400 e InvoiceMapper400RTrib.
     public interface IInvoiceMapper
     {
         string GetCreatedXml(Process process, bool autorizacao = false);

@@ -1,13 +1,13 @@
 namespace InvoiceOne.DI.Models
 {
-    // tpNF of the NF-e: NotaFiscalMapper sets Entrada for incoming invoices, Saida otherwise.
+    // tpNF da NF-e: o NotaFiscalMapper usa Entrada para as notas de entrada, Saida nas demais.
     public enum TipoDocumentoFiscalEnum
     {
         Entrada = 0,
         Saida = 1
     }
 
-    // modFrete of the NF-e; the SAP document keeps the same code in TaxExtension.Incoterms.
+    // modFrete da NF-e; o documento do SAP guarda o mesmo código em TaxExtension.Incoterms.
     public enum TipoFreteEnum
     {
         PorContaEmitente = 0,
@@ -18,7 +18,7 @@ namespace InvoiceOne.DI.Models
         SemFrete = 9
     }
 
-    // idDest of the NF-e.
+    // idDest da NF-e.
     public enum NotaFiscalDestinoOperacaoEnum
     {
         Vazio = 0,
@@ -27,7 +27,7 @@ namespace InvoiceOne.DI.Models
         OperacaoComExterior = 3
     }
 
-    // indIEDest of the NF-e; Padrao when the partner's indicator can't be read.
+    // indIEDest da NF-e; Padrao quando o indicador do parceiro não pode ser lido.
     public enum IndicadorIeEnum
     {
         Padrao = 0,
@@ -36,14 +36,14 @@ namespace InvoiceOne.DI.Models
         NaoContribuiente = 9
     }
 
-    // indTot of an NF-e line.
+    // indTot de uma linha da NF-e.
     public enum IndTotEnum
     {
         NãoCompõeValorTotal = 0,
         CompõeValorTotal = 1
     }
 
-    // indISS of the ISSQN group.
+    // indISS do grupo ISSQN.
     public enum IndicadorExigibilidadeIssEnum
     {
         Exigivel = 1,
@@ -55,14 +55,14 @@ namespace InvoiceOne.DI.Models
         ExigibilidadeSuspensaDecisaoProcessoAdministrativo = 7
     }
 
-    // indIncentivo of the ISSQN group.
+    // indIncentivo do grupo ISSQN.
     public enum IndicadorIncentivoFiscalEnum
     {
         Sim = 1,
         Nao = 2
     }
 
-    // tpEnteGov of the government purchase group (partner field U_TX_TpEnteGov).
+    // tpEnteGov do grupo de compra governamental (campo do parceiro U_TX_TpEnteGov).
     public enum TipoEnteGovernamentalEnum
     {
         Nenhum = 0,
@@ -72,7 +72,7 @@ namespace InvoiceOne.DI.Models
         Municipio = 4
     }
 
-    // tpOperGov of the government purchase group, as kept in the document's user field.
+    // tpOperGov do grupo de compra governamental, como guardado no campo de usuário do documento.
     public enum TipoOperacaoGovernamentalEnum
     {
         Nenhum = 0,
@@ -81,14 +81,14 @@ namespace InvoiceOne.DI.Models
         RecebimentoDoPagamentoComFornecimentoPosterior = 3
     }
 
-    // SAP payment method's BankTransf flag read as a number: 0 when the method is not a bank transfer.
+    // Indicador BankTransf da forma de pagamento do SAP lido como número: 0 quando a forma não é transferência bancária.
     public enum MetodoDePagamentoEnum
     {
         OutroMeioDePagamento = 0,
         TransferenciaBancaria = 1
     }
 
-    // New-vehicle codes (veicProd), kept by the same numbers in the serial number's user fields U_TX_*.
+    // Códigos de veículo novo (veicProd), guardados com os mesmos números nos campos de usuário U_TX_* do número de série.
     public enum TipoOperacaoEnum
     {
         Outros = 0,
@@ -124,14 +124,14 @@ namespace InvoiceOne.DI.Models
         Especial = 6
     }
 
-    // SEFAZ environment of the note (tpAmb).
+    // Ambiente da SEFAZ da nota (tpAmb).
     public enum Enviroment
     {
         Prodution = 1,
         Homologation = 2
     }
 
-    // Natureza da operação of a service note (NFS-e, ABRASF layout).
+    // Natureza da operação de uma nota de serviço (NFS-e, leiaute ABRASF).
     public enum NaturezasOperacao
     {
         TributacaoNoMunicipio = 1,

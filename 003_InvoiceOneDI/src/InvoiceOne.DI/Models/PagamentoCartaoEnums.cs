@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Models
 {
-    // Card brand of a payment (tBand of the NF-e); the card settings keep these numbers (BandeiraOperadoraId).
+    // Bandeira do cartão de um pagamento (tBand da NF-e); os parâmetros de cartão guardam estes números (BandeiraOperadoraId).
     public enum BandeiraCartaoEnum
     {
         Visa = 1,
@@ -33,7 +33,7 @@ namespace InvoiceOne.DI.Models
         Outros = 99
     }
 
-    // Kind of card operation when it is not a plain credit/debit card (becomes the tPag of the NF-e).
+    // Tipo de operação de cartão quando não é um simples cartão de crédito/débito (vira o tPag da NF-e).
     public enum TipoDaOperacaoEnum
     {
         ValeAlimentacao = 10,
@@ -43,7 +43,7 @@ namespace InvoiceOne.DI.Models
         Pix = 17
     }
 
-    // tpIntegra of the NF-e card group.
+    // tpIntegra do grupo de cartão da NF-e.
     public enum TipoIntegracaoEnum
     {
         PagamentoIntegradoSistemaEmpresa = 1

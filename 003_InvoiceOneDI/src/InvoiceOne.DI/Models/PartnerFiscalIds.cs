@@ -3,8 +3,8 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Models
 {
-    // indFinal asked on the document or partner (user field U_TX_IndFinal: "0" normal, "1" final consumer);
-    // Padrao when not informed, then the partner's registration decides (PartnerFiscalIds.IsConsumidor).
+    // indFinal informado no documento ou no parceiro (campo de usuário U_TX_IndFinal: "0" normal, "1" consumidor final);
+    // Padrao quando não informado, e então o cadastro do parceiro decide (PartnerFiscalIds.IsConsumidor).
     public enum IndicadorFinalEnum
     {
         Padrao = -1,
@@ -12,7 +12,7 @@ namespace InvoiceOne.DI.Models
         ConsumidorFinal = 1
     }
 
-    // Fiscal identification of the issuer, recipient, pick-up or delivery party of an NF-e.
+    // Identificação fiscal do emitente, destinatário, local de retirada ou de entrega de uma NF-e.
     public class PartnerFiscalIds
     {
         public string Cnpj { get; set; }
@@ -55,7 +55,7 @@ namespace InvoiceOne.DI.Models
 
         public bool IsOperacaoExterior() => IsExporter || IsImporter;
 
-        // The ids as the NF-e takes them: digits (and the letters of the new CNPJ) only.
+        // Os identificadores como a NF-e os recebe: só dígitos (e as letras do novo CNPJ).
         internal void RemoveSimbols()
         {
             Cnpj = Cnpj.NoSimbols().NoSpaces();
@@ -67,7 +67,7 @@ namespace InvoiceOne.DI.Models
             Cnae = Cnae.NoSimbols().NoSpaces();
         }
 
-        // indFinal = 1: as informed, else a person (CPF) or a partner that does not pay ICMS.
+        // indFinal = 1: como informado, senão uma pessoa física (CPF) ou um parceiro que não é contribuinte do ICMS.
         public bool IsConsumidor()
         {
             if (IndicadorFinalEnum != IndicadorFinalEnum.Padrao)

@@ -2,8 +2,8 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Models
 {
-    // New-vehicle data of an NF-e line (group veicProd), read from the vehicle's serial number in SAP (OSRN user
-    // fields U_TX_*, VeiculosNovosService).
+    // Dados de veículo novo de uma linha da NF-e (grupo veicProd), lidos do número de série do veículo no SAP (campos de
+    // usuário U_TX_* do OSRN, VeiculosNovosService).
     public class VeiculoNovo
     {
         public string Chassi { get; set; }

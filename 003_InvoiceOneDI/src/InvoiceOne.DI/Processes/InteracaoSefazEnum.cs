@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Processes
 {
-    // Kind of exchange with SEFAZ whose attempts ServicoDeValidacaoDeComunicacaoSefaz counts.
+    // Tipo de troca com a SEFAZ cujas tentativas o ServicoDeValidacaoDeComunicacaoSefaz conta.
     public enum InteracaoSefazEnum
     {
         Autorizacao = 1,

@@ -2,8 +2,8 @@ using System;
 
 namespace InvoiceOne.DI.Processes
 {
-    // The status a SEFAZ answer code (cStat) leads to, from the MessageReturn table (seeded with the codes of the
-    // NF-e manual); an unknown rejection is kept there as Rejected so the next one is known.
+    // O status a que um código de resposta da SEFAZ (cStat) leva, pela tabela MessageReturn (semeada com os códigos do
+    // manual da NF-e); uma rejeição desconhecida fica registrada lá como Rejected para que a próxima seja conhecida.
     public class MessageReturnService
     {
         public ProcessStatusEnum GetMessageOrAdd(int pMessageId, string pMessage)

@@ -10,15 +10,15 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Processes
 {
-    // References of the NF-e (NFref) and the recipient indicators that come from the SAP document, its referenced
-    // documents (INV21...), its base documents and the user fields U_TX_chaveacesso, U_TX_NaoRefXml,
-    // U_TX_IndIEDest, U_TX_IndFinal and U_TX_TpEnteGov.
+    // Referências da NF-e (NFref) e os indicadores do destinatário que vêm do documento do SAP, dos seus documentos
+    // referenciados (INV21...), dos seus documentos base e dos campos de usuário U_TX_chaveacesso, U_TX_NaoRefXml,
+    // U_TX_IndIEDest, U_TX_IndFinal e U_TX_TpEnteGov.
     public partial class NotaFiscalMapper
     {
         private const string CampoChaveAcessoDoDocumento = "U_ChaveAcesso";
 
-        // Access key of a SAP document: the key of its NF-e process, else the key typed on the document
-        // (U_ChaveAcesso, the key of a received NF-e).
+        // Chave de acesso de um documento do SAP: a chave do seu processo de NF-e, senão a chave digitada no documento
+        // (U_ChaveAcesso, a chave de uma NF-e recebida).
         private string GetChaveAcessoRef(int docEntry, eDocumentObjectType objType)
         {
             var process = DBInvOne.GetAll<Process>(
@@ -64,7 +64,7 @@ namespace InvoiceOne.DI.Processes
             _notaFiscal.NotaReferenciaLista.Add(referencia);
         }
 
-        // Keys typed on the lines (U_TX_chaveacesso) and the keys of the base documents of the lines.
+        // Chaves digitadas nas linhas (U_TX_chaveacesso) e as chaves dos documentos base das linhas.
         private void ReferenciarChavesDasLinhasEDocumentosBase()
         {
             foreach (var linha in _notaFiscal.Linhas.Where(c => !string.IsNullOrWhiteSpace(c.ChaveAcessoReferencia)))
@@ -77,8 +77,8 @@ namespace InvoiceOne.DI.Processes
                 AdicionarReferencia(GetChaveAcessoRef(documentoBase.BaseEntry, documentoBase.BaseType), documentoBase.BaseType, documentoBase.BaseEntry);
         }
 
-        // Referenced documents of the SAP document (its INV21 table): the key informed there or the key of the
-        // referenced SAP document; without a key, a referenced paper/other document by its number.
+        // Documentos referenciados do documento do SAP (sua tabela INV21): a chave informada lá ou a chave do
+        // documento do SAP referenciado; sem chave, um documento em papel/outro referenciado pelo seu número.
         private void PreencheInformacoesReferenciaDocSap()
         {
             foreach (var referencia in _doc.DocumentRefenceList)
@@ -107,7 +107,7 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        // Every reference already has its key: a CT-e key (model 57/67) goes to refCTe, the model is kept.
+        // Toda referência já tem sua chave: uma chave de CT-e (modelo 57/67) vai para refCTe, o modelo é mantido.
         private void VerificarModeloReferencia()
         {
             foreach (var referencia in _notaFiscal.NotaReferenciaLista.Where(c => !string.IsNullOrWhiteSpace(c.ChaveAcessoNfe) && c.ChaveAcessoNfe.Trim().Length == 44))
@@ -121,13 +121,13 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        // A return references the NF-e of what is returned.
+        // Uma devolução referencia a NF-e do que é devolvido.
         private void PreencheChaveNfeReferenciaDevolucao()
         {
             ReferenciarChavesDasLinhasEDocumentosBase();
         }
 
-        // A complementary NF-e (value, quantity or tax) and a tax transfer reference the NF-e they complement.
+        // Uma NF-e complementar (valor, quantidade ou imposto) e uma transferência de imposto referenciam a NF-e que complementam.
         private void PreencheChaveNfeReferenciaComplementoOuTransferenciaImposto()
         {
             ReferenciarChavesDasLinhasEDocumentosBase();
@@ -136,20 +136,20 @@ namespace InvoiceOne.DI.Processes
                 throw new Exception("NF-e complementar: informe a chave de acesso da NF-e complementada (documento base ou referência do documento).");
         }
 
-        // A stand-alone reversal references the NF-e it reverses.
+        // Um estorno avulso referencia a NF-e que estorna.
         private void PreencheChaveNfeReferenciaEstornoAvulso()
         {
             ReferenciarChavesDasLinhasEDocumentosBase();
         }
 
-        // Other documents: the keys typed on their lines.
+        // Outros documentos: as chaves digitadas nas suas linhas.
         private void SetDocummentReference()
         {
             foreach (var linha in _notaFiscal.Linhas.Where(c => !string.IsNullOrWhiteSpace(c.ChaveAcessoReferencia)))
                 AdicionarReferencia(linha.ChaveAcessoReferencia, linha.BaseType, linha.BaseEntry);
         }
 
-        // A return of purchased goods whose purchase came in as a received NF-e (DocReceived) references that NF-e.
+        // Uma devolução de compra cuja compra entrou como NF-e recebida (DocReceived) referencia essa NF-e.
         private void PreencherDFeReferenciadoDevolucao()
         {
             if (!_notaFiscal.Opcoes.IsNfDevolucao)
@@ -173,7 +173,7 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        // References marked "do not reference in the XML" (U_TX_NaoRefXml = 'Y' on the referenced documents table).
+        // Referências marcadas "não referenciar no XML" (U_TX_NaoRefXml = 'Y' na tabela de documentos referenciados).
         private void PreencherReferenciasNaoReferenciadasNoXml()
         {
             if (!_existeCampoNaoReferenciarDocumentoNoXml)
@@ -194,7 +194,7 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        // indIEDest of the recipient (U_TX_IndIEDest of the partner: 1, 2 or 9; 0 when not informed).
+        // indIEDest do destinatário (U_TX_IndIEDest do parceiro: 1, 2 ou 9; 0 quando não informado).
         private string GetQueryIeDestinatario(Document doc)
         {
             var dialect = SqlDialectFactory.Generator;
@@ -204,7 +204,7 @@ namespace InvoiceOne.DI.Processes
                    $"Where {dialect.SetQuote("CardCode")} = '{doc.CardCode.Replace("'", "''")}'";
         }
 
-        // indFinal informed on the document, else on the partner (U_TX_IndFinal); Padrao when none.
+        // indFinal informado no documento, senão no parceiro (U_TX_IndFinal); Padrao quando nenhum.
         private IndicadorFinalEnum GetIndicadorFinal(Document doc)
         {
             try
@@ -239,7 +239,7 @@ namespace InvoiceOne.DI.Processes
             }
         }
 
-        // Government buyer (gCompraGov): U_TX_TpEnteGov of the partner (1 União, 2 Estado, 3 DF, 4 Município).
+        // Comprador governamental (gCompraGov): U_TX_TpEnteGov do parceiro (1 União, 2 Estado, 3 DF, 4 Município).
         private TipoEnteGovernamentalEnum ObterTipoEnteGovernamental(Document doc)
         {
             if (!_existeCampoTipoEnteGovernamental)
@@ -254,7 +254,7 @@ namespace InvoiceOne.DI.Processes
             return (TipoEnteGovernamentalEnum)(int)valor;
         }
 
-        // Sales documents (money comes in); purchases are the other way.
+        // Documentos de venda (o dinheiro entra); as compras são o contrário.
         private bool TypeDocumentIsOut()
         {
             return DocumentObjectType.GetDocTransactionType(_doc.ObjType) == eTransactionType.Sales;

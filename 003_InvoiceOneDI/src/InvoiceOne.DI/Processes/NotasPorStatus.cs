@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Processes
 {
-    // One line of the status summary of the NF-e summary report: how many notes of the period are in a status.
+    // Uma linha do resumo por status do relatório resumo das NF-e: quantas notas do período estão num status.
     public class NotasPorStatus
     {
         public int Status { get; set; }

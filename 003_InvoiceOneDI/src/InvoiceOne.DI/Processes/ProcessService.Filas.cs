@@ -8,15 +8,15 @@ using InvoiceOne.DI.Settings;
 
 namespace InvoiceOne.DI.Processes
 {
-    // The queue calls of the send/return services of 001 (notes, cancel requests): they pick the processes by
-    // status and hand each one to the SEFAZ channel of its company (FabricaDeServicosDaSefaz).
+    // As chamadas de fila dos serviços de envio/retorno do 001 (notas, pedidos de cancelamento): escolhem os processos pelo
+    // status e entregam cada um ao canal da SEFAZ da sua empresa (FabricaDeServicosDaSefaz).
     public partial class ProcessService
     {
         public ProcessService()
         {
         }
 
-        // The services hand their own log; this class logs through its own logger (as FabricaDeServicosDaSefaz).
+        // Os serviços passam o seu próprio log; esta classe registra pelo seu próprio logger (como a FabricaDeServicosDaSefaz).
         public ProcessService(ILog log)
         {
         }
@@ -32,7 +32,7 @@ namespace InvoiceOne.DI.Processes
                 .ToList();
         }
 
-        // Sends a process as its status asks: the note, its cancel, charge-back or disabling.
+        // Envia um processo como o seu status pede: a nota, seu cancelamento, estorno ou inutilização.
         public void SendXml(long batchId)
         {
             var process = GetProcess(batchId);
@@ -40,8 +40,8 @@ namespace InvoiceOne.DI.Processes
             new FabricaDeServicosDaSefaz().ObterServicoDeComunicacaoDaSefaz(setting).EnvioParaSefaz(batchId, setting);
         }
 
-        // Replies of SEFAZ to the notes waiting for their return, for ProcessReturn to apply. The API channels only
-        // download the reply (somenteDownload); the SEFAZ web-service channel applies it itself, so it is not handed back.
+        // Respostas da SEFAZ às notas aguardando retorno, para o ProcessReturn aplicar. Os canais de API só
+        // baixam a resposta (somenteDownload); o canal de web service da SEFAZ a aplica ele mesmo, então ela não é devolvida.
         public List<ProcessHist> GetProcessReturn()
         {
             var hists = new List<ProcessHist>();
@@ -65,8 +65,8 @@ namespace InvoiceOne.DI.Processes
             return hists;
         }
 
-        // Cancel and disabling requests waiting for their return: the channel reads SEFAZ's answer and applies it
-        // (history, status, cancel of the SAP document), so nothing is left for ProcessReturn.
+        // Pedidos de cancelamento e de inutilização aguardando retorno: o canal lê a resposta da SEFAZ e a aplica
+        // (histórico, status, cancelamento do documento do SAP), então nada sobra para o ProcessReturn.
         public List<ProcessHist> GetProcessCancelReturn()
         {
             var hists = new List<ProcessHist>();

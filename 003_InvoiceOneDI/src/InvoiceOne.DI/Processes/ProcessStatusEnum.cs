@@ -1,7 +1,7 @@
 namespace InvoiceOne.DI.Processes
 {
-    // Values of the ProcessStatus table (ProcessStatus.cs seeds them in this order; the ICMS extension ones as EventoProrrogacaoServico and
-    // SerivicoDeCancelamentoProrrogacao write and read them: 35/36 request deferred/refused, 42/43 its cancel deferred/refused).
+    // Valores da tabela ProcessStatus (ProcessStatus.cs os semeia nesta ordem; os da prorrogação do ICMS como EventoProrrogacaoServico e
+    // SerivicoDeCancelamentoProrrogacao os gravam e leem: 35/36 pedido deferido/indeferido, 42/43 seu cancelamento deferido/indeferido).
     public enum ProcessStatusEnum
     {
         None = 0,
@@ -47,7 +47,7 @@ namespace InvoiceOne.DI.Processes
         CancelamentoIndeferido = 43,
         Impressao = 41,
         EmTransmissao = 40,
-        // Statuses the add-on's manual-send services (002: retransmission, cancelling, disabling, events) check.
+        // Status que os serviços de envio manual do add-on (002: retransmissão, cancelamento, inutilização, eventos) verificam.
         AWAITING_BROADCAST = 190,
         AgProcessamentoCancelar = 44,
         AguardandoCancelamentoProcessamentoSap = 45,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Processes
 {
-    // Values of the ProvedorExterno table (ProvedorExterno.cs seeds them in this order).
+    // Valores da tabela ProvedorExterno (ProvedorExterno.cs os semeia nesta ordem).
     public enum ProvedorExternoEnum
     {
         Nenhum = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Processes
 {
-    // Values of the ProvedorIntegracao table (ProvedorIntegracao.cs seeds them in this order).
+    // Valores da tabela ProvedorIntegracao (ProvedorIntegracao.cs os semeia nesta ordem).
     public enum ProvedorIntegracaoEnum
     {
         Nenhum = 0,

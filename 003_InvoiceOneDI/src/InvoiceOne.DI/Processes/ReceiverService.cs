@@ -11,8 +11,8 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Processes
 {
-    // What NotaFiscalMapper asks ReceiverService for a partner of the note (recipient, carrier, delivery place);
-    // the answer is a Receiver.
+    // O que o NotaFiscalMapper pede ao ReceiverService para um parceiro da nota (destinatário, transportador, local de entrega);
+    // a resposta é um Receiver.
     public class ReceiverOptions
     {
         public bool UseDocForPartner { get; set; }
@@ -26,8 +26,8 @@ namespace InvoiceOne.DI.Processes
         public string UserFieldNameAdressEmail { get; set; }
     }
 
-    // Reads the partner of a document from SAP: its data, fiscal ids (CRD7) and address (CRD1, or the document's
-    // own tax extension when the company uses the document's data).
+    // Lê do SAP o parceiro de um documento: seus dados, identificadores fiscais (CRD7) e endereço (CRD1, ou a
+    // extensão fiscal do próprio documento quando a empresa usa os dados do documento).
     public class ReceiverService
     {
         private const string BACEN_BRASIL = "1058";
@@ -89,8 +89,8 @@ namespace InvoiceOne.DI.Processes
             return receiver;
         }
 
-        // BACEN code of a SAP country: the SAP code itself when the company registers countries by BACEN code,
-        // otherwise the BacenCountry table.
+        // Código BACEN de um país do SAP: o próprio código do SAP quando a empresa cadastra os países pelo código BACEN,
+        // senão a tabela BacenCountry.
         public string ObterBaceCode(string countryCode, bool considerarCodigoBacenDoSap)
         {
             if (string.IsNullOrWhiteSpace(countryCode))
@@ -182,7 +182,7 @@ namespace InvoiceOne.DI.Processes
             receiver.BacenCode = ObterBaceCode(country, _options.UseBacenCodeForSap);
         }
 
-        // Phone and e-mail kept in user fields of the partner's address (CRD1), when the company says so.
+        // Telefone e e-mail guardados em campos de usuário do endereço do parceiro (CRD1), quando a empresa assim define.
         private void FillUserFieldsOfAddress(Receiver receiver, string cardCode, string addressName)
         {
             if (!_options.UseUserFieldsAdressPn)

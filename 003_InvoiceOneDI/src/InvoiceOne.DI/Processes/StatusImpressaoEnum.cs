@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Processes
 {
-    // Values of the ImpressaoStatus table (ImpressaoStatus.cs seeds them in this order).
+    // Valores da tabela ImpressaoStatus (ImpressaoStatus.cs os semeia nesta ordem).
     public enum StatusImpressaoEnum
     {
         None = 0,

@@ -3,7 +3,7 @@ using System.Text;
 
 namespace InvoiceOne.DI.Processes
 {
-    // A text of an e-mail template with {Campo} marks, filled with the values of the note (ServicoDeEmailDaNfe).
+    // Um texto de modelo de e-mail com marcas {Campo}, preenchido com os valores da nota (ServicoDeEmailDaNfe).
     public class StringTemplate
     {
         private readonly Dictionary<string, string> _campos;

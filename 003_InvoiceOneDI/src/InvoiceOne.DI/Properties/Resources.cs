@@ -3,16 +3,16 @@ using System.Text;
 
 namespace InvoiceOne.DI.Properties
 {
-    // Data files shipped inside the assembly (EmbeddedResource, LogicalName InvoiceOne.DI.Properties.<file>)
+    // Arquivos de dados levados dentro do assembly (EmbeddedResource, LogicalName InvoiceOne.DI.Properties.<arquivo>)
     public static class Resources
     {
-        // cClassTrib rules (IBS/CBS) in the layout of the SVRS classTrib query, loaded when the table is created
+        // Regras de cClassTrib (IBS/CBS) no leiaute da consulta classTrib da SVRS, carregadas quando a tabela é criada
         public static byte[] regras_cclass
         {
             get { return Ler("regras_cclass.json"); }
         }
 
-        // SEFAZ situation codes of the NF-e: header line, then cStat|Descricao|CodigoStatusEfeito
+        // Códigos de situação da SEFAZ da NF-e: linha de cabeçalho, depois cStat|Descricao|CodigoStatusEfeito
         public static string _Codigo_de_situacao_da_sefaz_da_nfe
         {
             get { return Encoding.UTF8.GetString(Ler("Codigo_de_situacao_da_sefaz_da_nfe.txt")); }

@@ -6,8 +6,8 @@ using System.Xml.Serialization;
 
 namespace InvoiceOne.DI.ServiceCuritibaPr
 {
-    // Client of the NFS-e web service of Curitiba (ISS Curitiba, ABRASF 1.00 over SOAP): the query of the notes
-    // of a period (ConsultarNfse). ApiCuritibaPr sets Url, certificate and timeout.
+    // Cliente do web service de NFS-e de Curitiba (ISS Curitiba, ABRASF 1.00 sobre SOAP): a consulta das notas
+    // de um período (ConsultarNfse). O ApiCuritibaPr define Url, certificado e timeout.
     [WebServiceBinding(Name = "WSNFSeV1001Soap", Namespace = WSNFSeV1001.Ns)]
     public class WSNFSeV1001 : SoapHttpClientProtocol
     {
@@ -84,7 +84,7 @@ namespace InvoiceOne.DI.ServiceCuritibaPr
         public string Correcao { get; set; }
     }
 
-    // The notes are kept whole (XmlAutorizado is this XML again): what the code does not read is carried as is.
+    // As notas são guardadas inteiras (XmlAutorizado é este XML de novo): o que o código não lê é levado como está.
     [XmlType(Namespace = WSNFSeV1001.Ns)]
     [XmlRoot("CompNfse", Namespace = WSNFSeV1001.Ns)]
     public class tcCompNfse

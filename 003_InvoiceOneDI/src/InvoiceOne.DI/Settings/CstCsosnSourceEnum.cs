@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the CstCsosnSource table (CstCsosnSource.cs seeds them in this order).
+    // Valores da tabela CstCsosnSource (CstCsosnSource.cs os semeia nesta ordem).
     public enum CstCsosnSourceEnum
     {
         Nacional = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the EmissionType table (EmissionType.cs seeds them in this order).
+    // Valores da tabela EmissionType (EmissionType.cs os semeia nesta ordem).
     public enum EmissionTypeEnum
     {
         Normal = 0,

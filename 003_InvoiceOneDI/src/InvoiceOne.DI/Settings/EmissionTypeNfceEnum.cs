@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the EmissionTypeNfce table (EmissionTypeNfce.cs seeds them in this order).
+    // Valores da tabela EmissionTypeNfce (EmissionTypeNfce.cs os semeia nesta ordem).
     public enum EmissionTypeNfceEnum
     {
         Normal = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the EnvioDeEmailStatus table (EnvioDeEmailStatus.cs seeds them in this order).
+    // Valores da tabela EnvioDeEmailStatus (EnvioDeEmailStatus.cs os semeia nesta ordem).
     public enum EnvioDeEmailStatusEnum
     {
         Nenhum = 0,

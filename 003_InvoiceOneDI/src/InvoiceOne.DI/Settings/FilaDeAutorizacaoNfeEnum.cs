@@ -1,7 +1,7 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the FilaDeAutorizacaoNfe table (FilaDeAutorizacaoNfe.cs seeds them in this order). NAO_USAR_FILA is queue 00, served by the API send/return services
-    // (ServicoDeComunicacaoApi, ServicoDeComunicacaoRetornoApi), not by the numbered queue services.
+    // Valores da tabela FilaDeAutorizacaoNfe (FilaDeAutorizacaoNfe.cs os semeia nesta ordem). NAO_USAR_FILA é a fila 00, atendida pelos serviços de envio/retorno da API
+    // (ServicoDeComunicacaoApi, ServicoDeComunicacaoRetornoApi), não pelos serviços das filas numeradas.
     public enum FilaDeAutorizacaoNfeEnum
     {
         Fila00 = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // An import addition (adição da DI) of a document line, as ImporterAdditionService moves it between tables.
+    // Uma adição de importação (adição da DI) de uma linha do documento, como o ImporterAdditionService a move entre tabelas.
     public class ImporterAdditionModel
     {
         public string ItemCode { get; set; }

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the LayoutVersionCte table (LayoutVersionCte.cs seeds them in this order).
+    // Valores da tabela LayoutVersionCte (LayoutVersionCte.cs os semeia nesta ordem).
     public enum LayoutVersionCteEnum
     {
         vNenhum = 0,

@@ -1,11 +1,11 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the LayoutVersion table (LayoutVersion.cs seeds them in this order).
+    // Valores da tabela LayoutVersion (LayoutVersion.cs os semeia nesta ordem).
     public enum LayoutVersionEnum
     {
         v310 = 0,
         v400 = 1,
-        // Layout of the motor-software integration (the add-on's SettingForm turns product traceability off for it).
+        // Leiaute da integração com software de motores (a SettingForm do add-on desliga para ele a rastreabilidade de produtos).
         MotorSoftware = 2
     }
 }

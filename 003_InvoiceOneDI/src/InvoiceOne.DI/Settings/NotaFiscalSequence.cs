@@ -4,7 +4,7 @@ using Nampula.DI;
 
 namespace InvoiceOne.DI.Settings
 {
-    // The SAP company's Nota Fiscal sequences (NFN1): SeqCode, its name and the fiscal model (ONFM) it numbers.
+    // As sequências de Nota Fiscal da empresa SAP (NFN1): SeqCode, seu nome e o modelo fiscal (ONFM) que ela numera.
     public class NotaFiscalSequence : TableAdapter
     {
         public struct Definition

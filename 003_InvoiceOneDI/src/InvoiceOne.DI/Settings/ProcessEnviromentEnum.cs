@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the ProcessEnviroment table (ProcessEnviroment.cs seeds them in this order).
+    // Valores da tabela ProcessEnviroment (ProcessEnviroment.cs os semeia nesta ordem).
     public enum ProcessEnviromentEnum
     {
         None = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the ProvedorSefaz table (ProvedorSefaz.cs seeds them in this order).
+    // Valores da tabela ProvedorSefaz (ProvedorSefaz.cs os semeia nesta ordem).
     public enum ProvedorSefazEnum
     {
         ApiRest = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the VersaoQrCodeNfce table (VersaoQrCodeNfce.cs seeds them in this order).
+    // Valores da tabela VersaoQrCodeNfce (VersaoQrCodeNfce.cs os semeia nesta ordem).
     public enum QrCodeNfceEnum
     {
         QrCode3 = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the ScaleRelevance table (ScaleRelevance.cs seeds them in this order).
+    // Valores da tabela ScaleRelevance (ScaleRelevance.cs os semeia nesta ordem).
     public enum ScaleRelevanceEnum
     {
         NenhumSelecionado = 0,

@@ -9,7 +9,7 @@ using InvoiceOne.DI.Processes;
 
 namespace InvoiceOne.DI.Settings
 {
-    // Folders of the company's files (SEFAZ XML, DANFE) and the checks of its setting row.
+    // Pastas dos arquivos da empresa (XML da SEFAZ, DANFE) e as verificações da sua linha de parâmetros.
     public partial class SettingCompany
     {
         private Entidade ObtenhaEntidade()
@@ -17,7 +17,7 @@ namespace InvoiceOne.DI.Settings
             return DBTaxOne.GetByKey<Entidade>(CompanyId, "Entidade");
         }
 
-        // Default folder of a kind of file ("xml", "danfe") of the company: <program folder>\Arquivos\<CompanyDb>\<tipo>.
+        // Pasta padrão de um tipo de arquivo ("xml", "danfe") da empresa: <pasta do programa>\Arquivos\<CompanyDb>\<tipo>.
         private static string ObtenhCaminhoPara(Entidade entidade, string tipo)
         {
             return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Arquivos", entidade.CompanyDb ?? string.Empty, tipo);
@@ -31,7 +31,7 @@ namespace InvoiceOne.DI.Settings
             }
         }
 
-        // A company that already has documents keeps its setting.
+        // Uma empresa que já tem documentos mantém seu parâmetro.
         public void CheckIfExistsRecord()
         {
             var processos = DBInvOne.GetAll<Process>(new KeyValuePair<string, object>(Process.FieldsName.CompanyId, CompanyId));
@@ -56,7 +56,7 @@ namespace InvoiceOne.DI.Settings
             return DiretorioPorPeriodo.ObterDiretorio(PathToDanfe, dataDeAutorizacao, CriarSubpastasPorPeriodo, nomeDoArquivo, paraGravacao);
         }
 
-        // The simplified DANFE goes to its own folder, or to the DANFE folder when none is set.
+        // A DANFE simplificada vai para sua própria pasta, ou para a pasta da DANFE quando nenhuma é definida.
         public string ObterDiretorioDoDanfeSimplificado(DateTime dataDeAutorizacao, string nomeDoArquivo, bool paraGravacao = false)
         {
             var diretorio = string.IsNullOrWhiteSpace(DiretorioDanfeSimplificado) ? PathToDanfe : DiretorioDanfeSimplificado;

@@ -1,18 +1,18 @@
 namespace InvoiceOne.DI.Settings
 {
-    // What the sending of the documents reads from the company's setting (not stored: taken from the stored fields).
+    // O que o envio dos documentos lê dos parâmetros da empresa (não gravado: tirado dos campos gravados).
     public partial class SettingCompany
     {
-        // Outcome message of the last licence check of this setting (set by LicenciamentoExtentions).
+        // Mensagem do resultado da última verificação de licença destes parâmetros (definida pelo LicenciamentoExtentions).
         public string MensagemLicenciamento { get; set; }
 
-        // The API of the documents is the cloud one when the SEFAZ provider is Cloud Fiori.
+        // A API dos documentos é a da nuvem quando o provedor da SEFAZ é o Cloud Fiori.
         public bool UseCloudApi
         {
             get { return ProvedorSefazIdEnum == ProvedorSefazEnum.CloudFiori; }
         }
 
-        // The company emits in EPEC contingency for the document's model (65 = NFC-e, otherwise NF-e).
+        // A empresa emite em contingência EPEC para o modelo do documento (65 = NFC-e, senão NF-e).
         public bool EnvioEmEpec(string modelId)
         {
             if (modelId == "65")

@@ -3,8 +3,8 @@ using Nampula.DI;
 
 namespace InvoiceOne.DI.Settings
 {
-    // The SAP document sequences (NF-e / NFC-e numbering, NFN1.SeqCode) that belong to a company: a document added
-    // with one of them becomes a Process of that company (TransNoticeNfe); SeqEstorno marks the reversal sequence.
+    // As sequências de documentos do SAP (numeração de NF-e / NFC-e, NFN1.SeqCode) que pertencem a uma empresa: um documento incluído
+    // com uma delas vira um Process dessa empresa (TransNoticeNfe); SeqEstorno marca a sequência de estorno.
     public class SettingCompanySeqCode : TableAdapter
     {
         public struct Definition

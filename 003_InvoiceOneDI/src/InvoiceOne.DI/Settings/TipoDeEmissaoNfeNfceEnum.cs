@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the TipoDeEmissaoNfeNfce table (TipoDeEmissaoNfeNfce.cs seeds them in this order).
+    // Valores da tabela TipoDeEmissaoNfeNfce (TipoDeEmissaoNfeNfce.cs os semeia nesta ordem).
     public enum TipoDeEmissaoNfeNfceEnum
     {
         Normal = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the ImporterIntermediationType table (ImporterIntermediationType.cs seeds them in this order).
+    // Valores da tabela ImporterIntermediationType (ImporterIntermediationType.cs os semeia nesta ordem).
     public enum TipoDeIntermedioEnum
     {
         PorContaPropria = 0,

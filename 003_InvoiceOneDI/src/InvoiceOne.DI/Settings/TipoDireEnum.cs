@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Importer.PossuiDire: whether the import carries a DIRE (Declaração de Importação de Remessa Expressa).
+    // Importer.PossuiDire: se a importação traz uma DIRE (Declaração de Importação de Remessa Expressa).
     public enum TipoDireEnum
     {
         Nao = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the TipoDocumentoImportacao table (TipoDocumentoImportacao.cs seeds them in this order).
+    // Valores da tabela TipoDocumentoImportacao (TipoDocumentoImportacao.cs os semeia nesta ordem).
     public enum TipoDocumentoImportacaoEnum
     {
         DeclaracaoImportacao = 0,

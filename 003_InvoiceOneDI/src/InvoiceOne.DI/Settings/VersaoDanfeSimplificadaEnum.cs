@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the VersaoDanfeSimplificada table (VersaoDanfeSimplificada.cs seeds them in this order).
+    // Valores da tabela VersaoDanfeSimplificada (VersaoDanfeSimplificada.cs os semeia nesta ordem).
     public enum VersaoDanfeSimplificadaEnum
     {
         Normal = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Settings
 {
-    // Values of the ImportTransportVia table (ImportTransportVia.cs seeds them in this order).
+    // Valores da tabela ImportTransportVia (ImportTransportVia.cs os semeia nesta ordem).
     public enum ViaDeTransporteEnum
     {
         Maritima = 0,

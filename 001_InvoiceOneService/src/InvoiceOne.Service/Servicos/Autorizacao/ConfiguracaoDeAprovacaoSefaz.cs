@@ -2,10 +2,10 @@ using InvoiceOne.DI.Processes;
 
 namespace InvoiceOne.Service.Servicos.Autorizacao
 {
-    /// <summary>Statuses of the authorisation requests the return queues read from SEFAZ.</summary>
+    /// <summary>Estados dos pedidos de autorização cujo retorno as filas de retorno leem da SEFAZ.</summary>
     internal static class ConfiguracaoDeAprovacaoSefaz
     {
-        /// <summary>Sent to SEFAZ, its answer not read yet.</summary>
+        /// <summary>Enviado à SEFAZ, resposta ainda não lida.</summary>
         public static readonly ProcessStatusEnum[] StatusEnumEmProcessamento = { ProcessStatusEnum.AwaintingReturn };
     }
 }

@@ -1,9 +1,9 @@
 namespace InvoiceOne.Service.Servicos.Database
 {
-    /// <summary>A SAP company database of a hosted (CCC) installation, reached by the API as {ambiente}.</summary>
+    /// <summary>Um banco de empresa SAP de uma instalação hospedada (CCC), acessado pela API como {ambiente}.</summary>
     public class BancoDeDadosSap
     {
-        /// <summary>Environment name used in the API routes (/api/v3/{ambiente}/...).</summary>
+        /// <summary>Nome do ambiente usado nas rotas da API (/api/v3/{ambiente}/...).</summary>
         public string Embiente { get; set; }
 
         public string BancoDeDados { get; set; }

@@ -11,9 +11,9 @@ using TaxOne.Tipos.Log;
 namespace TaxOne.Api.Servicos
 {
     /// <summary>
-    /// Fiscal documents of the REST API v3 (ModuloApiV3): looks the document up by batchId or chaveAcesso in the
-    /// database the module connected to (requisicao.companyDb), and answers its data, XML, DANFE, or asks for it to be
-    /// sent again or cancelled again.
+    /// Documentos fiscais da API REST v3 (ModuloApiV3): procura o documento por batchId ou chaveAcesso no
+    /// banco ao qual o módulo se conectou (requisicao.companyDb) e responde seus dados, XML, DANFE, ou pede que seja
+    /// enviado de novo ou cancelado de novo.
     /// </summary>
     public class ServicoDeDocumentosFiscais
     {
@@ -44,7 +44,7 @@ namespace TaxOne.Api.Servicos
             });
         }
 
-        /// <summary>Asks again for the cancellation of a document whose cancel request was not accepted.</summary>
+        /// <summary>Pede de novo o cancelamento de um documento cujo pedido de cancelamento não foi aceito.</summary>
         public RetornoDaRequisicao RetransmitirCancelamento(Requisicao requisicao)
         {
             return Executar("Pedido de retransmissão do cancelamento efetuado com sucesso!", "Erro ao retransmitir o cancelamento da nota fiscal", requisicao, processo =>
@@ -78,7 +78,7 @@ namespace TaxOne.Api.Servicos
             return ObterArquivo(requisicao, true);
         }
 
-        /// <summary>The authorised XML (procNFe), as text.</summary>
+        /// <summary>O XML autorizado (procNFe), como texto.</summary>
         public RetornoDaRequisicao ObterXml(Requisicao requisicao)
         {
             try

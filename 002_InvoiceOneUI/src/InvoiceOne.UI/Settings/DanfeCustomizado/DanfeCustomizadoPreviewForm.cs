@@ -12,8 +12,8 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.CartaDeCorrecao;
 namespace InvoiceOne.UI.Settings.DanfeCustomizado
 {
     /// <summary>
-    /// A custom DANFE layout (FastReport .frx): ViewReport renders it with sample data to a PDF and opens it;
-    /// DesignReport edits the layout's definition (its XML) and tells whether it was changed (File then holds it).
+    /// Um leiaute de DANFE customizado (FastReport .frx): ViewReport o gera com dados de exemplo em PDF e o abre;
+    /// DesignReport edita a definição do leiaute (seu XML) e diz se foi alterada (File passa a guardá-la).
     /// </summary>
     public class DanfeCustomizadoPreviewForm : Nampula.UI.Form
     {

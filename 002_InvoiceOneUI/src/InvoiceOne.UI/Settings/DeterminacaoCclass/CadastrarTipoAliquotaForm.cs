@@ -5,7 +5,7 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.Settings.DeterminacaoCclass
 {
-    /// <summary>Asks for the code and the description of a new kind of rate (tipo de alíquota).</summary>
+    /// <summary>Pede o código e a descrição de um novo tipo de alíquota.</summary>
     public class CadastrarTipoAliquotaForm : Nampula.UI.Form
     {
         private readonly EditText txtCodigo = new EditText { DataType = BoDataType.dt_SHORT_NUMBER };

@@ -6,7 +6,7 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.UI.Settings.DeterminacaoCclass
 {
-    /// <summary>Picks the TaxOne entity (company) the classification file is read for.</summary>
+    /// <summary>Escolhe a entidade do TaxOne (empresa) para a qual o arquivo de classificação é lido.</summary>
     public class SelecaoDeEntidadeForm : Nampula.UI.Form
     {
         private readonly Nampula.UI.ComboBox cboEntidade = new Nampula.UI.ComboBox();

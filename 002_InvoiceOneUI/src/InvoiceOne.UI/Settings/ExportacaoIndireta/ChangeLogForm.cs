@@ -5,7 +5,7 @@ using TaxOne.UI.Logs;
 
 namespace InvoiceOne.UI.Settings.ExportacaoIndireta
 {
-    /// <summary>The change log of one record of the indirect export registers, by its key.</summary>
+    /// <summary>O log de alterações de um registro dos cadastros de exportação indireta, pela sua chave.</summary>
     public class ChangeLogForm : LogForm<TableAdapter>
     {
         public ChangeLogForm(TableAdapter registro)

@@ -11,8 +11,8 @@ using System.Windows.Forms;
 namespace InvoiceOne.UI.Settings.ExportacaoIndireta
 {
     /// <summary>
-    /// An indirect export (NF-e key, item, quantity): a new one is returned in _controleDeExpotacao for the caller to
-    /// save; an existing one is saved here.
+    /// Uma exportação indireta (chave da NF-e, item, quantidade): uma nova volta em _controleDeExpotacao para quem chamou
+    /// gravar; uma existente é gravada aqui.
     /// </summary>
     public class DadosDaExportacaoForm : Nampula.UI.Form
     {

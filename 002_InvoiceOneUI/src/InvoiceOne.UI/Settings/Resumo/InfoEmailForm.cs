@@ -6,7 +6,7 @@ using Nampula.UI;
 
 namespace InvoiceOne.UI.Settings.Resumo
 {
-    /// <summary>Asks for an e-mail address that receives the NF-e summary.</summary>
+    /// <summary>Pede um endereço de e-mail que recebe o resumo das NF-e.</summary>
     public class InfoEmailForm : Nampula.UI.Form
     {
         private readonly EditText txtEmail = new EditText();

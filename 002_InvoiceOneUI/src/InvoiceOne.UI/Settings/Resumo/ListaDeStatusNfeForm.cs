@@ -8,7 +8,7 @@ using InvoiceOne.DI.Processes;
 
 namespace InvoiceOne.UI.Settings.Resumo
 {
-    /// <summary>Picks NF-e statuses for the summary among those not in it yet; Status is the list picked.</summary>
+    /// <summary>Escolhe status de NF-e para o resumo entre os que ainda não estão nele; Status é a lista escolhida.</summary>
     public class ListaDeStatusNfeForm : Nampula.UI.Form
     {
         private readonly CheckedListBox lstStatus = new CheckedListBox { CheckOnClick = true };

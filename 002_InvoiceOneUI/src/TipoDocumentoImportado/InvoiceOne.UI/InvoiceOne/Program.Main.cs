@@ -4,8 +4,8 @@ namespace InvoiceOne.UI
 {
     public static partial class Program
     {
-        // SAP Business One starts the add-on with its connection string as first argument;
-        // Nampula.UI.Application.StartApplication reads it from the command line.
+        // O SAP Business One inicia o add-on com sua string de conexão como primeiro argumento;
+        // Nampula.UI.Application.StartApplication a lê da linha de comando.
         [STAThread]
         public static void Main(string[] args)
         {

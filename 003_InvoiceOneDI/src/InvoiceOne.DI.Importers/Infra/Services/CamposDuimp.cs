@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.Infra
 {
-    // The DUIMP user fields of a document line (U_TX_nDI, U_TX_nSeqAdic), as DuimpService reads them.
+    // Os campos de usuário da DUIMP de uma linha de documento (U_TX_nDI, U_TX_nSeqAdic), como o DuimpService os lê.
     public class CamposDuimp
     {
         public string U_TX_nDI { get; set; }

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.ApiRestDfe
 {
-    // One cancel request of the REST API (ServioApiDfe.CancelarNotaFiscal).
+    // Um pedido de cancelamento da API REST (ServioApiDfe.CancelarNotaFiscal).
     public class TransmissaoCancelamento
     {
         public int entidadeId { get; set; }

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.ApiRestDfe
 {
-    // A unit-of-measure-by-supplier record as the REST API receives it (ServioApiDfe.Cadastrar/AtualizarUnidadeFornecedor).
+    // Um registro de unidade de medida por fornecedor como a API REST o recebe (ServioApiDfe.Cadastrar/AtualizarUnidadeFornecedor).
     public class UnidadeFornecedor
     {
         public int id { get; set; }

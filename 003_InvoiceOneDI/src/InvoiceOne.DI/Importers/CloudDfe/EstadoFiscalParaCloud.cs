@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.CloudDfe
 {
-    // Fiscal state of a received document as the DF-e cloud upload sees it (EstadoFiscalParaCloudMapper).
+    // Estado fiscal de um documento recebido como o envio de DF-e para a nuvem o vê (EstadoFiscalParaCloudMapper).
     public enum EstadoFiscalParaCloud
     {
         Indeterminado = 0,
@@ -11,14 +11,14 @@ namespace InvoiceOne.DI.Importers.CloudDfe
         CStatDesconhecido = 5
     }
 
-    // Where the fiscal state came from: the SEFAZ answer kept on the document or the cStat found in its XML.
+    // De onde veio o estado fiscal: a resposta da SEFAZ guardada no documento ou o cStat encontrado no seu XML.
     public enum FonteDecisaoFiscal
     {
         Sefaz = 0,
         XmlEvidencia = 1
     }
 
-    // Why a document may (Elegivel) or may not go to the cloud (ResultadoElegibilidade).
+    // Por que um documento pode (Elegivel) ou não ir para a nuvem (ResultadoElegibilidade).
     public enum MotivoRejeicaoEnum
     {
         Elegivel = 0,

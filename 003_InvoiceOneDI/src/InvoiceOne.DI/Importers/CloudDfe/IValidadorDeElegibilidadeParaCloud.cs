@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace InvoiceOne.DI.Importers.CloudDfe
 {
-    // The pieces ServicoDeUploadDfeParaCloud is built from (defaults: ValidadorDeElegibilidadeParaCloudPadrao,
+    // As peças de que o ServicoDeUploadDfeParaCloud é feito (padrões: ValidadorDeElegibilidadeParaCloudPadrao,
     // DocReceivedRepository, StatusTecnicoFiscalPolicy, XmlFiscalStatusResolver).
     public interface IValidadorDeElegibilidadeParaCloud
     {
@@ -30,7 +30,7 @@ namespace InvoiceOne.DI.Importers.CloudDfe
         EstadoFiscalResolvido ResolverPorXml(DocReceived doc);
     }
 
-    // Sends a received document's XML to the DF-e cloud (ApiRestCloudDfe), one per company (ApiRestCloudDfeFactory).
+    // Envia o XML de um documento recebido para a nuvem de DF-e (ApiRestCloudDfe), uma por empresa (ApiRestCloudDfeFactory).
     public interface IDocumentPublisher
     {
         void EnviarDocumento(string xml, string chaveDeAcesso);

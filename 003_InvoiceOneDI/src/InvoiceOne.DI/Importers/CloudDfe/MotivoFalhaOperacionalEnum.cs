@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.CloudDfe
 {
-    // Why the upload of a received document to the cloud failed (ServicoDeUploadDfeParaCloud logs and keeps it in the history).
+    // Por que o envio de um documento recebido para a nuvem falhou (ServicoDeUploadDfeParaCloud registra no log e guarda no histórico).
     public enum MotivoFalhaOperacionalEnum
     {
         RejeicaoFiscal = 0,

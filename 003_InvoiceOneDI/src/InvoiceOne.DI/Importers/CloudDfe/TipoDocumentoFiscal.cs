@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.CloudDfe
 {
-    // Family of a received document for the cloud eligibility rules.
+    // Família de um documento recebido para as regras de elegibilidade da nuvem.
     public enum TipoDocumentoFiscal
     {
         Desconhecido = 0,

@@ -7,8 +7,8 @@ using TaxOne.DI.Entidades;
 
 namespace InvoiceOne.DI.Importers.DFe
 {
-    // Digital certificate (A1) of a company (the TaxOne Entidade with the company's id) for signing and for
-    // the SEFAZ connections: of the certificates on file, the valid one that lasts longest.
+    // Certificado digital (A1) de uma empresa (a Entidade do TaxOne com o id da empresa) para assinar e para
+    // as conexões com a SEFAZ: dos certificados cadastrados, o válido que dura mais.
     public class ServicoDoCertificado
     {
         public X509Certificate2 CarregarCertificadoMais(int companyId)

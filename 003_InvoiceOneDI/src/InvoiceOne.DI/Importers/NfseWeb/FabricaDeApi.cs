@@ -5,8 +5,8 @@ using InvoiceOne.DI.Importers.NfseWeb.Infra;
 
 namespace InvoiceOne.DI.Importers.NfseWeb
 {
-    // Picks the NFS-e provider of a city: Curitiba answers the services taken by its own web service
-    // (synchronous), the other cities through the NFS-e API (ApiRestNfst); Belo Horizonte gives the services rendered.
+    // Escolhe o provedor de NFS-e de uma cidade: Curitiba responde os serviços tomados pelo seu próprio web service
+    // (síncrono), as outras cidades pela API de NFS-e (ApiRestNfst); Belo Horizonte dá os serviços prestados.
     public class FabricaDeApi
     {
         public IApiRestNfse ObterApi(IntegracaoNfst integracao)

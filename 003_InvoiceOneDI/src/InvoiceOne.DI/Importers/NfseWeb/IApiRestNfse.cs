@@ -3,8 +3,8 @@ using InvoiceOne.DI.Importers.NfseWeb.InfraApi;
 
 namespace InvoiceOne.DI.Importers.NfseWeb
 {
-    // An NFS-e provider: services taken (notas tomadas: register a query, ask for it, download the XML) and,
-    // where the city offers it, services rendered (notas prestadas).
+    // Um provedor de NFS-e: serviços tomados (notas tomadas: registrar uma consulta, pedi-la, baixar o XML) e,
+    // onde a cidade oferece, serviços prestados (notas prestadas).
     public interface IApiRestNfse
     {
         RetornoDaSolicitacao RegistrarConsulta(OpcoesRegistrarConsulta opcoes);

@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Nfe400RetTribXml, RetTribXml.
+    // Implementada por Nfe400RetTribXml, RetTribXml.
     public interface IXmRetTrib
     {
         bool Informado { get; }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Cte104Xml, Cte300Xml, CteOs300Xml, CteOs400Xml, CteSimpXml, EventoCte, EventoCte400, EventoNfe, NFComXml, Nf3e100Xml, Nfe200Xml, Nfe310Xml, Nfe400Xml, NfeDi400Xml, ResNfe400Xml.
+    // Implementada por Cte104Xml, Cte300Xml, CteOs300Xml, CteOs400Xml, CteSimpXml, EventoCte, EventoCte400, EventoNfe, NFComXml, Nf3e100Xml, Nfe200Xml, Nfe310Xml, Nfe400Xml, NfeDi400Xml, ResNfe400Xml.
     public interface IXml
     {
         string Cfop { get; }

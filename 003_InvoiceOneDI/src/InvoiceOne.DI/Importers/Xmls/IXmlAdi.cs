@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Nfe200AdiXml, Nfe310AdiXml, Nfe400AdiXml.
+    // Implementada por Nfe200AdiXml, Nfe310AdiXml, Nfe400AdiXml.
     public interface IXmlAdi
     {
         string cFabricante { get; }

@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by CteCobrancaXml, Nfe200CobXml, Nfe310CobXml, Nfe400CobXml.
+    // Implementada por CteCobrancaXml, Nfe200CobXml, Nfe310CobXml, Nfe400CobXml.
     public interface IXmlCobranca
     {
         string dVenc { get; }

@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Nfe400CombXml.
+    // Implementada por Nfe400CombXml.
     public interface IXmlComb
     {
         string cProdANP { get; }

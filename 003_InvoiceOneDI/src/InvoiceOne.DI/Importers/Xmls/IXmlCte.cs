@@ -4,7 +4,7 @@ using InvoiceOne.DI.Processes;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Cte104Xml, Cte300Xml, Cte400Xml.
+    // Implementada por Cte104Xml, Cte300Xml, Cte400Xml.
     public interface IXmlCte : IXml
     {
         string CodigoProdObs { get; }

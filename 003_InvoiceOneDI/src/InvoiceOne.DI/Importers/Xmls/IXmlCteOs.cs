@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by CteOs300Xml, CteOs400Xml.
+    // Implementada por CteOs300Xml, CteOs400Xml.
     public interface IXmlCteOs : IXml
     {
         string CstIcms { get; }

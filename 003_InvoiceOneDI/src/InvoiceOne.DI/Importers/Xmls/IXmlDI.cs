@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Cte104DIXml, Cte300DIXml, Cte400DIXml, Nfe200DIXml, Nfe310DIXml, Nfe400DIXml.
+    // Implementada por Cte104DIXml, Cte300DIXml, Cte400DIXml, Nfe200DIXml, Nfe310DIXml, Nfe400DIXml.
     public interface IXmlDI
     {
         IXmlAdi[] adi { get; }

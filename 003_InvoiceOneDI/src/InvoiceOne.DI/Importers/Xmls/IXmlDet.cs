@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Cte104DetXml, Cte300DetXml, Cte400DetXml, Nf3e100DetXml, NfcomDetXml, Nfe200DetXml, Nfe310DetXml, Nfe400DetXml.
+    // Implementada por Cte104DetXml, Cte300DetXml, Cte400DetXml, Nf3e100DetXml, NfcomDetXml, Nfe200DetXml, Nfe310DetXml, Nfe400DetXml.
     public interface IXmlDet
     {
         string cBarra { get; }

@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Cte104XmlDetImpost, Cte300XmlDetImpost, Cte400XmlDetImpost, Nf3e100DetImpostoXml, NfcomDetImpostoXml, Nfe200DetImpostoXml, Nfe310DetImpostoXml.
+    // Implementada por Cte104XmlDetImpost, Cte300XmlDetImpost, Cte400XmlDetImpost, Nf3e100DetImpostoXml, NfcomDetImpostoXml, Nfe200DetImpostoXml, Nfe310DetImpostoXml.
     public interface IXmlDetImposto
     {
         string cClassTrib { get; }

@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Nfe200DetMed, Nfe310DetMed.
+    // Implementada por Nfe200DetMed, Nfe310DetMed.
     public interface IXmlDetMed
     {
         string cProdANVISA { get; }

@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Cte104InfDocXml, Cte300InfDocXml, Cte400InfDocXml, CteOs300InfDocXml, CteOs400InfDocXml.
+    // Implementada por Cte104InfDocXml, Cte300InfDocXml, Cte400InfDocXml, CteOs300InfDocXml, CteOs400InfDocXml.
     public interface IXmlInfDoc
     {
         string KeyDocReferenced { get; }

@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Nfe400Rastro.
+    // Implementada por Nfe400Rastro.
     public interface IXmlRastro
     {
         string cAgreg { get; }

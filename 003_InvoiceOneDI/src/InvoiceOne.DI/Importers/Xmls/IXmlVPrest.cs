@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Cte104VPrestXml, Cte300VPrestXml, Cte400VPrestXml, CteOs300VPrestXml, CteOs400VPrestXml.
+    // Implementada por Cte104VPrestXml, Cte300VPrestXml, Cte400VPrestXml, CteOs300VPrestXml, CteOs400VPrestXml.
     public interface IXmlVPrest
     {
         InfCteVPrestComp[] Comp { get; }

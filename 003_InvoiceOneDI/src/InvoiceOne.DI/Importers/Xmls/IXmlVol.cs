@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Implemented by Cte104VolXml, Cte300VolXml, Cte400VolXml, Nfe200VolXml, Nfe310VolXml, Nfe400VolXml.
+    // Implementada por Cte104VolXml, Cte300VolXml, Cte400VolXml, Nfe200VolXml, Nfe310VolXml, Nfe400VolXml.
     public interface IXmlVol
     {
         string esp { get; }

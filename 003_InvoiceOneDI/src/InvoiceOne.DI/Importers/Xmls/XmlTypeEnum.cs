@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.Xmls
 {
-    // Values of the XmlType table (XmlType.cs seeds them in this order); the last ones are used by the code only.
+    // Valores da tabela XmlType (XmlType.cs os semeia nesta ordem); os últimos são usados só pelo código.
     public enum XmlTypeEnum
     {
         None = 0,

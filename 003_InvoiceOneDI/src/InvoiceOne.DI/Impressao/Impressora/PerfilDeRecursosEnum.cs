@@ -1,7 +1,7 @@
 namespace InvoiceOne.DI.Impressao.Impressora
 {
-    // How much of the machine the print queue may use (ServicoDeImpressora.DefinirPerfilDeRecursos); 001's printing
-    // service reads it from its configuration and steps down to SobCarga when the machine is busy.
+    // Quanto da máquina a fila de impressão pode usar (ServicoDeImpressora.DefinirPerfilDeRecursos); o serviço de impressão
+    // do 001 o lê da sua configuração e desce para SobCarga quando a máquina está ocupada.
     public enum PerfilDeRecursosEnum
     {
         Baixo = 0,

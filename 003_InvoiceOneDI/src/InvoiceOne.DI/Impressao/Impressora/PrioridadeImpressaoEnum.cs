@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace InvoiceOne.DI.Impressao.Impressora
 {
-    // Priority of a print job (ConfiguracaoDeImpressao.Prioridade): the queue prints the highest first.
+    // Prioridade de um trabalho de impressão (ConfiguracaoDeImpressao.Prioridade): a fila imprime primeiro a mais alta.
     public enum PrioridadeImpressaoEnum
     {
         [Description("Baixa")]

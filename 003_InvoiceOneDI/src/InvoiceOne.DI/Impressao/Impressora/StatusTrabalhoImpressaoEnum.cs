@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Impressao.Impressora
 {
-    // State of one job in ServicoDeImpressora's queue; a new job waits (Pendente) until a worker takes it.
+    // Estado de um trabalho na fila do ServicoDeImpressora; um trabalho novo espera (Pendente) até um worker pegá-lo.
     public enum StatusTrabalhoImpressaoEnum
     {
         Pendente = 0,

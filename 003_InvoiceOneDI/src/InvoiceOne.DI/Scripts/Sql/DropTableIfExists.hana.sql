@@ -1,4 +1,4 @@
--- DropTableIfExists (schema DBInvOne), HANA: drops a table of this schema when it exists (used by the upgrades).
+-- DropTableIfExists (schema DBInvOne), HANA: apaga uma tabela deste schema quando ela existe (usada pelas atualizações).
 CREATE OR REPLACE PROCEDURE "DropTableIfExists" (IN tableName NVARCHAR(128))
 LANGUAGE SQLSCRIPT
 AS

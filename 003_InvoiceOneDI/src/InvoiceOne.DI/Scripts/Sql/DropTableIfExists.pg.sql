@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of DropTableIfExists.hana.sql: drops a table of this schema when it exists (used by the upgrades).
+-- Versão para o substituto do HANA (PostgreSQL) de DropTableIfExists.hana.sql: apaga uma tabela deste schema quando ela existe (usada pelas atualizações).
 CREATE OR REPLACE FUNCTION "DropTableIfExists" (tableName text)
 RETURNS void
 LANGUAGE plpgsql AS $$

@@ -1,4 +1,4 @@
--- DropTableIfExists (DBInvOne): drops a table of this database when it exists (used by the upgrades).
+-- DropTableIfExists (DBInvOne): apaga uma tabela deste banco quando ela existe (usada pelas atualizações).
 CREATE OR ALTER PROCEDURE [dbo].[DropTableIfExists]
     @tableName nvarchar(128)
 AS

@@ -1,5 +1,5 @@
--- GetAutXml (schema DBInvOne), HANA: CPF/CNPJ (separated by ';') allowed to download the XML (NF-e autXML); default: none besides the company's own setting.
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetAutXml (schema DBInvOne), HANA: CPF/CNPJ (separados por ';') autorizados a baixar o XML (autXML da NF-e); padrão: nenhum além do parâmetro da própria empresa.
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE "GetAutXml" (
     IN pCompanyDb NVARCHAR(128),
     IN pObjId INT,

@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of GetAutXml.hana.sql: CPF/CNPJ (separated by ';') allowed to download the XML (NF-e autXML); default: none.
+-- Versão para o substituto do HANA (PostgreSQL) de GetAutXml.hana.sql: CPF/CNPJ (separados por ';') autorizados a baixar o XML (autXML da NF-e); padrão: nenhum.
 CREATE OR REPLACE FUNCTION "GetAutXml" (pCompanyDb text, pObjId int, pTblSuffix text, pDocEntry int)
 RETURNS TABLE ("AutXml" text)
 LANGUAGE plpgsql AS $$

@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of GetCommentDoc.hana.sql: text of the document for the NF-e infCpl (default: the opening remarks, Header).
+-- Versão para o substituto do HANA (PostgreSQL) de GetCommentDoc.hana.sql: texto do documento para o infCpl da NF-e (padrão: as observações de abertura, Header).
 CREATE OR REPLACE FUNCTION "GetCommentDoc" (pCompanyDb text, pObjId int, pTblSuffix text, pDocEntry int)
 RETURNS TABLE ("Comentario" text)
 LANGUAGE plpgsql AS $$

@@ -1,5 +1,5 @@
--- GetCommentDoc (DBInvOne): text of the document for the NF-e infCpl (default: the opening remarks, Header, of the SAP document).
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetCommentDoc (DBInvOne): texto do documento para o infCpl da NF-e (padrão: as observações de abertura, Header, do documento do SAP).
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE [dbo].[GetCommentDoc]
     @pCompanyDb nvarchar(128),
     @pObjId int,

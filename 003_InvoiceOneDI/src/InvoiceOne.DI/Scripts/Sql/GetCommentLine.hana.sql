@@ -1,5 +1,5 @@
--- GetCommentLine (schema DBInvOne), HANA: text of a line for the NF-e infAdProd (default: the line's free text, FreeTxt).
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetCommentLine (schema DBInvOne), HANA: texto de uma linha para o infAdProd da NF-e (padrão: o texto livre da linha, FreeTxt).
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE "GetCommentLine" (
     IN pCompanyDb NVARCHAR(128),
     IN pObjId INT,

@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of GetCommentLine.hana.sql: text of a line for the NF-e infAdProd (default: the line's free text, FreeTxt).
+-- Versão para o substituto do HANA (PostgreSQL) de GetCommentLine.hana.sql: texto de uma linha para o infAdProd da NF-e (padrão: o texto livre da linha, FreeTxt).
 CREATE OR REPLACE FUNCTION "GetCommentLine" (pCompanyDb text, pObjId int, pTblSuffix text, pDocEntry int, pLineNum int)
 RETURNS TABLE ("Comentario" text)
 LANGUAGE plpgsql AS $$

@@ -1,5 +1,5 @@
--- GetCommentLine (DBInvOne): text of a line for the NF-e infAdProd (default: the line's free text, FreeTxt).
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetCommentLine (DBInvOne): texto de uma linha para o infAdProd da NF-e (padrão: o texto livre da linha, FreeTxt).
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE [dbo].[GetCommentLine]
     @pCompanyDb nvarchar(128),
     @pObjId int,

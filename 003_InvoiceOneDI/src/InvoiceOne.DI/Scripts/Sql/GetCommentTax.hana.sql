@@ -1,5 +1,5 @@
--- GetCommentTax (schema DBInvOne), HANA: text of the document for the NF-e infAdFisco (default: none).
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetCommentTax (schema DBInvOne), HANA: texto do documento para o infAdFisco da NF-e (padrão: nenhum).
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE "GetCommentTax" (
     IN pCompanyDb NVARCHAR(128),
     IN pObjId INT,

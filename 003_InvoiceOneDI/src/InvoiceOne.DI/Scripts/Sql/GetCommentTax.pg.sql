@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of GetCommentTax.hana.sql: text of the document for the NF-e infAdFisco (default: none).
+-- Versão para o substituto do HANA (PostgreSQL) de GetCommentTax.hana.sql: texto do documento para o infAdFisco da NF-e (padrão: nenhum).
 CREATE OR REPLACE FUNCTION "GetCommentTax" (pCompanyDb text, pObjId int, pTblSuffix text, pDocEntry int)
 RETURNS TABLE ("Comentario" text)
 LANGUAGE plpgsql AS $$

@@ -1,5 +1,5 @@
--- GetCommentTax (DBInvOne): text of the document for the NF-e infAdFisco (default: none).
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetCommentTax (DBInvOne): texto do documento para o infAdFisco da NF-e (padrão: nenhum).
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE [dbo].[GetCommentTax]
     @pCompanyDb nvarchar(128),
     @pObjId int,

@@ -1,5 +1,5 @@
--- GetObsCont (schema DBInvOne), HANA: free fields of the taxpayer (NF-e obsCont: xCampo/xTexto ... xCampo10/xTexto10); default: none.
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetObsCont (schema DBInvOne), HANA: campos livres do contribuinte (obsCont da NF-e: xCampo/xTexto ... xCampo10/xTexto10); padrão: nenhum.
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE "GetObsCont" (
     IN pCompanyDb NVARCHAR(128),
     IN pObjId INT,

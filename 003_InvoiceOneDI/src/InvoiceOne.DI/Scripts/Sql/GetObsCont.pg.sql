@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of GetObsCont.hana.sql: free fields of the taxpayer (NF-e obsCont: xCampo/xTexto); default: none.
+-- Versão para o substituto do HANA (PostgreSQL) de GetObsCont.hana.sql: campos livres do contribuinte (obsCont da NF-e: xCampo/xTexto); padrão: nenhum.
 CREATE OR REPLACE FUNCTION "GetObsCont" (pCompanyDb text, pObjId int, pTblSuffix text, pDocEntry int)
 RETURNS TABLE ("xCampo" varchar(20), "xTexto" varchar(60))
 LANGUAGE plpgsql AS $$

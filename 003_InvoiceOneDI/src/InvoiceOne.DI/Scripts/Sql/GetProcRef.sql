@@ -1,5 +1,5 @@
--- GetProcRef (DBInvOne): referenced processes (NF-e procRef: nProc, indProc); default: none.
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetProcRef (DBInvOne): processos referenciados (procRef da NF-e: nProc, indProc); padrão: nenhum.
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE [dbo].[GetProcRef]
     @pCompanyDb nvarchar(128),
     @pObjId int,

@@ -1,5 +1,5 @@
--- GetProdAgro (schema DBInvOne), HANA: agricultural data of the NF-e (defensive prescription, transit guide); default: none.
--- Created once with this default (OnlyCreate); each installation may rewrite it for its own rules.
+-- GetProdAgro (schema DBInvOne), HANA: dados agropecuários da NF-e (receituário de defensivo, guia de trânsito); padrão: nenhum.
+-- Criada uma vez com este padrão (OnlyCreate); cada instalação pode reescrevê-la com as suas regras.
 CREATE PROCEDURE "GetProdAgro" (
     IN pCompanyDb NVARCHAR(128),
     IN pObjId INT,

@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of GetProdAgro.hana.sql: agricultural data of the NF-e (defensive prescription, transit guide); default: none.
+-- Versão para o substituto do HANA (PostgreSQL) de GetProdAgro.hana.sql: dados agropecuários da NF-e (receituário de defensivo, guia de trânsito); padrão: nenhum.
 CREATE OR REPLACE FUNCTION "GetProdAgro" (pCompanyDb text, pObjId int, pTblSuffix text, pDocEntry int)
 RETURNS TABLE ("NumeroReceituario" varchar(30), "CpfRespTec" varchar(11), "TipoGuia" varchar(1),
                "UfGuia" varchar(2), "SerieGuia" varchar(9), "NumeroGuia" varchar(9))

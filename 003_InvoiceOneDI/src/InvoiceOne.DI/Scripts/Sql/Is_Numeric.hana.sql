@@ -1,4 +1,4 @@
--- Is_Numeric (schema DBInvOne), HANA: 1 when the text is a whole number made only of digits, else 0.
+-- Is_Numeric (schema DBInvOne), HANA: 1 quando o texto é um número inteiro feito só de dígitos, senão 0.
 CREATE OR REPLACE FUNCTION "Is_Numeric" (IN value NVARCHAR(4000))
 RETURNS result INT
 LANGUAGE SQLSCRIPT

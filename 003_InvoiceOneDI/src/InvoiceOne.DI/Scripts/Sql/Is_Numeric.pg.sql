@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of Is_Numeric.hana.sql: 1 when the text is a whole number made only of digits, else 0.
+-- Versão para o substituto do HANA (PostgreSQL) de Is_Numeric.hana.sql: 1 quando o texto é um número inteiro feito só de dígitos, senão 0.
 CREATE OR REPLACE FUNCTION "Is_Numeric" (value text)
 RETURNS int
 LANGUAGE plpgsql AS $$

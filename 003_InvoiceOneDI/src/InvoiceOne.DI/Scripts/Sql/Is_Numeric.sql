@@ -1,4 +1,4 @@
--- Is_Numeric (DBInvOne): 1 when the text is a whole number made only of digits (SAP keys, codes), else 0.
+-- Is_Numeric (DBInvOne): 1 quando o texto é um número inteiro feito só de dígitos (chaves do SAP, códigos), senão 0.
 CREATE OR ALTER FUNCTION [dbo].[Is_Numeric] (@value nvarchar(4000))
 RETURNS int
 AS

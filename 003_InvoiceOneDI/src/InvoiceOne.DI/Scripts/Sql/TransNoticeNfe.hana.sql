@@ -1,5 +1,5 @@
--- TransNoticeNfe (schema DBInvOne), HANA: same rules as TransNoticeNfe.sql.
--- db_name is the SAP company schema (CURRENT_SCHEMA of SBO_SP_TransactionNotification).
+-- TransNoticeNfe (schema DBInvOne), HANA: mesmas regras do TransNoticeNfe.sql.
+-- db_name é o schema da empresa SAP (CURRENT_SCHEMA da SBO_SP_TransactionNotification).
 CREATE OR REPLACE PROCEDURE "TransNoticeNfe" (
     IN db_name NVARCHAR(128),
     IN object_type NVARCHAR(30),
@@ -68,7 +68,7 @@ BEGIN
      WHERE S."CompanyDb" = :db_name AND Q."SeqCode" = :seq_code;
 
     IF :transaction_type = 'A' THEN
-        -- the document SAP adds when cancelling another one is not a new NF-e
+        -- o documento que o SAP inclui ao cancelar outro não é uma nova NF-e
         IF :canceled = 'C' THEN
             RETURN;
         END IF;
@@ -95,7 +95,7 @@ BEGIN
         RETURN;
     END IF;
 
-    -- cancelled in SAP: the key may be the cancellation document, whose lines point at the original one
+    -- cancelado no SAP: a chave pode ser o documento de cancelamento, cujas linhas apontam para o original
     IF :canceled = 'C' THEN
         EXEC 'SELECT MAX("BaseEntry") FROM "' || :db_name || '"."' || SUBSTRING(:tbl, 2, 3) || '1" WHERE "DocEntry" = ? AND "BaseType" = ?'
           INTO base_entry USING :doc_entry, :obj_type;

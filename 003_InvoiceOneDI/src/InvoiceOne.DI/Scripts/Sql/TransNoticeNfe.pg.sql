@@ -1,6 +1,6 @@
--- HANA stand-in (PostgreSQL) version of TransNoticeNfe.hana.sql (same rules as TransNoticeNfe.sql).
--- db_name is the SAP company schema; called from it (SBO_SP_TransactionNotification), the function keeps the schema it was
--- created in (DBInvOne) for its own tables, as a HANA procedure does.
+-- Versão para o substituto do HANA (PostgreSQL) do TransNoticeNfe.hana.sql (mesmas regras do TransNoticeNfe.sql).
+-- db_name é o schema da empresa SAP; chamada a partir dele (SBO_SP_TransactionNotification), a função mantém o schema em que foi
+-- criada (DBInvOne) para as suas próprias tabelas, como uma procedure do HANA faz.
 CREATE OR REPLACE FUNCTION "TransNoticeNfe" (db_name text, object_type text, transaction_type text,
     num_of_cols_in_key int, list_of_key_cols_tab_del text, list_of_cols_val_tab_del text)
 RETURNS void
@@ -44,7 +44,7 @@ BEGIN
     END IF;
 
     IF transaction_type = 'A' THEN
-        -- the document SAP adds when cancelling another one is not a new NF-e
+        -- o documento que o SAP inclui ao cancelar outro não é uma nova NF-e
         IF v_canceled = 'C' OR EXISTS (SELECT 1 FROM "Process"
             WHERE "CompanyId" = v_company_id AND "DocType" = v_obj_type AND "DocEntry" = v_doc_entry) THEN
             RETURN;
@@ -63,7 +63,7 @@ BEGIN
         RETURN;
     END IF;
 
-    -- cancelled in SAP: the key may be the cancellation document, whose lines point at the original one
+    -- cancelado no SAP: a chave pode ser o documento de cancelamento, cujas linhas apontam para o original
     IF v_canceled = 'C' THEN
         EXECUTE format('SELECT MAX("BaseEntry") FROM %I.%I WHERE "DocEntry" = $1 AND "BaseType" = $2', db_name, substr(v_tbl, 2, 3) || '1')
             INTO v_base_entry USING v_doc_entry, v_obj_type;

@@ -1,8 +1,8 @@
--- TransNoticeNfe (DBInvOne): called by SBO_SP_TransactionNotification of each SAP company (TransNoticeUpdate),
--- @dbName being that company's database.
--- A marketing/inventory document added with an NF-e (55) or NFC-e (65) sequence that belongs to a company of
--- SettingCompany (SettingCompanySeqCode) becomes a Process in the send queue (status 1, Em Processamento).
--- Cancelling an authorized one in SAP turns it into a cancel request (status 8, Pedido de Cancelamento).
+-- TransNoticeNfe (DBInvOne): chamada pela SBO_SP_TransactionNotification de cada empresa SAP (TransNoticeUpdate),
+-- sendo @dbName o banco dessa empresa.
+-- Um documento de marketing/estoque incluído com uma sequência de NF-e (55) ou NFC-e (65) que pertence a uma empresa do
+-- SettingCompany (SettingCompanySeqCode) vira um Process na fila de envio (status 1, Em Processamento).
+-- Cancelar no SAP um documento autorizado o transforma em pedido de cancelamento (status 8, Pedido de Cancelamento).
 CREATE OR ALTER PROCEDURE [dbo].[TransNoticeNfe]
     @dbName nvarchar(128),
     @object_type nvarchar(30),
@@ -55,7 +55,7 @@ BEGIN
 
     IF @transaction_type = N'A'
     BEGIN
-        -- the document SAP adds when cancelling another one is not a new NF-e
+        -- o documento que o SAP inclui ao cancelar outro não é uma nova NF-e
         IF @canceled = N'C'
             RETURN;
 
@@ -76,7 +76,7 @@ BEGIN
         RETURN;
     END
 
-    -- cancelled in SAP: the key may be the cancellation document, whose lines point at the original one
+    -- cancelado no SAP: a chave pode ser o documento de cancelamento, cujas linhas apontam para o original
     IF @canceled = N'C'
     BEGIN
         DECLARE @base int;

@@ -1,4 +1,4 @@
--- UpdateStatusDocReceived (schema DBInvOne), HANA: same rules as UpdateStatusDocReceived.sql.
+-- UpdateStatusDocReceived (schema DBInvOne), HANA: mesmas regras do UpdateStatusDocReceived.sql.
 CREATE OR REPLACE PROCEDURE "UpdateStatusDocReceived" (
     IN db_name NVARCHAR(128),
     IN object_type NVARCHAR(30),

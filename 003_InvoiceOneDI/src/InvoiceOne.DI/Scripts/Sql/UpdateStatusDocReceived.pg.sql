@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of UpdateStatusDocReceived.hana.sql (same rules as UpdateStatusDocReceived.sql).
+-- Versão para o substituto do HANA (PostgreSQL) do UpdateStatusDocReceived.hana.sql (mesmas regras do UpdateStatusDocReceived.sql).
 CREATE OR REPLACE FUNCTION "UpdateStatusDocReceived" (db_name text, object_type text, transaction_type text,
     num_of_cols_in_key int, list_of_key_cols_tab_del text, list_of_cols_val_tab_del text)
 RETURNS void

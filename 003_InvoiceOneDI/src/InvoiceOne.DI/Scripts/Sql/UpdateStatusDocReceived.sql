@@ -1,7 +1,7 @@
--- UpdateStatusDocReceived (DBInvOne): called by SBO_SP_TransactionNotification of each SAP company after
--- TransNoticeNfe. A received document imported into SAP as a draft (DocReceived.IsDraft) follows its draft:
--- the draft turned into a document links the document (status 4, Importado); the draft deleted sets the received
--- document back to 3 (Registro encontrado) so it can be imported again.
+-- UpdateStatusDocReceived (DBInvOne): chamada pela SBO_SP_TransactionNotification de cada empresa SAP depois da
+-- TransNoticeNfe. Um documento recebido importado no SAP como esboço (DocReceived.IsDraft) acompanha o seu esboço:
+-- o esboço transformado em documento liga o documento (status 4, Importado); o esboço apagado volta o documento
+-- recebido para 3 (Registro encontrado) para que possa ser importado de novo.
 CREATE OR ALTER PROCEDURE [dbo].[UpdateStatusDocReceived]
     @dbName nvarchar(128),
     @object_type nvarchar(30),

@@ -1,4 +1,4 @@
--- ReplaceCaracter (schema DBInvOne), HANA: every character of chars found in text is replaced by replacement.
+-- ReplaceCaracter (schema DBInvOne), HANA: cada caractere de chars encontrado em text é trocado por replacement.
 CREATE OR REPLACE FUNCTION "ReplaceCaracter" (IN text NVARCHAR(4000), IN chars NVARCHAR(200), IN replacement NVARCHAR(10))
 RETURNS result NVARCHAR(4000)
 LANGUAGE SQLSCRIPT

@@ -1,4 +1,4 @@
--- HANA stand-in (PostgreSQL) version of sp0000_ReplaceCaracter.hana.sql: every character of chars found in text is replaced by replacement.
+-- Versão para o substituto do HANA (PostgreSQL) de sp0000_ReplaceCaracter.hana.sql: cada caractere de chars encontrado em text é trocado por replacement.
 CREATE OR REPLACE FUNCTION "ReplaceCaracter" (p_text text, p_chars text, p_replacement text)
 RETURNS text
 LANGUAGE plpgsql AS $$

@@ -1,5 +1,5 @@
--- ReplaceCaracter (DBInvOne): every character of @chars found in @text is replaced by @replacement
--- (e.g. CNAE codes compared without punctuation: ReplaceCaracter(CNAECode, '@-.,/\()[]', '')).
+-- ReplaceCaracter (DBInvOne): cada caractere de @chars encontrado em @text é trocado por @replacement
+-- (ex.: códigos CNAE comparados sem pontuação: ReplaceCaracter(CNAECode, '@-.,/\()[]', '')).
 CREATE OR ALTER FUNCTION [dbo].[ReplaceCaracter] (@text nvarchar(4000), @chars nvarchar(200), @replacement nvarchar(10))
 RETURNS nvarchar(4000)
 AS

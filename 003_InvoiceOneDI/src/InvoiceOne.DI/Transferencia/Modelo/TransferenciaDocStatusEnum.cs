@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Transferencia.Modelo
 {
-    // Values of the TransferenciaDocStatus table (TransferenciaDocStatus.cs seeds them in this order).
+    // Valores da tabela TransferenciaDocStatus (TransferenciaDocStatus.cs os semeia nesta ordem).
     public enum TransferenciaDocStatusEnum
     {
         Nenhum = 0,

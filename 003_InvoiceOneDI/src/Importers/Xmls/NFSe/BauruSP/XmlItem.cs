@@ -2,7 +2,7 @@ using XsdBauru;
 
 namespace InvoiceOne.DI.Importers.Xmls.NFSe.BauruSP
 {
-    // The single service of a Bauru-SP NFS-e (ABRASF 1.0 Servico, or 2.0 DeclaracaoPrestacaoServico).
+    // O único serviço de uma NFS-e de Bauru-SP (Servico do ABRASF 1.0, ou DeclaracaoPrestacaoServico do 2.0).
     public class XmlItem : IXmlItem
     {
         private readonly tcCompNfse _nfse;

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno
 {
-    // Values of the TipoDocumentoEnum table (TipoDocumentoEnum.cs seeds them in this order).
+    // Valores da tabela TipoDocumentoEnum (TipoDocumentoEnum.cs os semeia nesta ordem).
     public enum TipoDocumentoEnumEnum
     {
         Entrada = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.NfseWeb.Infra
 {
-    // Values of the IntegracaoNfstStatus table (IntegracaoNfstStatus.cs seeds them in this order).
+    // Valores da tabela IntegracaoNfstStatus (IntegracaoNfstStatus.cs os semeia nesta ordem).
     public enum IntegracaoNfstStatusEnum
     {
         Nenhum = 0,

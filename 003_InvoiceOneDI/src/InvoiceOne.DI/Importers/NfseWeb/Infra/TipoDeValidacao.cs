@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.NfseWeb.Infra
 {
-    // How the NFS-e API checks the provider when a consultation is registered (OpcoesRegistrarConsulta).
+    // Como a API de NFS-e verifica o prestador quando uma consulta é registrada (OpcoesRegistrarConsulta).
     public enum TipoDeValidacao
     {
         Nenhum = 0,

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.NfseWeb.InfraApi
 {
-    // "status" object of the NFS-e API's consultation answer (RetornoConsulta).
+    // Objeto "status" da resposta de consulta da API de NFS-e (RetornoConsulta).
     public class StatusProcessamento
     {
         public string codigo { get; set; }

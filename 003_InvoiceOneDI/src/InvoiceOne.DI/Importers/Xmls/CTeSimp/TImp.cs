@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-// ICMS group (TImp) and the simple types of the CT-e Simplificado 4.00 layout (cteTiposBasico_v4.00.xsd), xsd.exe naming.
+// Grupo de ICMS (TImp) e os tipos simples do leiaute do CT-e Simplificado 4.00 (cteTiposBasico_v4.00.xsd), nomes do xsd.exe.
 namespace InvoiceOne.DI.Importers.Xmls.CTeSimp
 {
     [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]

@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
-// Classes of the CT-e Simplificado 4.00 layout (procCTeSimp_v4.00.xsd, cteTiposBasico_v4.00.xsd), xsd.exe naming,
-// with the members that the readers use.
+// Classes do leiaute do CT-e Simplificado 4.00 (procCTeSimp_v4.00.xsd, cteTiposBasico_v4.00.xsd), nomes do xsd.exe,
+// com os membros que os leitores usam.
 namespace InvoiceOne.DI.Importers.Xmls.CTeSimp
 {
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]

@@ -2,7 +2,7 @@ using System;
 
 namespace InvoiceOne.DI.Importers.Xmls.NFSe
 {
-    // Implemented by BethaItem, XmlItem.
+    // Implementada por BethaItem, XmlItem.
     public interface IXmlItem
     {
         decimal AliquotaServico { get; }

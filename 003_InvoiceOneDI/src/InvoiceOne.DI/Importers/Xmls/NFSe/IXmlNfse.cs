@@ -3,7 +3,7 @@ using InvoiceOne.DI.Importers.Xmls;
 
 namespace InvoiceOne.DI.Importers.Xmls.NFSe
 {
-    // Implemented by DsfLoteMapper, DsfNotasDoLote, EventoNacional, XmlNfseFromJson, XmlRioDeBauruSP.
+    // Implementada por DsfLoteMapper, DsfNotasDoLote, EventoNacional, XmlNfseFromJson, XmlRioDeBauruSP.
     public interface IXmlNfse
     {
         string BairroPrestador { get; }

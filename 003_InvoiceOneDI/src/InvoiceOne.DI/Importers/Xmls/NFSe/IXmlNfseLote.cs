@@ -3,7 +3,7 @@ using InvoiceOne.DI.Importers.Xmls;
 
 namespace InvoiceOne.DI.Importers.Xmls.NFSe
 {
-    // Implemented by DsfLoteNfse.
+    // Implementada por DsfLoteNfse.
     public interface IXmlNfseLote
     {
         void Deserializer();

@@ -6,7 +6,7 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Importers.Xmls.Nfe400
 {
-    // ICMS and IPI of an NF-e 4.00 item, read as the 3.10 reader does, plus the FCP of the ST (vFCPST).
+    // ICMS e IPI de um item de NF-e 4.00, lidos como o leitor da 3.10 faz, mais o FCP do ST (vFCPST).
     public class Nfe400DetImpostoXml : IXmlDetImposto
     {
         private readonly TNFeInfNFeDetImposto _detImposto;

@@ -4,7 +4,7 @@ using TaxOne.Tipos;
 
 namespace InvoiceOne.DI.Importers.Xmls.Nfe400
 {
-    // Medicine group of an NF-e 4.00 item: the batch data moved to rastro in 4.00.
+    // Grupo de medicamento de um item de NF-e 4.00: os dados do lote passaram para rastro na 4.00.
     public class Nfe400DetMed : IXmlDetMed
     {
         private readonly TNFeInfNFeDetProdMed _prodMed;

@@ -3,7 +3,7 @@ using TaxOne.DI.Entidades;
 
 namespace InvoiceOne.DI.Importers.DFe.Integracoes
 {
-    // An integration that receives the imported documents (4Unity, ...): what ServicoDistribuicaoDfePorIntegracao asks of it.
+    // Uma integração que recebe os documentos importados (4Unity, ...): o que o ServicoDistribuicaoDfePorIntegracao pede a ela.
     public interface IFabricaDeIntegracoes
     {
         bool TestarConexao();

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno
 {
-    // An external DF-e provider (Arquivei, ...): what ServicoDistribuicaoDfeProvedorExterno asks of it.
+    // Um provedor externo de DF-e (Arquivei, ...): o que o ServicoDistribuicaoDfeProvedorExterno pede a ele.
     public interface IFabricaDeProvedor
     {
         bool TestarConexao();

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
 {
-    // "data" of the 4Unity reply to a document post: the documents it took in.
+    // "data" da resposta da 4Unity a um envio de documentos: os documentos que ela recebeu.
     public class RetornoDocumentosItens
     {
         public List<RetornoDocumentosItensDocumento> documents { get; set; }

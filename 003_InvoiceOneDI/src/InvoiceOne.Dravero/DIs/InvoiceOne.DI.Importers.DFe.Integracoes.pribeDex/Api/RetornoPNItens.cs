@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
 {
-    // One business partner in the 4Unity reply to a business-partner post.
+    // Um parceiro de negócios na resposta da 4Unity a um envio de parceiros.
     public class RetornoPNItens
     {
         public string integration_id { get; set; }

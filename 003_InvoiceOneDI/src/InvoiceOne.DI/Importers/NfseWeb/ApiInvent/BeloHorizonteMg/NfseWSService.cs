@@ -7,9 +7,9 @@ using System.Xml.Serialization;
 
 namespace InvoiceOne.DI.Importers.NfseWeb.ApiInvent.BeloHorizonteMg
 {
-    // Client of the NFS-e web service of Belo Horizonte (BHISS, ABRASF 1.00 over SOAP): the notes issued by a
-    // provider within a number range (ConsultarNfsePorFaixa), header and data as XML text, answer as XML text.
-    // The address comes from the program's configuration (appSettings) when it names one.
+    // Cliente do web service de NFS-e de Belo Horizonte (BHISS, ABRASF 1.00 sobre SOAP): as notas emitidas por um
+    // prestador numa faixa de números (ConsultarNfsePorFaixa), cabeçalho e dados como texto XML, resposta como texto XML.
+    // O endereço vem da configuração do programa (appSettings) quando ela informa um.
     [WebServiceBinding(Name = "NfseWSServiceSoapBinding", Namespace = NfseWSService.Ns)]
     public class NfseWSService : SoapHttpClientProtocol
     {
@@ -28,7 +28,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb.ApiInvent.BeloHorizonteMg
         }
     }
 
-    // ABRASF 1.00 layout of Belo Horizonte (http://www.abrasf.org.br/nfse.xsd): only what the query by range uses.
+    // Leiaute ABRASF 1.00 de Belo Horizonte (http://www.abrasf.org.br/nfse.xsd): só o que a consulta por faixa usa.
     [XmlType(AnonymousType = true, Namespace = Abrasf.Ns)]
     [XmlRoot(Namespace = Abrasf.Ns, IsNullable = false)]
     public class cabecalho
@@ -96,7 +96,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb.ApiInvent.BeloHorizonteMg
         public tcCompNfse[] CompNfse { get; set; }
     }
 
-    // A note is saved as this XML again (GetXmlByObject): what the code does not read is carried as is.
+    // Uma nota é gravada de novo como este XML (GetXmlByObject): o que o código não lê é levado como está.
     [XmlType(Namespace = Abrasf.Ns)]
     [XmlRoot("CompNfse", Namespace = Abrasf.Ns)]
     public class tcCompNfse

@@ -2,7 +2,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.DSFLote
 {
     using TaxOne.Tipos;
 
-    // One ITEM of a DSF lot note; the service code is the note's activity code (CODIGO_ATIVIDADE).
+    // Um ITEM de uma nota de lote DSF; o código do serviço é o código de atividade da nota (CODIGO_ATIVIDADE).
     public class DsfItensDaNota : IXmlItem
     {
         private readonly NOTA_FISCAL _nota;

@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
-// Events of the national NFS-e (evento_v1.00.xsd, pedRegEvento_v1.00.xsd), xsd.exe naming, without the XML namespace:
-// EventoNacional reads them with the namespaces removed and the manifest puts it back on infPedReg.
+// Eventos da NFS-e nacional (evento_v1.00.xsd, pedRegEvento_v1.00.xsd), nomes do xsd.exe, sem o namespace XML:
+// o EventoNacional os lê com os namespaces removidos e o manifesto o recoloca em infPedReg.
 namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
 {
     [XmlRoot("evento", IsNullable = false)]
@@ -74,7 +74,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
         RejeiçãodoTomador
     }
 
-    // The other events are only told apart by their element (the reader names them by type).
+    // Os outros eventos só se distinguem pelo seu elemento (o leitor os nomeia pelo tipo).
     public class TE101101 { }
     public class TE101103 { }
     public class TE105102 { }

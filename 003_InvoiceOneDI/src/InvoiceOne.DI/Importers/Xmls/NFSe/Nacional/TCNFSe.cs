@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
-// Classes of the national NFS-e layout (NFSe_v1.00.xsd, tiposComplexos_v1.00.xsd), xsd.exe naming,
-// with the members that the readers use.
+// Classes do leiaute da NFS-e nacional (NFSe_v1.00.xsd, tiposComplexos_v1.00.xsd), nomes do xsd.exe,
+// com os membros que os leitores usam.
 namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
 {
     [XmlType(Namespace = "http://www.sped.fazenda.gov.br/nfse")]

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-// Simple types of the national NFS-e layout (tiposSimples_v1.00.xsd), xsd.exe naming.
+// Tipos simples do leiaute da NFS-e nacional (tiposSimples_v1.00.xsd), nomes do xsd.exe.
 namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
 {
     public enum TSTipoAmbiente
@@ -62,7 +62,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
         Item2
     }
 
-    // Reason for the taker's rejection (event e203206).
+    // Motivo da rejeição pelo tomador (evento e203206).
     public enum TSCodMotivoRejeicao
     {
         [XmlEnum("1")]

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-// Taxes of an NFCom 1.00 item (imposto), xsd.exe naming, with the members that the readers use, in the layout's order.
+// Impostos de um item da NFCom 1.00 (imposto), nomes do xsd.exe, com os membros que os leitores usam, na ordem do leiaute.
 namespace InvoiceOne.DI.Importers.Xmls.NFCom
 {
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfcom")]

@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
-// Classes of the NFCom 1.00 layout (procNFCom_v1.00.xsd, nfcomTiposBasico_v1.00.xsd), xsd.exe naming,
-// with the members that the readers (importer and printout) use, in the layout's order.
+// Classes do leiaute da NFCom 1.00 (procNFCom_v1.00.xsd, nfcomTiposBasico_v1.00.xsd), nomes do xsd.exe,
+// com os membros que os leitores (importador e impressão) usam, na ordem do leiaute.
 namespace InvoiceOne.DI.Importers.Xmls.NFCom
 {
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfcom")]
@@ -64,7 +64,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFCom
         public TNFComInfNFComIdeFinNFCom finNFCom { get; set; }
         public TNFComInfNFComIdeTpFat tpFat { get; set; }
         public string verProc { get; set; }
-        // optional indicators: null when absent (xsd.exe would add ...Specified flags)
+        // indicadores opcionais: null quando ausentes (o xsd.exe acrescentaria os campos ...Specified)
         public TNFComInfNFComIdeIndPrePago? indPrePago { get; set; }
         public TNFComInfNFComIdeIndCessaoMeiosRede? indCessaoMeiosRede { get; set; }
         public TNFComInfNFComIdeIndNotaEntrada? indNotaEntrada { get; set; }

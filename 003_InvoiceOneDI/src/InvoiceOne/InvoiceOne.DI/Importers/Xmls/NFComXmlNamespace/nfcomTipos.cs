@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-// Enumerations of the NFCom 1.00 layout (nfcomTiposBasico_v1.00.xsd, tiposGeralNFCom_v1.00.xsd), xsd.exe naming.
+// Enumerações do leiaute da NFCom 1.00 (nfcomTiposBasico_v1.00.xsd, tiposGeralNFCom_v1.00.xsd), nomes do xsd.exe.
 namespace InvoiceOne.DI.Importers.Xmls.NFCom
 {
     [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfcom")]
