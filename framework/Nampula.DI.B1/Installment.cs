@@ -4,7 +4,7 @@ using Nampula.DI.B1.Documents;
 
 namespace Nampula.DI.B1
 {
-    // installments of a document (INV6, ...: suffix + "6")
+    // parcelas de um documento (INV6, ...: sufixo + "6")
     public class Installment : DocumentTableAdapter
     {
         public struct FieldsName

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1
 {
-    // SAP Business One's yes/no columns hold "Y" or "N"
+    // as colunas sim/não do SAP Business One guardam "Y" ou "N"
     public enum eYesNo
     {
         No = 0,

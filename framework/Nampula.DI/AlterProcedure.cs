@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 namespace Nampula.DI
 {
-    /// <summary>Changes a procedure of a company database in place: blocks of text between markers, HANA variables.</summary>
+    /// <summary>Altera no lugar uma procedure de um banco de empresa: blocos de texto entre marcadores, variáveis do HANA.</summary>
     public class AlterProcedure
     {
         public struct SpNames
@@ -14,13 +14,13 @@ namespace Nampula.DI
             public static readonly string TransNotice = "SBO_SP_TransactionNotification";
         }
 
-        /// <summary>The procedure's text contains pText.</summary>
+        /// <summary>O texto da procedure contém pText.</summary>
         public bool Exists(string pProcedure, string pCompanyDb, string pText)
         {
             return GetText(pProcedure, pCompanyDb).IndexOf(pText, StringComparison.Ordinal) >= 0;
         }
 
-        /// <summary>HANA: declares the variables the procedure does not have yet (before its BEGIN).</summary>
+        /// <summary>HANA: declara as variáveis que a procedure ainda não tem (antes do seu BEGIN).</summary>
         public void AddVariablesToHanaProcedure(string pProcedure, string pCompanyDb, params string[] pVariables)
         {
             var text = GetText(pProcedure, pCompanyDb);
@@ -34,8 +34,8 @@ namespace Nampula.DI
             Execute(text, pCompanyDb);
         }
 
-        /// <summary>Puts pText between pStart and pEnd just before the procedure returns its values, replacing the block
-        /// written there before.</summary>
+        /// <summary>Põe pText entre pStart e pEnd logo antes de a procedure retornar seus valores, substituindo o bloco
+        /// escrito ali antes.</summary>
         public void UpdateProc(string pProcedure, string pCompanyDb, string pStart, string pEnd, StringBuilder pText)
         {
             var text = GetText(pProcedure, pCompanyDb);
@@ -77,7 +77,7 @@ namespace Nampula.DI
             return text.ToString();
         }
 
-        /// <summary>Runs the changed creation script as an ALTER in the company database.</summary>
+        /// <summary>Executa o script de criação alterado como ALTER no banco da empresa.</summary>
         static void Execute(string pText, string pCompanyDb)
         {
             var conn = Connection.Instance;

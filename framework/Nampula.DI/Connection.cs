@@ -13,9 +13,9 @@ using Npgsql;
 namespace Nampula.DI
 {
     /// <summary>
-    /// The one connection setting of the process. SQL Server goes through System.Data.SqlClient; HANA is stood in for by
-    /// PostgreSQL (Npgsql), each HANA schema being a schema of one PostgreSQL database (see ConnectionParameter).
-    /// Commands run inside the thread's open transaction (TransManager) when there is one.
+    /// A única configuração de conexão do processo. O SQL Server passa pelo System.Data.SqlClient; o HANA é substituído pelo
+    /// PostgreSQL (Npgsql), cada schema do HANA sendo um schema de um banco PostgreSQL (ver ConnectionParameter).
+    /// Os comandos executam dentro da transação aberta da thread (TransManager) quando há uma.
     /// </summary>
     public class Connection
     {
@@ -27,14 +27,14 @@ namespace Nampula.DI
 
         public bool IsHana => ConnectionParameter != null && ConnectionParameter.IsHana;
 
-        /// <summary>When true, DataBaseAdapter.Start does not create a missing database (schema).</summary>
+        /// <summary>Quando true, o DataBaseAdapter.Start não cria um banco (schema) que falta.</summary>
         public bool DontCreateDb { get; set; }
 
         public ISqlQueryGenerator SqlQueryGenerator => SqlDialectFactory.Generator;
 
         public ISqlQueryGenerator SqlDialect => SqlDialectFactory.Generator;
 
-        /// <summary>Opens (and closes) a connection to check the parameters; throws when the server can't be reached.</summary>
+        /// <summary>Abre (e fecha) uma conexão para verificar os parâmetros; lança exceção quando o servidor não responde.</summary>
         public void Connect()
         {
             using (var con = OpenConnection())
@@ -134,11 +134,11 @@ namespace Nampula.DI
         }
 
         /// <summary>
-        /// The HANA stand-in (PostgreSQL) lacks HANA's column-list DDL: ALTER TABLE t ALTER|ADD (c type, ...)
-        /// becomes ALTER TABLE t ALTER COLUMN c TYPE type, ... | ADD c type, ... The project's procedures are functions there:
-        /// CALL "schema"."name"(args) becomes SELECT * FROM "schema"."name"(args). A procedure of a company changed in place
-        /// (AlterProcedure: a PL/pgSQL function read back and run again) gets the HANA SQLScript lines written into it:
-        /// :variable becomes variable, CALL "schema"."name" becomes PERFORM, NVARCHAR/NCHAR VARCHAR/CHAR. Any other statement runs as written.
+        /// O substituto do HANA (PostgreSQL) não tem o DDL de lista de colunas do HANA: ALTER TABLE t ALTER|ADD (c tipo, ...)
+        /// vira ALTER TABLE t ALTER COLUMN c TYPE tipo, ... | ADD c tipo, ... As procedures do projeto lá são funções:
+        /// CALL "schema"."nome"(args) vira SELECT * FROM "schema"."nome"(args). Uma procedure de uma empresa alterada no lugar
+        /// (AlterProcedure: uma função PL/pgSQL lida de volta e executada de novo) recebe as linhas SQLScript do HANA escritas nela:
+        /// :variavel vira variavel, CALL "schema"."nome" vira PERFORM, NVARCHAR/NCHAR VARCHAR/CHAR. Qualquer outro comando executa como escrito.
         /// </summary>
         internal static string HanaDdlParaPostgreSql(string pSql)
         {
@@ -171,7 +171,7 @@ namespace Nampula.DI
             }));
         }
 
-        /// <summary>Runs pAction with an open command; inside the thread's transaction when there is one.</summary>
+        /// <summary>Executa pAction com um comando aberto; dentro da transação da thread quando há uma.</summary>
         internal TResult Execute<TResult>(string pSql, IEnumerable<DbParameter> pParams, Func<DbCommand, TResult> pAction)
         {
             var trans = ThreadTransaction.Current;
@@ -249,7 +249,7 @@ namespace Nampula.DI
             return Execute(pSql, pParams, cmd =>
             {
                 var list = new List<T>();
-                // in a transaction its one connection is shared: the rows are read first, so that the mapping may query again
+                // numa transação a sua única conexão é compartilhada: as linhas são lidas primeiro, para que o mapeamento possa consultar de novo
                 var rows = new DataTable();
                 using (var reader = cmd.ExecuteReader())
                 {
@@ -274,7 +274,7 @@ namespace Nampula.DI
             Query(pSql, r => { pAction(r); return 0; }, pParams);
         }
 
-        /// <summary>Reads the rows into new T objects, filling the properties named like the columns.</summary>
+        /// <summary>Lê as linhas para novos objetos T, preenchendo as propriedades com o nome das colunas.</summary>
         public List<T> Select<T>(string pSql, IEnumerable<DbParameter> pParams = null) where T : new()
         {
             var table = SqlServerQuery(pSql, pParams);

@@ -1,11 +1,11 @@
 namespace Nampula.DI
 {
     /// <summary>
-    /// Where and as whom Nampula.DI connects.
+    /// Onde e como quem o Nampula.DI se conecta.
     /// SQL Server: Server = instance, Database = initial catalog, DBUser/DBPassword = SQL login.
-    /// HANA (PostgreSQL stand-in): Server = "host[:port]" of PostgreSQL (port 5432 unless given), DBUser/DBPassword = its
-    /// login, the PostgreSQL database is appSetting "Nampula.HanaDatabase" (default "invoiceone"); every HANA schema
-    /// (Database, CompanyDb, DBInvOne, ...) is a schema of that database, Database being the current one.
+    /// HANA (substituto PostgreSQL): Server = "host[:porta]" do PostgreSQL (porta 5432 se não informada), DBUser/DBPassword = seu
+    /// login, o banco PostgreSQL é o appSetting "Nampula.HanaDatabase" (padrão "invoiceone"); cada schema do HANA
+    /// (Database, CompanyDb, DBInvOne, ...) é um schema desse banco, sendo Database o atual.
     /// </summary>
     public class ConnectionParameter
     {
@@ -14,12 +14,12 @@ namespace Nampula.DI
         public string Database { get; set; }
         public string DBUser { get; set; }
         public string DBPassword { get; set; }
-        /// <summary>SAP Business One company database (schema on HANA).</summary>
+        /// <summary>Banco de empresa do SAP Business One (schema no HANA).</summary>
         public string CompanyDb { get; set; }
-        /// <summary>User working in the application (SAP user or service name), written in logs and history rows.</summary>
+        /// <summary>Usuário que trabalha na aplicação (usuário do SAP ou nome do serviço), gravado nos logs e nas linhas de histórico.</summary>
         public string UserName { get; set; }
         public string ApplicationName { get; set; }
-        /// <summary>Hosted (cloud) installation: one add-on database per company.</summary>
+        /// <summary>Instalação hospedada (nuvem): um banco do add-on por empresa.</summary>
         public bool IsHostedEnvironment { get; set; }
 
         public bool IsHana => DbServerType == DbServerType.dst_HANADB;

@@ -9,7 +9,7 @@ namespace Nampula.DI
             OldVersion = pOldVersion;
         }
 
-        /// <summary>Version the database had before Start (0.0 when it was just created).</summary>
+        /// <summary>Versão que o banco tinha antes do Start (0.0 quando acabou de ser criado).</summary>
         public Version OldVersion { get; }
     }
 }

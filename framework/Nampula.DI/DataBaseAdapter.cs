@@ -11,9 +11,9 @@ using Nampula.DI.SqlDialects;
 namespace Nampula.DI
 {
     /// <summary>
-    /// A database of the application (a schema on HANA). Start creates it when missing and, when it is new or its stored
-    /// version is older than Assembly's, creates the tables of every TableAdapter class of Assembly (adding missing
-    /// columns to the ones that exist), seeds their initial values, stores the version and raises OnAfterCreate or
+    /// Um banco da aplicação (um schema no HANA). O Start o cria quando falta e, quando é novo ou sua versão gravada
+    /// é mais antiga que a do Assembly, cria as tabelas de cada classe TableAdapter do Assembly (incluindo as colunas que
+    /// faltam nas que existem), semeia seus valores iniciais, grava a versão e dispara OnAfterCreate ou
     /// OnAfterUpdate.
     /// </summary>
     public abstract class DataBaseAdapter
@@ -23,13 +23,13 @@ namespace Nampula.DI
 
         public string DataBaseName { get; set; }
 
-        /// <summary>Assembly whose TableAdapter and StoredProcedure classes make the database.</summary>
+        /// <summary>Assembly cujas classes TableAdapter e StoredProcedure formam o banco.</summary>
         public Assembly Assembly { get; set; }
 
-        /// <summary>Don't refuse a database whose version is newer than Assembly's.</summary>
+        /// <summary>Não recusar um banco cuja versão é mais nova que a do Assembly.</summary>
         public bool NotCheckVersion { get; set; }
 
-        /// <summary>Set by Start: the database was created or updated.</summary>
+        /// <summary>Definido pelo Start: o banco foi criado ou atualizado.</summary>
         public bool UpdateVersion { get; private set; }
 
         public event EventHandler<DBEventArgs> OnAfterCreate;
@@ -70,7 +70,7 @@ namespace Nampula.DI
             if (!created && oldVersion >= newVersion)
                 return;
 
-            // All the tables first: the seeds and OnAfterCreate of one table may write in another.
+            // Todas as tabelas primeiro: as sementes e o OnAfterCreate de uma tabela podem gravar em outra.
             var tables = GetTables().ToList();
             var newTables = new HashSet<TableAdapter>();
             foreach (var table in tables)
@@ -115,7 +115,7 @@ namespace Nampula.DI
             }
         }
 
-        /// <summary>Concrete classes of Assembly with a parameterless constructor whose parents up to Nampula.DI's are also Assembly's.</summary>
+        /// <summary>Classes concretas do Assembly com construtor sem parâmetros cujos pais até os do Nampula.DI também são do Assembly.</summary>
         IEnumerable<T> Instances<T>() where T : DataObject
         {
             var assembly = Assembly ?? GetType().Assembly;
@@ -149,7 +149,7 @@ namespace Nampula.DI
 
         IEnumerable<StoredProcedure> GetProcedures() => Instances<StoredProcedure>();
 
-        /// <summary>A table (or seed row) that can't be made is reported and the others go on.</summary>
+        /// <summary>Uma tabela (ou linha de semente) que não pode ser feita é informada e as outras seguem.</summary>
         static void Try(string pName, Action pAction)
         {
             try
@@ -162,7 +162,7 @@ namespace Nampula.DI
             }
         }
 
-        /// <summary>Adds the seed rows (OnBeforeLoadValues fills InicialValues): all on a new table, the missing ones otherwise.</summary>
+        /// <summary>Inclui as linhas de semente (OnBeforeLoadValues preenche InicialValues): todas numa tabela nova, as que faltam nas demais.</summary>
         void LoadInicialValues(TableAdapter pTable, bool pNewTable)
         {
             if (!pTable.InicialValue)
@@ -182,7 +182,7 @@ namespace Nampula.DI
             }
         }
 
-        /// <summary>The seed row is in the table: same InicialFieldName value, or same key.</summary>
+        /// <summary>A linha de semente está na tabela: mesmo valor de InicialFieldName, ou mesma chave.</summary>
         static bool Exists(TableAdapter pValue)
         {
             var query = new TableQuery(pValue) { Top = 1 };
@@ -192,8 +192,8 @@ namespace Nampula.DI
             return pValue.GetData(query).Rows.Count > 0;
         }
 
-        /// <summary>Runs the script of a StoredProcedure (embedded resource named after one of its files, ".hana.sql" on HANA,
-        /// ".sql" otherwise); OnlyCreate procedures are left alone when they exist.</summary>
+        /// <summary>Executa o script de uma StoredProcedure (recurso embutido com o nome de um dos seus arquivos, ".hana.sql" no HANA,
+        /// ".sql" nos demais); procedures OnlyCreate não são tocadas quando existem.</summary>
         void CreateProcedure(StoredProcedure pProcedure)
         {
             var assembly = Assembly ?? GetType().Assembly;
@@ -201,7 +201,7 @@ namespace Nampula.DI
             var names = assembly.GetManifestResourceNames();
             foreach (var file in pProcedure.Files)
             {
-                // the HANA stand-in (PostgreSQL) runs the file's ".pg.sql" version when there is one
+                // o substituto do HANA (PostgreSQL) executa a versão ".pg.sql" do arquivo quando há uma
                 var resource = (Connection.Instance.IsHana ? FindResource(names, file + ".pg.sql") : null) ?? FindResource(names, file + suffix);
                 if (resource == null)
                     continue;

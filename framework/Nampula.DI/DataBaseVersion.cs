@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI
 {
-    /// <summary>Where a DataBaseAdapter keeps the version of the assembly that last created or updated its database.</summary>
+    /// <summary>Onde um DataBaseAdapter guarda a versão do assembly que por último criou ou atualizou o seu banco.</summary>
     internal sealed class DataBaseVersion : TableAdapter
     {
         private TableAdapterField m_Id = new TableAdapterField("Id", "Código", DbType.Int32, 11, 0, true, true);

@@ -7,8 +7,8 @@ using System.Reflection;
 namespace Nampula.DI
 {
     /// <summary>
-    /// Base of tables and stored procedures: a name inside a database and the TableAdapterField members
-    /// the derived classes declare (found by reflection, base class first, in declaration order).
+    /// Base de tabelas e stored procedures: um nome dentro de um banco e os membros TableAdapterField
+    /// que as classes derivadas declaram (achados por reflexão, classe base primeiro, na ordem de declaração).
     /// </summary>
     public abstract class DataObject
     {
@@ -30,12 +30,12 @@ namespace Nampula.DI
 
         public string Name { get; protected set; }
 
-        /// <summary>Database (schema on HANA) that holds the object; empty means the connection's own.</summary>
+        /// <summary>Banco (schema no HANA) que contém o objeto; vazio é o da própria conexão.</summary>
         public string DBName { get; set; }
 
         public TableAdapterFieldCollection Collumns { get; protected set; }
 
-        /// <summary>Alias given by the TableQuery the object is in (T0, T1, ...).</summary>
+        /// <summary>Alias dado pela TableQuery em que o objeto está (T0, T1, ...).</summary>
         internal string QueryAlias { get; set; }
 
         internal virtual void OnFieldChanged()

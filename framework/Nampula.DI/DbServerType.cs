@@ -1,6 +1,6 @@
 namespace Nampula.DI
 {
-    /// <summary>Database server of the SAP Business One company (same numbers as SAP's BoDataServerTypes).</summary>
+    /// <summary>Servidor de banco da empresa do SAP Business One (mesmos números do BoDataServerTypes do SAP).</summary>
     public enum DbServerType
     {
         dst_MSSQL2008 = 6,

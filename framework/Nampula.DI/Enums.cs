@@ -16,7 +16,7 @@ namespace Nampula.DI
         Between
     }
 
-    /// <summary>How a condition (or a group of conditions) joins the ones before it.</summary>
+    /// <summary>Como uma condição (ou um grupo de condições) se junta às anteriores.</summary>
     public enum eRelationship
     {
         And,

@@ -1,8 +1,8 @@
 namespace Nampula.DI
 {
     /// <summary>
-    /// A condition on a column: Field Condition Value1 (Value1 .. Value2 for a range), or Field Condition Value1Column
-    /// when comparing two columns (joins).
+    /// Uma condição sobre uma coluna: Field Condition Value1 (Value1 .. Value2 para um intervalo), ou Field Condition Value1Column
+    /// quando compara duas colunas (joins).
     /// </summary>
     public class QueryParam
     {
@@ -25,14 +25,14 @@ namespace Nampula.DI
             Value1 = pValue;
         }
 
-        /// <summary>Field between pValue1 and pValue2 (both included).</summary>
+        /// <summary>Field entre pValue1 e pValue2 (ambos incluídos).</summary>
         public QueryParam(TableAdapterField pField, object pValue1, object pValue2)
             : this(pField, eCondition.Between, pValue1)
         {
             Value2 = pValue2;
         }
 
-        /// <summary>A condition on a column named pFieldName of the query's table.</summary>
+        /// <summary>Uma condição sobre a coluna de nome pFieldName da tabela da consulta.</summary>
         public QueryParam(string pFieldName, System.Data.DbType pDbType, object pValue, eCondition pCondition)
             : this(new TableAdapterField(pFieldName, pFieldName, pDbType), pCondition, pValue)
         { }
@@ -41,9 +41,9 @@ namespace Nampula.DI
         public eCondition Condition { get; set; }
         public object Value1 { get; set; }
         public object Value2 { get; set; }
-        /// <summary>Column compared with Field instead of Value1 (join conditions).</summary>
+        /// <summary>Coluna comparada com Field no lugar de Value1 (condições de join).</summary>
         public QueryParam Value1Column { get; set; }
-        /// <summary>Joins this condition to the one before it.</summary>
+        /// <summary>Junta esta condição à anterior.</summary>
         public eRelationship Relationship { get; set; }
     }
 }

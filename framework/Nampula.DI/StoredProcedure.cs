@@ -4,8 +4,8 @@ using Nampula.DI.SqlDialects;
 namespace Nampula.DI
 {
     /// <summary>
-    /// A stored procedure: its TableAdapterField members are the parameters, in declaration order.
-    /// DataBaseAdapter.Start runs its scripts (Files) when they are embedded in the assembly.
+    /// Uma stored procedure: seus membros TableAdapterField são os parâmetros, na ordem de declaração.
+    /// O DataBaseAdapter.Start executa seus scripts (Files) quando estão embutidos no assembly.
     /// </summary>
     public abstract class StoredProcedure : DataObject
     {
@@ -16,13 +16,13 @@ namespace Nampula.DI
 
         internal string[] Files { get; }
 
-        /// <summary>Create the procedure only when it does not exist (never replace it).</summary>
+        /// <summary>Criar a procedure só quando ela não existe (nunca substituí-la).</summary>
         public bool OnlyCreate { get; set; }
 
-        /// <summary>Rows returned by the last Execute(true).</summary>
+        /// <summary>Linhas retornadas pelo último Execute(true).</summary>
         public DataTable Result { get; protected set; }
 
-        /// <summary>Runs the procedure; with withResult the rows go to Result. False when it returned no rows.</summary>
+        /// <summary>Executa a procedure; com withResult as linhas vão para Result. False quando não retornou linhas.</summary>
         public virtual bool Execute(bool withResult = true)
         {
             var statment = SqlDialectFactory.Generator.GetExecute(this);

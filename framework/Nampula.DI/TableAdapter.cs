@@ -7,13 +7,13 @@ using Nampula.DI.SqlDialects;
 namespace Nampula.DI
 {
     /// <summary>
-    /// A table: its TableAdapterField members are the columns (key and identity from the field definitions).
-    /// DataBaseAdapter.Start creates it; Add/Update/Remove/GetByKey work on the current values, FillCollection and
-    /// GetData read a TableQuery.
+    /// Uma tabela: seus membros TableAdapterField são as colunas (chave e identity pelas definições dos campos).
+    /// O DataBaseAdapter.Start a cria; Add/Update/Remove/GetByKey trabalham com os valores atuais, FillCollection e
+    /// GetData leem uma TableQuery.
     /// </summary>
     public abstract class TableAdapter : DataObject
     {
-        /// <param name="usingLoadPath">kept for the callers; it changes nothing here.</param>
+        /// <param name="usingLoadPath">mantido para quem chama; aqui não muda nada.</param>
         protected TableAdapter(string pTableName, bool usingLoadPath = false) : base(pTableName)
         { }
 
@@ -28,15 +28,15 @@ namespace Nampula.DI
 
         public eState StateRecord { get; set; } = eState.New;
 
-        /// <summary>SQL Server: read without WITH (NOLOCK).</summary>
+        /// <summary>SQL Server: ler sem WITH (NOLOCK).</summary>
         public bool WithoutNotLock { get; set; }
 
-        /// <summary>The table has seed rows: InicialValues, filled by OnBeforeLoadValues, are added when it is created.</summary>
+        /// <summary>A tabela tem linhas de semente: as InicialValues, preenchidas pelo OnBeforeLoadValues, são incluídas quando ela é criada.</summary>
         public bool InicialValue { get; set; }
 
         public List<TableAdapter> InicialValues { get; set; } = new List<TableAdapter>();
 
-        /// <summary>Field that tells whether a seed row is already in the table (the key fields unless set).</summary>
+        /// <summary>Campo que diz se uma linha de semente já está na tabela (os campos da chave se não for definido).</summary>
         public string InicialFieldName { get; set; }
 
         public event TableAdapterEventHandler OnBeforeAdd;
@@ -49,11 +49,11 @@ namespace Nampula.DI
         public event TableAdapterEventHandler OnBeforeLoadValues;
         public event TableAdapterEventHandler OnAfterCreate;
 
-        /// <summary>Kept for the callers (turning the change log off): Nampula.DI writes no change log.</summary>
+        /// <summary>Mantido para quem chama (desligar o log de alterações): o Nampula.DI não grava log de alterações.</summary>
         public void SetAutoLog(bool pAutoLog)
         { }
 
-        /// <summary>Marks a read record as changed, so SaveLines updates it.</summary>
+        /// <summary>Marca um registro lido como alterado, para que o SaveLines o atualize.</summary>
         public void SetModifyState()
         {
             if (StateRecord == eState.Unchanged)
@@ -62,7 +62,7 @@ namespace Nampula.DI
 
         public bool IsModifyState() => StateRecord == eState.Modified;
 
-        /// <summary>The table's name with its database, in the SQL of the connection's server.</summary>
+        /// <summary>O nome da tabela com o seu banco, no SQL do servidor da conexão.</summary>
         public string FullTableName() => SqlDialectFactory.Generator.MakeFullTableName(DBName, TableName);
 
         internal override void OnFieldChanged()
@@ -72,11 +72,11 @@ namespace Nampula.DI
 
         protected TableAdapterEventArgs NewEventArgs() => new TableAdapterEventArgs();
 
-        /// <summary>Set by Create when it made the table.</summary>
+        /// <summary>Definido pelo Create quando ele fez a tabela.</summary>
         internal bool Created { get; private set; }
 
-        /// <summary>Creates the table in DBName, or adds the columns it lacks (DataBaseAdapter.Start calls it for every
-        /// table). A class whose table must not be created overrides it with nothing.</summary>
+        /// <summary>Cria a tabela em DBName, ou inclui as colunas que faltam (o DataBaseAdapter.Start o chama para cada
+        /// tabela). Uma classe cuja tabela não deve ser criada o sobrescreve sem nada.</summary>
         public virtual void Create()
         {
             var conn = Connection.Instance;
@@ -133,7 +133,7 @@ namespace Nampula.DI
             OnAfterRemove?.Invoke(this, NewEventArgs());
         }
 
-        /// <summary>Reads the record whose key fields hold the current values; false when there is none.</summary>
+        /// <summary>Lê o registro cujos campos da chave têm os valores atuais; false quando não há.</summary>
         public bool GetByKey()
         {
             var query = new TableQuery(this) { Top = 1 };
@@ -164,7 +164,7 @@ namespace Nampula.DI
             }, statment.Item2);
         }
 
-        /// <summary>Objects made from rows already read (columns named like the fields).</summary>
+        /// <summary>Objetos feitos de linhas já lidas (colunas com o nome dos campos).</summary>
         public List<T> FillCollection<T>(DataRowCollection pRows) where T : TableAdapter, new()
         {
             var list = new List<T>();
@@ -183,7 +183,7 @@ namespace Nampula.DI
             return list;
         }
 
-        /// <summary>Rows of pQuery (of the whole table without one).</summary>
+        /// <summary>Linhas de pQuery (da tabela inteira sem ela).</summary>
         public DataTable GetData(TableQuery pQuery = null)
         {
             pQuery = pQuery ?? new TableQuery(this);
@@ -191,7 +191,7 @@ namespace Nampula.DI
             return Connection.Instance.SqlServerQuery(statment.Item1, statment.Item2);
         }
 
-        /// <summary>Copies the values of the fields of the same name (and the database) of pSource.</summary>
+        /// <summary>Copia os valores dos campos de mesmo nome (e o banco) de pSource.</summary>
         public void CopyBy(TableAdapter pSource)
         {
             if (pSource == null)
@@ -211,7 +211,7 @@ namespace Nampula.DI
             CopyBy((TableAdapter)pSource);
         }
 
-        /// <summary>Saves each record by its StateRecord: New added, Modified updated, Delete removed.</summary>
+        /// <summary>Grava cada registro pelo seu StateRecord: New incluído, Modified atualizado, Delete removido.</summary>
         public void SaveLines<T>(IEnumerable<T> pLines) where T : TableAdapter
         {
             using (var trans = TransManager.GetTrans())
@@ -237,8 +237,8 @@ namespace Nampula.DI
             }
         }
 
-        /// <summary>Takes the values of the columns named like the fields (the first such column: in a SELECT * over
-        /// joins the table's own columns come first).</summary>
+        /// <summary>Recebe os valores das colunas com o nome dos campos (a primeira dessas colunas: num SELECT * sobre
+        /// joins as colunas da própria tabela vêm primeiro).</summary>
         internal void Load(IDataRecord pReader)
         {
             var loaded = new HashSet<TableAdapterField>();

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI
 {
-    /// <summary>A lookup table of an enum: ID (the enum value, key) and Description, seeded from InicialValues.</summary>
+    /// <summary>Uma tabela de domínio de um enum: ID (o valor do enum, chave) e Description, semeada pelas InicialValues.</summary>
     public abstract class TableAdapterDomain<TEnum> : TableAdapter where TEnum : struct
     {
         public struct FieldsName

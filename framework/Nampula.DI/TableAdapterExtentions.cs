@@ -6,20 +6,20 @@ namespace Nampula.DI
 {
     public static class TableAdapterExtentions
     {
-        /// <summary>FillCollection of objects of pTable's own type.</summary>
+        /// <summary>FillCollection de objetos do próprio tipo de pTable.</summary>
         public static List<T> FillCollection<T>(this T pTable, TableQuery pQuery) where T : TableAdapter, new()
         {
             return pTable.FillCollection<T>(pQuery);
         }
 
-        /// <summary>Gives every record of the list the state pState (what SaveLines will do with it).</summary>
+        /// <summary>Dá a cada registro da lista o estado pState (o que o SaveLines fará com ele).</summary>
         public static void SetState<T>(this IEnumerable<T> pRecords, eState pState) where T : TableAdapter
         {
             foreach (var record in pRecords)
                 record.StateRecord = pState;
         }
 
-        /// <summary>The records as a table: one column per field (named as the field), one row per record.</summary>
+        /// <summary>Os registros como tabela: uma coluna por campo (com o nome do campo), uma linha por registro.</summary>
         public static DataTable ToDataTable<T>(this IEnumerable<T> pRecords) where T : TableAdapter, new()
         {
             var table = new DataTable();

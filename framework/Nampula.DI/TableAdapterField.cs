@@ -5,7 +5,7 @@ using Nampula.DI.SqlDialects;
 
 namespace Nampula.DI
 {
-    /// <summary>A column of a TableAdapter (or a parameter of a StoredProcedure) and its current value.</summary>
+    /// <summary>Uma coluna de um TableAdapter (ou um parâmetro de uma StoredProcedure) e o seu valor atual.</summary>
     public class TableAdapterField
     {
         public TableAdapterField()
@@ -24,7 +24,7 @@ namespace Nampula.DI
             IsIdentity = identity;
         }
 
-        /// <summary>A column with a default value; pIsPrimaryKey makes it (part of) the key.</summary>
+        /// <summary>Uma coluna com valor padrão; pIsPrimaryKey a torna (parte da) chave.</summary>
         public TableAdapterField(string pName, string pDescription, DbType pDbType, int size, object pDefaultValue, bool pIsPrimaryKey = false, bool pAllowNulls = true)
             : this(pName, pDescription, pDbType, size, 0, pIsPrimaryKey)
         {
@@ -51,13 +51,13 @@ namespace Nampula.DI
         public bool IsKey { get; set; }
         public bool IsIdentity { get; set; }
 
-        /// <summary>SQL: Value is an SQL expression selected under the name Name (not a column).</summary>
+        /// <summary>SQL: Value é uma expressão SQL selecionada com o nome Name (não uma coluna).</summary>
         public eFieldType FieldType { get; set; }
 
-        /// <summary>Value written (and the column's default) when the field has none.</summary>
+        /// <summary>Valor gravado (e o padrão da coluna) quando o campo não tem nenhum.</summary>
         public object DefaultValue { get; set; }
 
-        /// <summary>The object (table or procedure) the field belongs to; gives the alias in a query.</summary>
+        /// <summary>O objeto (tabela ou procedure) ao qual o campo pertence; dá o alias numa consulta.</summary>
         public DataObject Owner { get; internal set; }
 
         object m_Value;

@@ -11,7 +11,7 @@ namespace Nampula.DI
         public TableAdapterFieldCollection(IEnumerable<TableAdapterField> pFields) : base(pFields)
         { }
 
-        /// <summary>A query selects every column (*) instead of the fields of the collection.</summary>
+        /// <summary>Uma consulta seleciona todas as colunas (*) no lugar dos campos da coleção.</summary>
         public bool AllFields { get; set; }
 
         public TableAdapterField this[string pName]

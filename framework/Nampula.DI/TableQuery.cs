@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Nampula.DI
 {
     /// <summary>
-    /// A SELECT over a table (or over the UNION ALL of InternalQuery, named Alias): Fields, Joins, Where and Wheres
-    /// (groups), OrderBy and Top. SqlDialectFactory.Generator.GetSelectStatment writes the SQL.
+    /// Um SELECT sobre uma tabela (ou sobre o UNION ALL de InternalQuery, com o nome Alias): Fields, Joins, Where e Wheres
+    /// (grupos), OrderBy e Top. O SqlDialectFactory.Generator.GetSelectStatment escreve o SQL.
     /// </summary>
     public class TableQuery
     {
@@ -13,9 +13,9 @@ namespace Nampula.DI
             Fields = new TableAdapterFieldCollection();
         }
 
-        /// <param name="pIncludeAllMyColumns">true: Fields starts with every column of the table; false: empty (all columns
-        /// are read, SELECT *, until fields are added).</param>
-        /// <param name="alias">T0 unless told: the callers take columns of the main table from other TableQuery objects without alias.</param>
+        /// <param name="pIncludeAllMyColumns">true: Fields começa com todas as colunas da tabela; false: vazio (todas as colunas
+        /// são lidas, SELECT *, até que campos sejam incluídos).</param>
+        /// <param name="alias">T0 se não informado: quem chama pega colunas da tabela principal de outros objetos TableQuery sem alias.</param>
         public TableQuery(TableAdapter pTable, bool pIncludeAllMyColumns = false, string alias = "T0")
         {
             Table = pTable;
@@ -26,7 +26,7 @@ namespace Nampula.DI
 
         public TableAdapter Table { get; }
         string m_DbName;
-        /// <summary>Database (schema) the table is read from; the table's own unless set.</summary>
+        /// <summary>Banco (schema) de onde a tabela é lida; o da própria tabela se não for definido.</summary>
         public string DbName
         {
             get => m_DbName ?? Table?.DBName;
@@ -34,7 +34,7 @@ namespace Nampula.DI
         }
 
         string m_TableName;
-        /// <summary>Table read; the table's own unless set (same columns in another table).</summary>
+        /// <summary>Tabela lida; a própria tabela se não for definida (mesmas colunas em outra tabela).</summary>
         public string TableName
         {
             get => m_TableName ?? Table?.TableName;
@@ -60,9 +60,9 @@ namespace Nampula.DI
         public List<WhereCollection> Wheres { get; set; } = new List<WhereCollection>();
         public List<Join> Joins { get; set; } = new List<Join>();
         public List<OrderBy> OrderBy { get; set; } = new List<OrderBy>();
-        /// <summary>Rows to read at most; 0 = all.</summary>
+        /// <summary>Linhas a ler no máximo; 0 = todas.</summary>
         public int Top { get; set; }
-        /// <summary>Queries whose UNION ALL is read instead of a table.</summary>
+        /// <summary>Consultas cujo UNION ALL é lido no lugar de uma tabela.</summary>
         public List<TableQuery> InternalQuery { get; set; } = new List<TableQuery>();
     }
 }

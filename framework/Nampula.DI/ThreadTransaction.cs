@@ -5,9 +5,9 @@ using System.Data.Common;
 namespace Nampula.DI
 {
     /// <summary>
-    /// The thread's database transaction (behind TransManager): one connection shared by every command of the thread
-    /// while it is open. One opened while another is open on the thread joins it; the one that began the database
-    /// transaction commits it. Disposed without Commit, it rolls back (a joined one dooms the transaction).
+    /// A transação de banco da thread (por trás do TransManager): uma conexão compartilhada por todos os comandos da thread
+    /// enquanto está aberta. Uma aberta enquanto outra está aberta na thread se junta a ela; a que começou a transação
+    /// do banco faz o commit. Descartada sem Commit, faz rollback (uma que se juntou condena a transação).
     /// </summary>
     internal class ThreadTransaction : IDisposable
     {

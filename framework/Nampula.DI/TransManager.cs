@@ -4,8 +4,8 @@ using System.Data;
 namespace Nampula.DI
 {
     /// <summary>
-    /// The thread's transaction seen as a scope: using (var t = TransManager.GetTrans()) { ...; t.Complete(); }
-    /// Nested scopes (an inner scope joins the open one; only the outermost commits; not completed = rolled back).
+    /// A transação da thread vista como escopo: using (var t = TransManager.GetTrans()) { ...; t.Complete(); }
+    /// Escopos aninhados (um escopo interno se junta ao aberto; só o mais externo faz o commit; não completado = rollback).
     /// </summary>
     public class TransManager : IDisposable
     {
@@ -21,8 +21,8 @@ namespace Nampula.DI
             return GetTrans("default", true);
         }
 
-        /// <summary>pName names the connection (only "default" exists); atomic opens a database transaction,
-        /// otherwise the commands share the connection and are committed one by one.</summary>
+        /// <summary>pName dá o nome da conexão (só existe "default"); atomic abre uma transação de banco,
+        /// senão os comandos compartilham a conexão e são confirmados um a um.</summary>
         public static TransManager GetTrans(string pName, bool atomic = false)
         {
             return new TransManager(new ThreadTransaction(atomic));

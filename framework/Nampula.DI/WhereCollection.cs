@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Nampula.DI
 {
-    /// <summary>Conditions written together in parentheses; Relation joins the group to the conditions before it.</summary>
+    /// <summary>Condições escritas juntas entre parênteses; Relation junta o grupo às condições anteriores.</summary>
     public class WhereCollection : List<QueryParam>
     {
         public WhereCollection()

@@ -2,10 +2,10 @@ using System;
 
 namespace Nampula.DI
 {
-    // helpers around the process the library runs in
+    // utilitários em torno do processo em que a biblioteca executa
     public static class Win32Api
     {
-        // hands the memory that a long import left behind back (a full collection, finalizers included)
+        // devolve a memória que uma importação longa deixou (uma coleta completa, finalizadores incluídos)
         public static void ClearMemory()
         {
             GC.Collect();

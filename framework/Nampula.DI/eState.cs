@@ -1,6 +1,6 @@
 namespace Nampula.DI
 {
-    /// <summary>What SaveLines must do with a record.</summary>
+    /// <summary>O que o SaveLines deve fazer com um registro.</summary>
     public enum eState
     {
         Unchanged,

@@ -5,7 +5,7 @@ using Nampula.DI.SqlDialects;
 
 namespace Nampula.DI
 {
-    /// <summary>HANA's SYS.GET_OBJECT_DEFINITION: the creation statement of an object of the schema DbName.</summary>
+    /// <summary>SYS.GET_OBJECT_DEFINITION do HANA: o comando de criação de um objeto do schema DbName.</summary>
     public class sp_GetObjectDefinition : StoredProcedure
     {
         public struct FieldsNameResult

@@ -1,6 +1,6 @@
 namespace Nampula.DI
 {
-    /// <summary>SQL Server's sp_helptext: the text of an object of the database DbName, one row per line (column Text).</summary>
+    /// <summary>sp_helptext do SQL Server: o texto de um objeto do banco DbName, uma linha por linha (coluna Text).</summary>
     public class sp_HelpText : StoredProcedure
     {
         public struct FieldsNameResult

@@ -9,7 +9,7 @@ using Nampula.UI.Helpers.Extentions;
 
 namespace Nampula.UI
 {
-    /// <summary>The user and company the application works for.</summary>
+    /// <summary>O usuário e a empresa para os quais a aplicação trabalha.</summary>
     public class Company
     {
         public string DatabaseName { get; set; }
@@ -17,10 +17,10 @@ namespace Nampula.UI
     }
 
     /// <summary>
-    /// The add-on's application. StartApplication connects to the SAP Business One client when the program was
-    /// started by it (connection string as the first command-line argument), raises OnStartConnection and
-    /// OnStartCreateMenu, and hands SAP's events to the menus and form hooks. Without SAP (a stand-alone tool)
-    /// it works on Nampula.DI's connection.
+    /// A aplicação do add-on. O StartApplication se conecta ao cliente do SAP Business One quando o programa foi
+    /// iniciado por ele (string de conexão como primeiro argumento da linha de comando), dispara OnStartConnection e
+    /// OnStartCreateMenu, e entrega os eventos do SAP aos menus e aos ganchos de telas. Sem o SAP (uma ferramenta avulsa)
+    /// trabalha na conexão do Nampula.DI.
     /// </summary>
     public class Application
     {
@@ -42,12 +42,12 @@ namespace Nampula.UI
         public event EventHandler<ApplicationEventArgs> OnStartCreateMenu;
         public event EventHandler<ApplicationEventArgs> OnShutDown;
 
-        /// <summary>Prefix of the ids of the menus the application creates (mnu + NameSpace + sequence).</summary>
+        /// <summary>Prefixo dos ids dos menus que a aplicação cria (mnu + NameSpace + sequência).</summary>
         public string NameSpace { get; private set; }
 
         public bool IsConnectedToSap { get { return ApplicationSAP.GetInstance().SAPApp != null; } }
 
-        /// <summary>The messages sent to the status bar in this session.</summary>
+        /// <summary>As mensagens enviadas à barra de status nesta sessão.</summary>
         public IList<string> Messages { get { return _messages; } }
 
         public Company Company
@@ -89,14 +89,14 @@ namespace Nampula.UI
             OnShutDown?.Invoke(this, new ApplicationEventArgs());
         }
 
-        /// <summary>The hidden window that keeps the add-on's message loop running.</summary>
+        /// <summary>A janela oculta que mantém o laço de mensagens do add-on rodando.</summary>
         public Form MainForm()
         {
             if (_mainForm == null || _mainForm.IsDisposed) _mainForm = new MainWindow();
             return _mainForm;
         }
 
-        /// <summary>The database connection of the company the SAP client is logged on.</summary>
+        /// <summary>A conexão com o banco da empresa em que o cliente SAP está logado.</summary>
         public ConnectionParameter GetParam()
         {
             var current = Connection.Instance.ConnectionParameter ?? new ConnectionParameter();
@@ -138,7 +138,7 @@ namespace Nampula.UI
             app.StatusBar.SetText(pMessage, time, type);
         }
 
-        /// <summary>Opens the SAP form of the linked object (business partner, document...) with the first value as its key.</summary>
+        /// <summary>Abre a tela do SAP do objeto ligado (parceiro de negócios, documento...) com o primeiro valor como chave.</summary>
         public void PeformLinkedButton(Form pForm, LinkedButtonEventArgs pArgs)
         {
             var app = ApplicationSAP.GetInstance().SAPApp;

@@ -5,7 +5,7 @@ using MenuItem = Nampula.UI.Helpers.MenuItem;
 
 namespace Nampula.UI
 {
-    /// <summary>The connection to the SAP Business One client (UI API) and its company (DI API).</summary>
+    /// <summary>A conexão com o cliente do SAP Business One (UI API) e a sua empresa (DI API).</summary>
     public class ApplicationSAP
     {
         private static ApplicationSAP s_instance;
@@ -50,7 +50,7 @@ namespace Nampula.UI
             pBubbleEvent = FormSystemManager.Instance().Dispatch(pInfo);
         }
 
-        /// <summary>Adds under the parent menu the "Log" entry, which shows the messages of this session.</summary>
+        /// <summary>Inclui sob o menu pai a entrada "Log", que mostra as mensagens desta sessão.</summary>
         public void CreateLogginMenu(MenuItem pParent)
         {
             new MenuItem(pParent, BoMenuType.mt_STRING, "Log").OnAfterClick += (s, e) =>

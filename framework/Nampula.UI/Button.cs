@@ -16,12 +16,12 @@ namespace Nampula.UI
     {
         public Button()
         {
-            // 7.5 pt: Mono draws no caption when the text does not fit the 21-pixel height SAP's buttons have
+            // 7,5 pt: o Mono não desenha o texto quando ele não cabe nos 21 pixels de altura dos botões do SAP
             Font = new Font("Tahoma", 7.5F);
             Size = new Size(75, 21);
         }
 
-        /// <summary>When false the button does not take the focus when clicked (like SAP's buttons).</summary>
+        /// <summary>Quando false o botão não recebe o foco ao ser clicado (como os botões do SAP).</summary>
         public bool WantFocus
         {
             get { return GetStyle(ControlStyles.Selectable); }
@@ -31,12 +31,12 @@ namespace Nampula.UI
         public SupportTextSource SupportTextSource { get; } = new SupportTextSource();
     }
 
-    /// <summary>The small button beside a field that opens a choose-from-list.</summary>
+    /// <summary>O botão pequeno ao lado de um campo que abre uma lista de escolha.</summary>
     public class ChooseButton : Button
     {
     }
 
-    /// <summary>The orange arrow beside a field that opens the linked SAP object.</summary>
+    /// <summary>A seta laranja ao lado de um campo que abre o objeto do SAP ligado.</summary>
     public class LinkedButton : Button
     {
         public LinkedButton()

@@ -16,7 +16,7 @@ namespace Nampula.UI
             Description = description;
         }
 
-        // The value as added (an enum member, an id...), so callers can cast it back.
+        // O valor como incluído (um membro de enum, um id...), para que quem chama possa convertê-lo de volta.
         public object Value { get; }
         public string Description { get; set; }
     }
@@ -51,7 +51,7 @@ namespace Nampula.UI
         }
     }
 
-    /// <summary>A drop-down list of SAP-style valid values (value + description).</summary>
+    /// <summary>Uma lista suspensa de valores válidos no estilo do SAP (valor + descrição).</summary>
     public class ComboBox : DevExpress.XtraEditors.BaseEdit
     {
         private readonly System.Windows.Forms.ComboBox _box;

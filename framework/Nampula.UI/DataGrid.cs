@@ -2,7 +2,7 @@ using System.Drawing;
 
 namespace Nampula.UI
 {
-    /// <summary>The grid of Nampula forms (a DevExpress GridControl with a GridView).</summary>
+    /// <summary>A grade das telas Nampula (um GridControl do DevExpress com uma GridView).</summary>
     public class DataGrid : DevExpress.XtraGrid.GridControl
     {
         static DataGrid()
@@ -15,7 +15,7 @@ namespace Nampula.UI
             Font = new Font("Tahoma", 7.25F);
         }
 
-        /// <summary>When false the grid keeps the focused row when its data is refreshed.</summary>
+        /// <summary>Quando false a grade mantém a linha focada quando seus dados são atualizados.</summary>
         public bool DontSavePosition { get; set; }
     }
 

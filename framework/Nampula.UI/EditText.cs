@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Nampula.UI
 {
-    /// <summary>A text field; its EditValue follows its DataType (dates, whole numbers, decimals or text).</summary>
+    /// <summary>Um campo de texto; seu EditValue segue o seu DataType (datas, números inteiros, decimais ou texto).</summary>
     public class EditText : DevExpress.XtraEditors.TextEdit
     {
         public EditText()
@@ -50,7 +50,7 @@ namespace Nampula.UI
         }
     }
 
-    /// <summary>A text field with buttons (usually the choose-from-list button).</summary>
+    /// <summary>Um campo de texto com botões (em geral o botão da lista de escolha).</summary>
     public class EditTextButton : DevExpress.XtraEditors.ButtonEdit
     {
         public EditTextButton()

@@ -36,13 +36,13 @@ namespace Nampula.UI
         smt_Success
     }
 
-    /// <summary>SAP Business One object types that a linked button opens (the values are SAP's object type ids).</summary>
+    /// <summary>Tipos de objeto do SAP Business One que um botão de ligação abre (os valores são os ids de tipo de objeto do SAP).</summary>
     public enum BoLinkedObject
     {
         lf_BusinessPartner = 2
     }
 
-    /// <summary>SAP Business One UI event types, by SAP's ids.</summary>
+    /// <summary>Tipos de evento da UI do SAP Business One, pelos ids do SAP.</summary>
     public enum BoEventTypes
     {
         et_ITEM_PRESSED = 1,

@@ -7,7 +7,7 @@ using Nampula.UI.Helpers;
 
 namespace Nampula.UI
 {
-    /// <summary>Base of the add-on's windows: SAP-like look, form mode with its OK button, and messages.</summary>
+    /// <summary>Base das janelas do add-on: aparência do SAP, modo da tela com o seu botão OK, e mensagens.</summary>
     public class Form : DevExpress.XtraEditors.XtraForm
     {
         public Form()

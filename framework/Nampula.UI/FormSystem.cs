@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace Nampula.UI
 {
-    /// <summary>An event of a SAP form, as the methods of a FormSystem receive it.</summary>
+    /// <summary>Um evento de uma tela do SAP, como os métodos de um FormSystem o recebem.</summary>
     public class ItemEvent
     {
         public string FormUID { get; set; }
@@ -16,7 +16,7 @@ namespace Nampula.UI
         public bool BeforeAction { get; set; }
     }
 
-    /// <summary>Marks a FormSystem method that handles an event of its SAP form (an item's, when ItemID is set).</summary>
+    /// <summary>Marca um método de FormSystem que trata um evento da sua tela do SAP (de um item, quando ItemID é informado).</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public class FormSystemEventAttribute : Attribute
     {
@@ -26,8 +26,8 @@ namespace Nampula.UI
     }
 
     /// <summary>
-    /// A hook into a SAP Business One system form (by its form type): SAP's events of every form of that type are
-    /// dispatched to the methods marked with [FormSystemEvent] (signature: (ItemEvent e, bool bubbleEvent)).
+    /// Um gancho numa tela de sistema do SAP Business One (pelo seu tipo de tela): os eventos do SAP de toda tela desse tipo são
+    /// entregues aos métodos marcados com [FormSystemEvent] (assinatura: (ItemEvent e, bool bubbleEvent)).
     /// </summary>
     public abstract class FormSystem
     {
@@ -43,7 +43,7 @@ namespace Nampula.UI
 
         public int FormTypeId { get; }
 
-        /// <summary>The SAP form of the event being handled.</summary>
+        /// <summary>A tela do SAP do evento em tratamento.</summary>
         public SAPbouiCOM.Form FormBind { get; private set; }
 
         public SAPbouiCOM.Application SboApp { get { return ApplicationSAP.GetInstance().SAPApp; } }

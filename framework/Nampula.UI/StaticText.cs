@@ -11,7 +11,7 @@ namespace Nampula.UI
             AutoSize = false;
         }
 
-        /// <summary>The field this caption belongs to (SAP's "linked to"): a click on the caption focuses it.</summary>
+        /// <summary>O campo ao qual este rótulo pertence (o "ligado a" do SAP): um clique no rótulo o foca.</summary>
         public Control LinkedTo { get; set; }
 
         protected override void OnClick(System.EventArgs e)

@@ -7,7 +7,7 @@ using Nampula.DI;
 
 namespace TaxOne.DI
 {
-    // TaxOne's own database ("SBO_TaxOne"): the tables are the TableAdapter classes of this assembly.
+    // O banco próprio do TaxOne ("SBO_TaxOne"): as tabelas são as classes TableAdapter deste assembly.
     public class DBTaxOne : DataBaseAdapter
     {
         public static readonly DBTaxOne Instance = new DBTaxOne();
@@ -25,7 +25,7 @@ namespace TaxOne.DI
             return obj;
         }
 
-        // An object of another database (a SAP company's table, as County of the company DB).
+        // Um objeto de outro banco (uma tabela de uma empresa SAP, como County do banco da empresa).
         public static TT CreateObject<TT>(string pDbName) where TT : DataObject, new()
         {
             var obj = new TT();

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.AdditionalExpenses
 {
-    // additional expenses (OEXD); ExpnsType is the kind of expense in the nota fiscal (freight, insurance, other)
+    // despesas adicionais (OEXD); ExpnsType é o tipo da despesa na nota fiscal (frete, seguro, outras)
     public class AdditionalExpense : TableAdapter
     {
         public struct Definition

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.AdditionalExpenses
 {
-    // kind of an additional expense in the nota fiscal (OEXD.ExpnsType)
+    // tipo de uma despesa adicional na nota fiscal (OEXD.ExpnsType)
     public enum ExpensesFreightTypeEnum
     {
         expFreight = 1,

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Administrations
 {
-    // company details and settings (OADM)
+    // dados e parâmetros da empresa (OADM)
     public class Administration : TableAdapter
     {
         public struct Definition

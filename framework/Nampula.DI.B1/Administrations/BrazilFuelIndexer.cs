@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Administrations
 {
-    // fuel codes of the ANP (OBFI); OITM.FuelCode points at ID
+    // códigos de combustível da ANP (OBFI); OITM.FuelCode aponta para ID
     public class BrazilFuelIndexer : TableAdapter
     {
         public struct Definition

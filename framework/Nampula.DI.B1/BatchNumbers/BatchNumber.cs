@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.BatchNumbers
 {
-    // batches of an item in a warehouse (OIBT); a document line carries the batches it moves
+    // lotes de um item num depósito (OIBT); uma linha de documento leva os lotes que movimenta
     public class BatchNumber : TableAdapter
     {
         public struct Definition

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.BatchNumbers
 {
-    // batches moved by the documents' lines (IBT1; read through the item transaction log OITL/ITL1/OBTN)
+    // lotes movimentados pelas linhas dos documentos (IBT1; lidos pelo log de transações de item OITL/ITL1/OBTN)
     public class BatchNumberTrans : TableAdapter
     {
         public struct Definition
@@ -41,7 +41,7 @@ namespace Nampula.DI.B1.BatchNumbers
         public BatchNumberTrans(string pDBName) : base(pDBName, Definition.TableName)
         { }
 
-        // takes the values of the row's columns of the same name; pIgnoreMissing: columns the row lacks stay as they are
+        // recebe os valores das colunas de mesmo nome da linha; pIgnoreMissing: as colunas que a linha não tem ficam como estão
         public void FillFields(DataRow pRow, bool pIgnoreMissing)
         {
             foreach (var field in Collumns)

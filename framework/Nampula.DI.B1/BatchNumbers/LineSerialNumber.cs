@@ -6,7 +6,7 @@ using Nampula.DI.B1.Documents;
 
 namespace Nampula.DI.B1.BatchNumbers
 {
-    // serial numbers moved by the documents' lines (SRI1)
+    // números de série movimentados pelas linhas dos documentos (SRI1)
     public class LineSerialNumber : TableAdapter
     {
         public struct Definition
@@ -46,7 +46,7 @@ namespace Nampula.DI.B1.BatchNumbers
 
         public Int32 SystemSerialNumber { get => SysSerial; set => SysSerial = value; }
 
-        // the serial's internal number (OSRI.IntrSerial of the item and system serial)
+        // o número interno da série (OSRI.IntrSerial do item e da série do sistema)
         public String InternalSerialNumber
         {
             get

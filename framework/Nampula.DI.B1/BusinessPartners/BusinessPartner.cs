@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.BusinessPartners
 {
-    // SAP Business One business partner (OCRD)
+    // parceiro de negócios do SAP Business One (OCRD)
     public class BusinessPartner : TableAdapter
     {
         public struct Definition

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.BusinessPartners
 {
-    // addresses of a business partner (CRD1)
+    // endereços de um parceiro de negócios (CRD1)
     public class BusinessPartnerAddress : TableAdapter
     {
         public struct Definition

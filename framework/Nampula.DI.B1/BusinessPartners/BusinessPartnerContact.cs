@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.BusinessPartners
 {
-    // contact persons of a business partner (OCPR)
+    // pessoas de contato de um parceiro de negócios (OCPR)
     public class BusinessPartnerContact : TableAdapter
     {
         public struct Definition

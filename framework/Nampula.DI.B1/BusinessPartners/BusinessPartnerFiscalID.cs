@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.BusinessPartners
 {
-    // fiscal ids of a business partner (CRD7): TaxId0 CNPJ, TaxId1 IE, TaxId2 IE ST, TaxId3 IM, TaxId4 CPF, TaxId5 SUFRAMA
+    // identificadores fiscais de um parceiro de negócios (CRD7): TaxId0 CNPJ, TaxId1 IE, TaxId2 IE ST, TaxId3 IM, TaxId4 CPF, TaxId5 SUFRAMA
     public class BusinessPartnerFiscalID : TableAdapter
     {
         public struct Definition

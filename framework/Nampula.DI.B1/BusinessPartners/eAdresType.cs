@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.BusinessPartners
 {
-    // kind of a business partner's address (CRD1.AdresType): "B" bill to, "S" ship to
+    // tipo de endereço de um parceiro de negócios (CRD1.AdresType): "B" cobrança, "S" entrega
     public enum eAdresType
     {
         atBillTo,

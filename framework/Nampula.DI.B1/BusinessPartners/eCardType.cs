@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.BusinessPartners
 {
-    // kind of a business partner (OCRD.CardType): "C" customer, "S" supplier, "L" lead
+    // tipo de parceiro de negócios (OCRD.CardType): "C" cliente, "S" fornecedor, "L" cliente potencial
     public enum eCardType
     {
         cCustomer,

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Counties
 {
-    // counties (municípios) of SAP Business One's Brazilian localization (OCNT)
+    // municípios da localização brasileira do SAP Business One (OCNT)
     public class County : TableAdapter
     {
         public struct Definition

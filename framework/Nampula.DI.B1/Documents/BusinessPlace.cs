@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Documents
 {
-    // branches of the company (OBPL)
+    // filiais da empresa (OBPL)
     public class BusinessPlace : TableAdapter
     {
         public struct Definition

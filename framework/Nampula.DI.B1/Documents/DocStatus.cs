@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Documents
 {
-    // the code SAP keeps in DocStatus / LineStatus for a status ("O" open, "C" closed), for queries
+    // o código que o SAP guarda em DocStatus / LineStatus para um status ("O" aberto, "C" fechado), para as consultas
     public static class DocStatus
     {
         public static string ToDocStatusString(eDocStatus pStatus)

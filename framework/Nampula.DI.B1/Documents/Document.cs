@@ -5,7 +5,7 @@ using Nampula.DI.B1.Helpers;
 
 namespace Nampula.DI.B1.Documents
 {
-    // SAP Business One marketing document header (OINV, ORIN, ODLN, OPCH, ... : "O" + the type's suffix) of a company database
+    // cabeçalho de documento de marketing do SAP Business One (OINV, ORIN, ODLN, OPCH, ... : "O" + o sufixo do tipo) de um banco de empresa
     public class Document : DocumentTableAdapter
     {
         public struct FieldsName
@@ -153,7 +153,7 @@ namespace Nampula.DI.B1.Documents
         public List<DocumentDownPaymentsToDraw> DownPaymentsToDraw { get; set; } = new List<DocumentDownPaymentsToDraw>();
         public List<DocumentReferenceInformation> DocumentRefenceList { get; set; } = new List<DocumentReferenceInformation>();
 
-        // the tax extension (INV12) of a document read from the database is read on first use
+        // a extensão fiscal (INV12) de um documento lido do banco é lida no primeiro uso
         public DocumentTaxExtension TaxExtension
         {
             get
@@ -169,7 +169,7 @@ namespace Nampula.DI.B1.Documents
 
         internal eDocumentObjectType TableObjType => TableName == "ODRF" ? eDocumentObjectType.oDrafts : ObjType;
 
-        // reads the document's lines; pFillLineDetails also reads each line's taxes, withholding taxes and expenses
+        // lê as linhas do documento; pFillLineDetails também lê os impostos, impostos retidos e despesas de cada linha
         public void FillLines(bool pFillLineDetails = false)
         {
             Lines = B1Helper.GetChildren(new Line(DBName, TableObjType), Line.FieldsName.DocEntry, DocEntry, Line.FieldsName.LineNum);

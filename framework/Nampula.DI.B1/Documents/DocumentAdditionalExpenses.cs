@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Documents
 {
-    // additional expenses of a document (INV3, ...: suffix + "3")
+    // despesas adicionais de um documento (INV3, ...: sufixo + "3")
     public class DocumentAdditionalExpenses : DocumentTableAdapter
     {
         public struct FieldsName

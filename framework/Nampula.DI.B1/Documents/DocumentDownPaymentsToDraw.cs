@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Documents
 {
-    // down payments drawn by a document (INV9, ...: suffix + "9"); DocEntry is the down payment's (BaseAbs)
+    // adiantamentos baixados por um documento (INV9, ...: sufixo + "9"); DocEntry é o do adiantamento (BaseAbs)
     public class DocumentDownPaymentsToDraw : DocumentTableAdapter
     {
         public struct FieldsName

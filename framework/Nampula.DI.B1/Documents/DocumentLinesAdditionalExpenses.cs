@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Documents
 {
-    // additional expenses of a document line (INV2, ...: suffix + "2")
+    // despesas adicionais de uma linha de documento (INV2, ...: sufixo + "2")
     public class DocumentLinesAdditionalExpenses : DocumentTableAdapter
     {
         public struct FieldsName

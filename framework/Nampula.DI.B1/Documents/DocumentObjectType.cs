@@ -5,10 +5,10 @@ using Nampula.DI.SqlDialects;
 
 namespace Nampula.DI.B1.Documents
 {
-    // what SAP Business One keeps for each marketing-document type: table suffix (OINV/INV1 -> "INV"), name and direction
+    // o que o SAP Business One guarda para cada tipo de documento de marketing: sufixo das tabelas (OINV/INV1 -> "INV"), nome e sentido
     public static class DocumentObjectType
     {
-        /// <summary>The object type of an ObjType number.</summary>
+        /// <summary>O tipo de objeto de um número de ObjType.</summary>
         public static eDocumentObjectType ToDocumentObjectTypeEnum(this int pObjType)
         {
             return (eDocumentObjectType)pObjType;
@@ -57,7 +57,7 @@ namespace Nampula.DI.B1.Documents
             { eDocumentObjectType.oBlanketAgreements, new Info("OAT", "Contrato Global", eTransactionType.Sales) },
         };
 
-        // a negative type is the same document seen from the other side (as the caller's seeds do); it shares the tables
+        // um tipo negativo é o mesmo documento visto pelo outro lado (como fazem as sementes de quem chama); usa as mesmas tabelas
         private static Info GetInfo(eDocumentObjectType pType)
         {
             Info info;
@@ -92,7 +92,7 @@ namespace Nampula.DI.B1.Documents
             return (int)pType;
         }
 
-        // "O"+sufix; with a company database the full name ([db]..[OINV] / "db"."OINV"), else the quoted table name
+        // "O"+sufixo; com um banco de empresa o nome completo ([db]..[OINV] / "db"."OINV"), senão o nome da tabela entre aspas
         public static string GetTableNameMaster(this eDocumentObjectType pType, string pDBName = null)
         {
             return MakeTableName("O" + GetTableNameSufix(pType), pDBName);

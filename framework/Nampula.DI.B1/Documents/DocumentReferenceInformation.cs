@@ -4,7 +4,7 @@ using Nampula.DI.B1.Helpers;
 
 namespace Nampula.DI.B1.Documents
 {
-    // documents referenced by a document (INV21, ...: suffix + "21")
+    // documentos referenciados por um documento (INV21, ...: sufixo + "21")
     public class DocumentReferenceInformation : DocumentTableAdapter
     {
         public struct FieldsName
@@ -49,7 +49,7 @@ namespace Nampula.DI.B1.Documents
         public DocumentReferenceInformation(string pDBName, eDocumentObjectType pObjType) : base(pDBName, pObjType, "21")
         { }
 
-        // rtEntry: a document of the company (RefDocEntr); rtManually: typed by hand (RefDocNum, AccessKey)
+        // rtEntry: um documento da empresa (RefDocEntr); rtManually: digitado à mão (RefDocNum, AccessKey)
         public eRefType RefType { get => LinkRefTyp == "01" ? eRefType.rtManually : eRefType.rtEntry; set => LinkRefTyp = value == eRefType.rtManually ? "01" : "00"; }
 
         public Int32 DocEntry { get => m_DocEntry.GetInt32(); set => m_DocEntry.Value = value; }

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Documents
 {
-    // a table of a marketing document: its name is the document type's suffix (INV, PCH, ...) with a prefix/number
+    // uma tabela de documento de marketing: seu nome é o sufixo do tipo do documento (INV, PCH, ...) com um prefixo/número
     public abstract class DocumentTableAdapter : TableAdapter
     {
         protected DocumentTableAdapter(string pTableName) : base(pTableName)

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Documents
 {
-    // taxes of a document line (INV4, ...: suffix + "4")
+    // impostos de uma linha de documento (INV4, ...: sufixo + "4")
     public class DocumentTaxAmount : DocumentTableAdapter
     {
         public struct FieldsName

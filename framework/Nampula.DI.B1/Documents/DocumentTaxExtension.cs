@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Documents
 {
-    // tax extension of a marketing document (INV12, ...: suffix + "12"): transport, volumes, fiscal addresses
+    // extensão fiscal de um documento de marketing (INV12, ...: sufixo + "12"): transporte, volumes, endereços fiscais
     public class DocumentTaxExtension : DocumentTableAdapter
     {
         public struct FieldsName

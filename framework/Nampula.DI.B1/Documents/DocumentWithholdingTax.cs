@@ -4,7 +4,7 @@ using Nampula.DI.B1.PaymentMethods;
 
 namespace Nampula.DI.B1.Documents
 {
-    // withholding taxes of a document (INV5, ...: suffix + "5")
+    // impostos retidos de um documento (INV5, ...: sufixo + "5")
     public class DocumentWithholdingTax : DocumentTableAdapter
     {
         public struct FieldsName

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Documents
 {
-    // details of the down payments drawn by a document (INV11, ...: suffix + "11")
+    // detalhes dos adiantamentos baixados por um documento (INV11, ...: sufixo + "11")
     public class DrawnDpmDetailDocuments : DocumentTableAdapter
     {
         public struct FieldsName

@@ -6,7 +6,7 @@ using Nampula.DI.B1.Helpers;
 
 namespace Nampula.DI.B1.Documents
 {
-    // SAP Business One marketing document line (INV1, RIN1, ... : the type's suffix + "1")
+    // linha de documento de marketing do SAP Business One (INV1, RIN1, ... : o sufixo do tipo + "1")
     public class Line : DocumentTableAdapter
     {
         public struct FieldsName
@@ -170,12 +170,12 @@ namespace Nampula.DI.B1.Documents
         public List<BatchNumber> BatchNumbes { get; set; } = new List<BatchNumber>();
         public List<LineSerialNumber> SerialNumbers { get; set; } = new List<LineSerialNumber>();
 
-        /// <summary>Line discount worked out by the NF-e mapper (line discount plus its share of the footer discount).</summary>
+        /// <summary>Desconto da linha calculado pelo mapeador da NF-e (desconto da linha mais sua parte no desconto do rodapé).</summary>
         public decimal DiscSumTemp { get; set; }
 
         private eDocumentObjectType TableObjType => TableName.StartsWith("DRF") ? eDocumentObjectType.oDrafts : ObjType;
 
-        // the line's taxes (INV4), withholding taxes (INV5) and additional expenses (INV2)
+        // os impostos (INV4), impostos retidos (INV5) e despesas adicionais (INV2) da linha
         internal void FillDetails()
         {
             TaxAmounts = B1Helper.GetChildren<DocumentTaxAmount>(new DocumentTaxAmount(DBName, TableObjType), DocumentTaxAmount.FieldsName.DocEntry, DocEntry, DocumentTaxAmount.FieldsName.LineNum, LineNum);
@@ -183,7 +183,7 @@ namespace Nampula.DI.B1.Documents
             AdditionalExpenses = B1Helper.GetChildren<DocumentLinesAdditionalExpenses>(new DocumentLinesAdditionalExpenses(DBName, TableObjType), DocumentLinesAdditionalExpenses.FieldsName.DocEntry, DocEntry, DocumentLinesAdditionalExpenses.FieldsName.LineNum, LineNum);
         }
 
-        // serial numbers the line moved (SRI1)
+        // números de série que a linha movimentou (SRI1)
         public void FillSerialNumbers()
         {
             SerialNumbers = LineSerialNumber.GetBy(DBName, ObjType, DocEntry, LineNum);

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Documents
 {
-    // freight (additional expense) rows of the document lines (INV2, ...: suffix + "2")
+    // linhas de frete (despesa adicional) das linhas do documento (INV2, ...: sufixo + "2")
     public class LineFreightRow : DocumentTableAdapter
     {
         public struct FieldsName

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Documents
 {
-    // what a tax amount row (INV4.RelateType) relates to: 1 the document line; 11 the ISS of the document
+    // a que se refere uma linha de imposto (INV4.RelateType): 1 a linha do documento; 11 o ISS do documento
     public enum RelationTypeEnum
     {
         RatePerLine = 1,

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Documents
 {
-    // status of a document or of a line (DocStatus / LineStatus): "O" open, "C" closed
+    // status de um documento ou de uma linha (DocStatus / LineStatus): "O" aberto, "C" fechado
     public enum eDocStatus
     {
         Open,

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Documents
 {
-    // SAP Business One marketing-document object types (the ObjType column)
+    // tipos de objeto dos documentos de marketing do SAP Business One (a coluna ObjType)
     public enum eDocumentObjectType
     {
         None = 0,

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Documents
 {
-    // direction of a marketing document: sale (goes out of the company) or purchase (comes in)
+    // sentido de um documento de marketing: venda (sai da empresa) ou compra (entra)
     public enum eTransactionType
     {
         Sales = 1,

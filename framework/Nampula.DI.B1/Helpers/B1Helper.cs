@@ -11,7 +11,7 @@ using Nampula.DI.B1.PaymentTerms;
 
 namespace Nampula.DI.B1.Helpers
 {
-    // reads the tables of a SAP Business One company database (pDBName / CompanyDb)
+    // lê as tabelas de um banco de empresa do SAP Business One (pDBName / CompanyDb)
     public static class B1Helper
     {
         public static Document GetDocument(int pDocEntry, eDocumentObjectType pObjType, string pDBName)
@@ -32,7 +32,7 @@ namespace Nampula.DI.B1.Helpers
             return partner.GetByKey() ? partner : null;
         }
 
-        // the partner's own fiscal ids (the CRD7 row with no address); the first row when there is none
+        // os identificadores fiscais do próprio parceiro (a linha do CRD7 sem endereço); a primeira linha quando não há
         public static BusinessPartnerFiscalID GetBusinessPartnerFiscalId(this string pCardCode, string pDBName)
         {
             var fiscalIds = GetAll<BusinessPartnerFiscalID>(pDBName, new KeyValuePair<string, object>(BusinessPartnerFiscalID.FieldsName.CardCode, pCardCode));
@@ -105,7 +105,7 @@ namespace Nampula.DI.B1.Helpers
             return GetChildren(new PaymentTermsLine(pDBName), PaymentTermsLine.FieldsName.CTGCode, pGroupNum, PaymentTermsLine.FieldsName.IntsNo);
         }
 
-        // the definition (CUFD) of a user field (U_xxx) of a table
+        // a definição (CUFD) de um campo de usuário (U_xxx) de uma tabela
         public static UserField GetUserField(string pTableName, string pFieldName, string pDBName)
         {
             var alias = pFieldName.StartsWith("U_") ? pFieldName.Substring(2) : pFieldName;
@@ -117,7 +117,7 @@ namespace Nampula.DI.B1.Helpers
             return field;
         }
 
-        // the rows of T whose columns hold the given values (all rows with no filter)
+        // as linhas de T cujas colunas têm os valores informados (todas as linhas sem filtro)
         public static List<T> GetAll<T>(string pDBName, params KeyValuePair<string, object>[] pFilters) where T : TableAdapter, new()
         {
             var table = new T { DBName = pDBName };
@@ -127,7 +127,7 @@ namespace Nampula.DI.B1.Helpers
             return table.FillCollection<T>(query);
         }
 
-        // the row of T with the given key; pDescription names the table in the error when there is none
+        // a linha de T com a chave informada; pDescription dá o nome da tabela no erro quando não há
         public static T GetByKey<T>(string pDBName, object pKey, string pDescription) where T : TableAdapter, new()
         {
             var table = new T { DBName = pDBName };
@@ -153,7 +153,7 @@ namespace Nampula.DI.B1.Helpers
             return Fill(pTable, query);
         }
 
-        // the rows keep the table they were read from (document tables change name with the document type)
+        // as linhas guardam a tabela de onde foram lidas (as tabelas de documento mudam de nome com o tipo do documento)
         private static List<T> Fill<T>(T pTable, TableQuery pQuery) where T : TableAdapter, new()
         {
             var rows = pTable.FillCollection<T>(pQuery);

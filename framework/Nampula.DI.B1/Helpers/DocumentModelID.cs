@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Helpers
 {
-    // The fiscal model code (mod) of a document's model (ONFM entry of the Model column).
+    // O código do modelo fiscal (mod) do modelo de um documento (entrada do ONFM da coluna Model).
     public static class DocumentModelID
     {
         public static string GetName(eDocumentModelID pModel)

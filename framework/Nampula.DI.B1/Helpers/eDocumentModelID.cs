@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Helpers
 {
-    // fiscal model of a document (ONFM AbsEntry of SAP's Brazilian localization; the Model column of the header)
+    // modelo fiscal de um documento (AbsEntry do ONFM da localização brasileira do SAP; a coluna Model do cabeçalho)
     public enum eDocumentModelID
     {
         mod_NotaFiscalEletronica = 39,

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Helpers
 {
-    // how a referenced document is given: by its entry in the company or typed by hand
+    // como um documento referenciado é informado: pela sua entrada na empresa ou digitado à mão
     public enum eRefType
     {
         rtEntry = 0,

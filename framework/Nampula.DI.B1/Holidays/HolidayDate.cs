@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Holidays
 {
-    // holidays of a holiday table (HLD1)
+    // feriados de uma tabela de feriados (HLD1)
     public class HolidayDate : TableAdapter
     {
         public struct Definition

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Itens
 {
-    // SAP Business One item master data (OITM)
+    // cadastro de itens do SAP Business One (OITM)
     public class Item : TableAdapter
     {
         public struct Definition

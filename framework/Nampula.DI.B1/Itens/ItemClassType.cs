@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.Itens
 {
-    // class of an item (OITM.ItemClass): "1" service, "2" material
+    // classe de um item (OITM.ItemClass): "1" serviço, "2" material
     public enum ItemClassType
     {
         Services = 1,

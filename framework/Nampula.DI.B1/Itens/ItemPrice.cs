@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Itens
 {
-    // prices of an item per price list (ITM1)
+    // preços de um item por lista de preços (ITM1)
     public class ItemPrice : TableAdapter
     {
         public struct Definition

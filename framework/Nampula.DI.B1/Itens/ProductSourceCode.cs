@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Itens
 {
-    // Product source codes (OPSC), the item's origin of the goods
+    // Códigos de origem do produto (OPSC), a origem da mercadoria do item
     public class ProductSourceCode : TableAdapter
     {
         public struct Definition

@@ -2,8 +2,8 @@ using Nampula.DI.B1.Documents;
 
 namespace Nampula.DI.B1.NotaFiscal
 {
-    // Fiscal codes of a SAP tax code: the CST of one tax category (STC1.CstCodeIn; for sales its outgoing
-    // counterpart in the CST table OTSC.CodeOut, when there is one).
+    // Códigos fiscais de um código de imposto do SAP: o CST de uma categoria de imposto (STC1.CstCodeIn; nas vendas o seu
+    // correspondente de saída na tabela de CST OTSC.CodeOut, quando há).
     public class CfopDetermination
     {
         private readonly string m_CompanyDb;
@@ -15,7 +15,7 @@ namespace Nampula.DI.B1.NotaFiscal
             m_TransactionType = pTransactionType;
         }
 
-        // origin of the product (0 to 8), written before the CST of ICMS
+        // origem do produto (0 a 8), escrita antes do CST do ICMS
         public string ProductSource { get; set; }
 
         public string GetCst(string pTaxCode, int pCategoryId)

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.PaymentMethods
 {
-    // when a withholding tax is withheld (OWHT/INV5 Category): "I" with the invoice (the default), "P" with the payment
+    // quando um imposto retido é retido (OWHT/INV5 Category): "I" com a nota (o padrão), "P" com o pagamento
     public enum WTCategoryEnum
     {
         wtificDefault,

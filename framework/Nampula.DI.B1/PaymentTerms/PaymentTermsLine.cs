@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.PaymentTerms
 {
-    // installments of a payment term (CTG1)
+    // parcelas de uma condição de pagamento (CTG1)
     public class PaymentTermsLine : TableAdapter
     {
         public struct Definition

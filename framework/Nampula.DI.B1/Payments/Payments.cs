@@ -1,4 +1,4 @@
-// SAP Business One payment tables the NF-e payment group reads.
+// Tabelas de pagamento do SAP Business One que o grupo de pagamento da NF-e lê.
 using System;
 using System.Data;
 
@@ -61,7 +61,7 @@ namespace Nampula.DI.B1.Payments
         public String Canceled { get => m_Canceled.GetString(); set => m_Canceled.Value = value; }
     }
 
-    // documents paid by an incoming payment (RCT2)
+    // documentos pagos por um contas a receber (RCT2)
     public class IncomingPaymentLine : TableAdapter
     {
         public struct Definition
@@ -106,7 +106,7 @@ namespace Nampula.DI.B1.Payments
         public Decimal SumApplied { get => m_SumApplied.GetDecimal(); set => m_SumApplied.Value = value; }
     }
 
-    // credit card vouchers of an incoming payment (RCT3)
+    // comprovantes de cartão de crédito de um contas a receber (RCT3)
     public class IncomingPaymentCreditVourchers : TableAdapter
     {
         public struct Definition
@@ -208,7 +208,7 @@ namespace Nampula.DI.B1.Payments
         public String Canceled { get => m_Canceled.GetString(); set => m_Canceled.Value = value; }
     }
 
-    // documents paid by an outgoing payment (VPM2)
+    // documentos pagos por um contas a pagar (VPM2)
     public class OutgoingPaymentsLine : TableAdapter
     {
         public struct Definition
@@ -253,7 +253,7 @@ namespace Nampula.DI.B1.Payments
         public Decimal SumApplied { get => m_SumApplied.GetDecimal(); set => m_SumApplied.Value = value; }
     }
 
-    // credit card vouchers of an outgoing payment (VPM3)
+    // comprovantes de cartão de crédito de um contas a pagar (VPM3)
     public class OutgoingPaymentsCreditVouchers : TableAdapter
     {
         public struct Definition

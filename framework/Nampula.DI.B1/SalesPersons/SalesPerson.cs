@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.SalesPersons
 {
-    // sales employees (OSLP); -1 is SAP's "no sales employee"
+    // vendedores (OSLP); -1 é o "nenhum vendedor" do SAP
     public class SalesPerson : TableAdapter
     {
         public struct Definition

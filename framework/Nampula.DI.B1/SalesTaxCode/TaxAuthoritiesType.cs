@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.SalesTaxCode
 {
-    // tax types (OSTT); NfTaxId is the fiscal tax (ICMS, IPI, PIS, ...)
+    // tipos de imposto (OSTT); NfTaxId é o imposto fiscal (ICMS, IPI, PIS, ...)
     public class TaxAuthoritiesType : TableAdapter
     {
         public struct Definition

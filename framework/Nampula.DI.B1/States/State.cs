@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.States
 {
-    // states of a country (OCST)
+    // estados de um país (OCST)
     public class State : TableAdapter
     {
         public struct Definition

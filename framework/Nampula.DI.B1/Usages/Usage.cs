@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Usages
 {
-    // usages of the documents' lines (OUSG)
+    // utilizações das linhas dos documentos (OUSG)
     public class Usage : TableAdapter
     {
         public struct Definition

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.UserPermissions
 {
-    // level of a SAP Business One user permission: read only (view) or full (read and write)
+    // nível de uma autorização de usuário do SAP Business One: somente leitura (view) ou total (leitura e gravação)
     public enum PermissionType
     {
         View = 1,

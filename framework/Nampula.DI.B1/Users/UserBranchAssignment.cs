@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Nampula.DI.B1.Users
 {
-    // branches a user may work in (USR6)
+    // filiais em que um usuário pode trabalhar (USR6)
     public class UserBranchAssignment : TableAdapter
     {
         public struct Definition

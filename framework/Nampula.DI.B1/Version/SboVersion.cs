@@ -6,7 +6,7 @@ using Nampula.DI.SqlDialects;
 
 namespace Nampula.DI.B1.Version
 {
-    // version of SAP Business One a company database runs (CINF.Version: major, minor, patch level, e.g. 9.2 PL04 = 920040)
+    // versão do SAP Business One de um banco de empresa (CINF.Version: major, minor, patch level, ex. 9.2 PL04 = 920040)
     public static class SboVersion
     {
         private const int Sap9Pl4 = 900040;
@@ -16,7 +16,7 @@ namespace Nampula.DI.B1.Version
 
         private static readonly ConcurrentDictionary<string, int> m_Versions = new ConcurrentDictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
-        // the version of the company the connection works with (ConnectionParameter.CompanyDb)
+        // a versão da empresa com a qual a conexão trabalha (ConnectionParameter.CompanyDb)
         private static int GetVersion(string pDBName = null)
         {
             var dbName = pDBName ?? Connection.Instance.ConnectionParameter.CompanyDb;
@@ -49,7 +49,7 @@ namespace Nampula.DI.B1.Version
             return administration != null && administration.MltpBrnchs == eYesNo.Yes;
         }
 
-        // the document keeps the version that created it (VersionNum, "9.30.150.05"); 9 or later can cancel it
+        // o documento guarda a versão que o criou (VersionNum, "9.30.150.05"); a partir da 9 ele pode ser cancelado
         public static bool WasCreatedInSap9(string pDBName, eDocumentObjectType pObjType, int pDocEntry)
         {
             var generator = SqlDialectFactory.Generator;

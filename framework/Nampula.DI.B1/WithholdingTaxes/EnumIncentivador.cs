@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.WithholdingTaxes
 {
-    // whether the ISS has a tax incentive (indicador de incentivo fiscal)
+    // se o ISS tem incentivo fiscal (indicador de incentivo fiscal)
     public enum EnumIncentivador
     {
         Sim = 1,

@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.WithholdingTaxes
 {
-    // how the ISS is due (indicador de exigibilidade do ISS of the NFS-e)
+    // como o ISS é exigível (indicador de exigibilidade do ISS da NFS-e)
     public enum EnumIndExigIss
     {
         Exigivel = 1,

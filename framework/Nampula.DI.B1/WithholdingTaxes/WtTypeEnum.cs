@@ -1,6 +1,6 @@
 namespace Nampula.DI.B1.WithholdingTaxes
 {
-    // kind of a withheld tax (WTTypeId); InvoiceOne's TypeOfTax table seeds its rows from these values
+    // tipo de um imposto retido (WTTypeId); a tabela TypeOfTax do InvoiceOne semeia suas linhas com estes valores
     public enum WtTypeEnum
     {
         Pis = 1,
@@ -11,7 +11,7 @@ namespace Nampula.DI.B1.WithholdingTaxes
         Iss = 6,
         Csrf = 7,
         IssSubstituto = 8,
-        // tax-type categories that TaxAmountStore filters apart (values follow the ones above: not from SAP's seed)
+        // categorias de tipo de imposto que o TaxAmountStore separa (os valores seguem os de cima: não vêm da semente do SAP)
         FederalTax = 9,
         StateTax = 10,
         CityTax = 11,

@@ -5,7 +5,7 @@ namespace Nampula.DI.Extentiosn
 {
     public static class DataRecordExtentions
     {
-        /// <summary>Value of the column pName as T (default when NULL).</summary>
+        /// <summary>Valor da coluna pName como T (default quando NULL).</summary>
         public static T Field<T>(this IDataRecord pRecord, string pName)
         {
             return Connection.ConvertTo<T>(pRecord.GetValue(pRecord.GetOrdinal(pName)));

@@ -5,14 +5,14 @@ using System.Data.Common;
 
 namespace Nampula.DI.SqlDialects
 {
-    /// <summary>Writes SQL for the connection's server: SQL Server ([db]..[table]) or HANA ("schema"."table").</summary>
+    /// <summary>Escreve o SQL para o servidor da conexão: SQL Server ([db]..[tabela]) ou HANA ("schema"."tabela").</summary>
     public interface ISqlQueryGenerator
     {
         string SetQuote(string pName);
         string MakeFullTableName(string pDataBase, string pTableName);
         Tuple<string, List<DbParameter>> GetSelectStatment(TableQuery pQuery);
         Tuple<string, List<DbParameter>> GetExecute(StoredProcedure pProcedure);
-        /// <summary>Points the connection at ConnectionParameter.Database when it is elsewhere.</summary>
+        /// <summary>Aponta a conexão para ConnectionParameter.Database quando ela está em outro.</summary>
         void ChangeDatabaseIfNeeded(IDbConnection pConnection);
     }
 }

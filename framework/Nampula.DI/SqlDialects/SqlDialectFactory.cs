@@ -5,7 +5,7 @@ namespace Nampula.DI.SqlDialects
         static readonly SqlQueryGenerator s_sqlServer = new SqlQueryGenerator(false);
         static readonly SqlQueryGenerator s_hana = new SqlQueryGenerator(true);
 
-        /// <summary>The generator for the server of Connection.Instance.</summary>
+        /// <summary>O gerador para o servidor de Connection.Instance.</summary>
         public static ISqlQueryGenerator Generator => Dialect;
 
         internal static SqlQueryGenerator Dialect => Connection.Instance.IsHana ? s_hana : s_sqlServer;

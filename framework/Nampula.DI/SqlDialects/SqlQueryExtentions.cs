@@ -1,6 +1,6 @@
 namespace Nampula.DI.SqlDialects
 {
-    /// <summary>Names in the SQL of the connection's server: "Col".Quote(), db.TblFullName("OINV").</summary>
+    /// <summary>Nomes no SQL do servidor da conexão: "Col".Quote(), db.TblFullName("OINV").</summary>
     public static class SqlQueryExtentions
     {
         public static string Quote(this string pName)

@@ -10,9 +10,9 @@ using System.Text;
 namespace Nampula.DI.SqlDialects
 {
     /// <summary>
-    /// SQL of Nampula.DI for SQL Server or HANA. The HANA SQL is written so that it also runs on the PostgreSQL
-    /// stand-in once stubs/hana/hana-functions.sql has run (DUMMY, SYS.TABLES, CURRENT_IDENTITY_VALUE(), ...);
-    /// where HANA and PostgreSQL have no common syntax (ALTER TABLE ... ADD, SET SCHEMA) the stand-in's form is used.
+    /// SQL do Nampula.DI para SQL Server ou HANA. O SQL do HANA é escrito de forma a rodar também no substituto
+    /// PostgreSQL depois que o stubs/hana/hana-functions.sql foi executado (DUMMY, SYS.TABLES, CURRENT_IDENTITY_VALUE(), ...);
+    /// onde HANA e PostgreSQL não têm sintaxe comum (ALTER TABLE ... ADD, SET SCHEMA) usa-se a forma do substituto.
     /// </summary>
     internal class SqlQueryGenerator : ISqlQueryGenerator
     {
@@ -65,7 +65,7 @@ namespace Nampula.DI.SqlDialects
                 return;
             using (var cmd = pConnection.CreateCommand())
             {
-                // HANA: SET SCHEMA "x"; the PostgreSQL stand-in names the current schema with search_path.
+                // HANA: SET SCHEMA "x"; o substituto PostgreSQL indica o schema atual com search_path.
                 cmd.CommandText = $"SET search_path TO {SetQuote(database)}, public";
                 cmd.ExecuteNonQuery();
             }
@@ -90,7 +90,7 @@ namespace Nampula.DI.SqlDialects
 
         string BuildSelect(TableQuery pQuery, Context pCtx)
         {
-            // Tables of a join are told apart by their aliases: the ones given none get one.
+            // As tabelas de um join se distinguem pelos seus aliases: as que não receberam um ganham um.
             if (pQuery.Joins.Count > 0)
             {
                 if (pQuery.Table != null && string.IsNullOrEmpty(pQuery.Alias))
@@ -105,7 +105,7 @@ namespace Nampula.DI.SqlDialects
             if (pQuery.Top > 0 && !m_IsHana)
                 sb.Append($"TOP {pQuery.Top} ");
             var fields = pQuery.Fields == null || pQuery.Fields.Count == 0 || pQuery.Fields.AllFields ? "*" : string.Join(", ", pQuery.Fields.Select(SelectField));
-            // only user fields that the table does not declare (U_..., no owner): they are read with the table's own columns
+            // só os campos de usuário que a tabela não declara (U_..., sem dono): são lidos com as próprias colunas da tabela
             if (fields != "*" && pQuery.Table != null && pQuery.Joins.Count == 0 && !pQuery.Distinct
                 && pQuery.Fields.All(f => f.Owner == null && f.FieldType != eFieldType.SQL && pQuery.Table.Collumns.Find(c => c.Name == f.Name) == null))
                 fields = (string.IsNullOrEmpty(pQuery.Alias) ? "*" : pQuery.Alias + ".*") + ", " + fields;
@@ -116,7 +116,7 @@ namespace Nampula.DI.SqlDialects
             {
                 sb.Append(join.RelationShip == eJoinRelationShip.Left ? " LEFT JOIN " : join.RelationShip == eJoinRelationShip.Full ? " FULL OUTER JOIN " : " INNER JOIN ");
                 sb.Append(Source(join.Query, pCtx));
-                // a table object joined twice (T5, T7) answers in each ON clause with the alias of that join
+                // um objeto de tabela ligado duas vezes (T5, T7) responde em cada cláusula ON com o alias daquele join
                 var owner = join.Query.Table;
                 var ownerAlias = owner?.QueryAlias;
                 if (owner != null)
@@ -347,7 +347,7 @@ namespace Nampula.DI.SqlDialects
 
         internal string GetAddColumn(TableAdapter pTable, TableAdapterField pField)
         {
-            // HANA writes ADD ("col" type); the PostgreSQL stand-in has no such form, so the common ADD "col" type is used.
+            // O HANA escreve ADD ("col" tipo); o substituto PostgreSQL não tem essa forma, então usa-se o ADD "col" tipo comum.
             return $"ALTER TABLE {MakeFullTableName(pTable.DBName, pTable.TableName)} ADD {ColumnDefinition(pField)}";
         }
 

@@ -1,6 +1,6 @@
 namespace Nampula.DI.SqlDialects
 {
-    /// <summary>What a TableAdapterField of a query is: a column, or an SQL expression (Value) named Name.</summary>
+    /// <summary>O que é um TableAdapterField de uma consulta: uma coluna, ou uma expressão SQL (Value) de nome Name.</summary>
     public enum eFieldType
     {
         Column,

@@ -2,13 +2,13 @@ using System.Drawing;
 
 namespace Nampula.UI.DinamicInterface
 {
-    /// <summary>Names of the SAP Business One 10 (PL1 and above) colour schemes.</summary>
+    /// <summary>Nomes dos esquemas de cores do SAP Business One 10 (PL1 em diante).</summary>
     public static class SAP10PL1AboveSkin
     {
         public const string FIORI_STYLE = "FIORI_STYLE";
     }
 
-    /// <summary>The colour scheme the windows use (SAP's Fiori-like one by default).</summary>
+    /// <summary>O esquema de cores que as janelas usam (o do SAP parecido com o Fiori por padrão).</summary>
     public class ThemeSkinManager
     {
         public static ThemeSkinManager Instance { get; } = new ThemeSkinManager();

@@ -21,11 +21,11 @@ namespace Nampula.UI.Helpers
             Record = pRecord;
         }
 
-        /// <summary>The chosen row (null before the choice).</summary>
+        /// <summary>A linha escolhida (null antes da escolha).</summary>
         public DataRow Record { get; }
     }
 
-    /// <summary>A list of the rows of a query to choose one from (double click or OK), with a text filter.</summary>
+    /// <summary>Uma lista das linhas de uma consulta para escolher uma (duplo clique ou OK), com um filtro de texto.</summary>
     public class ChooseFromListForm : Form
     {
         private readonly DataGrid _grid = new DataGrid();
@@ -107,8 +107,8 @@ namespace Nampula.UI.Helpers
     }
 
     /// <summary>
-    /// Joins a code field and its description field (with a "..." button) to a query: the button (or a code typed
-    /// and left) lists the query's rows; the chosen row fills the code and the description.
+    /// Liga um campo de código e o seu campo de descrição (com um botão "...") a uma consulta: o botão (ou um código digitado
+    /// ao sair do campo) lista as linhas da consulta; a linha escolhida preenche o código e a descrição.
     /// </summary>
     public class ChooseFromListHelper
     {
@@ -138,7 +138,7 @@ namespace Nampula.UI.Helpers
             }
         }
 
-        /// <summary>In a grid: the code column gets a button (double click) that fills the focused row's code and description.</summary>
+        /// <summary>Numa grade: a coluna do código ganha um botão (duplo clique) que preenche o código e a descrição da linha focada.</summary>
         public ChooseFromListHelper(GridColumn pCode, GridColumn pDescription, TableQuery pQuery, string pKeyField, string pDescriptionField, string pTitle)
         {
             _codeColumn = pCode;
@@ -181,7 +181,7 @@ namespace Nampula.UI.Helpers
             if (before.Cancel) return;
             var table = GetData(Query);
             var rows = table.Rows.Cast<DataRow>().Where(r => table.Columns.Contains(_keyField) && Convert.ToString(r[_keyField]) == text).ToList();
-            // the same record listed twice (a query made of several that overlap) is one
+            // o mesmo registro listado duas vezes (uma consulta feita de várias que se sobrepõem) é um só
             if (rows.Select(r => string.Join("\u0001", r.ItemArray)).Distinct().Count() == 1)
                 Finish(rows[0]);
             else

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Nampula.UI.Helpers
 {
-    /// <summary>Keeps the FormSystem hooks and hands them SAP's events of the forms of their type.</summary>
+    /// <summary>Guarda os ganchos FormSystem e lhes entrega os eventos do SAP das telas do seu tipo.</summary>
     public class FormSystemManager
     {
         private static FormSystemManager s_instance;
@@ -70,7 +70,7 @@ namespace Nampula.UI.Helpers
             });
         }
 
-        /// <summary>A menu click reaches the hooks of the active form's type as et_MENU_CLICK with the menu id as item.</summary>
+        /// <summary>Um clique de menu chega aos ganchos do tipo da tela ativa como et_MENU_CLICK com o id do menu como item.</summary>
         internal bool Dispatch(string pMenuUID, bool pBeforeAction)
         {
             var app = ApplicationSAP.GetInstance().SAPApp;

@@ -21,8 +21,8 @@ namespace Nampula.UI.Helpers
     }
 
     /// <summary>
-    /// Edits a list of table objects in a grid: the fields become columns (with the value descriptions given), a new
-    /// line is added with Insert (or the grid's menu) and removed with Delete; the events tell what changed.
+    /// Edita uma lista de objetos de tabela numa grade: os campos viram colunas (com as descrições de valores informadas), uma nova
+    /// linha é incluída com Insert (ou pelo menu da grade) e removida com Delete; os eventos dizem o que mudou.
     /// </summary>
     public class GridViewEditable<T> where T : TableAdapter, new()
     {
@@ -71,7 +71,7 @@ namespace Nampula.UI.Helpers
         public event EventHandler<GridViewEditableEventArgs> OnRemoveList;
         public event EventHandler OnChangeList;
 
-        /// <summary>Shows the lines again (after Lines changed outside the grid).</summary>
+        /// <summary>Mostra as linhas de novo (depois que Lines mudou fora da grade).</summary>
         public void FillAll()
         {
             _binding = new BindingList<T>(_lines);
@@ -99,8 +99,8 @@ namespace Nampula.UI.Helpers
     }
 
     /// <summary>
-    /// A list of source rows with a check box: a checked row has a record (TRecord, key = the source's key) in
-    /// RecordSels; checking adds one, unchecking removes it.
+    /// Uma lista de linhas de origem com uma caixa de marcação: uma linha marcada tem um registro (TRecord, chave = a chave da origem) em
+    /// RecordSels; marcar inclui um, desmarcar o remove.
     /// </summary>
     public class GridViewCheckBox<TRecord, TSource>
         where TRecord : TableAdapter, new()

@@ -26,7 +26,7 @@ namespace Nampula.UI.Helpers
     {
     }
 
-    /// <summary>A menu of the SAP Business One client: an existing one (by its id) or one the application adds.</summary>
+    /// <summary>Um menu do cliente do SAP Business One: um existente (pelo seu id) ou um que a aplicação inclui.</summary>
     public class MenuItem
     {
         private static readonly Dictionary<string, MenuItem> s_created = new Dictionary<string, MenuItem>();

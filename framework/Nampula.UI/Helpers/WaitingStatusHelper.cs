@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace Nampula.UI.Helpers
 {
-    /// <summary>Runs a long action while a small "please wait" window shows its message.</summary>
+    /// <summary>Executa uma ação longa enquanto uma pequena janela "aguarde" mostra sua mensagem.</summary>
     public static class WaitingStatusHelper
     {
         public static void WaintigFor(Action pAction, string pMessage)

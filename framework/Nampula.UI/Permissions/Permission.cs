@@ -7,8 +7,8 @@ using Nampula.DI.B1.UserPermissions;
 namespace Nampula.UI.Permissions
 {
     /// <summary>
-    /// The SAP Business One user authorisations of the logged user: a superuser (OUSR.SUPERUSER = 'Y') has them all;
-    /// otherwise the user's row in USR3 for the permission id says full ('F'), read only ('R') or none.
+    /// As autorizações de usuário do SAP Business One do usuário logado: um superusuário (OUSR.SUPERUSER = 'Y') tem todas;
+    /// senão a linha do usuário no USR3 para o id da autorização diz total ('F'), somente leitura ('R') ou nenhuma.
     /// </summary>
     public static class Permission
     {

@@ -1,4 +1,4 @@
-// NF3e 1.00 (Nota Fiscal de Energia Eletrica): read side of the received nf3eProc, names and order as the importer uses them.
+// NF3e 1.00 (Nota Fiscal de Energia Elétrica): lado de leitura do nf3eProc recebido, nomes e ordem como o importador os usa.
 using System.Xml.Serialization;
 
 namespace Nf3e100

@@ -362,7 +362,7 @@ namespace NfeOobj400
     {
         public Torig orig { get; set; }
         public TNFeInfNFeDetImpostoICMSICMS40CST CST { get; set; }
-        // Oobj layout: choice between the 2.00 element vICMS and vICMSDeson
+        // leiaute Oobj: escolha entre o elemento vICMS da 2.00 e o vICMSDeson
         [XmlElement("vICMS", typeof(string))]
         [XmlElement("vICMSDeson", typeof(string))]
         [XmlChoiceIdentifier("ItemElementName")]

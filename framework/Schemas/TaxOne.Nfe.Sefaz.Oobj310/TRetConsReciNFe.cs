@@ -9,7 +9,7 @@ namespace TaxOne.Nfe.Sefaz.Oobj310
         public string cStat { get; set; }
         public string xMotivo { get; set; }
         public TCodUfIBGE cUF { get; set; }
-        // Oobj return file: the batch (idLote) the receipt answers
+        // arquivo de retorno da Oobj: o lote (idLote) a que o recibo responde
         public string idLote { get; set; }
         public string dhRecbto { get; set; }
         [XmlElement("protNFe")]

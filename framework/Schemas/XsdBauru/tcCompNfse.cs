@@ -1,4 +1,4 @@
-// NFS-e of Bauru-SP (ABRASF layout, CompNfse as the importer reads it): names as the importer uses them.
+// NFS-e de Bauru-SP (leiaute ABRASF, CompNfse como o importador a lê): nomes como o importador os usa.
 using System.Xml.Serialization;
 
 namespace XsdBauru

@@ -5,7 +5,7 @@ using Nampula.DI;
 
 namespace TaxOne.DI.Archives
 {
-    // A file kept in TaxOne's database (company logos, certificates).
+    // Um arquivo guardado no banco do TaxOne (logotipos das empresas, certificados).
     public class Archive : TableAdapter
     {
         public struct Definition

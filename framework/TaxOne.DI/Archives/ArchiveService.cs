@@ -5,8 +5,8 @@ namespace TaxOne.DI.Archives
 {
     public static class ArchiveService
     {
-        // Writes the archive's file into pDirectory (the temp folder when null) and returns its full path;
-        // an existing file is kept unless pOverwrite.
+        // Grava o arquivo do Archive em pDirectory (a pasta temporária quando null) e retorna o seu caminho completo;
+        // um arquivo existente é mantido, a não ser com pOverwrite.
         public static string SaveFileAt(int pArchiveId, string pDirectory, bool pOverwrite)
         {
             var archive = DBTaxOne.GetByKey<Archive>(pArchiveId, "Arquivo");

@@ -4,7 +4,7 @@ using Nampula.DI.SqlDialects;
 
 namespace TaxOne.DI.Boletos
 {
-    // The document and the company options the boleto check needs (the BankPlus options of the company setting).
+    // O documento e as opções da empresa de que a verificação de boletos precisa (as opções BankPlus dos parâmetros da empresa).
     public class DadosDoBoleto
     {
         public int DocEntry { get; set; }
@@ -18,8 +18,8 @@ namespace TaxOne.DI.Boletos
         public bool AlterarStatusBoletoBank { get; set; }
     }
 
-    // Before a note is cancelled: its boletos (SAP OBOE, reached through the incoming payments that paid the
-    // document, RCT2) still open at the bank block the cancel when the company asks for it.
+    // Antes de uma nota ser cancelada: seus boletos (OBOE do SAP, alcançados pelos contas a receber que pagaram o
+    // documento, RCT2) ainda abertos no banco bloqueiam o cancelamento quando a empresa pede.
     public class ServicoDoStatusDeBoletos
     {
         public void ValidarDocComBoletoEmAberto(DadosDoBoleto dados)

@@ -1,6 +1,6 @@
 namespace TaxOne.DI.CartoesDeCredito
 {
-    // CartoesCredito.ModalidadeId: credit or debit card.
+    // CartoesCredito.ModalidadeId: cartão de crédito ou de débito.
     public enum CartoesCreditoModalidadeEnum
     {
         Credito = 1,

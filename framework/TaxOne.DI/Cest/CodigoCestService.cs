@@ -3,8 +3,8 @@ using TaxOne.DI.Helpers;
 
 namespace TaxOne.DI.Cest
 {
-    // The CEST code of an item: TaxOne's user field on the item, else SAP's own CEST of the item (OCEST),
-    // else TaxOne's user field on the item's NCM.
+    // O código CEST de um item: o campo de usuário do TaxOne no item, senão o CEST do próprio SAP para o item (OCEST),
+    // senão o campo de usuário do TaxOne no NCM do item.
     public class CodigoCestService
     {
         public static readonly string CodigoCestFieldName = "U_TX_CodigoCest";

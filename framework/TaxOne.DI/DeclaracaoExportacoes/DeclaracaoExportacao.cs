@@ -55,7 +55,7 @@ namespace TaxOne.DI.DeclaracaoExportacoes
 
         private List<DeclaracaoExportacaoItens> m_Itens;
 
-        // the form filled the declaration: it is to be saved with the document
+        // a tela preencheu a declaração: ela deve ser gravada com o documento
         public bool FillClass { get; set; }
 
         public List<DeclaracaoExportacaoItens> Itens

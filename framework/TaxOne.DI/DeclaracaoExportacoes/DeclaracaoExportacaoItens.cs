@@ -63,7 +63,7 @@ namespace TaxOne.DI.DeclaracaoExportacoes
 
         private List<DeclaracaoExportacaoItensChave> m_ItensDeChaves;
 
-        // the other NF-e keys (indirect export) of the line
+        // as outras chaves de NF-e (exportação indireta) da linha
         public List<DeclaracaoExportacaoItensChave> ItensDeChaves
         {
             get

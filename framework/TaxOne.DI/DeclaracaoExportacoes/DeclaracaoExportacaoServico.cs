@@ -6,8 +6,8 @@ namespace TaxOne.DI.DeclaracaoExportacoes
 {
     public class DeclaracaoExportacaoServico
     {
-        // A declaration used in an NF-e must be the issuing entity's, and each of its lines that informs
-        // an export (NF-e key or export registry) must say the quantity exported.
+        // Uma declaração usada numa NF-e deve ser da entidade emissora, e cada uma das suas linhas que informa
+        // uma exportação (chave de NF-e ou registro de exportação) deve dizer a quantidade exportada.
         public void ValidarCampos(DeclaracaoExportacao pDeclaracao, Entidade pEntidade)
         {
             if (pDeclaracao == null || pDeclaracao.Id == 0)

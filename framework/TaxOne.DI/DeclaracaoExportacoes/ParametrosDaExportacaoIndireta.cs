@@ -25,7 +25,7 @@ namespace TaxOne.DI.DeclaracaoExportacoes
         {
         }
 
-        // the one row of settings; a new one when none was saved yet
+        // a única linha de parâmetros; uma nova quando nenhuma foi gravada ainda
         public static ParametrosDaExportacaoIndireta ObterParametros()
         {
             return DBTaxOne.GetAll<ParametrosDaExportacaoIndireta>().FirstOrDefault() ?? DBTaxOne.CreateObject<ParametrosDaExportacaoIndireta>();

@@ -6,7 +6,7 @@ namespace TaxOne.DI.Entidades
     {
         public X509Certificate2 Certificado { get; set; }
 
-        // the .pfx written to disk and its password, for the APIs that take the file
+        // o .pfx gravado em disco e a sua senha, para as APIs que recebem o arquivo
         public string Caminho { get; set; }
         public string Senha { get; set; }
     }

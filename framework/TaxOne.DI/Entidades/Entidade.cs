@@ -315,10 +315,10 @@ namespace TaxOne.DI.Entidades
         {
         }
 
-        // the entity's responsible persons (loaded by the callers when needed)
+        // os responsáveis da entidade (carregados por quem chama quando precisa)
         public List<EntidadeResponsavel> Responsaveis { get; set; }
 
-        // loads the entity's lines (its responsible persons) before it is worked on and saved
+        // carrega as linhas da entidade (seus responsáveis) antes de ela ser trabalhada e gravada
         public void FillLines()
         {
             Responsaveis = DBTaxOne.GetAll<EntidadeResponsavel>(new KeyValuePair<string, object>(EntidadeResponsavel.FieldsName.Entidade, ID));

@@ -9,7 +9,7 @@ using TaxOne.DI.Base;
 
 namespace TaxOne.DI.Entidades
 {
-    // A digital certificate of an entity: the .pfx is an Archive, its password is kept encrypted.
+    // Um certificado digital de uma entidade: o .pfx é um Archive, a sua senha é guardada criptografada.
     public class EntidadeCertificado : TableAdapter
     {
         public struct Definition
@@ -121,7 +121,7 @@ namespace TaxOne.DI.Entidades
             }
             catch (Exception)
             {
-                // a password saved before encryption is used as it is
+                // uma senha gravada antes da criptografia é usada como está
                 return pTexto;
             }
         }

@@ -3,13 +3,13 @@ using Nampula.DI;
 
 namespace TaxOne.DI.Entidades
 {
-    // Date and time in the W3C form the SEFAZ layouts ask for (yyyy-MM-ddTHH:mm:ss-03:00),
-    // following the entity's time zone settings.
+    // Data e hora na forma W3C que os leiautes da SEFAZ pedem (yyyy-MM-ddTHH:mm:ss-03:00),
+    // seguindo os parâmetros de fuso horário da entidade.
     public class FormatacaoDeFusoHorario
     {
         private const string FormatoW3C = "yyyy-MM-ddTHH:mm:ss";
 
-        // Now: the machine's clock when dataHoraUsuarioLogado, the database server's otherwise.
+        // Agora: o relógio da máquina quando dataHoraUsuarioLogado, o do servidor do banco nos demais casos.
         public string ObterFormatoW3C(bool dataHoraUsuarioLogado, bool fusoHorarioPersonalizado, string fusoHorarioId, bool fusoHorarioVerao)
         {
             var agora = dataHoraUsuarioLogado ? DateTime.Now : DataBaseAdapter.GetServerDate();
@@ -25,7 +25,7 @@ namespace TaxOne.DI.Entidades
                 var fuso = ObterFuso(fusoHorarioId);
                 if (fuso != null)
                 {
-                    // the date was taken in the machine's zone: bring it to the entity's zone
+                    // a data foi tomada no fuso da máquina: leva-a para o fuso da entidade
                     if (dataHoraUsuarioLogado && data.Kind != DateTimeKind.Utc)
                         data = TimeZoneInfo.ConvertTime(DateTime.SpecifyKind(data, DateTimeKind.Unspecified), TimeZoneInfo.Local, fuso);
                     deslocamento = fuso.BaseUtcOffset;

@@ -1,6 +1,6 @@
 namespace TaxOne.DI.Entidades
 {
-    // How the business partner's phone fields are read: phone 1 alone, or DDD and number split over phone 1 and 2.
+    // Como os campos de telefone do parceiro de negócios são lidos: o telefone 1 sozinho, ou DDD e número divididos entre telefone 1 e 2.
     public enum PartnerTelephoneEnum
     {
         Telefone1 = 0,

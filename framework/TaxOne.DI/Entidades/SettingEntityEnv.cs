@@ -4,7 +4,7 @@ using Nampula.DI;
 
 namespace TaxOne.DI.Entidades
 {
-    // Environment settings of an entity (TaxOne database): the NFS-e environment and whether it issues by the national standard.
+    // Parâmetros de ambiente de uma entidade (banco do TaxOne): o ambiente da NFS-e e se ela emite pelo padrão nacional.
     public class SettingEntityEnv : TableAdapter
     {
         public struct Definition
@@ -36,7 +36,7 @@ namespace TaxOne.DI.Entidades
         public Boolean UsarPadraoNacional { get => m_UsarPadraoNacional.GetBoolean(); set => m_UsarPadraoNacional.Value = value; }
     }
 
-    // Environment of an entity's documents (1 production, 2 homologation, as tpAmb).
+    // Ambiente dos documentos de uma entidade (1 produção, 2 homologação, como o tpAmb).
     public enum EnvironmentInvEnum
     {
         Producao = 1,

@@ -1,6 +1,6 @@
 namespace TaxOne.DI.Entidades
 {
-    // Which process a SAP usage (utilização) stands for in the company's fiscal documents.
+    // Qual processo uma utilização do SAP representa nos documentos fiscais da empresa.
     public enum UtilizacaoProcessoStatusEnum
     {
         Usage_Complementar = 1,

@@ -11,7 +11,7 @@ using Nampula.DI;
 
 namespace TaxOne.DI.Excel
 {
-    // Writes lists of records as sheets of an .xlsx workbook; the columns are field name -> header.
+    // Grava listas de registros como planilhas de uma pasta de trabalho .xlsx; as colunas são nome do campo -> cabeçalho.
     public class ExportadorParaExcel
     {
         private readonly List<Tuple<string, List<string>, List<object[]>>> m_Abas = new List<Tuple<string, List<string>, List<object[]>>>();
@@ -61,7 +61,7 @@ namespace TaxOne.DI.Excel
                 }
                 catch (Exception)
                 {
-                    // no program to open spreadsheets here: the file stays saved
+                    // aqui não há programa para abrir planilhas: o arquivo fica gravado
                 }
             }
         }

@@ -9,14 +9,14 @@ using System.Xml.Linq;
 
 namespace TaxOne.DI.Excel
 {
-    // Reads an .xlsx workbook: one DataTable per sheet (TableName = sheet name), the first row naming the columns.
+    // Lê uma pasta de trabalho .xlsx: um DataTable por planilha (TableName = nome da planilha), a primeira linha dando nome às colunas.
     public class ImportadorDeExcel
     {
         private static readonly XNamespace Ns = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
         private static readonly XNamespace NsRel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
         private static readonly XNamespace NsPkg = "http://schemas.openxmlformats.org/package/2006/relationships";
 
-        // pTiparValores: numeric cells come as numbers (object columns); otherwise every column is text.
+        // pTiparValores: células numéricas vêm como números (colunas object); senão toda coluna é texto.
         public List<DataTable> LeituraDeArquivoExcel(string pCaminhoDoArquivo, bool pTiparValores = true)
         {
             if (!File.Exists(pCaminhoDoArquivo))

@@ -4,7 +4,7 @@ namespace TaxOne.DI.Helpers
 {
     public static class AuxiliarConexaoBanco
     {
-        // SAP Business One Cloud Control Center (hosted): the add-on's tables live in the company database.
+        // SAP Business One Cloud Control Center (hospedado): as tabelas do add-on ficam no banco da empresa.
         public static bool EhBancoCCC(string pCompanyDb)
         {
             var parametros = Connection.Instance.ConnectionParameter;

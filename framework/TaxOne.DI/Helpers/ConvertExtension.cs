@@ -5,8 +5,8 @@ namespace TaxOne.DI.Helpers
 {
     public static class ConvertExtension
     {
-        // The project's SQL is written in T-SQL form ([db]..[table], [column], WITH (NOLOCK), ISNULL);
-        // on HANA it is turned into HANA's form, on SQL Server it goes as it is.
+        // O SQL do projeto é escrito na forma T-SQL ([db]..[tabela], [coluna], WITH (NOLOCK), ISNULL);
+        // no HANA ele é transformado na forma do HANA, no SQL Server vai como está.
         public static string ConvertSql(this string pSql)
         {
             if (string.IsNullOrEmpty(pSql) || !Connection.Instance.IsHana)

@@ -9,8 +9,8 @@ using TaxOne.DI.Entidades;
 
 namespace TaxOne.DI.Helpers
 {
-    // Which entities a SAP user may see: an entity marked "não listar entidade de base não logada" shows only
-    // in its own company database and, in a multi-branch company, only to the users of its branch.
+    // Quais entidades um usuário do SAP pode ver: uma entidade marcada "não listar entidade de base não logada" só aparece
+    // no seu próprio banco de empresa e, numa empresa com filiais, só para os usuários da sua filial.
     public static class EntityHelper
     {
         public static List<Entidade> GetEntities(List<Entidade> pEntidades, string pCompanyDb, string pUserName)
@@ -42,7 +42,7 @@ namespace TaxOne.DI.Helpers
             return pFiliais == null || !pFiliais.Any() || pFiliais.Exists(c => c.BPLId == pEntidade.BusinessPlaceId);
         }
 
-        // null when the company has no branches
+        // null quando a empresa não tem filiais
         private static List<UserBranchAssignment> ObterFiliaisDoUsuario(string pCompanyDb, string pUserName)
         {
             if (B1Helper.GetAdministration(pCompanyDb).MltpBrnchs != eYesNo.Yes)

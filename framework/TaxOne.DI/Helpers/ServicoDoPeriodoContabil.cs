@@ -3,7 +3,7 @@ using Nampula.DI;
 
 namespace TaxOne.DI.Helpers
 {
-    // Checks the SAP posting period (OFPR) of a document date: empty when documents may be posted on that date.
+    // Verifica o período contábil do SAP (OFPR) de uma data de documento: vazio quando os documentos podem ser lançados nessa data.
     public class ServicoDoPeriodoContabil
     {
         public string ValidarPeriodoContabil(DateTime pData, string pCompanyDb)

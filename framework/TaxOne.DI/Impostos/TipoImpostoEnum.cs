@@ -1,6 +1,6 @@
 namespace TaxOne.DI.Impostos
 {
-    // TaxOne's tax types; each entity links SAP tax categories to them (EntidadeCategoriaImposto).
+    // Os tipos de imposto do TaxOne; cada entidade liga categorias de imposto do SAP a eles (EntidadeCategoriaImposto).
     public enum TipoImpostoEnum
     {
         Icms = 1,

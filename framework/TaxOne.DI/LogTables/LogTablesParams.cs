@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace TaxOne.DI.LogTables
 {
-    // What a change-log view reads: the rows whose column has the value, with the columns to show masked.
+    // O que uma visão do log de alterações lê: as linhas cuja coluna tem o valor, com as colunas a mostrar mascaradas.
     public class LogTablesParams
     {
         public KeyValuePair<string, object> ColumnToConsultAndValue { get; set; }

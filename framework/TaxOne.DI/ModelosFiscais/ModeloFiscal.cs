@@ -1,6 +1,6 @@
 namespace TaxOne.DI.ModelosFiscais
 {
-    // Fiscal model codes of the documents (mod of the NF-e layout).
+    // Códigos de modelo fiscal dos documentos (mod do leiaute da NF-e).
     public static class ModeloFiscal
     {
         public const string ModelFiscalForNFe = "55";

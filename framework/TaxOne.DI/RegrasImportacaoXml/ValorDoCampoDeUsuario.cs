@@ -1,6 +1,6 @@
 namespace TaxOne.DI.RegrasImportacaoXml
 {
-    // value of a SAP user field (U_...) that an import rule looks at, from the document or from one of its lines
+    // valor de um campo de usuário do SAP (U_...) que uma regra de importação observa, do documento ou de uma das suas linhas
     public abstract class ValorDoCampoDeUsuario
     {
         protected ValorDoCampoDeUsuario(string pNome, string pValor)

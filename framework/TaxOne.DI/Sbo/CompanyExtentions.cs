@@ -7,7 +7,7 @@ namespace TaxOne.DI.Sbo
 {
     public static class CompanyExtentions
     {
-        // The SAP company of an entity (TaxOne's Entidade id), connected on first use.
+        // A empresa SAP de uma entidade (id da Entidade do TaxOne), conectada no primeiro uso.
         public static Company Connect(this int pEntidadeId)
         {
             var entidade = DBTaxOne.GetByKey<Entidade>(pEntidadeId, "Entidade");
@@ -15,7 +15,7 @@ namespace TaxOne.DI.Sbo
             return SboCompanyService.Instance[entidade.CompanyDb];
         }
 
-        // A marketing document of the object type (a draft of it when pIsDraft), read when pDocEntry is given.
+        // Um documento de marketing do tipo de objeto (um esboço dele quando pIsDraft), lido quando pDocEntry é informado.
         public static Documents GetSboDoc(this Company pCompany, int pObjType, bool pIsDraft, int pDocEntry = 0)
         {
             var doc = (Documents)pCompany.GetBusinessObject(pIsDraft ? BoObjectTypes.oDrafts : (BoObjectTypes)pObjType);
@@ -36,7 +36,7 @@ namespace TaxOne.DI.Sbo
             return partner;
         }
 
-        // The item of the code (read), or a new one to add when no code is given.
+        // O item do código (lido), ou um novo a incluir quando nenhum código é informado.
         public static Items GetSboItem(this Company pCompany, string pItemCode = null)
         {
             var item = (Items)pCompany.GetBusinessObject(BoObjectTypes.oItems);
@@ -50,7 +50,7 @@ namespace TaxOne.DI.Sbo
             return (AlternateCatNum)pCompany.GetBusinessObject(BoObjectTypes.oAlternateCatNum);
         }
 
-        // A query over the company's tables (the SQL names them fully), on the program's connection.
+        // Uma consulta sobre as tabelas da empresa (o SQL as nomeia por completo), na conexão do programa.
         public static T SqlExecuteScalar<T>(this Company pCompany, string pSql)
         {
             return Connection.Instance.SqlExecuteScalar<T>(pSql);

@@ -3,8 +3,8 @@ using Nampula.DI;
 
 namespace TaxOne.DI.Sbo
 {
-    // A database transaction around a piece of work (SAP DI API calls included):
-    // using (var trans = new ConnTrans()) { ...; trans.Commit(); } -- disposed without Commit, it rolls back.
+    // Uma transação de banco em torno de um trabalho (chamadas à DI API do SAP incluídas):
+    // using (var trans = new ConnTrans()) { ...; trans.Commit(); } -- descartada sem Commit, faz rollback.
     public class ConnTrans : IDisposable
     {
         private readonly Action m_Complete;

@@ -6,7 +6,7 @@ using TaxOne.DI.Entidades;
 
 namespace TaxOne.DI.Sbo
 {
-    // The SAP DI API companies the program works with, one per company database.
+    // As empresas da DI API do SAP com que o programa trabalha, uma por banco de empresa.
     public class SboCompanyService
     {
         public static readonly SboCompanyService Instance = new SboCompanyService();
@@ -33,7 +33,7 @@ namespace TaxOne.DI.Sbo
                 m_Companies[pCompanyDb] = pCompany;
         }
 
-        // Connects the entity's company with the program's connection settings, once.
+        // Conecta a empresa da entidade com os parâmetros de conexão do programa, uma vez.
         public void AddCompany(Entidade pEntidade)
         {
             lock (m_Lock)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace TaxOne.DI.Template
 {
-    // a text written by the user with fields between braces ({CardName}) filled from the given values
+    // um texto escrito pelo usuário com campos entre chaves ({CardName}) preenchidos com os valores informados
     public class StringTemplate
     {
         private readonly Dictionary<string, string> m_Campos;

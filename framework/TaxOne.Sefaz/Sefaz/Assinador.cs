@@ -12,9 +12,9 @@ namespace TaxOne.Sefaz
         XmlDocument Assinar(X509Certificate2 certificado, XmlDocument documento, string elemento, string elementoAssinado);
     }
 
-    // XML signature as the SEFAZ layouts require: enveloped, C14N, RSA-SHA1, one Reference to the Id of the
-    // signed element (infNFe, infEvento, infInut, ...), the certificate in KeyInfo/X509Data; the Signature is
-    // the last child of its parent element (NFe, evento, inutNFe, ...).
+    // Assinatura XML como os leiautes da SEFAZ exigem: envelopada, C14N, RSA-SHA1, uma Reference ao Id do
+    // elemento assinado (infNFe, infEvento, infInut, ...), o certificado em KeyInfo/X509Data; a Signature é
+    // o último filho do seu elemento pai (NFe, evento, inutNFe, ...).
     public class Assinador : IAssinador
     {
         public string Assinar(X509Certificate2 certificado, string xml, string elemento, string elementoAssinado)

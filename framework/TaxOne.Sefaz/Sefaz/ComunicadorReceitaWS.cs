@@ -1,7 +1,7 @@
 namespace TaxOne.Sefaz
 {
-    // Client of the CNPJ consultation (ReceitaWS) that LoadServices binds in the SEFAZ kernel; the first commit calls
-    // none of its members, so it has none.
+    // Cliente da consulta de CNPJ (ReceitaWS) que o LoadServices liga no kernel da SEFAZ; nenhum chamador usa
+    // membros dele, então ele não tem nenhum.
     public interface IComunicadorReceitaWS
     {
     }

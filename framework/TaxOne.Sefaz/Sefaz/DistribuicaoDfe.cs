@@ -9,8 +9,8 @@ using System.Xml;
 
 namespace TaxOne.Sefaz
 {
-    // Request of the DF-e distribution (distDFeInt 1.01 for NF-e, 1.00 for CT-e) of the documents of interest of a CNPJ/CPF:
-    // TipoDeConsulta = "dist_NSU" (from ultNSU), "consNSU" (one NSU) or "consChNFe" (one key).
+    // Pedido da distribuição de DF-e (distDFeInt 1.01 para NF-e, 1.00 para CT-e) dos documentos de interesse de um CNPJ/CPF:
+    // TipoDeConsulta = "dist_NSU" (a partir do ultNSU), "consNSU" (um NSU) ou "consChNFe" (uma chave).
     public class RequisicaoDaDistribuicaoDfe
     {
         public RequisicaoDaDistribuicaoDfe(X509Certificate2 certificado)
@@ -33,7 +33,7 @@ namespace TaxOne.Sefaz
         public string versaoSchema { get; set; }
     }
 
-    // One document of the distribution answer: NSU, schema and the XML unzipped (docZip is base64 of gzip).
+    // Um documento da resposta da distribuição: NSU, schema e o XML descompactado (docZip é base64 de gzip).
     public class ArquivoZipDaNfe
     {
         public string NSU { get; set; }

@@ -2,7 +2,7 @@ using TaxOne.Tipos;
 
 namespace TaxOne.Sefaz
 {
-    // XML (de)serialization of the schema classes of the fiscal documents.
+    // (Des)serialização XML das classes de schema dos documentos fiscais.
     public static class SerializacaoDeXml
     {
         public static string ClasseParaXmlString<T>(T objeto)

@@ -10,11 +10,11 @@ namespace TaxOne.Sefaz
         string ObterUrl(string servico, string autorizador, int tpAmb);
     }
 
-    // Addresses of the SEFAZ web services per service, authoriser (IBGE code of the state, 91 = Ambiente Nacional,
-    // SVC-AN / SVC-RS = the contingency authorisers of tpEmis 6 / 7) and environment
-    // (tpAmb 1 = produção, 2 = homologação), read from ServicosDaSefaz.xml next to this assembly:
+    // Endereços dos web services da SEFAZ por serviço, autorizador (código IBGE do estado, 91 = Ambiente Nacional,
+    // SVC-AN / SVC-RS = os autorizadores de contingência do tpEmis 6 / 7) e ambiente
+    // (tpAmb 1 = produção, 2 = homologação), lidos do ServicosDaSefaz.xml ao lado deste assembly:
     //   <ServicosDaSefaz><Servico nome="NFeAutorizacao4" uf="35" tpAmb="2" url="https://..." /> ...</ServicosDaSefaz>
-    // uf="*" / tpAmb="*" match any; the most specific entry wins. <ServicosDaSefaz schemas="folder"> names the XSD folder.
+    // uf="*" / tpAmb="*" valem para qualquer um; a entrada mais específica vence. <ServicosDaSefaz schemas="pasta"> indica a pasta dos XSD.
     public class UrlDoServicos : IUrlDosServicos
     {
         public const string NomeDoArquivo = "ServicosDaSefaz.xml";
@@ -36,13 +36,13 @@ namespace TaxOne.Sefaz
             return (string)candidatos.First().Attribute("url");
         }
 
-        // address of the NFC-e QR code consultation of the state (printed in the QR code)
+        // endereço da consulta do QR code da NFC-e do estado (impresso no QR code)
         public string UrlQrCode(short cUF, int mod, short tpAmb, string versao)
         {
             return ObterUrl("NFCeQrCode", cUF.ToString(), tpAmb);
         }
 
-        // folder of the XSD files of the layouts (attribute schemas of the root, relative to the file); empty = no validation
+        // pasta dos arquivos XSD dos leiautes (atributo schemas da raiz, relativo ao arquivo); vazio = sem validação
         public static string PastaDosSchemas()
         {
             var pasta = (string)Configuracao().Root.Attribute("schemas");

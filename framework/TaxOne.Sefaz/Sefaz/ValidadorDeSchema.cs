@@ -11,8 +11,8 @@ namespace TaxOne.Sefaz
         void Validar(XmlDocument documento, string arquivoXsd);
     }
 
-    // Validates a message against the official XSD of its layout (enviNFe_v4.00.xsd, envEvento_v1.00.xsd, ...), taken
-    // from the folder named in ServicosDaSefaz.xml; without that folder the XML goes unvalidated (the SEFAZ validates again).
+    // Valida uma mensagem pelo XSD oficial do seu leiaute (enviNFe_v4.00.xsd, envEvento_v1.00.xsd, ...), tirado
+    // da pasta indicada no ServicosDaSefaz.xml; sem essa pasta o XML vai sem validação (a SEFAZ valida de novo).
     public class ValidadorDeSchema : IValidadorDeSchema
     {
         private static readonly Dictionary<string, XmlSchemaSet> _schemas = new Dictionary<string, XmlSchemaSet>();

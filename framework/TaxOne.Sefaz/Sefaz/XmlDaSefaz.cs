@@ -6,14 +6,14 @@ using System.Xml.Linq;
 
 namespace TaxOne.Sefaz
 {
-    // Helpers for the XML of the SEFAZ messages: namespaces, reading values by local name and dates.
+    // Utilitários para o XML das mensagens da SEFAZ: namespaces, leitura de valores pelo nome local e datas.
     public static class XmlDaSefaz
     {
         public const string NamespaceNfe = "http://www.portalfiscal.inf.br/nfe";
         public const string NamespaceCte = "http://www.portalfiscal.inf.br/cte";
 
-        // Moves every element into the SEFAZ namespace and drops the xsi/xsd declarations of the serializer
-        // (the mappers serialize with the oobj namespace or repeat it on inner elements).
+        // Passa cada elemento para o namespace da SEFAZ e tira as declarações xsi/xsd do serializador
+        // (os mapeadores serializam com o namespace oobj ou o repetem em elementos internos).
         public static XmlDocument ParaNamespaceDaSefaz(string xml, string ns = NamespaceNfe)
         {
             var origem = XDocument.Parse(xml);
@@ -83,7 +83,7 @@ namespace TaxOne.Sefaz
         {
             if (string.IsNullOrWhiteSpace(valor))
                 return DateTime.MinValue;
-            // the SEFAZ dates carry the offset of the issuer: keep the wall-clock time as sent
+            // as datas da SEFAZ levam o fuso do emitente: mantém a hora de relógio como enviada
             if (valor.Length >= 19 && DateTime.TryParseExact(valor.Substring(0, 19), "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var data))
                 return data;
             DateTime.TryParse(valor, CultureInfo.InvariantCulture, DateTimeStyles.None, out data);

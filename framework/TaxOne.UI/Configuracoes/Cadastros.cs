@@ -6,7 +6,7 @@ using TaxOne.DI.ModelosFiscais;
 
 namespace TaxOne.UI.Configuracoes
 {
-    // The TaxOne registers of the add-on's "Configuração" menu.
+    // Os cadastros do TaxOne do menu "Configuração" do add-on.
 
     public class frmEntidadeLista : CadastroEmGradeForm<Entidade>
     {

@@ -15,8 +15,8 @@ using TaxOne.DI.Entidades;
 namespace TaxOne.UI.DeclaracaoExportacoes
 {
     /// <summary>
-    /// An export declaration (Declaração de Exportação) with its lines. Opened from a SAP document it only fills the
-    /// object, which is saved with the document; opened from the list it saves it.
+    /// Uma declaração de exportação com as suas linhas. Aberta a partir de um documento do SAP ela só preenche o
+    /// objeto, que é gravado com o documento; aberta pela lista ela o grava.
     /// </summary>
     public class frmDeclaracaoExportacao : Nampula.UI.Form
     {
@@ -33,7 +33,7 @@ namespace TaxOne.UI.DeclaracaoExportacoes
         private readonly DataGrid _grid = new DataGrid();
         private readonly GridView _view;
 
-        /// <summary>True when the declaration was changed here (the SAP document then goes to update mode).</summary>
+        /// <summary>True quando a declaração foi alterada aqui (o documento do SAP passa então para o modo de atualização).</summary>
         public bool _isUpdate;
 
         public frmDeclaracaoExportacao(DeclaracaoExportacao declaracao, bool doDocumento, int bplId)

@@ -12,7 +12,7 @@ using TaxOne.Tipos;
 
 namespace TaxOne.UI.DeclaracaoExportacoes
 {
-    /// <summary>The export declarations of TaxOne: a list to add one or open one to change it.</summary>
+    /// <summary>As declarações de exportação do TaxOne: uma lista para incluir uma ou abrir uma para alterá-la.</summary>
     public class frmDeclaracaoExportacaoLista : Nampula.UI.Form
     {
         private readonly DataGrid _grid = new DataGrid();

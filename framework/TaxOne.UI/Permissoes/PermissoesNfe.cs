@@ -12,12 +12,12 @@ using TaxOne.DI.Entidades;
 namespace TaxOne.UI.Permissoes
 {
     /// <summary>
-    /// The SAP Business One user authorisations of TaxPlus NF-e / NFC-e (their ids, the tree CheckForNewPermission
-    /// creates under "TaxPlus NF-e / NFC-e") and the product licence check of the add-on.
+    /// As autorizações de usuário do SAP Business One do TaxPlus NF-e / NFC-e (seus ids, a árvore que o CheckForNewPermission
+    /// cria sob "TaxPlus NF-e / NFC-e") e a verificação de licença do produto do add-on.
     /// </summary>
     public class PermissoesNfe
     {
-        /// <summary>Prefix of the add-on's menu ids (mnuLIvOn1 is its menu, mnuLIvOn2 the Follow-Up).</summary>
+        /// <summary>Prefixo dos ids de menu do add-on (mnuLIvOn1 é o seu menu, mnuLIvOn2 o Follow-Up).</summary>
         public const string InvNameSpace = "LIvOn";
         public const string Produto = "InvoiceOne";
 
@@ -40,7 +40,7 @@ namespace TaxOne.UI.Permissoes
         public const string SettingGeneral = "TPNFe_Param";
         public const string SettingUsage = "TPNFe_ParamUso";
 
-        // id, name, parent id: the authorisation tree, parents first
+        // id, nome, id do pai: a árvore de autorizações, pais primeiro
         private static readonly string[][] s_arvore =
         {
             new[] { Raiz, "TaxPlus NF-e / NFC-e", null },
@@ -64,8 +64,8 @@ namespace TaxOne.UI.Permissoes
         };
 
         /// <summary>
-        /// Adds to the company's authorisation tree (OUPT) the authorisations it does not have yet; the users get
-        /// them in SAP's authorisation screen (a superuser has them all).
+        /// Inclui na árvore de autorizações da empresa (OUPT) as autorizações que ela ainda não tem; os usuários as recebem
+        /// na tela de autorizações do SAP (um superusuário tem todas).
         /// </summary>
         public void CheckForNewPermission()
         {

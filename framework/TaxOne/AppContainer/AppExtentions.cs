@@ -2,8 +2,8 @@ using Ninject;
 
 namespace Nampula.UI.Inject
 {
-    // The application's container (one per process): the programs bind the current SAP company, user and
-    // connection into it, and resolve services from it. Namespace as the callers import it.
+    // O contêiner da aplicação (um por processo): os programas ligam nele a empresa SAP atual, o usuário e
+    // a conexão, e resolvem serviços a partir dele. Namespace como quem chama o importa.
     public static class AppExtentions
     {
         private static readonly IKernel Kernel = new StandardKernel();

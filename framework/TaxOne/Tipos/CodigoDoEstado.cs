@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace TaxOne.Tipos
 {
-    // IBGE code of each state (UF) and its abbreviation.
+    // Código IBGE de cada estado (UF) e a sua sigla.
     public static class CodigoDoEstado
     {
         public static readonly Dictionary<string, string> codigosESiglas = new Dictionary<string, string>

@@ -16,7 +16,7 @@ namespace TaxOne.Tipos
             return colecao == null || !colecao.Any();
         }
 
-        // the first element of each key, in order
+        // o primeiro elemento de cada chave, em ordem
         public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> colecao, Func<T, TKey> chave)
         {
             return colecao.GroupBy(chave).Select(g => g.First());

@@ -10,14 +10,14 @@ namespace TaxOne.Tipos
     {
         private static readonly CultureInfo CulturaBrasileira = new CultureInfo("pt-BR");
 
-        // Converts a database, XML or screen value: null, DBNull and blank text give default(T).
+        // Converte um valor do banco, do XML ou da tela: null, DBNull e texto em branco dão default(T).
         public static T To<T>(this object value)
         {
             var convertido = Converter(value, typeof(T));
             return convertido == null ? default(T) : (T)convertido;
         }
 
-        // Plain static form, for the callers that import the class with "using static" (To<int>(row[0])).
+        // Forma estática simples, para quem importa a classe com "using static" (To<int>(row[0])).
         public static T To<T>(object value, T valorPadrao = default(T))
         {
             var convertido = Converter(value, typeof(T));
@@ -142,19 +142,19 @@ namespace TaxOne.Tipos
             return value;
         }
 
-        // A code (cUF, tpAmb...) as written in the fiscal XML and the URL tables.
+        // Um código (cUF, tpAmb...) como escrito no XML fiscal e nas tabelas de URL.
         public static string ParseToString(this short value)
         {
             return value.ToString(CultureInfo.InvariantCulture);
         }
 
-        // The batch number as the enviNFe carries it in idLote.
+        // O número do lote como o enviNFe o leva no idLote.
         public static string ParseLoteDaNfe(this ulong value)
         {
             return value.ToString(CultureInfo.InvariantCulture);
         }
 
-        // Decimal as written in the fiscal XML: dot separator, fixed number of places.
+        // Decimal como escrito no XML fiscal: separador ponto, número fixo de casas.
         public static string ParseToString(this decimal value, int casasDecimais = 2)
         {
             return Math.Round(value, casasDecimais, MidpointRounding.AwayFromZero).ToString("F" + casasDecimais, CultureInfo.InvariantCulture);
@@ -185,7 +185,7 @@ namespace TaxOne.Tipos
             return Math.Round(value, casasDecimais);
         }
 
-        // A number typed by the user (in the current culture or with a dot) written with the given decimals in the given culture.
+        // Um número digitado pelo usuário (na cultura atual ou com ponto) escrito com as casas decimais informadas na cultura informada.
         public static string FormatarCasasDecimais(this string value, int casasDecimais, string cultura)
         {
             decimal numero;
@@ -204,13 +204,13 @@ namespace TaxOne.Tipos
             return decimal.Parse(value.Trim(), NumberStyles.Any, CultureInfo.InvariantCulture);
         }
 
-        // SAP keeps times as HHMM numbers (1430 = 14:30).
+        // O SAP guarda horas como números HHMM (1430 = 14:30).
         public static string ToHourString(this short value)
         {
             return string.Format("{0:00}:{1:00}:00", value / 100, value % 100);
         }
 
-        // Free text for the NF-e: no accents, line breaks or repeated blanks, only the characters the layout accepts.
+        // Texto livre para a NF-e: sem acentos, quebras de linha ou espaços repetidos, só os caracteres que o leiaute aceita.
         public static string NormalizarTextoNFe(this string value)
         {
             if (value == null)
@@ -223,7 +223,7 @@ namespace TaxOne.Tipos
             return Regex.Replace(texto, " {2,}", " ").Trim();
         }
 
-        // As NormalizarTextoNFe; with manterQuebraDeLinha the line breaks are kept as ';' (separator of the layout).
+        // Como NormalizarTextoNFe; com manterQuebraDeLinha as quebras de linha são mantidas como ';' (separador do leiaute).
         public static string NormalizarTextoNfeAux(this string value, bool manterQuebraDeLinha)
         {
             if (value == null || !manterQuebraDeLinha)

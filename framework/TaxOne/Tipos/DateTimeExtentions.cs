@@ -5,7 +5,7 @@ namespace TaxOne.Tipos
 {
     public static class DateTimeExtentions
     {
-        // The same month with the given day (the last day of the month when it has fewer days).
+        // O mesmo mês com o dia informado (o último dia do mês quando ele tem menos dias).
         public static DateTime AlterarDia(this DateTime data, int dia)
         {
             var ultimoDia = DateTime.DaysInMonth(data.Year, data.Month);
@@ -32,7 +32,7 @@ namespace TaxOne.Tipos
             return data.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
         }
 
-        // A date of a fiscal XML (2024-05-02 or 2024-05-02T10:15:00-03:00, kept as written); the default when empty or not a date.
+        // Uma data de um XML fiscal (2024-05-02 ou 2024-05-02T10:15:00-03:00, mantida como escrita); o default quando vazia ou não é data.
         public static DateTime ParseToDateTimeXml(this string value, DateTime valorPadrao)
         {
             if (string.IsNullOrWhiteSpace(value))
@@ -43,19 +43,19 @@ namespace TaxOne.Tipos
             return valorPadrao;
         }
 
-        // The day is today or before (a start of validity already reached).
+        // O dia é hoje ou antes (um início de vigência já alcançado).
         public static bool IsSmallDateTimeNow(this DateTime data)
         {
             return data.Date <= DateTime.Today;
         }
 
-        // The day is today or after (an end of validity not yet passed).
+        // O dia é hoje ou depois (um fim de vigência ainda não passado).
         public static bool IsGreaterTimeNow(this DateTime data)
         {
             return data.Date >= DateTime.Today;
         }
 
-        // Date and time in the UTC format of the fiscal layouts (2024-05-02T10:15:00-03:00).
+        // Data e hora no formato UTC dos leiautes fiscais (2024-05-02T10:15:00-03:00).
         public static string ParseToUtcDateFomart(this DateTime data)
         {
             return data.ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture);

@@ -6,10 +6,10 @@ using System.Xml.Serialization;
 
 namespace TaxOne.Tipos
 {
-    // Enums of the fiscal layouts (xsd classes): each item carries its XML text in [XmlEnum] ("35" -> Item35).
+    // Enums dos leiautes fiscais (classes do xsd): cada item leva o seu texto XML em [XmlEnum] ("35" -> Item35).
     public static class EnumExtention
     {
-        // The enum item whose XML text (or name) is the value; a clear error naming the field and where it comes from otherwise.
+        // O item do enum cujo texto XML (ou nome) é o valor; senão um erro claro que nomeia o campo e de onde ele vem.
         public static T ParseEnumItem<T>(this object value, string campo = null, string tableName = null, string fieldName = null) where T : struct
         {
             T item;
@@ -39,7 +39,7 @@ namespace TaxOne.Tipos
             return xmlEnum?.Name ?? value.ToString();
         }
 
-        // The member's [Description] text, or its name when it has none.
+        // O texto do [Description] do membro, ou o seu nome quando não tem.
         public static string GetDescription(this Enum value)
         {
             if (value == null)

@@ -4,8 +4,8 @@ namespace TaxOne.Tipos
 {
     public static class SqlExtentions
     {
-        // SQL written for SQL Server ([banco]..[tabela], [coluna]) in HANA's form ("banco"."tabela", "coluna")
-        // when the current connection is HANA; unchanged otherwise.
+        // SQL escrito para SQL Server ([banco]..[tabela], [coluna]) na forma do HANA ("banco"."tabela", "coluna")
+        // quando a conexão atual é HANA; sem alteração nos demais casos.
         public static string ConverterQuerySqlParaHana(this string sql)
         {
             if (string.IsNullOrEmpty(sql) || !Nampula.DI.Connection.Instance.IsHana)

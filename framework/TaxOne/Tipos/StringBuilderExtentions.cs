@@ -6,7 +6,7 @@ using System.Text;
 
 namespace TaxOne.Tipos
 {
-    // Builds the XML of SAP's DI objects (<BOM><BO><OITM><row>...</row></OITM></BO></BOM>).
+    // Monta o XML dos objetos da DI do SAP (<BOM><BO><OITM><row>...</row></OITM></BO></BOM>).
     public static class StringBuilderExtentions
     {
         public static StringBuilder AppendGroup(this StringBuilder stringBuilder, string nome, Action<StringBuilder> conteudo)
@@ -21,14 +21,14 @@ namespace TaxOne.Tipos
             return stringBuilder.AppendGroup("row", conteudo);
         }
 
-        // <nome>valor</nome>, left out when the value is empty
+        // <nome>valor</nome>, deixado de fora quando o valor é vazio
         public static StringBuilder Append<T, TValor>(this StringBuilder stringBuilder, string nome, T objeto, Func<T, TValor> valor)
         {
             var texto = ComoTexto(valor(objeto));
             return texto == null ? stringBuilder : stringBuilder.AppendGroup(nome, sb => sb.Append(SecurityElement.Escape(texto)));
         }
 
-        // as above, and left out when the value is the one SAP already holds (objetoDoBanco), unless somenteSeAlterado is false
+        // como acima, e deixado de fora quando o valor é o que o SAP já tem (objetoDoBanco), a não ser que somenteSeAlterado seja false
         public static StringBuilder Append<T, TValor>(this StringBuilder stringBuilder, string nome, T objeto, T objetoDoBanco, Func<T, TValor> valor, bool somenteSeAlterado = true)
         {
             if (somenteSeAlterado && EqualityComparer<TValor>.Default.Equals(valor(objeto), valor(objetoDoBanco)))

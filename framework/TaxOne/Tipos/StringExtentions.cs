@@ -32,7 +32,7 @@ namespace TaxOne.Tipos
             return value.Substring(0, maxLength);
         }
 
-        // The last maxLength characters.
+        // Os últimos maxLength caracteres.
         public static string MaxLengthRight(this string value, int maxLength)
         {
             if (value == null || value.Length <= maxLength)
@@ -43,7 +43,7 @@ namespace TaxOne.Tipos
             return value.Substring(value.Length - maxLength);
         }
 
-        // Keeps letters, digits and blanks ("12.345.678/0001-90" -> "12345678000190").
+        // Mantém letras, dígitos e espaços ("12.345.678/0001-90" -> "12345678000190").
         public static string NoSimbols(this string value)
         {
             if (value == null)
@@ -114,7 +114,7 @@ namespace TaxOne.Tipos
             return new string(value.Where(char.IsLetterOrDigit).ToArray());
         }
 
-        // Keeps letters, digits, blanks and the usual punctuation of a description.
+        // Mantém letras, dígitos, espaços e a pontuação usual de uma descrição.
         public static string RemoverCaracteresEspeciais(this string value)
         {
             if (value == null)
@@ -125,7 +125,7 @@ namespace TaxOne.Tipos
             return Regex.Replace(value, @"[^\p{L}\p{N}\s\.,;:\-/\(\)%\$]", string.Empty);
         }
 
-        // Replaces each of the characters in caracteres.
+        // Troca cada um dos caracteres em caracteres.
         public static string RemoveCharacter(this string value, string caracteres, string substituto = "")
         {
             if (value == null || string.IsNullOrEmpty(caracteres))
@@ -199,7 +199,7 @@ namespace TaxOne.Tipos
             return value?.Replace("\r", string.Empty).Replace("\n", string.Empty);
         }
 
-        // A value (e.g. a password) ready for a HANA connection string: quoted, inner quotes doubled, when it holds ; = " or edge spaces.
+        // Um valor (ex. uma senha) pronto para uma string de conexão do HANA: entre aspas, aspas internas dobradas, quando tem ; = " ou espaços nas pontas.
         public static string EscaparValorDaConexaoHana(this string value)
         {
             if (string.IsNullOrEmpty(value) || (value.IndexOfAny(new[] { ';', '=', '"' }) < 0 && value.Trim() == value))
@@ -210,7 +210,7 @@ namespace TaxOne.Tipos
             return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
-        // The first quantidade characters (all of them when shorter).
+        // Os primeiros quantidade caracteres (todos quando o texto é menor).
         public static string SubStringInicioAte(this string value, int quantidade)
         {
             if (value == null)
@@ -221,7 +221,7 @@ namespace TaxOne.Tipos
             return value.Length <= quantidade ? value : value.Substring(0, quantidade);
         }
 
-        // The text before the first occurrence of ate (all of it when ate is absent).
+        // O texto antes da primeira ocorrência de ate (todo ele quando ate não aparece).
         public static string SubStringInicioAte(this string value, string ate)
         {
             if (value == null)
@@ -233,7 +233,7 @@ namespace TaxOne.Tipos
             return posicao < 0 ? value : value.Substring(0, posicao);
         }
 
-        // From position inicio to the end (empty when shorter).
+        // Da posição inicio até o fim (vazio quando o texto é menor).
         public static string SubStringAteFinal(this string value, int inicio)
         {
             if (value == null || value.Length <= inicio)
@@ -254,7 +254,7 @@ namespace TaxOne.Tipos
             return value.Substring(inicio, Math.Min(tamanho, value.Length - inicio));
         }
 
-        // The text before the first separador (all of it when there is none).
+        // O texto antes do primeiro separador (todo ele quando não há).
         public static string BeforeOrEmpty(this string value, string separador)
         {
             if (value == null)
@@ -266,7 +266,7 @@ namespace TaxOne.Tipos
             return posicao < 0 ? value : value.Substring(0, posicao);
         }
 
-        // The text after the first separador (all of it when there is none), e.g. the CST of "0.60".
+        // O texto depois do primeiro separador (todo ele quando não há), ex. o CST de "0.60".
         public static string AfterOrEmpty(this string value, string separador)
         {
             if (value == null)
@@ -278,7 +278,7 @@ namespace TaxOne.Tipos
             return posicao < 0 ? value : value.Substring(posicao + separador.Length);
         }
 
-        // The digits of a CNPJ/CPF without the letters and marks around them.
+        // Os dígitos de um CNPJ/CPF sem as letras e marcas em volta.
         public static string RemoverLetrasDoCnpj(this string value)
         {
             return value == null ? string.Empty : new string(value.Where(char.IsDigit).ToArray());
@@ -294,7 +294,7 @@ namespace TaxOne.Tipos
             return value.Substring(0, posicao);
         }
 
-        // Cuts at maxLength, ending with "..." when the text is longer.
+        // Corta em maxLength, terminando com "..." quando o texto é maior.
         public static string FormatarTextoOuReticencias(this string value, int maxLength)
         {
             if (value == null || value.Length <= maxLength)
@@ -305,7 +305,7 @@ namespace TaxOne.Tipos
             return value.Substring(0, Math.Max(0, maxLength - 3)) + "...";
         }
 
-        // Observations sent in the XML: one line, XML special characters escaped (unless turned off), cut at maxLength.
+        // Observações enviadas no XML: uma linha, caracteres especiais do XML escapados (a não ser que desligado), cortada em maxLength.
         public static string CommentsAndMaxLength(this string value, int maxLength, bool naoRealizarEscape = false)
         {
             if (value == null)
@@ -344,19 +344,19 @@ namespace TaxOne.Tipos
             return numeros.Length == 8 ? numeros.Substring(0, 5) + "-" + numeros.Substring(5) : value;
         }
 
-        // NBS code: 9 digits as 1.0101.11.00.
+        // Código NBS: 9 dígitos como 1.0101.11.00.
         public static string FormatarCodigoNbs(this string value)
         {
             return value.FormatNumberRex(@"^(\d{1})(\d{4})(\d{2})(\d{2})$", "$1.$2.$3.$4");
         }
 
-        // National taxation code of the NFS-e: 6 digits as 01.01.01.
+        // Código de tributação nacional da NFS-e: 6 dígitos como 01.01.01.
         public static string FormatarCodigoTributacaoNacional(this string value)
         {
             return value.FormatNumberRex(@"^(\d{2})(\d{2})(\d{2})$", "$1.$2.$3");
         }
 
-        // Applies the mask (regular expression and replacement) to the digits of the text.
+        // Aplica a máscara (expressão regular e substituição) aos dígitos do texto.
         public static string FormatNumberRex(this string value, string padrao, string substituicao)
         {
             if (string.IsNullOrEmpty(value))
@@ -367,7 +367,7 @@ namespace TaxOne.Tipos
             return Regex.Replace(value.SomenteNumeros(), padrao, substituicao);
         }
 
-        // Splits a phone number into area code (2 digits) and number, without the country code 55.
+        // Separa um número de telefone em DDD (2 dígitos) e número, sem o código do país 55.
         public static (string ddd, string phone) DddPhonePartner(this string value)
         {
             var numeros = value.SomenteNumeros() ?? string.Empty;
@@ -385,7 +385,7 @@ namespace TaxOne.Tipos
             return (numeros.Substring(0, 2), numeros.Substring(2));
         }
 
-        // Values of the NFCom for its printout: pt-BR with two places.
+        // Valores da NFCom para a sua impressão: pt-BR com duas casas.
         public static string FormatValorNFCom(this string value)
         {
             if (string.IsNullOrWhiteSpace(value))
@@ -448,7 +448,7 @@ namespace TaxOne.Tipos
             }
         }
 
-        // Files of the national NFS-e distribution come as Base64 of the GZip of the XML.
+        // Os arquivos da distribuição da NFS-e nacional vêm como Base64 do GZip do XML.
         public static string Desencriptar(this string value)
         {
             if (string.IsNullOrEmpty(value))
@@ -459,7 +459,7 @@ namespace TaxOne.Tipos
             return Convert.FromBase64String(value).UnZipStr();
         }
 
-        // The other way: what is sent to the national NFS-e (pedidoRegistroEventoXmlGZipB64, ...).
+        // O caminho inverso: o que é enviado à NFS-e nacional (pedidoRegistroEventoXmlGZipB64, ...).
         public static string Encriptar(this string value)
         {
             if (string.IsNullOrEmpty(value))
@@ -481,7 +481,7 @@ namespace TaxOne.Tipos
             return valorPadrao;
         }
 
-        // Date and time of the XML as written, without the offset ("2024-05-02T10:15:00-03:00" -> 10:15).
+        // Data e hora do XML como escritas, sem o fuso ("2024-05-02T10:15:00-03:00" -> 10:15).
         public static DateTime? ParseToDateTimeIgnoreUtc(this string value)
         {
             if (string.IsNullOrWhiteSpace(value))
@@ -504,7 +504,7 @@ namespace TaxOne.Tipos
             return null;
         }
 
-        // Money and quantities of the printouts: pt-BR with two places ("1234.5" -> "1.234,50").
+        // Dinheiro e quantidades das impressões: pt-BR com duas casas ("1234.5" -> "1.234,50").
         public static string FormatValor(this string value)
         {
             return value.FormatValorNFCom();
@@ -535,8 +535,8 @@ namespace TaxOne.Tipos
             return Regex.Replace(value.Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' '), " {2,}", " ").Trim();
         }
 
-        // Text for a field of the fiscal XML: without control characters and the XML special characters
-        // (& < > " '); with manterEspacos = false also without blanks (codes such as the bar code).
+        // Texto para um campo do XML fiscal: sem caracteres de controle e sem os caracteres especiais do XML
+        // (& < > " '); com manterEspacos = false também sem espaços (códigos como o código de barras).
         public static string ToParserSimbol(this string value, bool manterEspacos = true)
         {
             if (value == null)
@@ -548,7 +548,7 @@ namespace TaxOne.Tipos
             return manterEspacos ? texto : texto.NoSpaces();
         }
 
-        // Date and time of the XML (with its offset) in Brasília time (UTC-3); valorPadrao when it can't be read.
+        // Data e hora do XML (com o seu fuso) no horário de Brasília (UTC-3); valorPadrao quando não pode ser lida.
         public static DateTime ConverterDataXmlParaHorarioDeBrasilia(this string value, DateTime valorPadrao)
         {
             DateTimeOffset data;

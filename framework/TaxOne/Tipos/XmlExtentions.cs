@@ -10,7 +10,7 @@ namespace TaxOne.Tipos
     {
         private const string CABECALHO_XML = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";
 
-        // The object as its XML (UTF-8, no declaration, no xsi/xsd namespaces), as the fiscal layouts expect.
+        // O objeto como o seu XML (UTF-8, sem declaração, sem namespaces xsi/xsd), como os leiautes fiscais esperam.
         public static string ClasseParaXmlString<T>(this T objeto)
         {
             if (objeto == null)
@@ -43,7 +43,7 @@ namespace TaxOne.Tipos
             }
         }
 
-        // Removes the namespace declarations and prefixes of the elements.
+        // Remove as declarações de namespace e os prefixos dos elementos.
         public static string RemoverNameSpaces(this string xml)
         {
             if (string.IsNullOrEmpty(xml))
@@ -65,7 +65,7 @@ namespace TaxOne.Tipos
             return Regex.Replace(xml, @"^\s*<\?xml[^>]*\?>", string.Empty).TrimStart();
         }
 
-        // The XML as SEFAZ expects it: with the UTF-8 declaration at the start.
+        // O XML como a SEFAZ o espera: com a declaração UTF-8 no início.
         public static string AtualizarCabecalhoSefaz(this string xml)
         {
             if (xml == null)

@@ -17,12 +17,12 @@ namespace Nampula.UI.Helpers.Extentions
             if (pSelected != null) pCombo.Select(pSelected);
         }
 
-        /// <summary>The rows of the domain table (ID, Description) of the enum; pSelected is selected.</summary>
+        /// <summary>As linhas da tabela de domínio (ID, Description) do enum; pSelected fica selecionado.</summary>
         public static void FillValues<TDomain, TEnum>(this ComboBox pCombo, DataBaseAdapter pDataBase, TEnum pSelected = default(TEnum))
             where TDomain : TableAdapterDomain<TEnum>, new()
             where TEnum : struct
         {
-            // The values are the enum's members, so callers can cast Selected.Value back to TEnum.
+            // Os valores são os membros do enum, para que quem chama possa converter Selected.Value de volta para TEnum.
             var table = new TDomain { DBName = pDataBase?.DataBaseName };
             var values = new Dictionary<object, string>();
             foreach (DataRow row in table.GetData(new TableQuery(table)).Rows)
@@ -42,7 +42,7 @@ namespace Nampula.UI.Helpers.Extentions
         }
     }
 
-    /// <summary>Binds of a form: field name → control, to copy a table object's values to the controls and back.</summary>
+    /// <summary>Ligações de uma tela: nome do campo → controle, para copiar os valores de um objeto de tabela para os controles e de volta.</summary>
     public static class FormBindExtention
     {
         public static void FillControls(this Dictionary<string, Control> pBinds, TableAdapter pObject, IEnumerable<string> pFieldsToIgnore = null)

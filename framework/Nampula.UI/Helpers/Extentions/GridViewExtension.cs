@@ -21,7 +21,7 @@ namespace Nampula.UI.Helpers.Extentions
         public List<object> Values { get; set; } = new List<object>();
     }
 
-    /// <summary>The grid helpers of Nampula forms: columns from table fields, value descriptions, selection, colours.</summary>
+    /// <summary>Os utilitários de grade das telas Nampula: colunas a partir dos campos da tabela, descrições de valores, seleção, cores.</summary>
     public static class GridViewExtension
     {
         private static readonly Color s_selected = Color.FromArgb(244, 231, 156);
@@ -31,10 +31,10 @@ namespace Nampula.UI.Helpers.Extentions
             TableAdapterTypeDescriptor.Register();
         }
 
-        /// <summary>Columns of the view from the fields (caption = description); a value in a params pair is shown by its description.</summary>
+        /// <summary>Colunas da view a partir dos campos (título = descrição); um valor num par de params é mostrado pela sua descrição.</summary>
         public static void FormatGrid(this GridView pView, TableAdapterFieldCollection pFields, params KeyValuePair<string, Dictionary<object, string>>[] pFormats)
         {
-            // the table's columns take the place of those of the same field; columns the caller added stay
+            // as colunas da tabela tomam o lugar das do mesmo campo; as colunas que quem chama incluiu ficam
             foreach (var field in pFields)
             {
                 var old = pView.Columns.ColumnByFieldName(field.Name);
@@ -66,14 +66,14 @@ namespace Nampula.UI.Helpers.Extentions
             pView.FormatGrid(new T { DBName = pDataBase?.DataBaseName }.Collumns, pFormats);
         }
 
-        /// <summary>Shows all the rows of table T.</summary>
+        /// <summary>Mostra todas as linhas da tabela T.</summary>
         public static void FillAll<T>(this GridView pView, DataBaseAdapter pDataBase) where T : TableAdapter, new()
         {
             var table = new T { DBName = pDataBase?.DataBaseName };
             pView.GridControl.DataSource = table.FillCollection<T>(new TableQuery(table));
         }
 
-        /// <summary>The pages of the tab control scroll when their controls do not fit.</summary>
+        /// <summary>As páginas do controle de abas rolam quando seus controles não cabem.</summary>
         public static void AddAutoScrollTabView(this TabControl pTabControl)
         {
             foreach (var page in pTabControl.TabPages)
@@ -106,7 +106,7 @@ namespace Nampula.UI.Helpers.Extentions
             return CreateFormatGridParam<T>(pDataBaseName, pFieldName, pIdField, new[] { pDescriptionField });
         }
 
-        /// <summary>The values of pFieldName described by the rows of table T (id → description fields joined by " - ").</summary>
+        /// <summary>Os valores de pFieldName descritos pelas linhas da tabela T (id → campos de descrição unidos por " - ").</summary>
         public static KeyValuePair<string, Dictionary<object, string>> CreateFormatGridParam<T>(string pDataBaseName, string pFieldName, string pIdField, string[] pDescriptionFields) where T : TableAdapter, new()
         {
             var table = new T { DBName = pDataBaseName };
@@ -142,7 +142,7 @@ namespace Nampula.UI.Helpers.Extentions
                 column.Visible = pVisible;
         }
 
-        /// <summary>The fields' columns become editable (or not); the view becomes editable.</summary>
+        /// <summary>As colunas dos campos ficam editáveis (ou não); a view fica editável.</summary>
         public static void SetEditable(this GridView pView, List<string> pFields, bool pEditable)
         {
             pView.OptionsBehavior.Editable = true;
@@ -170,7 +170,7 @@ namespace Nampula.UI.Helpers.Extentions
             pView.LayoutChanged();
         }
 
-        /// <summary>SAP's colours for the focused and selected rows.</summary>
+        /// <summary>As cores do SAP para as linhas focada e selecionadas.</summary>
         public static void SetColors(this GridView pView)
         {
             foreach (var a in new[] { pView.Appearance.FocusedRow, pView.Appearance.SelectedRow, pView.Appearance.FocusedCell, pView.Appearance.HideSelectionRow })
@@ -181,7 +181,7 @@ namespace Nampula.UI.Helpers.Extentions
             pView.LayoutChanged();
         }
 
-        /// <summary>The listed columns show (in that order) and the rows are sorted by them.</summary>
+        /// <summary>As colunas listadas aparecem (nessa ordem) e as linhas são ordenadas por elas.</summary>
         public static void OrderByAndVisible(this GridView pView, List<string> pFields)
         {
             foreach (var f in pFields)
@@ -237,7 +237,7 @@ namespace Nampula.UI.Helpers.Extentions
             grid.ContextMenuStrip.Items.Add(pCaption, pImage, (s, e) => pAction(pView));
         }
 
-        /// <summary>A context menu on the grid that saves the visible columns of its rows to a CSV file (opens in Excel).</summary>
+        /// <summary>Um menu de contexto na grade que grava as colunas visíveis das suas linhas num arquivo CSV (abre no Excel).</summary>
         public static void CreateMenuExport(this GridView pView)
         {
             pView.AddMenuItem("Exportar para Excel", v =>
@@ -261,7 +261,7 @@ namespace Nampula.UI.Helpers.Extentions
             return pText.IndexOfAny(new[] { ';', '"', '\n' }) >= 0 ? "\"" + pText.Replace("\"", "\"\"") + "\"" : pText;
         }
 
-        /// <summary>The column shows a linked-button: a click opens the SAP object (by the cell's value) or calls pHandler.</summary>
+        /// <summary>A coluna mostra um botão de ligação: um clique abre o objeto do SAP (pelo valor da célula) ou chama pHandler.</summary>
         public static void SetLinkedButton(this GridColumn pColumn, BoLinkedObject pLinkedObject)
         {
             pColumn.SetLinkedButton((s, e) =>

@@ -7,8 +7,8 @@ using Nampula.DI;
 namespace Nampula.UI.Helpers.Extentions
 {
     /// <summary>
-    /// Lets grids and bindings see the fields of a TableAdapter (its Collumns) as properties named like the fields,
-    /// so that a list of table objects shows (and edits) the columns named by FieldsName.
+    /// Deixa as grades e ligações verem os campos de um TableAdapter (suas Collumns) como propriedades com o nome dos campos,
+    /// para que uma lista de objetos de tabela mostre (e edite) as colunas nomeadas por FieldsName.
     /// </summary>
     public class TableAdapterTypeDescriptor : TypeDescriptionProvider
     {

@@ -4,7 +4,7 @@ using Nampula.DI;
 
 namespace TaxOne.DI.ImpressoraFiscal.DataImport
 {
-    // A document of a fiscal printer read by the ECF import: NFC-e (65), CF-e SAT (59) or ECF coupon of a CAT 52 file (2D).
+    // Um documento de impressora fiscal lido pela importação de ECF: NFC-e (65), CF-e SAT (59) ou cupom ECF de um arquivo CAT 52 (2D).
     public class DocumentoImpressoraFiscal : TableAdapter
     {
         public struct Definition

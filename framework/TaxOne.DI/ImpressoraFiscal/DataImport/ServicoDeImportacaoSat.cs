@@ -9,16 +9,16 @@ using TaxOne.Tipos.Log;
 
 namespace TaxOne.DI.ImpressoraFiscal.DataImport
 {
-    // A cancellation (NFC-e cancel event or CFeCanc) met while reading a folder; applied once all its files are read.
+    // Um cancelamento (evento de cancelamento de NFC-e ou CFeCanc) encontrado ao ler uma pasta; aplicado depois que todos os seus arquivos são lidos.
     public class XmlCancelamento
     {
         public string ChNFe { get; set; }
         public string Arquivo { get; set; }
     }
 
-    // Reads the files of an ECF's folders into DocumentoImpressoraFiscal: NFC-e (procNFe, model 65) and CF-e SAT XMLs,
-    // and the coupons (E14) of CAT 52 files. A file read goes to the subfolder "Processados"; one that can't be read goes
-    // to "Erro" and its error is thrown to the caller.
+    // Lê os arquivos das pastas de um ECF para DocumentoImpressoraFiscal: XMLs de NFC-e (procNFe, modelo 65) e de CF-e SAT,
+    // e os cupons (E14) dos arquivos CAT 52. Um arquivo lido vai para a subpasta "Processados"; um que não pode ser lido vai
+    // para "Erro" e o seu erro é lançado para quem chamou.
     public class ServicoDeImportacaoSat
     {
         private static readonly ILog Log = LogFactory.GetLog("ServicoDeImportacaoSat");
@@ -88,7 +88,7 @@ namespace TaxOne.DI.ImpressoraFiscal.DataImport
             MoverPara(arquivo, "Processados");
         }
 
-        // Marks the stored document of the cancellation's key cancelled; false when it isn't imported yet (the file stays).
+        // Marca como cancelado o documento gravado da chave do cancelamento; false quando ele ainda não foi importado (o arquivo fica).
         public bool TryUpdateStatusDoc(XmlCancelamento item, string companyDb)
         {
             var doc = DBTaxOne.GetAll<DocumentoImpressoraFiscal>(Par(DocumentoImpressoraFiscal.FieldsName.Chave, item.ChNFe),
@@ -104,12 +104,12 @@ namespace TaxOne.DI.ImpressoraFiscal.DataImport
             return true;
         }
 
-        // A CAT 52 file (MFD, Ato COTEPE/ICMS 17/04): one document per coupon record E14.
+        // Um arquivo CAT 52 (MFD, Ato COTEPE/ICMS 17/04): um documento por registro de cupom E14.
         public void ImportarCat52(ECF ecf, string arquivo, bool infLog, ref int sequencia)
         {
             var extensao = Path.GetExtension(arquivo).ToLowerInvariant();
             if (extensao == ".xml" || extensao == ".zip")
-                return; // NFC-e/SAT files, when both settings share the folder
+                return; // arquivos de NFC-e/SAT, quando os dois parâmetros usam a mesma pasta
             var docs = new List<DocumentoImpressoraFiscal>();
             try
             {
@@ -140,7 +140,7 @@ namespace TaxOne.DI.ImpressoraFiscal.DataImport
             MoverPara(arquivo, "Processados");
         }
 
-        // Adds the document unless the entity already has it (same model, series and number).
+        // Inclui o documento, a não ser que a entidade já o tenha (mesmo modelo, série e número).
         private static void Gravar(DocumentoImpressoraFiscal doc, bool infLog, ref int sequencia)
         {
             if (DBTaxOne.GetAll<DocumentoImpressoraFiscal>(Par(DocumentoImpressoraFiscal.FieldsName.Entidade, doc.Entidade),

@@ -1,6 +1,6 @@
 namespace TaxOne.DI.ImpressoraFiscal.IntegracaoMVarandas
 {
-    // Where a PDV movement download stands.
+    // Em que ponto está um download de movimento de PDV.
     public enum IntegracaoPdvStatusEnum
     {
         PENDING = 0,

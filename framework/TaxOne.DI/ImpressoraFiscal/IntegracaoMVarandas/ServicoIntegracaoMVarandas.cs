@@ -11,11 +11,11 @@ using TaxOne.DI.Entidades.Helpers;
 
 namespace TaxOne.DI.ImpressoraFiscal.IntegracaoMVarandas
 {
-    // Download of a company's PDV movement (a zip of NFC-e/SAT XML and CAT 52 files) from M. Varandas' API, at the
-    // appSetting "TaxOne.MVarandas.UrlApi" (without it, the local stand-in's address, stubs/mvarandas). The company
-    // code/user/password give a token, the token and the day ("yyyy-MM-dd") or month ("yyyy-MM") the movement's URL; the
-    // zip goes to the integration's folder, is extracted there and its files go to the folders the ECF import reads
-    // (ECF row of the entity: XML to CaminhoNfceSat, the others to CaminhoCat52).
+    // Download do movimento de PDV de uma empresa (um zip de XMLs de NFC-e/SAT e arquivos CAT 52) pela API da M. Varandas, no
+    // appSetting "TaxOne.MVarandas.UrlApi" (sem ele, o endereço do substituto local, stubs/mvarandas). O código/usuário/senha
+    // da empresa dão um token, o token e o dia ("yyyy-MM-dd") ou mês ("yyyy-MM") a URL do movimento; o
+    // zip vai para a pasta da integração, é extraído lá e seus arquivos vão para as pastas que a importação de ECF lê
+    // (linha de ECF da entidade: XML para CaminhoNfceSat, os outros para CaminhoCat52).
     public class ServicoIntegracaoMVarandas
     {
         private const string ChaveDaUrlDaApi = "TaxOne.MVarandas.UrlApi";
@@ -99,7 +99,7 @@ namespace TaxOne.DI.ImpressoraFiscal.IntegracaoMVarandas
             integracaoPdv.Update();
         }
 
-        // The zip's files are extracted beside it, in a folder of its name.
+        // Os arquivos do zip são extraídos ao lado dele, numa pasta com o seu nome.
         private static string PastaDeExtracao(string caminho)
         {
             return Path.Combine(Path.GetDirectoryName(caminho), Path.GetFileNameWithoutExtension(caminho));

@@ -6,7 +6,7 @@ namespace TaxOne.DI.ImpressoraFiscal.IntegracaoWelmeLor
 {
     public class ServicoIntegracaoWelmeLor
     {
-        // Extracts the files of the zip beside it (so the folder's import finds them), then removes the zip.
+        // Extrai os arquivos do zip ao lado dele (para que a importação da pasta os encontre), depois remove o zip.
         public void ExtrairRemoverArquivos(string caminhoDoZip)
         {
             var pasta = Path.GetDirectoryName(caminhoDoZip);

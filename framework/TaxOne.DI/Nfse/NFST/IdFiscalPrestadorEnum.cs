@@ -1,6 +1,6 @@
 namespace TaxOne.DI.Nfse.NFST
 {
-    // Which fiscal id of the service provider the city's web service is queried by.
+    // Por qual identificador fiscal do prestador o web service da cidade é consultado.
     public enum IdFiscalPrestadorEnum
     {
         CNPJ = 1,

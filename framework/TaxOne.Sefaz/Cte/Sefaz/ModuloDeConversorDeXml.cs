@@ -4,8 +4,8 @@ using TaxOne.Sefaz;
 
 namespace TaxOne.Cte.Sefaz
 {
-    // Ninject module of the CT-e: its callers bind the validator, the communication and the printing services
-    // themselves (a second binding of the same interface would clash), so it has nothing of its own to bind.
+    // Módulo Ninject do CT-e: quem o chama liga o validador, a comunicação e os serviços de impressão
+    // por conta própria (uma segunda ligação da mesma interface daria conflito), então ele não tem nada seu a ligar.
     public class ModuloDeConversorDeXml : NinjectModule
     {
         public override void Load()
@@ -18,7 +18,7 @@ namespace TaxOne.Cte.Sefaz
         void Validar(XmlDocument xml, string arquivoXsd);
     }
 
-    // Validation of the CT-e messages against their schemas.
+    // Validação das mensagens do CT-e pelos seus schemas.
     public class ValidadorDeXmlDoCte : IValidadorDeXmlDoCte
     {
         private readonly IValidadorDeSchema _validadorDeSchema;

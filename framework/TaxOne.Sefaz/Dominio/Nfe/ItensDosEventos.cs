@@ -1,6 +1,6 @@
 namespace TaxOne.Dominio.Nfe
 {
-    // Items of the events of the tax reform (NT 2025.002) and the payments of the ECONF, as the callers fill them.
+    // Itens dos eventos da reforma tributária (NT 2025.002) e os pagamentos do ECONF, como quem chama os preenche.
     public class ItemApropriacaoCreditoPresumido
     {
         public int NItem { get; set; }
@@ -77,7 +77,7 @@ namespace TaxOne.Dominio.Nfe
         public decimal VCredCBS { get; set; }
     }
 
-    // detPag of the ECONF (110750).
+    // detPag do ECONF (110750).
     public class PagamentoEconf
     {
         public string IndicadorDePagamento { get; set; }

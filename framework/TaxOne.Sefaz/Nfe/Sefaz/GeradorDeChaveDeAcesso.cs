@@ -11,8 +11,8 @@ namespace TaxOne.Nfe.Sefaz
         short CalcularDigitoVerificador(string chaveSemDigito);
     }
 
-    // Access key of the NF-e/NFC-e (44 digits): cUF(2) AAMM(4) CNPJ/CPF(14) mod(2) serie(3) nNF(9) tpEmis(1) cNF(8) cDV(1);
-    // cDV is the modulo-11 check digit (weights 2..9 from the right; remainder 0 or 1 gives 0).
+    // Chave de acesso da NF-e/NFC-e (44 dígitos): cUF(2) AAMM(4) CNPJ/CPF(14) mod(2) serie(3) nNF(9) tpEmis(1) cNF(8) cDV(1);
+    // cDV é o dígito verificador módulo 11 (pesos 2..9 da direita; resto 0 ou 1 dá 0).
     public class GeradorDeChaveDeAcesso : IGeradorDeChaveDeAcesso
     {
         public long GerarCodigoNumerico(long nNF)
@@ -25,7 +25,7 @@ namespace TaxOne.Nfe.Sefaz
                     gerador.GetBytes(bytes);
                     var codigo = (BitConverter.ToUInt32(bytes, 0) % 99999999) + 1;
                     var texto = codigo.ToString("D8");
-                    // the code may not repeat the number of the note nor be a trivial sequence
+                    // o código não pode repetir o número da nota nem ser uma sequência trivial
                     if (codigo != nNF && texto.Distinct().Count() > 1 && texto != "12345678" && texto != "87654321")
                         return codigo;
                 }

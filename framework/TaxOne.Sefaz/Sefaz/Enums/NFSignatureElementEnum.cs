@@ -1,6 +1,6 @@
 namespace TaxOne.Sefaz.Enums
 {
-    // The element that carries the signature of an NF-e and the element signed (IAssinador.Assinar).
+    // O elemento que leva a assinatura de uma NF-e e o elemento assinado (IAssinador.Assinar).
     public enum NFSignatureElementEnum
     {
         NFe,

@@ -1,7 +1,7 @@
 namespace TaxOne.Api.Dominio
 {
-    // Request to the fiscal documents API (V3 REST module of the service), bound from the query or body;
-    // companyDb is set by the module from the environment of the route.
+    // Requisição à API de documentos fiscais (módulo REST V3 do serviço), preenchida pela query ou pelo corpo;
+    // o companyDb é definido pelo módulo a partir do ambiente da rota.
     public class Requisicao
     {
         public string companyDb { get; set; }
@@ -9,7 +9,7 @@ namespace TaxOne.Api.Dominio
         public string chaveAcesso { get; set; }
     }
 
-    // Answer of the fiscal documents API.
+    // Resposta da API de documentos fiscais.
     public class RetornoDaRequisicao
     {
         public bool Sucesso { get; set; }

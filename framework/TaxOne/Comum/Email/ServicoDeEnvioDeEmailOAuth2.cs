@@ -15,9 +15,9 @@ using TaxOne.Comum.Email.Modelo;
 
 namespace TaxOne.Comum.Email
 {
-    // Sends (SMTP) and reads (POP3) the mails of an account of Google or Microsoft authenticated by OAuth2 (XOAUTH2):
-    // the refresh token of the account is exchanged for an access token at the provider's token address.
-    // The token addresses come from the program's configuration (appSettings), with the providers' ones by default.
+    // Envia (SMTP) e lê (POP3) os e-mails de uma conta do Google ou da Microsoft autenticada por OAuth2 (XOAUTH2):
+    // o refresh token da conta é trocado por um access token no endereço de token do provedor.
+    // Os endereços de token vêm da configuração do programa (appSettings), com os dos provedores por padrão.
     public class ServicoDeEnvioDeEmailOAuth2
     {
         private const string CHAVE_URL_TOKEN_GOOGLE = "TaxOne.Email.Google.TokenUrl";
@@ -51,7 +51,7 @@ namespace TaxOne.Comum.Email
             }
         }
 
-        // Attachments of the messages not read yet (ids not in SeenUids); their ids are added to SeenUids.
+        // Anexos das mensagens ainda não lidas (ids fora de SeenUids); os seus ids são incluídos em SeenUids.
         public List<MessagePart> ObterMensagens(ConfiguracoesDeEmail configuracoes)
         {
             var anexos = new List<MessagePart>();
@@ -148,7 +148,7 @@ namespace TaxOne.Comum.Email
             }
         }
 
-        // OpenPop's MessagePart (stubs/OpenPop) is built only from a MimeKit part, by its non-public constructor.
+        // O MessagePart do OpenPop (stubs/OpenPop) só é construído a partir de uma parte do MimeKit, pelo seu construtor não público.
         private static MessagePart CriarParteDaMensagem(MimePart parte)
         {
             return (MessagePart)Activator.CreateInstance(typeof(MessagePart), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { parte }, null);

@@ -1,6 +1,6 @@
 namespace TaxOne.Comum.Utils
 {
-    // States (UF) by their IBGE code.
+    // Estados (UF) pelo seu código IBGE.
     public enum Estados : short
     {
         RO = 11,
@@ -32,7 +32,7 @@ namespace TaxOne.Comum.Utils
         DF = 53
     }
 
-    // Environment of the fiscal documents (tpAmb).
+    // Ambiente dos documentos fiscais (tpAmb).
     public enum TpAmbiente : short
     {
         Producao = 1,

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace TaxOne.Dominio.Arquivos
 {
-    // SHA-1 of texts (UTF-8) and comparison of two contents by their hashes.
+    // SHA-1 de textos (UTF-8) e comparação de dois conteúdos pelos seus hashes.
     public static class HashServiceComparer
     {
         public static byte[] GetHashSha1(string conteudo)

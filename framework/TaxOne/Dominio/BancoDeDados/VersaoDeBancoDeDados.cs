@@ -2,7 +2,7 @@ using TaxOne.Dominio.Sbo.Empresas;
 
 namespace TaxOne.Dominio.BancoDeDados
 {
-    // Major version of the database server of a SAP company ("16" = SQL Server 2022, "15" = 2019, ...).
+    // Versão principal do servidor de banco de uma empresa SAP ("16" = SQL Server 2022, "15" = 2019, ...).
     public class VersaoDeBancoDeDados
     {
         public string Codigo { get; set; }

@@ -1,6 +1,6 @@
 namespace TaxOne.Dominio.Contexto
 {
-    // Where the databases are: the SAP company database and the add-on's own database (BancoDoAddon).
+    // Onde estão os bancos: o banco da empresa SAP e o próprio banco do add-on (BancoDoAddon).
     public interface IDbConnectionString
     {
         bool IsHana { get; }

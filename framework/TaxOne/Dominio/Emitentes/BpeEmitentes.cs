@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace TaxOne.Dominio.Bpe.Emitentes
 {
-    // Issuer (emitente) settings of the Bpe module, with the result of its last licence check.
+    // Parâmetros do emitente do módulo Bpe, com o resultado da sua última verificação de licença.
     public class ConfiguracaoEmitente
     {
         public int CodigoEmitente { get; set; }

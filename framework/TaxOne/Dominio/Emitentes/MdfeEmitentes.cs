@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace TaxOne.Dominio.Mdfe.Emitentes
 {
-    // Issuer (emitente) settings of the Mdfe module, with the result of its last licence check.
+    // Parâmetros do emitente do módulo Mdfe, com o resultado da sua última verificação de licença.
     public class ConfiguracaoEmitente
     {
         public int CodigoEmitente { get; set; }

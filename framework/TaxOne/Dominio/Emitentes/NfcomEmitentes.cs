@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace TaxOne.Dominio.Nfcom.Emitentes
 {
-    // Issuer (emitente) settings of the Nfcom module, with the result of its last licence check.
+    // Parâmetros do emitente do módulo Nfcom, com o resultado da sua última verificação de licença.
     public class ConfiguracaoEmitente
     {
         public int CodigoEmitente { get; set; }

@@ -1,6 +1,6 @@
 namespace TaxOne.Dominio.Nfse.Impressao.Nacional
 {
-    // An NFS-e of the national standard (ADN) as printed on its DANFSe.
+    // Uma NFS-e do padrão nacional (ADN) como impressa na sua DANFSe.
     public class DadosDeImpressaoNacional
     {
         public string TipoAmbiente { get; set; }

@@ -1,6 +1,6 @@
 namespace TaxOne.Dominio.Nfse.Impressao
 {
-    // An NFS-e as printed on its DANFSe: every value already formatted as text.
+    // Uma NFS-e como impressa na sua DANFSe: todo valor já formatado como texto.
     public class NfseImpressao
     {
         public DadosNfse DadosNfse { get; set; }
@@ -105,7 +105,7 @@ namespace TaxOne.Dominio.Nfse.Impressao
         public string ValorLiquidoNfse { get; set; }
     }
 
-    // What the DANFSe report is filled with.
+    // Com o que o relatório da DANFSe é preenchido.
     public class ParametrosDeImpressao
     {
         public NfseImpressao Nfse { get; set; }

@@ -1,13 +1,13 @@
 namespace TaxOne.Dominio.Regularidade
 {
-    // A regularity provider's answer for a CNPJ: its registration situation (ATIVA, SUSPENSA, INAPTA, BAIXADA, NULA, ...).
+    // A resposta de um provedor de regularidade para um CNPJ: a sua situação cadastral (ATIVA, SUSPENSA, INAPTA, BAIXADA, NULA, ...).
     public class SituacaoDeRegularidade
     {
         public string Situacao { get; set; }
         public string Descricao { get; set; }
     }
 
-    // The user fields of the SAP business partner (OCRD) that keep the providers' last answer (CUFD.AliasID; columns "U_" + alias).
+    // Os campos de usuário do parceiro de negócios do SAP (OCRD) que guardam a última resposta dos provedores (CUFD.AliasID; colunas "U_" + alias).
     public static class CamposDeUsuarioDeRegularidade
     {
         public const string Tabela = "OCRD";

@@ -1,12 +1,12 @@
 namespace TaxOne.Dominio.Sbo.Empresas
 {
-    // A SAP Business One company (its database).
+    // Uma empresa do SAP Business One (o seu banco).
     public interface IEmpresaDoSap
     {
         string CompanyDb { get; }
     }
 
-    // The SAP company the program is connected to.
+    // A empresa SAP à qual o programa está conectado.
     public interface IEmpresaDoSapConectada : IEmpresaDoSap
     {
         bool AmbienteCloud { get; }
@@ -29,7 +29,7 @@ namespace TaxOne.Dominio.Sbo.Empresas
 
 namespace TaxOne.Dominio.Sbo.Configuracoes
 {
-    // The SAP user the program is connected as.
+    // O usuário do SAP com que o programa está conectado.
     public interface IUsuarioDoSapConectado
     {
         int UserId { get; }

@@ -14,7 +14,7 @@ namespace TaxOne.Infra.BancoDeDados
         public string BancoDoAddon { get; set; }
     }
 
-    // The SAP DI company opened by the screens (or by the service) for the current company.
+    // A empresa da DI do SAP aberta pelas telas (ou pelo serviço) para a empresa atual.
     public interface ISboCompanyFromTelas
     {
         SAPbobsCOM.ICompany Company { get; }

@@ -6,7 +6,7 @@ using TaxOne.Dominio.Sbo.Empresas;
 
 namespace TaxOne.Infra.BancoDeDados
 {
-    // Asks the SQL Server of the company database for its major version.
+    // Pergunta ao SQL Server do banco da empresa a sua versão principal.
     public class TodasAsVersaoDoBancoDeDados : ITodasAsVersaoDoBancoDeDados
     {
         private readonly IDbConnectionString _conexao;

@@ -7,8 +7,8 @@ using TaxOne.Dominio.Regularidade;
 
 namespace TaxOne.Infra.Regularidade
 {
-    // The regularity provider (HTTP/JSON): GET {address}cnpj/{CNPJ} answers {"Situacao", "Descricao"}, an error status with {"Erro"}.
-    // Address: appSetting TaxOne.Regularidade.Provedor (this machine's provider, port 18370, when not set).
+    // O provedor de regularidade (HTTP/JSON): GET {endereço}cnpj/{CNPJ} responde {"Situacao", "Descricao"}, um status de erro com {"Erro"}.
+    // Endereço: appSetting TaxOne.Regularidade.Provedor (o provedor desta máquina, porta 18370, quando não definido).
     public class ProvedorDeRegularidade
     {
         public SituacaoDeRegularidade Consultar(string cnpj)

@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace TaxOne.Tipos.Log
 {
-    // Logs of TaxOne and InvoiceOne, written through log4net (the programs configure its appenders).
+    // Logs do TaxOne e do InvoiceOne, gravados pelo log4net (os programas configuram os seus appenders).
     public static class LogFactory
     {
         public static ILog GetLog<T>()

@@ -6,7 +6,7 @@ namespace TaxOne.Tipos.Log
 {
     public static class XmlLogExtentions
     {
-        // The object read from its XML.
+        // O objeto lido do seu XML.
         public static T GetObject<T>(this string xml)
         {
             if (string.IsNullOrWhiteSpace(xml))
@@ -20,7 +20,7 @@ namespace TaxOne.Tipos.Log
             }
         }
 
-        // The object as XML, without the declaration, the xsi/xsd namespaces and the indentation.
+        // O objeto como XML, sem a declaração, os namespaces xsi/xsd e a indentação.
         public static string GetXmlByObject<T>(this T objeto)
         {
             var namespaces = new XmlSerializerNamespaces();

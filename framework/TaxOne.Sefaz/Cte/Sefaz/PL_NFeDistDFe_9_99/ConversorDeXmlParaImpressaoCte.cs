@@ -5,7 +5,7 @@ using TaxOne.Sefaz;
 
 namespace TaxOne.Cte.Sefaz.PL_NFeDistDFe_9_99
 {
-    // Reads a CT-e/CT-e OS (cteProc/cteOSProc, as the distribution of DF-e delivers it) into its DACTE.
+    // Lê um CT-e/CT-e OS (cteProc/cteOSProc, como a distribuição de DF-e o entrega) para o seu DACTE.
     public class ConversorDeXmlParaImpressaoCte : IConversorDeXmlDoCte
     {
         public CteImpressao ObterCteImpressao(string xml, string modelo)
@@ -61,8 +61,8 @@ namespace TaxOne.Cte.Sefaz.PL_NFeDistDFe_9_99
             return cte;
         }
 
-        // toma3 names one of the participants (0 remetente, 1 expedidor, 2 recebedor, 3 destinatário); toma4 and
-        // the toma of the CT-e OS carry the taker itself.
+        // toma3 indica um dos participantes (0 remetente, 1 expedidor, 2 recebedor, 3 destinatário); toma4 e
+        // o toma do CT-e OS trazem o próprio tomador.
         private static ParticipanteDoCte ObterTomador(XmlElement infCte, XmlElement ide, CteImpressao cte)
         {
             var toma4 = XmlDaSefaz.Elemento(ide, "toma4");

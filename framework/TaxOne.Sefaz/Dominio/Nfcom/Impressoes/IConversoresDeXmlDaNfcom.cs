@@ -1,7 +1,7 @@
 namespace TaxOne.Dominio.Nfcom.Impressoes
 {
-    // Readers of the NFCom XML for its printout, by schema version. The printing service reads the XML itself
-    // (ServicoDeImpressaoNfcom) and asks nothing of it yet.
+    // Leitores do XML da NFCom para a sua impressão, por versão de schema. O serviço de impressão lê o próprio XML
+    // (ServicoDeImpressaoNfcom) e ainda não pede nada a ele.
     public interface IConversoresDeXmlDaNfcom
     {
     }

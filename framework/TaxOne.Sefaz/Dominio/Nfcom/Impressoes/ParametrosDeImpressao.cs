@@ -3,7 +3,7 @@ using TaxOne.Dominio.Nfcom.Sefaz;
 
 namespace TaxOne.Dominio.Nfcom.Impressoes
 {
-    // What the DANFE-COM printout gets: the report layout (.frx) and the authorised NFCom as print data.
+    // O que a impressão do DANFE-COM recebe: o leiaute do relatório (.frx) e a NFCom autorizada como dados de impressão.
     public class ParametrosDeImpressao
     {
         public bool Cancelada { get; set; }

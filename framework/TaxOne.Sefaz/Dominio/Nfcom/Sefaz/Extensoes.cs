@@ -6,10 +6,10 @@ using TaxOne.Tipos;
 
 namespace TaxOne.Dominio.Nfcom.Sefaz
 {
-    // Values of the NFCom layout's decimal types, as written in the XML (dot separator).
+    // Valores dos tipos decimais do leiaute da NFCom, como escritos no XML (separador ponto).
     public static class ExtensoesParaDecimais
     {
-        // TDec_1204Opc: up to 12 integer digits and up to 4 decimal places.
+        // TDec_1204Opc: até 12 dígitos inteiros e até 4 casas decimais.
         public static string ParseTo_TDec_1204Opc(decimal? value)
         {
             if (value == null)
@@ -21,12 +21,12 @@ namespace TaxOne.Dominio.Nfcom.Sefaz
         }
     }
 
-    // Texts of the NFCom XML as its printout shows them.
+    // Textos do XML da NFCom como a sua impressão os mostra.
     public static class ExtensoesParaImpressao
     {
         private static readonly CultureInfo CulturaBrasileira = new CultureInfo("pt-BR");
 
-        // Masks of the state registration (IE) by state and number of digits; '#' is a digit.
+        // Máscaras da inscrição estadual (IE) por estado e número de dígitos; '#' é um dígito.
         private static readonly Dictionary<string, string> MascarasDeIe = new Dictionary<string, string>
         {
             { "AC13", "##.###.###/###-##" }, { "AM9", "##.###.###-#" }, { "BA8", "######-##" }, { "BA9", "#######-##" },
@@ -38,7 +38,7 @@ namespace TaxOne.Dominio.Nfcom.Sefaz
             { "TO11", "##########-#" }
         };
 
-        // Access key in groups of four digits.
+        // Chave de acesso em grupos de quatro dígitos.
         public static string FormataChaveAcesso(this string value, string separador)
         {
             var numeros = value.FiltrarNumeros();
@@ -52,7 +52,7 @@ namespace TaxOne.Dominio.Nfcom.Sefaz
             return string.Join(separador, grupos);
         }
 
-        // Date and time of the XML as written (its offset left aside): dd/MM/yyyy HH:mm:ss; a date alone: dd/MM/yyyy.
+        // Data e hora do XML como escritas (sem considerar o fuso): dd/MM/yyyy HH:mm:ss; uma data sozinha: dd/MM/yyyy.
         public static string ToDateTimePtBr(this string value)
         {
             var data = value.ParseToDateTimeIgnoreUtc();
@@ -64,7 +64,7 @@ namespace TaxOne.Dominio.Nfcom.Sefaz
             return data.Value.ToString(value.Trim().Length > 10 ? "dd/MM/yyyy HH:mm:ss" : "dd/MM/yyyy", CulturaBrasileira);
         }
 
-        // The date part of a date or date-time of the XML: dd/MM/yyyy.
+        // A parte de data de uma data ou data-hora do XML: dd/MM/yyyy.
         public static string ToDatePtBr(this string value)
         {
             var data = value.ParseToDateTimeIgnoreUtc();
@@ -86,7 +86,7 @@ namespace TaxOne.Dominio.Nfcom.Sefaz
             return new string(value.Where(char.IsDigit).ToArray());
         }
 
-        // At most maxLength characters; null when there is no text.
+        // No máximo maxLength caracteres; null quando não há texto.
         public static string MaxLengthOrNull(this string value, int maxLength)
         {
             if (string.IsNullOrEmpty(value))
@@ -97,7 +97,7 @@ namespace TaxOne.Dominio.Nfcom.Sefaz
             return value.Length > maxLength ? value.Substring(0, maxLength) : value;
         }
 
-        // State registration with the mask of its state; as written when there is no mask for it ("ISENTO", other sizes).
+        // Inscrição estadual com a máscara do seu estado; como escrita quando não há máscara para ela ("ISENTO", outros tamanhos).
         public static string FormatarInscricaoEstadual(this string value, string uf)
         {
             var numeros = value.FiltrarNumeros();

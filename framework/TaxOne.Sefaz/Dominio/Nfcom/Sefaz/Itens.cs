@@ -1,4 +1,4 @@
-// Print data of the NFCom items (det): service, taxes, related process and refund, and the totals.
+// Dados de impressão dos itens da NFCom (det): serviço, impostos, processo relacionado e ressarcimento, e os totais.
 namespace TaxOne.Dominio.Nfcom.Sefaz
 {
     public class Det

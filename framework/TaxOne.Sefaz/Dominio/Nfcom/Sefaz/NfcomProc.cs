@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
-// Print data of an authorised NFCom (modelo 62): the groups of nfcomProc with the texts as the DANFE-COM shows them
-// (dates dd/MM/yyyy, values pt-BR, codes as numbers). The report's data source ("NfcomProc") browses these properties.
+// Dados de impressão de uma NFCom autorizada (modelo 62): os grupos do nfcomProc com os textos como o DANFE-COM os mostra
+// (datas dd/MM/yyyy, valores pt-BR, códigos como números). A fonte de dados do relatório ("NfcomProc") navega por estas propriedades.
 namespace TaxOne.Dominio.Nfcom.Sefaz
 {
     public class NfcomProc
@@ -35,7 +35,7 @@ namespace TaxOne.Dominio.Nfcom.Sefaz
         public GRespTec gRespTec { get; set; }
         public string Id { get; set; }
         public string versao { get; set; }
-        // The issuer's logo (image file), put on the printout.
+        // O logotipo do emitente (arquivo de imagem), posto na impressão.
         public byte[] Logo { get; set; }
     }
 

@@ -1,4 +1,4 @@
-// Print data of the NFCom: identification, issuer, recipient, subscriber and the invoice groups.
+// Dados de impressão da NFCom: identificação, emitente, destinatário, assinante e os grupos da fatura.
 namespace TaxOne.Dominio.Nfcom.Sefaz
 {
     public class Ide
@@ -104,7 +104,7 @@ namespace TaxOne.Dominio.Nfcom.Sefaz
         public Gnf gNF { get; set; }
     }
 
-    // A Convênio 115 invoice (modelo 21/22) that the NFCom replaces or is billed with.
+    // Uma nota do Convênio 115 (modelo 21/22) que a NFCom substitui ou com a qual é faturada.
     public class Gnf
     {
         public string CNPJ { get; set; }

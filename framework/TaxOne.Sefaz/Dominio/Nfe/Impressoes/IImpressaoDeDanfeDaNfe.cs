@@ -5,7 +5,7 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.CartaDeCorrecao;
 
 namespace TaxOne.Dominio.Nfe.Impressoes
 {
-    // Prints the DANFE of an NF-e/NFC-e with a FastReport layout (.frx).
+    // Imprime a DANFE de uma NF-e/NFC-e com um leiaute FastReport (.frx).
     public interface IImpressaoDeDanfeDaNfe
     {
         string GerarDanfe(string caminho, MemoryStream layout, ParametrosDeImpressao parametrosDeImpressao, bool ajustarDpiNoPdf);
@@ -13,7 +13,7 @@ namespace TaxOne.Dominio.Nfe.Impressoes
         Report ObterReport(MemoryStream layout, ParametrosDeImpressao parametrosDeImpressao);
     }
 
-    // The converters of the authorised XML of the NF-e, by schema package (PL_009k_NT2023_001_v120, ...).
+    // Os conversores do XML autorizado da NF-e, por pacote de schemas (PL_009k_NT2023_001_v120, ...).
     public interface IConversoresDeXml
     {
         IConversorDeXml ObterConversorPara(string pacoteDeLiberacao);

@@ -6,7 +6,7 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 
 namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas
 {
-    // The identifying data of an NF-e/NFC-e read from its XML (ide, emit, dest, totals) and its lot.
+    // Os dados de identificação de uma NF-e/NFC-e lidos do seu XML (ide, emit, dest, totais) e o seu lote.
     public partial class NotaFiscalEletronica
     {
         public ulong IdLote { get; set; }
@@ -49,7 +49,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas
     {
     }
 
-    // tpEmis of the NF-e: 1 normal, 2 FS-IA, 4 EPEC, 5 FS-DA, 6 SVC-AN, 7 SVC-RS, 9 NFC-e off-line.
+    // tpEmis da NF-e: 1 normal, 2 FS-IA, 4 EPEC, 5 FS-DA, 6 SVC-AN, 7 SVC-RS, 9 NFC-e off-line.
     public static class TipoDeEmissaoDaNfe
     {
         public const int Normal = 1;
@@ -66,7 +66,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas
         };
     }
 
-    // Consultation of the situation of an NF-e by its key (consSitNFe).
+    // Consulta da situação de uma NF-e pela sua chave (consSitNFe).
     public class RequisicaoDaConsultaDoProtocolo : RequisicaoDaNfe
     {
         public RequisicaoDaConsultaDoProtocolo(string chaveDeAcesso, X509Certificate2 certificado) : base(certificado)

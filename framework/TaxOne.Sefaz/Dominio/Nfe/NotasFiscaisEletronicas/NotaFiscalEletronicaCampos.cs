@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas
 {
-    // The rest of the groups of the NF-e as the DANFE layouts (and the sample note of the layout designer) name
-    // them: group_subgroup_tag, filled from the authorised XML by the converter following those names.
+    // O restante dos grupos da NF-e como os leiautes da DANFE (e a nota de exemplo do designer de leiaute) os nomeiam:
+    // grupo_subgrupo_tag, preenchidos a partir do XML autorizado pelo conversor seguindo esses nomes.
     public partial class NotaFiscalEletronica
     {
         public List<AutorizadoDownloadDaNota> AutorizadosDownload { get; set; } = new List<AutorizadoDownloadDaNota>();

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas
 {
-    // What the DANFE/DANFC-e shows beyond the identifying data: read from the authorised XML (nfeProc) by the
-    // converter, completed by the printing code (logo, status, consultation URL, page of the duplicates).
+    // O que a DANFE/DANFC-e mostra além dos dados de identificação: lido do XML autorizado (nfeProc) pelo
+    // conversor, completado pelo código de impressão (logotipo, status, URL de consulta, página das duplicatas).
     public partial class NotaFiscalEletronica
     {
         public string XmlProc { get; set; }

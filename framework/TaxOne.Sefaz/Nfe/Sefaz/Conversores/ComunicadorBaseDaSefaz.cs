@@ -15,8 +15,8 @@ namespace TaxOne.Nfe.Sefaz.Conversores
         RespostaDaSefaz Enviar(string servico, int cUF, int tpAmb, XmlDocument dados, X509Certificate2 certificado, int tipoDeEmissao = 1);
     }
 
-    // What came back from one call of a SEFAZ web service: the message inside the SOAP body (retEnviNFe,
-    // retConsSitNFe, retEnvEvento, ...), the XML sent and received, and the address used.
+    // O que voltou de uma chamada a um web service da SEFAZ: a mensagem dentro do corpo SOAP (retEnviNFe,
+    // retConsSitNFe, retEnvEvento, ...), o XML enviado e recebido, e o endereço usado.
     public class RespostaDaSefaz
     {
         public XmlElement Retorno { get; set; }
@@ -25,8 +25,8 @@ namespace TaxOne.Nfe.Sefaz.Conversores
         public string Url { get; set; }
     }
 
-    // SOAP 1.2 client of the SEFAZ web services (NF-e 4.00, DF-e distribution, CT-e events), with the company's
-    // certificate as TLS client certificate. The address comes from IUrlDosServicos (ServicosDaSefaz.xml).
+    // Cliente SOAP 1.2 dos web services da SEFAZ (NF-e 4.00, distribuição de DF-e, eventos do CT-e), com o certificado
+    // da empresa como certificado de cliente TLS. O endereço vem do IUrlDosServicos (ServicosDaSefaz.xml).
     public class ComunicadorBaseDaSefaz : IComunicadorBaseDaSefaz
     {
         private const string Soap12 = "http://www.w3.org/2003/05/soap-envelope";
@@ -35,7 +35,7 @@ namespace TaxOne.Nfe.Sefaz.Conversores
         {
             public string Namespace;
             public string Operacao;
-            public string Envelope; // operation element around the data message (DF-e distribution), or null
+            public string Envelope; // elemento da operação em volta da mensagem de dados (distribuição de DF-e), ou null
             public string Mensagem;
         }
 
@@ -64,7 +64,7 @@ namespace TaxOne.Nfe.Sefaz.Conversores
             _urlDosServicos = urlDosServicos;
         }
 
-        // tipoDeEmissao 6 / 7 sends to the contingency authorisers SVC-AN / SVC-RS instead of the state's
+        // tipoDeEmissao 6 / 7 envia aos autorizadores de contingência SVC-AN / SVC-RS no lugar do do estado
         public RespostaDaSefaz Enviar(string servico, int cUF, int tpAmb, XmlDocument dados, X509Certificate2 certificado, int tipoDeEmissao = 1)
         {
             if (!Servicos.TryGetValue(servico, out var definicao))
@@ -133,7 +133,7 @@ namespace TaxOne.Nfe.Sefaz.Conversores
             }
             catch (WebException ex) when (ex.Response != null)
             {
-                // a SOAP fault comes with HTTP 500: hand its body on so the fault is reported
+                // uma falha SOAP vem com HTTP 500: passa o seu corpo adiante para que a falha seja informada
                 using (var leitor = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     var texto = leitor.ReadToEnd();

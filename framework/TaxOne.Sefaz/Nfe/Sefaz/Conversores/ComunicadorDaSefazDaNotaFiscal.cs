@@ -3,7 +3,7 @@ using TaxOne.Sefaz;
 
 namespace TaxOne.Nfe.Sefaz.Conversores
 {
-    // The services of the Ambiente Nacional for the receiver of NF-e: DF-e distribution and the recipient's manifest.
+    // Os serviços do Ambiente Nacional para o destinatário de NF-e: distribuição de DF-e e a manifestação do destinatário.
     public class ComunicadorDaSefazDaNotaFiscal : IComunicadorDaSefazDaNotaFiscal
     {
         private readonly IComunicadorBaseDaSefaz _comunicador;

@@ -13,14 +13,14 @@ namespace TaxOne.Nfe.Sefaz.Conversores
     {
         public IConversorDeXml ObterConversorPara(string pacoteDeLiberacao)
         {
-            // every schema package of NF-e 4.00 (PL_009*, PL_010*) keeps the layout of the printed groups
+            // todo pacote de schemas da NF-e 4.00 (PL_009*, PL_010*) mantém o leiaute dos grupos impressos
             return new ConversorDeXmlDaNfeAutorizada(pacoteDeLiberacao);
         }
     }
 
-    // Reads the authorised NF-e/NFC-e (nfeProc, or a bare NFe) into what its DANFE prints. The fields are named
-    // after their place in the XML (group_subgroup_tag, e.g. emit_enderEmit_xMun, imposto_icms00_vBC), so each
-    // one is filled from the element its name leads to; the repeated groups become the lists.
+    // Lê a NF-e/NFC-e autorizada (nfeProc, ou uma NFe sozinha) para o que a sua DANFE imprime. Os campos têm o nome
+    // do seu lugar no XML (grupo_subgrupo_tag, ex. emit_enderEmit_xMun, imposto_icms00_vBC), então cada
+    // um é preenchido a partir do elemento a que o seu nome leva; os grupos repetidos viram as listas.
     public class ConversorDeXmlDaNfeAutorizada : IConversorDeXml
     {
         private static readonly Type[] TiposPreenchidos = { typeof(string), typeof(DateTime), typeof(decimal), typeof(short), typeof(int), typeof(long), typeof(ulong) };

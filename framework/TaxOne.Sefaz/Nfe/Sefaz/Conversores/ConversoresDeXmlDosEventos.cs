@@ -10,12 +10,12 @@ namespace TaxOne.Nfe.Sefaz.Conversores
     {
         public IConversorDeXmlDosEventos ObterConversorPara(string versaoSchema)
         {
-            // every schema package of NF-e 4.00 (PL_009*, PL_010*) uses envEvento 1.00 and inutNFe 4.00
+            // todo pacote de schemas da NF-e 4.00 (PL_009*, PL_010*) usa envEvento 1.00 e inutNFe 4.00
             return new ConversorDeXmlDosEventos();
         }
     }
 
-    // Builds the unsigned XML of the events (envEvento 1.00) and of the disabling (inutNFe 4.00).
+    // Monta o XML não assinado dos eventos (envEvento 1.00) e da inutilização (inutNFe 4.00).
     public class ConversorDeXmlDosEventos : IConversorDeXmlDosEventos
     {
         private const string Ns = XmlDaSefaz.NamespaceNfe;

@@ -5,7 +5,7 @@ using TaxOne.Sefaz;
 
 namespace TaxOne.Nfe.Sefaz.Conversores
 {
-    // Signs an event, sends it to NFeRecepcaoEvento4 and reads retEnvEvento into the given return.
+    // Assina um evento, envia ao NFeRecepcaoEvento4 e lê o retEnvEvento para o retorno informado.
     public class EnvioDeEventosDaNfe
     {
         private readonly IComunicadorBaseDaSefaz _comunicador;

@@ -4,7 +4,7 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz;
 
 namespace TaxOne.Nfe.Sefaz.Conversores
 {
-    // Ninject module of the XML converters of the NF-e (events and disabling).
+    // Módulo Ninject dos conversores de XML da NF-e (eventos e inutilização).
     public class ModuloDeConversorDeXml : NinjectModule
     {
         public override void Load()

@@ -8,7 +8,7 @@ namespace TaxOne.Nfe.Sefaz.Conversores
         void Validar(XmlDocument enviNFe);
     }
 
-    // Validation of the lot of NF-e (enviNFe 4.00) against its schema.
+    // Validação do lote de NF-e (enviNFe 4.00) pelo seu schema.
     public class ValidadorDeXmlDaNotaFiscal : IValidadorDeXmlDaNotaFiscal
     {
         private readonly IValidadorDeSchema _validadorDeSchema;

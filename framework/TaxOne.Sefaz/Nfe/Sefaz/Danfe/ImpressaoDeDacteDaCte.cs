@@ -5,7 +5,7 @@ using TaxOne.Dominio.CTe.Sefaz.Impressao;
 
 namespace TaxOne.Nfe.Sefaz.Danfe
 {
-    // DACTE of the CT-e/CT-e OS: the layout receives the parameters, the CT-e, its value components and documents.
+    // DACTE do CT-e/CT-e OS: o leiaute recebe os parâmetros, o CT-e, seus componentes de valor e documentos.
     public class ImpressaoDeDacteDaCte : IImpressaoDeDacteDaCte
     {
         public string GerarDanfe(string caminho, MemoryStream layout, ParametrosDeImpressao parametrosDeImpressao, bool ajustarDpiNoPdf)

@@ -5,8 +5,8 @@ using TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.CartaDeCorrecao;
 
 namespace TaxOne.Nfe.Sefaz.Danfe
 {
-    // DANFE (NF-e) and DANFC-e (NFC-e): the layout receives the printing parameters, the note and its items,
-    // duplicates, volumes and payments as data sources.
+    // DANFE (NF-e) e DANFC-e (NFC-e): o leiaute recebe os parâmetros de impressão, a nota e seus itens,
+    // duplicatas, volumes e pagamentos como fontes de dados.
     public class ImpressaoDeDanfeDaNfe : IImpressaoDeDanfeDaNfe
     {
         public string GerarDanfe(string caminho, MemoryStream layout, ParametrosDeImpressao parametrosDeImpressao, bool ajustarDpiNoPdf)

@@ -5,7 +5,7 @@ using TaxOne.Dominio.Nfse.Impressao.Nacional;
 
 namespace TaxOne.Nfe.Sefaz.Danfe
 {
-    // DANFSe of a municipal NFS-e: the layout receives the parameters and the NFS-e.
+    // DANFSe de uma NFS-e municipal: o leiaute recebe os parâmetros e a NFS-e.
     public class ImpressaoDeDanfseDaNfse
     {
         public string GerarDanfe(string caminho, MemoryStream layout, ParametrosDeImpressao parametrosDeImpressao, bool ajustarDpiNoPdf)
@@ -29,7 +29,7 @@ namespace TaxOne.Nfe.Sefaz.Danfe
         }
     }
 
-    // DANFSe of the national standard NFS-e (ADN): the layout receives the printing data.
+    // DANFSe da NFS-e do padrão nacional (ADN): o leiaute recebe os dados de impressão.
     public class ImpressaoDoDanfseNacional
     {
         public MemoryStream GerarPdf(MemoryStream layout, DadosDeImpressaoNacional dadosDeImpressao)

@@ -7,8 +7,8 @@ using FastReport.Export.Pdf;
 
 namespace TaxOne.Nfe.Sefaz.Danfe
 {
-    // The steps every printing of a fiscal document shares: load the layout (.frx), register the data sources,
-    // prepare, export to PDF and write the file.
+    // Os passos que toda impressão de documento fiscal compartilha: carregar o leiaute (.frx), registrar as fontes de dados,
+    // preparar, exportar para PDF e gravar o arquivo.
     internal static class RelatorioDoFastReport
     {
         public static Report Preparar(MemoryStream layout, params object[] nomesEDados)
@@ -36,7 +36,7 @@ namespace TaxOne.Nfe.Sefaz.Danfe
         }
 
 
-        // ajustarDpiNoPdf: renders at 96 logical DPI, so that a HiDPI screen does not scale the page contents.
+        // ajustarDpiNoPdf: gera a 96 DPI lógicos, para que uma tela HiDPI não mude a escala do conteúdo da página.
         public static string Gravar(string caminho, bool ajustarDpiNoPdf, Func<MemoryStream> gerarPdf)
         {
             var pasta = Path.GetDirectoryName(caminho);

@@ -12,9 +12,9 @@ using TaxOne.Tipos;
 
 namespace TaxOne.Nfe.Sefaz.Servicos
 {
-    // NF-e/NFC-e 4.00 with the SEFAZ: access key, signature and validation of the lot, authorisation (NFeAutorizacao4),
-    // result by receipt (NFeRetAutorizacao4), consultation by key (NFeConsultaProtocolo4), events (NFeRecepcaoEvento4)
-    // and disabling (NFeInutilizacao4).
+    // NF-e/NFC-e 4.00 com a SEFAZ: chave de acesso, assinatura e validação do lote, autorização (NFeAutorizacao4),
+    // resultado pelo recibo (NFeRetAutorizacao4), consulta pela chave (NFeConsultaProtocolo4), eventos (NFeRecepcaoEvento4)
+    // e inutilização (NFeInutilizacao4).
     public class ServicoDeAutorizacaoDeNotaFiscalEletronica : IServicoDeAutorizacaoDeNotaFiscalEletronica
     {
         private const string Ns = XmlDaSefaz.NamespaceNfe;
@@ -64,7 +64,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             return nota;
         }
 
-        // The lot ready to send: SEFAZ namespace, Id/cNF/cDV/tpEmis of the key, contingency data, signature, schema.
+        // O lote pronto para enviar: namespace da SEFAZ, Id/cNF/cDV/tpEmis da chave, dados de contingência, assinatura, schema.
         public XmlDocument ObterDadosDeEnvio(RequisicaoDeAutorizacaoDaNotaFiscal requisicao, bool considerarSchemasSefaz)
         {
             var chave = requisicao.ChaveDaNotaFiscal;
@@ -86,11 +86,11 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             if (idLote != null && string.IsNullOrWhiteSpace(idLote.InnerText))
                 idLote.InnerText = chave.IdLote.ToString();
 
-            // the mappers' envelope (oobj layout) also carries tpAmb and tpEmis: the SEFAZ's has idLote, indSinc and the NF-e only
+            // o envelope dos mapeadores (leiaute oobj) também leva tpAmb e tpEmis: o da SEFAZ tem só idLote, indSinc e a NF-e
             foreach (var extra in enviNFe.ChildNodes.OfType<XmlElement>().Where(c => c.LocalName == "tpAmb" || c.LocalName == "tpEmis").ToList())
                 enviNFe.RemoveChild(extra);
-            // the oobj layout also lets a field go empty (<fone/>) and gives the payment group its own total (pag/vPag, tPag, card):
-            // the SEFAZ's has no empty elements and only detPag and vTroco in pag
+            // o leiaute oobj também deixa um campo ir vazio (<fone/>) e dá ao grupo de pagamento o seu próprio total (pag/vPag, tPag, cartão):
+            // o da SEFAZ não tem elementos vazios e só detPag e vTroco em pag
             foreach (var vazio in enviNFe.SelectNodes(".//*[not(*) and not(@*) and not(normalize-space())]").OfType<XmlElement>().ToList())
                 vazio.ParentNode.RemoveChild(vazio);
             var infNFe = XmlDaSefaz.Elemento(enviNFe, "infNFe");
@@ -99,7 +99,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
                     pag.RemoveChild(extra);
             var ide = XmlDaSefaz.Elemento(infNFe, "ide");
             Definir(ide, "tpAmb", chave.ide_tpAmb.ToString());
-            // verProc (version of the issuing program) is the integrator's in the oobj layout
+            // verProc (versão do programa emissor) é o do integrador no leiaute oobj
             if (XmlDaSefaz.Elemento(ide, "verProc") == null)
                 Definir(ide, "verProc", ("TaxOne " + typeof(ServicoDeAutorizacaoDeNotaFiscalEletronica).Assembly.GetName().Version).MaxLength(20));
             infNFe.RemoveAttribute("Id");
@@ -125,8 +125,8 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             return documento;
         }
 
-        // infNFeSupl of the NFC-e (after infNFe, outside the signed part): the QR code and the consultation address of the state.
-        // Version 2 carries the CSC hash (in contingency also the day, vNF and the signature's digest); version 3 (NT 2025.001) the key only.
+        // infNFeSupl da NFC-e (depois do infNFe, fora da parte assinada): o QR code e o endereço de consulta do estado.
+        // A versão 2 leva o hash do CSC (em contingência também o dia, vNF e o digest da assinatura); a versão 3 (NT 2025.001) só a chave.
         private void PreencherQrCodeDaNfce(RequisicaoDeAutorizacaoDaNotaFiscal requisicao, XmlDocument documento, XmlElement infNFe)
         {
             var nfe = (XmlElement)infNFe.ParentNode;
@@ -231,7 +231,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
                 xMotivo = XmlDaSefaz.Valor(retorno, "xMotivo"),
                 cUF = XmlDaSefaz.ValorShort(retorno, "cUF"),
                 dhRecbto = XmlDaSefaz.ValorData(retorno, "dhRecbto"),
-                // the lot this receipt answers: the history that authorises keeps it as its XML sent (the process's signed lot)
+                // o lote a que este recibo responde: o histórico que autoriza o guarda como XML enviado (o lote assinado do processo)
                 XmlEnvio = string.IsNullOrWhiteSpace(requisicao.XmlDoEnvioAssinado) ? resposta.XmlEnvio : requisicao.XmlDoEnvioAssinado,
                 XmlRetorno = resposta.XmlRetorno,
                 url = resposta.Url
@@ -295,7 +295,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
                     RetornoDoEvento = retornoDoEvento,
                     XmlProcEvento = procEvento.OuterXml
                 });
-                // the cancel event is the one that matters to the note; otherwise the last one
+                // o evento de cancelamento é o que importa para a nota; senão o último
                 if (resultado.XmlProcEvento == null || retornoDoEvento.tpEvento == "110111")
                     resultado.XmlProcEvento = procEvento.OuterXml;
             }
@@ -323,7 +323,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             return _eventos.Enviar<RetornoDaProrrogacaoDoIcms>(requisicao);
         }
 
-        // the fisco's answers to the ICMS suspension requests come as events of the note (4115xx)
+        // as respostas do fisco aos pedidos de suspensão do ICMS vêm como eventos da nota (4115xx)
         public RetornoDaConsultaDeProtocolo ConsultaPedidoProrrogacao(RequisicaoDaConsultaDoProtocolo requisicao)
         {
             return ConsultaProtocolo(requisicao);
@@ -437,7 +437,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             return resultado;
         }
 
-        // the event of a procEventoNFe, with the fisco's answer to an ICMS suspension request when there is one
+        // o evento de um procEventoNFe, com a resposta do fisco a um pedido de suspensão do ICMS quando há uma
         private static RequisicaoDoEvento LerEvento(XmlElement evento)
         {
             var infEvento = XmlDaSefaz.Elemento(evento, "infEvento");
@@ -480,7 +480,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             short.TryParse(XmlDaSefaz.Valor(raiz, "indSinc"), out var indSinc);
             var infNFe = XmlDaSefaz.Elemento(raiz, "infNFe");
             var versao = infNFe?.GetAttribute("versao");
-            // the environment the mappers give is the envelope's (oobj layout), which ide does not repeat
+            // o ambiente que os mapeadores dão é o do envelope (leiaute oobj), que o ide não repete
             var tpAmbDoLote = raiz.ChildNodes.OfType<XmlElement>().FirstOrDefault(c => c.LocalName == "tpAmb");
 
             return new T
@@ -519,7 +519,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
         private static DateTime DataDeEmissao(XmlElement ide)
         {
             var dhEmi = XmlDaSefaz.ValorData(ide, "dhEmi");
-            // NFC-e sent without the date takes the time of the sending
+            // NFC-e enviada sem a data recebe a hora do envio
             return dhEmi == DateTime.MinValue ? DateTime.Now : dhEmi;
         }
 
@@ -545,7 +545,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
                 return;
             }
 
-            // a missing element goes in its place of the layout: cNF after cUF, cDV after tpEmis, verProc after procEmi, dhCont/xJust after verProc
+            // um elemento que falta vai no seu lugar do leiaute: cNF depois de cUF, cDV depois de tpEmis, verProc depois de procEmi, dhCont/xJust depois de verProc
             var anterior = nome == "cNF" ? "cUF" : nome == "cDV" ? "tpEmis" : nome == "verProc" ? "procEmi" : nome == "dhCont" ? "verProc" : nome == "xJust" ? "dhCont" : null;
             elemento = ide.OwnerDocument.CreateElement(nome, Ns);
             elemento.InnerText = valor;
@@ -582,7 +582,7 @@ namespace TaxOne.Nfe.Sefaz.Servicos
             };
         }
 
-        // nfeProc = the signed NFe sent + its protocol, only when the protocol grants use (100, 150) or denies it (110, 301, 302, ...)
+        // nfeProc = a NFe assinada enviada + o seu protocolo, só quando o protocolo concede o uso (100, 150) ou o denega (110, 301, 302, ...)
         private static string MontarNfeProc(XmlDocument enviado, XmlElement protNFe)
         {
             var cStat = XmlDaSefaz.ValorShort(protNFe, "cStat");

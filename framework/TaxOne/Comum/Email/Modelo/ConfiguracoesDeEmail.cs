@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 namespace TaxOne.Comum.Email.Modelo
 {
-    // How the company's mails are sent (SMTP) or read (POP3): server, account and, for OAuth2, the application
-    // registered at the provider (client id/secret, tenant for Microsoft) and the refresh token of the account.
+    // Como os e-mails da empresa são enviados (SMTP) ou lidos (POP3): servidor, conta e, para OAuth2, a aplicação
+    // registrada no provedor (client id/secret, tenant para a Microsoft) e o refresh token da conta.
     public class ConfiguracoesDeEmail
     {
         public ProvedorDeEmailEnum Provedor { get; set; }
@@ -23,12 +23,12 @@ namespace TaxOne.Comum.Email.Modelo
         public string Body { get; set; }
         public List<string> Anexos { get; set; }
 
-        // Reading: at most this many new messages per call; the ids of the messages already read (new ones are added).
+        // Leitura: no máximo esta quantidade de mensagens novas por chamada; os ids das mensagens já lidas (os novos são incluídos).
         public int MaxRegistroEmail { get; set; }
         public List<string> SeenUids { get; set; }
     }
 
-    // Smtp is 0: the companies configured before OAuth2 existed keep sending by SMTP.
+    // Smtp é 0: as empresas configuradas antes de existir o OAuth2 continuam enviando por SMTP.
     public enum ProvedorDeEmailEnum
     {
         Smtp = 0,

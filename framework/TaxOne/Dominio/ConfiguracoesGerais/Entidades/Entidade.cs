@@ -3,7 +3,7 @@ using TaxOne.Dominio.Sbo.Empresas;
 
 namespace TaxOne.Dominio.ConfiguracoesGerais.Entidades
 {
-    // A company (entity) of TaxOne and the SAP company and user it works with.
+    // Uma empresa (entidade) do TaxOne e a empresa e o usuário do SAP com que ela trabalha.
     public class Entidade : IEmpresaDoSap
     {
         public int ID { get; set; }

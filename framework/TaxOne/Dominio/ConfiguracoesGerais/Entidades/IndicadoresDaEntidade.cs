@@ -1,13 +1,13 @@
 namespace TaxOne.Dominio.ConfiguracoesGerais.Entidades
 {
-    // IND_ATIV of the SPED registers (0000/0110): kind of activity of the company.
+    // IND_ATIV dos registros do SPED (0000/0110): tipo de atividade da empresa.
     public enum AtividadeEnum
     {
         IndustrialOuEquiparado = 0,
         Outros = 1
     }
 
-    // IND_NAT_PJ of the EFD-Contribuições (0000): nature of the legal person.
+    // IND_NAT_PJ da EFD-Contribuições (0000): natureza da pessoa jurídica.
     public enum IndicadorDaNaturezaDaPessoaJuridicaEnum
     {
         SociedadeEmpresariaEmGeral = 0,

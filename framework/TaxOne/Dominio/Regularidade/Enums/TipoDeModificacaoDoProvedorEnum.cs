@@ -1,7 +1,7 @@
 namespace TaxOne.Dominio.Regularidade.Enums
 {
-    // Where a partner stands against the regularity providers' last answer kept in its user fields: never consulted
-    // (Adicionado), changed in SAP after that answer (Modificado), or unchanged since (SemModificacao).
+    // Situação de um parceiro frente à última resposta dos provedores de regularidade guardada nos seus campos de usuário: nunca consultado
+    // (Adicionado), alterado no SAP depois dessa resposta (Modificado), ou sem alteração desde então (SemModificacao).
     public enum TipoDeModificacaoDoProvedorEnum
     {
         Adicionado = 1,

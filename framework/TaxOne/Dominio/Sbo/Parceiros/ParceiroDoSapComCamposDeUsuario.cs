@@ -6,7 +6,7 @@ using TaxOne.Dominio.Services.Parceiros;
 
 namespace TaxOne.Dominio.Sbo.Parceiros
 {
-    // A SAP business partner with its CNPJ (CRD7) and the regularity user fields of OCRD.
+    // Um parceiro de negócios do SAP com o seu CNPJ (CRD7) e os campos de usuário de regularidade do OCRD.
     public class ParceiroDoSapComCamposDeUsuario
     {
         public string CardCode { get; set; }

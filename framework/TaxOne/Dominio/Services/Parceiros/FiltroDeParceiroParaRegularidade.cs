@@ -1,6 +1,6 @@
 namespace TaxOne.Dominio.Services.Parceiros
 {
-    // Which SAP business partners to read for the regularity check.
+    // Quais parceiros de negócios do SAP ler para a verificação de regularidade.
     public class FiltroDeParceiroParaRegularidade
     {
         public string[] CardCodes { get; set; }

@@ -5,7 +5,7 @@ using TaxOne.Dominio.ConfiguracoesGerais.Entidades;
 
 namespace TaxOne.Infra.Empresas.Entidades
 {
-    // TaxOne's companies (table Entidade of its database, as TaxOne.DI's DBTaxOne names it) and their SAP user (OUSR).
+    // As empresas do TaxOne (tabela Entidade do seu banco, como o DBTaxOne do TaxOne.DI a nomeia) e o seu usuário do SAP (OUSR).
     public class TodasAsEntidades : ITodasAsEntidades
     {
         private const string BancoDoTaxOne = "SBO_TaxOne";

@@ -6,7 +6,7 @@ using TaxOne.Dominio.Sbo.Empresas;
 
 namespace TaxOne.Infra.Regularidade.Configuracoes
 {
-    // The regularity user fields of the SAP business partners (OCRD), as SAP records them in CUFD.
+    // Os campos de usuário de regularidade dos parceiros de negócios do SAP (OCRD), como o SAP os registra no CUFD.
     public class ServicoDeCriacaoDeCamposDeUsuariosDeRegularidade
     {
         public bool CamposJaForamCriados(IEmpresaDoSap empresa)

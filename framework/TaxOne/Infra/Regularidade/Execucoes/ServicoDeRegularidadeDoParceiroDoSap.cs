@@ -14,8 +14,8 @@ using TaxOne.Tipos.Log;
 
 namespace TaxOne.Infra.Regularidade.Execucoes
 {
-    // The regularity check of the partners of the SAP sales orders: the provider's answer goes into the partner's user fields
-    // through the DI API of the SAP company the service opened (ISboCompanyFromTelas).
+    // A verificação de regularidade dos parceiros dos pedidos de venda do SAP: a resposta do provedor vai para os campos de usuário do parceiro
+    // pela DI API da empresa SAP que o serviço abriu (ISboCompanyFromTelas).
     public class ServicoDeRegularidadeDoParceiroDoSap
     {
         private static readonly ILog Log = LogFactory.GetLog<ServicoDeRegularidadeDoParceiroDoSap>();
@@ -30,7 +30,7 @@ namespace TaxOne.Infra.Regularidade.Execucoes
             _provedor = provedor;
         }
 
-        // The partners of the open sales orders (ORDR) of the company.
+        // Os parceiros dos pedidos de venda abertos (ORDR) da empresa.
         public List<ParceiroDoSapComCamposDeUsuario> ObterParceirosPorPedidos(IEmpresaDoSap empresa)
         {
             var g = SqlDialectFactory.Generator;

@@ -9,7 +9,7 @@ using TaxOne.Dominio.Services.Parceiros;
 
 namespace TaxOne.Infra.Sbo.Parceiros
 {
-    // The SAP company's business partners (OCRD) with their CNPJ (CRD7.TaxId0) and regularity user fields.
+    // Os parceiros de negócios da empresa SAP (OCRD) com o seu CNPJ (CRD7.TaxId0) e os campos de usuário de regularidade.
     public class TodosOsParceirosDoSapComCamposDeUsuario : ITodosOsParceirosDoSapComCamposDeUsuario
     {
         public List<ParceiroDoSapComCamposDeUsuario> ObterPorFiltro(IEmpresaDoSap empresa, FiltroDeParceiroParaRegularidade filtro)

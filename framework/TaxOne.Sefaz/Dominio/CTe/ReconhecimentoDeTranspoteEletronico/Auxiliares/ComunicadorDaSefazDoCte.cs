@@ -13,7 +13,7 @@ namespace TaxOne.Dominio.CTe.ReconhecimentoDeTranspoteEletronico.Auxiliares
         RetornoDoEventoDoCte RegistrarCancelamentoDoDesacordoDoCte(RequisicaoDoCancelamentoDoDesacordoDoCte requisicao);
     }
 
-    // The services of the taker of CT-e: DF-e distribution (CTeDistribuicaoDFe) and its events (CTeRecepcaoEventoV4).
+    // Os serviços do tomador do CT-e: distribuição de DF-e (CTeDistribuicaoDFe) e seus eventos (CTeRecepcaoEventoV4).
     public class ComunicadorDaSefazDoCte : IComunicadorDaSefazDoCte
     {
         private const string Ns = XmlDaSefaz.NamespaceCte;

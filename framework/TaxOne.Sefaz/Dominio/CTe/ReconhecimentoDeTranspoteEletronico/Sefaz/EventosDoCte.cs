@@ -3,7 +3,7 @@ using TaxOne.Sefaz;
 
 namespace TaxOne.Dominio.CTe.ReconhecimentoDeTranspoteEletronico.Sefaz
 {
-    // Event of the taker of a CT-e (eventoCTe 4.00): 610110 prestação do serviço em desacordo, 610111 its cancelling.
+    // Evento do tomador de um CT-e (eventoCTe 4.00): 610110 prestação do serviço em desacordo, 610111 o seu cancelamento.
     public abstract class EventoDoCte
     {
         public string versao { get; set; } = "4.00";

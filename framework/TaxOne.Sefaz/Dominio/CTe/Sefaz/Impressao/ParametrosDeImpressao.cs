@@ -2,7 +2,7 @@ using TaxOne.Dominio.CTe.ReconhecimentoDeTranspoteEletronico.Sefaz.Impressao;
 
 namespace TaxOne.Dominio.CTe.Sefaz.Impressao
 {
-    // What the DACTE report is filled with.
+    // Com o que o relatório do DACTE é preenchido.
     public class ParametrosDeImpressao
     {
         public CteImpressao CTe { get; set; }

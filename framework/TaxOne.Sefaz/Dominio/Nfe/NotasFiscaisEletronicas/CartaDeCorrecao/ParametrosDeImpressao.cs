@@ -1,6 +1,6 @@
 namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.CartaDeCorrecao
 {
-    // What the DANFE report is filled with.
+    // Com o que o relatório da DANFE é preenchido.
     public class ParametrosDeImpressao
     {
         public NotaFiscalEletronica NotaFiscalEletronica { get; set; }

@@ -6,7 +6,7 @@ using TaxOne.Sefaz;
 
 namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
 {
-    // An event of an NF-e (envEvento 1.00): the data of infEvento; each kind writes its own detEvento.
+    // Um evento de uma NF-e (envEvento 1.00): os dados do infEvento; cada tipo escreve o seu próprio detEvento.
     public class ProcessoDaNfe
     {
         public ulong IdLote { get; set; }
@@ -21,10 +21,10 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string TipoDoProcesso { get; set; }
         public string nSeqEvento { get; set; } = "1";
         public DateTime DataDoEvento { get; set; } = DateTime.Now;
-        // the signed XML sent (filled when sending)
+        // o XML assinado enviado (preenchido no envio)
         public string XmlDeEnvio { get; set; }
 
-        // the version of the event layout (detEvento/@versao and verEvento)
+        // a versão do leiaute do evento (detEvento/@versao e verEvento)
         public virtual string VersaoDoEvento => "1.00";
 
         public virtual string DescricaoDoEvento
@@ -45,7 +45,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
             }
         }
 
-        // the cOrgao that receives the event: the state of the note, or 91 (Ambiente Nacional) as set by the caller
+        // o cOrgao que recebe o evento: o estado da nota, ou 91 (Ambiente Nacional) como quem chama define
         public virtual short OrgaoDoEvento => cUF;
 
         public string IdDoEvento => "ID" + TipoDoProcesso + ChaveDeAcesso + (string.IsNullOrEmpty(nSeqEvento) ? "1" : nSeqEvento).PadLeft(2, '0');
@@ -96,7 +96,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
             TipoDoProcesso = "110110";
         }
 
-        // the correction text (xCorrecao)
+        // o texto da correção (xCorrecao)
         public string xJust { get; set; }
 
         public override void PreencherDetalhes(XmlElement detEvento)
@@ -106,7 +106,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         }
     }
 
-    // Disabling of a range of numbers (inutNFe 4.00); not an event, but sent with the same identifying data.
+    // Inutilização de uma faixa de números (inutNFe 4.00); não é um evento, mas é enviada com os mesmos dados de identificação.
     public class EventoDeInutilizacaoDeLote : ProcessoDaNfe
     {
         public short serie { get; set; }
@@ -122,7 +122,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
             serie.ToString("D3") + numeroInicial.ToString("D9") + numeroFinal.ToString("D9");
     }
 
-    // EPEC (110140): the summary of an NF-e issued in contingency, sent to the Ambiente Nacional.
+    // EPEC (110140): o resumo de uma NF-e emitida em contingência, enviado ao Ambiente Nacional.
     public class EventoPrevioDeEmissaoEmContingencia : ProcessoDaNfe
     {
         public EventoPrevioDeEmissaoEmContingencia()

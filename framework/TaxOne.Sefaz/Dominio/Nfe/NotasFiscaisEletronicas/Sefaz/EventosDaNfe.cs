@@ -9,7 +9,7 @@ using TaxOne.Sefaz;
 
 namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
 {
-    // The other events of the NF-e, each with the detEvento of its layout (PL_009 / PL_010, NT 2025.002), its request and its return.
+    // Os outros eventos da NF-e, cada um com o detEvento do seu leiaute (PL_009 / PL_010, NT 2025.002), seu pedido e seu retorno.
     public abstract class EventoComAutor : ProcessoDaNfe
     {
         public string VerAplic { get; set; } = "TaxOne";
@@ -103,7 +103,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
     {
     }
 
-    // 110130 comprovante de entrega (canhoto digital) and 110131 its cancelling.
+    // 110130 comprovante de entrega (canhoto digital) e 110131 o seu cancelamento.
     public class EventoDeCanhotoDigital : EventoComAutor
     {
         public string DataHoraEntrega { get; set; }
@@ -154,7 +154,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
     {
     }
 
-    // 110192 insucesso na entrega and 110193 its cancelling.
+    // 110192 insucesso na entrega e 110193 o seu cancelamento.
     public class EventoInsucessoDeEntrega : EventoComAutor
     {
         public string DataHoraFalhaEntrega { get; set; }
@@ -207,7 +207,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
     {
     }
 
-    // 110750 ECONF (conciliação financeira) and 110751 its cancelling.
+    // 110750 ECONF (conciliação financeira) e 110751 o seu cancelamento.
     public class EventoEconf : EventoComAutor
     {
         public List<PagamentoEconf> Pagamentos { get; set; } = new List<PagamentoEconf>();

@@ -20,7 +20,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string versaoSchema { get; set; }
     }
 
-    // Authorisation of an NF-e: the key data worked out from its XML and the options of the sending.
+    // Autorização de uma NF-e: os dados da chave calculados a partir do seu XML e as opções do envio.
     public class RequisicaoDeAutorizacaoDaNotaFiscal : RequisicaoDaNfe
     {
         public RequisicaoDeAutorizacaoDaNotaFiscal(ChaveDeAutorizacaoDaNotaFiscal chaveDaNotaFiscal, X509Certificate2 certificado) : base(certificado)
@@ -43,7 +43,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public bool AtualizarQrCodeComAssinatura { get; set; }
     }
 
-    // Result of an asynchronous lot by its receipt number (consReciNFe).
+    // Resultado de um lote assíncrono pelo seu número de recibo (consReciNFe).
     public class RequisicaoNfeRetAutorizacao : RequisicaoDaNfe
     {
         public RequisicaoNfeRetAutorizacao(NotaFiscalEletronica notaFiscal, string numeroDoRecibo, X509Certificate2 certificado) : base(certificado)
@@ -59,8 +59,8 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string XmlDoEnvioAssinado { get; set; }
     }
 
-    // An event to send, or an event read back from the SEFAZ (procEventoNFe of a consultation: the answer of the
-    // fisco to a request of ICMS suspension, 4115xx, with respPedido).
+    // Um evento a enviar, ou um evento lido de volta da SEFAZ (procEventoNFe de uma consulta: a resposta do
+    // fisco a um pedido de suspensão do ICMS, 4115xx, com respPedido).
     public class RequisicaoDoEvento : RequisicaoDaNfe
     {
         public RequisicaoDoEvento() : base(null)
@@ -84,7 +84,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public List<RespostaDoPedido> respPedido { get; set; }
     }
 
-    // detEvento/respPedido of the fisco's answer to a request of ICMS suspension (prorrogação).
+    // detEvento/respPedido da resposta do fisco a um pedido de suspensão do ICMS (prorrogação).
     public class RespostaDoPedido
     {
         public string ItemNum { get; set; }

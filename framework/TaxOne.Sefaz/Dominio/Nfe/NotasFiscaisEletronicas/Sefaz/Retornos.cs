@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
 {
-    // What every SEFAZ answer carries, plus the XML sent and received and the address used.
+    // O que toda resposta da SEFAZ traz, mais o XML enviado e recebido e o endereço usado.
     public class RetornoDaNfe
     {
         public short cStat { get; set; }
@@ -18,7 +18,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string url { get; set; }
     }
 
-    // protNFe/infProt of an NF-e.
+    // protNFe/infProt de uma NF-e.
     public class ProtocoloDeRecebimento
     {
         public short infProt_tpAmb { get; set; }
@@ -32,7 +32,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string XmlDoProtocolo { get; set; }
     }
 
-    // infRec of an asynchronous lot.
+    // infRec de um lote assíncrono.
     public class ReciboDoLote
     {
         public string infRec_nRec { get; set; }
@@ -44,7 +44,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string nRec { get; set; }
         public ReciboDoLote ProtocoloAssincrono { get; set; }
         public ProtocoloDeRecebimento Protocolo { get; set; } = new ProtocoloDeRecebimento();
-        // cStat of the note's protocol when there is one, otherwise of the lot
+        // cStat do protocolo da nota quando há um, senão o do lote
         public short CodigoDeStatusDaAutorizacao { get; set; }
         public DateTime DataHoraAutorizacao { get; set; }
         public string XMLProc { get; set; }
@@ -67,7 +67,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string XMLProc { get; set; }
     }
 
-    // retEvento/infEvento of one event.
+    // retEvento/infEvento de um evento.
     public class RetornoDoEvento
     {
         public short tpAmb { get; set; }
@@ -84,7 +84,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string XmlDoRetornoDoEvento { get; set; }
     }
 
-    // procEventoNFe of a consultation: the event and its registration.
+    // procEventoNFe de uma consulta: o evento e o seu registro.
     public class ProtocoloDoEvento
     {
         public RequisicaoDoEvento RequisicaoDoEvento { get; set; }
@@ -92,7 +92,7 @@ namespace TaxOne.Dominio.Nfe.NotasFiscaisEletronicas.Sefaz
         public string XmlProcEvento { get; set; }
     }
 
-    // retEnvEvento: the lot and the answer of each event; XmlProcEvento = procEventoNFe of the first registered one.
+    // retEnvEvento: o lote e a resposta de cada evento; XmlProcEvento = procEventoNFe do primeiro registrado.
     public class RetornoDeEventos : RetornoDaNfe
     {
         public long idLote { get; set; }

@@ -6,7 +6,7 @@ using TaxOne.Dominio.CTe.Sefaz.Impressao;
 
 namespace TaxOne.Dominio.CTe.ReconhecimentoDeTranspoteEletronico.Sefaz.Impressao
 {
-    // A CT-e (57) or CT-e OS (67) as printed on its DACTE.
+    // Um CT-e (57) ou CT-e OS (67) como impresso no seu DACTE.
     public class CteImpressao
     {
         public string Modelo { get; set; }
