@@ -26,10 +26,11 @@ namespace InvoiceOne.DI.Settings
         SincronizadoRejeicao = 18,
         PendenteEconf = 19,
         SincronizadoEconf = 20,
-        Processo = 21,
+        AguardandoSincronizacao = 21,
+        // o retorno da autorização marca assim a nota da empresa que usa o canhoto digital (nuvem)
+        Processo = AguardandoSincronizacao,
         AguardandoProcessamento = 22,
-        AguardandoSincronizacao = 23,
-        AguardandoCalculoDeImposto = 24
+        AguardandoCalculoDeImposto = 23
     }
     /// <summary>
     /// Classe de domínio ao qual representa a tabela: StatusWebClient
@@ -74,7 +75,11 @@ namespace InvoiceOne.DI.Settings
                 new StatusWebClient {ID = StatusWebClientEnum.SincronizadoInsucessoEntrega, Description = "Sincronizado (Insucesso Entrega)"},
                 new StatusWebClient {ID = StatusWebClientEnum.PendenteEvento, Description = "Pendente (Evento Reforma Tributária)"},
                 new StatusWebClient {ID = StatusWebClientEnum.SincronizadoEvento, Description = "Sincronizado (Evento Reforma Tributária)"},
+                new StatusWebClient {ID = StatusWebClientEnum.SincronizadoRejeicao, Description = "Sincronizado (Rejeição)"},
+                new StatusWebClient {ID = StatusWebClientEnum.PendenteEconf, Description = "Pendente (ECONF)"},
+                new StatusWebClient {ID = StatusWebClientEnum.SincronizadoEconf, Description = "Sincronizado (ECONF)"},
                 new StatusWebClient {ID = StatusWebClientEnum.AguardandoSincronizacao, Description = "Aguardando Sincronização"},
+                new StatusWebClient {ID = StatusWebClientEnum.AguardandoProcessamento, Description = "Aguardando Processamento"},
                 new StatusWebClient {ID = StatusWebClientEnum.AguardandoCalculoDeImposto, Description = "Aguardando Cálculo de Imposto"}
             };
         }
