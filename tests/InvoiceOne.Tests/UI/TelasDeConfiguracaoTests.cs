@@ -63,6 +63,16 @@ namespace InvoiceOne.Tests.UI
             // a fila e as pastas ficam nas abas da empresa
             Assert.True(Na(() => Campo<Control>(tela, "servicosCombo").Parent == Campo<Control>(tela, "tblConfCompany")
                 && Campo<Control>(tela, "txtPathToDanfe").Parent == Campo<Control>(tela, "directoryPage")));
+            // a grade de impressão aceita uma linha editada célula a célula
+            var impressora = Na(() =>
+            {
+                Clicar(tela, "AddConfigImpressaoBtn");
+                var view = Campo<GridView>(tela, "ImpressaoView");
+                Celula(view, 0, "NomeImpressora", "PDF");
+                Celula(view, 0, "QuantidadePagina", "2");
+                return view.GetRow(0) as InvoiceOne.DI.Impressao.Impressora.ConfiguracaoDeImpressao;
+            });
+            Assert.Equal(new object[] { "PDF", 2, entidade.ID }, new object[] { impressora.NomeImpressora, impressora.QuantidadePagina, impressora.IdCompania });
             Na(() => tela.Close());
         }
 
