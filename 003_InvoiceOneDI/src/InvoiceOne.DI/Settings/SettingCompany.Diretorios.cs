@@ -12,6 +12,13 @@ namespace InvoiceOne.DI.Settings
     // Folders of the company's files (SEFAZ XML, DANFE) and the checks of its setting row.
     public partial class SettingCompany
     {
+        // pastas de envio e de retorno dos arquivos da empresa (aba Diretórios de Parâmetros Gerais)
+        private readonly Nampula.DI.TableAdapterField m_PathToSend = new Nampula.DI.TableAdapterField(FieldsName.PathToSend, "Diretório de envio", 1000);
+        private readonly Nampula.DI.TableAdapterField m_PathToReturn = new Nampula.DI.TableAdapterField(FieldsName.PathToReturn, "Diretório de retorno", 1000);
+
+        public string PathToSend { get => m_PathToSend.GetString(); set => m_PathToSend.Value = value; }
+        public string PathToReturn { get => m_PathToReturn.GetString(); set => m_PathToReturn.Value = value; }
+
         private Entidade ObtenhaEntidade()
         {
             return DBTaxOne.GetByKey<Entidade>(CompanyId, "Entidade");
