@@ -100,6 +100,29 @@ namespace InvoiceOne.Tests.UI
         }
 
         [Fact]
+        public void BeneficioFiscalPorUfGravaUmBeneficioNovo()
+        {
+            EmpresaDeTeste.Obter();
+            // o grupo de itens do SAP a que o benefício se aplica
+            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"OITB\" VALUES (117, 'Bebidas')");
+            Menu(Raiz, "Configuração", "Código do Benefício Fiscal por UF");
+            var lista = Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalListaForm>();
+            // "Novo" abre a tela do benefício como diálogo: o clique fica na fila da janela
+            Na(() => lista.BeginInvoke(new Action(() => Clicar(lista, "cmdNovo"))));
+            Esperar(() => Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>() != null, 20);
+            var beneficio = Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>();
+            Na(() =>
+            {
+                foreach (var campo in new[] { "grupoItemEdit=117", "txtCodigoBenFiscalUf=SP810001", "cstEdit=20", "ufEdit=SP", "vigenciaEdit=01/01/2026" })
+                    Campo<DevExpress.XtraEditors.BaseEdit>(beneficio, campo.Split('=')[0]).EditValue = campo.Split('=')[1];
+                Clicar(beneficio, "btnOk");
+            });
+            Assert.Contains(DBInvOne.GetAll<BeneficioFiscalGrupo>(), b => b.GrupoItem == 117 && b.CodBeneficio == "SP810001" && b.Uf == "SP");
+            Na(() => beneficio.Close());
+            Na(() => lista.Close());
+        }
+
+        [Fact]
         public void CargaIbptLeOCsvNoLeiauteDoIbpt()
         {
             var arquivo = Path.GetTempFileName();
