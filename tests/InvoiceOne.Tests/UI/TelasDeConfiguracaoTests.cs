@@ -63,6 +63,16 @@ namespace InvoiceOne.Tests.UI
             // a fila e as pastas ficam nas abas da empresa
             Assert.True(Na(() => Campo<Control>(tela, "servicosCombo").Parent == Campo<Control>(tela, "tblConfCompany")
                 && Campo<Control>(tela, "txtPathToDanfe").Parent == Campo<Control>(tela, "directoryPage")));
+            // a grade de impressão aceita uma linha editada célula a célula
+            var impressora = Na(() =>
+            {
+                Clicar(tela, "AddConfigImpressaoBtn");
+                var view = Campo<GridView>(tela, "ImpressaoView");
+                Celula(view, 0, "NomeImpressora", "PDF");
+                Celula(view, 0, "QuantidadePagina", "2");
+                return view.GetRow(0) as InvoiceOne.DI.Impressao.Impressora.ConfiguracaoDeImpressao;
+            });
+            Assert.Equal(new object[] { "PDF", 2, entidade.ID }, new object[] { impressora.NomeImpressora, impressora.QuantidadePagina, impressora.IdCompania });
             Na(() => tela.Close());
         }
 
@@ -87,6 +97,29 @@ namespace InvoiceOne.Tests.UI
             Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("sucesso")), 20);
             Assert.Contains(DBInvOne.GetAll<SettingRelationCstCsosn>(), r => r.CstSuffix == "41" && r.CsosnSuffix == "400");
             Na(() => tela.Close());
+        }
+
+        [Fact]
+        public void BeneficioFiscalPorUfGravaUmBeneficioNovo()
+        {
+            EmpresaDeTeste.Obter();
+            // o grupo de itens do SAP a que o benefício se aplica
+            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"OITB\" VALUES (117, 'Bebidas')");
+            Menu(Raiz, "Configuração", "Código do Benefício Fiscal por UF");
+            var lista = Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalListaForm>();
+            // "Novo" abre a tela do benefício como diálogo: o clique fica na fila da janela
+            Na(() => lista.BeginInvoke(new Action(() => Clicar(lista, "cmdNovo"))));
+            Esperar(() => Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>() != null, 20);
+            var beneficio = Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>();
+            Na(() =>
+            {
+                foreach (var campo in new[] { "grupoItemEdit=117", "txtCodigoBenFiscalUf=SP810001", "cstEdit=20", "ufEdit=SP", "vigenciaEdit=01/01/2026" })
+                    Campo<DevExpress.XtraEditors.BaseEdit>(beneficio, campo.Split('=')[0]).EditValue = campo.Split('=')[1];
+                Clicar(beneficio, "btnOk");
+            });
+            Assert.Contains(DBInvOne.GetAll<BeneficioFiscalGrupo>(), b => b.GrupoItem == 117 && b.CodBeneficio == "SP810001" && b.Uf == "SP");
+            Na(() => beneficio.Close());
+            Na(() => lista.Close());
         }
 
         [Fact]
