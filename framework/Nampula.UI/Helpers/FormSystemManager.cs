@@ -9,6 +9,9 @@ namespace Nampula.UI.Helpers
     {
         private static FormSystemManager s_instance;
         private readonly List<FormSystem> _forms = new List<FormSystem>();
+        // os FormSystem de cada formulário aberto: o registrado serve ao primeiro formulário do seu tipo, os outros
+        // formulários abertos ao mesmo tempo têm cada um o seu, novo, do mesmo tipo
+        private readonly Dictionary<string, List<FormSystem>> _porFormulario = new Dictionary<string, List<FormSystem>>();
 
         public static FormSystemManager Instance()
         {
@@ -35,9 +38,23 @@ namespace Nampula.UI.Helpers
         private bool Dispatch(string pFormUID, int pFormType, ItemEvent pEvent)
         {
             var bubble = true;
-            foreach (var form in _forms.Where(f => f.FormTypeId == pFormType).ToList())
+            foreach (var form in DoFormulario(pFormUID, pFormType))
                 bubble &= form.HandleEvent(pFormUID, pEvent);
+            if (pEvent.EventType == BoEventTypes.et_FORM_CLOSE && !pEvent.BeforeAction)
+                _porFormulario.Remove(pFormUID);
             return bubble;
+        }
+
+        private List<FormSystem> DoFormulario(string pFormUID, int pFormType)
+        {
+            if (_porFormulario.TryGetValue(pFormUID, out var forms))
+                return forms;
+            var emUso = _porFormulario.Values.SelectMany(f => f).ToList();
+            forms = _forms.Where(f => f.FormTypeId == pFormType)
+                .Select(f => emUso.Contains(f) ? (FormSystem)Activator.CreateInstance(f.GetType()) : f).ToList();
+            if (forms.Count > 0)
+                _porFormulario[pFormUID] = forms;
+            return forms;
         }
 
         internal bool Dispatch(string pFormUID, SAPbouiCOM.ItemEvent pVal)
