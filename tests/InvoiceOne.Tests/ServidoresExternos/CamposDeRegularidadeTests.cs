@@ -1,10 +1,6 @@
 using System;
-using System.Reflection;
-using System.ServiceProcess;
-using System.Threading;
 using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
-using InvoiceOne.Tests.Service;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
 using Xunit;
@@ -25,16 +21,13 @@ namespace InvoiceOne.Tests.ServidoresExternos
             var sap = "\"" + BancoDeTeste.CompanyDb + "\".";
             SemOsCampos(sap);
             BancoDeTeste.Sql($"INSERT INTO {sap}\"OCRD\" (\"CardCode\") VALUES ('G1');" +
-                             $"INSERT INTO {sap}\"CRD7\" (\"CardCode\",\"TaxId0\") VALUES ('G1','44555666000181');" +
+                             $"INSERT INTO {sap}\"CRD7\" (\"CardCode\",\"TaxId0\") VALUES ('G1','33444555000181');" +
                              $"INSERT INTO {sap}\"ORDR\" (\"DocEntry\",\"CardCode\",\"CANCELED\",\"DocStatus\") VALUES (951,'G1','N','O')");
             ServidorLocal.Garantir(typeof(RegularidadeLocal.Program).Assembly, 18370);
             ServiceConfig.LimiteDeConsumo = "100000";
             try
             {
-                var servico = ApiDeRecebimentoTests.IniciarServico("--rfp_sap");
-                for (var i = 0; i < 300 && Situacao(sap) == null; i++)
-                    Thread.Sleep(200);
-                typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+                ServidorLocal.ExecutarServico("--rfp_sap", () => Situacao(sap) != null);
 
                 Assert.Equal(3L, BancoDeTeste.Sql($"SELECT COUNT(*) FROM {sap}\"CUFD\" WHERE \"TableID\" = 'OCRD' AND \"AliasID\" LIKE 'TX_Reg%'"));
                 Assert.Equal("ATIVA " + DateTime.Today.ToString("yyyy-MM-dd"), Situacao(sap));

@@ -24,13 +24,15 @@ namespace InvoiceOne.Tests.ServidoresExternos
         }
 
         // An appSetting of the run (the test runner's configuration holds none of the programs' settings): Mono's
-        // ConfigurationManager reads its sections through a configuration system that this one wraps.
+        // ConfigurationManager reads its sections through a configuration system that this one wraps, after System.Web's
+        // (which a SOAP client puts in place the first time one is made).
         public static void Configurar(string chave, string valor)
         {
             lock (Trava)
             {
                 if (_configuracoes == null)
                 {
+                    new InvoiceOne.DI.Importers.NfseWeb.ApiInvent.BeloHorizonteMg.NfseWSService().Dispose();
                     _configuracoes = new Configuracoes { AppSettings = new NameValueCollection(ConfigurationManager.AppSettings) };
                     _configuracoes.Anterior = (IInternalConfigSystem)typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic)
                         .Invoke(null, new object[] { _configuracoes });
@@ -49,6 +51,15 @@ namespace InvoiceOne.Tests.ServidoresExternos
             public bool SupportsUserConfig => Anterior.SupportsUserConfig;
             public object GetSection(string configKey) => configKey == "appSettings" ? AppSettings : Anterior.GetSection(configKey);
             public void RefreshConfig(string sectionName) => Anterior.RefreshConfig(sectionName);
+        }
+
+        // A service of Program started as Program starts it, left running until the condition holds (at most a minute), then stopped.
+        public static void ExecutarServico(string commando, Func<bool> ate)
+        {
+            var servico = InvoiceOne.Tests.Service.ApiDeRecebimentoTests.IniciarServico(commando);
+            for (var i = 0; i < 300 && !ate(); i++)
+                Thread.Sleep(200);
+            typeof(System.ServiceProcess.ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
         }
 
         private static bool Escutando(int porta)
