@@ -173,18 +173,21 @@ INSERT INTO "OCRY" ("Code", "Name") SELECT 'BR', 'Brasil' WHERE NOT EXISTS (SELE
 
 -- TaxOne (add-on fiscal que o InvoiceOne pressupõe instalado na empresa): os campos de usuário que ele cria nas tabelas
 -- do SAP e que o código lê sempre, cada um com sua linha em CUFD (onde SAP registra os campos de usuário): nos itens
--- (OITM: EX TIPI, código Anvisa, GTIN tributável), nos parceiros (OCRD: a última resposta do provedor de regularidade)
--- e no cabeçalho de cada documento de marketing (indicadores de exigibilidade e de incentivo fiscal do ISS)
+-- (OITM: EX TIPI, código Anvisa, GTIN tributável), nos parceiros (OCRD: indicador da IE do destinatário, a última
+-- resposta do provedor de regularidade), no cabeçalho de cada documento de marketing (indicadores de exigibilidade e de
+-- incentivo fiscal do ISS) e nas suas linhas (indicador de que o item compõe o total da nota)
 DO $$
 DECLARE
     f TEXT[];
     sfx TEXT;
     campos TEXT[] := ARRAY[['OITM','TX_ExIpi','VARCHAR(10)','EX TIPI','A'], ['OITM','TX_CodAnvi','VARCHAR(20)','Código Anvisa','A'],
-                           ['OITM','TX_CodEANTrib','VARCHAR(20)','Código CEAN Tributável','A'], ['OCRD','TX_RegSituacao','VARCHAR(20)','Situação','A'],
+                           ['OITM','TX_CodEANTrib','VARCHAR(20)','Código CEAN Tributável','A'], ['OCRD','TX_IndIEDest','VARCHAR(1)','Indicador de Insc. Estadual','A'],
+                           ['OCRD','TX_RegSituacao','VARCHAR(20)','Situação','A'],
                            ['OCRD','TX_RegDescricao','VARCHAR(254)','Descrição','A'], ['OCRD','TX_RegDataConsulta','TIMESTAMP','Consulta','D']];
 BEGIN
     FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
-        campos := campos || ARRAY[['O' || sfx,'TX_IndExiNfe','VARCHAR(2)','Indicador de Exigibilidade do ISS','A'], ['O' || sfx,'TX_IndIncentivo','VARCHAR(2)','Indicador de Incentivo Fiscal','A']];
+        campos := campos || ARRAY[['O' || sfx,'TX_IndExiNfe','VARCHAR(2)','Indicador de Exigibilidade do ISS','A'], ['O' || sfx,'TX_IndIncentivo','VARCHAR(2)','Indicador de Incentivo Fiscal','A'],
+                                  [sfx || '1','TX_IndTot','VARCHAR(1)','Compõe o Total da Nota','A']];
     END LOOP;
     FOREACH f SLICE 1 IN ARRAY campos LOOP
         EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS %I %s', f[1], 'U_' || f[2], f[3]);
@@ -199,7 +202,11 @@ DO $$
 DECLARE
     t TEXT;
 BEGIN
-    FOREACH t IN ARRAY ARRAY['OITM','OCRD','OINV','ORIN','ODLN','ORDN','ORDR','OQUT','ODPI','OCSI','OCSV','ORRR','OIGE','OPCH','ORPC','OPDN','ORPD','OPOR','OPQT','OPRQ','ODPO','OCPI','OCPV','OPRR','OIGN','ODRF'] LOOP
+    FOREACH t IN ARRAY ARRAY['OITM','OCRD','INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
+        IF length(t) = 3 THEN
+            EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(t || '1'), t || '1');
+            t := 'O' || t;
+        END IF;
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(t), t);
     END LOOP;
 END
