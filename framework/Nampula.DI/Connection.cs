@@ -138,7 +138,8 @@ namespace Nampula.DI
         /// vira ALTER TABLE t ALTER COLUMN c TYPE tipo, ... | ADD c tipo, ... As procedures do projeto lá são funções:
         /// CALL "schema"."nome"(args) vira SELECT * FROM "schema"."nome"(args). Uma procedure de uma empresa alterada no lugar
         /// (AlterProcedure: uma função PL/pgSQL lida de volta e executada de novo) recebe as linhas SQLScript do HANA escritas nela:
-        /// :variavel vira variavel, CALL "schema"."nome" vira PERFORM, NVARCHAR/NCHAR VARCHAR/CHAR. Qualquer outro comando executa como escrito.
+        /// :variavel vira variavel, CALL "schema"."nome" vira PERFORM, NVARCHAR/NCHAR VARCHAR/CHAR. SELECT TOP n ... do HANA vira
+        /// SELECT ... LIMIT n. Qualquer outro comando executa como escrito.
         /// </summary>
         internal static string HanaDdlParaPostgreSql(string pSql)
         {
@@ -147,6 +148,9 @@ namespace Nampula.DI
             var call = Regex.Match(pSql, @"^\s*CALL\s+(""[^""]+""(\s*\.\s*""[^""]+"")?\s*\(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (call.Success)
                 return "SELECT * FROM " + call.Groups[1].Value;
+            var top = Regex.Match(pSql, @"^\s*SELECT\s+TOP\s+(\d+)\s+(.*?)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (top.Success)
+                return "SELECT " + top.Groups[2].Value + " LIMIT " + top.Groups[1].Value;
             var m = Regex.Match(pSql, @"^\s*(ALTER\s+TABLE\s+\S+)\s+(ALTER|ADD)\s*\((.*)\)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!m.Success)
                 return pSql;

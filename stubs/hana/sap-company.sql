@@ -58,6 +58,7 @@ CREATE TABLE IF NOT EXISTS "OTCD" ("AbsId" INTEGER, "TcdType" VARCHAR(10), "DftA
 CREATE TABLE IF NOT EXISTS "OUGP" ("UgpEntry" INTEGER);
 CREATE TABLE IF NOT EXISTS "OUOM" ("UomEntry" INTEGER, "UomCode" VARCHAR(20));
 CREATE TABLE IF NOT EXISTS "OUSG" ("ID" INTEGER, "Usage" VARCHAR(20), "Descr" VARCHAR(100));
+CREATE TABLE IF NOT EXISTS "OWDD" ("WddCode" INTEGER, "ObjType" VARCHAR(20), "DocEntry" INTEGER, "DraftEntry" INTEGER, "Status" VARCHAR(1));
 CREATE TABLE IF NOT EXISTS "OWGT" ("UnitCode" INTEGER, "UnitDisply" VARCHAR(20), "WightInMG" NUMERIC(21,6));
 CREATE TABLE IF NOT EXISTS "OWHS" ("WhsCode" VARCHAR(8));
 CREATE TABLE IF NOT EXISTS "OWHT" ("WTCode" VARCHAR(4), "WTTypeId" INTEGER);
@@ -84,7 +85,7 @@ DO $$
 DECLARE
     t TEXT;
 BEGIN
-    FOREACH t IN ARRAY ARRAY['CINF','CRD1','CRD7','CTG1','CUFD','HLD1','IBT1','ITL1','ITM1','NNM1','OADM','OBFI','OBPL','OBTN','OCFP','OCNA','OCNT','OCPR','OCRD','OCRY','OCST','OCTG','OEXD','OHEM','OIBT','OITB','OITL','OITM','OMTP','ONCM','ONFM','ONFT','OOAT','OPSC','OPYM','ORCT','RCT2','RCT3','OVPM','VPM2','VPM3','OCRC','OSCN','OSLP','OSTC','OSTT','OTCD','OTSC','OUGP','OUOM','OUSG','OWGT','OWHS','OWHT','OWTT','OSRI','SRI1','STA1','STC1','TCD1','TCD2','TCD3','TCD5','UGP1','USR6'] LOOP
+    FOREACH t IN ARRAY ARRAY['CINF','CRD1','CRD7','CTG1','CUFD','HLD1','IBT1','ITL1','ITM1','NNM1','OADM','OBFI','OBPL','OBTN','OCFP','OCNA','OCNT','OCPR','OCRD','OCRY','OCST','OCTG','OEXD','OHEM','OIBT','OITB','OITL','OITM','OMTP','ONCM','ONFM','ONFT','OOAT','OPSC','OPYM','ORCT','RCT2','RCT3','OVPM','VPM2','VPM3','OCRC','OSCN','OSLP','OSTC','OSTT','OTCD','OTSC','OUGP','OUOM','OUSG','OWDD','OWGT','OWHS','OWHT','OWTT','OSRI','SRI1','STA1','STC1','TCD1','TCD2','TCD3','TCD5','UGP1','USR6'] LOOP
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(t), t);
     END LOOP;
 END
@@ -175,7 +176,7 @@ INSERT INTO "OCRY" ("Code", "Name") SELECT 'BR', 'Brasil' WHERE NOT EXISTS (SELE
 -- do SAP e que o código lê sempre, cada um com sua linha em CUFD (onde SAP registra os campos de usuário): nos itens
 -- (OITM: EX TIPI, código Anvisa, GTIN tributável), nos parceiros (OCRD: indicador da IE do destinatário, a última
 -- resposta do provedor de regularidade), no cabeçalho de cada documento de marketing (indicadores de exigibilidade e de
--- incentivo fiscal do ISS) e nas suas linhas (indicador de que o item compõe o total da nota)
+-- incentivo fiscal do ISS, chave de acesso do documento fiscal) e nas suas linhas (indicador de que o item compõe o total da nota)
 DO $$
 DECLARE
     f TEXT[];
@@ -187,6 +188,7 @@ DECLARE
 BEGIN
     FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
         campos := campos || ARRAY[['O' || sfx,'TX_IndExiNfe','VARCHAR(2)','Indicador de Exigibilidade do ISS','A'], ['O' || sfx,'TX_IndIncentivo','VARCHAR(2)','Indicador de Incentivo Fiscal','A'],
+                                  ['O' || sfx,'ChaveAcesso','VARCHAR(44)','Chave de Acesso','A'],
                                   [sfx || '1','TX_IndTot','VARCHAR(1)','Compõe o Total da Nota','A']];
     END LOOP;
     FOREACH f SLICE 1 IN ARRAY campos LOOP

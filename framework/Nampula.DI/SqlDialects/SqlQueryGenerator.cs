@@ -105,9 +105,9 @@ namespace Nampula.DI.SqlDialects
             if (pQuery.Top > 0 && !m_IsHana)
                 sb.Append($"TOP {pQuery.Top} ");
             var fields = pQuery.Fields == null || pQuery.Fields.Count == 0 || pQuery.Fields.AllFields ? "*" : string.Join(", ", pQuery.Fields.Select(SelectField));
-            // só os campos de usuário que a tabela não declara (U_..., sem dono): são lidos com as próprias colunas da tabela
+            // só os campos de usuário que a tabela não declara (U_..., sem dono, ainda que incluídos nas suas colunas): são lidos com as próprias colunas da tabela
             if (fields != "*" && pQuery.Table != null && pQuery.Joins.Count == 0 && !pQuery.Distinct
-                && pQuery.Fields.All(f => f.Owner == null && f.FieldType != eFieldType.SQL && pQuery.Table.Collumns.Find(c => c.Name == f.Name) == null))
+                && pQuery.Fields.All(f => f.Owner == null && f.FieldType != eFieldType.SQL && pQuery.Table.Collumns.Find(c => c.Name == f.Name)?.Owner == null))
                 fields = (string.IsNullOrEmpty(pQuery.Alias) ? "*" : pQuery.Alias + ".*") + ", " + fields;
             sb.Append(fields);
             sb.Append(" FROM ").Append(Source(pQuery, pCtx));

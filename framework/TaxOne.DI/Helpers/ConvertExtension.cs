@@ -13,6 +13,7 @@ namespace TaxOne.DI.Helpers
                 return pSql;
 
             var sql = Regex.Replace(pSql, @"\[([^\]]+)\]\s*\.\.\s*\[([^\]]+)\]", "\"$1\".\"$2\"");
+            sql = Regex.Replace(sql, @"\[([^\]]+)\]\s*\.\.\s*(?=\w)", "\"$1\".");
             // os apelidos das tabelas (T0, T1, ...) ficam sem aspas, como o SqlQueryGenerator os escreve
             sql = Regex.Replace(sql, @"\[(T\d+)\]", "$1");
             sql = Regex.Replace(sql, @"\[([^\]]*)\]", "\"$1\"");

@@ -1,7 +1,12 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.ServiceProcess;
+using System.Threading;
 using InvoiceOne.DI.Importers;
+using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
+using InvoiceOne.Tests.Service;
 using SAPbobsCOM;
 using TaxOne.DI.Sbo;
 using Xunit;
@@ -10,6 +15,8 @@ namespace InvoiceOne.Tests.Import
 {
     // An NF-e received in the import folder (--import_doc_by_xml: ImportService.ProcessXmlFile) from a supplier added in SAP
     // through the DI API: the import finds the supplier by its CNPJ (the partner's fiscal ids, CRD7 without address).
+    // Com a inclusão de documentos habilitada, o --incl_nfe_cte faz dela uma nota fiscal de entrada no SAP quando o seu item
+    // passa a existir no SAP (achado pelo código).
     public class FornecedorDoSapTests : System.IDisposable
     {
         private const string Chave = "52250312345678000195550010000012351000012355";
@@ -21,7 +28,7 @@ namespace InvoiceOne.Tests.Import
         }
 
         [Fact]
-        public void NfeRecebidaEncontraOFornecedorIncluidoPelaDi()
+        public void NfeRecebidaDeFornecedorIncluidoPelaDiViraDocumentoDeCompra()
         {
             var empresa = EmpresaDeTeste.Obter();
             var entidade = TaxOne.DI.DBTaxOne.GetByKey<TaxOne.DI.Entidades.Entidade>(empresa.CompanyId, "Empresa");
@@ -36,6 +43,10 @@ namespace InvoiceOne.Tests.Import
             configuracao.EntityId = entidade.ID;
             configuracao.FolderEnabled = true;
             configuracao.FolderXmlPath = _pasta;
+            configuracao.DocInEnabled = true;
+            configuracao.DocInDocTypeId = 18; // nota fiscal de entrada (OPCH)
+            configuracao.IncluirNoSapAposRecebimentoApi = true;
+            configuracao.IncluirDocAposCiencia = true;
             configuracao.Add();
             Directory.CreateDirectory(_pasta);
             File.WriteAllText(Path.Combine(_pasta, "nfe.xml"), NfeDeTeste.NfeProc().Replace(NfeDeTeste.Chave, Chave).Replace("<nNF>1234</nNF>", "<nNF>1235</nNF>")
@@ -44,9 +55,26 @@ namespace InvoiceOne.Tests.Import
             var indice = 1;
             new ImportService().ProcessXmlFile(InOrOutEnum.Entrada, configuracao, new DirectoryInfo(_pasta).GetFiles("nfe.xml").Single(), ref indice, "Serviço", true);
 
-            var recebido = InvoiceOne.DI.DBInvOne.GetAll<DocReceived>(new System.Collections.Generic.KeyValuePair<string, object>(DocReceived.FieldsName.KeyNfe, Chave)).Single();
-            Assert.Equal("F900", recebido.CardCode);
-            Assert.Equal(DocReceivedStatusEnum.DataFound, recebido.StatusEnum);
+            Assert.Equal("F900", Recebido().CardCode);
+            Assert.Equal(DocReceivedStatusEnum.DataFound, Recebido().StatusEnum); // o item ainda não existe no SAP
+            var item = (Items)SboCompanyService.Instance[entidade.CompanyDb].GetBusinessObject(BoObjectTypes.oItems);
+            item.ItemCode = "P001";
+            item.ItemName = "PRODUTO DE TESTE";
+            Assert.Equal(0, item.Add());
+            ServiceConfig.LimiteDeConsumo = "100000";
+            var servico = ApiDeRecebimentoTests.IniciarServico("--incl_nfe_cte");
+            for (var i = 0; i < 300 && Recebido().StatusEnum == DocReceivedStatusEnum.DataFound; i++)
+                Thread.Sleep(200);
+            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+
+            var documento = Recebido();
+            Assert.Equal(DocReceivedStatusEnum.Imported, documento.StatusEnum);
+            Assert.Equal("F900", BancoDeTeste.Sql($"SELECT \"CardCode\" FROM \"{entidade.CompanyDb}\".\"OPCH\" WHERE \"DocEntry\" = {documento.DocEntry}"));
+        }
+
+        private static DocReceived Recebido()
+        {
+            return InvoiceOne.DI.DBInvOne.GetAll<DocReceived>(new System.Collections.Generic.KeyValuePair<string, object>(DocReceived.FieldsName.KeyNfe, Chave)).Single();
         }
     }
 }

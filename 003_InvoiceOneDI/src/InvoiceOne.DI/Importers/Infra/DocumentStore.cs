@@ -160,7 +160,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			}
 			finally
 			{
-				if (sboDoc != null)
+				if (sboDoc != null && Marshal.IsComObject(sboDoc)) // fora do Windows (Mono) o objeto da DI não é COM
 				{
 					Marshal.FinalReleaseComObject(sboDoc);
 				}

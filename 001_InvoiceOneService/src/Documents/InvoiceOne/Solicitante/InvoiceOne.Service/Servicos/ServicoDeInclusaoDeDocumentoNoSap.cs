@@ -38,7 +38,7 @@ namespace InvoiceOne.Service.Servicos
         #region Fields
 
         private IContainer components;
-        private readonly DocReceivedStatusEnum[] _statusDeInclusaoNoSap = { DocReceivedStatusEnum.Imported, DocReceivedStatusEnum.DocReceivedApi };
+        private readonly DocReceivedStatusEnum[] _statusDeInclusaoNoSap = { DocReceivedStatusEnum.DataFound, DocReceivedStatusEnum.DocReceivedApi };
         private readonly BackgroundWorker _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
         private readonly ServicoDistribuicaoDfeNfe _servicoDistribuicao = new ServicoDistribuicaoDfeNfe();
         private readonly ServicoDeRecebimento _servicoDeRecebimento = new ServicoDeRecebimento();
@@ -124,7 +124,7 @@ namespace InvoiceOne.Service.Servicos
                 return;
             }
 
-            ExecutarEnvioDeNota(DocReceivedStatusEnum.Imported, _servicoDistribuicao.TenteIncluirNoSap);
+            ExecutarEnvioDeNota(DocReceivedStatusEnum.DataFound, _servicoDistribuicao.TenteIncluirNoSap);
 
             GC.Collect(0);
             _ultimaExecucao = DateTime.Now;
