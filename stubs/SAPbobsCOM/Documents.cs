@@ -142,8 +142,13 @@ namespace SAPbobsCOM
             return cancellation;
         }
 
+        // Documentos em que a mercadoria entra na empresa (compras e devoluções de vendas): o CFOP da utilização é o de entrada.
+        private static readonly int[] Entradas = { 14, 16, 18, 20, 22, 59, 163, 204 };
+
         // O que o SAP preenche ao incluir o documento: aberto e não cancelado, a hora da inclusão, a unidade de peso padrão
-        // da empresa (OADM); nas linhas o tipo de objeto do documento, a
+        // da empresa (OADM); nas linhas o tipo de objeto do documento, a utilização principal do parceiro (OCRD.MainUsage) e
+        // o CFOP dessa utilização (OUSG: de entrada ou de saída, dentro do estado da empresa (ADM1) ou fora dele, pelo estado
+        // do endereço de entrega do parceiro) quando a linha não os traz, a
         // data, a situação aberta, o preço, o total (quantidade x preço) e as quantidades em aberto; o total do documento.
         internal override void Adding(NpgsqlConnection connection)
         {
@@ -155,10 +160,21 @@ namespace SAPbobsCOM
                 Default(Header, "WeightUnit", Company.Database.Scalar(connection, "SELECT \"WeightUnit\" FROM " + Company.Database.Table("OADM")));
             }
 
+            var parceiro = Company.Database.Select(connection, "OCRD", "\"CardCode\" = @p0", Header.S("CardCode")).FirstOrDefault() ?? new SboRow();
+            var entrega = Company.Database.Select(connection, "CRD1", "\"CardCode\" = @p0 AND \"Address\" = @p1 AND \"AdresType\" = 'S'",
+                Header.S("CardCode"), Header.S("ShipToCode").Length > 0 ? Header.S("ShipToCode") : parceiro.S("ShipToDef")).FirstOrDefault() ?? new SboRow();
+            var estado = Company.Database.Select(connection, "ADM1", "TRUE").FirstOrDefault()?.S("State") ?? "";
             var total = 0d;
             foreach (var row in Lines.Rows.Where(r => r.Names.Any(n => n != "DocEntry" && n != "LineNum")))
             {
                 row["ObjType"] = Header.S("ObjType");
+                Default(row, "Usage", parceiro["MainUsage"]);
+                var utilizacao = row.S("Usage").Length > 0 ? Company.Database.Select(connection, "OUSG", "\"ID\" = @p0", row.I("Usage")).FirstOrDefault() : null;
+                if (utilizacao != null)
+                {
+                    Default(row, "CFOPCode", utilizacao[(Entradas.Contains(Header.I("ObjType")) ? "CFOPI" : "CFOPO") + (entrega.S("State") == estado ? "IS" : "OS")]);
+                }
+
                 Default(row, "DocDate", Header["DocDate"]);
                 Default(row, "LineStatus", "O");
                 Default(row, "Price", row.Has("PriceBefDi") ? row.D("PriceBefDi") * (1 - row.D("DiscPrcnt") / 100) : row.Has("LineTotal") && row.D("Quantity") != 0 ? row.D("LineTotal") / row.D("Quantity") : 0);

@@ -7,6 +7,7 @@
 CREATE SCHEMA IF NOT EXISTS :"schema";
 SET search_path TO :"schema";
 
+CREATE TABLE IF NOT EXISTS "ADM1" ("Code" INTEGER, "State" VARCHAR(3));
 CREATE TABLE IF NOT EXISTS "CINF" ("Version" INTEGER);
 CREATE TABLE IF NOT EXISTS "CRD1" ("CardCode" VARCHAR(15), "Address" VARCHAR(50), "AdresType" VARCHAR(1), "AddrType" VARCHAR(100), "Street" VARCHAR(100), "StreetNo" VARCHAR(100), "Block" VARCHAR(100), "Building" VARCHAR(254), "ZipCode" VARCHAR(20), "City" VARCHAR(100), "County" VARCHAR(100), "State" VARCHAR(3), "Country" VARCHAR(3), "Address2" VARCHAR(50));
 CREATE TABLE IF NOT EXISTS "CRD7" ("CardCode" VARCHAR(15), "Address" VARCHAR(50), "AddrType" VARCHAR(1), "TaxId0" VARCHAR(32), "TaxId1" VARCHAR(32), "TaxId2" VARCHAR(32), "TaxId3" VARCHAR(32), "TaxId4" VARCHAR(32), "TaxId5" VARCHAR(32));
@@ -57,7 +58,7 @@ CREATE TABLE IF NOT EXISTS "OSTT" ("AbsId" INTEGER, "NfTaxId" VARCHAR(20));
 CREATE TABLE IF NOT EXISTS "OTCD" ("AbsId" INTEGER, "TcdType" VARCHAR(10), "DftArCode" VARCHAR(8), "DftApCode" VARCHAR(8));
 CREATE TABLE IF NOT EXISTS "OUGP" ("UgpEntry" INTEGER);
 CREATE TABLE IF NOT EXISTS "OUOM" ("UomEntry" INTEGER, "UomCode" VARCHAR(20));
-CREATE TABLE IF NOT EXISTS "OUSG" ("ID" INTEGER, "Usage" VARCHAR(20), "Descr" VARCHAR(100));
+CREATE TABLE IF NOT EXISTS "OUSG" ("ID" INTEGER, "Usage" VARCHAR(20), "Descr" VARCHAR(100), "CFOPIIS" VARCHAR(6), "CFOPIOS" VARCHAR(6), "CFOPOIS" VARCHAR(6), "CFOPOOS" VARCHAR(6));
 CREATE TABLE IF NOT EXISTS "OWDD" ("WddCode" INTEGER, "ObjType" VARCHAR(20), "DocEntry" INTEGER, "DraftEntry" INTEGER, "Status" VARCHAR(1));
 CREATE TABLE IF NOT EXISTS "OWGT" ("UnitCode" INTEGER, "UnitDisply" VARCHAR(20), "WightInMG" NUMERIC(21,6));
 CREATE TABLE IF NOT EXISTS "OWHS" ("WhsCode" VARCHAR(8));
@@ -85,7 +86,7 @@ DO $$
 DECLARE
     t TEXT;
 BEGIN
-    FOREACH t IN ARRAY ARRAY['CINF','CRD1','CRD7','CTG1','CUFD','HLD1','IBT1','ITL1','ITM1','NNM1','OADM','OBFI','OBPL','OBTN','OCFP','OCNA','OCNT','OCPR','OCRD','OCRY','OCST','OCTG','OEXD','OHEM','OIBT','OITB','OITL','OITM','OMTP','ONCM','ONFM','ONFT','OOAT','OPSC','OPYM','ORCT','RCT2','RCT3','OVPM','VPM2','VPM3','OCRC','OSCN','OSLP','OSTC','OSTT','OTCD','OTSC','OUGP','OUOM','OUSG','OWDD','OWGT','OWHS','OWHT','OWTT','OSRI','SRI1','STA1','STC1','TCD1','TCD2','TCD3','TCD5','UGP1','USR6'] LOOP
+    FOREACH t IN ARRAY ARRAY['ADM1','CINF','CRD1','CRD7','CTG1','CUFD','HLD1','IBT1','ITL1','ITM1','NNM1','OADM','OBFI','OBPL','OBTN','OCFP','OCNA','OCNT','OCPR','OCRD','OCRY','OCST','OCTG','OEXD','OHEM','OIBT','OITB','OITL','OITM','OMTP','ONCM','ONFM','ONFT','OOAT','OPSC','OPYM','ORCT','RCT2','RCT3','OVPM','VPM2','VPM3','OCRC','OSCN','OSLP','OSTC','OSTT','OTCD','OTSC','OUGP','OUOM','OUSG','OWDD','OWGT','OWHS','OWHT','OWTT','OSRI','SRI1','STA1','STC1','TCD1','TCD2','TCD3','TCD5','UGP1','USR6'] LOOP
         EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(t), t);
     END LOOP;
 END
@@ -132,10 +133,20 @@ CREATE OR REPLACE VIEW odrf AS SELECT * FROM "ODRF";
 -- a company always has its one row of company details (OADM, unidade de peso padrão kg) and of version (CINF: SAP Business One 10.0 PL04)
 INSERT INTO "OADM" ("Code", "MltpBrnchs", "SumDec", "PriceDec", "QtyDec", "WeightUnit") SELECT 1, 'N', 2, 2, 2, 3 WHERE NOT EXISTS (SELECT 1 FROM "OADM");
 INSERT INTO "CINF" ("Version") SELECT 1000040 WHERE NOT EXISTS (SELECT 1 FROM "CINF");
+-- e o seu endereço (ADM1: o estado é o que a empresa informa nos seus detalhes)
+INSERT INTO "ADM1" ("Code") SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM "ADM1");
 INSERT INTO "OUSR" ("USERID", "USER_CODE", "U_NAME", "SUPERUSER") SELECT 1, 'manager', 'manager', 'Y' WHERE NOT EXISTS (SELECT 1 FROM "OUSR");
 
 -- the fiscal models of SAP's Brazilian localization that the NF-e rules read (ONFM: 39 is the NF-e, model 55)
 INSERT INTO "ONFM" ("AbsEntry", "NfmCode") SELECT 39, '55' WHERE NOT EXISTS (SELECT 1 FROM "ONFM" WHERE "AbsEntry" = 39);
+-- da localização Brasil, só as linhas que o código usa: os municípios (OCNT) de São Paulo e do Rio de Janeiro, um NCM
+-- (ONCM), a utilização de venda (OUSG) com os CFOPs de saída dentro e fora do estado a que ela leva (OCFP)
+INSERT INTO "OCNT" ("AbsId", "Code", "Name", "State", "Country", "IbgeCode") SELECT * FROM (VALUES (3550308, '3550308', 'São Paulo', 'SP', 'BR', '3550308'),
+    (3304557, '3304557', 'Rio de Janeiro', 'RJ', 'BR', '3304557')) v WHERE NOT EXISTS (SELECT 1 FROM "OCNT");
+INSERT INTO "ONCM" ("AbsEntry", "NcmCode", "Descrip") SELECT 1, '84713012', 'Computadores' WHERE NOT EXISTS (SELECT 1 FROM "ONCM");
+INSERT INTO "OCFP" ("AbsEntry", "Code", "Descrip") SELECT * FROM (VALUES (1, '5102', 'Venda de mercadoria adquirida'), (2, '6102', 'Venda de mercadoria adquirida'))
+    v WHERE NOT EXISTS (SELECT 1 FROM "OCFP");
+INSERT INTO "OUSG" ("ID", "Usage", "Descr", "CFOPOIS", "CFOPOOS") SELECT 1, 'Venda', 'Venda de mercadoria', '5102', '6102' WHERE NOT EXISTS (SELECT 1 FROM "OUSG");
 
 -- SBO_SP_TransactionNotification, as SAP creates it in a company: SAP calls it in the transaction of every add (A),
 -- update (U), removal (D), cancel (C) and close (L) of a business object, and an error other than 0 undoes the change.

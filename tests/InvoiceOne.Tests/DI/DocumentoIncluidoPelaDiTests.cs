@@ -41,9 +41,6 @@ namespace InvoiceOne.Tests.DI
                 fatura.Lines.ItemCode = "I001";
                 fatura.Lines.Quantity = quantidadeEPreco[i];
                 fatura.Lines.UnitPrice = quantidadeEPreco[i + 1];
-                // the line's usage and CFOP, as the user picks them (SAP's tax determination is not in the stand-in)
-                fatura.Lines.Usage = "1";
-                fatura.Lines.CFOPCode = "6102";
             }
             Assert.Equal(0, fatura.Add());
             return int.Parse(sap.GetNewObjectKey());

@@ -20,7 +20,6 @@ namespace InvoiceOne.Tests.Infra
             if (_empresa != null)
                 return _empresa;
             BancoDeTeste.Iniciar();
-            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"OCNT\" (\"AbsId\",\"Code\",\"Name\",\"State\",\"Country\",\"IbgeCode\") VALUES (3550308,'3550308','São Paulo','SP','BR','3550308')");
             var tipo = DBTaxOne.CreateObject<AddressType>();
             tipo.Name = "Praça";
             tipo.Add();

@@ -40,7 +40,7 @@ namespace InvoiceOne.Tests.Infra
             return process;
         }
 
-        // The customer C001 (Rio de Janeiro) and the item I001 of the invoices, made once per run.
+        // The customer C001 (Rio de Janeiro, utilização principal 1: venda) and the item I001 of the invoices, made once per run.
         public static void Cadastrar()
         {
             if (_cadastrado)
@@ -48,22 +48,18 @@ namespace InvoiceOne.Tests.Infra
             _cadastrado = true;
             var s = "\"" + BancoDeTeste.CompanyDb + "\".";
             BancoDeTeste.Sql(
-                $"INSERT INTO {s}\"OCRD\" (\"CardCode\",\"CardName\",\"CardType\",\"E_Mail\",\"BillToDef\",\"ShipToDef\") VALUES ('C001','CLIENTE TESTE LTDA','C','cliente@teste.com.br','COBRANCA','ENTREGA');" +
+                $"INSERT INTO {s}\"OCRD\" (\"CardCode\",\"CardName\",\"CardType\",\"E_Mail\",\"BillToDef\",\"ShipToDef\",\"MainUsage\") VALUES ('C001','CLIENTE TESTE LTDA','C','cliente@teste.com.br','COBRANCA','ENTREGA',1);" +
                 $"INSERT INTO {s}\"CRD1\" (\"CardCode\",\"Address\",\"AdresType\",\"AddrType\",\"Street\",\"StreetNo\",\"Block\",\"ZipCode\",\"City\",\"County\",\"State\",\"Country\") VALUES " +
                 "('C001','COBRANCA','B','Rua','Rua das Flores','100','Centro','20010000','Rio de Janeiro','3304557','RJ','BR')," +
                 "('C001','ENTREGA','S','Rua','Rua das Flores','100','Centro','20010000','Rio de Janeiro','3304557','RJ','BR');" +
                 $"INSERT INTO {s}\"CRD7\" (\"CardCode\",\"Address\",\"AddrType\",\"TaxId0\",\"TaxId1\") VALUES ('C001','','S','33444555000172','ISENTO');" +
-                $"INSERT INTO {s}\"OCNT\" (\"AbsId\",\"Code\",\"Name\",\"State\",\"Country\",\"IbgeCode\") VALUES (3304557,'3304557','Rio de Janeiro','RJ','BR','3304557');" +
                 $"INSERT INTO {s}\"OITM\" (\"ItemCode\",\"ItemName\",\"ItemClass\",\"NCMCode\",\"ProductSrc\") VALUES ('I001','PRODUTO TESTE','2',1,0);" +
-                $"INSERT INTO {s}\"ONCM\" (\"AbsEntry\",\"NcmCode\",\"Descrip\") VALUES (1,'84713012','Computadores');" +
-                $"INSERT INTO {s}\"OCFP\" (\"AbsEntry\",\"Code\",\"Descrip\") VALUES (1,'6102','Venda de mercadoria adquirida');" +
                 // TaxOne's BACEN code of SAP's country BR
-                "INSERT INTO \"SBO_TaxOne\".\"BacenCountry\" (\"Id\",\"Name\",\"BacenCode\") VALUES ('BR','Brasil','1058');" +
-                $"INSERT INTO {s}\"OUSG\" (\"ID\",\"Usage\",\"Descr\") VALUES (1,'Venda','Venda de mercadoria');");
+                "INSERT INTO \"SBO_TaxOne\".\"BacenCountry\" (\"Id\",\"Name\",\"BacenCode\") VALUES ('BR','Brasil','1058');");
         }
 
         // The invoice as a SAP user enters it (customer, dates, sequence, a line of item, quantity and price, fiscal data),
-        // added through the DI API: SAP fills its object types, status, totals and open quantities.
+        // added through the DI API: SAP fills its object types, status, totals and open quantities, a utilização e o CFOP das linhas.
         private static int Incluir(SettingCompany empresa, int numero)
         {
             SboCompanyService.Instance.AddCompany(DBTaxOne.GetByKey<Entidade>(empresa.CompanyId, "Empresa"));
@@ -81,8 +77,6 @@ namespace InvoiceOne.Tests.Infra
             fatura.Lines.ItemDescription = "PRODUTO TESTE";
             fatura.Lines.Quantity = 1;
             fatura.Lines.UnitPrice = 100;
-            fatura.Lines.Usage = "1";
-            fatura.Lines.CFOPCode = "6102";
             fatura.Lines.CSTCode = "0.00";
             fatura.Lines.CSTforIPI = "53";
             fatura.Lines.CSTforPIS = "07";
