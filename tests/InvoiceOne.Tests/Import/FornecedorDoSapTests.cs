@@ -32,6 +32,10 @@ namespace InvoiceOne.Tests.Import
         {
             var empresa = EmpresaDeTeste.Obter();
             var entidade = TaxOne.DI.DBTaxOne.GetByKey<TaxOne.DI.Entidades.Entidade>(empresa.CompanyId, "Empresa");
+            // uma empresa própria (a mesma empresa do SAP), com a sua configuração de recebimento
+            entidade.ID = 0;
+            entidade.CNPJ = "66222777000109";
+            entidade.Add();
             SboCompanyService.Instance.AddCompany(entidade);
             var fornecedor = (BusinessPartners)SboCompanyService.Instance[entidade.CompanyDb].GetBusinessObject(BoObjectTypes.oBusinessPartners);
             fornecedor.CardCode = "F900";
@@ -50,7 +54,7 @@ namespace InvoiceOne.Tests.Import
             configuracao.Add();
             Directory.CreateDirectory(_pasta);
             File.WriteAllText(Path.Combine(_pasta, "nfe.xml"), NfeDeTeste.NfeProc().Replace(NfeDeTeste.Chave, Chave).Replace("<nNF>1234</nNF>", "<nNF>1235</nNF>")
-                .Replace("<cNF>00001234</cNF>", "<cNF>00001235</cNF>").Replace(NfeDeTeste.CnpjDestinatario, EmpresaDeTeste.Cnpj));
+                .Replace("<cNF>00001234</cNF>", "<cNF>00001235</cNF>").Replace(NfeDeTeste.CnpjDestinatario, entidade.CNPJ));
 
             var indice = 1;
             new ImportService().ProcessXmlFile(InOrOutEnum.Entrada, configuracao, new DirectoryInfo(_pasta).GetFiles("nfe.xml").Single(), ref indice, "Serviço", true);
