@@ -20,6 +20,9 @@ namespace InvoiceOne.Tests.DI
         private static Company Sap()
         {
             var empresa = EmpresaDeTeste.Obter();
+            // Parâmetros Gerais: "Preencher Incoterm se vazio" (a nota sem modalidade de frete vai sem frete)
+            empresa.PreencherIncotermSeVazio = true;
+            empresa.Update();
             NotaDeTeste.Cadastrar();
             SboCompanyService.Instance.AddCompany(DBTaxOne.GetByKey<Entidade>(empresa.CompanyId, "Empresa"));
             return SboCompanyService.Instance[empresa.CompanyDb];
@@ -33,7 +36,6 @@ namespace InvoiceOne.Tests.DI
             fatura.SequenceSerial = numero;
             fatura.SeriesString = "1";
             fatura.SequenceModel = "39";
-            fatura.TaxExtension.Incoterms = "9"; // freight mode, as the user picks it
             for (var i = 0; i < quantidadeEPreco.Length; i += 2)
             {
                 if (i > 0)
