@@ -210,13 +210,12 @@ BEGIN
     END LOOP;
 END
 $$;
--- as visões simples de nome minúsculo passam a mostrar as colunas novas (não a dos parceiros: os campos de regularidade
--- podem ser removidos e criados de novo pelo serviço que os cria)
+-- as visões simples de nome minúsculo passam a mostrar as colunas novas
 DO $$
 DECLARE
     t TEXT;
 BEGIN
-    FOREACH t IN ARRAY ARRAY['OITM','INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
+    FOREACH t IN ARRAY ARRAY['OITM','OCRD','INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
         IF length(t) = 3 THEN
             EXECUTE format('CREATE OR REPLACE VIEW %I AS SELECT * FROM %I', lower(t || '1'), t || '1');
             t := 'O' || t;
