@@ -34,15 +34,19 @@ namespace InvoiceOne.Tests.ServidoresExternos
             }
             finally
             {
-                SemOsCampos(sap); // the company as the other tests find it
-                BancoDeTeste.Sql($"DELETE FROM {sap}\"ORDR\" WHERE \"DocEntry\" = 951");
+                BancoDeTeste.Sql($"DELETE FROM {sap}\"CRD7\" WHERE \"CardCode\" = 'G1'; DELETE FROM {sap}\"OCRD\" WHERE \"CardCode\" = 'G1';" +
+                                 $"DELETE FROM {sap}\"ORDR\" WHERE \"DocEntry\" = 951");
+                BancoDeTeste.CriarEmpresaSap(BancoDeTeste.CompanyDb); // a empresa como os outros testes a acham: os campos e a visão ocrd que os mostra
             }
         }
 
         // The SAP company without the regularity user fields (their columns and their CUFD rows).
+        // A visão ocrd (SELECT * do OCRD) depende das colunas: sai antes delas e volta sem elas.
         private static void SemOsCampos(string sap)
         {
-            BancoDeTeste.Sql($"ALTER TABLE {sap}\"OCRD\" DROP COLUMN IF EXISTS \"U_TX_RegSituacao\", DROP COLUMN IF EXISTS \"U_TX_RegDescricao\", DROP COLUMN IF EXISTS \"U_TX_RegDataConsulta\";" +
+            BancoDeTeste.Sql($"DROP VIEW {sap}ocrd;" +
+                             $"ALTER TABLE {sap}\"OCRD\" DROP COLUMN IF EXISTS \"U_TX_RegSituacao\", DROP COLUMN IF EXISTS \"U_TX_RegDescricao\", DROP COLUMN IF EXISTS \"U_TX_RegDataConsulta\";" +
+                             $"CREATE VIEW {sap}ocrd AS SELECT * FROM {sap}\"OCRD\";" +
                              $"DELETE FROM {sap}\"CUFD\" WHERE \"TableID\" = 'OCRD' AND \"AliasID\" LIKE 'TX_Reg%';" +
                              $"DELETE FROM {sap}\"CRD7\" WHERE \"CardCode\" = 'G1'; DELETE FROM {sap}\"OCRD\" WHERE \"CardCode\" = 'G1'");
         }
