@@ -113,7 +113,8 @@ namespace InvoiceOne.Tests.Service
             processo.Update();
             var empresa = ConfigurarEmail(smtp);
             File.WriteAllText(Path.Combine(empresa.PathToDanfe, NfeDeTeste.Chave + ".pdf"), "%PDF-1.4 DANFE");
-            Rodar("--send_email_nfe", () => smtp.Conversa.Length > 0); // OnStop waits for the pass to end
+            // até a vez da nota deste teste: notas autorizadas de outros testes podem aguardar o e-mail antes dela
+            Rodar("--send_email_nfe", () => DBInvOne.GetByKey<Process>(processo.BatchId).EmailStatusIdEnum != EnvioDeEmailStatusEnum.AguardandoEnvioDeAutorizacao);
             return processo.BatchId;
         }
 
