@@ -25,12 +25,16 @@ namespace InvoiceOne.Tests.ServidoresExternos
         {
             var adn = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "adn-" + Guid.NewGuid().ToString("N"))).FullName;
             var chaves = new[] { Chave(1), Chave(2), Chave(3) };
-            File.WriteAllText(Path.Combine(adn, "1.xml"), Nfse(chaves[0], EmpresaDeTeste.Cnpj));
+            File.WriteAllText(Path.Combine(adn, "1.xml"), Nfse(chaves[0], Tomador));
             File.WriteAllText(Path.Combine(adn, "2.xml"), Nfse(chaves[1], "33444555000172")); // another company's
-            File.WriteAllText(Path.Combine(adn, "3.xml"), Nfse(chaves[2], EmpresaDeTeste.Cnpj));
+            File.WriteAllText(Path.Combine(adn, "3.xml"), Nfse(chaves[2], Tomador));
             ServidorLocal.Garantir(typeof(AdnLocal.Program).Assembly, 18391, $"--dir \"{adn}\"");
             ServidorLocal.Configurar("InvoiceOne_DI_AdnProducaoRestrita_Contribuintes", "http://127.0.0.1:18391/producaorestrita/contribuintes");
             var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
+            entidade.ID = 0; // uma empresa só deste teste: a configuração de recebimento (chave: a empresa) é só dela
+            entidade.CNPJ = Tomador;
+            entidade.Add();
+            CertificadoDeTeste.Cadastrar(entidade.ID);
             var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
             configuracao.EntityId = entidade.ID;
             configuracao.HabilitarNftsAdn = true;
@@ -63,6 +67,8 @@ namespace InvoiceOne.Tests.ServidoresExternos
             }
             Assert.Equal(3, int.Parse(DBInvOne.GetByKey<ReceiptSetting>(entidade.ID).UltimoNsuAdn));
         }
+
+        private const string Tomador = "66777888000181";
 
         private static object Passo(ServicoDistribuicaoDfeNfse servico, string metodo, params object[] argumentos)
         {
