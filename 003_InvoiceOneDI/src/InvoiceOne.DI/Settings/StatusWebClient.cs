@@ -30,7 +30,10 @@ namespace InvoiceOne.DI.Settings
         // o retorno da autorização marca assim a nota da empresa que usa o canhoto digital (nuvem)
         Processo = AguardandoSincronizacao,
         AguardandoProcessamento = 22,
-        AguardandoCalculoDeImposto = 23
+        AguardandoCalculoDeImposto = 23,
+        // outros nomes dos mesmos status, como o serviço de sincronização com a nuvem os lê
+        Create = Nenhum,
+        Error = Erro
     }
     /// <summary>
     /// Classe de domínio ao qual representa a tabela: StatusWebClient

@@ -151,12 +151,12 @@ namespace InvoiceOne.Service.Servicos
             Log.DebugFormat("Quantidade de eventos à sincronizar [{0}].", eventosAProcessar.Count);
          }
 
-         if (eventosAProcessar.Any(c => c.StatusWebClientIdEnum == StatusWebClientEnum.Erro))
+         if (eventosAProcessar.Any(c => c.StatusWebClientIdEnum == StatusWebClientEnum.Error))
          {
             RegistrarLogLimitado(
                ref _quantidadeDeErrosDeEventosLogada,
                "Quantidade de eventos que tiveram erro para tentar sincronizar [{0}].",
-               eventosAProcessar.Count(z => z.StatusWebClientIdEnum == StatusWebClientEnum.Erro));
+               eventosAProcessar.Count(z => z.StatusWebClientIdEnum == StatusWebClientEnum.Error));
          }
          foreach (var process in eventosAProcessar)
          {
@@ -198,7 +198,7 @@ namespace InvoiceOne.Service.Servicos
 
                   _servicoAuxiliar.SincronizarEventoComDocumento(process);
 
-                  if (process.StatusWebClientIdEnum == StatusWebClientEnum.Erro)
+                  if (process.StatusWebClientIdEnum == StatusWebClientEnum.Error)
                   {
                      RegistrarTentativaDeEventoComFalha(process);
                      continue;
@@ -220,12 +220,12 @@ namespace InvoiceOne.Service.Servicos
             Log.DebugFormat("Quantidade de documentos à sincronizar [{0}].", processosAProcessar.Count);
          }
 
-         if (processosAProcessar.Any(c => c.StatusWebClientIdEnum == StatusWebClientEnum.Erro))
+         if (processosAProcessar.Any(c => c.StatusWebClientIdEnum == StatusWebClientEnum.Error))
          {
             RegistrarLogLimitado(
                ref _quantidadeDeErrosDeDocumentosLogada,
                "Quantidade de eventos que tiveram erro para tentar sincronizar [{0}].",
-               processosAProcessar.Count(z => z.StatusWebClientIdEnum == StatusWebClientEnum.Erro));
+               processosAProcessar.Count(z => z.StatusWebClientIdEnum == StatusWebClientEnum.Error));
          }
          foreach (var process in processosAProcessar)
          {
@@ -260,7 +260,7 @@ namespace InvoiceOne.Service.Servicos
 
                   _servicoAuxiliar.SincronizarDocumentoComEventos(process);
 
-                  if (process.StatusWebClientIdEnum == StatusWebClientEnum.Erro)
+                  if (process.StatusWebClientIdEnum == StatusWebClientEnum.Error)
                   {
                      RegistrarTentativaDeDocumentoComFalha(process);
                      continue;
@@ -298,7 +298,7 @@ namespace InvoiceOne.Service.Servicos
 
       private bool VerificarConexaoSeForComErro(StatusWebClientEnum statusWebClientIdEnum, int companyId)
       {
-         if (statusWebClientIdEnum != StatusWebClientEnum.Erro)
+         if (statusWebClientIdEnum != StatusWebClientEnum.Error)
          {
             return true;
          }
@@ -379,12 +379,12 @@ namespace InvoiceOne.Service.Servicos
       private static void LimparStatusWebClientEventoReforma(EventProcessNfe process)
       {
          if (process == null
-             || process.StatusWebClientIdEnum == StatusWebClientEnum.Nenhum)
+             || process.StatusWebClientIdEnum == StatusWebClientEnum.Create)
          {
             return;
          }
 
-         process.StatusWebClientIdEnum = StatusWebClientEnum.Nenhum;
+         process.StatusWebClientIdEnum = StatusWebClientEnum.Create;
          process.Update();
       }
 
