@@ -131,7 +131,7 @@ namespace InvoiceOne.Service.Servicos
                     {
                         var setting = _settingService.GetSettingByCompanyId(process.CompanyId);
 
-                        if (!setting.ApiEnabled || setting.ProvedorSefazIdEnum != ProvedorSefazEnum.Sefaz)
+                        if (!setting.ApiEnabled || setting.ProvedorSefazIdEnum != ProvedorSefazEnum.SefazEmMassaSoap)
                             continue;
 
                         Log.DebugFormat($"Enviando sincronização epec do lote [{process.BatchId}]");
@@ -145,7 +145,7 @@ namespace InvoiceOne.Service.Servicos
                             continue;
                         }
 
-                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, setting, InteracaoSefazEnum.Autorizacao))
+                        if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(process, setting, InteracaoSefazEnum.Envio))
                         {
                             Log.DebugFormat($"Documento [{process.KeyNfe}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
                             continue;

@@ -10,6 +10,11 @@ namespace InvoiceOne.DI.Processes
         CartaDeCorrecao = 5,
         RetornoCartaDeCorrecao = 6,
         Inutilizacao = 7,
+        // Outros nomes das mesmas trocas
+        Envio = Autorizacao,
+        CancelamentoRetorno = RetornoCancelamento,
+        Carta = CartaDeCorrecao,
+        CartaRetorno = RetornoCartaDeCorrecao,
         RetornoInutilizacao = 8
     }
 }

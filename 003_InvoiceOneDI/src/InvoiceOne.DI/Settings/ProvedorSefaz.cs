@@ -18,6 +18,7 @@ namespace InvoiceOne.DI.Settings
             InicialValues.Add(new ProvedorSefaz() { ID = ProvedorSefazEnum.Sefaz, Description = "SEFAZ" });
             InicialValues.Add(new ProvedorSefaz() { ID = ProvedorSefazEnum.ApiRestPersonalizado, Description = "API Rest Personalizado" });
             InicialValues.Add(new ProvedorSefaz() { ID = ProvedorSefazEnum.CloudFiori, Description = "Cloud Fiori" });
+            InicialValues.Add(new ProvedorSefaz() { ID = ProvedorSefazEnum.SefazEmMassaSoap, Description = "SEFAZ em Massa (SOAP)" });
         }
         public ProvedorSefaz(ProvedorSefaz pApiDeUtilizacaoSefaz) : this()
         {

@@ -6,6 +6,7 @@ namespace InvoiceOne.DI.Settings
         ApiRest = 0,
         Sefaz = 1,
         ApiRestPersonalizado = 2,
-        CloudFiori = 3
+        CloudFiori = 3,
+        SefazEmMassaSoap = 4
     }
 }

@@ -25,6 +25,7 @@ namespace InvoiceOne.DI.ApiRest
                 case ProvedorSefazEnum.CloudFiori:
                     return new ServicoDeComunicacaoDaSefazApi();
                 case ProvedorSefazEnum.Sefaz:
+                case ProvedorSefazEnum.SefazEmMassaSoap:
                     return new ServicoDeComunicacaoDaSefazWebService();
                 default:
                     throw new Exception("Provedor de Comunicação não encontrada!");
