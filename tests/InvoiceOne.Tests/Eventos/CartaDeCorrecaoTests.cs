@@ -25,7 +25,7 @@ namespace InvoiceOne.Tests.Eventos
             return process;
         }
 
-        private static void IncluirPelaTela(Process nota, string correcao)
+        internal static void IncluirPelaTela(Process nota, string correcao)
         {
             Menu("TaxPlus NF-e / NFC-e", "Administração de Eventos");
             Na(() => Clicar(Tela<InvoiceOne.UI.Events.EventListForm>(), "novoCceBtn"));

@@ -12,9 +12,9 @@ namespace InvoiceOne.Service.Servicos
     internal static partial class ProcessadorDeEnvioDeEventosApi
     {
         private const int MaximoDeCiclosDeComunicacao = 120;
-        private static readonly ProcessStatusEnum[] StatusDeEnvio = { ProcessStatusEnum.Process, ProcessStatusEnum.Sending, ProcessStatusEnum.AwaitingRetransmission };
-        private static readonly ProcessStatusEnum[] StatusDeRetorno = { ProcessStatusEnum.AwaintingReturn, ProcessStatusEnum.Retransmitted };
-        private static readonly ProcessStatusEnum[] StatusDeConclusao = { ProcessStatusEnum.Authorized, ProcessStatusEnum.Rejected, ProcessStatusEnum.ErrorInternal };
+        private static readonly ProcessStatusEnum[] StatusDeEnvio = { ProcessStatusEnum.SimulationInitiated, ProcessStatusEnum.Sending, ProcessStatusEnum.ReexpeditionRequested };
+        private static readonly ProcessStatusEnum[] StatusDeRetorno = { ProcessStatusEnum.Waiting, ProcessStatusEnum.NotConcluded };
+        private static readonly ProcessStatusEnum[] StatusDeConclusao = { ProcessStatusEnum.Authorized, ProcessStatusEnum.Denied, ProcessStatusEnum.DeniedMalFormed };
 
         public static void ProcessarEvento(BackgroundWorker backgroundWorker, EventProcessNfe processEventService, ILog log, EventTypeEnum tipoEvento, Action<EventProcessNfe, List<long>> processadorEvento)
         {

@@ -28,7 +28,7 @@ namespace InvoiceOne.Service.Servicos
             new ServicoDeValidacaoDeComunicacaoSefaz();
 
         private static readonly ILog Log =
-            LogFactory.GetLogger(typeof(ServicoDeEnvioDeEventosApi));
+            LogService.GetLogger(typeof(ServicoDeEnvioDeEventosApi));
 
         private readonly ProcessService _processService =
             new ProcessService();
@@ -166,10 +166,10 @@ namespace InvoiceOne.Service.Servicos
 
             ExecutarEnvioDeNota();
 
-            ProcessarEvento(EventTypeEnum.LetterCorrection, EnviarCartaCorrecao);
-            ProcessarEvento(EventTypeEnum.AtorInteressadoNfe, EnviarEventoAtorInteressado);
-            ProcessarEvento(EventTypeEnum.FailureDelivery, EnviarEventoInsucessoEntrega);
-            ProcessarEvento(EventTypeEnum.CanhotoDigital, EnviarEventoComprovanteDeEntrega);
+            ProcessarEvento(EventTypeEnum.CartaDeCorrecao, EnviarCartaCorrecao);
+            ProcessarEvento(EventTypeEnum.AtorInteressado, EnviarEventoAtorInteressado);
+            ProcessarEvento(EventTypeEnum.InsucessoEntrega, EnviarEventoInsucessoEntrega);
+            ProcessarEvento(EventTypeEnum.ComprovanteEntrega, EnviarEventoComprovanteDeEntrega);
             ProcessarEvento(EventTypeEnum.Econf, EnviarEventoEconf);
         }
 
@@ -281,7 +281,7 @@ namespace InvoiceOne.Service.Servicos
                     Log.DebugFormat($"Consultando retorno do pedido de cancelamento do Lote [{processo.BatchId}]");
 
                     if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacao(
-                        processo, setting, InteracaoSefazEnum.RetornoCancelamento))
+                        processo, setting, InteracaoSefazEnum.CancelamentoRetorno))
                     {
                         Log.DebugFormat(
                             $"Documento [{processo.KeyNfe}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
@@ -316,11 +316,11 @@ namespace InvoiceOne.Service.Servicos
                 var servicoDeComunicacao =
                     _fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(setting);
 
-                ProcessarComunicacaoComSefaz(processo, evento, batchIds, setting, servicoDeComunicacao,
+                ProcessadorDeEnvioDeEventosApi.ProcessarComunicacaoComSefaz(_backgroundWorker, ProcessadorDeEnvioDeEventosApi.ObterEvento, evento, batchIds, Log,
                     () =>
                     {
                         if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacaoCc(evento, setting,
-                        InteracaoSefazEnum.CartaDeCorrecao, 0))
+                        InteracaoSefazEnum.Carta, 0))
                         {
                             Log.DebugFormat(
                                 $"Documento [{evento.BatchId}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
@@ -339,7 +339,7 @@ namespace InvoiceOne.Service.Servicos
                     () =>
                     {
                         if (!_servicoDeValidacao.DentroDoLimiteDeTentativasDeComunicacaoCc(evento, setting,
-                            InteracaoSefazEnum.RetornoCartaDeCorrecao, 0))
+                            InteracaoSefazEnum.CartaRetorno, 0))
                         {
                             Log.DebugFormat(
                                 $"Documento [{evento.BatchId}] atingiu o limite máximo de {setting.InteracaoSefaz} tentativas de comunicação com a SEFAZ.");
@@ -386,7 +386,7 @@ namespace InvoiceOne.Service.Servicos
 
                 var servicoDeComunicacao = new ServicoDeComunicacaoDaSefazWebService();
 
-                ProcessarComunicacaoComSefaz(processo, evento, batchIds, setting, servicoDeComunicacao,
+                ProcessadorDeEnvioDeEventosApi.ProcessarComunicacaoComSefaz(_backgroundWorker, ProcessadorDeEnvioDeEventosApi.ObterEvento, evento, batchIds, Log,
                         () =>
                         {
                             using (var transaction = TransManager.GetTrans("default", true))
@@ -423,7 +423,7 @@ namespace InvoiceOne.Service.Servicos
 
                 var servicoDeComunicacao = new ServicoDeComunicacaoDaSefazWebService();
 
-                ProcessarComunicacaoComSefaz(processo, evento, batchIds, setting, servicoDeComunicacao,
+                ProcessadorDeEnvioDeEventosApi.ProcessarComunicacaoComSefaz(_backgroundWorker, ProcessadorDeEnvioDeEventosApi.ObterEvento, evento, batchIds, Log,
                         () =>
                         {
                             using (var transaction = TransManager.GetTrans("default", true))
@@ -460,7 +460,7 @@ namespace InvoiceOne.Service.Servicos
 
                 var servicoDeComunicacao = new ServicoDeComunicacaoDaSefazWebService();
 
-                ProcessarComunicacaoComSefaz(processo, evento, batchIds, setting, servicoDeComunicacao,
+                ProcessadorDeEnvioDeEventosApi.ProcessarComunicacaoComSefaz(_backgroundWorker, ProcessadorDeEnvioDeEventosApi.ObterEvento, evento, batchIds, Log,
                         () =>
                         {
                             using (var transaction = TransManager.GetTrans("default", true))
@@ -498,7 +498,7 @@ namespace InvoiceOne.Service.Servicos
 
                 var servicoDeComunicacao = new ServicoDeComunicacaoDaSefazWebService();
 
-                ProcessarComunicacaoComSefaz(processo, evento, batchIds, setting, servicoDeComunicacao,
+                ProcessadorDeEnvioDeEventosApi.ProcessarComunicacaoComSefaz(_backgroundWorker, ProcessadorDeEnvioDeEventosApi.ObterEvento, evento, batchIds, Log,
                         () =>
                         {
                             using (var transaction = TransManager.GetTrans("default", true))
@@ -581,7 +581,7 @@ namespace InvoiceOne.Service.Servicos
                     processo = ProcessadorDeEnvioDeEventosApi.ObterEvento(evento.Id);
                 }
             }
-            while (!StatusDeConclusao.Contains(processo.StatusEnum) && duracao < 120);
+            while (!StatusDeConclusao.Contains(processo.StatusEnum));
         }
 
     }

@@ -33,6 +33,11 @@ namespace InvoiceOne.DI.Events
         CancelamentoDeEvento = 110001,
         PerecimentoPerdaTransporteFornecedor = 112130,
         FornecimentoNaoRealizadoPagamentoAntecipado = 112140,
+        // Outros nomes dos mesmos eventos (serviço de eventos da API)
+        CartaDeCorrecao = LetterCorrection,
+        AtorInteressado = AtorInteressadoNfe,
+        InsucessoEntrega = FailureDelivery,
+        ComprovanteEntrega = CanhotoDigital,
         // Linhas de histórico da sincronização com a nuvem (o FormularioSBO do add-on as deixa fora do histórico do documento).
         Sincronizacao = 29
     }

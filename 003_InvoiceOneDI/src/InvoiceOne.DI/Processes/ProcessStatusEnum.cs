@@ -212,6 +212,12 @@ namespace InvoiceOne.DI.Processes
         BatchReceived = 204,
         BatchInsufficientRequests = 205,
         BatchInAnalysis = 206,
+        // Estados com que o processador de eventos da API (ProcessadorDeEnvioDeEventosApi) lê os que as telas e serviços gravam
+        SimulationInitiated = Process,
+        ReexpeditionRequested = AwaitingRetransmission,
+        NotConcluded = AwaintingReturn,
+        Denied = Rejected,
+        DeniedMalFormed = ErrorInternal,
         // Outros nomes dos mesmos estados
         Processing = AwaintingReturn,
         ProcessandoWs = AwaintingReturn,
