@@ -1,11 +1,16 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.ServiceProcess;
 using InvoiceOne.DI;
 using InvoiceOne.DI.ApiRestDfe;
 using InvoiceOne.DI.Importers;
+using InvoiceOne.Service.Configuration;
+using InvoiceOne.Service.Servicos.Database;
 using InvoiceOne.Tests.Eventos;
 using InvoiceOne.Tests.Infra;
-using TaxOne.Api.Dominio;
-using TaxOne.Api.Servicos;
+using Newtonsoft.Json;
 using TaxOne.Tipos;
 using Xunit;
 
@@ -37,28 +42,37 @@ namespace InvoiceOne.Tests.Service
             Assert.True(!resposta.Contains("Não foi encontrada empresa"), resposta);
         }
 
+        // GET v3 consultar de duas NF-e autorizadas, pelo serviço da API (--recebimento_api) com a configuração do serviço: o
+        // ambiente aponta a empresa do SAP e a conexão que a rota abre (Program.SetSetupConnectionAndConncted) lê o DBInvOne.
         [Fact]
         public void ConsultaV3TrazTotalNumeroECliente()
         {
-            var nota = CartaDeCorrecaoTests.NotaAutorizada();
-
-            // o banco em que o módulo conectou (Program.SetSetupConnectionAndConncted) é o corrente: aqui o DBInvOne
-            var parametros = Nampula.DI.Connection.Instance.ConnectionParameter;
-            parametros.Database = "DBInvOne";
-            NotaFiscalConsultaRetorno documento;
+            var notas = new[] { CartaDeCorrecaoTests.NotaAutorizada(), CartaDeCorrecaoTests.NotaAutorizada() };
+            var porta = ApiDeRecebimentoTests.PortaLivre();
+            ServiceConfig.TokenApi = "token-de-teste";
+            ServiceConfig.PortaApi = porta.ToString();
+            ServiceConfig.CompanyDb = BancoDeTeste.CompanyDb;
+            ServiceConfig.BancoDeDadosConfigurados = new[] { new BancoDeDadosSap { Embiente = "teste", BancoDeDados = BancoDeTeste.CompanyDb } };
+            var servico = ApiDeRecebimentoTests.IniciarServico("--recebimento_api");
+            var documentos = new List<NotaFiscalConsultaRetorno>();
             try
             {
-                documento = new ServicoDeDocumentosFiscais().ObterDocumentos(new Requisicao { companyDb = BancoDeTeste.CompanyDb, batchId = nota.BatchId }).Single();
+                foreach (var nota in notas)
+                {
+                    var resposta = ApiDeRecebimentoTests.Get($"http://127.0.0.1:{porta}/api/v3/teste/invent/docs/consultar?batchId={nota.BatchId}", "token-de-teste");
+                    Assert.True(resposta.Item1 == HttpStatusCode.OK, resposta.Item2);
+                    documentos.Add(JsonConvert.DeserializeObject<List<NotaFiscalConsultaRetorno>>(resposta.Item2).Single());
+                }
             }
             finally
             {
-                parametros.Database = null;
+                typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
             }
 
-            Assert.Equal(EmpresaDeTeste.Cnpj, documento.CNPJ);
-            Assert.Equal(100m, documento.DocTotal);
-            Assert.True(documento.Serial > 0);
-            Assert.Equal("CLIENTE TESTE LTDA", documento.CardName);
+            Assert.Equal(notas.Select(n => n.BatchId), documentos.Select(d => d.BatchId));
+            Assert.All(documentos, d => Assert.Equal(100m, d.DocTotal));
+            Assert.All(documentos, d => Assert.Equal("CLIENTE TESTE LTDA", d.CardName));
+            Assert.Equal(2, documentos.Select(d => d.Serial).Where(n => n > 0).Distinct().Count());
         }
     }
 }

@@ -56,7 +56,7 @@ namespace InvoiceOne.Tests.Service
             return servico;
         }
 
-        private static Tuple<HttpStatusCode, string> Get(string url, string token)
+        internal static Tuple<HttpStatusCode, string> Get(string url, string token)
         {
             for (var tentativa = 0; ; tentativa++)
             {
@@ -80,7 +80,7 @@ namespace InvoiceOne.Tests.Service
             }
         }
 
-        private static int PortaLivre()
+        internal static int PortaLivre()
         {
             var escuta = new TcpListener(IPAddress.Loopback, 0);
             escuta.Start();

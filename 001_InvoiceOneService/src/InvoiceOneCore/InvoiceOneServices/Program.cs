@@ -257,6 +257,8 @@ namespace InvoiceOne.Service
             if (ServiceConfig.IsCcc == false)
             {
                 connectionParameter.CompanyDb = ServiceConfig.CompanyDb;
+                // o banco corrente da conexão é o do InvoiceOne (consultas que leem suas tabelas sem o nome do banco)
+                connectionParameter.Database = DBInvOne.Instance.DataBaseName;
                 return TestarConexao(connectionParameter, throwEx);
             }
 
