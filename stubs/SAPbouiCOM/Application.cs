@@ -167,8 +167,15 @@ namespace SAPbouiCOM
             return MessageWindow.Ask(Text, captions, DefaultBtn);
         }
 
+        // o menu corre na thread da janela do cliente (a de interface do SAP), mesmo chamado de outra thread
         public void ActivateMenuItem(string MenuUID)
         {
+            if (_window.InvokeRequired)
+            {
+                _window.Invoke(new Action(() => ActivateMenuItem(MenuUID)));
+                return;
+            }
+
             if (!Menus.Exists(MenuUID))
             {
                 throw new InvalidOperationException("Menu - Not found [" + MenuUID + "]");

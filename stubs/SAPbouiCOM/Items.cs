@@ -350,9 +350,12 @@ namespace SAPbouiCOM
 
         public ValidValues ValidValues { get; } = new ValidValues();
 
-        public ValidValue Selected => _selected;
+        // ligado a uma fonte de dados de usuário, o valor escolhido é o dela
+        public ValidValue Selected => DataBind.DataBound && DataBind.TableName.Length == 0
+            ? ValidValues.All().FirstOrDefault(v => v.Value == Item.Form.DataSources.UserDataSources.Find(DataBind.Alias)?.ValueEx)
+            : _selected;
 
-        public string Value => _selected?.Value ?? string.Empty;
+        public string Value => Selected?.Value ?? string.Empty;
 
         public void Select(object Index, BoSearchKey SearchKey = BoSearchKey.psk_ByValue)
         {

@@ -1,11 +1,13 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Disabling;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.Tests.Infra;
+using InvoiceOne.UI.FollowUp;
 using Xunit;
 using static InvoiceOne.Tests.UI.AddOnDeTeste;
 
@@ -114,7 +116,7 @@ namespace InvoiceOne.Tests.UI
         }
 
         [Fact]
-        public void NotaFiscalDoSapMostraAPastaDaNfe()
+        public void NotaFiscalDoSapMostraAPastaDaNfeEAbreOFollowUp()
         {
             var nota = NotaDeTeste.Nova();
             Autorizar(nota);
@@ -124,14 +126,21 @@ namespace InvoiceOne.Tests.UI
             modelo.ModeloFiscal = "55";
             modelo.Referencia = 39;
             modelo.Add();
+            SAPbouiCOM.Form nf = null;
             var campos = Na(() =>
             {
                 var sap = Nampula.UI.ApplicationSAP.GetInstance().SAPApp;
-                var nf = sap.OpenForm((SAPbouiCOM.BoFormObjectEnum)13, "", nota.DocEntry.ToString());
+                nf = sap.OpenForm((SAPbouiCOM.BoFormObjectEnum)13, "", nota.DocEntry.ToString());
                 nf.Items.Item("Inv_Nfe").Click();
-                return new[] { "txtKeyNfe", "txtBatch" }.Select(c => ((SAPbouiCOM.EditText)nf.Items.Item(c).Specific).Value).ToArray();
+                return new[] { "txtKeyNfe", "txtBatch" }.Select(c => ((SAPbouiCOM.EditText)nf.Items.Item(c).Specific).Value)
+                    .Concat(new[] { ((SAPbouiCOM.ComboBox)nf.Items.Item("cmbStatus").Specific).Selected?.Value }).ToArray();
             });
-            Assert.Equal(new[] { $"3526{nota.BatchId:D40}", nota.BatchId.ToString() }, campos);
+            Assert.Equal(new[] { $"3526{nota.BatchId:D40}", nota.BatchId.ToString(), ((int)ProcessStatusEnum.Authorized).ToString() }, campos);
+            // o botão Follow-Up NF-e abre o Follow-Up da nota na thread das janelas, onde ele se pinta
+            var abertas = Na(() => Application.OpenForms.OfType<FollowUpForm>().ToList());
+            Na(() => nf.Items.Item("btnFup").Click());
+            Esperar(() => Application.OpenForms.OfType<FollowUpForm>().Any(f => !abertas.Contains(f) && !f.InvokeRequired && f.Visible
+                && Campo<GridView>(f, "ViewNfe").RowCount == 1 && Convert.ToInt64(Campo<GridView>(f, "ViewNfe").GetRowCellValue(0, "BatchId")) == nota.BatchId));
         }
     }
 }
