@@ -132,6 +132,25 @@ namespace DevExpress.XtraEditors.Repository
         {
             ColorChanged?.Invoke(sender, EventArgs.Empty);
         }
+
+        // a cor de um valor: a própria Color ou o inteiro ARGB; outro valor é Color.Empty
+        public Color ToColor(object value)
+        {
+            if (value is Color color)
+                return color;
+            return value is int argb ? Color.FromArgb(argb) : Color.Empty;
+        }
+
+        // o seletor de cores, aberto na cor do valor; escolhida uma, devolve o novo valor (inteiro ARGB ou Color), senão null
+        public object ChooseColor(object value)
+        {
+            using (var dialog = new System.Windows.Forms.ColorDialog { Color = ToColor(value), FullOpen = true })
+            {
+                if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                    return null;
+                return StoreColorAsInteger ? (object)dialog.Color.ToArgb() : dialog.Color;
+            }
+        }
     }
 
     public class RepositoryItemPictureEdit : RepositoryItem

@@ -159,6 +159,27 @@ namespace DevExpress.XtraGrid.Views.Grid
                 RowCellClick?.Invoke(this, new RowCellClickEventArgs(e.RowIndex, col, e.Button, e.Clicks));
                 if (col?.ColumnEdit is RepositoryItemButtonEdit be && be.TextEditStyle != TextEditStyles.Standard && be.Buttons.Count > 0)
                     be.RaiseButtonClick(new ButtonPressedEventArgs(be.Buttons[0]));
+                // o editor de cor abre o seletor de cores e guarda a cor escolhida na célula
+                if (col?.ColumnEdit is RepositoryItemColorEdit ce && !g.Columns[e.ColumnIndex].ReadOnly && ce.ChooseColor(GetRowCellValue(e.RowIndex, col)) is object cor)
+                {
+                    SetRowCellValue(e.RowIndex, col.FieldName, cor);
+                    ce.RaiseColorChanged(this);
+                }
+            };
+            // sem editor de texto, a cor não se digita
+            g.CellBeginEdit += (s, e) => e.Cancel |= ColumnOf(e.ColumnIndex)?.ColumnEdit is RepositoryItemColorEdit ce && ce.TextEditStyle == TextEditStyles.DisableTextEditor;
+            // a célula do editor de cor mostra, à esquerda, um quadro com a cor do valor
+            g.CellPainting += (s, e) =>
+            {
+                var col = e.RowIndex < 0 ? null : ColumnOf(e.ColumnIndex);
+                if (!(col?.ColumnEdit is RepositoryItemColorEdit ce))
+                    return;
+                e.Paint(e.CellBounds, DataGridViewPaintParts.All);
+                var quadro = new Rectangle(e.CellBounds.X + 3, e.CellBounds.Y + 3, 2 * e.CellBounds.Height, e.CellBounds.Height - 7);
+                using (var pincel = new SolidBrush(ce.ToColor(GetRowCellValue(e.RowIndex, col))))
+                    e.Graphics.FillRectangle(pincel, quadro);
+                e.Graphics.DrawRectangle(Pens.Gray, quadro);
+                e.Handled = true;
             };
             g.CellMouseDoubleClick += (s, e) =>
             {

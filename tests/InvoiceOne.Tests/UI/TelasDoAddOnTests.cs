@@ -1,6 +1,10 @@
 using System;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Disabling;
@@ -141,6 +145,58 @@ namespace InvoiceOne.Tests.UI
             Na(() => nf.Items.Item("btnFup").Click());
             Esperar(() => Application.OpenForms.OfType<FollowUpForm>().Any(f => !abertas.Contains(f) && !f.InvokeRequired && f.Visible
                 && Campo<GridView>(f, "ViewNfe").RowCount == 1 && Convert.ToInt64(Campo<GridView>(f, "ViewNfe").GetRowCellValue(0, "BatchId")) == nota.BatchId));
+        }
+
+        [Fact]
+        public void CoresEscolhidasParaDoisStatusColoremOFollowUp()
+        {
+            var autorizada = NotaDeTeste.Nova();
+            Autorizar(autorizada);
+            var naFila = NotaDeTeste.Nova();
+            Menu(Raiz, "Configuração", "Configuração Status do Documento");
+            var cores = Tela<InvoiceOne.UI.Settings.StatusConfigForm>();
+            // o vermelho e o ciano da paleta do seletor de cores
+            EscolherCor(Campo<GridView>(cores, "viewColorConfig"), ProcessStatusEnum.Authorized, new Point(0, 38));
+            EscolherCor(Campo<GridView>(cores, "viewColorConfig"), ProcessStatusEnum.Process, new Point(100, 38));
+            Na(() => Clicar(cores, "cmdOK"));
+            Menu(Raiz, "Acompanhamento de Documentos (Follow-Up)");
+            var followUp = Tela<FollowUpForm>();
+            var fundos = Na(() =>
+            {
+                Clicar(followUp, "cmdList");
+                var lista = Campo<GridView>(followUp, "ViewNfe");
+                // o fundo com que a grade pinta a linha de cada nota
+                return new[] { autorizada, naFila }.Select(n =>
+                {
+                    var linha = Enumerable.Range(0, lista.RowCount).Single(i => Convert.ToInt64(lista.GetRowCellValue(i, "BatchId")) == n.BatchId);
+                    var formato = new DataGridViewCellFormattingEventArgs(0, linha, null, typeof(string), new DataGridViewCellStyle());
+                    typeof(DataGridView).GetMethod("OnCellFormatting", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(lista.GridControl.InnerGrid, new object[] { formato });
+                    return formato.CellStyle.BackColor.ToArgb();
+                }).ToArray();
+            });
+            Assert.Equal(new[] { Color.Red.ToArgb(), Color.Aqua.ToArgb() }, fundos);
+        }
+
+        // Clica na célula Cor do status e, no seletor de cores que se abre, na cor daquela posição da paleta e em OK.
+        private static void EscolherCor(GridView view, ProcessStatusEnum status, Point naPaleta)
+        {
+            var clique = Task.Run(() => Na(() =>
+            {
+                var grade = view.GridControl.InnerGrid;
+                var linha = Enumerable.Range(0, view.RowCount).Single(i => Convert.ToInt32(view.GetRowCellValue(i, "StatusId")) == (int)status);
+                var coluna = grade.Columns.Cast<DataGridViewColumn>().Single(c => ((GridColumn)c.Tag).FieldName == "Color").Index;
+                grade.CurrentCell = grade.Rows[linha].Cells[coluna];
+                typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(grade, new object[] { new DataGridViewCellMouseEventArgs(coluna, linha, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+            }));
+            Func<Control> paleta = () => Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.Cast<Control>()).FirstOrDefault(c => c.GetType().Name == "BaseColorControl");
+            Esperar(() => paleta() != null);
+            Na(() =>
+            {
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(paleta().Controls.Cast<Control>().Single(c => c.Location == naPaleta), new object[] { EventArgs.Empty });
+                paleta().Parent.Controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            clique.Wait();
         }
     }
 }
