@@ -134,7 +134,7 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         // a cor de um valor: a própria Color ou o inteiro ARGB; outro valor é Color.Empty
-        public Color ToColor(object value)
+        internal Color ToColor(object value)
         {
             if (value is Color color)
                 return color;
@@ -142,7 +142,7 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         // o seletor de cores, aberto na cor do valor; escolhida uma, devolve o novo valor (inteiro ARGB ou Color), senão null
-        public object ChooseColor(object value)
+        internal object ChooseColor(object value)
         {
             using (var dialog = new System.Windows.Forms.ColorDialog { Color = ToColor(value), FullOpen = true })
             {

@@ -174,8 +174,10 @@ namespace DevExpress.XtraGrid.Views.Grid
                 var col = e.RowIndex < 0 ? null : ColumnOf(e.ColumnIndex);
                 if (!(col?.ColumnEdit is RepositoryItemColorEdit ce))
                     return;
-                e.Paint(e.CellBounds, DataGridViewPaintParts.All);
                 var quadro = new Rectangle(e.CellBounds.X + 3, e.CellBounds.Y + 3, 2 * e.CellBounds.Height, e.CellBounds.Height - 7);
+                // o texto fica à direita do quadro
+                e.CellStyle.Padding = new Padding(quadro.Width + 6, 0, 0, 0);
+                e.Paint(e.CellBounds, DataGridViewPaintParts.All);
                 using (var pincel = new SolidBrush(ce.ToColor(GetRowCellValue(e.RowIndex, col))))
                     e.Graphics.FillRectangle(pincel, quadro);
                 e.Graphics.DrawRectangle(Pens.Gray, quadro);
