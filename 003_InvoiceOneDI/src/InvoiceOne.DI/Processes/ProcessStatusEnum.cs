@@ -66,7 +66,6 @@ namespace InvoiceOne.DI.Processes
         CancelaSAP = 58,
         CancelamentoErroSAP = 59,
         CancelamentoManualPreparado = 60,
-        CancelamentoOk = 61,
         CancelamentoSefazEnviado = 62,
         CancelamentoWaitingSAP = 63,
         Cancelando = 64,
@@ -130,7 +129,6 @@ namespace InvoiceOne.DI.Processes
         OkResendDisabled = 122,
         PendenteDeCancelamento = 123,
         ProcessApproved = 124,
-        ProcessCanceled = 125,
         ProcessInvalidated = 126,
         ProcessSent = 127,
         ProcessarCancelamento = 128,
@@ -186,7 +184,6 @@ namespace InvoiceOne.DI.Processes
         Waiting = 178,
         WaitingConsultMdfeSefaz = 179,
         WaitingForAshx = 180,
-        WaitingForCancelation = 181,
         WaitingForResponseToAssignment = 182,
         Waiting_Sefaz_Return = 183,
         WaittAssinature = 184,
@@ -218,6 +215,10 @@ namespace InvoiceOne.DI.Processes
         BatchAwaitingSend = Process,
         BatchAllocated = EmTransmissao,
         CanceladoEvento = Canceled,
-        AUTORIZADO_CANCELADO = AuthorizedCancel
+        AUTORIZADO_CANCELADO = AuthorizedCancel,
+        // Cancelada na SEFAZ: o add-on aguarda (WaitingForCancelation) e conclui (CancelamentoOk, ProcessCanceled) o cancelamento no SAP
+        WaitingForCancelation = Canceled,
+        CancelamentoOk = Canceled,
+        ProcessCanceled = Canceled
     }
 }

@@ -290,6 +290,8 @@ namespace InvoiceOne.DI.ApiRest
             histProcess.StatusIdEnum = process.IsCanceled ?
                ObterRetornoDoStatusDoCancelamento(retornoDoEvento.cStat) :
                ProcessStatusEnum.Canceled;
+            // o status do evento do processo: cancelada na SEFAZ, aguardando o cancelamento no SAP (ou rejeitada)
+            histProcess.StatusEventoIdEnum = histProcess.StatusIdEnum;
             return histProcess;
         }
 
