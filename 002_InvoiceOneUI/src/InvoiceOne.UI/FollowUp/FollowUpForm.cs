@@ -99,7 +99,7 @@ namespace InvoiceOne.UI.FollowUp
             selectedProcess.ForEach(process =>
             {
                 _procService.UpdateStatus(process.BatchId, newStatus, _t.T("DescricaoAlteracaoStatusManual"));
-                _procService.AtualizarEnvioManual(process, false);
+                _procService.AtualizarEnvioManual(process);
             });
         }
 

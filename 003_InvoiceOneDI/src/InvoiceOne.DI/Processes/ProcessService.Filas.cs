@@ -32,6 +32,12 @@ namespace InvoiceOne.DI.Processes
                 .ToList();
         }
 
+        // Tira a marca de envio manual: o processo volta às filas dos serviços de envio e retorno.
+        public void AtualizarEnvioManual(Process process)
+        {
+            AtualizarEnvioManual(process, false);
+        }
+
         // Envia um processo como o seu status pede: a nota, seu cancelamento, estorno ou inutilização.
         public void SendXml(long batchId)
         {

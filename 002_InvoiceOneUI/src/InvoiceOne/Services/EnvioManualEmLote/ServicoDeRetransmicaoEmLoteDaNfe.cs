@@ -69,6 +69,8 @@ namespace InvoiceOne.UI.Services
                 }
                 else
                 {
+                    // sem a API, quem transmite é o serviço de envio da fila: o processo volta ao envio automático
+                    _procService.AtualizarEnvioManual(process);
                     if (setting.SandCancelForService && !setting.ApiEnabled)
                     {
                         loteInicial = batchId;
