@@ -21,10 +21,12 @@ namespace InvoiceOne.Tests.UI
             BancoDeTeste.Sql($"UPDATE \"DBInvOne\".\"Process\" SET \"StatusId\" = {(int)ProcessStatusEnum.Authorized}, \"KeyNfe\" = '3526{nota.BatchId:D40}' WHERE \"BatchId\" = {nota.BatchId}");
         }
 
+        // Retransmitir de uma NF-e rejeitada, numa empresa sem a API: a tela a devolve à fila e o serviço --send1_nfe a autoriza.
         [Fact]
         public void FollowUpListaAsNfesERetransmiteUma()
         {
             var nota = NotaDeTeste.Nova();
+            BancoDeTeste.Sql($"UPDATE \"DBInvOne\".\"Process\" SET \"StatusId\" = {(int)ProcessStatusEnum.Rejected} WHERE \"BatchId\" = {nota.BatchId}");
             Menu(Raiz, "Acompanhamento de Documentos (Follow-Up)");
             var tela = Tela<InvoiceOne.UI.FollowUp.FollowUpForm>();
             Na(() =>
@@ -36,6 +38,46 @@ namespace InvoiceOne.Tests.UI
             });
             Esperar(() => !Campo<System.ComponentModel.BackgroundWorker>(tela, "sendBatchWorker").IsBusy);
             Assert.Equal(ProcessStatusEnum.AwaitingRetransmission, DBInvOne.GetByKey<Process>(nota.BatchId, null).StatusIdEnum);
+            SefazDeTeste.Garantir();
+            Service.EnvioDeEmailTests.Rodar("--send1_nfe", () => DBInvOne.GetByKey<Process>(nota.BatchId, null).StatusIdEnum == ProcessStatusEnum.Authorized);
+            Assert.Contains(DBInvOne.GetAll<ProcessHist>(), h => h.BatchId == nota.BatchId && h.Hist.StartsWith("Cód. 100"));
+        }
+
+        // Cancelar de uma NF-e autorizada na SEFAZ: a tela pede o cancelamento, o serviço --sendCancel_nfe o leva à SEFAZ (135)
+        // e a tela termina com a fatura cancelada no SAP por um documento de cancelamento.
+        [Fact]
+        public void FollowUpCancelaANfeAutorizadaNaSefazENoSap()
+        {
+            var nota = InvoiceOne.Tests.NFe.TransmissaoTests.Enviar(NotaDeTeste.Nova());
+            Assert.Equal(ProcessStatusEnum.Authorized, nota.StatusIdEnum);
+            Menu(Raiz, "Acompanhamento de Documentos (Follow-Up)");
+            var tela = Tela<InvoiceOne.UI.FollowUp.FollowUpForm>();
+            var antes = Mensagens.Count;
+            Na(() =>
+            {
+                Clicar(tela, "cmdList");
+                var lista = Campo<GridView>(tela, "ViewNfe");
+                lista.FocusedRowHandle = Enumerable.Range(0, lista.RowCount).Single(i => Convert.ToInt64(lista.GetRowCellValue(i, "BatchId")) == nota.BatchId);
+            });
+            // o clique fica nos diálogos (confirmações, justificativa) até o pedido seguir para o worker
+            var clique = System.Threading.Tasks.Task.Run(() => Na(() => Clicar(tela, "cancelButton")));
+            Esperar(() => Tela<InvoiceOne.UI.FollowUp.FollowUpCancelForm>() != null);
+            Na(() =>
+            {
+                var justificativa = Tela<InvoiceOne.UI.FollowUp.FollowUpCancelForm>();
+                Campo<Nampula.UI.EditMemo>(justificativa, "txtReason").Text = "Erro de digitacao no pedido do cliente";
+                Clicar(justificativa, "cmdOk");
+            });
+            clique.Wait();
+            Service.EnvioDeEmailTests.Rodar("--sendCancel_nfe", () => DBInvOne.GetByKey<Process>(nota.BatchId, null).StatusIdEnum == ProcessStatusEnum.Canceled);
+            // a mensagem de sucesso da tela, ao fim do worker
+            Esperar(() => Mensagens.Skip(antes).Contains("Processo de cancelamento foi finalizado"), 90);
+
+            var historico = DBInvOne.GetAll<ProcessHist>().Where(h => h.BatchId == nota.BatchId).ToList();
+            Assert.Contains(historico, h => h.ReturnId == 135);
+            Assert.DoesNotContain(historico, h => h.StatusIdEnum == ProcessStatusEnum.TimeOut);
+            Assert.Equal("Y", BancoDeTeste.Sql($"SELECT \"CANCELED\" FROM \"{BancoDeTeste.CompanyDb}\".\"OINV\" WHERE \"DocEntry\" = {nota.DocEntry}"));
+            Assert.Equal(0L, BancoDeTeste.Sql($"SELECT COUNT(*) FROM \"{BancoDeTeste.CompanyDb}\".\"RIN1\" WHERE \"BaseEntry\" = {nota.DocEntry} AND \"BaseType\" = 13"));
         }
 
         [Fact]
