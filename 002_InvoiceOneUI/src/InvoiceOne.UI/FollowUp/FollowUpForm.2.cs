@@ -533,12 +533,12 @@ namespace InvoiceOne.UI.FollowUp
             IEnumerable<long> batchesSelecteds = GetBatchesSelecteds();
 
             var processes = GetProcessBy(batchesSelecteds).ToList();
-            if (processes.Any(c => c.StatusIdEnum == ProcessStatusEnum.Canceled) && !Confirm("Existem documentos cancelados/inutilizados na SEFAZ aguardando cancelamento no SAP.\nDeseja cancelá-los?"))
+            if (processes.Any(c => c.StatusIdEnum == ProcessStatusEnum.CANCELADA_SEFAZ) && !Confirm("Existem documentos cancelados/inutilizados na SEFAZ aguardando cancelamento no SAP.\nDeseja cancelá-los?"))
             {
-                processes = processes.Where(c => c.StatusIdEnum != ProcessStatusEnum.Canceled).ToList();
+                processes = processes.Where(c => c.StatusIdEnum != ProcessStatusEnum.CANCELADA_SEFAZ).ToList();
             }
 
-            if (processes.Any(c => c.StatusIdEnum != ProcessStatusEnum.Canceled) && !Confirm("Deseja realmente transmitir/retransmitir as NFe's selecionadas? "))
+            if (processes.Any(c => c.StatusIdEnum != ProcessStatusEnum.CANCELADA_SEFAZ) && !Confirm("Deseja realmente transmitir/retransmitir as NFe's selecionadas? "))
             {
                 return;
             }

@@ -88,7 +88,7 @@ namespace InvoiceOne.UI.Services
 					ProcessStatusEnum.CancelaInutilizando,
 					ProcessStatusEnum.Disabled,
 					ProcessStatusEnum.CancelamentoOk,
-					ProcessStatusEnum.CancelRejected,
+					ProcessStatusEnum.CancelamentoNegado,
 					ProcessStatusEnum.DisablingErrorSAP,
 					ProcessStatusEnum.Erro
 				};
@@ -211,7 +211,7 @@ namespace InvoiceOne.UI.Services
 					ProcessStatusEnum.CancelamentoErroSAP,
 					ProcessStatusEnum.Canceled,
 					ProcessStatusEnum.CancelaInutilizando,
-					ProcessStatusEnum.CancelRejected,
+					ProcessStatusEnum.CancelamentoNegado,
 					ProcessStatusEnum.Disabled,
 					ProcessStatusEnum.CancelaInutilizacao,
 					ProcessStatusEnum.CancelamentoSefazEnviado,
@@ -235,7 +235,7 @@ namespace InvoiceOne.UI.Services
 					ProcessStatusEnum.CancelaInutilizando,
 					ProcessStatusEnum.Disabled,
 					ProcessStatusEnum.CancelamentoOk,
-					ProcessStatusEnum.CancelRejected,
+					ProcessStatusEnum.CancelamentoNegado,
 					ProcessStatusEnum.DisablingErrorSAP,
 					ProcessStatusEnum.Erro
 				};

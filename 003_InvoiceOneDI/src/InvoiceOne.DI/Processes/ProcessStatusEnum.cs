@@ -219,6 +219,14 @@ namespace InvoiceOne.DI.Processes
         // Cancelada na SEFAZ: o add-on aguarda (WaitingForCancelation) e conclui (CancelamentoOk, ProcessCanceled) o cancelamento no SAP
         WaitingForCancelation = Canceled,
         CancelamentoOk = Canceled,
-        ProcessCanceled = Canceled
+        ProcessCanceled = Canceled,
+        // Nomes do envio manual em lote e do Follow-Up (002) para os mesmos estados
+        IsCancelled = Canceled,
+        Cancelled = Canceled,
+        CANCELADA_SEFAZ = Canceled,
+        Inutilized = Disabled,
+        Denied = Denegaded,
+        Author = Authorized,
+        CancelamentoNegado = CancelRejected
     }
 }

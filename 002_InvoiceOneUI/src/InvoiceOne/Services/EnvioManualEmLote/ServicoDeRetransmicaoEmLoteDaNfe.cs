@@ -47,7 +47,7 @@ namespace InvoiceOne.UI.Services
                 _procService.AtualizarEnvioManual(process, true);
 
                 process.IsManual = true;
-                if (process.StatusIdEnum == ProcessStatusEnum.Canceled)
+                if (process.StatusIdEnum == ProcessStatusEnum.IsCancelled)
                 {
                     SendCancelManual(batchId, todosOsLotes);
                     loteInicial = batchId;
@@ -78,7 +78,7 @@ namespace InvoiceOne.UI.Services
                     }
                     
                     process = _procService.GetProcess(batchId);
-                    if (process.StatusIdEnum == ProcessStatusEnum.Canceled || process.StatusIdEnum == ProcessStatusEnum.Disabled)
+                    if (process.StatusIdEnum == ProcessStatusEnum.Cancelled || process.StatusIdEnum == ProcessStatusEnum.Inutilized)
                     {
                         SendCancelManual(batchId, todosOsLotes);
                     }
@@ -99,9 +99,9 @@ namespace InvoiceOne.UI.Services
                 var tick = 0;
                 var tickhist = 1;
 
-                var statusDeProcessamento = new[] { ProcessStatusEnum.WaittAssinature, ProcessStatusEnum.SignatureError, ProcessStatusEnum.SendSefaz, ProcessStatusEnum.Canceled, ProcessStatusEnum.Disabled, ProcessStatusEnum.ServiceUnavailable, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.SendQueue, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.Denegaded, ProcessStatusEnum.CanceledSended, ProcessStatusEnum.EventAuthor, ProcessStatusEnum.Exclude, ProcessStatusEnum.UnableUpdateVatRegFederal, ProcessStatusEnum.SysQueue, ProcessStatusEnum.WaitingForResponseToAssignment };
+                var statusDeProcessamento = new[] { ProcessStatusEnum.WaittAssinature, ProcessStatusEnum.SignatureError, ProcessStatusEnum.SendSefaz, ProcessStatusEnum.Cancelled, ProcessStatusEnum.Inutilized, ProcessStatusEnum.ServiceUnavailable, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.SendQueue, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.Denied, ProcessStatusEnum.CanceledSended, ProcessStatusEnum.EventAuthor, ProcessStatusEnum.Exclude, ProcessStatusEnum.UnableUpdateVatRegFederal, ProcessStatusEnum.SysQueue, ProcessStatusEnum.WaitingForResponseToAssignment };
                 var statusDeEspera = new[] { ProcessStatusEnum.Sended, ProcessStatusEnum.RecSefaz, ProcessStatusEnum.NoAuthor, ProcessStatusEnum.Exclude, ProcessStatusEnum.CancelledNotHomolog, ProcessStatusEnum.InutilizatedNotHomolog };
-                var statusFinais = new[] { ProcessStatusEnum.WaittSendSefaz, ProcessStatusEnum.WaittCancel, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.Authorized, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.SendQueue, ProcessStatusEnum.ErrorStructXml, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.AuthRetrans, ProcessStatusEnum.Exclude, ProcessStatusEnum.UnableUpdateVatRegFederal, ProcessStatusEnum.RejectUpDateVatRegFederal, ProcessStatusEnum.WaitingConsultMdfeSefaz, ProcessStatusEnum.SysQueue, ProcessStatusEnum.WaitingForResponseToAssignment };
+                var statusFinais = new[] { ProcessStatusEnum.WaittSendSefaz, ProcessStatusEnum.WaittCancel, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.Author, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.SendQueue, ProcessStatusEnum.ErrorStructXml, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.AuthRetrans, ProcessStatusEnum.Exclude, ProcessStatusEnum.UnableUpdateVatRegFederal, ProcessStatusEnum.RejectUpDateVatRegFederal, ProcessStatusEnum.WaitingConsultMdfeSefaz, ProcessStatusEnum.SysQueue, ProcessStatusEnum.WaitingForResponseToAssignment };
                 
                 _fabricaDeServicos.VerificaSeEnviarApiEstaHabilitado(batchId);
                 do
@@ -207,7 +207,7 @@ namespace InvoiceOne.UI.Services
             try
             {
                 var tick = 0;
-                var statusDeCancelamento = new[] { ProcessStatusEnum.Canceled };
+                var statusDeCancelamento = new[] { ProcessStatusEnum.IsCancelled };
                 var statusDeAguardo = new[] { ProcessStatusEnum.WaittSendSefaz, ProcessStatusEnum.AwaitSend, ProcessStatusEnum.ServiceSefazOut, ProcessStatusEnum.SendQueue, ProcessStatusEnum.ErrorStructXml, ProcessStatusEnum.ErrorServic, ProcessStatusEnum.AuthRetrans, ProcessStatusEnum.Exclude };
                 var datetime = DateTime.Now;
                 do
