@@ -213,7 +213,6 @@ namespace InvoiceOne.DI.Processes
         SimulationInitiated = Process,
         ReexpeditionRequested = AwaitingRetransmission,
         NotConcluded = AwaintingReturn,
-        Denied = Rejected,
         DeniedMalFormed = ErrorInternal,
         // Outros nomes dos mesmos estados
         Processing = AwaintingReturn,
