@@ -186,7 +186,7 @@ INSERT INTO "OCRY" ("Code", "Name") SELECT 'BR', 'Brasil' WHERE NOT EXISTS (SELE
 -- TaxOne (add-on fiscal que o InvoiceOne pressupõe instalado na empresa): os campos de usuário que ele cria nas tabelas
 -- do SAP e que o código lê sempre, cada um com sua linha em CUFD (onde SAP registra os campos de usuário): nos itens
 -- (OITM: EX TIPI, código Anvisa, GTIN tributável), nos parceiros (OCRD: indicador da IE do destinatário, a última
--- resposta do provedor de regularidade), no cabeçalho de cada documento de marketing (indicadores de exigibilidade e de
+-- resposta do provedor de regularidade, prestador de serviços), no cabeçalho de cada documento de marketing (indicadores de exigibilidade e de
 -- incentivo fiscal do ISS, chave de acesso do documento fiscal) e nas suas linhas (indicador de que o item compõe o total da nota)
 DO $$
 DECLARE
@@ -195,7 +195,8 @@ DECLARE
     campos TEXT[] := ARRAY[['OITM','TX_ExIpi','VARCHAR(10)','EX TIPI','A'], ['OITM','TX_CodAnvi','VARCHAR(20)','Código Anvisa','A'],
                            ['OITM','TX_CodEANTrib','VARCHAR(20)','Código CEAN Tributável','A'], ['OCRD','TX_IndIEDest','VARCHAR(1)','Indicador de Insc. Estadual','A'],
                            ['OCRD','TX_RegSituacao','VARCHAR(20)','Situação','A'],
-                           ['OCRD','TX_RegDescricao','VARCHAR(254)','Descrição','A'], ['OCRD','TX_RegDataConsulta','TIMESTAMP','Consulta','D']];
+                           ['OCRD','TX_RegDescricao','VARCHAR(254)','Descrição','A'], ['OCRD','TX_RegDataConsulta','TIMESTAMP','Consulta','D'],
+                           ['OCRD','TX_PrestServ','VARCHAR(1)','Prestador de Serviços','A']];
 BEGIN
     FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
         campos := campos || ARRAY[['O' || sfx,'TX_IndExiNfe','VARCHAR(2)','Indicador de Exigibilidade do ISS','A'], ['O' || sfx,'TX_IndIncentivo','VARCHAR(2)','Indicador de Incentivo Fiscal','A'],

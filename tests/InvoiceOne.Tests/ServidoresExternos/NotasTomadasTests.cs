@@ -9,6 +9,7 @@ using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
+using TaxOne.DI.Nfse.NFST;
 using Xunit;
 
 namespace InvoiceOne.Tests.ServidoresExternos
@@ -54,6 +55,36 @@ namespace InvoiceOne.Tests.ServidoresExternos
             Assert.Equal(IntegracaoNfstStatusEnum.Processado, Status(integracao));
             var recebidos = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidade.ID));
             Assert.Equal(new[] { "NFST0001" }, recebidos.Select(r => r.KeyNfe));
+        }
+
+        // --servicotomado_api started as Program starts it: the previous day's query of a company's notes taken is made for
+        // each municipality of the company, after reading the providers among the SAP company's partners (TaxOne's OCRD.U_TX_PrestServ).
+        [Fact]
+        public void ServicoCriaAConsultaDoDiaAnteriorDoMunicipio()
+        {
+            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
+            entidade.ID = 0;
+            entidade.CNPJ = "44555666000181";
+            entidade.Add();
+            var municipio = DBTaxOne.CreateObject<MunicipioEntidade>();
+            municipio.EntidadeId = entidade.ID;
+            municipio.CodigoIbge = 3550308;
+            municipio.Municipio = "São Paulo";
+            municipio.UF = "SP";
+            municipio.Add();
+            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
+            configuracao.EntityId = entidade.ID;
+            configuracao.HabilitarNfts = true;
+            configuracao.TokenNfts = "token-da-software-house";
+            configuracao.Add();
+            ServiceConfig.LimiteDeConsumo = "100000";
+            var consultas = new Func<List<IntegracaoNfst>>(() => DBInvOne.GetAll<IntegracaoNfst>(new KeyValuePair<string, object>(IntegracaoNfst.FieldsName.EntidadeId, entidade.ID)));
+
+            ServidorLocal.ExecutarServico("--servicotomado_api", () => consultas().Any());
+
+            var consulta = consultas().Single();
+            Assert.Equal(3550308, consulta.CodigoIbge);
+            Assert.Equal(DateTime.Today.AddDays(-1), consulta.PeriodoInicio.Date);
         }
 
         private static IntegracaoNfstStatusEnum Status(IntegracaoNfst integracao)
