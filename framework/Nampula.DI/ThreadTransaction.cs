@@ -2,13 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Data.SqlClient;
+using Npgsql;
 
 namespace Nampula.DI
 {
     /// <summary>
     /// A transação de banco da thread (por trás do TransManager): uma conexão compartilhada por todos os comandos da thread
     /// enquanto está aberta. Uma aberta enquanto outra está aberta na thread se junta a ela; a que começou a transação
-    /// do banco faz o commit. Descartada sem Commit, faz rollback (uma que se juntou condena a transação).
+    /// do banco faz o commit. Descartada sem Commit, faz rollback: uma atômica aberta dentro da transação do banco desfaz
+    /// só o que fez (até o seu ponto de salvamento) e a de fora segue; uma não atômica que se juntou condena a transação.
     /// </summary>
     internal class ThreadTransaction : IDisposable
     {
@@ -21,6 +24,11 @@ namespace Nampula.DI
         bool m_OwnsTransaction;
         bool m_Doomed;
         bool m_Done;
+        // a atômica aberta dentro da transação do banco: o seu ponto de salvamento e como estava a transação antes dele
+        string m_Savepoint;
+        bool m_DoomedAntes;
+        int m_AoDesfazerAntes;
+        int m_Savepoints;
         // o que o rollback desfaz nos objetos gravados na transação do banco (o Add devolve o registro a novo)
         readonly List<Action> m_AoDesfazer = new List<Action>();
 
@@ -38,6 +46,17 @@ namespace Nampula.DI
                 Root.m_DbTransaction = Root.m_DbConnection.BeginTransaction();
                 Root.m_Doomed = false;
                 m_OwnsTransaction = true;
+            }
+            else if (pAtomic)
+            {
+                var root = Root;
+                m_Savepoint = "sp" + ++root.m_Savepoints;
+                if (root.m_DbTransaction is SqlTransaction sql)
+                    sql.Save(m_Savepoint);
+                else
+                    ((NpgsqlTransaction)root.m_DbTransaction).Save(m_Savepoint);
+                m_DoomedAntes = root.m_Doomed;
+                m_AoDesfazerAntes = root.m_AoDesfazer.Count;
             }
         }
 
@@ -63,9 +82,15 @@ namespace Nampula.DI
         static void Desfazer(ThreadTransaction pRoot, DbTransaction pTransaction)
         {
             pTransaction.Rollback();
-            foreach (var acao in pRoot.m_AoDesfazer)
-                acao();
-            pRoot.m_AoDesfazer.Clear();
+            DesfazerObjetos(pRoot, 0);
+        }
+
+        // desfaz os objetos gravados na transação do banco a partir da posição pDesde
+        static void DesfazerObjetos(ThreadTransaction pRoot, int pDesde)
+        {
+            for (var i = pDesde; i < pRoot.m_AoDesfazer.Count; i++)
+                pRoot.m_AoDesfazer[i]();
+            pRoot.m_AoDesfazer.RemoveRange(pDesde, pRoot.m_AoDesfazer.Count - pDesde);
         }
 
         public void Commit()
@@ -91,6 +116,8 @@ namespace Nampula.DI
                         transaction.Commit();
                     }
                 }
+                else if (m_Savepoint != null)
+                    (Root.m_DbTransaction as NpgsqlTransaction)?.Release(m_Savepoint);
             }
             finally
             {
@@ -113,6 +140,17 @@ namespace Nampula.DI
                     root.m_DbTransaction = null;
                     using (transaction)
                         Desfazer(root, transaction);
+                }
+                else if (m_Savepoint != null)
+                {
+                    // volta ao ponto de salvamento: a transação de fora continua como estava antes desta
+                    var root = Root;
+                    if (root.m_DbTransaction is SqlTransaction sql)
+                        sql.Rollback(m_Savepoint);
+                    else
+                        ((NpgsqlTransaction)root.m_DbTransaction).Rollback(m_Savepoint);
+                    DesfazerObjetos(root, m_AoDesfazerAntes);
+                    root.m_Doomed = m_DoomedAntes;
                 }
                 else if (Root.m_DbTransaction != null)
                     Root.m_Doomed = true;

@@ -59,5 +59,47 @@ namespace InvoiceOne.Tests.Import
             Assert.False(File.Exists(Path.Combine(_pasta, "nfe.xml")));
             Assert.True(File.Exists(Path.Combine(_pasta, "XmlInvalido", "pedido.xml")));
         }
+
+        // The NFS-e folder import service (--import_doc_nfse_by_xml) started as Program starts it: an NFS-e whose service
+        // has no item in SAP stays among the received documents with the program's message, and the next one is imported.
+        [Fact]
+        public void NfseSemItemNoSapFicaGuardadaEAProximaEhImportada()
+        {
+            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
+            entidade.ID = 0;
+            entidade.CNPJ = "77888999000181";
+            entidade.Add();
+            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
+            configuracao.EntityId = entidade.ID;
+            configuracao.FolderNfseInputEnabled = true;
+            configuracao.FolderXmlNfsePathEntry = _pasta;
+            configuracao.DocNfseInputEnabled = true;
+            configuracao.DocInputDocTypeNfseId = 18;
+            configuracao.Add();
+            Directory.CreateDirectory(_pasta);
+            File.WriteAllText(Path.Combine(_pasta, "1.xml"), Nfse(1, entidade.CNPJ));
+            File.WriteAllText(Path.Combine(_pasta, "2.xml"), Nfse(2, entidade.CNPJ));
+            InvoiceOne.Service.Configuration.ServiceConfig.LimiteDeConsumo = "100000";
+
+            ServidoresExternos.ServidorLocal.ExecutarServico("--import_doc_nfse_by_xml", () => Recebidos(entidade.ID).Count == 2);
+
+            var recebidos = Recebidos(entidade.ID);
+            Assert.Equal(new[] { "1", "2" }, recebidos.Select(r => r.Serial.ToString()).OrderBy(n => n));
+            foreach (var recebido in recebidos)
+                Assert.Contains(DBInvOne.GetAll<DocReceivedHist>(new KeyValuePair<string, object>(DocReceivedHist.FieldsName.DocReceivedId, recebido.Id)),
+                                h => h.Hist == "O documento não pode ser inserido pois não foram encontrado todos os itens.");
+        }
+
+        private static List<DocReceived> Recebidos(int entidadeId)
+        {
+            return DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidadeId));
+        }
+
+        // A national NFS-e of the ADN's (DownloadNfseAdnTests) as a folder holds it, with its DFS-e number.
+        private static string Nfse(int numero, string tomador)
+        {
+            var chave = ServidoresExternos.DownloadNfseAdnTests.Chave(numero);
+            return ServidoresExternos.DownloadNfseAdnTests.Nfse(chave, tomador).Replace("<dhProc>", "<nDFSe>" + numero + "</nDFSe><dhProc>");
+        }
     }
 }

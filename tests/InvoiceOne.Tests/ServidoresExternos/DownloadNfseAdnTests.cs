@@ -76,13 +76,13 @@ namespace InvoiceOne.Tests.ServidoresExternos
         }
 
         // 50 digits: municipality, environment, issuer's CNPJ, number, ...
-        private static string Chave(int numero)
+        internal static string Chave(int numero)
         {
             return "310620021122233300018100000000000" + numero.ToString("D13") + "1234";
         }
 
         // A national NFS-e (NFSe_v1.00) of a Belo Horizonte provider to the given taker.
-        private static string Nfse(string chave, string tomador)
+        internal static string Nfse(string chave, string tomador)
         {
             return "<NFSe xmlns=\"http://www.sped.fazenda.gov.br/nfse\" versao=\"1.00\"><infNFSe Id=\"NFS" + chave + "\">" +
                    "<xLocEmi>Belo Horizonte</xLocEmi><nNFSe>" + chave.Substring(33, 13).TrimStart('0') + "</nNFSe><cLocIncid>3106200</cLocIncid><dhProc>2026-12-10T10:00:00-03:00</dhProc>" +
