@@ -371,7 +371,8 @@ namespace InvoiceOne.Service
                 }
                 else if (nome != null && linha.StartsWith("STATE"))
                 {
-                    status[nome] = linha.Contains("RUNNING") ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
+                    status[nome] = linha.Contains("RUNNING") ? ServiceControllerStatus.Running
+                        : linha.Contains("STOP_PENDING") ? ServiceControllerStatus.StopPending : ServiceControllerStatus.Stopped;
                 }
             }
 
@@ -436,6 +437,15 @@ namespace InvoiceOne.Service
             if (SemGerenciadorDeServicos)
             {
                 Sc("stop " + nomeDoServico);
+                if (byStop)
+                {
+                    // como o WaitForStatus: o processo do serviço fica STOP_PENDING até terminar
+                    var limite = DateTime.UtcNow + TempoDeEsperaDoStatus;
+                    while (ObterStatusDoServico(nomeDoServico) != ServiceControllerStatus.Stopped && DateTime.UtcNow < limite)
+                    {
+                        Thread.Sleep(200);
+                    }
+                }
                 return;
             }
 

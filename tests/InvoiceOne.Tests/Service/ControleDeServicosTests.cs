@@ -67,5 +67,35 @@ namespace InvoiceOne.Tests.Service
             Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Running, ProcessoDoServico.ObterStatusDoServico(envio.ServicoDependencia));
             Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Running, ProcessoDoServico.ObterStatusDoServico(envio.NomeDoServico));
         }
+
+        // The monitor's restart of a service for its .excep file (InvoiceOneServiceMonitor, as its cycle does it): the old
+        // process has ended before the new one starts, so one process of the service runs and the stand-in reports it running.
+        [Fact]
+        public void MonitorReiniciaServicoPorExcecaoComUmSoProcesso()
+        {
+            var envio = Lista.Single(d => d.Commando == "--send1_nfe");
+            Instalados();
+            _iniciados.AddRange(new[] { envio.NomeDoServico, envio.ServicoDependencia });
+            ProcessoDoServico.Iniciar(envio.NomeDoServico, false);
+            Thread.Sleep(3000); // the monitor finds the service running: past its start, where a stop ends mono-service at once
+            ProcessoDoServico.Parar(envio.ServicoDependencia, true); // the monitor process itself is not the one under test
+            var anterior = Processos(envio.NomeDoServico).Single();
+            File.WriteAllText((string)Program.GetMethod("ObterNomeDoArquivoDeReinicio").Invoke(null, new object[] { envio.NomeDoServico }), "");
+
+            Program.Assembly.GetType("InvoiceOne.Service.InvoiceOneServiceMonitor").GetMethod("ReniciarServicoPorException", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { envio });
+
+            Assert.NotEqual(anterior, Processos(envio.NomeDoServico).Single());
+            Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Running, ProcessoDoServico.ObterStatusDoServico(envio.NomeDoServico));
+        }
+
+        // the processes running the service under the stand-in (mono-service with the service's lock file)
+        private List<string> Processos(string servico)
+        {
+            var trava = "-l:" + Path.Combine(_estado, servico + ".lock") + "\0";
+            return Directory.GetDirectories("/proc").Where(d => int.TryParse(Path.GetFileName(d), out _))
+                .Where(d => { try { return File.ReadAllText(Path.Combine(d, "cmdline")).Contains(trava); } catch (IOException) { return false; } })
+                .Select(Path.GetFileName).ToList();
+        }
     }
 }
