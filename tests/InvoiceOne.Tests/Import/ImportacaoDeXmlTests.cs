@@ -77,14 +77,14 @@ namespace InvoiceOne.Tests.Import
             configuracao.DocInputDocTypeNfseId = 18;
             configuracao.Add();
             Directory.CreateDirectory(_pasta);
-            File.WriteAllText(Path.Combine(_pasta, "1.xml"), Nfse(1, entidade.CNPJ));
-            File.WriteAllText(Path.Combine(_pasta, "2.xml"), Nfse(2, entidade.CNPJ));
+            File.WriteAllText(Path.Combine(_pasta, "1.xml"), Nfse(11, entidade.CNPJ));
+            File.WriteAllText(Path.Combine(_pasta, "2.xml"), Nfse(12, entidade.CNPJ));
             InvoiceOne.Service.Configuration.ServiceConfig.LimiteDeConsumo = "100000";
 
             ServidoresExternos.ServidorLocal.ExecutarServico("--import_doc_nfse_by_xml", () => Recebidos(entidade.ID).Count == 2);
 
             var recebidos = Recebidos(entidade.ID);
-            Assert.Equal(new[] { "1", "2" }, recebidos.Select(r => r.Serial.ToString()).OrderBy(n => n));
+            Assert.Equal(new[] { "11", "12" }, recebidos.Select(r => r.Serial.ToString()).OrderBy(n => n));
             foreach (var recebido in recebidos)
                 Assert.Contains(DBInvOne.GetAll<DocReceivedHist>(new KeyValuePair<string, object>(DocReceivedHist.FieldsName.DocReceivedId, recebido.Id)),
                                 h => h.Hist == "O documento não pode ser inserido pois não foram encontrado todos os itens.");
@@ -95,7 +95,7 @@ namespace InvoiceOne.Tests.Import
             return DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidadeId));
         }
 
-        // A national NFS-e of the ADN's (DownloadNfseAdnTests) as a folder holds it, with its DFS-e number.
+        // A national NFS-e of the ADN's (DownloadNfseAdnTests, whose numbers go to 3) as a folder holds it, with its DFS-e number.
         private static string Nfse(int numero, string tomador)
         {
             var chave = ServidoresExternos.DownloadNfseAdnTests.Chave(numero);
