@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace DistribuicaoDFe
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe", IncludeInSchema = false)]
+    [XmlType(Namespace = "", IncludeInSchema = false)]
     public enum ItemChoiceType
     {
         CNPJ,

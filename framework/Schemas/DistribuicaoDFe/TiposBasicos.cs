@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace DistribuicaoDFe
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    [XmlType(Namespace = "")]
     public enum TVerResNFe
     {
         [XmlEnum("1.01")]

@@ -2,8 +2,9 @@ using System.Xml.Serialization;
 
 namespace DistribuicaoDFe
 {
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
-    [XmlRoot("resNFe", Namespace = "http://www.portalfiscal.inf.br/nfe", IsNullable = false)]
+    // O resNFe sem namespaces, como o ResNfe400Xml o lê (ele os remove do XML antes); tipo não anônimo: o XmlSerializer<T> do 003 também monta o de List<T>.
+    [XmlType(Namespace = "")]
+    [XmlRoot("resNFe", Namespace = "", IsNullable = false)]
     public class resNFe
     {
         public string chNFe { get; set; }

@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace TaxOne.Nfe.Sefaz.PL_009
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    [XmlType(Namespace = "")]
     public class TRetEvento
     {
         public TRetEventoInfEvento infEvento { get; set; }
@@ -10,7 +10,7 @@ namespace TaxOne.Nfe.Sefaz.PL_009
         public string versao { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TRetEventoInfEvento
     {
         public TAmb tpAmb { get; set; }

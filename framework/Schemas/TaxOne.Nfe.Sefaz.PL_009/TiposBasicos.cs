@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace TaxOne.Nfe.Sefaz.PL_009
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    [XmlType(Namespace = "")]
     public enum TAmb
     {
         [XmlEnum("1")]

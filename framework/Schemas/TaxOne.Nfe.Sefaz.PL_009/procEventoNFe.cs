@@ -2,8 +2,9 @@ using System.Xml.Serialization;
 
 namespace TaxOne.Nfe.Sefaz.PL_009
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
-    [XmlRoot("procEventoNFe", Namespace = "http://www.portalfiscal.inf.br/nfe", IsNullable = false)]
+    // O procEventoNFe sem namespaces, como o EventoNfe o lê (ele os remove do XML antes).
+    [XmlType(Namespace = "")]
+    [XmlRoot("procEventoNFe", Namespace = "", IsNullable = false)]
     public class procEventoNFe
     {
         public TEvento evento { get; set; }
