@@ -1,22 +1,22 @@
 namespace InvoiceOne.DI.Importers
 {
-    // Valores da tabela DocReceivedEvent (DocReceivedEvent.cs os semeia nesta ordem).
+    // Valores da tabela DocReceivedEvent (DocReceivedEvent.cs os semeia nesta ordem); 0 em DocReceived.DocEventoId: nenhum evento a enviar.
     public enum DocReceivedEventEnum
     {
-        CienciaDaOperacao = 0,
-        ConfirmacaoDaOperacao = 1,
-        DesconhecimentoDaOperacao = 2,
-        OperacaoNaoRealizada = 3,
-        DowloadNsu = 4,
-        DowloadChNfe = 5,
-        DesacordoDoCte = 6,
-        RejeicaoTomador = 7,
-        ApropriacaoCreditoPresumido = 8,
-        ApropriacaoCreditoBensServicos = 9,
-        PerecimentoPerdaTransporteAdquirente = 10,
-        CancelamentoDoDesacordoDoCte = 11,
-        AceiteDebitoNotaCredito = 12,
-        ImobilizacaoDeItem = 13,
-        ApropriacaoCreditoCombustivel = 14
+        CienciaDaOperacao = 1,
+        ConfirmacaoDaOperacao = 2,
+        DesconhecimentoDaOperacao = 3,
+        OperacaoNaoRealizada = 4,
+        DowloadNsu = 5,
+        DowloadChNfe = 6,
+        DesacordoDoCte = 7,
+        RejeicaoTomador = 8,
+        ApropriacaoCreditoPresumido = 9,
+        ApropriacaoCreditoBensServicos = 10,
+        PerecimentoPerdaTransporteAdquirente = 11,
+        CancelamentoDoDesacordoDoCte = 12,
+        AceiteDebitoNotaCredito = 13,
+        ImobilizacaoDeItem = 14,
+        ApropriacaoCreditoCombustivel = 15
     }
 }
