@@ -3,8 +3,10 @@
 // It checks the envelope, the XML signature (with the certificate in KeyInfo) and the access key, authorises with a
 // protocol or rejects with the matching cStat, answers the consultations from what it authorised (kept in memory while
 // it runs), registers events (cancel, CC-e, manifest, EPEC) and disablings, answers the status service and the DF-e
-// distribution of what it authorised, and the CT-e taker's events (desacordo). Start: mono SefazLocal.exe --port 18350
-// (the addresses the code calls are in framework/TaxOne.Sefaz/ServicosDaSefaz.xml).
+// distribution of what it authorised (to the recipient the NF-e's summary, resNFe, until it gives its ciência or
+// confirmação, the full procNFe after), the CT-e DF-e distribution of the CT-e it was given (the cteProc/cteOSProc files
+// of FOLDER, NSU = their order by name, to each CNPJ/CPF they name) and the CT-e taker's events (desacordo).
+// Start: mono SefazLocal.exe --port 18350 [--dir FOLDER] (the addresses the code calls are in framework/TaxOne.Sefaz/ServicosDaSefaz.xml).
 using System;
 using System.IO;
 using System.Linq;
@@ -21,13 +23,16 @@ namespace SefazLocal
         public static int Main(string[] args)
         {
             var porta = 18350;
+            string pastaDeCte = null;
             for (var i = 0; i < args.Length - 1; i++)
             {
                 if (args[i] == "--port")
                     porta = int.Parse(args[i + 1]);
+                if (args[i] == "--dir")
+                    pastaDeCte = Path.GetFullPath(args[i + 1]);
             }
 
-            var servicos = new ServicosDaSefaz();
+            var servicos = new ServicosDaSefaz(pastaDeCte);
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{porta}/");
             listener.Start();

@@ -27,6 +27,7 @@ namespace SefazLocal
             public bool Cancelada;
             public string Destinatario;
             public string Emitente;
+            public bool CienciaDoDestinatario;
             public readonly List<string> Eventos = new List<string>();
             public readonly HashSet<string> SequenciasDeEventos = new HashSet<string>();
         }
@@ -46,6 +47,13 @@ namespace SefazLocal
         private readonly List<DocumentoDistribuido> _distribuicao = new List<DocumentoDistribuido>();
         private readonly Dictionary<string, string> _eventosDoCte = new Dictionary<string, string>();
         private long _sequencia;
+        private readonly string _pastaDeCte;
+
+        // pastaDeCte: os CT-e dados ao stand-in, que a distribuição de DF-e do CT-e entrega (nenhum sem ela)
+        public ServicosDaSefaz(string pastaDeCte = null)
+        {
+            _pastaDeCte = pastaDeCte;
+        }
 
         // the message each web service takes
         private static readonly Dictionary<string, string> Mensagens = new Dictionary<string, string>
@@ -136,7 +144,7 @@ namespace SefazLocal
                 Emitente = Valor(emit, "CNPJ") + Valor(emit, "CPF")
             };
             _notas[chave] = nota;
-            Distribuir(nota.Destinatario, "procNFe_v4.00.xsd", $"<nfeProc versao=\"4.00\" xmlns=\"{Nfe}\">{nota.NfeXml}{nota.ProtXml}</nfeProc>");
+            Distribuir(nota.Destinatario, "resNFe_v1.01.xsd", Resumo(nfe, chave, nProt, digVal));
             return protocolo;
         }
 
@@ -294,6 +302,12 @@ namespace SefazLocal
                 if (tpEvento == "110111")
                     nota.Cancelada = true;
                 Distribuir(nota.Destinatario, "procEventoNFe_v1.00.xsd", procEvento);
+                // a ciência ou a confirmação do destinatário libera para ele a NF-e completa
+                if ((tpEvento == "210210" || tpEvento == "210200") && Valor(infEvento, "CNPJ") + Valor(infEvento, "CPF") == nota.Destinatario && !nota.CienciaDoDestinatario)
+                {
+                    nota.CienciaDoDestinatario = true;
+                    Distribuir(nota.Destinatario, "procNFe_v4.00.xsd", ProcNFe(nota));
+                }
             }
 
             return retEvento;
@@ -352,28 +366,29 @@ namespace SefazLocal
             XNamespace ns = distDFeInt.NamespaceURI;
             var tpAmb = Valor(distDFeInt, "tpAmb");
             var interessado = Valor(distDFeInt, "CNPJ") + Valor(distDFeInt, "CPF");
-            var maxNsu = _distribuicao.Where(d => d.Interessado == interessado).Select(d => d.Nsu).DefaultIfEmpty(0).Max();
+            var distribuidos = ns == Nfe ? _distribuicao.Where(d => d.Interessado == interessado).ToList() : CtesDoInteressado(interessado);
+            var maxNsu = distribuidos.Select(d => d.Nsu).DefaultIfEmpty(0).Max();
             List<DocumentoDistribuido> documentos;
             if (distDFeInt.SelectSingleNode("*[local-name()='distNSU']") != null)
             {
                 long.TryParse(Valor(distDFeInt, "ultNSU"), out var ultNsu);
-                documentos = _distribuicao.Where(d => d.Interessado == interessado && d.Nsu > ultNsu).OrderBy(d => d.Nsu).Take(50).ToList();
+                documentos = distribuidos.Where(d => d.Nsu > ultNsu).OrderBy(d => d.Nsu).Take(50).ToList();
             }
             else if (distDFeInt.SelectSingleNode("*[local-name()='consNSU']") != null)
             {
                 long.TryParse(Valor(distDFeInt, "NSU"), out var nsu);
-                documentos = _distribuicao.Where(d => d.Interessado == interessado && d.Nsu == nsu).ToList();
+                documentos = distribuidos.Where(d => d.Nsu == nsu).ToList();
             }
             else
             {
+                // pela chave: ao emitente a NF-e completa; ao destinatário o resumo até a sua ciência, a completa depois
                 var chave = Valor(distDFeInt, "chNFe") + Valor(distDFeInt, "chCTe");
-                documentos = _notas.TryGetValue(chave, out var nota) && (nota.Destinatario == interessado || nota.Emitente == interessado)
-                    ? _distribuicao.Where(d => d.Schema.StartsWith("procNFe") && d.Xml.Contains("NFe" + chave)).Take(1).ToList()
-                    : new List<DocumentoDistribuido>();
+                documentos = new List<DocumentoDistribuido>();
+                if (_notas.TryGetValue(chave, out var nota) && nota.Emitente == interessado)
+                    documentos.Add(new DocumentoDistribuido { Schema = "procNFe_v4.00.xsd", Xml = ProcNFe(nota) });
+                else if (nota != null && nota.Destinatario == interessado)
+                    documentos = distribuidos.Where(d => d.Xml.Contains(chave) && !d.Schema.StartsWith("procEvento")).Reverse().Take(1).ToList();
             }
-
-            if (ns != Nfe)
-                documentos = new List<DocumentoDistribuido>(); // no CT-e is issued here
 
             var ultimo = documentos.Select(d => d.Nsu).DefaultIfEmpty(maxNsu).Max();
             var ret = new XElement(ns + "retDistDFeInt", new XAttribute("versao", distDFeInt.GetAttribute("versao")),
@@ -434,6 +449,51 @@ namespace SefazLocal
                 new XElement(ns + "chCTe", chave), new XElement(ns + "tpEvento", tpEvento), new XElement(ns + "xEvento", Valor(infEvento, "descEvento")),
                 new XElement(ns + "nSeqEvento", nSeq), new XElement(ns + "dhRegEvento", Agora()), new XElement(ns + "nProt", nProt));
             return new XElement(ns + "retEventoCTe", new XAttribute("versao", eventoCTe.GetAttribute("versao")), retInf);
+        }
+
+        // CTeDistribuicaoDFe: os CT-e dados ao stand-in (os XML da pasta, NSU = a sua ordem pelo nome) que citam o CNPJ/CPF.
+        private List<DocumentoDistribuido> CtesDoInteressado(string interessado)
+        {
+            var documentos = new List<DocumentoDistribuido>();
+            if (_pastaDeCte == null || !Directory.Exists(_pastaDeCte))
+                return documentos;
+            var nsu = 0;
+            foreach (var arquivo in Directory.GetFiles(_pastaDeCte, "*.xml").OrderBy(a => a, StringComparer.Ordinal))
+            {
+                nsu++;
+                var xml = File.ReadAllText(arquivo);
+                var raiz = XDocument.Parse(xml).Root;
+                if (!raiz.Descendants().Any(e => (e.Name.LocalName == "CNPJ" || e.Name.LocalName == "CPF") && e.Value == interessado))
+                    continue;
+                var schema = (raiz.Name.LocalName == "cteOSProc" ? "procCTeOS" : raiz.Name.LocalName == "procEventoCTe" ? "procEventoCTe" : "procCTe") + "_v" + (string)raiz.Attribute("versao") + ".xsd";
+                documentos.Add(new DocumentoDistribuido { Nsu = nsu, Interessado = interessado, Schema = schema, Xml = xml });
+            }
+
+            return documentos;
+        }
+
+        private static string ProcNFe(NotaAutorizada nota)
+        {
+            return $"<nfeProc versao=\"4.00\" xmlns=\"{Nfe}\">{nota.NfeXml}{nota.ProtXml}</nfeProc>";
+        }
+
+        // resNFe 1.01: o resumo da NF-e que o destinatário recebe antes de manifestar-se
+        private static string Resumo(XmlElement nfe, string chave, string nProt, string digVal)
+        {
+            var emit = nfe.SelectSingleNode(".//*[local-name()='emit']") as XmlElement;
+            var resumo = new XElement(Nfe + "resNFe", new XAttribute("versao", "1.01"),
+                new XElement(Nfe + "chNFe", chave),
+                string.IsNullOrEmpty(Valor(emit, "CNPJ")) ? new XElement(Nfe + "CPF", Valor(emit, "CPF")) : new XElement(Nfe + "CNPJ", Valor(emit, "CNPJ")),
+                new XElement(Nfe + "xNome", Valor(emit, "xNome")),
+                new XElement(Nfe + "IE", Valor(emit, "IE")),
+                new XElement(Nfe + "dhEmi", Valor(nfe, "dhEmi")),
+                new XElement(Nfe + "tpNF", Valor(nfe, "tpNF")),
+                new XElement(Nfe + "vNF", Valor(nfe, "vNF")),
+                new XElement(Nfe + "digVal", digVal),
+                new XElement(Nfe + "dhRecbto", Agora()),
+                new XElement(Nfe + "nProt", nProt),
+                new XElement(Nfe + "cSitNFe", 1));
+            return resumo.ToString(SaveOptions.DisableFormatting);
         }
 
         private void Distribuir(string interessado, string schema, string xml)

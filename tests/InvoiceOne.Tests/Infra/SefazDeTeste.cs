@@ -1,15 +1,18 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 
 namespace InvoiceOne.Tests.Infra
 {
     // The local SEFAZ stand-in (stubs/sefaz, SefazLocal.exe) on 127.0.0.1:18350, where framework/TaxOne.Sefaz/ServicosDaSefaz.xml
-    // points: started once per run (unless one is already listening) and stopped when the test domain ends.
+    // points: started once per run (unless one is already listening), with its folder of CT-e, and stopped when the test domain ends.
     public static class SefazDeTeste
     {
         public const int Porta = 18350;
+        // os CT-e dados ao stand-in (seu --dir): a distribuição de DF-e do CT-e os entrega aos CNPJ/CPF que eles citam
+        public static readonly string PastaDeCte = Path.Combine(Path.GetTempPath(), "sefaz-cte-" + Guid.NewGuid().ToString("N"));
         private static readonly object Trava = new object();
         private static Process _processo;
 
@@ -20,7 +23,8 @@ namespace InvoiceOne.Tests.Infra
                 if (Escutando())
                     return;
                 var exe = typeof(SefazLocal.Program).Assembly.Location;
-                _processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {Porta}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                Directory.CreateDirectory(PastaDeCte);
+                _processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {Porta} --dir \"{PastaDeCte}\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
                 _processo.OutputDataReceived += (s, e) => { };
                 _processo.ErrorDataReceived += (s, e) => { };
                 _processo.BeginOutputReadLine();
