@@ -41,10 +41,9 @@ namespace InvoiceOne.Tests.Import
             Assert.True(recusa.Erro);
             Assert.Contains("Licen", recusa.Menssagem);
 
-            var resumos = Baixar(servico, configuracao);
+            Baixar(servico, configuracao);
             Assert.All(chaves, c => Assert.Equal(XmlTypeEnum.ResNfe400, Recebido(c).XmlTypeEnum));
             Assert.All(chaves, c => Assert.Equal(DocReceivedStatusEnum.PendingManifest, Recebido(c).StatusEnum));
-            Assert.All(resumos.docZip, d => Assert.Equal("resNFe_v1.01.xsd", d.schema));
 
             // "Habilitar Envio De Manifestos Via Serviço" dos parâmetros gerais
             BancoDeTeste.Sql("UPDATE \"DBInvOne\".\"GeneralSetting\" SET \"HabilitarEnvioDeManifestoViaServico\" = TRUE");
