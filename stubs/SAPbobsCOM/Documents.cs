@@ -145,8 +145,9 @@ namespace SAPbobsCOM
         // Documentos em que a mercadoria entra na empresa (compras e devoluções de vendas): o CFOP da utilização é o de entrada.
         private static readonly int[] Entradas = { 14, 16, 18, 20, 22, 59, 163, 204 };
 
-        // O que o SAP preenche ao incluir o documento: aberto e não cancelado, a hora da inclusão, a unidade de peso padrão
-        // da empresa (OADM); nas linhas o tipo de objeto do documento, a utilização principal do parceiro (OCRD.MainUsage) e
+        // O que o SAP preenche ao incluir o documento: aberto e não cancelado, a hora da inclusão, a versão do SAP da empresa
+        // que o criou (CINF.Version 1000040 = "10.00.04"), a unidade de peso padrão da empresa (OADM); nas linhas o tipo de
+        // objeto do documento, a utilização principal do parceiro (OCRD.MainUsage) e
         // o CFOP dessa utilização (OUSG: de entrada ou de saída, dentro do estado da empresa (ADM1) ou fora dele, pelo estado
         // do endereço de entrega do parceiro) quando a linha não os traz, a
         // data, a situação aberta, o preço, o total (quantidade x preço) e as quantidades em aberto; o total do documento.
@@ -155,6 +156,8 @@ namespace SAPbobsCOM
             Default(Header, "CANCELED", "N");
             Default(Header, "DocStatus", "O");
             Default(Header, "DocTime", DateTime.Now.Hour * 100 + DateTime.Now.Minute);
+            var versao = Convert.ToInt32(Company.Database.Scalar(connection, "SELECT COALESCE(MAX(\"Version\"), 0) FROM " + Company.Database.Table("CINF")));
+            Default(Header, "VersionNum", string.Format("{0}.{1}0.{2:D2}", versao / 100000, versao / 10000 % 10, versao % 10000 / 10));
             if (Company.Database.Columns(connection, "OADM").ContainsKey("WeightUnit"))
             {
                 Default(Header, "WeightUnit", Company.Database.Scalar(connection, "SELECT \"WeightUnit\" FROM " + Company.Database.Table("OADM")));
