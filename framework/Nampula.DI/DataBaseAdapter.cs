@@ -13,7 +13,7 @@ namespace Nampula.DI
     /// <summary>
     /// Um banco da aplicação (um schema no HANA). O Start o cria quando falta e, quando é novo ou sua versão gravada
     /// é mais antiga que a do Assembly, cria as tabelas de cada classe TableAdapter do Assembly (incluindo as colunas que
-    /// faltam nas que existem), semeia seus valores iniciais, grava a versão e dispara OnAfterCreate ou
+    /// faltam nas que existem), semeia seus valores iniciais, grava a versão e dispara OnAfterCreate (banco novo) e
     /// OnAfterUpdate.
     /// </summary>
     public abstract class DataBaseAdapter
@@ -95,11 +95,12 @@ namespace Nampula.DI
             versionTable.Add();
             UpdateVersion = true;
 
+            // Um banco novo também é atualizado a partir da versão 0.0: OnAfterCreate e depois OnAfterUpdate, cada tratador uma vez só
+            // (o que assina os dois eventos roda uma vez).
             var args = new DBEventArgs(created ? new Version("0.0") : oldVersion);
-            if (created)
-                OnAfterCreate?.Invoke(this, args);
-            else
-                OnAfterUpdate?.Invoke(this, args);
+            var handlers = (created ? OnAfterCreate?.GetInvocationList() : null) ?? new Delegate[0];
+            foreach (var handler in handlers.Concat(OnAfterUpdate?.GetInvocationList() ?? new Delegate[0]).Distinct())
+                ((EventHandler<DBEventArgs>)handler)(this, args);
         }
 
         IEnumerable<Type> GetAssemblyTypes()

@@ -10,7 +10,7 @@ using TaxOne.DI;
 namespace InvoiceOne.Tests.Infra
 {
     // The HANA stand-in (PostgreSQL 127.0.0.1:5432, database invoiceone) made ready once per run: fresh schemas DBInvOne
-    // (made empty, as the add-on's installation leaves it; the service's start-up fills it), SBO_TaxOne and a SAP company.
+    // (created by its start, as the add-on's first start creates it), SBO_TaxOne and a SAP company.
     public static class BancoDeTeste
     {
         public const string CompanyDb = "SBO_TESTE";
@@ -53,7 +53,7 @@ namespace InvoiceOne.Tests.Infra
                 .Replace(":\"schema\"", "\"" + schema + "\""));
         }
 
-        // Fresh schemas, TaxOne's database, then DBInvOne started as the service's start-up does it.
+        // Fresh schemas, TaxOne's database, then DBInvOne created by its start.
         public static void Iniciar()
         {
             lock (Trava)
@@ -62,16 +62,13 @@ namespace InvoiceOne.Tests.Infra
                     return;
                 if (Sql($"SELECT 1 FROM pg_database WHERE datname = '{Banco}'", "postgres") == null)
                     Sql($"CREATE DATABASE \"{Banco}\"", "postgres");
-                Sql("DROP SCHEMA IF EXISTS \"DBInvOne\" CASCADE; DROP SCHEMA IF EXISTS \"SBO_TaxOne\" CASCADE; DROP SCHEMA IF EXISTS \"" + CompanyDb + "\" CASCADE;" +
-                    "CREATE SCHEMA \"DBInvOne\";");
+                Sql("DROP SCHEMA IF EXISTS \"DBInvOne\" CASCADE; DROP SCHEMA IF EXISTS \"SBO_TaxOne\" CASCADE; DROP SCHEMA IF EXISTS \"" + CompanyDb + "\" CASCADE;");
                 Sql(File.ReadAllText(Path.Combine(Raiz, "stubs", "hana", "hana-functions.sql")));
                 CriarEmpresaSap(CompanyDb);
                 var parametros = Parametros();
                 DBTaxOne.Instance.Start(parametros);
-                // DBInvOne, as the service's start-up (Program.TestarConexao) starts it: into the existing schema
-                Connection.Instance.DontCreateDb = true;
+                // DBInvOne, as the add-on's first start creates it
                 new DBInvOne { NotCheckVersion = true }.Start(parametros);
-                Connection.Instance.DontCreateDb = false;
                 _pronto = true;
             }
         }
