@@ -43,8 +43,8 @@ namespace InvoiceOne.Tests.NFe
             Assert.Equal(ProcessStatusEnum.Rejected, Inutilizar(NotaDeTeste.Nova(primeira.DocEntry)));
         }
 
-        // Faixas incluídas como a tela de inutilização (FollowUpDisablingForm) as inclui, enviadas pelo serviço --send_disabling;
-        // a mesma faixa incluída de novo é recusada pela SEFAZ (cStat 256) e a mensagem fica no histórico.
+        // Faixas incluídas como a tela de inutilização (FollowUpDisablingForm) as inclui, enviadas pelo serviço --send_disabling:
+        // a linha da lista guarda o protocolo e a mesma faixa incluída de novo é recusada pela tela.
         [Fact]
         public void ServicoInutilizaAsFaixasDaTelaERecusaAFaixaRepetida()
         {
@@ -54,11 +54,9 @@ namespace InvoiceOne.Tests.NFe
             {
                 Enviar(faixas.ToArray());
                 Assert.All(faixas, f => Assert.Equal((ProcessStatusEnum.Disabled, 102), Situacao(f)));
+                Assert.All(faixas, f => Assert.Matches("^[0-9]{15}$", DBInvOne.GetByKey<DisablingProcess>(f.Id).ProtocolNumber));
 
-                faixas.Add(Faixa(inicio, inicio + 2));
-                Enviar(faixas.Last());
-                Assert.Equal((ProcessStatusEnum.Rejected, 256), Situacao(faixas.Last()));
-                Assert.Contains("já está inutilizada", Historico(faixas.Last()).Hist);
+                Assert.Equal("Inutilização já foi homologada.", Assert.Throws<Exception>(() => Faixa(inicio, inicio + 2)).Message);
             }
             finally
             {

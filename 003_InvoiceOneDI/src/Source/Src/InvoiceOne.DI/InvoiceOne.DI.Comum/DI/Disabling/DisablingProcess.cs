@@ -209,7 +209,7 @@ namespace InvoiceOne.DI.Disabling
 
                 StatusEnum = pHist.StatusIdEnum;
 
-                if(!string.IsNullOrEmpty(ProtocolNumber))
+                if(!string.IsNullOrEmpty(pHist.ProtocolNumber))
                     ProtocolNumber = pHist.ProtocolNumber;
 
                 Update();
@@ -244,8 +244,8 @@ namespace InvoiceOne.DI.Disabling
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.CompanyId], eCondition.Equal, CompanyId));
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerialFrom], eCondition.Equal, SerialFrom));
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerialTo], eCondition.LessOrEqual, SerialTo));
-            tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerieStr], eCondition.NotEqual, SerieStr));
-            tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.StatusId], eCondition.NotEqual, (int) ProcessStatusEnum.Disabled));
+            tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerieStr], eCondition.Equal, SerieStr));
+            tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.StatusId], eCondition.Equal, (int) ProcessStatusEnum.Disabled));
             var alreadyApproved = disablingAdapter.FillCollection<DisablingProcess>(tableQuery).Any();
             if (alreadyApproved)
             {
