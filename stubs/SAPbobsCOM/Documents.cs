@@ -145,11 +145,15 @@ namespace SAPbobsCOM
         // Documentos em que a mercadoria entra na empresa (compras e devoluções de vendas): o CFOP da utilização é o de entrada.
         private static readonly int[] Entradas = { 14, 16, 18, 20, 22, 59, 163, 204 };
 
-        // O que o SAP preenche ao incluir o documento: aberto e não cancelado, a hora da inclusão, a versão do SAP da empresa
-        // que o criou (CINF.Version 1000040 = "10.00.04"), a unidade de peso padrão da empresa (OADM); nas linhas o tipo de
-        // objeto do documento, a utilização principal do parceiro (OCRD.MainUsage) e
-        // o CFOP dessa utilização (OUSG: de entrada ou de saída, dentro do estado da empresa (ADM1) ou fora dele, pelo estado
-        // do endereço de entrega do parceiro) quando a linha não os traz, a
+        // Devoluções: a linha baseada em outro documento leva a quantidade que ainda se pode devolver dele (OpenCreQty).
+        private static readonly int[] Devolucoes = { 14, 16, 19, 21 };
+
+        // O que o SAP preenche ao incluir o documento: aberto e não cancelado, o nome do parceiro (OCRD), a hora da inclusão,
+        // a versão do SAP da empresa que o criou (CINF.Version 1000040 = "10.00.04"), a unidade de peso padrão da empresa
+        // (OADM); nas linhas o tipo de objeto do documento, a descrição do item (OITM.ItemName), na linha baseada em outro
+        // documento (BaseType, BaseEntry, BaseLine) o preço, o desconto e a quantidade em aberto da linha base, a utilização
+        // principal do parceiro (OCRD.MainUsage) e o CFOP dessa utilização (OUSG: de entrada ou de saída, dentro do estado
+        // da empresa (ADM1) ou fora dele, pelo estado do endereço de entrega do parceiro) quando a linha não os traz, a
         // data, a situação aberta, o preço, o total (quantidade x preço) e as quantidades em aberto; o total do documento.
         internal override void Adding(NpgsqlConnection connection)
         {
@@ -164,6 +168,7 @@ namespace SAPbobsCOM
             }
 
             var parceiro = Company.Database.Select(connection, "OCRD", "\"CardCode\" = @p0", Header.S("CardCode")).FirstOrDefault() ?? new SboRow();
+            Default(Header, "CardName", parceiro["CardName"]);
             var entrega = Company.Database.Select(connection, "CRD1", "\"CardCode\" = @p0 AND \"Address\" = @p1 AND \"AdresType\" = 'S'",
                 Header.S("CardCode"), Header.S("ShipToCode").Length > 0 ? Header.S("ShipToCode") : parceiro.S("ShipToDef")).FirstOrDefault() ?? new SboRow();
             var estado = Company.Database.Select(connection, "ADM1", "TRUE").FirstOrDefault()?.S("State") ?? "";
@@ -171,6 +176,16 @@ namespace SAPbobsCOM
             foreach (var row in Lines.Rows.Where(r => r.Names.Any(n => n != "DocEntry" && n != "LineNum")))
             {
                 row["ObjType"] = Header.S("ObjType");
+                Default(row, "Dscription", Company.Database.Select(connection, "OITM", "\"ItemCode\" = @p0", row.S("ItemCode")).FirstOrDefault()?["ItemName"]);
+                var linhaBase = Tables.ContainsKey(row.I("BaseType")) ? Company.Database.Select(connection, Suffix(row.I("BaseType")) + "1",
+                    "\"DocEntry\" = @p0 AND \"LineNum\" = @p1", row.I("BaseEntry"), row.I("BaseLine")).FirstOrDefault() : null;
+                if (linhaBase != null)
+                {
+                    Default(row, "PriceBefDi", linhaBase["PriceBefDi"]);
+                    Default(row, "DiscPrcnt", linhaBase["DiscPrcnt"]);
+                    Default(row, "Quantity", linhaBase[Devolucoes.Contains(Header.I("ObjType")) ? "OpenCreQty" : "OpenQty"]);
+                }
+
                 Default(row, "Usage", parceiro["MainUsage"]);
                 var utilizacao = row.S("Usage").Length > 0 ? Company.Database.Select(connection, "OUSG", "\"ID\" = @p0", row.I("Usage")).FirstOrDefault() : null;
                 if (utilizacao != null)

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Xml.Linq;
+using System.Xml.Schema;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.Tests.Infra;
@@ -43,6 +46,10 @@ namespace InvoiceOne.Tests.DI
                 fatura.Lines.ItemCode = "I001";
                 fatura.Lines.Quantity = quantidadeEPreco[i];
                 fatura.Lines.UnitPrice = quantidadeEPreco[i + 1];
+                fatura.Lines.CSTCode = "0.00";
+                fatura.Lines.CSTforIPI = "53";
+                fatura.Lines.CSTforPIS = "07";
+                fatura.Lines.CSTforCOFINS = "07";
             }
             Assert.Equal(0, fatura.Add());
             return int.Parse(sap.GetNewObjectKey());
@@ -67,6 +74,34 @@ namespace InvoiceOne.Tests.DI
             Assert.Equal(ProcessStatusEnum.Authorized, segunda.StatusIdEnum);
             Assert.Equal(new[] { "71.00", "71.00" }, new[] { Total(primeira, "vProd"), Total(primeira, "vNF") });
             Assert.Equal(new[] { "30.25", "30.25" }, new[] { Total(segunda, "vProd"), Total(segunda, "vNF") });
+            // a descrição da linha e o nome do cliente, que o SAP preenche: o procNFe segue o leiaute oficial
+            Assert.Equal("CLIENTE TESTE LTDA", BancoDeTeste.Sql($"SELECT \"CardName\" FROM \"{BancoDeTeste.CompanyDb}\".\"OINV\" WHERE \"DocEntry\" = {primeira.DocEntry}"));
+            Assert.Contains("<xProd>PRODUTO TESTE</xProd>", primeira.XmlSefaz.UnZipStr());
+            var esquemas = new XmlSchemaSet();
+            esquemas.Add(null, Path.Combine(BancoDeTeste.Schemas, "nfe", "PL_009_V4", "procNFe_v4.00.xsd"));
+            var erros = new List<string>();
+            XDocument.Parse(primeira.XmlSefaz.UnZipStr()).Validate(esquemas, (s, e) => erros.Add(e.Message));
+            Assert.Equal("", string.Join("\n", erros));
+        }
+
+        // A devolução feita a partir da fatura (linhas com BaseType, BaseEntry e BaseLine, sem preço), como o cancelamento
+        // por devolução a faz, leva o preço e a quantidade em aberto da linha da fatura.
+        [Fact]
+        public void DevolucaoBaseadaNaFaturaLevaPrecoEQuantidadeDaFatura()
+        {
+            var sap = Sap();
+            var fatura = Fatura(sap, (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 92, 2, 35.5);
+            var devolucao = (Documents)sap.GetBusinessObject(BoObjectTypes.oCreditNotes);
+            devolucao.CardCode = "C001";
+            devolucao.DocDate = DateTime.Today;
+            devolucao.Lines.BaseType = 13;
+            devolucao.Lines.BaseEntry = fatura;
+            devolucao.Lines.BaseLine = 0;
+            devolucao.Lines.ItemCode = "I001";
+            Assert.Equal(0, devolucao.Add());
+
+            Assert.True(devolucao.GetByKey(int.Parse(sap.GetNewObjectKey())));
+            Assert.Equal(new[] { 2, 35.5, 71 }, new[] { devolucao.Lines.Quantity, devolucao.Lines.UnitPrice, devolucao.Lines.LineTotal });
         }
     }
 }
