@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Xml.Linq;
-using System.Xml.Schema;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.Tests.Infra;
@@ -77,11 +74,7 @@ namespace InvoiceOne.Tests.DI
             // a descrição da linha e o nome do cliente, que o SAP preenche: o procNFe segue o leiaute oficial
             Assert.Equal("CLIENTE TESTE LTDA", BancoDeTeste.Sql($"SELECT \"CardName\" FROM \"{BancoDeTeste.CompanyDb}\".\"OINV\" WHERE \"DocEntry\" = {primeira.DocEntry}"));
             Assert.Contains("<xProd>PRODUTO TESTE</xProd>", primeira.XmlSefaz.UnZipStr());
-            var esquemas = new XmlSchemaSet();
-            esquemas.Add(null, Path.Combine(BancoDeTeste.Schemas, "nfe", "PL_009_V4", "procNFe_v4.00.xsd"));
-            var erros = new List<string>();
-            XDocument.Parse(primeira.XmlSefaz.UnZipStr()).Validate(esquemas, (s, e) => erros.Add(e.Message));
-            Assert.Equal("", string.Join("\n", erros));
+            Assert.Equal("", TransmissaoTests.ErrosDoEsquema(primeira.XmlSefaz.UnZipStr(), "procNFe_v4.00.xsd"));
         }
 
         // A devolução feita a partir da fatura (linhas com BaseType, BaseEntry e BaseLine, sem preço), como o cancelamento

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Linq;
-using System.Xml.Schema;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.Tests.Infra;
@@ -24,11 +21,7 @@ namespace InvoiceOne.Tests.NFe
 
             var historico = DBInvOne.GetAll<ProcessHist>(new KeyValuePair<string, object>(Process.FieldsName.BatchId, lote.BatchId))
                 .Single(h => h.StatusIdEnum == ProcessStatusEnum.Canceled && h.XmlProcEvento != null && h.XmlProcEvento.Length > 0);
-            var esquemas = new XmlSchemaSet();
-            esquemas.Add(null, Path.Combine(BancoDeTeste.Schemas, "nfe", "PL_009_V4", "procEventoCancNFe_v1.00.xsd"));
-            var erros = new List<string>();
-            XDocument.Parse(historico.XmlProcEvento.UnZipStr()).Validate(esquemas, (s, e) => erros.Add(e.Message));
-            Assert.Equal("", string.Join("\n", erros));
+            Assert.Equal("", TransmissaoTests.ErrosDoEsquema(historico.XmlProcEvento.UnZipStr(), "procEventoCancNFe_v1.00.xsd"));
         }
     }
 }

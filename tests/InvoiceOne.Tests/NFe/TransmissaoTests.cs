@@ -40,11 +40,17 @@ namespace InvoiceOne.Tests.NFe
             Assert.Matches("^[0-9]{15}$", lote.ProtocolNumber);
             Assert.Matches("^[0-9]{44}$", lote.KeyNfe);
             // the lot as it went to the SEFAZ follows the official layout
+            Assert.Equal("", ErrosDoEsquema(lote.XmlEnvAssinado.UnZipStr(), "enviNFe_v4.00.xsd"));
+        }
+
+        // Os erros do XML contra o esquema oficial (../shared/schemas/nfe/PL_009_V4).
+        internal static string ErrosDoEsquema(string xml, string esquema)
+        {
             var esquemas = new XmlSchemaSet();
-            esquemas.Add(null, Path.Combine(BancoDeTeste.Schemas, "nfe", "PL_009_V4", "enviNFe_v4.00.xsd"));
+            esquemas.Add(null, Path.Combine(BancoDeTeste.Schemas, "nfe", "PL_009_V4", esquema));
             var erros = new List<string>();
-            XDocument.Parse(lote.XmlEnvAssinado.UnZipStr()).Validate(esquemas, (s, e) => erros.Add(e.Message));
-            Assert.Equal("", string.Join("\n", erros));
+            XDocument.Parse(xml).Validate(esquemas, (s, e) => erros.Add(e.Message));
+            return string.Join("\n", erros);
         }
 
         [Fact]
