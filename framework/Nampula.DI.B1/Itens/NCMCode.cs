@@ -20,9 +20,9 @@ namespace Nampula.DI.B1.Itens
 
         public struct FieldsDescription
         {
-            public static readonly String AbsEntry = "Código";
-            public static readonly String NcmCode = "NCM";
-            public static readonly String Descrip = "Descrição";
+            public static readonly String AbsEntry = "AbsEntry";
+            public static readonly String NcmCode = "NcmCode";
+            public static readonly String Descrip = "Descrip";
         }
 
         private readonly TableAdapterField m_AbsEntry = new TableAdapterField(FieldsName.AbsEntry, FieldsDescription.AbsEntry, DbType.Int32, 11, 0, true);
