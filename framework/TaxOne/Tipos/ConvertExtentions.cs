@@ -95,12 +95,12 @@ namespace TaxOne.Tipos
             if (texto != null && tipoBase == typeof(DateTime))
             {
                 DateTime data;
-                if (DateTime.TryParse(texto, CultureInfo.InvariantCulture, DateTimeStyles.None, out data))
+                if (DateTime.TryParse(texto, CulturaBrasileira, DateTimeStyles.None, out data))
                 {
                     return data;
                 }
 
-                return DateTime.Parse(texto, CulturaBrasileira);
+                return DateTime.Parse(texto, CultureInfo.InvariantCulture);
             }
 
             if (value is Enum)
