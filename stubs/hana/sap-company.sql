@@ -182,6 +182,14 @@ CREATE TABLE IF NOT EXISTS "ITR1" ("ReconNum" INTEGER, "SrcObjTyp" VARCHAR(20), 
 INSERT INTO "OWGT" ("UnitCode", "UnitDisply", "WightInMG") SELECT * FROM (VALUES (1, 'mg', 1), (2, 'g', 1000), (3, 'kg', 1000000), (4, 't', 1000000000)) v WHERE NOT EXISTS (SELECT 1 FROM "OWGT");
 -- the countries a company is created with (OCRY; here only Brazil, the one the documents use)
 INSERT INTO "OCRY" ("Code", "Name") SELECT 'BR', 'Brasil' WHERE NOT EXISTS (SELECT 1 FROM "OCRY" WHERE "Code" = 'BR');
+-- os estados do Brasil (OCST) e o grupo de itens padrão (OITB) com que o SAP cria uma empresa da localização Brasil
+INSERT INTO "OCST" ("Code", "Country", "Name") SELECT c, 'BR', n FROM (VALUES ('AC', 'Acre'), ('AL', 'Alagoas'), ('AP', 'Amapá'), ('AM', 'Amazonas'),
+    ('BA', 'Bahia'), ('CE', 'Ceará'), ('DF', 'Distrito Federal'), ('ES', 'Espírito Santo'), ('GO', 'Goiás'), ('MA', 'Maranhão'),
+    ('MT', 'Mato Grosso'), ('MS', 'Mato Grosso do Sul'), ('MG', 'Minas Gerais'), ('PA', 'Pará'), ('PB', 'Paraíba'), ('PR', 'Paraná'),
+    ('PE', 'Pernambuco'), ('PI', 'Piauí'), ('RJ', 'Rio de Janeiro'), ('RN', 'Rio Grande do Norte'), ('RS', 'Rio Grande do Sul'),
+    ('RO', 'Rondônia'), ('RR', 'Roraima'), ('SC', 'Santa Catarina'), ('SP', 'São Paulo'), ('SE', 'Sergipe'), ('TO', 'Tocantins')) v(c, n)
+    WHERE NOT EXISTS (SELECT 1 FROM "OCST" WHERE "Country" = 'BR');
+INSERT INTO "OITB" ("ItmsGrpCod", "ItmsGrpNam") SELECT 100, 'Itens' WHERE NOT EXISTS (SELECT 1 FROM "OITB" WHERE "ItmsGrpCod" = 100);
 
 -- TaxOne (add-on fiscal que o InvoiceOne pressupõe instalado na empresa): os campos de usuário que ele cria nas tabelas
 -- do SAP e que o código lê sempre, cada um com sua linha em CUFD (onde SAP registra os campos de usuário): nos itens
