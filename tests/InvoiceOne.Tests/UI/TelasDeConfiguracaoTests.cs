@@ -103,36 +103,128 @@ namespace InvoiceOne.Tests.UI
         public void BeneficioFiscalPorUfGravaUmBeneficioNovo()
         {
             EmpresaDeTeste.Obter();
-            // o grupo de itens do SAP a que o benefício se aplica
-            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"OITB\" VALUES (117, 'Bebidas')");
             Menu(Raiz, "Configuração", "Código do Benefício Fiscal por UF");
             var lista = Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalListaForm>();
             // "Novo" abre a tela do benefício como diálogo: o clique fica na fila da janela
             Na(() => lista.BeginInvoke(new Action(() => Clicar(lista, "cmdNovo"))));
             Esperar(() => Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>() != null, 20);
             var beneficio = Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>();
+            // a pesquisa de UF lista os estados da empresa SAP (OCST, como sap-company.sql a cria); o usuário escolhe SP
+            var ufs = Escolher(beneficio, "ufEditName", "Code", "SP");
+            Assert.Contains("RJ", ufs);
             Na(() =>
             {
-                foreach (var campo in new[] { "grupoItemEdit=117", "txtCodigoBenFiscalUf=SP810001", "cstEdit=20", "ufEdit=SP", "vigenciaEdit=01/01/2026" })
+                // o grupo de itens padrão da empresa SAP (OITB)
+                Digitar(beneficio, "grupoItemEdit", 100);
+                foreach (var campo in new[] { "txtCodigoBenFiscalUf=SP810001", "cstEdit=20", "vigenciaEdit=01/01/2026" })
                     Campo<DevExpress.XtraEditors.BaseEdit>(beneficio, campo.Split('=')[0]).EditValue = campo.Split('=')[1];
                 Clicar(beneficio, "btnOk");
             });
-            Assert.Contains(DBInvOne.GetAll<BeneficioFiscalGrupo>(), b => b.GrupoItem == 117 && b.CodBeneficio == "SP810001" && b.Uf == "SP");
+            Assert.Equal("Itens", Na(() => Campo<DevExpress.XtraEditors.BaseEdit>(beneficio, "grupoItemNomeEdit").EditValue));
+            Assert.Contains(DBInvOne.GetAll<BeneficioFiscalGrupo>(), b => b.GrupoItem == 100 && b.CodBeneficio == "SP810001" && b.Uf == "SP");
             Na(() => beneficio.Close());
             Na(() => lista.Close());
         }
 
-        [Fact]
-        public void CargaIbptLeOCsvNoLeiauteDoIbpt()
+        // Abre a pesquisa do botão do campo, escolhe a linha cuja coluna tem o valor e devolve os valores que a lista mostrava nessa coluna.
+        private static System.Collections.Generic.List<string> Escolher(Form tela, string campo, string coluna, string valor)
         {
-            var arquivo = Path.GetTempFileName();
+            // a lista é um diálogo: quem escolhe a linha é o teste, não o respondedor
+            OutroPrograma = true;
+            try
+            {
+                Na(() => tela.BeginInvoke(new Action(() =>
+                {
+                    var botao = Campo<DevExpress.XtraEditors.ButtonEdit>(tela, campo);
+                    botao.PerformClick(botao.Properties.Buttons[0]);
+                })));
+                Esperar(() => Tela<Nampula.UI.Helpers.ChooseFromListForm>() != null, 20);
+                return Na(() =>
+                {
+                    var pesquisa = Tela<Nampula.UI.Helpers.ChooseFromListForm>();
+                    var view = Campo<GridView>(pesquisa, "_view");
+                    var valores = Enumerable.Range(0, view.RowCount).Select(i => Convert.ToString(view.GetRowCellValue(i, coluna))).ToList();
+                    view.FocusedRowHandle = valores.IndexOf(valor);
+                    ((Button)pesquisa.AcceptButton).PerformClick();
+                    return valores;
+                });
+            }
+            finally
+            {
+                OutroPrograma = false;
+            }
+        }
+
+        [Fact]
+        public void AliquotaPorNcmGravaONcmEscolhidoNaPesquisa()
+        {
+            EmpresaDeTeste.Obter();
+            Menu(Raiz, "Configuração", "Reforma Tributária", "Configurações de Alíquotas");
+            var tipos = Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.ListaAliquotaForm>();
+            // "Editar" abre as alíquotas do tipo focado (2, Padrão), e "Novo" na aba NCM a alíquota nova, cada uma como diálogo
+            Na(() =>
+            {
+                var view = Campo<GridView>(tipos, "viewAliquotas");
+                view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(i => Convert.ToInt32(view.GetRowCellValue(i, "Id")) == 2);
+                tipos.BeginInvoke(new Action(() => Clicar(tipos, "editarBtn")));
+            });
+            Esperar(() => Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.AliquotasForm>() != null, 20);
+            var aliquotas = Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.AliquotasForm>();
+            Na(() =>
+            {
+                Campo<Nampula.UI.TabControl>(aliquotas, "aliquotaTab").SelectedTabPage = Campo<DevExpress.XtraTab.XtraTabPage>(aliquotas, "aliquotaNcmPag");
+                aliquotas.BeginInvoke(new Action(() => Clicar(aliquotas, "novoBtn")));
+            });
+            Esperar(() => Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.NovaAliquotaForm>() != null, 20);
+            var nova = Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.NovaAliquotaForm>();
+            Escolher(nova, "ncmEdit", "NcmCode", "84713012");
+            Assert.Equal("84713012", Na(() => Campo<DevExpress.XtraEditors.BaseEdit>(nova, "txtNcm").EditValue));
+            Na(() =>
+            {
+                Campo<DevExpress.XtraEditors.BaseEdit>(nova, "inicioVigenciaEdit").EditValue = new DateTime(2027, 1, 1);
+                Campo<DevExpress.XtraEditors.BaseEdit>(nova, "aliquotaCbsEdit").EditValue = "0,9";
+                Clicar(nova, "btnOk");
+            });
+            Assert.Contains(DBInvOne.GetAll<InvoiceOne.DI.Processes.DeterminacaoCclass.AliquotaNcm>(), a => a.TipoAliquotaId == 2 && a.NcmCode == "84713012");
+            Na(() => nova.Close());
+            Na(() => aliquotas.Close());
+            Na(() => tipos.Close());
+        }
+
+        [Fact]
+        public void CargaIbptImportaOCsvDoIbptComAsVigenciasEmDiaMesAno()
+        {
+            EmpresaDeTeste.Obter();
+            // o arquivo do IBPT de SP (a UF vem do nome), com as datas em dia/mês/ano
+            var arquivo = Path.Combine(Path.GetTempPath(), "TabelaIBPTaxSP26.1.A.csv");
             File.WriteAllText(arquivo, "codigo;ex;tipo;descricao;nacionalfederal;importadosfederal;estadual;municipal;vigenciainicio;vigenciafim;chave;versao;fonte\n" +
-                "22021000;;0;\"Águas; minerais\";13,45;15,45;18,00;0,00;01/01/2026;31/12/2026;A1B2C3;26.1.A;IBPT/empresometro.com.br\n");
-            var tabela = new InvoiceOne.UI.Settings.Excel.ImportadorCargaTribIbpt().LerArquivoCsvCargaIbpt(arquivo);
+                "22021000;;0;\"Águas; minerais\";13,45;15,45;18,00;0,00;01/12/2026;15/01/2027;A1B2C3;26.1.A;IBPT/empresometro.com.br\n");
+            Menu(Raiz, "Configuração", "Cadastro de Carga Tributária (IBPT)");
+            var tela = Tela<InvoiceOne.UI.Settings.CargaTributariaIbptForm>();
+            // "Importar", no menu do botão Excel, pede o arquivo no diálogo de abrir arquivo: o teste digita o caminho e abre
+            OutroPrograma = true;
+            try
+            {
+                Na(() => tela.BeginInvoke(new Action(() => Campo<Control>(tela, "btnExcel").ContextMenuStrip.Items[0].PerformClick())));
+                Func<Form> dialogo = () => Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm");
+                Esperar(() => dialogo() != null, 20);
+                Na(() =>
+                {
+                    dialogo().Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = arquivo;
+                    ((Button)dialogo().AcceptButton).PerformClick();
+                });
+            }
+            finally
+            {
+                OutroPrograma = false;
+            }
+            // a pergunta "Deseja efetuar a importação" é respondida Sim e a importação corre em segundo plano
+            Esperar(() => DBInvOne.GetAll<CargaTributariaIbpt>().Any(c => c.UF == "SP") && !Campo<System.ComponentModel.BackgroundWorker>(tela, "importExelWorker").IsBusy);
             File.Delete(arquivo);
-            Assert.Equal(13, tabela.Columns.Count);
-            Assert.Equal("Águas; minerais", tabela.Rows[0]["descricao"]);
-            Assert.Equal(DBNull.Value, tabela.Rows[0]["ex"]);
+            var carga = DBInvOne.GetAll<CargaTributariaIbpt>().Single(c => c.UF == "SP");
+            Assert.Equal(new object[] { 22021000, "Águas; minerais", new DateTime(2026, 12, 1), new DateTime(2027, 1, 15) },
+                new object[] { carga.Codigo, carga.Descricao, carga.VigenciaInicio, carga.VigenciaFim });
+            Na(() => tela.Close());
         }
     }
 }
