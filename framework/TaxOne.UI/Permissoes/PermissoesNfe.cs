@@ -111,7 +111,7 @@ namespace TaxOne.UI.Permissoes
                 if (naoLicenciadas.Count == 0)
                     return true;
                 Application.GetInstance().SetTextOnStatusBar("[TaxPlus NF-e / NFC-e] Licença não encontrada para: " + string.Join(", ", naoLicenciadas)
-                    + ". A transmissão das NF-e destas empresas será recusada.", BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
+                    + ". As NF-e destas empresas continuam sendo transmitidas.", BoMessageTime.bmt_Long, BoStatusBarMessageType.smt_Warning);
                 return false;
             }
             catch (Exception ex)

@@ -17,7 +17,8 @@ namespace InvoiceOne.Tests.UI
             Assert.Contains("Acompanhamento de Documentos (Follow-Up)", menus);
             Assert.Contains("Inutilização de Numeração", menus);
             Assert.Contains("Configuração", menus);
-            Assert.Contains(Application.GetInstance().Messages, m => m.Contains("Licença não encontrada"));
+            // o aviso diz o que o programa faz: as NF-e da empresa sem licença continuam sendo transmitidas (e autorizadas, tests/NFe)
+            Assert.Contains(Application.GetInstance().Messages, m => m.Contains("Licença não encontrada") && m.EndsWith("As NF-e destas empresas continuam sendo transmitidas."));
         }
     }
 }
