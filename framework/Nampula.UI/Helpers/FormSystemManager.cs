@@ -9,8 +9,8 @@ namespace Nampula.UI.Helpers
     {
         private static FormSystemManager s_instance;
         private readonly List<FormSystem> _forms = new List<FormSystem>();
-        // os FormSystem de cada formulário aberto: o registrado serve ao primeiro formulário do seu tipo, os outros
-        // formulários abertos ao mesmo tempo têm cada um o seu, novo, do mesmo tipo
+        // os FormSystem de cada formulário aberto: cada formulário tem o seu, novo, do tipo do registrado, do seu
+        // primeiro evento até o seu fechamento
         private readonly Dictionary<string, List<FormSystem>> _porFormulario = new Dictionary<string, List<FormSystem>>();
 
         public static FormSystemManager Instance()
@@ -49,9 +49,8 @@ namespace Nampula.UI.Helpers
         {
             if (_porFormulario.TryGetValue(pFormUID, out var forms))
                 return forms;
-            var emUso = _porFormulario.Values.SelectMany(f => f).ToList();
             forms = _forms.Where(f => f.FormTypeId == pFormType)
-                .Select(f => emUso.Contains(f) ? (FormSystem)Activator.CreateInstance(f.GetType()) : f).ToList();
+                .Select(f => (FormSystem)Activator.CreateInstance(f.GetType())).ToList();
             if (forms.Count > 0)
                 _porFormulario[pFormUID] = forms;
             return forms;
