@@ -360,6 +360,9 @@ namespace Nampula.DI
                 return Enum.ToObject(type, Convert.ToInt64(pValue, CultureInfo.InvariantCulture));
             if (type == typeof(bool) && pValue is string s)
                 return s == "1" || s.Equals("Y", StringComparison.OrdinalIgnoreCase) || s.Equals("true", StringComparison.OrdinalIgnoreCase);
+            // data como texto na cultura do SAP Business One no Brasil (dd/MM/yyyy), como o To<DateTime> do TaxOne a lê
+            if (type == typeof(string) && pValue is DateTime data)
+                return data.ToString(CultureInfo.GetCultureInfo("pt-BR"));
             return Convert.ChangeType(pValue, type, CultureInfo.InvariantCulture);
         }
     }

@@ -46,7 +46,8 @@ namespace TaxOne.Tipos
             var texto = value as string;
             if (tipoBase == typeof(string))
             {
-                return Convert.ToString(value is Enum ? (object)Convert.ToInt64(value) : value, CultureInfo.InvariantCulture);
+                // a data vira texto em dd/MM/yyyy, como o To<DateTime> a lê de volta
+                return Convert.ToString(value is Enum ? (object)Convert.ToInt64(value) : value, value is DateTime ? CulturaBrasileira : CultureInfo.InvariantCulture);
             }
 
             if (texto != null)
