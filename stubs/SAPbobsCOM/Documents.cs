@@ -167,6 +167,12 @@ namespace SAPbobsCOM
                 Default(Header, "WeightUnit", Company.Database.Scalar(connection, "SELECT \"WeightUnit\" FROM " + Company.Database.Table("OADM")));
             }
 
+            // na sequência de notas fiscais (SeqCode) o documento sem número leva o próximo dela
+            if (Header.I("SeqCode") != 0 && Header.I("Serial") == 0)
+            {
+                Header["Serial"] = Convert.ToInt32(Company.Database.Scalar(connection, "SELECT COALESCE(MAX(\"Serial\"), 0) + 1 FROM " + Company.Database.Table(HeaderTable) + " WHERE \"SeqCode\" = @p0", Header.I("SeqCode")));
+            }
+
             var parceiro = Company.Database.Select(connection, "OCRD", "\"CardCode\" = @p0", Header.S("CardCode")).FirstOrDefault() ?? new SboRow();
             Default(Header, "CardName", parceiro["CardName"]);
             var entrega = Company.Database.Select(connection, "CRD1", "\"CardCode\" = @p0 AND \"Address\" = @p1 AND \"AdresType\" = 'S'",
