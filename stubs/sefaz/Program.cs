@@ -4,8 +4,9 @@
 // protocol or rejects with the matching cStat, answers the consultations from what it authorised (kept in memory while
 // it runs), registers events (cancel, CC-e, manifest, EPEC) and disablings, answers the status service and the DF-e
 // distribution of what it authorised (to the recipient the NF-e's summary, resNFe, until it gives its ciência or
-// confirmação, the full procNFe after), the CT-e DF-e distribution of the CT-e it was given (the cteProc/cteOSProc files
-// of FOLDER, NSU = their order by name, to each CNPJ/CPF they name) and the CT-e taker's events (desacordo).
+// confirmação, the full procNFe after), the CT-e DF-e distribution of the CT-e it was given (the cteProc/cteOSProc/procEventoCTe
+// files of FOLDER, NSU = their order by name, to each CNPJ/CPF they name; an event also to those its CT-e names) and the
+// CT-e taker's events (desacordo).
 // Start: mono SefazLocal.exe --port 18350 [--dir FOLDER] (the addresses the code calls are in framework/TaxOne.Sefaz/ServicosDaSefaz.xml).
 using System;
 using System.IO;

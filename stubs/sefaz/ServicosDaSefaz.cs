@@ -451,20 +451,25 @@ namespace SefazLocal
             return new XElement(ns + "retEventoCTe", new XAttribute("versao", eventoCTe.GetAttribute("versao")), retInf);
         }
 
-        // CTeDistribuicaoDFe: os CT-e dados ao stand-in (os XML da pasta, NSU = a sua ordem pelo nome) que citam o CNPJ/CPF.
+        // CTeDistribuicaoDFe: os CT-e dados ao stand-in (os XML da pasta, NSU = a sua ordem pelo nome) que citam o CNPJ/CPF,
+        // e os eventos (procEventoCTe) que o citam ou que são de um CT-e que o cita.
         private List<DocumentoDistribuido> CtesDoInteressado(string interessado)
         {
             var documentos = new List<DocumentoDistribuido>();
             if (_pastaDeCte == null || !Directory.Exists(_pastaDeCte))
                 return documentos;
             var nsu = 0;
+            var chavesDoInteressado = new HashSet<string>();
             foreach (var arquivo in Directory.GetFiles(_pastaDeCte, "*.xml").OrderBy(a => a, StringComparer.Ordinal))
             {
                 nsu++;
                 var xml = File.ReadAllText(arquivo);
                 var raiz = XDocument.Parse(xml).Root;
-                if (!raiz.Descendants().Any(e => (e.Name.LocalName == "CNPJ" || e.Name.LocalName == "CPF") && e.Value == interessado))
+                var chave = raiz.Descendants().FirstOrDefault(e => e.Name.LocalName == "chCTe")?.Value;
+                if (!raiz.Descendants().Any(e => (e.Name.LocalName == "CNPJ" || e.Name.LocalName == "CPF") && e.Value == interessado)
+                    && !(raiz.Name.LocalName == "procEventoCTe" && chavesDoInteressado.Contains(chave)))
                     continue;
+                chavesDoInteressado.Add(chave);
                 var schema = (raiz.Name.LocalName == "cteOSProc" ? "procCTeOS" : raiz.Name.LocalName == "procEventoCTe" ? "procEventoCTe" : "procCTe") + "_v" + (string)raiz.Attribute("versao") + ".xsd";
                 documentos.Add(new DocumentoDistribuido { Nsu = nsu, Interessado = interessado, Schema = schema, Xml = xml });
             }
