@@ -62,7 +62,7 @@ namespace CTe_v400
         chBPe
     }
 
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte", IncludeInSchema = false)]
+    [XmlType(Namespace = "", IncludeInSchema = false)]
     public enum ItemChoiceType10
     {
         CNPJ,

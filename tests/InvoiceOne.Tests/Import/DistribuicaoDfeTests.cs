@@ -82,6 +82,7 @@ namespace InvoiceOne.Tests.Import
             File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-1.xml"), Cte(chaves[0], "77888999000181"));
             File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-2.xml"), Cte(ChaveDoCte(9), "11444777000161")); // de outra empresa
             File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-3.xml"), Cte(chaves[1], "77888999000181"));
+            File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-4.xml"), Cancelamento(chaves[1]));
             var servico = new ServicoDistribuicaoDfeCte();
 
             var recusa = servico.DownloadDeEventosPorNsu(configuracao);
@@ -93,9 +94,10 @@ namespace InvoiceOne.Tests.Import
             Passo(servico, "AddPorSchema", configuracao, retorno, DBTaxOne.GetByKey<Entidade>(configuracao.EntityId), configuracao.CodigoNsuCte);
             Passo(servico, "SalvarUltimoNsu", configuracao, retorno);
 
-            Assert.Equal(2, retorno.docZip.Count);
-            Assert.All(chaves, c => Assert.Equal(DocReceivedStatusEnum.DocFoundSefaz, Recebido(c).StatusEnum));
-            Assert.Equal("000000000000003", DBInvOne.GetByKey<ReceiptSetting>(configuracao.EntityId).CodigoNsuCte);
+            Assert.Equal(3, retorno.docZip.Count);
+            Assert.Equal(DocReceivedStatusEnum.DocFoundSefaz, Recebido(chaves[0]).StatusEnum);
+            Assert.Equal(DocReceivedStatusEnum.Canceled, Recebido(chaves[1]).StatusEnum);
+            Assert.Equal("000000000000004", DBInvOne.GetByKey<ReceiptSetting>(configuracao.EntityId).CodigoNsuCte);
         }
 
         // Uma empresa só do teste (cópia da de teste com outro CNPJ), seu certificado e sua configuração de recebimento.
@@ -169,6 +171,18 @@ namespace InvoiceOne.Tests.Import
                    "<vPrest><vTPrest>250.00</vTPrest><vRec>250.00</vRec></vPrest></infCte></CTe>" +
                    "<protCTe versao=\"4.00\"><infProt><tpAmb>2</tpAmb><chCTe>" + chave + "</chCTe><dhRecbto>2026-12-10T10:00:05-03:00</dhRecbto><nProt>135260000000001</nProt>" +
                    "<cStat>100</cStat><xMotivo>Autorizado o uso do CT-e</xMotivo></infProt></protCTe></cteProc>";
+        }
+
+        // O cancelamento (110111) do CT-e pela transportadora, registrado pela SEFAZ: não cita o tomador.
+        private static string Cancelamento(string chave)
+        {
+            return "<procEventoCTe xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"4.00\"><eventoCTe versao=\"4.00\"><infEvento Id=\"ID110111" + chave + "001\">" +
+                   "<cOrgao>35</cOrgao><tpAmb>2</tpAmb><CNPJ>44555666000181</CNPJ><chCTe>" + chave + "</chCTe><dhEvento>2026-12-10T11:00:00-03:00</dhEvento>" +
+                   "<tpEvento>110111</tpEvento><nSeqEvento>1</nSeqEvento><detEvento versaoEvento=\"4.00\"><evCancCTe><descEvento>Cancelamento</descEvento>" +
+                   "<nProt>135260000000001</nProt><xJust>Frete contratado em duplicidade</xJust></evCancCTe></detEvento></infEvento></eventoCTe>" +
+                   "<retEventoCTe versao=\"4.00\"><infEvento><tpAmb>2</tpAmb><verAplic>SP-CTe</verAplic><cOrgao>35</cOrgao><cStat>135</cStat>" +
+                   "<xMotivo>Evento registrado e vinculado a CT-e</xMotivo><chCTe>" + chave + "</chCTe><tpEvento>110111</tpEvento><nSeqEvento>1</nSeqEvento>" +
+                   "<dhRegEvento>2026-12-10T11:00:05-03:00</dhRegEvento><nProt>135260000000002</nProt></infEvento></retEventoCTe></procEventoCTe>";
         }
     }
 }
