@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace CTe_v300
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(Namespace = "")]
     public class TProcEvento
     {
         public TEvento eventoCTe { get; set; }

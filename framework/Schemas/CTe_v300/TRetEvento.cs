@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace CTe_v300
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(Namespace = "")]
     public class TRetEvento
     {
         public TRetEventoInfEvento infEvento { get; set; }
@@ -10,7 +10,7 @@ namespace CTe_v300
         public string versao { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TRetEventoInfEvento
     {
         public TAmb tpAmb { get; set; }

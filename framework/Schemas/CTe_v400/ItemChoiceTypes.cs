@@ -44,14 +44,14 @@ namespace CTe_v400
         CPF
     }
 
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte", IncludeInSchema = false)]
+    [XmlType(Namespace = "", IncludeInSchema = false)]
     public enum ItemChoiceType8
     {
         CNPJ,
         CPF
     }
 
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte", IncludeInSchema = false)]
+    [XmlType(Namespace = "", IncludeInSchema = false)]
     public enum ItemsChoiceType
     {
         nDoc,

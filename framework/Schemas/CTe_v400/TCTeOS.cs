@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace CTe_v400
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(Namespace = "")]
     public class TCTeOS
     {
         public TCTeOSInfCte infCte { get; set; }
@@ -10,7 +10,7 @@ namespace CTe_v400
         public string versao { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCte
     {
         public TCTeOSInfCteIde ide { get; set; }
@@ -26,7 +26,7 @@ namespace CTe_v400
         public string versao { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteIde
     {
         public string CFOP { get; set; }
@@ -42,7 +42,7 @@ namespace CTe_v400
         public string cMunFim { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteCompl
     {
         public string xObs { get; set; }
@@ -50,7 +50,7 @@ namespace CTe_v400
         public TCTeOSInfCteComplObsCont[] ObsCont { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteComplObsCont
     {
         public string xTexto { get; set; }
@@ -58,7 +58,7 @@ namespace CTe_v400
         public string xCampo { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteEmit
     {
         public string CNPJ { get; set; }
@@ -68,7 +68,7 @@ namespace CTe_v400
         public TEndeEmi enderEmit { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteToma
     {
         [XmlElement("CNPJ", typeof(string))]
@@ -85,7 +85,7 @@ namespace CTe_v400
         public string email { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteVPrest
     {
         public string vTPrest { get; set; }
@@ -94,28 +94,28 @@ namespace CTe_v400
         public TCTeOSInfCteVPrestComp[] Comp { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteVPrestComp
     {
         public string xNome { get; set; }
         public string vComp { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteImp
     {
         public TImpOS ICMS { get; set; }
         public string infAdFisco { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteInfCTeNorm
     {
         [XmlElement("infDocRef")]
         public TCTeOSInfCteInfCTeNormInfDocRef[] infDocRef { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteInfCTeNormInfDocRef
     {
         [XmlElement("nDoc", typeof(string))]
@@ -130,7 +130,7 @@ namespace CTe_v400
         public ItemsChoiceType[] ItemsElementName { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TCTeOSInfCteInfCteComp
     {
         public string chCTe { get; set; }

@@ -2,7 +2,8 @@ using System.Xml.Serialization;
 
 namespace CTe_v400
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    // Sem namespace próprio: o do elemento que o contém (o cteProc lido com o namespace, o cteOSProc sem ele).
+    [XmlType]
     public class TEndeEmi
     {
         public string xLgr { get; set; }

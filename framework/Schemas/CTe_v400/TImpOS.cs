@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace CTe_v400
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(Namespace = "")]
     public class TImpOS
     {
         [XmlElement("ICMS00", typeof(TImpOSICMS00))]
@@ -14,37 +14,37 @@ namespace CTe_v400
         public object Item { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TImpOSICMS00
     {
         public TImpOSICMS00CST CST { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TImpOSICMS20
     {
         public TImpOSICMS20CST CST { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TImpOSICMS45
     {
         public TImpOSICMS45CST CST { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TImpOSICMS90
     {
         public TImpOSICMS90CST CST { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TImpOSICMSOutraUF
     {
         public TImpOSICMSOutraUFCST CST { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TImpOSICMSSN
     {
         public TImpOSICMSSNCST CST { get; set; }

@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace CTe_v400
 {
-    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(Namespace = "")]
     public class TProtCTeOS
     {
         public TProtCTeOSInfProt infProt { get; set; }
@@ -10,7 +10,7 @@ namespace CTe_v400
         public string versao { get; set; }
     }
 
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlType(AnonymousType = true, Namespace = "")]
     public class TProtCTeOSInfProt
     {
         public TAmb tpAmb { get; set; }

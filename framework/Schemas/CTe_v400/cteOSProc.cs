@@ -2,8 +2,9 @@ using System.Xml.Serialization;
 
 namespace CTe_v400
 {
-    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
-    [XmlRoot("cteOSProc", Namespace = "http://www.portalfiscal.inf.br/cte", IsNullable = false)]
+    // O cteOSProc sem namespaces, como o CteOs400Xml o lê (ele os remove do XML antes); tipo não anônimo: o XmlSerializer<T> do 003 também monta o de List<T>.
+    [XmlType(Namespace = "")]
+    [XmlRoot("cteOSProc", Namespace = "", IsNullable = false)]
     public class cteOSProc
     {
         public TCTeOS CTeOS { get; set; }

@@ -83,6 +83,11 @@ namespace InvoiceOne.Tests.Import
             File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-2.xml"), Cte(ChaveDoCte(9), "11444777000161")); // de outra empresa
             File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-3.xml"), Cte(chaves[1], "77888999000181"));
             File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-4.xml"), Cancelamento(chaves[1]));
+            var cte300 = ChaveDoCte(3);
+            var cteOs = ChaveDoCte(4, "67");
+            File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-5.xml"), Cte(cte300, "77888999000181", "3.00"));
+            File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-6.xml"), Cancelamento(cte300, "3.00"));
+            File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-7.xml"), CteOs(cteOs, "77888999000181"));
             var servico = new ServicoDistribuicaoDfeCte();
 
             var recusa = servico.DownloadDeEventosPorNsu(configuracao);
@@ -94,10 +99,12 @@ namespace InvoiceOne.Tests.Import
             Passo(servico, "AddPorSchema", configuracao, retorno, DBTaxOne.GetByKey<Entidade>(configuracao.EntityId), configuracao.CodigoNsuCte);
             Passo(servico, "SalvarUltimoNsu", configuracao, retorno);
 
-            Assert.Equal(3, retorno.docZip.Count);
+            Assert.Equal(6, retorno.docZip.Count);
             Assert.Equal(DocReceivedStatusEnum.DocFoundSefaz, Recebido(chaves[0]).StatusEnum);
             Assert.Equal(DocReceivedStatusEnum.Canceled, Recebido(chaves[1]).StatusEnum);
-            Assert.Equal("000000000000004", DBInvOne.GetByKey<ReceiptSetting>(configuracao.EntityId).CodigoNsuCte);
+            Assert.Equal(DocReceivedStatusEnum.Canceled, Recebido(cte300).StatusEnum);
+            Assert.Equal(XmlTypeEnum.CteOs400, Recebido(cteOs).XmlTypeEnum);
+            Assert.Equal("000000000000007", DBInvOne.GetByKey<ReceiptSetting>(configuracao.EntityId).CodigoNsuCte);
         }
 
         // Uma empresa só do teste (cópia da de teste com outro CNPJ), seu certificado e sua configuração de recebimento.
@@ -147,40 +154,57 @@ namespace InvoiceOne.Tests.Import
             return servico.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(servico);
         }
 
-        // 44 dígitos: UF, AAMM, CNPJ da transportadora, modelo 57, série, número, tpEmis, código e DV.
-        private static string ChaveDoCte(int numero)
+        // 44 dígitos: UF, AAMM, CNPJ da transportadora, modelo (57, ou 67 o CT-e OS), série, número, tpEmis, código e DV.
+        private static string ChaveDoCte(int numero, string modelo = "57")
         {
-            var chave = "3526124455566600018157001" + numero.ToString("D9") + "1" + numero.ToString("D8");
+            var chave = "35261244555666000181" + modelo + "001" + numero.ToString("D9") + "1" + numero.ToString("D8");
             int soma = 0, peso = 2;
             for (var i = chave.Length - 1; i >= 0; i--, peso = peso == 9 ? 2 : peso + 1)
                 soma += (chave[i] - '0') * peso;
             return chave + (soma % 11 < 2 ? 0 : 11 - soma % 11);
         }
 
-        // Um CT-e 4.00 autorizado, da transportadora de teste, cujo tomador (o destinatário, toma 3) é a empresa de tomador.
-        private static string Cte(string chave, string tomador)
+        // Um CT-e (4.00 ou 3.00) autorizado, da transportadora de teste, cujo tomador (o destinatário, toma 3) é a empresa de tomador.
+        private static string Cte(string chave, string tomador, string versao = "4.00")
         {
-            return "<cteProc xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"4.00\"><CTe><infCte versao=\"4.00\" Id=\"CTe" + chave + "\">" +
+            return "<cteProc xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"" + versao + "\"><CTe><infCte versao=\"" + versao + "\" Id=\"CTe" + chave + "\">" +
                    "<ide><cUF>35</cUF><cCT>" + chave.Substring(35, 8) + "</cCT><CFOP>5353</CFOP><natOp>FRETE</natOp><mod>57</mod><serie>1</serie><nCT>" +
                    int.Parse(chave.Substring(25, 9)) + "</nCT><dhEmi>2026-12-10T10:00:00-03:00</dhEmi><tpImp>1</tpImp><tpEmis>1</tpEmis><cDV>" + chave.Substring(43) +
                    "</cDV><tpAmb>2</tpAmb><tpCTe>0</tpCTe><toma3><toma>3</toma></toma3></ide>" +
                    "<emit><CNPJ>44555666000181</CNPJ><IE>222222222226</IE><xNome>TRANSPORTADORA DE TESTE</xNome><enderEmit><xLgr>RUA A</xLgr><nro>1</nro><xBairro>CENTRO</xBairro>" +
                    "<cMun>3550308</cMun><xMun>SAO PAULO</xMun><UF>SP</UF></enderEmit></emit>" +
                    "<rem><CNPJ>99888777000166</CNPJ><xNome>REMETENTE</xNome></rem>" +
-                   "<dest><CNPJ>" + tomador + "</CNPJ><IE>111111111119</IE><xNome>EMPRESA TOMADORA</xNome></dest>" +
+                   "<dest><CNPJ>" + tomador + "</CNPJ><IE>111111111119</IE><xNome>EMPRESA TOMADORA</xNome><enderDest><xLgr>RUA B</xLgr><nro>2</nro><xBairro>CENTRO</xBairro>" +
+                   "<cMun>3550308</cMun><xMun>SAO PAULO</xMun><UF>SP</UF></enderDest></dest>" +
                    "<vPrest><vTPrest>250.00</vTPrest><vRec>250.00</vRec></vPrest></infCte></CTe>" +
-                   "<protCTe versao=\"4.00\"><infProt><tpAmb>2</tpAmb><chCTe>" + chave + "</chCTe><dhRecbto>2026-12-10T10:00:05-03:00</dhRecbto><nProt>135260000000001</nProt>" +
+                   "<protCTe versao=\"" + versao + "\"><infProt><tpAmb>2</tpAmb><chCTe>" + chave + "</chCTe><dhRecbto>2026-12-10T10:00:05-03:00</dhRecbto><nProt>135260000000001</nProt>" +
                    "<cStat>100</cStat><xMotivo>Autorizado o uso do CT-e</xMotivo></infProt></protCTe></cteProc>";
         }
 
-        // O cancelamento (110111) do CT-e pela transportadora, registrado pela SEFAZ: não cita o tomador.
-        private static string Cancelamento(string chave)
+        // Um CT-e OS 4.00 autorizado, da transportadora de teste, cujo tomador é a empresa de tomador.
+        private static string CteOs(string chave, string tomador)
         {
-            return "<procEventoCTe xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"4.00\"><eventoCTe versao=\"4.00\"><infEvento Id=\"ID110111" + chave + "001\">" +
+            return "<cteOSProc xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"4.00\"><CTeOS versao=\"4.00\"><infCte versao=\"4.00\" Id=\"CTe" + chave + "\">" +
+                   "<ide><cUF>35</cUF><cCT>" + chave.Substring(35, 8) + "</cCT><CFOP>5353</CFOP><natOp>TRANSPORTE DE PESSOAS</natOp><mod>67</mod><serie>1</serie><nCT>" +
+                   int.Parse(chave.Substring(25, 9)) + "</nCT><dhEmi>2026-12-10T10:00:00-03:00</dhEmi><tpImp>1</tpImp><tpEmis>1</tpEmis><cDV>" + chave.Substring(43) +
+                   "</cDV><tpAmb>2</tpAmb><tpCTe>0</tpCTe><modal>01</modal><cMunIni>3550308</cMunIni><cMunFim>3550308</cMunFim></ide>" +
+                   "<emit><CNPJ>44555666000181</CNPJ><IE>222222222226</IE><xNome>TRANSPORTADORA DE TESTE</xNome><enderEmit><xLgr>RUA A</xLgr><nro>1</nro><xBairro>CENTRO</xBairro>" +
+                   "<cMun>3550308</cMun><xMun>SAO PAULO</xMun><UF>SP</UF></enderEmit></emit>" +
+                   "<toma><CNPJ>" + tomador + "</CNPJ><IE>111111111119</IE><xNome>EMPRESA TOMADORA</xNome><enderToma><xLgr>RUA B</xLgr><nro>2</nro><xBairro>CENTRO</xBairro>" +
+                   "<cMun>3550308</cMun><xMun>SAO PAULO</xMun><UF>SP</UF></enderToma></toma>" +
+                   "<vPrest><vTPrest>400.00</vTPrest><vRec>400.00</vRec></vPrest><imp><ICMS><ICMS45><CST>41</CST></ICMS45></ICMS></imp></infCte></CTeOS>" +
+                   "<protCTe versao=\"4.00\"><infProt><tpAmb>2</tpAmb><chCTe>" + chave + "</chCTe><dhRecbto>2026-12-10T10:00:05-03:00</dhRecbto><nProt>135260000000003</nProt>" +
+                   "<cStat>100</cStat><xMotivo>Autorizado o uso do CT-e</xMotivo></infProt></protCTe></cteOSProc>";
+        }
+
+        // O cancelamento (110111) do CT-e pela transportadora, registrado pela SEFAZ: não cita o tomador.
+        private static string Cancelamento(string chave, string versao = "4.00")
+        {
+            return "<procEventoCTe xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"" + versao + "\"><eventoCTe versao=\"" + versao + "\"><infEvento Id=\"ID110111" + chave + "001\">" +
                    "<cOrgao>35</cOrgao><tpAmb>2</tpAmb><CNPJ>44555666000181</CNPJ><chCTe>" + chave + "</chCTe><dhEvento>2026-12-10T11:00:00-03:00</dhEvento>" +
-                   "<tpEvento>110111</tpEvento><nSeqEvento>1</nSeqEvento><detEvento versaoEvento=\"4.00\"><evCancCTe><descEvento>Cancelamento</descEvento>" +
+                   "<tpEvento>110111</tpEvento><nSeqEvento>1</nSeqEvento><detEvento versaoEvento=\"" + versao + "\"><evCancCTe><descEvento>Cancelamento</descEvento>" +
                    "<nProt>135260000000001</nProt><xJust>Frete contratado em duplicidade</xJust></evCancCTe></detEvento></infEvento></eventoCTe>" +
-                   "<retEventoCTe versao=\"4.00\"><infEvento><tpAmb>2</tpAmb><verAplic>SP-CTe</verAplic><cOrgao>35</cOrgao><cStat>135</cStat>" +
+                   "<retEventoCTe versao=\"" + versao + "\"><infEvento><tpAmb>2</tpAmb><verAplic>SP-CTe</verAplic><cOrgao>35</cOrgao><cStat>135</cStat>" +
                    "<xMotivo>Evento registrado e vinculado a CT-e</xMotivo><chCTe>" + chave + "</chCTe><tpEvento>110111</tpEvento><nSeqEvento>1</nSeqEvento>" +
                    "<dhRegEvento>2026-12-10T11:00:05-03:00</dhRegEvento><nProt>135260000000002</nProt></infEvento></retEventoCTe></procEventoCTe>";
         }
