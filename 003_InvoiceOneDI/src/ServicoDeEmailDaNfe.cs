@@ -127,7 +127,7 @@ namespace InvoiceOne.DI.Processes
             var tPHQry = new TableQuery(eventProcessHist, true);
             tPHQry.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.EventId], evento.Id));
             tPHQry.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.StatusId], ProcessStatusEnum.Authorized));
-            tPHQry.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.XmlProcEvento], eCondition.IsNotNull));
+            tPHQry.Where.Add(new QueryParam(eventProcessHist.Collumns[EventProcessHistNfe.FieldsName.XmlProcEvento], eCondition.NotEmpty));
             var historico = eventProcessHist.FillCollection<EventProcessHistNfe>(tPHQry);
 
             if (!historico.Any())
@@ -143,7 +143,7 @@ namespace InvoiceOne.DI.Processes
             var participantes = ObterDadosDosParticipantes(notaFiscal);
             var template = GetTemplateEmail(setting);
 
-            if (envioDeEmailStatusEnum == EnvioDeEmailStatusEnum.Nenhum)
+            if (envioDeEmailStatusEnum == EnvioDeEmailStatusEnum.Unknown)
             {
                 envioDeEmailStatusEnum = ObterStatusParaEnvioDeEmail(process);
             }
@@ -477,7 +477,7 @@ namespace InvoiceOne.DI.Processes
             var tPHQry = new TableQuery(processoHist, true);
             tPHQry.Where.Add(new QueryParam(processoHist.Collumns[ProcessHist.FieldsName.BatchId], process.BatchId));
             tPHQry.Where.Add(new QueryParam(processoHist.Collumns[ProcessHist.FieldsName.StatusId], statusEnum));
-            tPHQry.Where.Add(new QueryParam(processoHist.Collumns[ProcessHist.FieldsName.XmlDeRetorno], eCondition.IsNotNull));
+            tPHQry.Where.Add(new QueryParam(processoHist.Collumns[ProcessHist.FieldsName.XmlDeRetorno], eCondition.NotEmpty));
             var historico = processoHist.FillCollection<ProcessHist>(tPHQry);
 
             if (!historico.Any())

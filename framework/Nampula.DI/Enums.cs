@@ -13,7 +13,9 @@ namespace Nampula.DI
         NotIn,
         IsNull,
         IsNotNull,
-        Between
+        Between,
+        // Nem nulo nem vazio (texto ou binário de tamanho maior que zero)
+        NotEmpty
     }
 
     /// <summary>Como uma condição (ou um grupo de condições) se junta às anteriores.</summary>

@@ -228,6 +228,8 @@ namespace Nampula.DI.SqlDialects
                     return $"{field} BETWEEN {pCtx.Add(value, pParam.Field.DbType)} AND {pCtx.Add(pParam.Value2, pParam.Field.DbType)}";
                 case eCondition.IsNotNull:
                     return $"{field} IS NOT NULL";
+                case eCondition.NotEmpty:
+                    return $"({field} IS NOT NULL AND {(m_IsHana ? "LENGTH" : "DATALENGTH")}({field}) > 0)";
                 case eCondition.In:
                 case eCondition.NotIn:
                     var values = value is IEnumerable list && !(value is string) ? list.Cast<object>().ToList() : new List<object> { value };

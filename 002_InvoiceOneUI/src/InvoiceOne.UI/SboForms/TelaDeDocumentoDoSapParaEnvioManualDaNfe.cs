@@ -262,7 +262,7 @@ namespace InvoiceOne.UI.SboForms
 
         private void AtualizarEnvio(long batchId, SettingCompany setting)
         {
-            if (setting.ProvedorSefazIdEnum != ProvedorSefazEnum.ApiRest) return;
+            if (setting.ProvedorSefazIdEnum != ProvedorSefazEnum.Da4i) return;
             var proc = DBInvOne.GetByKey<Process>(batchId, null);
             proc.StatusDeTransmissaoIdEnum = ProcessStatusEnum.None;
             proc.Update();

@@ -295,7 +295,7 @@ namespace InvoiceOne.UI.Settings
                 var companyId = viewCompany.GetFocusedDataRow()[CompanySource.FieldsName.Id].To<int>();
                 var setting = _companyGridCheckBox.RecordSels.FirstOrDefault(c => c.CompanyId == companyId) ?? new SettingCompany();
 
-                setting.ApiEnabled = provedor != ProvedorSefazEnum.Sefaz;
+                setting.ApiEnabled = provedor != ProvedorSefazEnum.AvalaraBrasil;
 
                 apiTokenStatic.Visible = apiTokenEdit.Visible = apiSecretStatic.Visible =
                     apiSecretEdit.Visible = apiTestButton.Visible =
@@ -325,11 +325,11 @@ namespace InvoiceOne.UI.Settings
 
             switch ((ProvedorSefazEnum)apiSefazComboBox?.Selected?.Value)
             {
-                case ProvedorSefazEnum.ApiRest:
-                case ProvedorSefazEnum.ApiRestPersonalizado:
+                case ProvedorSefazEnum.Oobj:
+                case ProvedorSefazEnum.Oobj2:
                     return new ApiRestDoOobj(setting,apiTokenEdit.Text, apiSecretEdit.Text,
                         apiTestUrlCheckBox.Checked, true);
-                case ProvedorSefazEnum.CloudFiori:
+                case ProvedorSefazEnum.InvoisedCloud:
                     return ObterApiRestCloudInvent();
                 default:
                     throw new Exception("Provedor de Comunicação não encontrada!");

@@ -18,7 +18,7 @@ namespace InvoiceOne.UI.Settings
         private void AlterarVisibilidadeDeCampoQuandoApiCloudAlterada()
         {
             var provedorEmAmbienteDev = (ProvedorSefazEnum)apiSefazComboBox?.Selected?.Value;
-            var cloudInvent = provedorEmAmbienteDev == ProvedorSefazEnum.CloudFiori;
+            var cloudInvent = provedorEmAmbienteDev == ProvedorSefazEnum.CloudInvent;
             var ambienteDev = provedorEmAmbienteDev == ProvedorSefazEnum.CloudFiori;
 
             int companyId = viewCompany.GetFocusedDataRow()[CompanySource.FieldsName.Id].To<int>();
@@ -26,7 +26,7 @@ namespace InvoiceOne.UI.Settings
             var settingCompany = _companyGridCheckBox.RecordSels
                 .FirstOrDefault(c => c.CompanyId == companyId) ?? new SettingCompany();
 
-            settingCompany.ApiEnabled = provedorEmAmbienteDev != ProvedorSefazEnum.Sefaz;
+            settingCompany.ApiEnabled = provedorEmAmbienteDev != ProvedorSefazEnum.TaxPlusEsferizado;
 
             if (!settingCompany.ApiEnabled)
             {
@@ -215,7 +215,7 @@ namespace InvoiceOne.UI.Settings
                 var settingCompany = _companyGridCheckBox.RecordSels
                     .FirstOrDefault(c => c.CompanyId == companyId) ?? new SettingCompany();
 
-                settingCompany.ApiEnabled = tipoProvedor != ProvedorSefazEnum.Sefaz;
+                settingCompany.ApiEnabled = tipoProvedor != ProvedorSefazEnum.TaxPlusEsferizado;
 
                 if (settingCompany.ApiEnabled)
                 {
@@ -241,9 +241,9 @@ namespace InvoiceOne.UI.Settings
 
                 licenciamentoBtn.Visible = licencaAtivaCheckBox.Visible = licenciamentoStaticTex.Visible = dtUltimaConsultaStr.Visible = dataLicenciamentoEdit.Visible = settingCompany.ApiEnabled && licencimento;
                 tentativasDeConsultaStatic.Visible = tentativasDeConsultasCombo.Visible = tempoDeEsperaStatic.Visible = combotempoDeEspera.Visible = apiTestUrlCheckBox.Visible = emailAutomaticoCheckBox.Visible = apiTestButton.Visible = settingCompany.ApiEnabled && apiVersaoLegado;
-                staticUrlApiCloud.Visible = editTextUrlApiCloud.Visible = buttonCadastrarAtualizarEmpresa.Visible = settingCompany.ApiEnabled && tipoProvedor == ProvedorSefazEnum.CloudFiori;
+                staticUrlApiCloud.Visible = editTextUrlApiCloud.Visible = buttonCadastrarAtualizarEmpresa.Visible = settingCompany.ApiEnabled && tipoProvedor == ProvedorSefazEnum.CloudInvent;
                 apiTokenStatic.Visible = apiTokenEdit.Visible = apiSecretStatic.Visible = apiSecretEdit.Visible = settingCompany.ApiEnabled && apiVersaoLegado;
-                urlApiConfiguradaStatic.Visible = urlApiConfiguradaEdit.Visible = urlApiConfiguradaTesteStatic.Visible = urlApiConfiguradaTesteEdit.Visible = settingCompany.ApiEnabled && tipoProvedor == ProvedorSefazEnum.ApiRestPersonalizado;
+                urlApiConfiguradaStatic.Visible = urlApiConfiguradaEdit.Visible = urlApiConfiguradaTesteStatic.Visible = urlApiConfiguradaTesteEdit.Visible = settingCompany.ApiEnabled && tipoProvedor == ProvedorSefazEnum.ApiConfigurada;
                 txtPathToSend.Enabled = txtPathToReturn.Enabled = false;
 
                 AlterarVisibilidadeDeCampoQuandoApiCloudAlterada();

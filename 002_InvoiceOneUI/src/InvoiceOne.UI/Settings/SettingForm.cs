@@ -112,7 +112,7 @@ namespace InvoiceOne.UI.Settings
 				}
 				else if (!settingCompany.ApiEnabled)
 				{
-					apiSefazComboBox.Select(ProvedorSefazEnum.Sefaz.To<int>());
+					apiSefazComboBox.Select(ProvedorSefazEnum.SemProvedor.To<int>());
 				}
 				else
 				{
@@ -121,7 +121,7 @@ namespace InvoiceOne.UI.Settings
 			}
 			catch
 			{
-				apiSefazComboBox.Select(ProvedorSefazEnum.Sefaz.To<int>());
+				apiSefazComboBox.Select(ProvedorSefazEnum.SemProvedor.To<int>());
 			}
 		}
 

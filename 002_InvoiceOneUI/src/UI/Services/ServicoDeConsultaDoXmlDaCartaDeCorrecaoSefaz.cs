@@ -43,7 +43,7 @@ namespace InvoiceOne.UI.Services
 					throw new Exception(string.Format("Não encontrado Configuração da Empresa com o código [{0}]", bachIds.Key));
 				}
 
-				if (setting.ProvedorSefazIdEnum == ProvedorSefazEnum.Sefaz)
+				if (setting.ProvedorSefazIdEnum == ProvedorSefazEnum.InHouse)
 				{
 					ObterXmlCartaCorrecaoInHouse(bachIds, setting);
 					if (!Xmls.Any() || Xmls == null)

@@ -257,7 +257,8 @@ namespace InvoiceOne.DI.Processes
             return _notaFiscal;
         }
 
-        public NotaFiscal GetNotaFiscal(bool autorizacao = false)
+        // A nota é montada por inteiro também quando pedida a montagem mínima para o canhoto (montagemMinimaCanhoto).
+        public NotaFiscal GetNotaFiscal(bool autorizacao = false, bool montagemMinimaCanhoto = false)
         {
             if (_notaFiscal == null)
                 _notaFiscal = new NotaFiscal();

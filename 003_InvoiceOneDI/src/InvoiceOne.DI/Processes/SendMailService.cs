@@ -177,7 +177,7 @@ namespace InvoiceOne.DI.Processes
             bool foiEnviado = false;
             string message = string.Empty;
             var nfeMapper = new NotaFiscalMapper(process);
-            var notaFiscal = nfeMapper.GetNotaFiscal();
+            var notaFiscal = nfeMapper.GetNotaFiscal(montagemMinimaCanhoto: false);
             Entidade entity = GetEntity((int)setting.CompanyId);
             var dadosDeEnvio = this.ObterEmailDeEnvio(setting, notaFiscal, process, envioDeEmailStatusEnum);
 
@@ -260,7 +260,7 @@ namespace InvoiceOne.DI.Processes
             bool foiEnviado = false;
             string message = string.Empty;
             var nfeMapper = new NotaFiscalMapper(process);
-            var notaFiscal = nfeMapper.GetNotaFiscal();
+            var notaFiscal = nfeMapper.GetNotaFiscal(montagemMinimaCanhoto: false);
             Entidade entity = GetEntity((int)setting.CompanyId);
 
             // diagnóstico da origem de cada envio (automático, retransmissão ou manual)
@@ -390,7 +390,7 @@ namespace InvoiceOne.DI.Processes
 
             var setting = DBInvOne.GetAll<SettingCompany>(new KeyValuePair<string, object>(SettingCompany.FieldsName.CompanyId, process.CompanyId)).FirstOrDefault();
             var nfeMapper = new NotaFiscalMapper(process);
-            var notaFiscal = nfeMapper.GetNotaFiscal();
+            var notaFiscal = nfeMapper.GetNotaFiscal(montagemMinimaCanhoto: false);
             Entidade entity = GetEntity((int)setting.CompanyId);
             var dadosDeEnvio = this.ObterEmailDeEnvioDoEvento(setting, notaFiscal, eventProcess, process, envioDeEmailStatusEnum);
 

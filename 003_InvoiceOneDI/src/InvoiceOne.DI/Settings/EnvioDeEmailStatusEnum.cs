@@ -19,6 +19,9 @@ namespace InvoiceOne.DI.Settings
         EnviadoAtorInteressado = 13,
         AguardandoEnvioInsucesso = 14,
         EnviadoInsucesso = 15,
-        EnviadoEvento = 16
+        EnviadoEvento = 16,
+        // Outros nomes de Nenhum: status ainda não definido
+        NaoEnviar = Nenhum,
+        Unknown = Nenhum
     }
 }

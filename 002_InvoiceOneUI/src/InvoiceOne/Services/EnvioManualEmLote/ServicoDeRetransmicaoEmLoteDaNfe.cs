@@ -191,7 +191,7 @@ namespace InvoiceOne.UI.Services
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]
         private void AtualizarEnvio(long batchId, SettingCompany setting)
         {
-            if (setting.ProvedorSefazIdEnum != ProvedorSefazEnum.ApiRest)
+            if (setting.ProvedorSefazIdEnum != ProvedorSefazEnum.TecnoSpeed)
                 return;
             
             var process = DBInvOne.GetByKey<Process>(batchId, null);

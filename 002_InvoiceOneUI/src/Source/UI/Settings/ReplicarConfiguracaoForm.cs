@@ -119,7 +119,7 @@ namespace InvoiceOne.UI.Settings
             {
                 var settingOrigem = _settService.GetSettingByCompanyId(entidade.ID);
 
-                if (settingOrigem.ProvedorSefazIdEnum == ProvedorSefazEnum.CloudFiori)
+                if (settingOrigem.ProvedorSefazIdEnum == ProvedorSefazEnum.Cloud)
                 {
                     var erro = settingOrigem.VerificarLicenciamentoParaReplicar();
 

@@ -117,7 +117,7 @@ namespace InvoiceOne.DI.Processes
                 return false;
 
             // Regra 3: status de e-mail deve ser "aguardando envio de autorização"
-            if (emailStatus ==  EnvioDeEmailStatusEnum.Nenhum)
+            if (emailStatus ==  EnvioDeEmailStatusEnum.NaoEnviar)
                 emailStatus = EnvioDeEmailStatusEnum.AguardandoEnvioDeAutorizacao;
 
             if (emailStatus != EnvioDeEmailStatusEnum.AguardandoEnvioDeAutorizacao)
