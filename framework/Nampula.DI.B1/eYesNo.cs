@@ -5,6 +5,13 @@ namespace Nampula.DI.B1
     {
         No = 0,
         Yes = 1,
+        // Outros nomes de sim e não
+        ynNo = No,
+        ynYes = Yes,
+        tYES = Yes,
+        eYES = Yes,
+        cYes = Yes,
+        yYes = Yes,
     }
 
     public static class YesNoClass

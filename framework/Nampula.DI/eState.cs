@@ -6,6 +6,26 @@ namespace Nampula.DI
         Unchanged,
         New,
         Modified,
-        Delete
+        Delete,
+        // Outros nomes dos mesmos estados
+        NoneRecord = Unchanged,
+        dsNone = Unchanged,
+        sNone = Unchanged,
+        Insert = New,
+        StateInsert = New,
+        eStateNew = New,
+        tsStateNew = New,
+        dsAdd = New,
+        eAdd = New,
+        smAdd = New,
+        EDIT = Modified,
+        UpdateRecord = Modified,
+        Update = Modified,
+        StateUpdate = Modified,
+        dsEdit = Modified,
+        Removed = Delete,
+        Deleted = Delete,
+        Remove = Delete,
+        eStateDeleted = Delete
     }
 }

@@ -229,7 +229,7 @@ namespace InvoiceOne.UI.Events
 
             lJoins.Add(new Join(lInternalQuery, whereCollection));
 
-            lQuery.Joins.Last().RelationShip = eJoinRelationShip.Inner;
+            lQuery.Joins.Last().RelationShip = eJoinRelationShip.INNER_JOIN;
 
             if (pStatus != ProcessStatusEnum.None)
             {

@@ -142,7 +142,7 @@ namespace InvoiceOne.UI.Events
                     new QueryParam(document.Collumns[Document.FieldsName.DocEntry]) { Value1Column = new QueryParam(processTable.Collumns[Process.FieldsName.DocEntry]) },
                     new QueryParam(document.Collumns[Document.FieldsName.ObjType]) { Value1Column = new QueryParam(processTable.Collumns[Process.FieldsName.DocType]) }
                 }));
-            query.Joins.Last().RelationShip = eJoinRelationShip.Inner;
+            query.Joins.Last().RelationShip = eJoinRelationShip.jrs_INNER;
             if(pStatus != ProcessStatusEnum.None)
                 query.Where.Add(new QueryParam(processTable.Collumns[Process.FieldsName.StatusId],pStatus.To<int>()));
             query.Where.Add(new QueryParam(processTable.Collumns[Process.FieldsName.CompanyId],pCompany.CompanyId));

@@ -171,7 +171,7 @@ namespace InvoiceOne.UI.Settings
         {
             SettingUsageNCMCode usage = e.item as SettingUsageNCMCode;
             if (usage == null) return;
-            usage.StateRecord = eState.Delete;
+            usage.StateRecord = eState.Remove;
             usage.SetModifyState();
         }
 

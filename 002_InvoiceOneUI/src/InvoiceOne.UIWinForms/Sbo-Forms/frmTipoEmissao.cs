@@ -166,13 +166,13 @@ namespace InvoiceOne.UI.SboForms
                     this.FillClass();
                     switch (this._typeOfEmission.StateRecord)
                     {
-                        case global::Nampula.DI.eState.New:
+                        case global::Nampula.DI.eState.dsAdd:
                             this._typeOfEmission.Add();
                             break;
-                        case global::Nampula.DI.eState.Modified:
+                        case global::Nampula.DI.eState.dsEdit:
                             this._typeOfEmission.Update();
                             break;
-                        case global::Nampula.DI.eState.Unchanged:
+                        case global::Nampula.DI.eState.dsNone:
                             break;
                         default:
                             break;
@@ -257,7 +257,7 @@ namespace InvoiceOne.UI.SboForms
 
                     this._typeOfEmission.Id = typeEmissionProcess.Id;
 
-                    this._typeOfEmission.StateRecord = global::Nampula.DI.eState.Modified;
+                    this._typeOfEmission.StateRecord = global::Nampula.DI.eState.dsEdit;
                 }
                 else
                 {

@@ -128,24 +128,24 @@ namespace InvoiceOne.UI.SboForms
         {
             SetFormMode(BoFormMode.fm_UPDATE_MODE);
             var impter = viewImp.GetSelected<DI.Settings.Importer>();
-            if (impter.StateRecord == Nampula.DI.eState.Unchanged)
-                impter.StateRecord = Nampula.DI.eState.Modified;
+            if (impter.StateRecord == Nampula.DI.eState.NoneRecord)
+                impter.StateRecord = Nampula.DI.eState.UpdateRecord;
         }
 
         private void gridEditAdd_OnRemoveList(object sender, GridViewEditableEventArgs e)
         {
             SetFormMode(BoFormMode.fm_UPDATE_MODE);
             var impter = viewImp.GetSelected<DI.Settings.Importer>();
-            if (impter.StateRecord == Nampula.DI.eState.Unchanged)
-                impter.StateRecord = Nampula.DI.eState.Modified;
+            if (impter.StateRecord == Nampula.DI.eState.NoneRecord)
+                impter.StateRecord = Nampula.DI.eState.UpdateRecord;
         }
 
         private void gridEditAdd_OnAddList(object sender, GridViewEditableEventArgs e)
         {
             SetFormMode(BoFormMode.fm_UPDATE_MODE);
             var impter = viewImp.GetSelected<DI.Settings.Importer>();
-            if (impter.StateRecord == Nampula.DI.eState.Unchanged)
-                impter.StateRecord = Nampula.DI.eState.Modified;
+            if (impter.StateRecord == Nampula.DI.eState.NoneRecord)
+                impter.StateRecord = Nampula.DI.eState.UpdateRecord;
         }
 
         private void gridEditImp_OnAddList(object sender, GridViewEditableEventArgs e)

@@ -134,7 +134,7 @@ namespace InvoiceOne.UI.Settings
             (object sender, GridViewEditableEventArgs e)
         {
             if (!(e.item is SettingRelationCstCsosn relationCstCsosn)) return;
-            relationCstCsosn.StateRecord = Nampula.DI.eState.Delete;
+            relationCstCsosn.StateRecord = Nampula.DI.eState.Deleted;
             relationCstCsosn.SetModifyState();
         }
 
@@ -219,7 +219,7 @@ namespace InvoiceOne.UI.Settings
 
         private bool ValideteCsosnLength()
         {
-            return !_relationCson.Any(c => c.CsosnSuffix.Length != 3 && !(c.StateRecord == Nampula.DI.eState.Delete));
+            return !_relationCson.Any(c => c.CsosnSuffix.Length != 3 && !(c.StateRecord == Nampula.DI.eState.Deleted));
         }
 
         private bool ValideateCstCsosn()

@@ -279,7 +279,7 @@ namespace InvoiceOne.UI.Events
                 new QueryParam(daoDocument.Collumns[Document.FieldsName.ObjType]) { Value1Column = new QueryParam(daoProcess.Collumns[Process.FieldsName.DocType]) }
             };
             jns.Add(new Join(qry, docConditions));
-            query.Joins.Last().RelationShip = Nampula.DI.eJoinRelationShip.Full;
+            query.Joins.Last().RelationShip = Nampula.DI.eJoinRelationShip.jrFullOutJoin;
 
             if (pStatus != ProcessStatusEnum.None)
                 query.Where.Add(new QueryParam(daoProcess.Collumns[Process.FieldsName.StatusId], pStatus.To<int>()));
@@ -341,9 +341,9 @@ namespace InvoiceOne.UI.Events
         }
         private void SetProcessBatch(long pProcessBatchId)
         {
-            if (!(string.IsNullOrEmpty(txtProcessBatchId.Text) || _eventProcess.StateRecord == eState.New))
+            if (!(string.IsNullOrEmpty(txtProcessBatchId.Text) || _eventProcess.StateRecord == eState.smAdd))
                 return;
-            int numEquenceOfStatus = _eventProcess.GetNextNumSeq(pProcessBatchId, EventTypeEnum.AtorInteressadoNfe.To<int>());
+            int numEquenceOfStatus = _eventProcess.GetNextNumSeq(pProcessBatchId, EventTypeEnum.AtorInteressado.To<int>());
             if (numEquenceOfStatus > 20)
                 throw new Exception("Já foram lançadas 20 eventos de ator interessado para a nota.");
             txtNumSeqEvent.EditValue = numEquenceOfStatus;
@@ -450,8 +450,8 @@ namespace InvoiceOne.UI.Events
             if (FormMode != BoFormMode.fm_ADD_MODE)
                 return;
 
-            _eventProcess.EventTypeEnum = EventTypeEnum.AtorInteressadoNfe;
-            _eventProcess.EventTypeId = EventTypeEnum.AtorInteressadoNfe.To<int>();
+            _eventProcess.EventTypeEnum = EventTypeEnum.AtorInteressado;
+            _eventProcess.EventTypeId = EventTypeEnum.AtorInteressado.To<int>();
         }
 
         private void cancelButton_Click(object sender, EventArgs e)

@@ -89,7 +89,7 @@ namespace InvoiceOne.DI.Importers.LayoutDeImportacao
         {
             using (var trans = TransManager.GetTrans())
             {
-                layoutDeImportacao.StateRecord = eState.Delete;
+                layoutDeImportacao.StateRecord = eState.Removed;
                 RemoverLinhasLinhas(layoutDeImportacao);
                 DBInvOne.Save(layoutDeImportacao);
 
@@ -99,10 +99,10 @@ namespace InvoiceOne.DI.Importers.LayoutDeImportacao
 
         private void RemoverLinhasLinhas(LayoutDeImportacaoDfe layoutDeImportacao)
         {
-            layoutDeImportacao.CamposDoLayoutDfe.ForEach(c => c.StateRecord = eState.Delete);
-            layoutDeImportacao.TagsDoLayoutDfe.ForEach(c => c.StateRecord = eState.Delete);
-            layoutDeImportacao.MunicipiosDoLayoutDfe.ForEach(c => c.StateRecord = eState.Delete);
-            layoutDeImportacao.CamposDeUsuarioDoLayoutDfe.ForEach(c => c.StateRecord = eState.Delete);
+            layoutDeImportacao.CamposDoLayoutDfe.ForEach(c => c.StateRecord = eState.Removed);
+            layoutDeImportacao.TagsDoLayoutDfe.ForEach(c => c.StateRecord = eState.Removed);
+            layoutDeImportacao.MunicipiosDoLayoutDfe.ForEach(c => c.StateRecord = eState.Removed);
+            layoutDeImportacao.CamposDeUsuarioDoLayoutDfe.ForEach(c => c.StateRecord = eState.Removed);
 
             DBInvOne.Save(layoutDeImportacao.CamposDoLayoutDfe);
             DBInvOne.Save(layoutDeImportacao.TagsDoLayoutDfe);

@@ -28,7 +28,7 @@ namespace InvoiceOne.DI.Importers.DFe
                     unidade.XMLTaxedQuantity = itensSelecionados.XMLTaxedQuantity;
                     unidade.VendorCatalogQuantity = itensSelecionados.VendorCatalogQuantity;
                     unidade.CompanyId = filial.ID;
-                    unidade.StateRecord = eState.New;
+                    unidade.StateRecord = eState.eStateNew;
 
                     unidadeDeMedidaIncluir.Add(unidade);
                 }
@@ -51,7 +51,7 @@ namespace InvoiceOne.DI.Importers.DFe
                     var itensARemover = unidadeDeMedida.ObterItensPorEmpresa(itensSelecionados.CardCode, itensSelecionados.ItemCode, entidadeSelecionada.ID, itensSelecionados.VendorCatalog, itensSelecionados.UnitSupplier);
                     foreach (var item in itensARemover)
                     {
-                        item.StateRecord = eState.Delete;
+                        item.StateRecord = eState.eStateDeleted;
                         unidadeDeMedidaRemover.Add(item);
                     }
                 }

@@ -411,7 +411,7 @@ namespace InvoiceOne.DI.Disabling
             var disablingProcessHist = DBInvOne.CreateObject<DisablingProcessHist>();
             var query = new TableQuery(disablingProcessHist, false);
             query.Where.Add(new QueryParam(disablingProcessHist.Collumns[FieldsName.DisablingId], pDisablingId));
-            query.OrderBy.Add(new OrderBy(new QueryParam(disablingProcessHist.Collumns[FieldsName.DateAdd]), eOrder.DESC));
+            query.OrderBy.Add(new OrderBy(new QueryParam(disablingProcessHist.Collumns[FieldsName.DateAdd]), eOrder.Desc));
             return disablingProcessHist.GetData(query);
         }
 

@@ -382,7 +382,7 @@ namespace InvoiceOne.DI.Importers
                 }
             }));
 
-            query.Joins.Last().RelationShip = eJoinRelationShip.Left;
+            query.Joins.Last().RelationShip = eJoinRelationShip.LEFT;
 
             DocReceivedEventHist hist = DBInvOne.CreateObject<DocReceivedEventHist>();
             List<string> statusImportados = new List<string>() { "9", "13", "15", "17", "20", "25" }; // Confirmações, ciências, desacordo, cte etc.
@@ -391,12 +391,12 @@ namespace InvoiceOne.DI.Importers
                 new QueryParam(hist.Collumns[DocReceivedEventHist.FieldsName.DocReceivedId]){
                     Value1Column = new QueryParam(process.Collumns[DocReceived.FieldsName.Id])
                 },
-                new QueryParam(hist.Collumns[DocReceivedEventHist.FieldsName.StatusId], eCondition.In, statusImportados)
+                new QueryParam(hist.Collumns[DocReceivedEventHist.FieldsName.StatusId], eCondition.IN, statusImportados)
             }));
 
-            query.Joins.Last().RelationShip = eJoinRelationShip.Left;
+            query.Joins.Last().RelationShip = eJoinRelationShip.LEFT;
 
-            query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.CompanyId], eCondition.In, entidades));
+            query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.CompanyId], eCondition.IN, entidades));
 
             AplicarFiltrosDocumentoRecebidoNaTela(query, process, pCardCode, pDateStart, pDateEnd, pEmissionDateStart,
                                                  pEmissionDateEnd, pDocSerial, keyNfe, pStatus, pTipoEnum, modelo, considerarModelo99, filtroInventApps);
@@ -461,7 +461,7 @@ namespace InvoiceOne.DI.Importers
 
             if (!considerarModelo99)
             {
-                query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.Modelo], eCondition.NotEqual, "99"));
+                query.Where.Add(new QueryParam(process.Collumns[DocReceived.FieldsName.Modelo], eCondition.Different, "99"));
             }
         }
 
@@ -489,14 +489,14 @@ namespace InvoiceOne.DI.Importers
                     {
                         new QueryParam(statusUploadDfeCloudColumn, eCondition.IsNull)
                         {
-                            Relationship = eRelationship.Or
+                            Relationship = eRelationship.OR
                         },
-                        new QueryParam(statusUploadDfeCloudColumn, eCondition.NotIn, statusEnviadoOuErro)
+                        new QueryParam(statusUploadDfeCloudColumn, eCondition.NotIN, statusEnviadoOuErro)
                         {
-                            Relationship = eRelationship.Or
+                            Relationship = eRelationship.OR
                         }
                     };
-                    whereStatusPendente.Relation = eRelationship.And;
+                    whereStatusPendente.Relation = eRelationship.AND;
                     query.Wheres.Add(whereStatusPendente);
                     break;
             }
@@ -571,7 +571,7 @@ namespace InvoiceOne.DI.Importers
             if (ids.Count <= MaximoDeIdsPorConsulta)
             {
                 query.Where.Add(new QueryParam(hist.Collumns[DocReceivedHist.FieldsName.DocReceivedId],
-                    eCondition.In,
+                    eCondition.IN,
                     ids.ToArray()));
             }
             else
@@ -883,7 +883,7 @@ namespace InvoiceOne.DI.Importers
                 }
             }));
 
-            query.Joins.Last().RelationShip = eJoinRelationShip.Left;
+            query.Joins.Last().RelationShip = eJoinRelationShip.LEFT;
 
             query.OrderBy.Add(new OrderBy(new QueryParam(process.Collumns[DocReceived.FieldsName.DateAdd]), eOrder.DESC));
             return process.GetData(query);
@@ -906,7 +906,7 @@ namespace InvoiceOne.DI.Importers
                 }
             }));
 
-            query.Joins.Last().RelationShip = eJoinRelationShip.Left;
+            query.Joins.Last().RelationShip = eJoinRelationShip.LEFT;
 
             query.OrderBy.Add(new OrderBy(new QueryParam(process.Collumns[DocReceived.FieldsName.DateAdd]), eOrder.DESC));
             return process.GetData(query);

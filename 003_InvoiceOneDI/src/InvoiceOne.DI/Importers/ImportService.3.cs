@@ -378,7 +378,7 @@ namespace InvoiceOne.DI.Importers
                 return;
             }
 
-            line.WtLiable = eYesNo.Yes;
+            line.WtLiable = eYesNo.tYES;
         }
 
         private void CarregarImposto(Line line, IXml xmlProc, ReceiptSetting receiptSetting, DocReceived docReceived, decimal docTotal)

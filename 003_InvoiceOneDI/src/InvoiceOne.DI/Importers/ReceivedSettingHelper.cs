@@ -163,7 +163,7 @@ namespace InvoiceOne.DI.Importers
 
             TableQuery queryGetData = new TableQuery(entity, false, "T1");
             queryGetData.Fields.Add(entity.Collumns[Entidade.FieldsName.ID]);
-            queryGetData.Where.Add(new QueryParam(entity.Collumns[Entidade.FieldsName.naoListarEntidadeBaseNaoLogada], eCondition.Equal, true));
+            queryGetData.Where.Add(new QueryParam(entity.Collumns[Entidade.FieldsName.naoListarEntidadeBaseNaoLogada], eCondition.EqualTo, true));
 
             return entity.GetData(queryGetData).Rows.Count > 0;
         }

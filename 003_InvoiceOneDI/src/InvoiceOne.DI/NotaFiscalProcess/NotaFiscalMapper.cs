@@ -417,7 +417,7 @@ namespace InvoiceOne.DI.Processes
             _notaFiscal.Opcoes.CreateDateOutTag = _settingCompany.CreateDateOutTag;
             _notaFiscal.Opcoes.GerarTagCobrEmDevol = _settingCompany.GerarTagCobrEmDevol;
             _notaFiscal.Opcoes.NaoEnviarDataNfce = _settingCompany.NaoEnviarDataNfce;
-            _notaFiscal.Opcoes.IsNotaFiscalReserva = _doc.isIns == eYesNo.Yes;
+            _notaFiscal.Opcoes.IsNotaFiscalReserva = _doc.isIns == eYesNo.cYes;
             _notaFiscal.Opcoes.IsDescUtilizacaoNatOp = _settingCompany.UseDescUsageForNatOp;
             _notaFiscal.Opcoes.CreateDateOutTag = _settingCompany.CreateDateOutTag;
             _notaFiscal.Opcoes.IsChargeBack = _process.IsSendChargeBack();

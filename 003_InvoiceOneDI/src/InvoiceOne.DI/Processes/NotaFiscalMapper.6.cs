@@ -95,7 +95,7 @@ namespace InvoiceOne.DI.Processes
             {
                 if (_settingCompany.CalcApportionmentTaxWithheld)
                 {
-                    if (_doc.Lines.Any(c => c.WtLiable == eYesNo.Yes))
+                    if (_doc.Lines.Any(c => c.WtLiable == eYesNo.yYes))
                     {
                         //calcula a proporcionalidade dos impostos retidos na parcela
                         totalParcGeral = GetWtSum(_doc, parcela);
@@ -309,7 +309,7 @@ namespace InvoiceOne.DI.Processes
             DrawnDpmDetailDocuments adiantamento = new DrawnDpmDetailDocuments(_companySource.CompanyDb, _doc.ObjType);
             TableQuery query = new TableQuery(adiantamento, true, "T0");
             query.Where.Add(new QueryParam(adiantamento.Collumns[DrawnDpmDetailDocuments.FieldsName.DocEntry], _doc.DocEntry));
-            query.Where.Add(new QueryParam(adiantamento.Collumns[DrawnDpmDetailDocuments.FieldsName.IsAllDrawn], eCondition.NotEqual, "Y"));
+            query.Where.Add(new QueryParam(adiantamento.Collumns[DrawnDpmDetailDocuments.FieldsName.IsAllDrawn], eCondition.Different, "Y"));
             List<DrawnDpmDetailDocuments> adiantamentos = adiantamento.FillCollection<DrawnDpmDetailDocuments>(query);
             
             ObterAdiantamentos(adiantamentos);

@@ -328,7 +328,7 @@ namespace InvoiceOne.DI.Processes
 
         private void CarregarLotePorSerie()
         {
-            if (!(_items.Any(c => c.ManSerNum == eYesNo.Yes) && _settingCompany.CreateBatchTagProd && !_settingCompany.NaoGerarRastreabilidadePorSerie))
+            if (!(_items.Any(c => c.ManSerNum == eYesNo.tYES) && _settingCompany.CreateBatchTagProd && !_settingCompany.NaoGerarRastreabilidadePorSerie))
             {
                 return;
             }

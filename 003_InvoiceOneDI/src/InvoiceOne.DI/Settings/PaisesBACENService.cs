@@ -82,7 +82,7 @@ namespace InvoiceOne.DI.Settings
                 using (Nampula.DI.TransManager tm = TransManager.GetTrans())
                 {
                     var atualizarPaises = paises.Where(c => c.StateRecord == eState.Modified).ToList();
-                    var removerPaises = paises.Where(c => c.StateRecord == eState.Delete).ToList();
+                    var removerPaises = paises.Where(c => c.StateRecord == eState.Removed).ToList();
                     var adicionarPaises = paises.Where(c => c.StateRecord == eState.New).ToList(); ;
 
                     ValidarPaises(atualizarPaises, adicionarPaises);

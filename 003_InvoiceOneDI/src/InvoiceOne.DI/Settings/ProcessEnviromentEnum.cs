@@ -5,6 +5,8 @@ namespace InvoiceOne.DI.Settings
     {
         None = 0,
         Production = 1,
-        Ratification = 2
+        Ratification = 2,
+        // Outro nome da homologação
+        Homologation = Ratification
     }
 }

@@ -80,9 +80,9 @@ namespace InvoiceOne.DI.Settings
 
         void Setting_OnBeforeRemove(object sender, TableAdapterEventArgs e)
         {
-            Companies.SetState(eState.Delete);
-            SeqCodes.SetState(eState.Delete);
-            CatelogsObjTypes.SetState(eState.Delete);
+            Companies.SetState(eState.Removed);
+            SeqCodes.SetState(eState.Removed);
+            CatelogsObjTypes.SetState(eState.Removed);
 
             SaveLines(Companies);
             SaveLines(SeqCodes);
@@ -105,13 +105,13 @@ namespace InvoiceOne.DI.Settings
            
             if (!Companies.IsEmpty())
             {
-                var deletedCompanies = Companies.Where(c => c.StateRecord == eState.Delete);
+                var deletedCompanies = Companies.Where(c => c.StateRecord == eState.Removed);
                 foreach (var item in deletedCompanies)
                 {
                     var deletedSeqCodes = SeqCodes.Where(c => c.CompanyId == item.CompanyId).ToList();
                     if(!deletedSeqCodes.IsEmpty())
                     {
-                        deletedSeqCodes.SetState(eState.Delete);
+                        deletedSeqCodes.SetState(eState.Removed);
                     }
                 }
             }

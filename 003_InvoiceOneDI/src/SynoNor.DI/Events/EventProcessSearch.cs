@@ -141,7 +141,7 @@ namespace InvoiceOne.DI.Events
                     Value1Column = new QueryParam( businessPartner.Collumns[BusinessPartner.FieldsName.ShipToDef])
                 },
 
-                new QueryParam(businessPartnerTaxId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType], eCondition.Equal, "S")
+                new QueryParam(businessPartnerTaxId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType], eCondition.Equals, "S")
             }));
 
             tq.Joins.Last().RelationShip = eJoinRelationShip.Left;
@@ -150,8 +150,8 @@ namespace InvoiceOne.DI.Events
                 new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.CardCode]) {
                     Value1Column = new QueryParam( businessPartner.Collumns[BusinessPartner.FieldsName.CardCode])
                 },
-                new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.Address], eCondition.Equal, string.Empty),
-                new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType], eCondition.Equal, "S")
+                new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.Address], eCondition.Equals, string.Empty),
+                new QueryParam(bpTaxIdsQuery.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType], eCondition.Equals, "S")
             }));
 
             tq.Joins.Last().RelationShip = eJoinRelationShip.Left;

@@ -296,7 +296,7 @@ namespace InvoiceOne.DI.Settings
 
         private void Importer_OnBeforeRemove(object Sender, TableAdapterEventArgs e)
         {
-            Additions.SetState(eState.Delete);
+            Additions.SetState(eState.Remove);
 
             SaveLines(Additions);
         }

@@ -12,7 +12,7 @@ namespace InvoiceOne.DI.Settings
     {
         public void Validate(List<Importer> pImps)
         {
-            foreach (var item in pImps.Where(c => c.StateRecord != eState.Delete))
+            foreach (var item in pImps.Where(c => c.StateRecord != eState.Remove))
             {
                 if (item.CompanyId == 0)
                     throw new Exception("Não encontrada empresa para esse documento.");
@@ -32,7 +32,7 @@ namespace InvoiceOne.DI.Settings
                 if (string.IsNullOrEmpty(item.ExporterCode))
                     throw new Exception("Código do exportador é obrigatório.");
 
-                var adds = item.Additions.Where(c => c.StateRecord != eState.Delete);
+                var adds = item.Additions.Where(c => c.StateRecord != eState.Remove);
 
                 if (adds.IsEmpty())
                     throw new Exception("Deve haver ao menos uma adição.");

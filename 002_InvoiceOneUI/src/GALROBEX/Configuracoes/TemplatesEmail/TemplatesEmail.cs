@@ -143,7 +143,7 @@ public partial class TemplatesEmail : Nampula.UI.Form
         if (templatePersonalizado != null)
             templatePersonalizado.IsDefault = true;
         var empty = DBTaxOne.CreateObject<TemplateEmail>();
-        empty.StateRecord = Nampula.DI.eState.Unchanged;
+        empty.StateRecord = Nampula.DI.eState.sNone;
         gridTemplate.DataSource = _listaTemplate;
         viewTemplate.BestFitColumns();
         viewTemplate.RefreshData();

@@ -380,7 +380,7 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
             queryEntidade.Joins.Add(new Join(
                 new TableQuery(settingCompany, false, "T1"),
                 new WhereCollection { new QueryParam(settingCompany.Collumns[SettingCompany.FieldsName.CompanyId]) { Value1Column = new QueryParam(entidade.Collumns[Entidade.FieldsName.ID]) } }));
-            queryEntidade.Joins.Last().RelationShip = Nampula.DI.eJoinRelationShip.Left;
+            queryEntidade.Joins.Last().RelationShip = Nampula.DI.eJoinRelationShip.LeftJoin;
 
             queryEntidade.Where.Add(new QueryParam(settingCompany.Collumns[SettingCompany.FieldsName.UsarDanfeCustomizado], true));
 

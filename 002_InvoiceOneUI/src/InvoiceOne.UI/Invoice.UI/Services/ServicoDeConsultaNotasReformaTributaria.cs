@@ -166,12 +166,12 @@ namespace InvoiceOne.UI.Services
 
             if (dataInicio.HasValue)
             {
-                query.Where.Add(new QueryParam(processModel.Collumns[Process.FieldsName.CreateDate], eCondition.GreaterOrEquals, dataInicio.Value.Date));
+                query.Where.Add(new QueryParam(processModel.Collumns[Process.FieldsName.CreateDate], eCondition.MoreOrEqualTo, dataInicio.Value.Date));
             }
 
             if (dataFim.HasValue)
             {
-                query.Where.Add(new QueryParam(processModel.Collumns[Process.FieldsName.CreateDate], eCondition.LessOrEqual, dataFim.Value.Date.LastHour()));
+                query.Where.Add(new QueryParam(processModel.Collumns[Process.FieldsName.CreateDate], eCondition.LessOrEqualTo, dataFim.Value.Date.LastHour()));
             }
 
             return processModel

@@ -239,8 +239,8 @@ namespace InvoiceOne.UI.Settings
             selectedIndicator.OrderId = preivewsOrderId;
             preivewsIndicator.OrderId = orderIdTemp;
             viewIndRelevance.RefreshData();
-            selectedIndicator.StateRecord = eState.Modified;
-            preivewsIndicator.StateRecord = eState.Modified;
+            selectedIndicator.StateRecord = eState.EDIT;
+            preivewsIndicator.StateRecord = eState.EDIT;
             SetUpdateModeIfNoAdd();
         }
 
@@ -259,8 +259,8 @@ namespace InvoiceOne.UI.Settings
             selectedIndicator.OrderId = nextOrderId;
             nextIndicator.OrderId = orderIdTemp;
             viewIndRelevance.RefreshData();
-            selectedIndicator.StateRecord = eState.Modified;
-            nextIndicator.StateRecord = eState.Modified;
+            selectedIndicator.StateRecord = eState.EDIT;
+            nextIndicator.StateRecord = eState.EDIT;
             SetUpdateModeIfNoAdd();
         }
 
@@ -344,7 +344,7 @@ namespace InvoiceOne.UI.Settings
             {
                 var maxOrderId = GetUltimaOrdem();
                 var indicator = GetRelevanceIndicator();
-                indicator.StateRecord = eState.Modified;
+                indicator.StateRecord = eState.EDIT;
                 var novoBeneficioFiscalForm = new NovoBeneficioFiscalForm(((string)txtCompanyId.Text).To<int>(), indicator, maxOrderId, BoFormMode.fm_EDIT_MODE);
                 if (novoBeneficioFiscalForm.ShowDialog(this) != DialogResult.OK) return;
                 FillAll();
@@ -575,7 +575,7 @@ namespace InvoiceOne.UI.Settings
             foreach (var item in listagem)
             {
                 item.OrderId = indexCalculada = Atualiza(indexCalculada) + 1;
-                item.StateRecord = eState.Modified;
+                item.StateRecord = eState.EDIT;
                 newList.Add(item);
             }
             return newList;

@@ -52,14 +52,14 @@ namespace InvoiceOne.UI.Settings.Resumo
         private void ListarStatus()
         {
             grdStatus.DataSource = null;
-            grdStatus.DataSource = _status.Where(c => c.StateRecord != eState.Delete).ToList();
+            grdStatus.DataSource = _status.Where(c => c.StateRecord != eState.Deleted).ToList();
             viewStatus.BestFitColumns();
         }
 
         private void ListarEmail()
         {
             grdEmail.DataSource = null;
-            grdEmail.DataSource = _emails.Where(c => c.StateRecord != eState.Delete).ToList();
+            grdEmail.DataSource = _emails.Where(c => c.StateRecord != eState.Deleted).ToList();
             viewEmail.BestFitColumns();
         }
 
@@ -196,7 +196,7 @@ namespace InvoiceOne.UI.Settings.Resumo
                 }
                 else
                 {
-                    row.StateRecord = eState.Delete;
+                    row.StateRecord = eState.Deleted;
                 }
                 UpdateFormMode(cmdOk, BoFormMode.fm_FIND_MODE);
                 ListarEmail();
@@ -272,7 +272,7 @@ namespace InvoiceOne.UI.Settings.Resumo
                 }
                 else
                 {
-                    row.StateRecord = eState.Delete;
+                    row.StateRecord = eState.Deleted;
                 }
                 UpdateFormMode(cmdOk, BoFormMode.fm_FIND_MODE);
                 ListarStatus();
@@ -286,7 +286,7 @@ namespace InvoiceOne.UI.Settings.Resumo
         private List<ProcessStatus> ObterStatus()
         {
             var status = DBInvOne.GetAll<ProcessStatus>().ToList();
-            var statusIds = _status.Where(d => d.StateRecord != eState.Delete).Select(c => c.StatusId).ToList();
+            var statusIds = _status.Where(d => d.StateRecord != eState.Deleted).Select(c => c.StatusId).ToList();
             return status.Where(c => !statusIds.Contains(c.ID.To<int>())).ToList();
         }
 

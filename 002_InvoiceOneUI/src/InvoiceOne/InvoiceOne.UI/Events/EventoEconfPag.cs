@@ -218,7 +218,7 @@ public partial class EventoEconfForm : Form
 			Value1Column = new QueryParam(pTableAdapter.Collumns[global::InvoiceOne.DI.Processes.Process.FieldsName.DocType])
 		});
 		joins.Add(new Join(pTableQuery, pWheres));
-		tableQuery.Joins.Last().RelationShip = eJoinRelationShip.Left;
+		tableQuery.Joins.Last().RelationShip = eJoinRelationShip.eLeftJoin;
 		if ((int)pStatus != 0)
 		{
 			tableQuery.Where.Add(new QueryParam(pTableAdapter.Collumns[global::InvoiceOne.DI.Processes.Process.FieldsName.StatusId], ((object)pStatus).To<int>()));
@@ -275,7 +275,7 @@ public partial class EventoEconfForm : Form
 
 	private void SetProcessBatch(long pProcessBatchId)
 	{
-		if (string.IsNullOrEmpty(txtProcessBatchId.Text) | (((TableAdapter)_eventProcess).StateRecord == eState.New))
+		if (string.IsNullOrEmpty(txtProcessBatchId.Text) | (((TableAdapter)_eventProcess).StateRecord == eState.eAdd))
 		{
 			int nextNumSeq = _eventProcess.GetNextNumSeq(pProcessBatchId, (int)InvoiceOne.DI.Events.EventTypeEnum.Econf);
 			txtNumSeqEvent.EditValue = nextNumSeq;

@@ -427,7 +427,7 @@ namespace InvoiceOne.UI.Events
 
         private void SetProcessBatch(long pProcessBatchId)
         {
-            if (string.IsNullOrEmpty(txtProcessBatchId.Text) | _eventProcess.StateRecord == eState.New)
+            if (string.IsNullOrEmpty(txtProcessBatchId.Text) | _eventProcess.StateRecord == eState.tsStateNew)
             {
 
                 var numSeqEvent = _eventProcess.GetNextNumSeq(pProcessBatchId, EventTypeEnum.CanhotoDigital.To<int>());

@@ -219,7 +219,7 @@ namespace InvoiceOne.UI.Events
                 }
             }));
 
-            sqlProcess.Joins.Last().RelationShip = eJoinRelationShip.Left;
+            sqlProcess.Joins.Last().RelationShip = eJoinRelationShip.LeftJoin;
 
             if (pStatus != ProcessStatusEnum.None)
             {

@@ -249,7 +249,7 @@ namespace InvoiceOne.UI.Settings
             }
             else
             {
-                layoutImpressaoOld.ForEach(c => c.StateRecord = eState.Delete);
+                layoutImpressaoOld.ForEach(c => c.StateRecord = eState.Deleted);
                 layoutImpressaoOld.ForEach(c => c.Remove());
 
                 var layoutIpresso = new List<LayoutImpressao>(layoutImpressao);

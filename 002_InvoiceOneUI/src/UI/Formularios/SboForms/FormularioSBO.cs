@@ -322,12 +322,12 @@ namespace InvoiceOne.UI.SboForms
             if (docEntry == 0 || _formExport == null || _declaracaoExportacao == null)
                 return;
 
-            if (_declaracaoExportacao.StateRecord == eState.New)
+            if (_declaracaoExportacao.StateRecord == eState.StateInsert)
             {
                 if (_declaracaoExportacao.FillClass)
                     _declaracaoExportacao.Add();
             }
-            else if (_declaracaoExportacao.StateRecord == eState.Modified)
+            else if (_declaracaoExportacao.StateRecord == eState.StateUpdate)
                 _declaracaoExportacao.Update();
 
             var docNum = GetDocFieldValue<int>(Document.FieldsName.DocNum);
@@ -338,7 +338,7 @@ namespace InvoiceOne.UI.SboForms
 
             foreach (var item in _declaracaoExportacao?.Itens)
             {
-                if (_declaracaoExportacao.StateRecord == eState.New || item.StateRecord == eState.New)
+                if (_declaracaoExportacao.StateRecord == eState.StateInsert || item.StateRecord == eState.StateInsert)
                     item.GetByKey();
 
                 item.DocEntry = docEntry;
@@ -375,7 +375,7 @@ namespace InvoiceOne.UI.SboForms
             foreach (var item in _formImport.Imps)
             {
                 item.DocEntry = docEntry;
-                item.StateRecord = eState.Modified;
+                item.StateRecord = eState.StateUpdate;
                 item.Update();
             }
         }

@@ -118,7 +118,7 @@ namespace InvoiceOne.UI.Settings.ExportacaoIndireta
                 if (!this.ConfirmQuertion("Deseja remover a configuração selecionada?"))
                     return;
 
-                controleDeExportacao.StateRecord = Nampula.DI.eState.Delete;
+                controleDeExportacao.StateRecord = Nampula.DI.eState.Removed;
 
                 DBTaxOne.Save(controleDeExportacao);
 
@@ -193,7 +193,7 @@ namespace InvoiceOne.UI.Settings.ExportacaoIndireta
                 if (!this.ConfirmQuertion("Deseja remover a configuração selecionada?"))
                     return;
 
-                utilizacao.StateRecord = Nampula.DI.eState.Delete;
+                utilizacao.StateRecord = Nampula.DI.eState.Removed;
 
                 DBTaxOne.Save(utilizacao);
 

@@ -89,7 +89,7 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
             {
                 var selecionado                 = this.ObterSelecionado();
 
-                selecionado.StateRecord         = Nampula.DI.eState.Modified;
+                selecionado.StateRecord         = Nampula.DI.eState.Update;
 
                 using (var formulario = new BeneficioFiscalPorGrupoForm(selecionado, Nampula.UI.BoFormMode.fm_EDIT_MODE))
                     if (formulario.ShowDialog(this) != DialogResult.OK)

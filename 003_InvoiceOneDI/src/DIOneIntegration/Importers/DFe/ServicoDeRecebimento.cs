@@ -95,7 +95,7 @@ namespace InvoiceOne.DI.Importers.DFe
                 query.Where.Add(new QueryParam(config.Collumns[ReceiptSetting.FieldsName.EntityId], entidadeId));
             }
 
-            query.Where.Add(new QueryParam(config.Collumns[ReceiptSetting.FieldsName.ProvedorIntegracaoId], eCondition.NotEqual, ProvedorIntegracaoEnum.Nenhum.To<int>()));
+            query.Where.Add(new QueryParam(config.Collumns[ReceiptSetting.FieldsName.ProvedorIntegracaoId], eCondition.Different, ProvedorIntegracaoEnum.Nenhum.To<int>()));
 
             return config.FillCollection<ReceiptSetting>(query).ToList();
         }
@@ -110,7 +110,7 @@ namespace InvoiceOne.DI.Importers.DFe
                 query.Where.Add(new QueryParam(config.Collumns[ReceiptSetting.FieldsName.EntityId], entidadeId));
             }
 
-            query.Where.Add(new QueryParam(config.Collumns[ReceiptSetting.FieldsName.ProvedorExternoId], eCondition.NotEqual, ProvedorExternoEnum.Nenhum.To<int>()));
+            query.Where.Add(new QueryParam(config.Collumns[ReceiptSetting.FieldsName.ProvedorExternoId], eCondition.Different, ProvedorExternoEnum.Nenhum.To<int>()));
 
             return config.FillCollection<ReceiptSetting>(query).ToList();
         }

@@ -51,7 +51,7 @@ namespace InvoiceOne.DI.Importers.Infra
 
             if (histLista.Count > 5)
             {
-                histLista.ForEach(c => c.StateRecord = eState.Delete);
+                histLista.ForEach(c => c.StateRecord = eState.eStateDeleted);
                 DBInvOne.Save(histLista);
             }
 

@@ -23,7 +23,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb.Infra
                 new KeyValuePair<string, object>(IntegracaoNfstHist.FieldsName.IntegracaoId, Id)
             );
 
-            lstHist.ForEach(c => c.StateRecord = Nampula.DI.eState.Delete);
+            lstHist.ForEach(c => c.StateRecord = Nampula.DI.eState.Deleted);
             SaveLines(lstHist);
         }
 

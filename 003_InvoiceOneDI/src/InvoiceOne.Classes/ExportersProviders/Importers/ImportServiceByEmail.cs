@@ -27,7 +27,7 @@ namespace InvoiceOne.DI.Importers
             {
                 try
                 {                    
-                    if(receiptSetting.ProvedorDeEmailIdEnum == ProvedorDeEmailEnum.Smtp)
+                    if(receiptSetting.ProvedorDeEmailIdEnum == ProvedorDeEmailEnum.SMTP)
                     {
                         TenteImportarEmail(receiptSetting, duplicateEmail);
                     }
@@ -45,7 +45,7 @@ namespace InvoiceOne.DI.Importers
 
         private void TenteImportarEmailOAuth2 (ReceiptSetting receiptSetting, bool duplicateEmail)
         {
-            if(receiptSetting.ProvedorDeEmailIdEnum == ProvedorDeEmailEnum.Smtp)
+            if(receiptSetting.ProvedorDeEmailIdEnum == ProvedorDeEmailEnum.SMTP)
             {
                 return;
             }

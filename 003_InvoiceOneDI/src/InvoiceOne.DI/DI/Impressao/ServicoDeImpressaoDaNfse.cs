@@ -270,8 +270,8 @@ namespace InvoiceOne.DI.Impressao
                 
                 var where = new WhereCollection
                     {
-                        new QueryParam(documentTaxAmountTypeAux.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, issRetido) { Relationship = eRelationship.Or },
-                        new QueryParam(documentTaxAmountTypeAux.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, issSubstituto) { Relationship = eRelationship.Or }
+                        new QueryParam(documentTaxAmountTypeAux.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equals, issRetido) { Relationship = eRelationship.Or },
+                        new QueryParam(documentTaxAmountTypeAux.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equals, issSubstituto) { Relationship = eRelationship.Or }
                     };
                 where.Relation = eRelationship.And;
                 query.Wheres.Add(where);
@@ -304,7 +304,7 @@ namespace InvoiceOne.DI.Impressao
             var query = new TableQuery(taxAmountType, true, "T0");
             query.Joins.Add(new Join(new TableQuery(taxAuthoritiesType, false, "T1"), new WhereCollection { new QueryParam(taxAmountType.Collumns[DocumentTaxAmount.FieldsName.staType]) { Value1Column = new QueryParam(taxAuthoritiesType.Collumns[TaxAuthoritiesType.FieldsName.AbsId]) } }));
             query.Where.Add(new QueryParam(taxAmountType.Collumns[DocumentTaxAmount.FieldsName.DocEntry], sboDoc.DocEntry));
-            query.Where.Add(new QueryParam(taxAmountType.Collumns[DocumentTaxAmount.FieldsName.RelateType], eCondition.NotEqual, 11));
+            query.Where.Add(new QueryParam(taxAmountType.Collumns[DocumentTaxAmount.FieldsName.RelateType], eCondition.Differ, 11));
             query.Where.Add(new QueryParam(taxAuthoritiesType.Collumns[TaxAuthoritiesType.FieldsName.NfTaxId], taxCategoryId));
 
             var valoresImpostos = taxAmountType.FillCollection<DocumentTaxAmount>(query);

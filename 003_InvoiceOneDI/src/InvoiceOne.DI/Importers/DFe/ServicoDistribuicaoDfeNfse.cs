@@ -274,7 +274,7 @@ public class ServicoDistribuicaoDfeNfse
     docReceived.GetByKey();
     docReceived.ImportSource = ImportSourceEnum.ADN;
     docReceived.CodigoNsu = cdNsu;
-    docReceived.EnvironmentEnum = !(tipoAmbiente == "HOMOLOGACAO") ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Ratification;
+    docReceived.EnvironmentEnum = !(tipoAmbiente == "HOMOLOGACAO") ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Homologation;
     docReceived.SefazId = ((short) 100).To<string>();
     docReceived.IncludeDocument = receiptSetting.DocNfseInputEnabled;
     docReceived.StatusEnum = DocReceivedStatusEnum.DocFoundSefaz;

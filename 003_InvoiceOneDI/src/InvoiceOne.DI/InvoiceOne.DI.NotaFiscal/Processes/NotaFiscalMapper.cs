@@ -247,20 +247,20 @@ namespace InvoiceOne.DI.Processes
                 return false;
             }
 
-            var isManageItem = linha.Item.ManSerNum == eYesNo.Yes || linha.Item.ManBtchNum == eYesNo.Yes;
+            var isManageItem = linha.Item.ManSerNum == eYesNo.tYES || linha.Item.ManBtchNum == eYesNo.tYES;
             return _settingCompany.CreateBatchTag && isManageItem;
         }
 
         private bool DeveriaPreencherLotePorSerie(NotaFiscalLinha linha)
         {
-            return linha.Item.ManSerNum == eYesNo.Yes && _settingCompany.CreateBatchTagProd &&
+            return linha.Item.ManSerNum == eYesNo.tYES && _settingCompany.CreateBatchTagProd &&
                    !_settingCompany.NaoGerarRastreabilidadePorSerie;
         }
 
         private bool DeveriaPreencherLote(NotaFiscalLinha linha)
         {
             var generate = _settingCompany.CreateBatchTagProd || _settingCompany.SetCommentBatch || linha.DevePreencherTagMed;
-            return linha.Item.ManBtchNum == eYesNo.Yes && generate;
+            return linha.Item.ManBtchNum == eYesNo.tYES && generate;
         }
 
         private bool DeveriaPreencherTipoArma(NotaFiscalLinha linha)

@@ -56,7 +56,7 @@ namespace InvoiceOne.DI.Processes
 
             }
 
-            var temDesoneracaoPadrao = ((TableAdapter)taxLineIcms).Collumns[Consts.CampoIndicadorDeDesoneracao].GetString() == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.Yes) && _temDesoneracaoDeIcmsPadrao && _equalOrMoreThenSap92Pl4;
+            var temDesoneracaoPadrao = ((TableAdapter)taxLineIcms).Collumns[Consts.CampoIndicadorDeDesoneracao].GetString() == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynYes) && _temDesoneracaoDeIcmsPadrao && _equalOrMoreThenSap92Pl4;
             if (temDesoneracaoPadrao && _totalDesoneradoPadrao > decimal.Zero)
             {
                 linha.Icms.TemDesoneracao = true;
@@ -680,8 +680,8 @@ namespace InvoiceOne.DI.Processes
 
                 if (_notaFiscal.Opcoes.IsReservedInvoice &&
                     taxLineIpi != null &&
-                    taxLineIpi.TaxInPrice == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.No) &&
-                    taxLineIpi.Exempt == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.No) &&
+                    taxLineIpi.TaxInPrice == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynNo) &&
+                    taxLineIpi.Exempt == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynNo) &&
                     !_notaFiscal.Opcoes.DestacarIpiNaNfeFutura)
                 {
                     linha.ValorOutros += linha.Ipi.ValorImposto;
@@ -708,8 +708,8 @@ namespace InvoiceOne.DI.Processes
                     }
 
                     if (taxLineIpi != null &&
-                        taxLineIpi.TaxInPrice == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.No) &&
-                        taxLineIpi.Exempt == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.No) &&
+                        taxLineIpi.TaxInPrice == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynNo) &&
+                        taxLineIpi.Exempt == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynNo) &&
                         !_notaFiscal.Opcoes.DestacarIpiNaNfeFutura)
                     {
                         linha.ValorOutros += linha.Ipi.ValorImposto;
@@ -720,8 +720,8 @@ namespace InvoiceOne.DI.Processes
                     }
 
                     if (taxLineIcmsSt != null &&
-                        taxLineIcmsSt.TaxInPrice == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.No) &&
-                        taxLineIcmsSt.Exempt == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.No) &&
+                        taxLineIcmsSt.TaxInPrice == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynNo) &&
+                        taxLineIcmsSt.Exempt == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynNo) &&
                         _notaFiscal.Emitente.Endereco.State != "PR" &&
                         !cfopIsentoLeiEntrega)
                     {
@@ -729,8 +729,8 @@ namespace InvoiceOne.DI.Processes
                         linha.IcmsSt = new NotaFiscalImposto { TemImposto = false };
                     }
                     if (taxLineICMSFCombatePobrezaSt != null &&
-                        taxLineICMSFCombatePobrezaSt.TaxInPrice == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.No) &&
-                        taxLineICMSFCombatePobrezaSt.Exempt == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.No))
+                        taxLineICMSFCombatePobrezaSt.TaxInPrice == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynNo) &&
+                        taxLineICMSFCombatePobrezaSt.Exempt == YesNoClass.ToYesNoString(Nampula.DI.B1.eYesNo.ynNo))
                     {
                         linha.ValorOutros += linha.ICMSFCombatePobrezaSt.ValorImposto;
                         linha.ICMSFCombatePobrezaSt = new NotaFiscalImposto { TemImposto = false };

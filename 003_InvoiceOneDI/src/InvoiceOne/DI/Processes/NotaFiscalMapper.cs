@@ -180,7 +180,7 @@ namespace InvoiceOne.DI.Processes
         /// </summary>
         private void SetReverseInvoice(Document doc)
         {
-            _notaFiscal.Opcoes.IsReservedInvoice = doc.isIns == eYesNo.Yes;
+            _notaFiscal.Opcoes.IsReservedInvoice = doc.isIns == eYesNo.eYES;
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace InvoiceOne.DI.Processes
             if(_equalOrMoreThenSap92Pl4)
             {
                 var deliveryBase = B1Helper.GetDocument(lineWithNf.BaseEntry, eDocumentObjectType.oInvoices, doc.DBName);
-                _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura = deliveryBase.isIns == eYesNo.Yes;
+                _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura = deliveryBase.isIns == eYesNo.eYES;
                 return;
             }
         }
@@ -219,7 +219,7 @@ namespace InvoiceOne.DI.Processes
                 return;
 
             var futureReceipt = B1Helper.GetDocument(lineWithReceipt.BaseEntry, eDocumentObjectType.oPurchaseDeliveryNotes, doc.DBName);
-            _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura = futureReceipt.isIns == eYesNo.Yes;
+            _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura = futureReceipt.isIns == eYesNo.eYES;
         }
 
 

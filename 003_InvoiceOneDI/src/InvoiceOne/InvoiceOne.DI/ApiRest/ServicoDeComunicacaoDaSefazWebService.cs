@@ -308,7 +308,7 @@ namespace InvoiceOne.DI.ApiRest
             ph.CopyBy(processHist);
             ph.Id = 0;
             ph.DateReturn = DateTime.Now;
-            ph.StateRecord = Nampula.DI.eState.New;
+            ph.StateRecord = Nampula.DI.eState.Insert;
             _processService.UpdateStatus(ph);
             if (!_processService.DocWasCanceled(processHist))
                 _processService.CancelSboDocument(processHist, true);

@@ -38,7 +38,7 @@ namespace InvoiceOne.DI.Importers
             docReceived.DateReceived = xml.DhEmi;
             docReceived.DocDateReceived = xml.DhRecbto;
             docReceived.IsDocDate = receiptSettingCfop.IsDocDate;
-            docReceived.EnvironmentEnum = xml.TpAmb == "1" ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Ratification;
+            docReceived.EnvironmentEnum = xml.TpAmb == "1" ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Homologation;
             docReceived.SefazId = xml.Stat;
             docReceived.ProtocolNumber = xml.Prot;
             docReceived.IsOutput = inOrOut == InOrOutEnum.Saida;

@@ -374,22 +374,22 @@ namespace InvoiceOne.DI.Processes
 
             if (_equalOrMoreThenSap92Pl4 && _notaFiscal.Opcoes.IsEntregaVinculadaNfFutura)
             {
-                if ((docIpi.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.Yes) &&
-                    docIpi.Exempt == YesNoClass.ToYesNoString(eYesNo.Yes) &&
+                if ((docIpi.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.ynYes) &&
+                    docIpi.Exempt == YesNoClass.ToYesNoString(eYesNo.ynYes) &&
                     !_notaFiscal.Opcoes.DestacarIpiNaNfeFutura)
                     || bTemIpiEmitido)
                 {
                     docIpi = new DocumentTaxAmount();
                 }
 
-                if (docIcmsSt.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.Yes) &&
-                    docIcmsSt.Exempt == YesNoClass.ToYesNoString(eYesNo.Yes) && _notaFiscal.Emitente.Endereco.State != "PR")
+                if (docIcmsSt.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.ynYes) &&
+                    docIcmsSt.Exempt == YesNoClass.ToYesNoString(eYesNo.ynYes) && _notaFiscal.Emitente.Endereco.State != "PR")
                 {
                     docIcmsSt = new DocumentTaxAmount();
                 }
 
-                if (docIcms.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.Yes) &&
-                    docIcms.Exempt == YesNoClass.ToYesNoString(eYesNo.Yes))
+                if (docIcms.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.ynYes) &&
+                    docIcms.Exempt == YesNoClass.ToYesNoString(eYesNo.ynYes))
                 {
                     docIcms = new DocumentTaxAmount();
                 }
@@ -397,7 +397,7 @@ namespace InvoiceOne.DI.Processes
 
             if (_equalOrMoreThenSap92Pl4 && _notaFiscal.Opcoes.IsReservedInvoice)
             {
-                if (!_notaFiscal.Opcoes.DestacarIpiNaNfeFutura && (docIpi.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.Yes) && docIpi.Exempt == YesNoClass.ToYesNoString(eYesNo.Yes)))
+                if (!_notaFiscal.Opcoes.DestacarIpiNaNfeFutura && (docIpi.TaxInPrice == YesNoClass.ToYesNoString(eYesNo.ynYes) && docIpi.Exempt == YesNoClass.ToYesNoString(eYesNo.ynYes)))
                 {
                     docIpi = new DocumentTaxAmount();
                 }

@@ -213,7 +213,7 @@ namespace InvoiceOne.DI.Processes
 
             query.Where.Add(
                 tipoDeNota == "*"
-                ? new QueryParam(campo, eCondition.IsNotNull)
+                ? new QueryParam(campo, eCondition.NotNull)
                 : new QueryParam(campo, tipoDeNota));
         }
 
@@ -222,7 +222,7 @@ namespace InvoiceOne.DI.Processes
             var table = DBInvOne.CreateObject<ProcessHist>();
             var query = new TableQuery(table, false);
             query.Where.Add(new QueryParam(table.Collumns[ProcessHist.FieldsName.BatchId], pBatchID));
-            query.OrderBy.Add(new OrderBy(new QueryParam(table.Collumns[ProcessHist.FieldsName.DateAdd]), eOrder.DESC));
+            query.OrderBy.Add(new OrderBy(new QueryParam(table.Collumns[ProcessHist.FieldsName.DateAdd]), eOrder.Desc));
             return table.GetData(query);
         }
 

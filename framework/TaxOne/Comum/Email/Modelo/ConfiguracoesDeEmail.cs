@@ -33,6 +33,8 @@ namespace TaxOne.Comum.Email.Modelo
     {
         Smtp = 0,
         GoogleGmailApi = 1,
-        MicrosoftOutlookApi = 2
+        MicrosoftOutlookApi = 2,
+        // Outro nome do SMTP
+        SMTP = Smtp
     }
 }

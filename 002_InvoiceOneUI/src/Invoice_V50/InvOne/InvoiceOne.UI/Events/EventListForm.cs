@@ -140,7 +140,7 @@ namespace InvoiceOne.UI.Events
                         case (int)EventTypeEnum.LetterCorrection:
                             dataCCe.ImportRow(row);
                             break;
-                        case (int)EventTypeEnum.AtorInteressadoNfe:
+                        case (int)EventTypeEnum.AtorInteressado:
                             dataAtorInteressado.ImportRow(row);
                             break;
                         case (int)EventTypeEnum.FailureDelivery:

@@ -58,7 +58,7 @@ namespace InvoiceOne.DI.Processes
             });
 
             arquivoFciItemQuery.Where.Add(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.EntidadeId], company.CompanyId));
-            arquivoFciItemQuery.OrderBy.Add(new OrderBy(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.DESC));
+            arquivoFciItemQuery.OrderBy.Add(new OrderBy(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.Desc));
             var generator = Nampula.DI.SqlDialects.SqlDialectFactory.Generator.GetSelectStatment(arquivoFciItemQuery);
             DataTable ctFciPortal = Connection.Instance.SqlServerQuery(generator.Item1, generator.Item2);
             if (ctFciPortal.Rows.Count <= 0)
@@ -161,7 +161,7 @@ namespace InvoiceOne.DI.Processes
             arquivoFciItemQuery.Where.Add(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.EntidadeId], company.CompanyId));
             arquivoFciItemQuery.Where.Add(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao], eCondition.LessOrEqual, doc.DocDate.LastHour()));
             arquivoFciItemQuery.Where.Add(new QueryParam(arquivoFciItem.Collumns[ArquivoFciItem.FieldsName.CodigoMercadoria], eCondition.In, skus.ToArray()));
-            arquivoFciItemQuery.OrderBy.Add(new OrderBy(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.DESC));
+            arquivoFciItemQuery.OrderBy.Add(new OrderBy(new QueryParam(arquivoFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.Desc));
             var generator = Nampula.DI.SqlDialects.SqlDialectFactory.Generator.GetSelectStatment(arquivoFciItemQuery);
             DataTable table = Connection.Instance.SqlServerQuery(generator.Item1, generator.Item2);
             if (table.Rows.Count <= 0)

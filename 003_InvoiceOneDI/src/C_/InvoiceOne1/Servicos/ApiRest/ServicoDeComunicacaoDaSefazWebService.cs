@@ -182,7 +182,7 @@ namespace InvoiceOne.DI.ApiRest
             ListProcessPag.ForEach(x =>
             {
                 x.ProtocolNumber = nprot ?? x.ProtocolNumber;
-                x.StateRecord = eState.Modified;
+                x.StateRecord = eState.Update;
             });
             eventHistory.ProtocolNumber = nprot ?? processPag?.ProtocolNumber ?? string.Empty;
             eventHistory.StatusIdEnum = ObterStatusDeRetornoParaEvento(nprot, cancelamento);

@@ -59,13 +59,13 @@ namespace InvoiceOne.DI.Processes
                 _entidadeId));
 
             queryTableFci.Where.Add(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao],
-                eCondition.LessOrEqual,
+                eCondition.LessThanOrEqual,
                 _dataDocumento.LastHour()));
 
             queryTableFci.Where.Add(new QueryParam(tableQueryFciItem.Collumns[ArquivoFciItem.FieldsName.CodigoMercadoria],
                 _itemCode));
 
-            queryTableFci.OrderBy.Add(new OrderBy(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.DESC));
+            queryTableFci.OrderBy.Add(new OrderBy(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.Descending));
             #endregion
 
             var list = tableQueryFciItem.FillCollection<ArquivoFciItem>(queryTableFci);
@@ -100,7 +100,7 @@ namespace InvoiceOne.DI.Processes
             queryTableFci.Where.Add(new QueryParam(tableQueryFciItem.Collumns[ArquivoFciItem.FieldsName.CodigoMercadoria],
                 itemCode));
 
-            queryTableFci.OrderBy.Add(new OrderBy(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.DESC));
+            queryTableFci.OrderBy.Add(new OrderBy(new QueryParam(tableQueryFci.Collumns[ArquivoFci.FieldsName.DataCriacao]), eOrder.Descending));
             #endregion
 
             var list = tableQueryFciItem.FillCollection<ArquivoFciItem>(queryTableFci);

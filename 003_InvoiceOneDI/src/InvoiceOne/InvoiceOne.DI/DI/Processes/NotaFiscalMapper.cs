@@ -55,7 +55,7 @@ namespace InvoiceOne.DI.Processes
                 CodigoCestService.CodigoCestSapFieldName);
 
             _notaFiscal.TotalSoImposto = linhas
-                .Where(c => c.TaxOnly == eYesNo.Yes)
+                .Where(c => c.TaxOnly == eYesNo.ynYes)
                 .Sum(d => d.LineTotal);
 
             var headerTotal = linhas.Sum(c => c.LineTotal);
@@ -346,7 +346,7 @@ namespace InvoiceOne.DI.Processes
                     CheckDateLote(linhaModelo);
                 }
 
-                if (linhaModelo.Item.ManSerNum == eYesNo.Yes && _settingCompany.InformarVendasVeiculosNovos && !DepositoDefinicaoMapper.EhExpedicaoDireta(_doc.DBName, linha.WhsCode))
+                if (linhaModelo.Item.ManSerNum == eYesNo.ynYes && _settingCompany.InformarVendasVeiculosNovos && !DepositoDefinicaoMapper.EhExpedicaoDireta(_doc.DBName, linha.WhsCode))
                     FillDadosVeiculosNovos(linhaModelo, linha);
 
                 linhaModelo.ExportacaoItem = GetDetExportItem(linha);

@@ -18,7 +18,7 @@ namespace InvoiceOne.DI.Settings
         {
             InicialValues = new List<TableAdapter>()
             {
-                new ProvedorDeEmail() { ID = ProvedorDeEmailEnum.Smtp, Description = "SMTP" },
+                new ProvedorDeEmail() { ID = ProvedorDeEmailEnum.SMTP, Description = "SMTP" },
                 new ProvedorDeEmail() { ID = ProvedorDeEmailEnum.GoogleGmailApi, Description = "Google OAuth2" },
                 new ProvedorDeEmail() { ID = ProvedorDeEmailEnum.MicrosoftOutlookApi, Description = "Microsoft OAuth2" },
 

@@ -37,8 +37,8 @@ namespace InvoiceOne.DI.Processes
             var incomingPayment = new IncomingPayment(_companySource.CompanyDb);
             var incomingPaymentQuery = new TableQuery(incomingPayment, true, "T0");
 
-            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.DocEntry], eCondition.In, numbers));
-            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.Canceled], eCondition.Equal, "N"));
+            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.DocEntry], eCondition.IN, numbers));
+            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.Canceled], eCondition.EQUALS, "N"));
 
             var incomingPayments = incomingPayment.FillCollection<IncomingPayment>(incomingPaymentQuery);
 
@@ -88,8 +88,8 @@ namespace InvoiceOne.DI.Processes
             var incomingPayment = new OutgoingPayments(_companySource.CompanyDb);
             var incomingPaymentQuery = new TableQuery(incomingPayment, true, "T0");
 
-            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[OutgoingPayments.FieldsName.DocNum], eCondition.In, numbers));
-            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.Canceled], eCondition.Equal, "N"));
+            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[OutgoingPayments.FieldsName.DocNum], eCondition.IN, numbers));
+            incomingPaymentQuery.Where.Add(new QueryParam(incomingPayment.Collumns[IncomingPayment.FieldsName.Canceled], eCondition.EQUALS, "N"));
 
             var outgoingPayments = incomingPayment.FillCollection<OutgoingPayments>(incomingPaymentQuery);
 

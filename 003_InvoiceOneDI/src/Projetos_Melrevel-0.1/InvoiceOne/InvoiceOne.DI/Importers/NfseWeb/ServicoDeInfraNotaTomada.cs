@@ -359,7 +359,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             var query = new TableQuery(entities);
 
             query.Where.Add(new QueryParam(entities.Collumns[IntegracaoNfstHist.FieldsName.IntegracaoId], idMovimento));
-            query.OrderBy.Add(new OrderBy(new QueryParam(entities.Collumns[IntegracaoNfstHist.FieldsName.DateAdd]), eOrder.DESC));
+            query.OrderBy.Add(new OrderBy(new QueryParam(entities.Collumns[IntegracaoNfstHist.FieldsName.DateAdd]), eOrder.Descendent));
             return entities.FillCollection<IntegracaoNfstHist>(query).ToList();
         }
 
@@ -511,7 +511,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             var query = new TableQuery(entities, false,"T0");
             query.Fields = GetCollumns();
             query.Where.Add(new QueryParam(entities.Collumns[DocReceived.FieldsName.ServicoTomadoId], integracaoId));
-            query.OrderBy.Add(new OrderBy(new QueryParam(entities.Collumns[DocReceived.FieldsName.DateAdd]), eOrder.DESC));
+            query.OrderBy.Add(new OrderBy(new QueryParam(entities.Collumns[DocReceived.FieldsName.DateAdd]), eOrder.Descendent));
 
             return entities.GetData(query);
         }

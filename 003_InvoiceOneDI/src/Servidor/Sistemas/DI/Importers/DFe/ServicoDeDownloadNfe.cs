@@ -1742,7 +1742,7 @@ namespace InvoiceOne.DI.Importers.DFe
             docReceived.DocTotal = xml.TotalNf;
             docReceived.ProtocolNumber = xml.Prot;
             docReceived.StatusEnum = DocReceivedStatusEnum.DocFoundSefaz;
-            docReceived.EnvironmentEnum = retornoDaRequisicao.tpAmb == 1 ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Ratification;
+            docReceived.EnvironmentEnum = retornoDaRequisicao.tpAmb == 1 ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Homologation;
             docReceived.SefazId = retornoDaRequisicao.cStat.To<string>();
             docReceived.XmlFile = docZip.ArquivoDescompactado.ZipStr();
             docReceived.XmlTypeEnum = XmlTypeEnum.Nfe400;
@@ -1992,7 +1992,7 @@ namespace InvoiceOne.DI.Importers.DFe
             docReceived.DocTotal = xml.TotalNf;
             docReceived.ProtocolNumber = xml.Prot;
             docReceived.StatusEnum = DocReceivedStatusEnum.PendingManifest;
-            docReceived.EnvironmentEnum = retornoDaRequisicao.tpAmb == 1 ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Ratification;
+            docReceived.EnvironmentEnum = retornoDaRequisicao.tpAmb == 1 ? ProcessEnviromentEnum.Production : ProcessEnviromentEnum.Homologation;
             docReceived.SefazId = retornoDaRequisicao.cStat.To<string>();
             docReceived.XmlFile = docZip.ArquivoDescompactado.ZipStr();
             docReceived.XmlTypeEnum = xml.XmlType;

@@ -243,7 +243,7 @@ namespace InvoiceOne.DI.Disabling
             var tableQuery = new TableQuery(disablingAdapter, false);
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.CompanyId], eCondition.Equal, CompanyId));
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerialFrom], eCondition.Equal, SerialFrom));
-            tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerialTo], eCondition.LessOrEqual, SerialTo));
+            tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerialTo], eCondition.LessEqual, SerialTo));
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.SerieStr], eCondition.Equal, SerieStr));
             tableQuery.Where.Add(new QueryParam(disablingAdapter.Collumns[FieldsName.StatusId], eCondition.Equal, (int) ProcessStatusEnum.Disabled));
             var alreadyApproved = disablingAdapter.FillCollection<DisablingProcess>(tableQuery).Any();
