@@ -6,6 +6,10 @@ namespace Nampula.DI.B1.BusinessPartners
         atBillTo,
         atShipTo,
         None,
+        // Outros nomes dos tipos de endereço
+        atB = atBillTo,
+        BillTo = atBillTo,
+        eatShipTo = atShipTo,
     }
 
     public static class AdresTypeClass

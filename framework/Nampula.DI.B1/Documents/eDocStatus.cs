@@ -5,6 +5,11 @@ namespace Nampula.DI.B1.Documents
     {
         Open,
         Close,
+        // Outros nomes de aberto e fechado
+        docStatus_Open = Open,
+        docStatus_Close = Close,
+        Closed = Close,
+        bost_Close = Close,
     }
 
     internal static class DocStatusClass

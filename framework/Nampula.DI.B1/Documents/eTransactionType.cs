@@ -6,5 +6,11 @@ namespace Nampula.DI.B1.Documents
         Sales = 1,
         Purchase = 2,
         Exportation = 3,
+        // Outros nomes de venda e compra
+        et_Purchase = Purchase,
+        et_IncomingInvoice = Purchase,
+        Payment = Purchase,
+        et_Sales = Sales,
+        Receipt = Sales,
     }
 }

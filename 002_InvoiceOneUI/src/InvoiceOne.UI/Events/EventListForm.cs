@@ -313,7 +313,7 @@ namespace InvoiceOne.UI.Events
             var joinCardCode = new QueryParam(busPar.Collumns[BusinessPartner.FieldsName.CardCode])
             { Value1Column = new QueryParam(busPartId.Collumns[BusinessPartnerFiscalID.FieldsName.CardCode]) };
 
-            var onSAddTypeB = new QueryParam(busPartId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType]) { Value1 = AdresTypeClass.ToString(eAdresType.atBillTo) };
+            var onSAddTypeB = new QueryParam(busPartId.Collumns[BusinessPartnerFiscalID.FieldsName.AddrType]) { Value1 = AdresTypeClass.ToString(eAdresType.atB) };
             var onStreet = new QueryParam(busPartId.Collumns[BusinessPartnerFiscalID.FieldsName.Address]) { Value1 = string.Empty };
 
             var where = new WhereCollection { joinCardCode, onSAddTypeB, onStreet };

@@ -93,7 +93,7 @@ namespace InvoiceOne.UI.SboForms
             enderecoDeEntregaNotaButton.ExpandType = BoExpandType.et_ValueDescription;
             B1Helper.GetBusinessPartnerAddress(
                     cardCode,
-                    eAdresType.atBillTo,
+                    eAdresType.atB,
                     Program.GetCompanyDb())
                 .ForEach(x =>
                 {
@@ -157,7 +157,7 @@ namespace InvoiceOne.UI.SboForms
 
         private void ExecutarPreenchimentoDeCampos(string enderecoSelecionado, string cardCode)
         {
-            var endereco = B1Helper.GetBusinessPartnerAddress(cardCode, enderecoSelecionado, eAdresType.atBillTo, Program.GetCompanyDb());
+            var endereco = B1Helper.GetBusinessPartnerAddress(cardCode, enderecoSelecionado, eAdresType.atB, Program.GetCompanyDb());
 
             var matrixAddress = FormBind.Items.Item("10000003").Specific as Matrix;
 
@@ -287,7 +287,7 @@ namespace InvoiceOne.UI.SboForms
             query.Joins.Add(new Join(taxidTable, groupJoin));
 
             query.Where.Add(new QueryParam(address.Collumns[BusinessPartnerAddress.FieldsName.CardCode], cardCode.String));
-            query.Where.Add(new QueryParam(address.Collumns[BusinessPartnerAddress.FieldsName.AdresType], AdresTypeClass.ToString(eAdresType.atBillTo)));
+            query.Where.Add(new QueryParam(address.Collumns[BusinessPartnerAddress.FieldsName.AdresType], AdresTypeClass.ToString(eAdresType.atB)));
             return query;
         }
 

@@ -1816,7 +1816,7 @@ namespace InvoiceOne.DI.Importers
             {
                 address =
                     B1Helper.GetBusinessPartnerAddress(partner.CardCode, partner.ShipToDef,
-                        eAdresType.atShipTo, partner.DBName);
+                        eAdresType.eatShipTo, partner.DBName);
             }
 
             var taxId = B1Helper.GetBusinessPartnerFiscalId(partner.CardCode, partner.DBName);

@@ -216,7 +216,7 @@ namespace InvoiceOne.DI.Importers
                 return false;
             }
 
-            if (doc.DocStatus != eDocStatus.Open)
+            if (doc.DocStatus != eDocStatus.docStatus_Open)
             {
                 return false;
             }
@@ -233,7 +233,7 @@ namespace InvoiceOne.DI.Importers
         {
             var filter = new TableQuery(doc, false);
             filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocNum], docNum));
-            filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus], DocStatus.ToDocStatusString(eDocStatus.Open)));
+            filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus], DocStatus.ToDocStatusString(eDocStatus.docStatus_Open)));
             if (!string.IsNullOrEmpty(cardCode))
             {
                 filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.CardCode], cardCode));
@@ -308,7 +308,7 @@ namespace InvoiceOne.DI.Importers
             var filter = new TableQuery(doc, false);
             filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.CardCode], docReceived.CardCode));
             filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocTotal], xmlProc.TotalNf));
-            filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus], DocStatus.ToDocStatusString(eDocStatus.Open)));
+            filter.Where.Add(new QueryParam(doc.Collumns[Document.FieldsName.DocStatus], DocStatus.ToDocStatusString(eDocStatus.docStatus_Open)));
             return doc.FillCollection<Document>(filter);
         }
 
@@ -327,7 +327,7 @@ namespace InvoiceOne.DI.Importers
                 sql += $"AND {"CardCode".Quote()} = '{cardCode.Replace("'", "''")}' ";
             }
 
-            sql += $"AND {"DocStatus".Quote()} = '{DocStatus.ToDocStatusString(eDocStatus.Open)}' ";
+            sql += $"AND {"DocStatus".Quote()} = '{DocStatus.ToDocStatusString(eDocStatus.docStatus_Open)}' ";
 
             var docStatusOpenList = Connection.Instance.SqlExecuteScalar<int>(sql);
 
@@ -356,7 +356,7 @@ namespace InvoiceOne.DI.Importers
             if (doc.Lines.IsEmpty()) doc.FillLines();
 
             var linhas = doc.Lines
-                .Where(c => c.ItemCode == newLine.ItemCode && c.LineStatus != eDocStatus.Close && !_lineNuns.Exists(x => x.LineNum == c.LineNum && x.DocEntry == c.DocEntry))
+                .Where(c => c.ItemCode == newLine.ItemCode && c.LineStatus != eDocStatus.docStatus_Close && !_lineNuns.Exists(x => x.LineNum == c.LineNum && x.DocEntry == c.DocEntry))
                 .ToList();
 
             Line line = null;
@@ -388,7 +388,7 @@ namespace InvoiceOne.DI.Importers
             }
 
             var baseLines = doc.Lines
-                .Where(c => c.LineStatus != eDocStatus.Close && !_lineNuns.Exists(x => x.LineNum == c.LineNum && x.DocEntry == c.DocEntry))
+                .Where(c => c.LineStatus != eDocStatus.docStatus_Close && !_lineNuns.Exists(x => x.LineNum == c.LineNum && x.DocEntry == c.DocEntry))
                 .OrderBy(c => c.LineNum)
                 .ToList();
 

@@ -331,8 +331,8 @@ namespace InvoiceOne.DI.Processes
                 isInternational = false;
             }
 
-            fiscalIds.IsImporter = isInternational && txType == eTransactionType.Purchase;
-            fiscalIds.IsExporter = isInternational && txType == eTransactionType.Sales;
+            fiscalIds.IsImporter = isInternational && txType == eTransactionType.Payment;
+            fiscalIds.IsExporter = isInternational && txType == eTransactionType.Receipt;
         }
 
         /// <summary>

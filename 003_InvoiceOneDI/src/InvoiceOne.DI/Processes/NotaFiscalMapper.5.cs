@@ -95,7 +95,7 @@ namespace InvoiceOne.DI.Processes
             _notaFiscal.DataEmissaoNfe = AdicionaHoraDoSapEmUmaData(_notaFiscal.DataEmissaoNfe, (short)_doc.DocTime);
             _notaFiscal.DataEmissaoNfce = _doc.DocDate;
             _notaFiscal.DataEmissaoNfce = AdicionarDataDoSapComHoraDoServidor(_doc.DocDate);
-            _notaFiscal.TipoNf = DocumentObjectType.GetDocTransactionType(_doc.ObjType) == eTransactionType.Purchase ? TipoDocumentoFiscalEnum.Entrada : TipoDocumentoFiscalEnum.Saida;
+            _notaFiscal.TipoNf = DocumentObjectType.GetDocTransactionType(_doc.ObjType) == eTransactionType.et_IncomingInvoice ? TipoDocumentoFiscalEnum.Entrada : TipoDocumentoFiscalEnum.Saida;
             _notaFiscal.DocEntry = _doc.DocEntry;
             _notaFiscal.CompanyId = _process.CompanyId;
             _notaFiscal.CompanyDb = _settingCompany.CompanyDb;

@@ -481,14 +481,14 @@ namespace InvoiceOne.DI.Importers.Infra
 				DocEntry = line.BaseEntry
 			};
 
-			if (!documentToClose.GetByKey() || (documentToClose.DocStatus == eDocStatus.Close))
+			if (!documentToClose.GetByKey() || (documentToClose.DocStatus == eDocStatus.Closed))
 			{
 				return;
 			}
 
 			documentToClose.FillLines();
 
-			if (documentToClose.Lines.Any(c => c.LineStatus != eDocStatus.Close))
+			if (documentToClose.Lines.Any(c => c.LineStatus != eDocStatus.Closed))
 			{
 				_histStore.AddHistoricBy(_docReceived.Id, "Linha do documento base não se encontra totalmente encerrada no SAP para fechamento.", _docReceived.StatusEnum);
 				return;

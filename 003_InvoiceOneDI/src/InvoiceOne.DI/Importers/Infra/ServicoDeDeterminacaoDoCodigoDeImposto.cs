@@ -350,7 +350,7 @@ namespace InvoiceOne.DI.Importers.Infra
 
         private ResultadoDaDeterminacaoDoImposto ObterCodigoDeImpostoPadraoDeMaterial(int utilizacao)
         {
-            string tipoDaVenda = _transType == eTransactionType.Purchase ? "R" : "P";
+            string tipoDaVenda = _transType == eTransactionType.et_Purchase ? "R" : "P";
             /* OTCDTCD1_LITE_ACCESS */ string sql = _isHana
                 ? "SELECT T5.\"TaxCode\", T5.\"ExpTaxCode\" FROM \"" + _companyDb + "\".TCD5 T5 " + string.Format("WHERE T5.\"Tcd3Id\" IS NULL AND T5.\"UsageCode\" = {0} AND T5.\"Type\" = '{1}'", utilizacao, tipoDaVenda)
                 : "SELECT T5.TaxCode, T5.ExpTaxCode FROM [" + _companyDb + "]..TCD5 T5 WITH (NOLOCK) " + string.Format("WHERE T5.Tcd3Id IS NULL AND T5.UsageCode = {0} AND T5.Type = '{1}'", utilizacao, tipoDaVenda);
@@ -360,7 +360,7 @@ namespace InvoiceOne.DI.Importers.Infra
 
         private ResultadoDaDeterminacaoDoImposto ObterCodigoDeImpostoPadrao(string tipoDeDeterminacao)
         {
-            string coluna = _transType == eTransactionType.Purchase ? "DftApCode" : "DftArCode";
+            string coluna = _transType == eTransactionType.et_Purchase ? "DftApCode" : "DftArCode";
 
             /* OTCDTCD1_LITE_ACCESS */ string sql = _isHana
                 ? "SELECT T0.\"" + coluna + "\" AS \"TaxCode\", '' AS \"ExpTaxCode\" FROM \"" + _companyDb + "\".OTCD T0 WHERE T0.\"TcdType\" = '" + tipoDeDeterminacao + "'"
@@ -390,7 +390,7 @@ namespace InvoiceOne.DI.Importers.Infra
                 return;
             }
 
-            resultado.Cfop = _transType != eTransactionType.Sales ? row.Field<string>("CfopIn") ?? string.Empty : row.Field<string>("CfopOut") ?? string.Empty;
+            resultado.Cfop = _transType != eTransactionType.et_Sales ? row.Field<string>("CfopIn") ?? string.Empty : row.Field<string>("CfopOut") ?? string.Empty;
 
             string taxIcms = row.Field<string>("TaxIcms") ?? string.Empty;
 

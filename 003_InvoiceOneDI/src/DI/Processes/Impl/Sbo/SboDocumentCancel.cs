@@ -72,7 +72,7 @@ namespace InvoiceOne.DI.Sbo
                     doc.FillTaxExtension();
                     doc.FillInstallments();
 
-                    if (doc.DocStatus == eDocStatus.Close)
+                    if (doc.DocStatus == eDocStatus.bost_Close)
                     {
                         // Se todas as linhas são somente imposto, o documento nesse caso deve ser reaberto para depois ser cancelado ou gerado o doc de estorno
                         if (doc.Lines.TrueForAll(c => c.TaxOnly == eYesNo.Yes))

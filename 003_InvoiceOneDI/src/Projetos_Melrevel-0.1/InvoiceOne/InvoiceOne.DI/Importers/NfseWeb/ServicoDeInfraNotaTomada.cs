@@ -241,7 +241,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
                     continue;
                 }
 
-                var endereco = B1Helper.GetBusinessPartnerAddress(item.CardCode, item.BillToDef, eAdresType.atBillTo, entidade.CompanyDb);
+                var endereco = B1Helper.GetBusinessPartnerAddress(item.CardCode, item.BillToDef, eAdresType.BillTo, entidade.CompanyDb);
                 var idFiscal = B1Helper.GetBusinessPartnerFiscalId(item.CardCode, entidade.CompanyDb);
 
                 var prestador = new ParceiroNfst
