@@ -154,7 +154,8 @@ namespace SAPbobsCOM
         // documento (BaseType, BaseEntry, BaseLine) o preço, o desconto e a quantidade em aberto da linha base, a utilização
         // principal do parceiro (OCRD.MainUsage) e o CFOP dessa utilização (OUSG: de entrada ou de saída, dentro do estado
         // da empresa (ADM1) ou fora dele, pelo estado do endereço de entrega do parceiro) quando a linha não os traz, a
-        // data, a situação aberta, o preço, o total (quantidade x preço) e as quantidades em aberto; o total do documento.
+        // data, a situação aberta, o preço, o total (quantidade x preço) e as quantidades em aberto; o total do documento
+        // e o valor da nota fiscal (NfeValue), o mesmo total.
         internal override void Adding(NpgsqlConnection connection)
         {
             Default(Header, "CANCELED", "N");
@@ -210,6 +211,7 @@ namespace SAPbobsCOM
             }
 
             Default(Header, "DocTotal", total + Expenses.Rows.Sum(r => r.D("LineTotal")) - Header.D("DiscSum"));
+            Default(Header, "NfeValue", Header["DocTotal"]);
         }
 
         private static void Default(SboRow row, string name, object value)

@@ -71,6 +71,7 @@ namespace InvoiceOne.Tests.Service
 
             Assert.Equal(notas.Select(n => n.BatchId), documentos.Select(d => d.BatchId));
             Assert.All(documentos, d => Assert.Equal(100m, d.DocTotal));
+            Assert.All(documentos, d => Assert.Equal(100m, d.NfeValue));
             Assert.All(documentos, d => Assert.Equal("CLIENTE TESTE LTDA", d.CardName));
             Assert.Equal(2, documentos.Select(d => d.Serial).Where(n => n > 0).Distinct().Count());
         }
