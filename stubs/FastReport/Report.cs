@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using FastReport.Data;
 using FastReport.Export.Pdf;
@@ -16,6 +17,7 @@ namespace FastReport
         private readonly List<DataSourceBase> _dataSources = new List<DataSourceBase>();
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
         private List<string> _prepared;
+        private List<XElement> _bandas = new List<XElement>();
 
         public string Name { get; private set; } = "Report";
 
@@ -35,6 +37,7 @@ namespace FastReport
             {
                 var root = XDocument.Load(stream).Root;
                 Name = (string)root?.Attribute("ReportInfo.Name") ?? (string)root?.Attribute("Name") ?? Name;
+                _bandas = root?.Descendants("DataBand").ToList() ?? new List<XElement>();
             }
             catch (System.Xml.XmlException)
             {
@@ -76,6 +79,18 @@ namespace FastReport
                 var rows = dataSource.Data?.Cast<object>().ToList() ?? new List<object>();
                 lines.Add("Dados " + dataSource.Name + ": " + rows.Count + " registro(s)" +
                           (rows.Count > 0 && rows[0] != null ? " de " + rows[0].GetType().Name : string.Empty));
+            }
+
+            // cada banda de dados (DataBand) sai uma vez por registro da sua fonte: os textos dela com os campos do registro
+            // ([Fonte.Campo]; Format="Number" com as casas decimais da cultura)
+            foreach (var banda in _bandas)
+            {
+                var fonte = GetDataSource((string)banda.Attribute("DataSource"));
+                foreach (var registro in fonte != null && fonte.Enabled && fonte.Data != null ? fonte.Data.Cast<object>() : Enumerable.Empty<object>())
+                {
+                    lines.Add(string.Join(" ", banda.Elements("TextObject").Select(t => Regex.Replace((string)t.Attribute("Text") ?? "", @"\[" + Regex.Escape(fonte.Name) + @"\.(\w+)\]",
+                        m => string.Format((string)t.Attribute("Format") == "Number" ? "{0:N}" : "{0}", registro?.GetType().GetProperty(m.Groups[1].Value)?.GetValue(registro))))));
+                }
             }
 
             foreach (var parameter in _parameters)

@@ -94,7 +94,7 @@ namespace InvoiceOne.Tests.Service
             typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
         }
 
-        private static string Texto(MimePart anexo)
+        internal static string Texto(MimePart anexo)
         {
             var conteudo = new MemoryStream();
             anexo.Content.DecodeTo(conteudo);

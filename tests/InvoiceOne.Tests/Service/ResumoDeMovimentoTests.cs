@@ -1,11 +1,15 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.ServiceProcess;
+using System.Text;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
+using MimeKit;
 using Xunit;
 
 namespace InvoiceOne.Tests.Service
@@ -53,6 +57,9 @@ namespace InvoiceOne.Tests.Service
                 var mensagem = string.Join("\n", smtp.Mensagens);
                 Assert.Contains("gerente@empresateste.com.br", mensagem);
                 Assert.Contains("application/pdf", mensagem);
+                // a linha da nota no relatório leva o valor dela (NfeValue, 100)
+                var relatorio = smtp.Mensagens.SelectMany(m => MimeMessage.Load(new MemoryStream(Encoding.UTF8.GetBytes(m))).Attachments.OfType<MimePart>()).Single();
+                Assert.Contains(" " + string.Format("{0:N}", 100m) + " ", EnvioDeEmailTests.Texto(relatorio));
             }
         }
     }
