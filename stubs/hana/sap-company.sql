@@ -36,7 +36,7 @@ CREATE TABLE IF NOT EXISTS "OHEM" ("empID" INTEGER, "firstName" VARCHAR(50), "la
 CREATE TABLE IF NOT EXISTS "OIBT" ("ItemCode" VARCHAR(50), "BatchNum" VARCHAR(36), "WhsCode" VARCHAR(8), "Quantity" NUMERIC(21,6), "ExpDate" TIMESTAMP, "PrdDate" TIMESTAMP, "Notes" VARCHAR(254));
 CREATE TABLE IF NOT EXISTS "OITB" ("ItmsGrpCod" INTEGER, "ItmsGrpNam" VARCHAR(20));
 CREATE TABLE IF NOT EXISTS "OITL" ("LogEntry" INTEGER, "ItemCode" VARCHAR(50), "ItemName" VARCHAR(200), "LocCode" VARCHAR(8), "ApplyType" INTEGER, "ApplyEntry" INTEGER, "ApplyLine" INTEGER, "AppDocNum" INTEGER, "DocDate" TIMESTAMP, "AllocateTp" INTEGER, "CardCode" VARCHAR(15), "CardName" VARCHAR(100), "CreateDate" TIMESTAMP, "BaseType" INTEGER, "BaseEntry" INTEGER, "BaseLine" INTEGER, "DocQty" NUMERIC(21,6), "DefinedQty" NUMERIC(21,6), "StockEff" INTEGER);
-CREATE TABLE IF NOT EXISTS "OITM" ("ItemCode" VARCHAR(50), "ItemName" VARCHAR(200), "FrgnName" VARCHAR(200), "ItmsGrpCod" INTEGER, "ItemClass" VARCHAR(1), "CodeBars" VARCHAR(254), "SuppCatNum" VARCHAR(50), "ManBtchNum" VARCHAR(1), "ManSerNum" VARCHAR(1), "NCMCode" INTEGER, "ProductSrc" INTEGER, "MatType" INTEGER, "FuelCode" INTEGER, "AvgPrice" NUMERIC(21,6), "NumInBuy" NUMERIC(21,6), "NumInSale" NUMERIC(21,6), "BuyUnitMsr" VARCHAR(100), "UgpEntry" INTEGER, "PUoMEntry" INTEGER, "validFor" VARCHAR(1), "MatGrp" INTEGER);
+CREATE TABLE IF NOT EXISTS "OITM" ("ItemCode" VARCHAR(50), "ItemName" VARCHAR(200), "FrgnName" VARCHAR(200), "ItmsGrpCod" INTEGER, "ItemClass" VARCHAR(1), "CodeBars" VARCHAR(254), "SuppCatNum" VARCHAR(50), "ManBtchNum" VARCHAR(1), "ManSerNum" VARCHAR(1), "NCMCode" INTEGER DEFAULT -1, "ProductSrc" INTEGER, "MatType" INTEGER, "FuelCode" INTEGER, "AvgPrice" NUMERIC(21,6), "NumInBuy" NUMERIC(21,6), "NumInSale" NUMERIC(21,6), "BuyUnitMsr" VARCHAR(100), "UgpEntry" INTEGER, "PUoMEntry" INTEGER, "validFor" VARCHAR(1), "MatGrp" INTEGER);
 CREATE TABLE IF NOT EXISTS "OMTP" ("AbsEntry" INTEGER, "Descrip" VARCHAR(254));
 CREATE TABLE IF NOT EXISTS "ONCM" ("AbsEntry" INTEGER, "NcmCode" VARCHAR(20), "Descrip" VARCHAR(254));
 CREATE TABLE IF NOT EXISTS "ONFM" ("AbsEntry" INTEGER, "NfmCode" VARCHAR(10));
@@ -208,7 +208,7 @@ DECLARE
 BEGIN
     FOREACH sfx IN ARRAY ARRAY['INV','RIN','DLN','RDN','RDR','QUT','DPI','CSI','CSV','RRR','IGE','PCH','RPC','PDN','RPD','POR','PQT','PRQ','DPO','CPI','CPV','PRR','IGN','DRF'] LOOP
         campos := campos || ARRAY[['O' || sfx,'TX_IndExiNfe','VARCHAR(2)','Indicador de Exigibilidade do ISS','A'], ['O' || sfx,'TX_IndIncentivo','VARCHAR(2)','Indicador de Incentivo Fiscal','A'],
-                                  ['O' || sfx,'ChaveAcesso','VARCHAR(44)','Chave de Acesso','A'],
+                                  ['O' || sfx,'ChaveAcesso','VARCHAR(50)','Chave de Acesso','A'],
                                   [sfx || '1','TX_IndTot','VARCHAR(1)','Compõe o Total da Nota','A']];
     END LOOP;
     FOREACH f SLICE 1 IN ARRAY campos LOOP

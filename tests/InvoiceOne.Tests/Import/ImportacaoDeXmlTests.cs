@@ -62,6 +62,8 @@ namespace InvoiceOne.Tests.Import
 
         // The NFS-e folder import service (--import_doc_nfse_by_xml) started as Program starts it: an NFS-e whose service
         // has no item in SAP stays among the received documents with the program's message, and the next one is imported.
+        // A seguinte, cujo serviço é um item sem NCM (incluído pela DI API) de um fornecedor do SAP, vira o documento do SAP
+        // configurado (OPCH) com a sua chave de acesso e o seu valor.
         [Fact]
         public void NfseSemItemNoSapFicaGuardadaEAProximaEhImportada()
         {
@@ -78,16 +80,29 @@ namespace InvoiceOne.Tests.Import
             configuracao.Add();
             Directory.CreateDirectory(_pasta);
             File.WriteAllText(Path.Combine(_pasta, "1.xml"), Nfse(11, entidade.CNPJ));
-            File.WriteAllText(Path.Combine(_pasta, "2.xml"), Nfse(12, entidade.CNPJ));
+            File.WriteAllText(Path.Combine(_pasta, "2.xml"), Nfse(12, entidade.CNPJ).Replace("010101", "010102"));
+            TaxOne.DI.Sbo.SboCompanyService.Instance.AddCompany(entidade);
+            var sap = TaxOne.DI.Sbo.SboCompanyService.Instance[entidade.CompanyDb];
+            var fornecedor = (SAPbobsCOM.BusinessPartners)sap.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oBusinessPartners);
+            fornecedor.CardCode = "F998";
+            fornecedor.CardName = "PRESTADOR DE SERVICOS LTDA";
+            fornecedor.CardType = SAPbobsCOM.BoCardTypes.cSupplier;
+            fornecedor.FiscalTaxID.TaxId0 = "99888777000166";
+            Assert.Equal(0, fornecedor.Add());
+            var servico = (SAPbobsCOM.Items)sap.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oItems);
+            servico.ItemCode = "010102";
+            servico.ItemName = "CONSULTORIA";
+            Assert.Equal(0, servico.Add());
             InvoiceOne.Service.Configuration.ServiceConfig.LimiteDeConsumo = "100000";
 
-            ServidoresExternos.ServidorLocal.ExecutarServico("--import_doc_nfse_by_xml", () => Recebidos(entidade.ID).Count == 2);
+            ServidoresExternos.ServidorLocal.ExecutarServico("--import_doc_nfse_by_xml", () => Recebidos(entidade.ID).Any(r => r.DocEntry > 0));
 
-            var recebidos = Recebidos(entidade.ID);
-            Assert.Equal(new[] { "11", "12" }, recebidos.Select(r => r.Serial.ToString()).OrderBy(n => n));
-            foreach (var recebido in recebidos)
-                Assert.Contains(DBInvOne.GetAll<DocReceivedHist>(new KeyValuePair<string, object>(DocReceivedHist.FieldsName.DocReceivedId, recebido.Id)),
-                                h => h.Hist == "O documento não pode ser inserido pois não foram encontrado todos os itens.");
+            var recebidos = Recebidos(entidade.ID).OrderBy(r => r.Serial).ToList();
+            Assert.Equal(new[] { "11", "12" }, recebidos.Select(r => r.Serial.ToString()));
+            Assert.Contains(DBInvOne.GetAll<DocReceivedHist>(new KeyValuePair<string, object>(DocReceivedHist.FieldsName.DocReceivedId, recebidos[0].Id)),
+                            h => h.Hist == "O documento não pode ser inserido pois não foram encontrado todos os itens.");
+            Assert.Equal(recebidos[1].KeyNfe, BancoDeTeste.Sql($"SELECT \"U_ChaveAcesso\" FROM \"{entidade.CompanyDb}\".\"OPCH\" WHERE \"DocEntry\" = {recebidos[1].DocEntry}"));
+            Assert.Equal(150m, BancoDeTeste.Sql($"SELECT \"DocTotal\" FROM \"{entidade.CompanyDb}\".\"OPCH\" WHERE \"DocEntry\" = {recebidos[1].DocEntry}"));
         }
 
         private static List<DocReceived> Recebidos(int entidadeId)
