@@ -139,15 +139,18 @@ namespace InvoiceOne.Tests.UI
                     botao.PerformClick(botao.Properties.Buttons[0]);
                 })));
                 Esperar(() => Tela<Nampula.UI.Helpers.ChooseFromListForm>() != null, 20);
-                return Na(() =>
+                var pesquisa = Tela<Nampula.UI.Helpers.ChooseFromListForm>();
+                var escolhidos = Na(() =>
                 {
-                    var pesquisa = Tela<Nampula.UI.Helpers.ChooseFromListForm>();
                     var view = Campo<GridView>(pesquisa, "_view");
                     var valores = Enumerable.Range(0, view.RowCount).Select(i => Convert.ToString(view.GetRowCellValue(i, coluna))).ToList();
                     view.FocusedRowHandle = valores.IndexOf(valor);
                     ((Button)pesquisa.AcceptButton).PerformClick();
                     return valores;
                 });
+                // a tela preenche os campos com a linha escolhida ao voltar da lista e só então a descarta: espera-se isso, como o usuário espera a lista sumir
+                Esperar(() => pesquisa.IsDisposed, 20);
+                return escolhidos;
             }
             finally
             {
