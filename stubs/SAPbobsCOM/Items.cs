@@ -13,17 +13,12 @@ namespace SAPbobsCOM
         public int NCMCode { get => Header.I("NCMCode"); set => Header["NCMCode"] = value; }
         public string SupplierCatalogNo { get => Header.S("SuppCatNum"); set => Header["SuppCatNum"] = value; }
 
-        // O SAP inclui o item ativo e, sem NCM informado, com NCMCode -1
+        // O SAP inclui o item ativo
         internal override void Adding(Npgsql.NpgsqlConnection connection)
         {
             if (Header.S("validFor").Length == 0)
             {
                 Header["validFor"] = "Y";
-            }
-
-            if (Header.S("NCMCode").Length == 0)
-            {
-                Header["NCMCode"] = -1;
             }
         }
 
