@@ -115,12 +115,20 @@ namespace InvoiceOne.Tests.UI
             var lista = Tela<InvoiceOne.UI.Disabling.DisablingListForm>();
             Na(() => Clicar(lista, "cmdNew"));
             var inutilizacao = Tela<InvoiceOne.UI.FollowUp.FollowUpDisablingForm>();
+            var antes = Mensagens.Count;
             Na(() =>
             {
                 Digitar(inutilizacao, "txtModel", 7);
                 Digitar(inutilizacao, "txtSerie", "1");
                 Digitar(inutilizacao, "txtFrom", 901);
                 Digitar(inutilizacao, "txtTo", 905);
+                Campo<Nampula.UI.EditMemo>(inutilizacao, "txtReason").Text = "Pulada";
+                Clicar(inutilizacao, "cmdOk");
+            });
+            // a justificativa curta é recusada pela própria inutilização (Validar)
+            Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("A justificativa deve conter no mínimo 15 e no máximo 1000 caracteres.")));
+            Na(() =>
+            {
                 Campo<Nampula.UI.EditMemo>(inutilizacao, "txtReason").Text = "Numeração pulada por falha do sistema";
                 Clicar(inutilizacao, "cmdOk");
             });

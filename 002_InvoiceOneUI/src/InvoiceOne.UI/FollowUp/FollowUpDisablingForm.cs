@@ -113,30 +113,20 @@ namespace InvoiceOne.UI.FollowUp
 
         private void Save()
         {
-            if (cboCompany.Selected == null)
-                throw new Exception("Selecione a empresa.");
-            var reason = txtReason.Text.Trim();
-            if (reason.Length < 15)
-                throw new Exception("A justificativa deve ter no mínimo 15 caracteres.");
-            var from = txtFrom.EditValue.To<int>();
-            var to = txtTo.EditValue.To<int>();
-            if (from <= 0 || to < from)
-                throw new Exception("Informe a faixa de numeração: o número inicial deve ser maior que zero e até o número final.");
-
-            _disabling.CompanyId = cboCompany.Selected.Value.To<int>();
+            // o que foi digitado vai para a inutilização; ela mesma (Validar, ao incluir e ao alterar) recusa o que não serve
+            _disabling.CompanyId = cboCompany.Selected?.Value.To<int>() ?? 0;
             _disabling.ModelId = txtModel.EditValue.To<int>();
             _disabling.Year = txtYear.EditValue.To<int>();
             _disabling.SerieStr = txtSerie.Text.Trim();
-            _disabling.SerialFrom = from;
-            _disabling.SerialTo = to;
-            _disabling.Reason = reason;
+            _disabling.SerialFrom = txtFrom.EditValue.To<int>();
+            _disabling.SerialTo = txtTo.EditValue.To<int>();
+            _disabling.Reason = txtReason.Text;
             _disabling.UserName = Program.GetUserName();
 
             using (var transaction = new ConnTrans())
             {
                 if (FormMode == BoFormMode.fm_ADD_MODE)
                 {
-                    _disabling.CheckIfDisabliginIsDuplicate();
                     _disabling.StatusEnum = ProcessStatusEnum.SendDisabling;
                     _disabling.Add();
                     _disabling.UpdateStatus(ProcessStatusEnum.SendDisabling, "Inutilização incluída manualmente");
