@@ -95,16 +95,45 @@ namespace DevExpress.XtraEditors
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
+            // os painéis tomam o tamanho do controle na hora, mesmo com o layout do controle suspenso
+            _split.Size = ClientSize;
             ApplyPosition();
         }
 
+        // A escala da janela (AutoScale) escala a posição do divisor e o conteúdo dos painéis; os limites dos painéis
+        // vêm do tamanho do controle, e eles seguram o layout até o conteúdo estar escalado.
+        protected override bool ScaleChildren => false;
+
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
+        {
+            if (_position >= 0) _position = (int)Math.Round(_position * (Horizontal ? factor.Width : factor.Height));
+            Panel1.SuspendLayout();
+            Panel2.SuspendLayout();
+            base.ScaleControl(factor, specified);
+            foreach (var painel in new[] { Panel1, Panel2 })
+            {
+                foreach (Control controle in painel.Controls)
+                    controle.Scale(factor);
+                painel.ResumeLayout();
+            }
+        }
+
+        // Entre BeginInit e EndInit os painéis seguram o layout do seu conteúdo; no EndInit, já com o tamanho e a posição
+        // do divisor do designer, as âncoras do conteúdo contam a partir do tamanho dos painéis.
         public void BeginInit()
         {
+            Panel1.SuspendLayout();
+            Panel2.SuspendLayout();
         }
 
         public void EndInit()
         {
             ApplyPosition();
+            foreach (var painel in new[] { Panel1, Panel2 })
+            {
+                painel.ResumeLayout(false);
+                painel.PerformLayout();
+            }
         }
     }
 }
