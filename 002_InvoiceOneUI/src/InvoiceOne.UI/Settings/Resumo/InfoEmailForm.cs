@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Text.RegularExpressions;
 using InvoiceOne.UI.Helpers;
 using Nampula.UI;
 
@@ -26,10 +25,7 @@ namespace InvoiceOne.UI.Settings.Resumo
         {
             try
             {
-                var email = txtEmail.Text.Trim();
-                if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
-                    throw new Exception("Informe um e-mail válido.");
-                Email = email;
+                Email = txtEmail.Text.Trim();
                 DialogResult = System.Windows.Forms.DialogResult.OK;
                 Close();
             }

@@ -3,20 +3,18 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 
 namespace InvoiceOne.UI.Settings.Resumo
 {
-    /// <summary>Escolhe status de NF-e para o resumo entre os que ainda não estão nele; Status é a lista escolhida.</summary>
+    /// <summary>Oferece os status de NF-e recebidos (os que ainda não estão no resumo) para o usuário marcar; Status é a lista marcada.</summary>
     public class ListaDeStatusNfeForm : Nampula.UI.Form
     {
         private readonly CheckedListBox lstStatus = new CheckedListBox { CheckOnClick = true };
 
-        public ListaDeStatusNfeForm(List<ProcessStatus> statusJaIncluidos)
+        public ListaDeStatusNfeForm(List<ProcessStatus> statusForaDoResumo)
         {
-            var incluidos = new HashSet<string>((statusJaIncluidos ?? new List<ProcessStatus>()).Select(s => Convert.ToString(s.ID)));
-            foreach (var status in DBInvOne.GetAll<ProcessStatus>().Where(s => !incluidos.Contains(Convert.ToString(s.ID))))
+            foreach (var status in statusForaDoResumo)
                 lstStatus.Items.Add(new ItemDeStatus(status));
             lstStatus.SetBounds(12, 12, 400, 300);
             lstStatus.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
@@ -28,9 +26,10 @@ namespace InvoiceOne.UI.Settings.Resumo
                 DialogResult = DialogResult.OK;
                 Close();
             };
+            // o tamanho da tela antes dos controles: as âncoras partem dele e OK/Cancelar ficam à vista
+            ClientSize = new Size(424, 353);
             Controls.AddRange(new Control[] { lstStatus, cmdOk, cmdCancel });
             CancelButton = cmdCancel;
-            ClientSize = new Size(424, 353);
             Text = "Status da NF-e";
         }
 
