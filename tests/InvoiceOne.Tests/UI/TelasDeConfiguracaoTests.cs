@@ -76,6 +76,66 @@ namespace InvoiceOne.Tests.UI
             Na(() => tela.Close());
         }
 
+        // Clica o botão que abre o diálogo T (o clique fica na fila da janela) e devolve o diálogo aberto.
+        private static T Abrir<T>(Form tela, string botao) where T : Form
+        {
+            Na(() => tela.BeginInvoke(new Action(() => Clicar(tela, botao))));
+            Esperar(() => Tela<T>() != null, 20);
+            return Tela<T>();
+        }
+
+        // Clica o OK do diálogo, que fica à vista, e espera que ele seja descartado.
+        private static void Ok(Form dialogo)
+        {
+            var ok = Na(() => dialogo.Controls.OfType<Button>().Single(b => b.Text == "OK"));
+            Assert.True(Na(() => dialogo.ClientRectangle.Contains(ok.Bounds)));
+            Na(() => ok.PerformClick());
+            Esperar(() => dialogo.IsDisposed, 20);
+        }
+
+        [Fact]
+        public void ResumoNfeGravaDoisStatusDaListaEUmEmail()
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            Menu(Raiz, "Configuração", "Parâmetros Gerais");
+            var parametros = Tela<InvoiceOne.UI.Settings.SettingForm>();
+            Na(() =>
+            {
+                var view = Campo<GridView>(parametros, "viewCompany");
+                view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(i => Convert.ToInt32(view.GetRowCellValue(i, "Id")) == empresa.CompanyId);
+            });
+            // "Resumo Nfe" (aba Other 5), e nele o Novo dos status: a lista oferece os status que ainda não estão no resumo
+            var resumo = Abrir<InvoiceOne.UI.Settings.Resumo.ConfiguracaoDoResumoNfe>(parametros, "resumoNfeBtn");
+            Func<System.Collections.Generic.List<int>> noResumo = () => DBInvOne.GetAll<StatusDoResumo>().Where(s => s.CompanyId == empresa.CompanyId).Select(s => s.StatusId).ToList();
+            var foraDoResumo = DBInvOne.GetAll<InvoiceOne.DI.Processes.ProcessStatus>().Select(s => Convert.ToInt32(s.ID)).Except(noResumo()).ToList();
+            var lista = Abrir<InvoiceOne.UI.Settings.Resumo.ListaDeStatusNfeForm>(resumo, "novoStatusBtn");
+            var oferecidos = Na(() =>
+            {
+                var itens = Campo<CheckedListBox>(lista, "lstStatus");
+                var ids = itens.Items.Cast<object>().Select(i => Convert.ToInt32(i.ToString().Split(' ')[0])).ToList();
+                itens.SetItemChecked(ids.IndexOf(4), true);
+                itens.SetItemChecked(ids.IndexOf(10), true);
+                return ids;
+            });
+            Assert.Equal(foraDoResumo, oferecidos);
+            Ok(lista);
+            // um e-mail, e um vazio, que a tela recusa
+            var antes = Mensagens.Count;
+            foreach (var texto in new[] { "diretoria@empresateste.com.br", "" })
+            {
+                var email = Abrir<InvoiceOne.UI.Settings.Resumo.InfoEmailForm>(resumo, "novoBtn");
+                Na(() => Campo<Control>(email, "txtEmail").Text = texto);
+                Ok(email);
+            }
+            Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("E-mail não informado!")), 20);
+            Na(() => Clicar(resumo, "cmdOk"));
+            Assert.Contains(4, noResumo());
+            Assert.Contains(10, noResumo());
+            Assert.Contains(DBInvOne.GetAll<EmailDoResumo>(), e => e.CompanyId == empresa.CompanyId && e.Email == "diretoria@empresateste.com.br");
+            Na(() => resumo.Close());
+            Na(() => parametros.Close());
+        }
+
         [Fact]
         public void RelacaoCstCsosnGravaUmaLinhaNova()
         {
