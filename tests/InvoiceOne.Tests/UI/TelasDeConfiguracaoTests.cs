@@ -106,6 +106,10 @@ namespace InvoiceOne.Tests.UI
             });
             // "Resumo Nfe" (aba Other 5), e nele o Novo dos status: a lista oferece os status que ainda não estão no resumo
             var resumo = Abrir<InvoiceOne.UI.Settings.Resumo.ConfiguracaoDoResumoNfe>(parametros, "resumoNfeBtn");
+            // o Novo e o Remover de cada grade, ancorados à direita nos painéis do SpliContainer, ficam na janela
+            Esperar(() => Na(() => resumo.Visible));
+            Assert.Empty(Na(() => new[] { "novoBtn", "removerBtn", "novoStatusBtn", "removerStatusBtn" }.Select(b => Campo<Control>(resumo, b))
+                .Where(b => !resumo.RectangleToScreen(resumo.ClientRectangle).Contains(b.RectangleToScreen(b.ClientRectangle))).Select(b => b.Name).ToList()));
             Func<System.Collections.Generic.List<int>> noResumo = () => DBInvOne.GetAll<StatusDoResumo>().Where(s => s.CompanyId == empresa.CompanyId).Select(s => s.StatusId).ToList();
             var foraDoResumo = DBInvOne.GetAll<InvoiceOne.DI.Processes.ProcessStatus>().Select(s => Convert.ToInt32(s.ID)).Except(noResumo()).ToList();
             var lista = Abrir<InvoiceOne.UI.Settings.Resumo.ListaDeStatusNfeForm>(resumo, "novoStatusBtn");

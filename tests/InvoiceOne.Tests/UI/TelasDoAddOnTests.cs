@@ -167,19 +167,6 @@ namespace InvoiceOne.Tests.UI
             Esperar(() => parametros.FormMode == Nampula.UI.BoFormMode.fm_UPDATE_MODE, 10);
             Na(() => Clicar(parametros, "cmdOk"));
             Assert.Equal("U_EAN", new InvoiceOne.DI.Settings.SettingService().GetSettingByCompanyId(empresa.CompanyId).CodeBarSourceFieldName);
-            // "Resumo Nfe" (Other 5): o Novo e o Remover de cada grade, ancorados à direita nos painéis do SpliContainer, ficam na janela
-            var clique = Task.Run(() => Na(() => Clicar(parametros, "resumoNfeBtn")));
-            Esperar(() => Tela<InvoiceOne.UI.Settings.Resumo.ConfiguracaoDoResumoNfe>()?.Visible == true);
-            var foraDaJanela = Na(() =>
-            {
-                var resumo = Tela<InvoiceOne.UI.Settings.Resumo.ConfiguracaoDoResumoNfe>();
-                var fora = new[] { "novoBtn", "removerBtn", "novoStatusBtn", "removerStatusBtn" }.Select(b => Campo<Control>(resumo, b))
-                    .Where(b => !resumo.RectangleToScreen(resumo.ClientRectangle).Contains(b.RectangleToScreen(b.ClientRectangle))).Select(b => b.Name).ToList();
-                Clicar(resumo, "cmdCancel");
-                return fora;
-            });
-            clique.Wait();
-            Assert.Empty(foraDaJanela);
         }
 
         [Fact]
