@@ -69,7 +69,8 @@ namespace Nampula.UI
 
         public DialogResult MessageBox(string pMessage, MessageBoxButtons pButtons = MessageBoxButtons.OK, MessageBoxIcon pIcon = MessageBoxIcon.None)
         {
-            return System.Windows.Forms.MessageBox.Show(this, pMessage, Text, pButtons, pIcon);
+            // a janela já fechada (descartada) não é mais dona da mensagem: ela aparece sem dono
+            return System.Windows.Forms.MessageBox.Show(IsDisposed ? null : this, pMessage, Text, pButtons, pIcon);
         }
 
         public bool ConfirmQuertion(string pMessage)
