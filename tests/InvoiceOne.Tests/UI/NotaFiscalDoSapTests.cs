@@ -72,7 +72,9 @@ namespace InvoiceOne.Tests.UI
             Esperar(() => Mensagens.Skip(antes).Contains("Operação realizada com sucesso."));
             Esperar(() => ((SAPbouiCOM.ComboBox)nf.Items.Item("cmbStatus").Specific).Selected?.Description == "Enviar Cancelamento");
             Service.EnvioDeEmailTests.Rodar("--sendCancel_nfe", () => DBInvOne.GetByKey<Process>(nota.BatchId, null).StatusIdEnum == ProcessStatusEnum.Canceled);
-            Assert.Equal(new[] { "Operação realizada com sucesso." }, Mensagens.Skip(antes));
+            // a espera do add-on pelo serviço ("Verificando retorno da NF-e") termina antes de a nota ser fechada, como o usuário espera
+            Esperar(() => !nf.Items.Item("itmSedNLbl").Visible);
+            Assert.DoesNotContain(Mensagens.Skip(antes), m => m.Contains("disposed object"));
             Assert.Contains(DBInvOne.GetAll<ProcessHist>(), h => h.BatchId == nota.BatchId && h.ReturnId == 135);
             Assert.Equal("Y", BancoDeTeste.Sql($"SELECT \"CANCELED\" FROM \"{BancoDeTeste.CompanyDb}\".\"OINV\" WHERE \"DocEntry\" = {nota.DocEntry}"));
             Na(() => nf.Close());
