@@ -170,9 +170,7 @@ namespace InvoiceOne.Tests.UI
             Menu(Raiz, "Configuração", "Código do Benefício Fiscal por UF");
             var lista = Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalListaForm>();
             // "Novo" abre a tela do benefício como diálogo: o clique fica na fila da janela
-            Na(() => lista.BeginInvoke(new Action(() => Clicar(lista, "cmdNovo"))));
-            Esperar(() => Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>() != null, 20);
-            var beneficio = Tela<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>();
+            var beneficio = Abrir<InvoiceOne.UI.Settings.BeneficioFiscal.BeneficioFiscalPorGrupoForm>(lista, "cmdNovo");
             // a pesquisa de UF lista os estados da empresa SAP (OCST, como sap-company.sql a cria); o usuário escolhe SP
             var ufs = Escolher(beneficio, "ufEditName", "Code", "SP");
             Assert.Contains("RJ", ufs);
@@ -233,17 +231,10 @@ namespace InvoiceOne.Tests.UI
             {
                 var view = Campo<GridView>(tipos, "viewAliquotas");
                 view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(i => Convert.ToInt32(view.GetRowCellValue(i, "Id")) == 2);
-                tipos.BeginInvoke(new Action(() => Clicar(tipos, "editarBtn")));
             });
-            Esperar(() => Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.AliquotasForm>() != null, 20);
-            var aliquotas = Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.AliquotasForm>();
-            Na(() =>
-            {
-                Campo<Nampula.UI.TabControl>(aliquotas, "aliquotaTab").SelectedTabPage = Campo<DevExpress.XtraTab.XtraTabPage>(aliquotas, "aliquotaNcmPag");
-                aliquotas.BeginInvoke(new Action(() => Clicar(aliquotas, "novoBtn")));
-            });
-            Esperar(() => Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.NovaAliquotaForm>() != null, 20);
-            var nova = Tela<InvoiceOne.UI.Settings.DeterminacaoCclass.NovaAliquotaForm>();
+            var aliquotas = Abrir<InvoiceOne.UI.Settings.DeterminacaoCclass.AliquotasForm>(tipos, "editarBtn");
+            Na(() => Campo<Nampula.UI.TabControl>(aliquotas, "aliquotaTab").SelectedTabPage = Campo<DevExpress.XtraTab.XtraTabPage>(aliquotas, "aliquotaNcmPag"));
+            var nova = Abrir<InvoiceOne.UI.Settings.DeterminacaoCclass.NovaAliquotaForm>(aliquotas, "novoBtn");
             Escolher(nova, "ncmEdit", "NcmCode", "84713012");
             Assert.Equal("84713012", Na(() => Campo<DevExpress.XtraEditors.BaseEdit>(nova, "txtNcm").EditValue));
             Na(() =>
