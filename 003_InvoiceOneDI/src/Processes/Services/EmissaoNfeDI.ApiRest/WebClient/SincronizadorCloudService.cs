@@ -48,7 +48,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
             }
             _listParaSincronizacao = new ListaDadosParaSincronizacaoCloud();
             var setting = _settingService.GetSettingByCompanyId(process.CompanyId);
-            var entidade = AuxiliarCloud.ObterEntidadeById(setting.Id);
+            var entidade = AuxiliarCloud.ObterEntidadeById(setting.CompanyId);
 
             if (process.IsCanceled)
             {
@@ -146,7 +146,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
             _listParaSincronizacao = new ListaDadosParaSincronizacaoCloud();
             var documento = DBInvOne.GetByKey<Process>(eventProcess.ProcessBatchId, "Processo");
             var setting = _settingService.GetSettingByCompanyId(documento.CompanyId);
-            var entidade = AuxiliarCloud.ObterEntidadeById(setting.Id);
+            var entidade = AuxiliarCloud.ObterEntidadeById(setting.CompanyId);
             try
             {
                 var xml = AuxiliarCloud.ObterOXmlDoDocumento(documento);
@@ -183,7 +183,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
         public void SincronizarInutilizacao(DisablingProcess inutilizacao, List<EventosWebClientDto> listaEventos = null)
         {
             var setting = _settingService.GetSettingByCompanyId(inutilizacao.CompanyId);
-            var entidade = AuxiliarCloud.ObterEntidadeById(setting.Id);
+            var entidade = AuxiliarCloud.ObterEntidadeById(setting.CompanyId);
             try
             {
                 const string tipoEvento = "110011";
@@ -237,7 +237,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
         public void SincronizarEventoCancelamentoComDocumento(Process process)
         {
             var setting = _settingService.GetSettingByCompanyId(process.CompanyId);
-            var entidade = AuxiliarCloud.ObterEntidadeById(setting.Id);
+            var entidade = AuxiliarCloud.ObterEntidadeById(setting.CompanyId);
 
             try
             {
@@ -280,7 +280,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
         public void SincronizarComRetornoSefazQuandoRejeitado(Process process)
         {
             var setting = _settingService.GetSettingByCompanyId(process.CompanyId);
-            var entidade = AuxiliarCloud.ObterEntidadeById(setting.Id);
+            var entidade = AuxiliarCloud.ObterEntidadeById(setting.CompanyId);
 
             try
             {
