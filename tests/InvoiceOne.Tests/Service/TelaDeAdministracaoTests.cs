@@ -44,7 +44,7 @@ namespace InvoiceOne.Tests.Service
             var senha = ServiceConfig.DBPassword;
             NaTela(dialogos, tela => TestarConexao(tela, "senha-errada"), tela => TestarConexao(tela, senha));
 
-            Assert.Equal(2, dialogos.Count);
+            Assert.True(dialogos.Count == 2, string.Join("\n", dialogos));
             Assert.Contains("password authentication failed", dialogos[0]);
             Assert.StartsWith("MessageBoxForm", dialogos[1]);
         }
