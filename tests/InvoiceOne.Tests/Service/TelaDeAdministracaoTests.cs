@@ -107,8 +107,7 @@ namespace InvoiceOne.Tests.Service
                         }
                     }
                     var tela = formularios.LastOrDefault(f => f.GetType().Name == "TelaDeAdministracaoDosServicos");
-                    // só os diálogos desta thread: os do add-on, que roda ao lado, são dele
-                    var dialogo = formularios.FirstOrDefault(f => f.Modal && f.Visible && f != tela && !vistos.Contains(f) && !f.InvokeRequired);
+                    var dialogo = formularios.FirstOrDefault(f => f.Modal && f.Visible && f != tela && !vistos.Contains(f));
                     if (dialogo != null)
                     {
                         dialogos.Add(dialogo.GetType().Name + ": " + string.Join(" | ", Todos(dialogo).Select(c => c.Text)));
