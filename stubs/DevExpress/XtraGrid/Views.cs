@@ -203,6 +203,12 @@ namespace DevExpress.XtraGrid.Views.Base
             var g = Grid;
             if (g == null) return;
             g.CurrentCellChanged += (s, e) => CheckFocusedRow();
+            // um clique no indicador da linha (o cabeçalho à esquerda) põe o foco nessa linha, como um clique na célula
+            g.MouseClick += (s, e) =>
+            {
+                var h = g.HitTest(e.X, e.Y);
+                if (h.Type == DataGridViewHitTestType.RowHeader && Control.ModifierKeys == Keys.None) FocusedRowHandle = h.RowIndex;
+            };
             g.SelectionChanged += (s, e) => SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
             g.CellBeginEdit += (s, e) =>
             {

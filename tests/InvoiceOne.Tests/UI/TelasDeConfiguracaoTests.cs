@@ -30,6 +30,16 @@ namespace InvoiceOne.Tests.UI
             grade.EndEdit();
         }
 
+        // Clica, como o usuário, no indicador (o cabeçalho à esquerda) da linha da grade.
+        private static void CliqueNoIndicador(GridView view, int linha)
+        {
+            var grade = view.GridControl.InnerGrid;
+            var indicador = grade.GetCellDisplayRectangle(-1, linha, false);
+            var clique = new MouseEventArgs(MouseButtons.Left, 1, indicador.X + 4, indicador.Y + 4, 0);
+            foreach (var evento in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                typeof(DataGridView).GetMethod(evento, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grade, new object[] { clique });
+        }
+
         [Fact]
         public void ParametrosGeraisMarcaEmpresaSemTipoDeEnderecoComOsValoresPadrao()
         {
@@ -94,7 +104,7 @@ namespace InvoiceOne.Tests.UI
         }
 
         [Fact]
-        public void ResumoNfeGravaDoisStatusDaListaEUmEmail()
+        public void ResumoNfeGravaOsStatusEOEmailERemoveALinhaEscolhidaPeloIndicador()
         {
             var empresa = EmpresaDeTeste.Obter();
             Menu(Raiz, "Configuração", "Parâmetros Gerais");
@@ -132,10 +142,28 @@ namespace InvoiceOne.Tests.UI
                 Ok(email);
             }
             Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("E-mail não informado!")), 20);
+            // um segundo e-mail, e o status 10, escolhidos pelo indicador da linha: o Remover tira esses, não a linha que tinha o foco
+            var errado = Abrir<InvoiceOne.UI.Settings.Resumo.InfoEmailForm>(resumo, "novoBtn");
+            Na(() => Campo<Control>(errado, "txtEmail").Text = "errado@empresateste.com.br");
+            Ok(errado);
+            foreach (var (grade, remover) in new[] { ("viewEmail", "removerBtn"), ("viewStatus", "removerStatusBtn") })
+            {
+                var view = Campo<GridView>(resumo, grade);
+                var linhas = Na(() =>
+                {
+                    view.FocusedRowHandle = 0;
+                    CliqueNoIndicador(view, view.RowCount - 1);
+                    return view.RowCount;
+                });
+                Na(() => Clicar(resumo, remover));
+                Esperar(() => view.RowCount == linhas - 1, 20);
+            }
             Na(() => Clicar(resumo, "cmdOk"));
             Assert.Contains(4, noResumo());
-            Assert.Contains(10, noResumo());
-            Assert.Contains(DBInvOne.GetAll<EmailDoResumo>(), e => e.CompanyId == empresa.CompanyId && e.Email == "diretoria@empresateste.com.br");
+            Assert.DoesNotContain(10, noResumo());
+            var emails = DBInvOne.GetAll<EmailDoResumo>().Where(e => e.CompanyId == empresa.CompanyId).Select(e => e.Email).ToList();
+            Assert.Contains("diretoria@empresateste.com.br", emails);
+            Assert.DoesNotContain("errado@empresateste.com.br", emails);
             Na(() => resumo.Close());
             Na(() => parametros.Close());
         }
