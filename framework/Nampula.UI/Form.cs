@@ -69,6 +69,9 @@ namespace Nampula.UI
 
         public DialogResult MessageBox(string pMessage, MessageBoxButtons pButtons = MessageBoxButtons.OK, MessageBoxIcon pIcon = MessageBoxIcon.None)
         {
+            // pedida de outra thread (um BackgroundWorker), a mensagem aparece na thread da janela, a sua dona
+            if (InvokeRequired && !IsDisposed)
+                return (DialogResult)Invoke(new Func<DialogResult>(() => MessageBox(pMessage, pButtons, pIcon)));
             // a janela já fechada (descartada) não é mais dona da mensagem: ela aparece sem dono
             return System.Windows.Forms.MessageBox.Show(IsDisposed ? null : this, pMessage, Text, pButtons, pIcon);
         }

@@ -99,17 +99,11 @@ namespace DevExpress.Pdf
 
     public class PdfGraphics : IDisposable
     {
-        private readonly Bitmap _bitmap = new Bitmap(1, 1);
-        private readonly Graphics _graphics;
-
-        public PdfGraphics()
-        {
-            _graphics = Graphics.FromImage(_bitmap);
-        }
-
+        // o tamanho pelo corpo da fonte, sem a libgdiplus: o texto não é desenhado (DrawString não faz nada), e a medida da
+        // libgdiplus numa thread de serviço ao lado da janela do add-on corrompe a memória (um só mapa de fontes do Pango)
         public SizeF MeasureString(string text, Font font)
         {
-            return _graphics.MeasureString(text, font);
+            return new SizeF(text.Length * font.SizeInPoints * 0.6f, font.SizeInPoints * 1.2f);
         }
 
         public void TranslateTransform(float dx, float dy)
@@ -130,8 +124,6 @@ namespace DevExpress.Pdf
 
         public void Dispose()
         {
-            _graphics.Dispose();
-            _bitmap.Dispose();
         }
     }
 

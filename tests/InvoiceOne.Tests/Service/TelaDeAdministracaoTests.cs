@@ -138,9 +138,10 @@ namespace InvoiceOne.Tests.Service
                 }
             }) { IsBackground = true };
             ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-
-            Assert.True(ui.Join(TimeSpan.FromSeconds(120)), "a tela de administração não abriu ou não fechou");
+            // a tela roda com a thread do add-on parada à espera dela: no Mono o Application.Idle de uma thread corre também no
+            // laço da outra (os passos iriam à tela pela thread do add-on), e a libgdiplus não mede nem desenha texto em duas
+            // threads ao mesmo tempo (um só mapa de fontes do Pango: memória corrompida, SIGSEGV)
+            Assert.True(AddOnDeTeste.Na(() => { ui.Start(); return ui.Join(TimeSpan.FromSeconds(110)); }), "a tela de administração não abriu ou não fechou");
             Assert.Null(erro);
         }
 
