@@ -149,7 +149,12 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                 if (_backgroundWorker.CancellationPending)
                 {
                     Log.Debug("Parado envio por que há um cancelamento.");
-                    break;
+                    if (!balancearEnvio)
+                    {
+                        break;
+                    }
+                    _servicoAuxiliar.DesalocarDocumento(process.BatchId);
+                    continue;
                 }
 
                 if (!balancearEnvio && _servicoAuxiliar.ReservarDocumentoParaEnvio(process.BatchId) == null)
