@@ -149,6 +149,13 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                 if (_backgroundWorker.CancellationPending)
                 {
                     Log.Debug("Parado envio por que há um cancelamento.");
+                    if (balancearEnvio)
+                    {
+                        foreach (var restante in processes.SkipWhile(p => p != process))
+                        {
+                            _servicoAuxiliar.DesalocarDocumento(restante.BatchId);
+                        }
+                    }
                     break;
                 }
 
