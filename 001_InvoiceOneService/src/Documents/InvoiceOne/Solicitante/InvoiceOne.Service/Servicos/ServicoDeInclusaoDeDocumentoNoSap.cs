@@ -8,6 +8,7 @@ using System.Threading;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Importers;
 using InvoiceOne.DI.Importers.DFe;
+using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.Service.Configuration;
 using Nampula.DI;
 using TaxOne.DI.Sbo;
@@ -125,6 +126,7 @@ namespace InvoiceOne.Service.Servicos
             }
 
             ExecutarEnvioDeNota(DocReceivedStatusEnum.DataFound, _servicoDistribuicao.TenteIncluirNoSap);
+            ExecutarEnvioDeNota(DocReceivedStatusEnum.DocReceivedApi, TenteIncluirNoSapRecebidoPelaApi);
 
             GC.Collect(0);
             _ultimaExecucao = DateTime.Now;
@@ -161,6 +163,14 @@ namespace InvoiceOne.Service.Servicos
                     trans.Commit();
                 }
             }
+        }
+        // O documento recebido pela API vai ao SAP pela inclusão da API (que não pede a inclusão após a ciência); a NFS-e, pela da NFS-e.
+        private void TenteIncluirNoSapRecebidoPelaApi(int idDoc)
+        {
+            if (DBInvOne.GetByKey<DocReceived>(idDoc).XmlTypeEnum == XmlTypeEnum.NfSe)
+                _servicoDistribuicao.TenteIncluirNoSap(idDoc);
+            else
+                _servicoDistribuicao.TenteIncluirNoSapApi(idDoc);
         }
         public List<int> ObterPorStatus(params DocReceivedStatusEnum[] pStatus)
         {
