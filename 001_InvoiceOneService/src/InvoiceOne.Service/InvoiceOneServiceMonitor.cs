@@ -95,7 +95,14 @@ namespace InvoiceOne.Service
             {
                 Log.Info("<<<< Avaliando Consumo de Memória >>>>>");
 
-                ExecutarAnaliseDeConsumo();
+                try
+                {
+                    ExecutarAnaliseDeConsumo();
+                }
+                catch (Exception ex)
+                {
+                    Log.Fatal("Erro ao executar os processos", ex);
+                }
                                 
                 Log.Info("<<<< Serviços foram analisados, aguardando mais 3 minutos >>>>>");
                 Thread.Sleep(TimeSpan.FromMinutes(3));
