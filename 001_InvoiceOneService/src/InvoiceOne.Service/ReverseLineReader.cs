@@ -37,7 +37,13 @@ namespace InvoiceOne.Service
                     var lidos = 0;
                     while (lidos < tamanho)
                     {
-                        lidos += stream.Read(bloco, lidos, tamanho - lidos);
+                        var lidosAgora = stream.Read(bloco, lidos, tamanho - lidos);
+                        if (lidosAgora == 0)
+                        {
+                            yield break;
+                        }
+
+                        lidos += lidosAgora;
                     }
 
                     resto.InsertRange(0, bloco);
