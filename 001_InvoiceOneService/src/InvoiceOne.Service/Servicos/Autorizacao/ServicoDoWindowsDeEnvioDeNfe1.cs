@@ -143,6 +143,11 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     if (_backgroundWorker.CancellationPending)
                     {
                         Log.Debug("Parado envio por que há um cancelamento.");
+                        if (balancearEnvio)
+                        {
+                            _servicoAuxiliar.DesalocarDocumento(process.BatchId);
+                            continue;
+                        }
                         break;
                     }
                     if (!balancearEnvio && _servicoAuxiliar.ReservarDocumentoParaEnvio(process.BatchId) == null)
@@ -174,7 +179,7 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     catch (Exception ex)
                     {
                         Log.Error($"Houve um erro ao tentar processar o Lote {process.BatchId}", ex);
-                        throw ex;
+                        continue;
                     }
                     finally
                     {
