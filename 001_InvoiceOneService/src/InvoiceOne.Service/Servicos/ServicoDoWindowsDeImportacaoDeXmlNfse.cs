@@ -155,7 +155,8 @@ namespace InvoiceOne.Service.Servicos
 
             if (!directoryInfo.Exists)
             {
-                throw new Exception($"Pasta [{folder}] presente na configuração de recebimento não existe");
+                Log.Error($"Pasta [{folder}] presente na configuração de recebimento não existe");
+                return;
             }
 
             var fileInfos = directoryInfo.GetFiles("*.xml");
