@@ -155,7 +155,7 @@ namespace InvoiceOne.Service.Servicos
             var dataAnterior = dataAtual.AddDays(-1);
             var horaAtual = dataAnterior.TimeOfDay;
 
-            if (dataAnterior.Date != ultimoEnvioResumo.Date || ultimoEnvioResumo.TimeOfDay >= horaAtual)
+            if (ultimoEnvioResumo.Date > dataAnterior.Date || (dataAnterior.Date == ultimoEnvioResumo.Date && ultimoEnvioResumo.TimeOfDay >= horaAtual))
             {
                 horaDeExecutar = false;
                 return;
