@@ -160,9 +160,11 @@ namespace InvoiceOne.Service.Servicos
                 catch (Exception ex)
                 {
                     exceptions.Add(ex);
+                    Log.Fatal($"Erro ao processar integração {integracao.Id}", ex);
                 }
             }
 
+            _ultimaExecucao = DateTime.Now;
             Log.InfoFormat($"Integração finalizada");
         }
 
