@@ -209,6 +209,7 @@ namespace InvoiceOne.Service.Servicos
                     Log.Fatal("Erro ao realizar consulta por NSU", ex);
                     GC.Collect(0);
                     _ultimaExecucao = DateTime.Now;
+                    return;
                 }
 
                 trans.Commit();
