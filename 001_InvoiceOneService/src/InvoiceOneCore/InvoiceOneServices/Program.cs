@@ -110,7 +110,7 @@ namespace InvoiceOne.Service
                     foreach (var servico in ListaDeServicos)
                     {
                         var dependencia = !string.IsNullOrWhiteSpace(servico.ServicoDependencia) ? "depend= " + servico.ServicoDependencia : string.Empty;
-                        var args1 = $"create {servico.NomeDoServico} binPath= \"{caminhoDoServico} {servico.Commando}\" DisplayName= \"{servico.NomeDeExibicao}\" {dependencia}";
+                        var args1 = $"create {servico.NomeDoServico} binPath= \"\\\"{caminhoDoServico}\\\" {servico.Commando}\" DisplayName= \"{servico.NomeDeExibicao}\" {dependencia}";
                         Process.Start(new ProcessStartInfo("SC", args1) { WindowStyle = ProcessWindowStyle.Hidden });
                     }
                     break;
@@ -281,6 +281,7 @@ namespace InvoiceOne.Service
 
                 foreach (var bancoConfigurado in ServiceConfig.BancoDeDadosConfigurados)
                 {
+                    connectionParameter.Server = ServiceConfig.DBServerName;
                     connectionParameter.CompanyDb = bancoConfigurado.BancoDeDados;
                     connectionParameter.Database = bancoConfigurado.BancoDeDados;
                     result.Add(TestarConexao(connectionParameter, throwEx));
