@@ -702,7 +702,20 @@ namespace InvoiceOne.Service
                     break;
             }
 
-            staticText.ForeColor = corDoIniciarServico;
+            try
+            {
+                if (staticText.InvokeRequired)
+                {
+                    Invoke(new Action<StaticText, ServiceControllerStatus>(AtribuirCorAoLabel), staticText, statusDoServico);
+                    return;
+                }
+
+                staticText.ForeColor = corDoIniciarServico;
+            }
+            catch (ObjectDisposedException ex)
+            {
+                _log.Error("ERROR", ex);
+            }
         }
 
         private void reiniciarButton_Click(object sender, EventArgs e)
