@@ -405,7 +405,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Debug($"Chamada do Metodo {Request.Method}, Url: {Request.Url}]");
                         byte[] buffer = new byte[Request.Body.Length];
                         Request.Body.Read(buffer, 0, (int)Request.Body.Length);
-                        string recebido = Encoding.Default.GetString(buffer);
+                        string recebido = Encoding.UTF8.GetString(buffer);
 
                         string ambiente = args.ambiente;
                         var bancoDeDados = ServiceConfig.BancoDeDadosConfigurados.FirstOrDefault(x => x.Embiente == ambiente);
@@ -439,7 +439,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Debug($"Chamada do Metodo {Request.Method}, Url: {Request.Url}]");
                         byte[] buffer = new byte[Request.Body.Length];
                         Request.Body.Read(buffer, 0, (int)Request.Body.Length);
-                        string recebido = Encoding.Default.GetString(buffer);
+                        string recebido = Encoding.UTF8.GetString(buffer);
 
                         string ambiente = args.ambiente;
                         var bancoDeDados = ServiceConfig.BancoDeDadosConfigurados.FirstOrDefault(x => x.Embiente == ambiente);
