@@ -151,7 +151,7 @@ namespace InvoiceOne.UI.Events
                 filter.CardCode = selectrow[Document.FieldsName.CardCode].To<string>();
                 filter.BatchId = selectrow[EventProcessNfe.FieldsName.ProcessBatchId].To<long>();
                 filter.DocEntry = TaxOne.Tipos.ConvertExtentions.To<int>(selectrow[Document.FieldsName.DocEntry]);
-                filter.DocType = selectrow[Document.FieldsName.DocEntry].To<int>();
+                filter.DocType = selectrow[Document.FieldsName.ObjType].To<int>();
 
                 var formulario = new NovoEventoProrrogacaoIcmsForm(filter, BoFormMode.fm_EDIT_MODE);
                 formulario.Show();
@@ -564,7 +564,7 @@ namespace InvoiceOne.UI.Events
             try
             {
                 Permission.HasPermission(PermissoesNfe.EventProcessRetransmission, PermissionType.ReadAndWrite, true);
-                _formularioStatusDoProgresso = new StatusDoProgressoForm(this.sendCccWorker);
+                _formularioStatusDoProgresso = new StatusDoProgressoForm(this.SendAtorInteressadoWorker);
                 var rows = EventAtorView.GetSelectedData() ?? throw new Exception("Não há linhas selecionadas.");
 
                 if (DialogMessageSendEvent())
