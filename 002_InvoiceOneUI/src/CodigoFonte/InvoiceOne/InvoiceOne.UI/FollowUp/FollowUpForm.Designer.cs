@@ -953,7 +953,6 @@ namespace InvoiceOne.UI.FollowUp {
             // codTitularEdit
             // 
             this.codTitularEdit.DataSourceInformation = null;
-            this.codTitularEdit.DataType = Nampula.UI.BoDataType.dt_DATE;
             this.codTitularEdit.Location = new System.Drawing.Point(128, 189);
             this.codTitularEdit.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
             this.codTitularEdit.Name = "codTitularEdit";
@@ -979,7 +978,7 @@ namespace InvoiceOne.UI.FollowUp {
             this.codTitularEdit.Properties.EditFormat.FormatString = "d";
             this.codTitularEdit.Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
             this.codTitularEdit.Properties.Mask.EditMask = "([012]?[1-9]|[123]0|31)/(0?[1-9]|1[012])/([123][0-9])?[0-9][0-9]";
-            this.codTitularEdit.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.RegEx;
+            this.codTitularEdit.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.None;
             this.codTitularEdit.Properties.Mask.ShowPlaceHolders = false;
             this.codTitularEdit.Properties.Mask.UseMaskAsDisplayFormat = true;
             this.codTitularEdit.Size = new System.Drawing.Size(117, 17);
