@@ -383,15 +383,23 @@ namespace InvoiceOne.UI.Disabling
 
         private void sendDisablingWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            var values = viewDis.GetSelectedData();
+            List<int> inutilizacoes = null;
 
-            if (values.IsEmpty())
-                throw new Exception(@"Não há linhas selecionadas.");
+            Invoke((MethodInvoker)delegate
+            {
+                var values = viewDis.GetSelectedData();
 
-            if (MessageBox(@"Deseja realmente retransmitir a(s) intulização(ões) selecionadas? ", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                if (values.IsEmpty())
+                    throw new Exception(@"Não há linhas selecionadas.");
+
+                if (MessageBox(@"Deseja realmente retransmitir a(s) intulização(ões) selecionadas? ", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                    return;
+
+                inutilizacoes = values.AsEnumerable().Select(c => c.Field<int>(DisablingProcess.FieldsName.Id)).ToList();
+            });
+
+            if (inutilizacoes == null)
                 return;
-
-            var inutilizacoes = values.AsEnumerable().Select(c => c.Field<int>(DisablingProcess.FieldsName.Id)).ToList();
 
             _controleDeInutilizacao.IniciaInutilizacao(inutilizacoes);
         }
