@@ -125,7 +125,7 @@ namespace InvoiceOne.UI.Services
 
                     AnuncieProgressso($"[{etapa}] Mensagem retornada ... [{ultimoHistorico}] ", evento);
 
-                } while (!finalizadas.Contains(evento.StatusEnum));
+                } while (cancelamentoPendente.Contains(evento.StatusEnum) && !finalizadas.Contains(evento.StatusEnum));
             }
             catch (ThreadAbortException)
             {
