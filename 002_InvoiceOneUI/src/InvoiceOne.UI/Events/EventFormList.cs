@@ -329,21 +329,21 @@ namespace InvoiceOne.UI.Events
             EventCCeGrid.DataSource = null;
             EventCCeGrid.DataSource = eventList;
             EventCCeView.BestFitColumns();
-            EventViewCCe_FocusedRowChanged(EventCCeView, new FocusedRowChangedEventArgs(-3300, EventCCehistView.FocusedRowHandle));
+            EventViewCCe_FocusedRowChanged(EventCCeView, new FocusedRowChangedEventArgs(-3300, EventCCeView.FocusedRowHandle));
         }
 
         private void FillEventsExtensionIcms(DataTable eventsList)
         {
             eventIcmsGrid.DataSource = eventsList;
             eventIcmsView.BestFitColumns();
-            EventIcmsView_FocusedRowChanged(eventIcmsView, new FocusedRowChangedEventArgs(-3300, eventHistIcmsView.FocusedRowHandle));
+            EventIcmsView_FocusedRowChanged(eventIcmsView, new FocusedRowChangedEventArgs(-3300, eventIcmsView.FocusedRowHandle));
         }
 
         private void FillEventsAtorInteressado(DataTable eventsList)
         {
             EventAtorGrid.DataSource = eventsList;
             EventAtorView.BestFitColumns();
-            EventAtorInteressado_FocusedRowChanged(EventAtorView, new FocusedRowChangedEventArgs(-3300, EventAtorHistView.FocusedRowHandle));
+            EventAtorInteressado_FocusedRowChanged(EventAtorView, new FocusedRowChangedEventArgs(-3300, EventAtorView.FocusedRowHandle));
         }
 
         private EventFilters GetEventsFilter()
