@@ -69,10 +69,11 @@ namespace InvoiceOne.UI.Events
 
         private void FormatControls()
         {
-            if (FormMode == BoFormMode.fm_UPDATE_MODE)
+            if (FormMode != BoFormMode.fm_ADD_MODE)
             {
                 txtProcessBatchId.Enabled = false;
                 txtCardName.Enabled = false;
+                txtSerial.Enabled = false;
             }
 
             FormatChooseCompany();
