@@ -335,14 +335,18 @@ namespace InvoiceOne.UI.FollowUp
                 }
 
                 var sboCancel = new SboDocumentCancel();
+                var xmlFile = pathFilename;
                 foreach (var process in processAutorized)
                 {
                     var setting = _settService.GetSettingByCompanyId(process.CompanyId);
                     var xml = sboCancel.ViewXmlBomCancel(setting, process.DocEntry, process.DocTypeEnum, false);
-                    File.WriteAllText(pathFilename, xml);
+                    xmlFile = processAutorized.Count > 1
+                        ? Path.Combine(Path.GetDirectoryName(pathFilename) ?? string.Empty, Path.GetFileNameWithoutExtension(pathFilename) + "_" + process.BatchId + Path.GetExtension(pathFilename))
+                        : pathFilename;
+                    File.WriteAllText(xmlFile, xml);
                 }
 
-                System.Diagnostics.Process.Start(pathFilename);
+                System.Diagnostics.Process.Start(xmlFile);
                 ShowSucessfullMessage("Operação realizada com sucesso.");
             }
             catch (Exception ex) { ShowMessageError(ex, false); }
