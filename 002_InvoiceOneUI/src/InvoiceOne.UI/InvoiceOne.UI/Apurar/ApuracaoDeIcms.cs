@@ -604,7 +604,7 @@ namespace InvoiceOne.UI.Settings
             catch (Exception ex)
             {
                 _formularioStatusDoProgresso = null;
-                ShowMessageError(ex);
+                throw;
             }
         }
 
@@ -615,7 +615,6 @@ namespace InvoiceOne.UI.Settings
                 if (_formularioStatusDoProgresso != null) _formularioStatusDoProgresso = null;
 
                 FillAll();
-                ShowSucessfullMessage("Operação realizada com sucesso.");
                 if (e.Cancelled)
                 {
                     MessageBox("O pedido de retransmissão foi cancelado pelo usuário", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -628,6 +627,7 @@ namespace InvoiceOne.UI.Settings
                     return;
                 }
 
+                ShowSucessfullMessage("Operação realizada com sucesso.");
                 ShowSucessfullMessage("Processo de retransmissão foi finalizado");
             }
             catch (Exception ex)
