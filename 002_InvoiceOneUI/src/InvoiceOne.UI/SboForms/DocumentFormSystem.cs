@@ -181,8 +181,8 @@ namespace InvoiceOne.UI.SboForms
             cep.String = endereco.ZipCode;
             Bairro.String = endereco.Block;
             cidade.String = endereco.City;
-            pais.Select(endereco.Country, BoSearchKey.psk_Index);
-            estado.Select(endereco.State, BoSearchKey.psk_Index);
+            pais.Select(endereco.Country, BoSearchKey.psk_ByValue);
+            estado.Select(endereco.State, BoSearchKey.psk_ByValue);
             municipio.Select(endereco.County, BoSearchKey.psk_ByValue);
         }
 
