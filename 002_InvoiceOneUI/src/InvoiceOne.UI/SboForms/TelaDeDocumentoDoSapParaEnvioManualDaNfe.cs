@@ -420,6 +420,7 @@ namespace InvoiceOne.UI.SboForms
                             catch (Exception exc)
                             {
                                 _documentFormSystem.ShowMessageError(exc);
+                                break;
                             }
                             proc = _documentFormSystem.GetCurrentProcess();
                             _procService.SetStatusDoEvento(proc, proc.StatusIdEnum);
