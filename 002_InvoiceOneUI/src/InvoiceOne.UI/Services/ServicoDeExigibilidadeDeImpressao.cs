@@ -57,7 +57,7 @@ namespace InvoiceOne.UI.Services
                 tick++;
             }
 
-            this.AnuncieProgressso(primeiroDaLista == batches.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", primeiroDaLista, batches);
+            this.AnuncieProgressso(tick > batches.Count ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", primeiroDaLista, batches);
         }
         
         private void IniciarAtualizacao(long batchId, List<long> batches, int tick)
