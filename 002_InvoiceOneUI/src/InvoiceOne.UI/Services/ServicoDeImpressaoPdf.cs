@@ -67,7 +67,7 @@ namespace InvoiceOne.UI.Services
                 tick++;
             }
 
-            this.AnuncieProgressso(primeiroDaLista == batches.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", primeiroDaLista, batches);
+            this.AnuncieProgressso(tick - 1 == batches.Count ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", primeiroDaLista, batches);
         }
         
         private void IniciarImpressao(long batchId, List<long> batches, PrintDialog printDialog, bool simplificada, int tick)
