@@ -234,7 +234,7 @@ namespace InvoiceOne.UI.Settings.DeterminacaoCclass
             try
             {
                 ncmEdit.EditValue =
-                    ConvertExtentions.To<string>(e.Record[NCMCode.FieldsName.NcmCode]);
+                    ConvertExtentions.To<string>(e.Record[NCMCode.FieldsName.Descrip]);
             }
             catch (Exception ex)
             {
@@ -349,9 +349,9 @@ namespace InvoiceOne.UI.Settings.DeterminacaoCclass
 
                 ShowSucessfullMessage("Operação realizada com sucesso.");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ShowMessageError(ex);
+                throw;
             }
         }
 
