@@ -145,6 +145,8 @@ namespace InvoiceOne.UI.Settings.Excel
                         order++;
                     }
                     novasConfiguracoes.Add(configuracao);
+                    configuracoesCadastradas.Add(configuracao);
+                    contemConfiguracoesCadastradas = true;
                 }
 
                 if (string.IsNullOrEmpty(configuracao.DBName))
