@@ -46,7 +46,7 @@ namespace InvoiceOne.UI.Settings.Excel
             }
             catch (Exception)
             {
-
+                throw;
             }
 
 
