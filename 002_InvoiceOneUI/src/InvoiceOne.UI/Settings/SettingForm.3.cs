@@ -209,7 +209,7 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                var tipoProvedor = (ProvedorSefazEnum)apiSefazComboBox?.Selected?.Value;
+                var tipoProvedor = (ProvedorSefazEnum?)(int?)apiSefazComboBox?.Selected?.Value;
                 int companyId = viewCompany.GetFocusedDataRow()[CompanySource.FieldsName.Id].To<int>();
 
                 var settingCompany = _companyGridCheckBox.RecordSels
