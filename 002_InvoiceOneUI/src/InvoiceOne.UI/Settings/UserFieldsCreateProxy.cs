@@ -46,18 +46,27 @@ namespace InvoiceOne.UI.Settings
         private void AddField(string pTable, string pName, string pDescription, BoFieldTypes pType, int pSize)
         {
             var field = (UserFieldsMD)_company.GetBusinessObject(BoObjectTypes.oUserFields);
-            field.TableName = pTable;
-            field.Name = pName;
-            field.Description = pDescription;
-            field.Type = pType;
-            if (pType == BoFieldTypes.db_Float)
-                field.SubType = BoFldSubTypes.st_Quantity;
-            if (pSize > 0)
-                field.EditSize = pSize;
+            try
+            {
+                field.TableName = pTable;
+                field.Name = pName;
+                field.Description = pDescription;
+                field.Type = pType;
+                if (pType == BoFieldTypes.db_Float)
+                    field.SubType = BoFldSubTypes.st_Quantity;
+                if (pSize > 0)
+                    field.EditSize = pSize;
 
-            var retorno = field.Add();
-            if (retorno != 0 && retorno != CampoJaExiste)
-                throw new Exception($"Erro ao criar o campo [U_{pName}] na tabela [{pTable}]: {_company.GetLastErrorDescription()}");
+                var retorno = field.Add();
+                if (retorno != 0 && retorno != CampoJaExiste)
+                    throw new Exception($"Erro ao criar o campo [U_{pName}] na tabela [{pTable}]: {_company.GetLastErrorDescription()}");
+            }
+            finally
+            {
+                // fora do Windows (Mono) o objeto da DI não é COM
+                if (System.Runtime.InteropServices.Marshal.IsComObject(field))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(field);
+            }
         }
     }
 }
