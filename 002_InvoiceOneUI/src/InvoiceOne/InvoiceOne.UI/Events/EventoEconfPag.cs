@@ -371,7 +371,12 @@ public partial class EventoEconfForm : Form
 	private void editarEconfBtn_Click(object sender, EventArgs e)
 	{
 		FillClass();
-		EventProcessEconfPag econfPagSelected = EconfPagView.GetRowsSelected<EventProcessEconfPag>().FirstOrDefault() ?? throw new Exception("Selecione uma linha para editar");
+		EventProcessEconfPag econfPagSelected = EconfPagView.GetRowsSelected<EventProcessEconfPag>().FirstOrDefault();
+		if (econfPagSelected == null)
+		{
+			ShowMessageError(new Exception("Selecione uma linha para editar"), pCloseAppOnError: false);
+			return;
+		}
 		EconfPagForm econfPagForm = new EconfPagForm(_eventProcess, BoFormMode.fm_EDIT_MODE, _eventProcessEconfPagList, econfPagSelected);
 		econfPagForm.Show();
 		EconfPagGrid.RefreshDataSource();
@@ -382,7 +387,8 @@ public partial class EventoEconfForm : Form
 		List<EventProcessEconfPag> rowsSelected = EconfPagView.GetRowsSelected<EventProcessEconfPag>();
 		if (rowsSelected.Count == 0)
 		{
-			throw new Exception("Selecione uma linha para remover");
+			ShowMessageError(new Exception("Selecione uma linha para remover"), pCloseAppOnError: false);
+			return;
 		}
 		rowsSelected.Where((EventProcessEconfPag x) => x.Id != 0).ToList().ForEach(delegate(EventProcessEconfPag x)
 		{
