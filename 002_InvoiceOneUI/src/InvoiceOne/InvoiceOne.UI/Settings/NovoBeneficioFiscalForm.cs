@@ -176,7 +176,7 @@ namespace InvoiceOne.UI.Settings
                 chooseUsage.BeforeTryGetRecord += (s, e) =>
                 {
                     var db = _settService.GetSettingByCompanyId(CompanyId);
-                    itens.DBName = db.CompanyDb;
+                    usages.DBName = db.CompanyDb;
                 };
 
                 var ncmCode = new NCMCode(Program.GetCompanyDb());
@@ -195,7 +195,7 @@ namespace InvoiceOne.UI.Settings
                 chooseNcm.BeforeTryGetRecord += (s, e) =>
                 {
                     var db = _settService.GetSettingByCompanyId(CompanyId);
-                    itens.DBName = db.CompanyDb;
+                    ncmCode.DBName = db.CompanyDb;
                 };
                 var codTaxCode = new Nampula.DI.B1.SalesTaxCode.TaxCode(Program.GetCompanyDb());
                 var queryCodTaxCode = new TableQuery(codTaxCode, false);
@@ -447,9 +447,9 @@ namespace InvoiceOne.UI.Settings
 
                 ShowSucessfullMessage("Operação realizada com sucesso.");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ShowMessageError(ex);
+                throw;
             }
         }
 
