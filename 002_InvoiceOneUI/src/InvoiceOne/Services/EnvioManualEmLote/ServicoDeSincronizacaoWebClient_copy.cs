@@ -35,7 +35,7 @@ namespace InvoiceOne.UI.Services
                 IniciarSincronizacao(batchIdEnum, todosOsLotes, tick);
                 tick++;
             }
-            AnuncieProgressso(loteInicial == todosOsLotes.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", loteInicial, todosOsLotes);
+            AnuncieProgressso(tick > todosOsLotes.Count ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", loteInicial, todosOsLotes);
         }
 
         private void IniciarSincronizacao(long batchId, List<long> batches, int tick)
