@@ -61,7 +61,7 @@ namespace InvoiceOne.UI.Services
                     }
                 }
             }
-            AnuncieProgressso(loteInicial == todosOsLotes.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", loteInicial, todosOsLotes);
+            AnuncieProgressso(!_controleDeEnvioManualWorker.CancellationPending ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", loteInicial, todosOsLotes);
         }
 
         [SuppressMessage("ReSharper", "ReturnValueOfPureMethodIsNotUsed")]
