@@ -600,8 +600,11 @@ namespace InvoiceOne.UI.Events
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
 
+                var imageBytes = ConvertImageToBase64(openFileDialog.FileName);
+                if (imageBytes == null)
+                    return;
                 _eventProcessProofDelivery.ImageFileName = openFileDialog.SafeFileName;
-                _eventProcessProofDelivery.ImageFile = ConvertImageToBase64(openFileDialog.FileName);
+                _eventProcessProofDelivery.ImageFile = imageBytes;
                 staticNameFile.Text = openFileDialog.SafeFileName;
 
             }
@@ -616,7 +619,7 @@ namespace InvoiceOne.UI.Events
             catch (System.Exception e)
             {
                 ShowMessageError(e);
-                throw;
+                return null;
             }
         }
 
@@ -969,7 +972,7 @@ namespace InvoiceOne.UI.Events
             // 
             DocumentNumberResponsibleTxt.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
             DocumentNumberResponsibleTxt.DataSourceInformation = null;
-            DocumentNumberResponsibleTxt.DataType = Nampula.UI.BoDataType.dt_LONG_NUMBER;
+            DocumentNumberResponsibleTxt.DataType = Nampula.UI.BoDataType.dt_SHORT_TEXT;
             DocumentNumberResponsibleTxt.Location = new System.Drawing.Point(157, 42);
             DocumentNumberResponsibleTxt.Name = "DocumentNumberResponsibleTxt";
             DocumentNumberResponsibleTxt.Properties.AllowMouseWheel = false;
