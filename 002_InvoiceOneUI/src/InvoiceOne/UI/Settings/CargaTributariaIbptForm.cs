@@ -293,7 +293,7 @@ namespace InvoiceOne.UI.Settings
             catch (Exception ex)
             {
                 _formularioStatusDoProgresso = null;
-                ShowMessageError(ex);
+                throw;
             }
         }
         private void importExelWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
