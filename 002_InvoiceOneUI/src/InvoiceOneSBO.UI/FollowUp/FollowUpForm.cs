@@ -287,7 +287,7 @@ namespace InvoiceOne.UI.FollowUp
                     var companyId = txtCompanyId.EditValue.To<int>();
                     if (companyId == 0) throw new Exception(_t.T("SelecioneEmpresa"));
                     var stting = _settService.GetSettingByCompanyId(companyId);
-                    queryBp.DbName = stting.CompanyDb;
+                    employee.DbName = stting.CompanyDb;
                 }
                 catch (Exception ex)
                 {
@@ -417,7 +417,7 @@ namespace InvoiceOne.UI.FollowUp
             ViewNfe.TraduzirColunaEnum<eDocumentObjectType>("DocType", _t);
             ViewNfe.TraduzirColunaEnum<TipoDeEmissaoNfeNfceEnum>("TipoDeEmissaoId", _t);
             ViewNfe.BestFitColumns();
-            ViewNfeFocusedRowChanged(ViewNfe, new FocusedRowChangedEventArgs(-3300, ViewHist.FocusedRowHandle));
+            ViewNfeFocusedRowChanged(ViewNfe, new FocusedRowChangedEventArgs(-3300, ViewNfe.FocusedRowHandle));
         }
 
         private DateTime? GetDateOrNull(object dateValue)
