@@ -303,8 +303,10 @@ namespace InvoiceOne.UI.SboForms
                         newDisablingProcess.SerieStr = this.GetDocFieldValue<string>(Document.FieldsName.SeriesStr);
                         newDisablingProcess.SerialFrom = this.GetDocFieldValue<int>(Document.FieldsName.Serial);
                         newDisablingProcess.SerialTo = this.GetDocFieldValue<int>(Document.FieldsName.Serial);
-                        var disablingProcess = DBInvOne.GetAll<DisablingProcess>().Select(c => c.SerialFrom)
-                            .Contains(newDisablingProcess.SerialFrom);
+                        var disablingProcess = DBInvOne.GetAll<DisablingProcess>()
+                            .Any(c => c.CompanyId == newDisablingProcess.CompanyId
+                                      && c.SerieStr == newDisablingProcess.SerieStr
+                                      && c.SerialFrom == newDisablingProcess.SerialFrom);
                         if (disablingProcess)
                         {
                             throw new Exception(string.Format(this._t.T("MensagemProcessoInutilizacaoEmAndamento"),
