@@ -438,6 +438,8 @@ namespace InvoiceOne.UI.Events
             txtDateStart.EditValue = null;
             txtDateEnd.EditValue = null;
             txtBatch.EditValue = null;
+            TxtDocEntry.EditValue = null;
+            _filter = new EventFilters();
             cboStatus.Select(ProcessStatusEnum.Process.To<int>());
             FillDates();
         }
