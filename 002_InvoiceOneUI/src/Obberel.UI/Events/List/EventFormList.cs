@@ -396,18 +396,16 @@ namespace InvoiceOne.UI.Events
             var eventService = new EventProcessService();
 
             var xmls = _controleDeConsultaXmlCartaCorrecao.Xmls;
-            foreach (var id in parametros.BatchIds)
+            var pares = parametros.BatchIds.Zip(xmls, (id, xml) => new { id, xml }).ToList();
+            foreach (var par in pares)
             {
-                foreach (var xml in xmls)
+                if (ReferenceEquals(pares.LastOrDefault(), par))
                 {
-                    if (Equals(xmls.LastOrDefault(), xml))
-                    {
-                        ViewXml.ViewfileName(eventService.SaveXml(xml, parametros.Caminho, id));
-                    }
-                    else
-                    {
-                        eventService.SaveXml(xml, parametros.Caminho, id);
-                    }
+                    ViewXml.ViewfileName(eventService.SaveXml(par.xml, parametros.Caminho, par.id));
+                }
+                else
+                {
+                    eventService.SaveXml(par.xml, parametros.Caminho, par.id);
                 }
             }
         }
