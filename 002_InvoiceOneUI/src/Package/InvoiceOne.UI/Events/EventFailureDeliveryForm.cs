@@ -70,6 +70,8 @@ namespace InvoiceOne.UI.Events
             FormatChooses();
             FillControls();
             FormatFieldsEvent();
+            if (!IsFormAddMode())
+                _bindsFailureDelivery.FillControls(_eventProcessFailureDelivery);
         }
 
         private void FormatChooses()
@@ -470,8 +472,11 @@ namespace InvoiceOne.UI.Events
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
                 var selectedFilePath = openFileDialog.FileName;
+                var imageBytes = ConvertImageToBase64(selectedFilePath);
+                if (imageBytes == null)
+                    return;
                 _eventProcessFailureDelivery.ImageFileName = openFileDialog.SafeFileName;
-                _eventProcessFailureDelivery.ImageFile = ConvertImageToBase64(selectedFilePath);
+                _eventProcessFailureDelivery.ImageFile = imageBytes;
                 staticNameFile.Text = openFileDialog.SafeFileName;
             }
         }
@@ -487,7 +492,7 @@ namespace InvoiceOne.UI.Events
             {
 
                 ShowMessageError(exception, false);
-                throw;
+                return null;
             }
         }
 
