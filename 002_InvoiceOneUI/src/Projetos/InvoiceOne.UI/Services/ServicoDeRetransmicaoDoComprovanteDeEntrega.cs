@@ -52,9 +52,10 @@ namespace InvoiceOne.UI.Services
                     }
 
                     EnviarParaSefaz(evento, todosOsLotes);
+                    loteCorrente = evento.BatchId;
                 }
             }
-            AnuncieProgressso(loteCorrente == todosOsLotes.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...",
+            AnuncieProgressso(!_controleDeEnvioManualWorker.CancellationPending ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...",
                               loteCorrente, todosOsLotes);
         }
         
