@@ -44,6 +44,7 @@ namespace InvoiceOne.UI.Services
                 
                 foreach (var evento in eventos)
                 {
+                    loteCorrente = evento.BatchId;
                     if (evento.StatusEnum == ProcessStatusEnum.Authorized)
                     {
                         const string mensagem = "A retransmissão do lote [{0}] não é possível pois este evento já foi autorizado";
@@ -54,7 +55,7 @@ namespace InvoiceOne.UI.Services
                     EnviarParaSefaz(evento, todosOsLotes);
                 }
             }
-            AnuncieProgressso(loteCorrente == todosOsLotes.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...",
+            AnuncieProgressso(!_controleDeEnvioManualWorker.CancellationPending ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...",
                               loteCorrente, todosOsLotes);
         }
         
