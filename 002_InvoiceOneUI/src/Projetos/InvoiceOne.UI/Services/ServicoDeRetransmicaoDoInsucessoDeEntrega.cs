@@ -51,10 +51,11 @@ namespace InvoiceOne.UI.Services
                         continue;
                     }
 
+                    loteCorrente = evento.BatchId;
                     EnviarParaSefaz(evento, todosOsLotes);
                 }
             }
-            AnuncieProgressso(loteCorrente == todosOsLotes.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...",
+            AnuncieProgressso(!_controleDeEnvioManualWorker.CancellationPending ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...",
                               loteCorrente, todosOsLotes);
         }
         
