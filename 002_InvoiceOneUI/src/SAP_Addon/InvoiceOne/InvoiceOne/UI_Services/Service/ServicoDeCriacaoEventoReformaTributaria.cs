@@ -81,6 +81,10 @@ namespace InvoiceOne.UI.Services
         {
             var eventosCriados = 0;
 
+            foreach (var n in notas)
+                if (!itens.Any(i => i.ProcessBatchId == n.ProcessBatchId))
+                    throw new Exception($"Selecione ao menos um item para a NF {n.Serial}.");
+
             foreach (var nota in notas)
             {
                 var itensDaNota = itens
@@ -129,6 +133,10 @@ namespace InvoiceOne.UI.Services
         private int CriarPerecimentoPerda(List<NotaFiscalReformaTributariaItem> notas, List<ItemPerecimentoPerdaWizard> itens)
         {
             var eventosCriados = 0;
+
+            foreach (var n in notas)
+                if (!itens.Any(i => i.ProcessBatchId == n.ProcessBatchId))
+                    throw new Exception($"Selecione ao menos um item para a NF {n.Serial}.");
 
             foreach (var nota in notas)
             {
@@ -232,6 +240,10 @@ namespace InvoiceOne.UI.Services
                 throw new Exception("Informe a data de previsão de entrega.");
 
             var previsao = dPrevEntrega.Value.Date;
+
+            foreach (var n in notas)
+                if (previsao < n.DocDate.Date)
+                    throw new Exception($"A data de previsão de entrega não pode ser anterior à data de emissão da NF {n.Serial}.");
             var eventosCriados = 0;
 
             foreach (var nota in notas)
