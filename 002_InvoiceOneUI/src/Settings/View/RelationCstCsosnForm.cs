@@ -226,23 +226,19 @@ namespace InvoiceOne.UI.Settings
         {
             try
             {
-                if (!(viewCsosn.GetFocusedRow()
-                    is SettingRelationCstCsosn currentRow)
-                    || !(viewCsosn.DataSource
+                if (!(viewCsosn.DataSource
                         is List<SettingRelationCstCsosn> data))
                 {
                     return false;
                 }
 
-                int countPredicate = 
-                    data
-                        .Where(r => r.CstSuffix == currentRow.CstSuffix &&
-                                    r.SourceId == currentRow.SourceId &&
+                var currentRow = data.FirstOrDefault(row =>
+                    data.Count(r => r.CstSuffix == row.CstSuffix &&
+                                    r.SourceId == row.SourceId &&
                                     !string.IsNullOrEmpty(r.CsosnSuffix) &&
-                                    r.CsonCfop == currentRow.CsonCfop).ToList()
-                        .Count();
+                                    r.CsonCfop == row.CsonCfop) > 1);
                 
-                if (countPredicate <= 1) return true;
+                if (currentRow == null) return true;
 
                 _relationCson.Remove(currentRow);
                 return false;
@@ -318,7 +314,7 @@ namespace InvoiceOne.UI.Settings
         private List<SettingRelationCstCsosn> ObterLinhasImportacao()
         {
             var linhasImportadas = new List<SettingRelationCstCsosn>();
-            var linhasDocumento = (dataGrid1.DataSource as List<SettingRelationCstCsosn>);
+            var linhasDocumento = (dataGrid1.DataSource as List<SettingRelationCstCsosn>).ToList();
 
             linhasDocumento.RemoveAll(c => c.Id == 0);
 
