@@ -43,8 +43,9 @@ namespace InvoiceOne.UI.Services
                 else
                 {
                     SendDisablingProcess(batchId, batchIds);
-                    currentBath = batchId;
                 }
+
+                currentBath = batchId;
             }
 
             AnuncieProgressso(currentBath == batchIds.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", currentBath, batchIds);
@@ -97,6 +98,11 @@ namespace InvoiceOne.UI.Services
                 while (true)
                 {
                     count++;
+
+                    if (_controleDeInutilizacaoWorker.CancellationPending)
+                    {
+                        return;
+                    }
 
                     AnuncieProgressso($"[{count}] Iniciando comunicação com a SEFAZ ...", batchId, batchIds);
 
@@ -246,6 +252,11 @@ namespace InvoiceOne.UI.Services
                 while (true)
                 {
                     count++;
+
+                    if (_controleDeInutilizacaoWorker.CancellationPending)
+                    {
+                        return;
+                    }
 
                     AnuncieProgressso($"[{count}] Iniciando comunicação com a SEFAZ ...", batchId, batches);
 
