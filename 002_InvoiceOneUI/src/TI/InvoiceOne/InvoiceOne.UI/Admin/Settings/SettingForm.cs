@@ -85,7 +85,7 @@ namespace InvoiceOne.UI.Settings
 			{
 				var companyId = viewCompany.GetFocusedDataRow()[CompanySource.FieldsName.Id].To<int>();
 				var companyGrid = _companyGridCheckBox.RecordSels.FirstOrDefault(c => c.CompanyId == companyId);
-				var layouts = DBInvOne.GetAll<LayoutImpressao>().Where(c => c.EntidadeId == companyGrid.CompanyId);
+				var layouts = DBInvOne.GetAll<LayoutImpressao>().Where(c => c.EntidadeId == companyId);
 
 				var servicoDeDanfe = new ServicoDeDanfeCustomizado();
 				servicoDeDanfe.AdicionarLayoutsDanfePadrao(companyId, layouts);
