@@ -54,7 +54,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, false);
+			throw;
 		}
 	}
 
@@ -250,7 +250,7 @@ public partial class FollowUpForm : Nampula.UI.Form
 		catch (Exception exception)
 		{
 			_formularioStatusDoProgresso = null;
-			ShowMessageError(exception, false);
+			throw;
 		}
 	}
 
