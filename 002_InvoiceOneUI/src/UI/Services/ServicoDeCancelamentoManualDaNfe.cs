@@ -240,11 +240,21 @@ namespace InvoiceOne.UI.Services
 					ProcessStatusEnum.Erro
 				};
 
+				var inicioDoEnvio = DateTime.Now;
 				while (true)
 				{
 					tick++;
 					AnuncieProgressso($"[{tick}] Iniciando comunicação com a SEFAZ ...", batchId, batches);
 					var lote = _procService.GetProcess(batchId);
+					if (!itensQueAindaNaoForamProcessados.Contains(lote.StatusIdEnum) && DateTime.Now.Subtract(inicioDoEnvio).TotalSeconds >= 60)
+					{
+						var hist = $"Tentativa de cancelamento do lote: {lote.BatchId} excedeu o tempo limite." +
+							"\nO cancelamento do documento deve ser realizado pelo SAP." +
+							"\nVerifique se os serviços estão ativos.";
+
+						_procService.AddHistorico(lote, hist, ProcessStatusEnum.TimeOut);
+						break;
+					}
 					var settingsCompany = _fabricaDeServicos.GetSettingByCompanyId(lote.CompanyId);
 
 					var comunicacao = _fabricaDeServicos.ObterServicoDeComunicacaoDaSefaz(settingsCompany);
