@@ -53,7 +53,7 @@ namespace InvoiceOne.UI.Services
 							ObterXmlPeloHistorico(bach.Id);
 						}
 					}
-					return;
+					continue;
 				}
 
 				foreach (var bach in bachIds)
