@@ -30,6 +30,7 @@ namespace InvoiceOne.UI.Services
             {
                 if (_servicoDeConsultaNfeViaApi.CancellationPending) return;
                 IniciarConsulta(batchId, todosOsLotesEnvolvidos, tick);
+                ultimoLoteProcessado = batchId;
                 tick++;
             }
 
