@@ -219,18 +219,18 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
 
                 Cursor.Current = Cursors.WaitCursor;
 
-                var linhas = this.ObterLinhasImportacao();
+                var linhas = (List<BeneficioFiscalGrupo>)this.Invoke(new Func<List<BeneficioFiscalGrupo>>(this.ObterLinhasImportacao));
 
                 ExportarLinhasExcel(linhas, diretorio);
 
                 Cursor.Current = Cursors.Default;
 
-                ShowSucessfullMessage("Operação realizada com sucesso.");
+                this.Invoke(new Action(() => ShowSucessfullMessage("Operação realizada com sucesso.")));
             }
             catch (Exception exception)
             {
                 Cursor.Current = Cursors.Default;
-                ShowMessageError(exception, false);
+                this.Invoke(new Action(() => ShowMessageError(exception, false)));
             }
         }
 
@@ -296,7 +296,7 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
             {
                 _formularioStatusDoProgresso    = null;
 
-                ShowMessageError(exception, false);
+                throw;
             }
         }
 
@@ -308,8 +308,6 @@ namespace InvoiceOne.UI.Settings.BeneficioFiscal
                     _formularioStatusDoProgresso  = null;
 
                 this.Listar();
-
-                ShowSucessfullMessage("Operação realizada com sucesso.");
 
                 if (e.Cancelled)
                 {
