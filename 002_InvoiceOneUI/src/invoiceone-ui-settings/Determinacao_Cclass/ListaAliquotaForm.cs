@@ -95,6 +95,7 @@ namespace InvoiceOne.UI.Settings.DeterminacaoCclass
                     return;
 
                 _servicoTributacaoCclass.AddTipoAliquota(codigo, descricao);
+                CarregarControles();
 
             }
             catch (Exception err)
@@ -148,6 +149,7 @@ namespace InvoiceOne.UI.Settings.DeterminacaoCclass
                     return;
 
                 tipoAliquota.Remove();
+                CarregarControles();
             }
             catch (Exception err)
             {
