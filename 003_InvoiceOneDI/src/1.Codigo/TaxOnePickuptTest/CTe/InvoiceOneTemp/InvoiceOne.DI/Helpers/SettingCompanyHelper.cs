@@ -27,6 +27,7 @@ namespace InvoiceOne.DI.Helpers
                 foreach (var company in settingCompanies)
                 {
                     Entidade entity = entities.Find(x => x.ID == company.CompanyId);
+                    if (entity == null) continue;
                     if (entity.naoListarEntidadeBaseNaoLogada && entity.CompanyDb != companyDb)
                         query.Where.Add(new QueryParam(SettingCompany.FieldsName.Id, DbType.Int32, company.Id, eCondition.NotEqual));
                 }
@@ -114,6 +115,7 @@ namespace InvoiceOne.DI.Helpers
             foreach (var company in companies)
             {
                 Entidade entidade = entities.Find(x => x.ID == company.CompanyId);
+                if (entidade == null) continue;
                 if (!entidade.naoListarEntidadeBaseNaoLogada || entidade.CompanyDb.Equals(companyDb))
                 {
                     settingCompanies.Add(company);
