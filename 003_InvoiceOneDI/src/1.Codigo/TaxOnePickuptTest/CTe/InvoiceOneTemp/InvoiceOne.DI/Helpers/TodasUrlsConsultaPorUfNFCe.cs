@@ -39,7 +39,7 @@ namespace InvoiceOne.DI.Helpers
             { string.Format("{0}_{1}",Validate.UF.PA, Validate.Homologacao),"https://appnfc.sefa.pa.gov.br/portal/view/consultas/nfce/consultanfce.seam"},
             { string.Format("{0}_{1}",Validate.UF.PA, Validate.Producao),   "https://appnfc.sefa.pa.gov.br/portal/view/consultas/nfce/consultanfce.seam"},
             { string.Format("{0}_{1}",Validate.UF.PB, Validate.Homologacao),"www.receita.pb.gov.br/nfcehom"},
-            { string.Format("{0}_{1}",Validate.UF.PB, Validate.Producao),   "www.receita.pb.gov.br/nfcehom"},
+            { string.Format("{0}_{1}",Validate.UF.PB, Validate.Producao),   "www.receita.pb.gov.br/nfce"},
             { string.Format("{0}_{1}",Validate.UF.PE, Validate.Homologacao),"nfce.sefaz.pe.gov.br/nfce/consulta"},
             { string.Format("{0}_{1}",Validate.UF.PE, Validate.Producao),   "nfce.sefaz.pe.gov.br/nfce/consulta"},
             { string.Format("{0}_{1}",Validate.UF.PI, Validate.Homologacao),"www.sefaz.pi.gov.br/nfce/consulta"},
