@@ -65,6 +65,7 @@ namespace InvoiceOne.DI.Sbo
         {
             ShipDate = pLine.ShipDate;
             DocNum = pLine.DocNum;
+            ActBaseEnt = pLine.ActBaseEnt;
             NcmCode = pLine.NcmCode;
         }
 
