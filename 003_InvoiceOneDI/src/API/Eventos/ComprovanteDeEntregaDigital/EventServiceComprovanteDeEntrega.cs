@@ -79,7 +79,7 @@ namespace InvoiceOne.DI.Events
             eventoInfo.tpAmb = _settingCompany.EnviromentId.ParseEnumItem<TAmb>("tpAmb", SettingCompany.Definition.TableName, SettingCompany.FieldsName.EnviromentId);
             eventoInfo.cOrgao = GetOrgaoIbge();
             eventoInfo.nSeqEvento = _eventProcess.NumSeqEvent.ToString(CultureInfo.InvariantCulture);
-            eventoInfo.tpEvento = TEventoInfEventoTpEvento.Item110130;
+            eventoInfo.tpEvento = _IsCancel ? TEventoInfEventoTpEvento.Item110131 : TEventoInfEventoTpEvento.Item110130;
             eventoInfo.dhEvento = FormatarDeFusoHorario.ObterFormatoW3C(_entidade.DataHoraUsuarioLogado, _entidade.FusoHorarioPersonalizado, _entidade.FusoHorarioId, _entidade.FusoHorarioVerao);
             eventoInfo.ItemElementName = _companySource.PessoaFisica ? ItemChoiceType.CPF : ItemChoiceType.CNPJ;
             eventoInfo.Item = _companySource.PessoaFisica ? _companySource.TaxIdCpf.NoSimbols().MaxLength(11) : _companySource.TaxId1.NoSimbols().MaxLength(14);
