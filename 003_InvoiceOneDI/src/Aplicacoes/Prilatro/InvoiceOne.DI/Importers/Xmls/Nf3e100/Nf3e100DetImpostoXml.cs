@@ -69,11 +69,11 @@ namespace InvoiceOne.DI.Importers.Xmls.Nf3e100
 
         private void SetIcms10By(global::Nf3e100.TNF3eInfNF3eNFdetDetDetItemImpostoICMS10 icms)
         {
-            OrigemForIcms = "10";
+            OrigemForIcms = "0";
             CstForIcms = "10";
-            TaxForIcms.BaseSum = icms.vBCST.ParseDecimalXml();
-            TaxForIcms.TaxRate = icms.pICMSST.ParseDecimalXml();
-            TaxForIcms.TaxSum = icms.vICMSST.ParseDecimalXml();
+            TaxForIcms.BaseSum = icms.vBC.ParseDecimalXml();
+            TaxForIcms.TaxRate = icms.pICMS.ParseDecimalXml();
+            TaxForIcms.TaxSum = icms.vICMS.ParseDecimalXml();
 
             TaxForIcmsSt.BaseSum = icms.vBCST.ParseDecimalXml();
             TaxForIcmsSt.TaxRate = icms.pICMSST.ParseDecimalXml();
@@ -83,7 +83,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Nf3e100
 
         private void GetIcms20By(global::Nf3e100.TNF3eInfNF3eNFdetDetDetItemImpostoICMS20 icms)
         {
-            OrigemForIcms = "20";
+            OrigemForIcms = "0";
             CstForIcms = "20";
             TaxForIcms.U_Reducao1 = icms.pRedBC.ParseDecimalXml();
             TaxForIcms.BaseSum = icms.vBC.ParseDecimalXml();
@@ -93,21 +93,21 @@ namespace InvoiceOne.DI.Importers.Xmls.Nf3e100
 
         private void GetIcms40By(global::Nf3e100.TNF3eInfNF3eNFdetDetDetItemImpostoICMS40 icms)
         {
-            OrigemForIcms = "40";
+            OrigemForIcms = "0";
             CstForIcms = icms.CST.ToString().Replace("Item", string.Empty) ?? "";
             TaxForIcms.TaxSum = icms.vICMSDeson.ParseDecimalXml();
         }
 
         private void GetIcms51By(global::Nf3e100.TNF3eInfNF3eNFdetDetDetItemImpostoICMS51 icms)
         {
-            OrigemForIcms = "51";
+            OrigemForIcms = "0";
             CstForIcms = icms.CST.ToString().Replace("Item", string.Empty) ?? "";
             TaxForIcms.TaxSum = icms.vICMSDeson.ParseDecimalXml();
         }
 
         private void GetIcms90By(global::Nf3e100.TNF3eInfNF3eNFdetDetDetItemImpostoICMS90 icms)
         {
-            OrigemForIcms = "90";
+            OrigemForIcms = "0";
             CstForIcms = icms.CST.ToString().Replace("Item", string.Empty) ?? "";
             TaxForIcms.BaseSum = icms.vBC.ParseDecimalXml();
             TaxForIcms.TaxRate = icms.pICMS.ParseDecimalXml();
