@@ -24,7 +24,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Nf3e100
         public string uCom { get => string.Empty; set { } }
         public decimal qCom { get => _det.prod.qFaturada.ParseDecimalXml(); set { } }
         public string uTrib { get => "UN"; set { } }
-        public decimal vUnTrib { get => _det.prod.vProd.ParseDecimalXml(); set { } }
+        public decimal vUnTrib { get => _det.prod.vItem.ParseDecimalXml(); set { } }
         public decimal qTrib { get => _det.prod.qFaturada.ParseDecimalXml(); set { } }
         public string CFOP { get => _det.prod.CFOP; set { } }
         public decimal vUnCom { get => _det.prod.vItem.ParseDecimalXml(); set { } }
