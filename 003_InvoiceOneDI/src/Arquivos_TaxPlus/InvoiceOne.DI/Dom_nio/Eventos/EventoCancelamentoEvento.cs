@@ -62,7 +62,9 @@ namespace InvoiceOne.DI.Events
                     SettingCompany.Definition.TableName,
                     SettingCompany.FieldsName.EnviromentId),
 
-                cOrgao = EventoCancelamentoEvento.TCOrgaoIBGE._29,
+                cOrgao = _companySource.IbgeCode
+                    .Substring(0, 2)
+                    .ParseEnumItem<EventoCancelamentoEvento.TCOrgaoIBGE>("cOrgao", _companySource.TableName, CompanySource.FieldsName.IbgeCode),
                 nSeqEvento = _eventProcess.NumSeqEvent.ToString(CultureInfo.InvariantCulture),
 
                 tpEvento = EventoCancelamentoEvento.TEventoInfEventoTpEvento._110111,
