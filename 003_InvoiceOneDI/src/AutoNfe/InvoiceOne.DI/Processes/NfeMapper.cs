@@ -248,11 +248,11 @@ namespace InvoiceOne.DI.Processes
 
             return new TNFeInfNFeTotalISSQNtot()
             {
-                vServ = notaFiscal.Linhas.Sum(v => v.ValorProduto).ParseToString(2),
+                vServ = notaFiscal.Linhas.Where(v => v.IsServiceItem()).Sum(v => v.ValorProduto).ParseToString(2),
                 vBC = notaFiscal.Linhas.Sum(v => v.Iss.BaseCalculo).ParseToString(2),
                 vISS = notaFiscal.Linhas.Sum(v => v.Iss.ValorImposto).ParseToString(2),
-                vPIS = notaFiscal.Linhas.Sum(v => v.Pis.ValorImposto).ParseToString(2),
-                vCOFINS = notaFiscal.Linhas.Sum(v => v.Cofins.ValorImposto).ParseToString(2)
+                vPIS = notaFiscal.Linhas.Where(v => v.IsServiceItem()).Sum(v => v.Pis.ValorImposto).ParseToString(2),
+                vCOFINS = notaFiscal.Linhas.Where(v => v.IsServiceItem()).Sum(v => v.Cofins.ValorImposto).ParseToString(2)
             };
         }
 
@@ -437,6 +437,7 @@ namespace InvoiceOne.DI.Processes
                     cofins.Item = GetDetImpostoCofinsQtde(linha);
                     break;
                 case "04":
+                case "05":
                 case "06":
                 case "07":
                 case "08":
@@ -536,6 +537,7 @@ namespace InvoiceOne.DI.Processes
                     pis.Item = GetDetImpostoPisQtde(linha);
                     break;
                 case "04":
+                case "05":
                 case "06":
                 case "07":
                 case "08":
@@ -1069,7 +1071,7 @@ namespace InvoiceOne.DI.Processes
 
             prod.uTrib = linha.UnidadeTrib;
             prod.qTrib = linha.QuantidadeTrib.ParseToString(this._decimalForQuantity);
-            prod.vUnTrib = prod.vUnCom;
+            prod.vUnTrib = linha.ValorUnitarioTrib.ParseToString(this._decimalForPrice);
             if (linha.ValorFrete > 0)
             {
                 prod.vFrete = linha.ValorFrete.ParseToString(2);
