@@ -156,7 +156,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Eventos
 
         public string NatOp
         {
-            get => _cteOsProc.CTeOS.infCte.ide.natOp == null ? string.Empty :  _cteOsProc.CTeOS.infCte.ide.natOp;
+            get => _cteOsProc?.CTeOS?.infCte?.ide?.natOp ?? string.Empty;
             set { }
         }
 
