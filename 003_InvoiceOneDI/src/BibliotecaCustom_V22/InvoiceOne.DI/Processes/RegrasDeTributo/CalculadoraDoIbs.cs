@@ -80,7 +80,7 @@ namespace InvoiceOne.DI.Processes.RegrasDeTributo
             resultado.PercentualReducaoIBS = percentualReducao;
 
             var aliquotaEfetivaIbsAposReducao = aliquotaPadraoIS * (1 - (percentualReducao / 100));
-            resultado.AliquotaEfetivaCBS = aliquotaEfetivaIbsAposReducao;
+            resultado.AliquotaEfetivaIBS = aliquotaEfetivaIbsAposReducao;
 
             var valorIbs = baseDeCalculo * (aliquotaEfetivaIbsAposReducao / 100);
             resultado.ValorIBS = Math.Round(valorIbs, 2);
