@@ -77,6 +77,7 @@ namespace InvoiceOne.DI.Events
 
 			var dbEventoHist = DBInvOne.CreateObject<EventProcessHistNfe>();
 			dbEventoHist.EventId = pEventProces.Id;
+			dbEventoHist.DocEntry = pEventProces.DocEntry;
 			dbEventoHist.BatchId = pEventProces.BatchId;
 			dbEventoHist.EnviromentId = setting.EnviromentId;
 			dbEventoHist.DateAdd = DateTime.Now;
@@ -379,6 +380,7 @@ namespace InvoiceOne.DI.Events
 				registros.ForEach(e => e.StatusId = (int)pNovoStaus);
 				registros.ForEach(e => e.Update());
 
+				evento.StatusId = (int)pNovoStaus;
 				AddHistoric(evento, "Alteração de Status manual");
 			}
 		}
@@ -406,6 +408,7 @@ namespace InvoiceOne.DI.Events
 			var mesRetorno = "Erro na comunicação com a SEFAZ. Por favor tente novamente ou entre em contato com o suporte.";
 
 			var dbEventoHist = DBInvOne.CreateObject<EventProcessHistNfe>();
+			dbEventoHist.EventId = pEvento.Id;
 			dbEventoHist.DocEntry = pEvento.DocEntry;
 			dbEventoHist.DateAdd = DateTime.Now;
 			dbEventoHist.Hist = mesRetorno;
