@@ -17,7 +17,7 @@ namespace InvoiceOne.DI.Importers.Infra
         /// <param name="business">Destinatário com código BACEN e país.</param>
         public Country GetByBacenCode(string companyDb, InvoiceOne.DI.Processes.Receiver business)
         {
-            if (string.IsNullOrEmpty(business.County) && string.IsNullOrEmpty(business.BacenCode))
+            if (business.CountryId == null && string.IsNullOrEmpty(business.BacenCode))
                 return null;
 
             var bacenCountry = DBTaxOne.CreateObject<BacenCountry>();
