@@ -12,6 +12,9 @@ namespace InvoiceOne.DI.Importers.Xmls
 {
     public class XmlFactory
     {
+        // Um por thread: o leitor criado não é trocado pelo de outra thread antes do return; os tipos sem leitor
+        // (NfSe, NfeDI400nNF), que XmlProcService também percorre, seguem devolvendo o último criado nesta thread.
+        [System.ThreadStatic]
         static IXml ixml;
 
         public static IXml CreateBy(XmlTypeEnum xmlType)
