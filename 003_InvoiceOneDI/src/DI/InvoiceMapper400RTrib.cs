@@ -58,7 +58,7 @@ namespace InvoiceOne.DI.Processes
             return new TNFeInfNFeDetImpostoCOFINSCOFINSOutr
             {
                 CST = linha.CstCofins.ParseEnumItem<TNFeInfNFeDetImpostoCOFINSCOFINSOutrCST>("CST", linha.TableName, FieldsName.CSTfCOFINS),
-                ItemsElementName = new List<ItemsChoiceType3> { ItemsChoiceType3.pCOFINS, ItemsChoiceType3.vBC }.ToArray(),
+                ItemsElementName = new List<ItemsChoiceType3> { ItemsChoiceType3.vBC, ItemsChoiceType3.pCOFINS }.ToArray(),
                 Items = new List<string> { linha.Cofins.BaseCalculo.ParseToString(2), linha.Cofins.Aliquota.ParseToString(2) }.ToArray(),
                 vCOFINS = linha.Cofins.ValorImposto.ParseToString(2)
             };
@@ -69,7 +69,7 @@ namespace InvoiceOne.DI.Processes
             var pisST = new TNFeInfNFeDetImpostoPISST();
             if (linha.PisSt.TemImposto && linha.PisSt.ValorImposto > 0)
             {
-                pisST.ItemsElementName = new List<ItemsChoiceType2> { ItemsChoiceType2.pPIS, ItemsChoiceType2.vBC }.ToArray();
+                pisST.ItemsElementName = new List<ItemsChoiceType2> { ItemsChoiceType2.vBC, ItemsChoiceType2.pPIS }.ToArray();
                 pisST.Items = new List<string> { linha.PisSt.BaseCalculo.ParseToString(2), linha.PisSt.Aliquota.ParseToString(2) }.ToArray();
                 pisST.vPIS = linha.PisSt.ValorImposto.ParseToString(2);
                 pisST.indSomaPISST = linha.PisSt.IndSomaSt;
@@ -159,7 +159,7 @@ namespace InvoiceOne.DI.Processes
             return new TNFeInfNFeDetImpostoPISPISOutr
             {
                 CST = linha.CstPis.ParseEnumItem<TNFeInfNFeDetImpostoPISPISOutrCST>("CST", linha.TableName, FieldsName.CSTfPIS),
-                ItemsElementName = new List<ItemsChoiceType1> { ItemsChoiceType1.pPIS, ItemsChoiceType1.vBC }.ToArray(),
+                ItemsElementName = new List<ItemsChoiceType1> { ItemsChoiceType1.vBC, ItemsChoiceType1.pPIS }.ToArray(),
                 Items = new List<string> { linha.Pis.BaseCalculo.ParseToString(2), linha.Pis.Aliquota.ParseToString(2) }.ToArray(),
                 vPIS = linha.Pis.ValorImposto.ParseToString(2)
             };
@@ -209,7 +209,7 @@ namespace InvoiceOne.DI.Processes
                     }
                     else
                     {
-                        ipiTrib.ItemsElementName = new[] { ItemsChoiceType.pIPI, ItemsChoiceType.vBC };
+                        ipiTrib.ItemsElementName = new[] { ItemsChoiceType.vBC, ItemsChoiceType.pIPI };
                         ipiTrib.Items = new List<string> { linha.Ipi.BaseCalculo.ParseToString(2), linha.Ipi.Aliquota.ParseToString(2) }.ToArray();
                     }
                     ipiTrib.vIPI = linha.Ipi.ValorImposto.ParseToString(2);
