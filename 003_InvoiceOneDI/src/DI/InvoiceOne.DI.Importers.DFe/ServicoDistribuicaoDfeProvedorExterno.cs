@@ -70,7 +70,7 @@ namespace InvoiceOne.DI.Importers.DFe
             {
                 var mensagem = "Erro no processo de manifestação.\n" + "Erro: " + ex.Message;
                 Log.Error(mensagem);
-                UpdateStatus(doc, DocReceivedStatusIntegracaoEnum.ConfirmadaIntegracao, mensagem);
+                UpdateStatus(doc, DocReceivedStatusIntegracaoEnum.ErroAoConfirmarOperacao, mensagem);
             }
         }
 
