@@ -470,6 +470,7 @@ namespace InvoiceOne.DI.Importers.DFe
             {
                 var msg = $"Erro ao adicionar Evento: {xmlRetorno}.\n{ex.Message}";
                 Log.Error(msg, ex);
+                throw;
             }
 
             return DBInvOne.CreateObject<DocReceived>();
@@ -588,6 +589,7 @@ namespace InvoiceOne.DI.Importers.DFe
             catch (Exception ex)
             {
                 Log.Error(ex.Message, ex);
+                throw;
             }
 
             return docReceived;
