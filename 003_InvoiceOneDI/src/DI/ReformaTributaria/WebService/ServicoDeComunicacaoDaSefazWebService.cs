@@ -322,7 +322,9 @@ namespace InvoiceOne.DI.ApiRest
             var indSincDaNota = requisicao.ChaveDaNotaFiscal.indSinc;
             var tipoAmbiente = requisicao.tpAmb;
             var chNFeAutorizada = retornoEvento.chNFe;
-            var dataHoraAutorizacao = retornoEvento.dhRegEvento.To<DateTime>();
+            var dataHoraAutorizacao = retornoEvento.dhRegEvento.To<DateTime>().ToString("yyyy-MM-dd'T'HH:mm:sszzz", System.Globalization.CultureInfo.InvariantCulture);
+            var iDig = xml.IndexOf("<DigestValue>");
+            var digVal = iDig < 0 ? string.Empty : xml.Substring(iDig + 13, xml.IndexOf("</DigestValue>", iDig) - iDig - 13);
 
             var protocoloAutorizacao =
             $@"<protNFe versao=""4.00"">
@@ -332,9 +334,9 @@ namespace InvoiceOne.DI.ApiRest
 			                            <chNFe>{chNFeAutorizada}</chNFe>
 			                            <dhRecbto>{dataHoraAutorizacao}</dhRecbto>
 			                            <nProt>{retornoEvento.nProt}</nProt>
-			                            <digVal>MxBVruZ/p58sTu+QXrhkdIR2tVk=</digVal>
+			                            <digVal>{digVal}</digVal>
 			                            <cStat>100</cStat>
-			                            <xMotivo>{retornoEvento.xMotivo}</xMotivo>
+			                            <xMotivo>{System.Security.SecurityElement.Escape(retornoEvento.xMotivo)}</xMotivo>
 		                            </infProt>
 	                            </protNFe>";
 
