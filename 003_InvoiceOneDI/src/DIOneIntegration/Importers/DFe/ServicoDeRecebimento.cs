@@ -125,7 +125,7 @@ namespace InvoiceOne.DI.Importers.DFe
                 query.Where.Add(new QueryParam(modelo.Collumns[ModeloDocumentoDfe.FieldsName.EntityId], entidadeId));
             }
 
-            query.Where.Add(new QueryParam(modelo.Collumns[ModeloDocumentoDfe.FieldsName.TipoDocId], inOrOutEnum.To<int>()));
+            query.Where.Add(new QueryParam(modelo.Collumns[ModeloDocumentoDfe.FieldsName.TipoDocId], eCondition.In, inOrOutEnum.Select(e => e.To<int>()).ToArray()));
 
             return modelo.FillCollection<ModeloDocumentoDfe>(query).ToList();
         }
