@@ -55,12 +55,12 @@ namespace InvoiceOne.DI.ApiRest
             historico.EventId = processEvent.Id;
             historico.BatchId = processEvent.BatchId;
             historico.ProvedorSefazId = 1;
-            historico.ReturnId = retornoDoEvento.cStat.To<int>();
-            historico.Hist = $"{retornoDoEvento.cStat} - {retornoDoEvento.xMotivo}\n{retornoComprovanteEntrega.url}";
-            historico.DateHourRegEvent = retornoDoEvento.dhRegEvento;
-            historico.DateAdd = retornoDoEvento.dhRegEvento;
-            historico.ProtocolNumber = retornoDoEvento.nProt;
-            historico.StatusIdEnum = ObterRetornoDoStatusDoCancelamento(retornoDoEvento.cStat);
+            historico.ReturnId = retornoDoEvento?.cStat ?? retornoComprovanteEntrega.cStat;
+            historico.Hist = $"{retornoDoEvento?.cStat ?? retornoComprovanteEntrega.cStat} - {retornoDoEvento?.xMotivo ?? retornoComprovanteEntrega.xMotivo}\n{retornoComprovanteEntrega.url}";
+            historico.DateHourRegEvent = retornoDoEvento?.dhRegEvento ?? DateTime.Now;
+            historico.DateAdd = retornoDoEvento?.dhRegEvento ?? DateTime.Now;
+            historico.ProtocolNumber = retornoDoEvento?.nProt;
+            historico.StatusIdEnum = ObterRetornoDoStatusDoCancelamento(retornoDoEvento != null ? retornoDoEvento.cStat : (short)0);
 
             if (!String.IsNullOrEmpty(retornoComprovanteEntrega.XmlEnvio))
             {
