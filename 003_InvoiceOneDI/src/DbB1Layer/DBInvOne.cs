@@ -167,7 +167,7 @@ namespace InvoiceOne.DI
                 queryAlterCamposDfeHana = "ALTER TABLE \"LayoutDeImportacaoCampos\" ALTER (\"Caminho\" NVARCHAR(500) NULL)";
                 Connection.Instance.SqlServerExecute(queryAlterCamposDfeHana);
 
-                queryAlterCamposDfeHana = "ALTER TABLE \"LayoutDeImportacaoCampoDeUsuario\" ALTER (\"Caminho\" NVARCHAR(500) NULL)";
+                queryAlterCamposDfeHana = "ALTER TABLE \"LayoutDeImportacaoCampoDeUsuario\" ALTER (\"CaminhoXml\" NVARCHAR(500) NULL)";
                 Connection.Instance.SqlServerExecute(queryAlterCamposDfeHana);
             }
             else
