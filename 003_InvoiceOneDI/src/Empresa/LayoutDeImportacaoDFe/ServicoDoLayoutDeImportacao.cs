@@ -313,8 +313,7 @@ namespace InvoiceOne.DI.Importers.LayoutDeImportacao
                     else if (node.InnerText.Contains(","))
                     {
                         valor = node.InnerText.SafeReplace(",", ".").SafeTrim();
-                        int.TryParse(valor, out int valorConvertidoEmInt);
-                        valor = valorConvertidoEmInt.ToString();
+                        valor = int.TryParse(valor, out int valorConvertidoEmInt) ? valorConvertidoEmInt.ToString() : node.InnerText;
                         continue;
                     }
                     else
@@ -352,6 +351,7 @@ namespace InvoiceOne.DI.Importers.LayoutDeImportacao
             var existeNoLayout = true;
             foreach (var layout in layouts)
             {
+                existeNoLayout = true;
                 layout.GetByKey();
 
                 if (!String.IsNullOrEmpty(layout.TagPadrao))
@@ -373,6 +373,7 @@ namespace InvoiceOne.DI.Importers.LayoutDeImportacao
                     else
                     {
                         existeNoLayout = false;
+                        continue;
                     }
                 }
 
@@ -412,7 +413,8 @@ namespace InvoiceOne.DI.Importers.LayoutDeImportacao
                 var oldNameSpace = String.IsNullOrWhiteSpace(attribute.Key) ? "xmlns" : $"xmlns:{attribute.Key}";
 
                 xmlString = xmlString.Replace($"{oldNameSpace}=\"{attribute.Value}\"", String.Empty);
-                xmlString = xmlString.Replace($"{attribute.Key}:", String.Empty);
+                if (!String.IsNullOrWhiteSpace(attribute.Key))
+                    xmlString = xmlString.Replace($"{attribute.Key}:", String.Empty);
             }
 
             xmlString = RemoverNamespacesFixos(xmlString);
