@@ -9,7 +9,7 @@ namespace InvoiceOne.DI.Importers
             var transactionOptions = new TransactionOptions
             {
                 IsolationLevel = IsolationLevel.ReadCommitted,
-                Timeout = System.TimeSpan.FromTicks(int.MaxValue)
+                Timeout = TransactionManager.MaximumTimeout
             };
             return new TransactionScope(TransactionScopeOption.Required, transactionOptions);
         }
