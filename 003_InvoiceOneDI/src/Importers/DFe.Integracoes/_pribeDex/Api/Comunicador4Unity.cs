@@ -137,7 +137,7 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
                             price = i.ValorUnitario.ToString("F2", culture),
                             item_value = i.ValorUnitario.ToString("F2", culture),
                             item_dw_discount = i.ValorDeducao.ToString("F2", culture),
-                            ITEM_VALOR_ISS = i.ValorTributavel.ToString("F2", culture)
+                            ITEM_VALOR_ISS = i.ValorIssrf.ToString("F2", culture)
                         }).ToArray(),
                         Totais = new
                         {
