@@ -26,7 +26,7 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
         {
             string schema = Connection.Instance.IsHana ? $@"""{companyDB}""." : $@"""{companyDB}"".." ;
             string query = $@"update {schema}OCRD 
-                          set ""U_TAX4_IdRet"" = '{(int)statusPNIntegracaoEnum}'
+                          set ""U_TAX4_IdRet"" = '{EscaparAspas(id4Unity)}'
                             , ""U_TAX4_StaInt"" = '{(int)statusPNIntegracaoEnum}'
                           where ""CardCode"" = '{EscaparAspas(docReceived.CardCode)}'";
 
@@ -103,8 +103,8 @@ namespace InvoiceOne.DI.Importers.DFe.Integracoes._pribeDex.Api
             }
             finally
             {
-                if (sboCompanyService != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboCompanyService);
-                if (sboGeneralService != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboGeneralService);
+                if (sboCompanyService != null && System.Runtime.InteropServices.Marshal.IsComObject(sboCompanyService)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboCompanyService);
+                if (sboGeneralService != null && System.Runtime.InteropServices.Marshal.IsComObject(sboGeneralService)) System.Runtime.InteropServices.Marshal.ReleaseComObject(sboGeneralService);
             }                
         }
 
