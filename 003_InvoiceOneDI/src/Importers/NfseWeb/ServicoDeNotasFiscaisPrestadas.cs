@@ -258,7 +258,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             }
 
             var baseString = numeroNota.Remove(4);
-            var numeroNfse = numeroNota.Replace(baseString, "");
+            var numeroNfse = numeroNota.Substring(baseString.Length);
 
             var rgxZeroAEsquerda = new Regex(@"^0+(\d+)$");
             numeroNfse = rgxZeroAEsquerda.Replace(numeroNfse, "$1");
