@@ -76,7 +76,10 @@ namespace InvoiceOne.DI.ApiRest
             catch (Exception e)
             {
                 var erro = string.Empty;
-                if (statusWebClientEnum == StatusWebClientEnum.PendenteCartaDeCorrecao)
+                if (statusWebClientEnum == StatusWebClientEnum.PendenteCartaDeCorrecao ||
+                    statusWebClientEnum == StatusWebClientEnum.PendenteProrrogacao ||
+                    statusWebClientEnum == StatusWebClientEnum.PendenteAtorInteressado ||
+                    statusWebClientEnum == StatusWebClientEnum.PendenteInsucessoEntrega)
                 {
                     erro = string.Format("Erro ao enviar a evento para o ambiente WebClient. Erro: [{0}] [{1}] \n [{2}]", e.Message, e.InnerException, e.StackTrace);
                     this._log.InfoFormat(erro);
