@@ -114,9 +114,9 @@ namespace InvoiceOne.DI.Importers
             var itensRepetidosInCode = itensRepetidos.Select(c => c.ItemCode).ToList();
 
 
-            var importLinesProd = importLines.Where(c => !(itensRepetidosInCode.Contains(c.ItemCode))).ToList();
+            var importLinesProd = importLines.Where(c => !(itensRepetidos.Contains(new { c.ItemCode, c.unitMsr }))).ToList();
 
-            var duplicados = importLines.Where(c => itensRepetidosInCode.Contains(c.ItemCode)).GroupBy(c => c.ItemCode);
+            var duplicados = importLines.Where(c => itensRepetidos.Contains(new { c.ItemCode, c.unitMsr })).GroupBy(c => new { c.ItemCode, c.unitMsr });
 
 
             List<ImportLine> importLinesAgregados = new List<ImportLine>();
@@ -197,19 +197,19 @@ namespace InvoiceOne.DI.Importers
                         Exempt = t.Exempt,
                         TaxInPrice = t.TaxInPrice,
                         U_Base = x.Sum(s => s.U_Base),
-                        U_Lucro = x.Sum(s => s.U_Lucro),
-                        U_Reducao1 = x.Sum(s => s.U_Reducao1),
+                        U_Lucro = t.U_Lucro,
+                        U_Reducao1 = t.U_Reducao1,
                         U_PrecoMin = x.Sum(s => s.U_PrecoMin),
                         TaxSum = x.Sum(s => s.TaxSum),
-                        TaxRate = x.Sum(s => s.TaxRate),
+                        TaxRate = t.TaxRate,
                         BaseSum = x.Sum(s => s.BaseSum),
                         staType = t.staType,
                         StaCode = t.StaCode,
                         StcCode = t.StcCode,
                         RelateType = t.RelateType,
                         LineNum = t.LineNum,
-                        U_ReduICMS = x.Sum(s => s.U_ReduICMS),
-                        NonDdctPrc = x.Sum(s => s.NonDdctPrc)
+                        U_ReduICMS = t.U_ReduICMS,
+                        NonDdctPrc = t.NonDdctPrc
                     };
                 }).ToList();
 
