@@ -551,7 +551,6 @@ namespace InvoiceOne.DI.Processes
                         {
                             CancelSboDocument(pProcessHist, true);
                         }
-                        FileService.MoveToError(pProcessHist.FileName);
                         Log.InfoFormat("Processando do retorno de arquivo [{0}] com o lote [{1}] com sucesso.", pProcessHist.FileName, pProcessHist.BatchId);
                     }
                     else
@@ -746,7 +745,9 @@ namespace InvoiceOne.DI.Processes
 
         private void SetUpdateChargeBackStatus(ProcessHist pProcessHist)
         {
-            pProcessHist.StatusIdEnum = ChargeBackDev[pProcessHist.StatusIdEnum];
+            ProcessStatusEnum chargeBackStatus;
+            if (ChargeBackDev.TryGetValue(pProcessHist.StatusIdEnum, out chargeBackStatus))
+                pProcessHist.StatusIdEnum = chargeBackStatus;
         }
 
         public bool CancelSboDocument(ProcessHist processHist, bool naoAtualizarStatus = false)
@@ -805,9 +806,10 @@ namespace InvoiceOne.DI.Processes
             hist.EnviromentId = setting.EnviromentId;
             hist.Machine = Environment.MachineName;
             hist.UserName = Connection.Instance.ConnectionParameter.UserName;
-            hist.Add();
             if (atualizarStatus)
                 UpdateStatus(hist, true);
+            else
+                hist.Add();
         }
 
         public void SendToCancel(List<Process> pProcesses, SettingCompany company, string pReason, string pProtocol, bool pIsExtemporaneos)
