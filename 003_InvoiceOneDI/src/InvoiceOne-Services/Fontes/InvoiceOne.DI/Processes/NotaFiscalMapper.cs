@@ -172,7 +172,7 @@ namespace InvoiceOne.DI.Processes {
             }
             else {
                 hr = "0";
-                min = "0";
+                min = t;
             }
 
             data = data.AddHours(int.Parse(hr)).AddMinutes(int.Parse(min));
