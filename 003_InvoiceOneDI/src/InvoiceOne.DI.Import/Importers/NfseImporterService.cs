@@ -1874,10 +1874,10 @@ namespace InvoiceOne.DI.Importers
                     IbgeCode = (docReceived.IsOutput) ? nacionalMapper.CodigoIbgeTomador : nacionalMapper.CodigoIbgePrestador,
                     CountyName = (docReceived.IsOutput) ? nacionalMapper.CidadeTomador : nacionalMapper.CidadePrestador,
                     ZipCode = (docReceived.IsOutput) ? nacionalMapper.CepTomador : nacionalMapper.CepPrestador,
-                    State = nacionalMapper.UfPrestador,
+                    State = (docReceived.IsOutput) ? nacionalMapper.UfTomador : nacionalMapper.UfPrestador,
                     CountyId = (docReceived.IsOutput) ? nacionalMapper.CodigoIbgeTomador.To<int>() : nacionalMapper.CodigoIbgePrestador.To<int>(),
                     TaxId0 = (cpfCnpjPartner.Length == LENGHT_CNPJ ? cpfCnpjPartner : string.Empty),
-                    EMail = (docReceived.IsOutput) ? nacionalMapper.EmailTomador : nacionalMapper.EmailTomador,
+                    EMail = (docReceived.IsOutput) ? nacionalMapper.EmailTomador : string.Empty,
                     TaxId4 = (cpfCnpjPartner.Length == LENGHT_CNPJ ? string.Empty : cpfCnpjPartner)
                 };
 
@@ -1888,14 +1888,14 @@ namespace InvoiceOne.DI.Importers
                 var receiver = new Receiver
                 {
                     Building = (docReceived.IsOutput ? xml.ComplementoTomador : xml.ComplementoPrestador),
-                    TaxId3 = (docReceived.IsOutput ? xml.InscricaoMunicipalPrestador : string.Empty),
+                    TaxId3 = string.Empty,
                     CardName = (docReceived.IsOutput ? xml.RazaoSocialTomador : xml.RazaoSocialPrestador),
                     CardFName = (docReceived.IsOutput ? xml.NomeFantasiaTomador : xml.NomeFantasiaPrestador),
                     Phone1 = (docReceived.IsOutput ? xml.TelefoneComercialTomador : xml.TelefonePrestador),
                     AddrType = string.Empty,
                     Street = (docReceived.IsOutput ? xml.LogradouroTomador : string.Empty),
                     Block = (docReceived.IsOutput ? xml.BairroTomador : xml.BairroPrestador),
-                    IbgeCode = (docReceived.IsOutput ? xml.CidadeTomador : xml.CodigoIbgePrestador),
+                    IbgeCode = (docReceived.IsOutput ? null : xml.CodigoIbgePrestador),
                     CountyName = (docReceived.IsOutput ? xml.CidadeTomador : xml.CidadePrestador),
                     ZipCode = (docReceived.IsOutput ? xml.CepTomador : xml.CepPrestador),
                     State = (docReceived.IsOutput ? xml.UfTomador : xml.UfPrestador),
@@ -2160,7 +2160,7 @@ namespace InvoiceOne.DI.Importers
             var receiptSettingCfop = new ReceiptSettingCfop { DocType = configInOut, Draft = true };
 
             var possuiConfigCadastrada =
-                setting.DocNfseInputEnabled || setting.DocNfseOutputEnabled;
+                inOrOut == InOrOutEnum.Entrada ? setting.DocNfseInputEnabled : setting.DocNfseOutputEnabled;
 
             if (setting.EntityId == 0 || !possuiConfigCadastrada) return receiptSettingCfop;
 
