@@ -72,6 +72,7 @@ namespace InvoiceOne.DI.ApiRest
 			if (response.StatusCode == HttpStatusCode.OK)
 			{
 				AuthToken = response.Content.Replace("x-auth-token: ", string.Empty);
+				_horaDaAuthenticacao = DateTime.Now;
 				return AuthToken;
 			}
 			else if (response.Data == null)
@@ -113,6 +114,7 @@ namespace InvoiceOne.DI.ApiRest
 			if (response.StatusCode == HttpStatusCode.OK)
 			{
 				AuthToken = response.Data.GetToken();
+				_horaDaAuthenticacao = DateTime.Now;
 				return AuthToken;
 			}
 			else if (response.Data == null)
@@ -207,8 +209,8 @@ namespace InvoiceOne.DI.ApiRest
 
 		private bool TempoExpirado()
 		{
-			var delta = _horaDaAuthenticacao.Subtract(DateTime.Now);
-			return delta.Minutes > 3;
+			var delta = DateTime.Now.Subtract(_horaDaAuthenticacao);
+			return delta.TotalMinutes > 3;
 		}
 
 		protected void LimparAuthenticate()
@@ -309,7 +311,9 @@ namespace InvoiceOne.DI.ApiRest
 				client.BaseUrl = new Uri(_baseUrl);
 				request.AddParameter(NOME_HEADER_X_AUTH_TOKEN, AuthToken, ParameterType.HttpHeader);
 				LogRequest(request);
-				return client.DownloadData(request);
+				var response = client.Execute(request);
+				TratarErrosDaRequisicao(response);
+				return response.RawBytes;
 			}
 			catch (Exception ex)
 			{
