@@ -112,7 +112,7 @@ namespace InvoiceOne.DI.Importers.Infra
                     document.Lines.SetCurrentLine(i);
                     Executar(sboCompany,
                         $"INSERT INTO #TX_DOC_DFE1 (\"DocEntry\", \"ObjType\", \"Usage\") " +
-                        $"VALUES ({DOC_ENTRY_TEMPORARIO}, {Convert.ToInt32(document.Lines.LineType)}, {Convert.ToInt32(document.Lines.Usage)});");
+                        $"VALUES ({DOC_ENTRY_TEMPORARIO}, {Convert.ToInt32(document.DocObjectCode)}, {Convert.ToInt32(document.Lines.Usage)});");
                 }
 
                 PreencherParcelasTemporarias(sboCompany, document);
@@ -180,7 +180,8 @@ namespace InvoiceOne.DI.Importers.Infra
             }
             finally
             {
-                Marshal.FinalReleaseComObject(recordSet);
+                if (Marshal.IsComObject(recordSet))
+                    Marshal.FinalReleaseComObject(recordSet);
             }
         }
 
@@ -203,7 +204,8 @@ namespace InvoiceOne.DI.Importers.Infra
             }
             finally
             {
-                Marshal.FinalReleaseComObject(recordSet);
+                if (Marshal.IsComObject(recordSet))
+                    Marshal.FinalReleaseComObject(recordSet);
             }
         }
 
