@@ -134,7 +134,7 @@ namespace InvoiceOne.DI.Companies
             public static readonly string Block = "Block";
             public static readonly string Building = "Building";
             public static readonly string Street = "Street";
-            public static readonly string CountyId = "Id do Município";
+            public static readonly string CountyId = "CountyId";
             public static readonly string CountyName = "CountyName";
             public static readonly string PrjCode = "PrjCode";
 			public static readonly string IbgeCode = "IbgeCode";
