@@ -475,7 +475,7 @@ namespace InvoiceOne.DI.Impressao
             var enderecos = tomador.CardCode.GetBusinessPartnerAddress(eAdresType.atBillTo, entidade.CompanyDb);
             if (enderecos.Any())
             {
-                return enderecos.Where(c => c.Address == tomador.ShipToDef).First();
+                return enderecos.FirstOrDefault(c => c.Address == tomador.BillToDef) ?? enderecos.First();
             }
             return new BusinessPartnerAddress();
         }
