@@ -241,7 +241,6 @@ namespace InvoiceOne.DI.Processes
                 det.vBCFCPST = linha.ICMSFCombatePobrezaSt.BaseCalculo.ParseToString(2);
                 det.pFCPST = linha.ICMSFCombatePobrezaSt.Aliquota.ParseToString(2);
                 det.vFCPST = linha.ICMSFCombatePobrezaSt.ValorImposto.ParseToString(2);
-                det.motDesICMS = linha.ICMSFCombatePobrezaSt.DescricaoDaDesoneracao;
             }
 
             if (linha.IcmsSt.TemDesoneracaoSt)
