@@ -43,7 +43,7 @@ namespace InvoiceOne.DI.Importers.CalendarioSap
 
             TableQuery tbQuery = new TableQuery(query, false);
             tbQuery.Where.Add(new QueryParam(query.Collumns[HolidayDate.FieldsName.HldCode], hlcode));
-            tbQuery.Where.Add(new QueryParam(query.Collumns[HolidayDate.FieldsName.StrDate], eCondition.Lower, date));
+            tbQuery.Where.Add(new QueryParam(query.Collumns[HolidayDate.FieldsName.StrDate], eCondition.Lower, date.Date.AddDays(1)));
             tbQuery.Where.Add(new QueryParam(query.Collumns[HolidayDate.FieldsName.EndDate], eCondition.GreaterOrEquals, date));
 
             return query.FillCollection<HolidayDate>(tbQuery).ToList();
