@@ -172,6 +172,7 @@ public class ServicoDistribuicaoDfeNfse
       catch (Exception ex)
       {
         ServicoDistribuicaoDfeNfse.Log.Error((object) string.Format("Erro ao adicionar NFS-e por schema. NSU: {0}.\n{1}", (object) lote.NSU, (object) ex.Message), ex);
+        throw;
       }
     }
     foreach (LoteDFe nfe in list2)
@@ -225,7 +226,7 @@ public class ServicoDistribuicaoDfeNfse
         this.AtualizarStatusPorManifesto(docReceived, receiptSetting, DocReceivedStatusEnum.LinkedManifestRejeicaoTomador, tipo, cdNsu1);
         break;
       default:
-        this.AtualizarStatusPorManifesto(docReceived, receiptSetting, DocReceivedStatusEnum.Canceled, tipo, cdNsu1);
+        this.AddHistoricoEvento(docReceived, tipo, DocReceivedEventEnum.DowloadNsu, cdNsu1, string.Empty, string.Empty);
         break;
     }
   }
