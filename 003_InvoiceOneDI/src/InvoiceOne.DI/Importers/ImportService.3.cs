@@ -298,12 +298,15 @@ namespace InvoiceOne.DI.Importers
                 (doc.ObjType != eDocumentObjectType.oCreditNotes))
                 return;
 
-            doc.DocumentRefenceList = new List<DocumentReferenceInformation>();
+            doc.DocumentRefenceList = doc.DocumentRefenceList ?? new List<DocumentReferenceInformation>();
             try
             {
                 var company2 = _companyService.ObterEntidade(docReceived.CompanyId);
 
                 _servicoDeDocumentosDeReferencia.PreencherDocDevolucao(doc, company2, xmlProc.NFref, settingReceiv, docReceived);
+
+                // mantém uma referência por chave de acesso: a da devolução pode repetir uma já carregada por PreencherListaDeReferencia
+                doc.DocumentRefenceList = doc.DocumentRefenceList.GroupBy(c => c.AccessKey).Select(c => c.First()).ToList();
 
             }
             catch (Exception e)
