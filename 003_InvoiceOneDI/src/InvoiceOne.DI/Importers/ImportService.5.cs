@@ -593,12 +593,12 @@ namespace InvoiceOne.DI.Importers
                 targetLine.WhsCode = baseLine.WhsCode;
             }
 
-            if (recepitSetting.AtualizarEntidadePorDocBase && !document.BPLId.IsZeroOrNull())
+            if (recepitSetting.AtualizarEntidadePorDocBase && document != null && !document.BPLId.IsZeroOrNull())
             {
                 docReceived.BPLId = document.BPLId;
             }
 
-            if (recepitSetting.AtualizarEntidadePorDocBase && !document.BPLId.IsZeroOrNull())
+            if (recepitSetting.AtualizarEntidadePorDocBase && document != null && !document.BPLId.IsZeroOrNull())
             {
                 docReceived.BPLId = document.BPLId;
             }
