@@ -185,19 +185,19 @@ namespace InvoiceOne.DI.Importers
                                         Exempt = model.Exempt,
                                         TaxInPrice = model.TaxInPrice,
                                         U_Base = x.Sum(s => s.U_Base),
-                                        U_Lucro = x.Sum(s => s.U_Lucro),
-                                        U_Reducao1 = x.Sum(s => s.U_Reducao1),
+                                        U_Lucro = model.U_Lucro,
+                                        U_Reducao1 = model.U_Reducao1,
                                         U_PrecoMin = x.Sum(s => s.U_PrecoMin),
                                         TaxSum = x.Sum(s => s.TaxSum),
-                                        TaxRate = x.Sum(s => s.TaxRate),
+                                        TaxRate = model.TaxRate,
                                         BaseSum = x.Sum(s => s.BaseSum),
                                         staType = model.staType,
                                         StaCode = model.StaCode,
                                         StcCode = model.StcCode,
                                         RelateType = model.RelateType,
                                         LineNum = model.LineNum,
-                                        U_ReduICMS = x.Sum(s => s.U_ReduICMS),
-                                        NonDdctPrc = x.Sum(s => s.NonDdctPrc),
+                                        U_ReduICMS = model.U_ReduICMS,
+                                        NonDdctPrc = model.NonDdctPrc,
                                     };
                                 }).ToList();
 
@@ -394,7 +394,7 @@ namespace InvoiceOne.DI.Importers
         {
             var result = _companyService.ObterEntidadesPorCpfCnpjIe(parametros);
 
-            if (result.Count > 1)
+            if (result.Count > 0)
             {
                 return true;
             }
