@@ -576,7 +576,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			}
 			finally
 			{
-				if (attachs2 != null)
+				if (attachs2 != null && Marshal.IsComObject(attachs2))
 				{
 					Marshal.FinalReleaseComObject(attachs2);
 				}
@@ -986,10 +986,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			var cache = new Dictionary<string, Dictionary<string, object>>();
 			for (var i = 0; i < document.Lines.Count; i++)
 			{
-				if (i > 0)
-				{
-					sboDoc.Lines.SetCurrentLine(i);
-				}
+				sboDoc.Lines.SetCurrentLine(i);
 
 				var documentLine = document.Lines[i];
 				AplicarCamposUsuarioLinhaDoDocumentoBaseNoSap(sboDoc.Lines.UserFields, documentLine, companyDb, documentLine.Collumns, cache, receiptSetting);
@@ -1731,11 +1728,7 @@ namespace InvoiceOne.DI.Importers.Infra
 			{
 				if ((additionalExpense.BaseGroup == 99))
 				{
-					if (firstAdditionalExpense)
-					{
-						firstAdditionalExpense = false;
-					}
-					else
+					if (sboDoc.Expenses.ExpenseCode != 0)
 					{
 						sboDoc.Expenses.Add();
 					}
@@ -1868,16 +1861,15 @@ namespace InvoiceOne.DI.Importers.Infra
 				sboDoc.Installments.DueDate = installment.DueDate;
 				sboDoc.Installments.Total = ConverterParaMoedaDoDocumento(installment.InsTotal, taxaDeCambio, 2);
 
-				if (considerarValorLiq)
+				if (considerarValorLiq && doc.Lines.Any(c => !c.WithholdingTaxes.IsEmpty()))
 				{
-					if (!doc.Lines.Any(c => !c.WithholdingTaxes.IsEmpty()))
-					{
-						return;
-					}
-
 					var impostos = doc.Lines.Sum(c => c.WithholdingTaxes.Sum(x => x.WTAmnt));
+					var totalDasParcelas = parcelasOrdenadas.Sum(c => c.InsTotal);
+					var impostosDaParcela = totalDasParcelas != 0
+						? impostos * installment.InsTotal / totalDasParcelas
+						: impostos / parcelasOrdenadas.Count;
 
-					sboDoc.Installments.Total = ConverterParaMoedaDoDocumento(installment.InsTotal - impostos, taxaDeCambio, 2);
+					sboDoc.Installments.Total = ConverterParaMoedaDoDocumento(installment.InsTotal - impostosDaParcela, taxaDeCambio, 2);
 				}
 
 				if (installment.InsTotal == 0)
