@@ -282,7 +282,8 @@ namespace InvoiceOne.DI.Importers.Infra
 
             if (index == -1)
             {
-                if (partner.Addresses.Count > 1)
+                if (partner.Addresses.Count > 1 ||
+                    (partner.Addresses.Count == 1 && !string.IsNullOrEmpty(partner.Addresses.AddressName)))
                 {
                     partner.Addresses.Add();
                 }
