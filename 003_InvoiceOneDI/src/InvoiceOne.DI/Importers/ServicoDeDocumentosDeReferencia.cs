@@ -229,7 +229,11 @@ namespace InvoiceOne.DI.Importers
         {
             var docs = ObterDocumentos(chaveDePesquisa.ToArray());
 
-            if (!docs.Any()) return;
+            if (!docs.Any())
+            {
+                chaveDePesquisaSap.AddRange(chaveAcesso.Select(c => c.chave));
+                return;
+            }
 
             foreach (var chave in chaveAcesso)
             {
