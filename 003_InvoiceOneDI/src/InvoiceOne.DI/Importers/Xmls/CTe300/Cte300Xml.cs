@@ -1142,6 +1142,8 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe300
         private void FillAddressProperties(Receiver business, CTe_v300.TEndereco endereco)
         {
             business.AddrType = string.Empty;
+            if (endereco == null)
+                return;
             business.Street = endereco.xLgr;
             business.StreetNo = endereco.nro;
             business.Building = endereco.xCpl;
