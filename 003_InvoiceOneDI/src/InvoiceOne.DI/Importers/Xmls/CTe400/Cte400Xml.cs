@@ -453,7 +453,7 @@ namespace InvoiceOne.DI.Importers.Xmls.CTe400
                         // XMLs comuns guardam as NF-e referenciadas em infCte/infCTeNorm/infDoc/infNFe.
                         var infDoc = norm?.infDoc;
                         var infNFes = infDoc?.Items?
-                                              .Select(x => x as TCTeInfCteInfCTeNormInfDocInfNFe)
+                                              .OfType<TCTeInfCteInfCTeNormInfDocInfNFe>()
                                               ?? Enumerable.Empty<TCTeInfCteInfCTeNormInfDocInfNFe>();
 
                         referencias.AddRange(infNFes.Select(c => new Cte400ReferenceXml(c)));
