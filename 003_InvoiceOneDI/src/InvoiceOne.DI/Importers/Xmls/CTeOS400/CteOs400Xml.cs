@@ -188,12 +188,14 @@ public class CteOs400Xml : IXmlCteOs, IXml
             if (results == null)
                 return Array.Empty<CteOs400InfDocXml>();
 
-            if (results is TCTeOSInfCteInfCTeNorm[] normInfCteInfCTeNorms)
+            // Items é object[]: o bloco normal é procurado pelo tipo de cada item.
+            var normInfCteInfCTeNorms = results.OfType<TCTeOSInfCteInfCTeNorm>().ToArray();
+            if (normInfCteInfCTeNorms.Length > 0)
             {
                 if (normInfCteInfCTeNorms[0].infDocRef == null)
                     return Array.Empty<CteOs400InfDocXml>();
 
-                return results
+                return normInfCteInfCTeNorms[0].infDocRef
                     .Select(c => new CteOs400InfDocXml(c))
                     .ToArray();
             }
