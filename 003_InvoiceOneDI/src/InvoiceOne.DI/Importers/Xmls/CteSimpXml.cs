@@ -920,6 +920,8 @@ namespace InvoiceOne.DI.Importers.Xmls
             var xml = XmlString.RemoverNameSpaces();
             xml = xml.Replace("<cteProc versao=\"4.00\">",
                 "<cteProc versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/cte\">");
+            xml = xml.Replace("<cteProcSimp versao=\"4.00\">",
+                "<cteProcSimp versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/cte\">");
             var doc = new XmlDocument();
             doc.LoadXml(xml);
 
