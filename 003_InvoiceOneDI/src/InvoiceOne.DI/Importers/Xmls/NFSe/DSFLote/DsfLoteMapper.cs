@@ -124,7 +124,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.DSFLote
         }
 
         public string TipoIdentificacaoTomador { 
-            get => (_NOTA_FISCAL.TOMADOR_CPF_CNPJ.Length == 14 ? "J" : "F");
+            get => (_NOTA_FISCAL.TOMADOR_CPF_CNPJ?.Length == 14 ? "J" : "F");
             set {} 
         }
 
