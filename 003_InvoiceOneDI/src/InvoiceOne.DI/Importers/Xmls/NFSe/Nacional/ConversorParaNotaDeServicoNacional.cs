@@ -113,7 +113,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
                 DescontoCondicionado = nfeProc.infNFSe.DPS?.infDPS?.valores?.vDescCondIncond?.vDescCond.To<string>()?.FormatValor(),
                 DescontoIncondicionado = nfeProc.infNFSe.DPS?.infDPS?.valores?.vDescCondIncond?.vDescIncond.To<string>()?.FormatValor(),
                 IssqnRetido = ObterIssqnRetido(nfeProc, ehSemRetISSQNMun),
-                IrrfCsllRetidos = nfeProc.infNFSe.DPS?.infDPS?.valores?.trib?.tribFed?.vRetCSLL.To<string>()?.FormatValor(),
+                IrrfCsllRetidos = ObterIrrfCsllRetidos(nfeProc),
                 PisCofinsRetidos = ObterPisConfisRetidos(nfeProc),
                 ValorLiquidoNfse = nfeProc?.infNFSe?.valores?.vLiq.To<string>()?.FormatValor()
             };
@@ -151,6 +151,19 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
                 default:
                     return nfeProc.infNFSe?.valores?.vTotalRet.To<string>().FormatValor();
             }
+        }
+
+        private static string ObterIrrfCsllRetidos(TCNFSe nfeProc)
+        {
+            var tribFed = nfeProc.infNFSe?.DPS?.infDPS?.valores?.trib?.tribFed;
+            if (tribFed is null) return null;
+
+            var irrf = tribFed.vRetIRRF.To<string>();
+            var csll = tribFed.vRetCSLL.To<string>();
+            if (string.IsNullOrEmpty(irrf)) return csll?.FormatValor();
+            if (string.IsNullOrEmpty(csll)) return irrf.FormatValor();
+
+            return (irrf.ParseDecimalXml() + csll.ParseDecimalXml()).To<string>().FormatValor();
         }
 
         private static string ObterPisConfisRetidos(TCNFSe nfeProc)
@@ -219,11 +232,14 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
         private string GetEndereco(TCNFSe nfeProc)
         {
             var endereco = string.Empty;
-            endereco += $"{nfeProc.infNFSe.emit.enderNac?.xLgr}" +
-                        $"{nfeProc.infNFSe.emit.enderNac?.nro}" +
-                        $"{nfeProc.infNFSe.emit.enderNac?.xBairro}" +
-                        $"{nfeProc.infNFSe.emit.enderNac?.CEP}" +
-                        $"{nfeProc.infNFSe.emit.enderNac?.UF}";
+            endereco += string.Join(", ", new[]
+                        {
+                            $"{nfeProc.infNFSe.emit.enderNac?.xLgr}",
+                            $"{nfeProc.infNFSe.emit.enderNac?.nro}",
+                            $"{nfeProc.infNFSe.emit.enderNac?.xBairro}",
+                            $"{nfeProc.infNFSe.emit.enderNac?.CEP}",
+                            $"{nfeProc.infNFSe.emit.enderNac?.UF}"
+                        }.Where(parte => !string.IsNullOrEmpty(parte)));
             return endereco;
         }
 
@@ -287,8 +303,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
             if (enderecosTomador.Any())
             {
                 return enderecosTomador
-                    .Where(c => c.Address == tomador.ShipToDef)
-                    .First();
+                    .FirstOrDefault(c => c.Address == tomador.BillToDef) ?? enderecosTomador.First();
             }
 
             return new BusinessPartnerAddress();
