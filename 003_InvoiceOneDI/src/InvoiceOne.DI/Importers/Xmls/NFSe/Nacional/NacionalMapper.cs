@@ -153,7 +153,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
         public string TributadoMunPrestador => string.Empty;
         public decimal ValorDeducao => decimal.Zero;
         public decimal ValorIssrf => IssRetido ? (_inf.valores?.vISSQN ?? "0").ParseDecimalXml() : decimal.Zero;
-        public decimal ValorTributavel => decimal.Zero;
+        public decimal ValorTributavel => (_inf.valores?.vBC ?? "0").ParseDecimalXml();
         public decimal ValorUnitario => _dps.valores.vServPrest.vServ.ParseDecimalXml();
         public int QuantidadeUnidade { get => 1; set { } }
     }
