@@ -75,7 +75,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Nfe400
 
         public string[] lacres
         {
-            get => _vol.lacres.Select(c => c.nLacre).ToArray();
+            get => _vol.lacres?.Select(c => c.nLacre).ToArray() ?? new string[0];
 
             set
             {
