@@ -57,10 +57,10 @@ namespace InvoiceOne.DI.Impressao.Impressora
 
             _cancellationTokenSource = new CancellationTokenSource();
             _processadorFila = Task.Factory.StartNew(
-                ProcessarFilaImpressao,
+                () => ProcessarFilaImpressao(),
                 _cancellationTokenSource.Token,
                 TaskCreationOptions.LongRunning,
-                TaskScheduler.Default);
+                TaskScheduler.Default).Unwrap();
 
             log.Info($"Serviço de impressão iniciado com concorrência máxima: {MaxConcorrencia}, máximo por impressora: {MaxPorImpressora}");
         }
@@ -184,8 +184,11 @@ namespace InvoiceOne.DI.Impressao.Impressora
 
         private void CadastrarImpressoraNoSemaforo(DanfeParaImpressao danfe)
         {
-            if (_semaphoresImpressoras.ContainsKey(danfe.NomeImpressora))
-                return;
+            lock (_semaphoresImpressoras)
+            {
+                if (_semaphoresImpressoras.ContainsKey(danfe.NomeImpressora))
+                    return;
+            }
 
             lock (_semaphoresImpressoras)
             {
@@ -253,11 +256,14 @@ namespace InvoiceOne.DI.Impressao.Impressora
                 return false;
 
             SemaphoreSlim semaforoImpressora;
-            if (!_semaphoresImpressoras.TryGetValue(trabalho.NomeImpressora, out semaforoImpressora))
+            lock (_semaphoresImpressoras)
             {
-                // Criar semáforo se não existir
-                semaforoImpressora = new SemaphoreSlim(MaxPorImpressora, MaxPorImpressora);
-                _semaphoresImpressoras[trabalho.NomeImpressora] = semaforoImpressora;
+                if (!_semaphoresImpressoras.TryGetValue(trabalho.NomeImpressora, out semaforoImpressora))
+                {
+                    // Criar semáforo se não existir
+                    semaforoImpressora = new SemaphoreSlim(MaxPorImpressora, MaxPorImpressora);
+                    _semaphoresImpressoras[trabalho.NomeImpressora] = semaforoImpressora;
+                }
             }
 
             if (!await semaforoImpressora.WaitAsync(100))
@@ -311,8 +317,10 @@ namespace InvoiceOne.DI.Impressao.Impressora
 
                 LimparTarefasConcluidas(ref tarefasEmExecucao);
 
-                await Task.Delay(100, _cancellationTokenSource.Token);
+                await Task.Delay(100);
             }
+
+            await Task.WhenAll(tarefasEmExecucao);
         }
 
         private void LimparTarefasConcluidas(ref ConcurrentBag<Task> tarefasEmExecucao)
@@ -342,7 +350,9 @@ namespace InvoiceOne.DI.Impressao.Impressora
 
         private async Task ProcessarTrabalhoAsync(TrabalhoImpressao trabalho)
         {
-            var semaforoImpressora = _semaphoresImpressoras[trabalho.NomeImpressora];
+            SemaphoreSlim semaforoImpressora;
+            lock (_semaphoresImpressoras)
+                semaforoImpressora = _semaphoresImpressoras[trabalho.NomeImpressora];
             var caminhoNormalizado = Path.GetFullPath(trabalho.CaminhoArquivo);
             var semaforoArquivo = _semaphoresArquivos.GetOrAdd(caminhoNormalizado, _ => new SemaphoreSlim(1, 1));
 
@@ -546,14 +556,17 @@ namespace InvoiceOne.DI.Impressao.Impressora
 
             status.EstatisticasGlobais = Estatisticas;
 
-            foreach (var kvp in _semaphoresImpressoras)
+            lock (_semaphoresImpressoras)
             {
-                status.StatusImpressoras[kvp.Key] = new StatusImpressora
+                foreach (var kvp in _semaphoresImpressoras)
                 {
-                    NomeImpressora = kvp.Key,
-                    TrabalhosConcorrentes = MaxPorImpressora - kvp.Value.CurrentCount,
-                    MaximoConcorrencia = MaxPorImpressora
-                };
+                    status.StatusImpressoras[kvp.Key] = new StatusImpressora
+                    {
+                        NomeImpressora = kvp.Key,
+                        TrabalhosConcorrentes = MaxPorImpressora - kvp.Value.CurrentCount,
+                        MaximoConcorrencia = MaxPorImpressora
+                    };
+                }
             }
 
             return status;
@@ -610,9 +623,12 @@ namespace InvoiceOne.DI.Impressao.Impressora
                 _cancellationTokenSource?.Dispose();
                 _semaphoreGlobal.Dispose();
 
-                foreach (var semaforo in _semaphoresImpressoras.Values)
+                lock (_semaphoresImpressoras)
                 {
-                    semaforo.Dispose();
+                    foreach (var semaforo in _semaphoresImpressoras.Values)
+                    {
+                        semaforo.Dispose();
+                    }
                 }
 
                 log.Info("Serviço de impressão finalizado");
