@@ -176,6 +176,18 @@ namespace InvoiceOne.DI.Impressao
             bool danfeCompleta = settingCompany.VersaoDanfeSimplificada == VERSAO_DANFE_SIMPLIFICADA_TIPO_2;
             var notaFiscalEletronica = ObterNotaFiscalEletronica(xml);
 
+            if (danfeCompleta)
+            {
+                var company = DBTaxOne.GetByKey<Entidade>(process.CompanyId);
+                var archive = ObterLogo(company.ImageArchiveId);
+                if (archive != null)
+                    notaFiscalEletronica.emit_logo = archive.File.ToArray();
+
+                _servicoDeDanfeCustomizado.PreencherLogomarcaDefinidaPeloUsuario(process, settingCompany, notaFiscalEletronica);
+                notaFiscalEletronica.infUrlConsultaNfe = ObterUrlDeConsulta(notaFiscalEletronica, process);
+                notaFiscalEletronica.infNFeSupl_qrCode = ObterQrCodeSimplificada(notaFiscalEletronica);
+            }
+
             var nomeDoArquivo = danfeCompleta == true ? "danfe_simplificada_tipo2_v001.frx" : "danfe_nfe400_retrato_simplifcada_v001.frx";
             var reportContent = ObterArquivo(nomeDoArquivo);
 
@@ -473,9 +485,12 @@ namespace InvoiceOne.DI.Impressao
 
             if (!notaFiscal.VolumeDoTransportes.IsEmpty())
             {
-                notaFiscal.VolumeDoTransportes.ForEach(c => c.pesoB = notaFiscal.VolumeDoTransportes.Sum(x => x.pesoB));
-                notaFiscal.VolumeDoTransportes.ForEach(c => c.qVol = notaFiscal.VolumeDoTransportes.Sum(x => x.qVol));
-                notaFiscal.VolumeDoTransportes.ForEach(c => c.pesoL = notaFiscal.VolumeDoTransportes.Sum(x => x.pesoL));
+                var totalPesoB = notaFiscal.VolumeDoTransportes.Sum(x => x.pesoB);
+                var totalQVol = notaFiscal.VolumeDoTransportes.Sum(x => x.qVol);
+                var totalPesoL = notaFiscal.VolumeDoTransportes.Sum(x => x.pesoL);
+                notaFiscal.VolumeDoTransportes.ForEach(c => c.pesoB = totalPesoB);
+                notaFiscal.VolumeDoTransportes.ForEach(c => c.qVol = totalQVol);
+                notaFiscal.VolumeDoTransportes.ForEach(c => c.pesoL = totalPesoL);
             }
 
             var nomeDoArquivo = paisagem ? "danfe_nfe400_paisagem_simples_v001.frx" : "danfe_nfe400_retrato_simples_rastro_v001.frx";
@@ -650,6 +665,8 @@ namespace InvoiceOne.DI.Impressao
                                     stringXml = ValidarCabecalho(stringXml);
                                     stringXml = stringXml.Replace(@"<?xml version=""1.0"" encoding=""UTF-8""?>",
                                         @"<nfeProc xmlns = ""http://www.portalfiscal.inf.br/nfe"" versao = ""4.00"">");
+                                    if (!stringXml.Contains("<nfeProc"))
+                                        stringXml = @"<nfeProc xmlns = ""http://www.portalfiscal.inf.br/nfe"" versao = ""4.00"">" + _xmlDoc.DocumentElement.OuterXml;
                                     stringXml = stringXml.Insert(stringXml.Length, @"</nfeProc>");
                                 }
                                 NotaFiscalEletronica notaFiscal = ObterNotaFiscalEletronica(stringXml);
