@@ -426,7 +426,7 @@ namespace InvoiceOne.DI.ApiRest
                 processHist.ProtocolNumber = protocoloDeRecebimento.infProt_nProt;
             }
 
-            processHist.KeyNfe = retornoNfeAutorizacao.Protocolo.infProt_chNFe;
+            processHist.KeyNfe = retornoNfeAutorizacao.Protocolo?.infProt_chNFe;
             processHist.DateReturn = protocoloDeRecebimento.infProt_dhRecbto;
 
             return processHist;
