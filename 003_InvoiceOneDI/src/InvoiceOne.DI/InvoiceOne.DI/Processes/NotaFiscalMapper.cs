@@ -80,7 +80,7 @@ namespace InvoiceOne.DI.Processes
             _existeCampoCClassRegular = ExistColumnInSboTable("INV4", _fieldCClasRegular.Name);
             _existeCampoTribRegular = ExistColumnInSboTable("INV4", _fieldTribRegular.Name);
             _existeCampoValorBaseOutras = ExistColumnInSboTable("INV4", _fieldValoBaseOutras.Name);
-            _existeCampoUsuarioItemCstCbsIbsIs = ExistColumnInSboTable("OITM", _campoUsuarioItemCstCbsIbsIs.Name);
+            _existeCampoUsuarioItemCstCbsIbsIs = ExistColumnInSboTable("OITM", _campoUsuarioItemCstCbsIbsIs.Name) && ExistColumnInSboTable("OITM", _campoUsuarioItemCstCbsIbsIsRegular.Name);
 
             _existeCamposDebitoCredito = ExistColumnInSboTable(_doc.TableName, "U_TX_finNFe");
             _existeCamposDebitoCreditoNaUtilizacao = ExistColumnInSboTable("OUSG", "U_TX_tpNFDebito") && ExistColumnInSboTable("OUSG", "U_TX_tpNFCredito");
