@@ -370,8 +370,6 @@ namespace InvoiceOne.DI.Processes
         {
             var refNF = new TNFeInfNFeIdeNFrefRefNF
             {
-                cUF = notaReferencia.CodigoIbgeDaUfEmitente.Substring(0, 2).ParseEnumItem<TCodUfIBGE>("cUF",
-                    notaFiscal.TableName, InvoiceOne.DI.Companies.CompanySource.FieldsName.IbgeCode),
                 AAMM = notaReferencia.DataEmissao.ToString("yyMM"),
                 CNPJ = string.IsNullOrWhiteSpace(notaReferencia.CnpjEmitente)
                     ? notaFiscal.Destinatario.FiscalIds.Cnpj.NoSimbols().MaxLength(14)
@@ -380,6 +378,12 @@ namespace InvoiceOne.DI.Processes
                 serie = notaReferencia.SerieDocumento.ToString(),
                 nNF = notaReferencia.NumeroDocumento.ToString()
             };
+
+            if (!string.IsNullOrWhiteSpace(notaReferencia.CodigoIbgeDaUfEmitente))
+            {
+                refNF.cUF = notaReferencia.CodigoIbgeDaUfEmitente.Substring(0, 2).ParseEnumItem<TCodUfIBGE>("cUF",
+                    notaFiscal.TableName, InvoiceOne.DI.Companies.CompanySource.FieldsName.IbgeCode);
+            }
 
             return new TNFeInfNFeIdeNFref { Item = refNF, ItemElementName = ItemChoiceType1.refNF };
         }
