@@ -406,7 +406,9 @@ namespace InvoiceOne.DI.Processes
             tIbs.gIBSUF.pIBSUF = decimal.Zero.ParseToString(2);
             tIbs.gIBSUF.vIBSUF = decimal.Zero.ParseToString(2);
             tIbs.gIBSMun.pIBSMun = decimal.Zero.ParseToString(2);
+            tIbs.gIBSMun.vIBSMun = decimal.Zero.ParseToString(2);
             tIbs.gCBS.pCBS = decimal.Zero.ParseToString(2);
+            tIbs.gCBS.vCBS = decimal.Zero.ParseToString(2);
             tIbs.gTribRegular = ObterTributacaoRegular(linha);
         }
 
@@ -418,9 +420,9 @@ namespace InvoiceOne.DI.Processes
                 cClassTribReg = linha.CBS.CclassTribRegular,
                 pAliqEfetRegCBS = linha.CBS.PercentualAliquotaEfetiva.ParseToString(4),
                 pAliqEfetRegIBSUF = linha.IBSUF.PercentualAliquotaEfetiva.ParseToString(4),
-                pAliqEfetRegIBSMun = linha.IBSMUN.Aliquota.ParseToString(4),
+                pAliqEfetRegIBSMun = linha.IBSMUN.PercentualAliquotaEfetiva.ParseToString(4),
                 vTribRegCBS = linha.CBS.TribRegular.ParseToString(2),
-                vTribRegIBSMun = linha.IBSMUN.ValorImposto.ParseToString(2),
+                vTribRegIBSMun = linha.IBSMUN.TribRegular.ParseToString(2),
                 vTribRegIBSUF = linha.IBSUF.TribRegular.ParseToString(2),
             };
         }
@@ -453,11 +455,11 @@ namespace InvoiceOne.DI.Processes
                     {
                         CSTReg = linha.CBS.CclassTribRegular.MaxLength(3),
                         cClassTribReg = linha.CBS.CclassTribRegular,
-                        pAliqEfetRegCBS = linha.CBS.PercentualAliquotaEfetiva.ParseToString(2),
-                        pAliqEfetRegIBSUF = linha.IBSUF.PercentualAliquotaEfetiva.ParseToString(2),
-                        pAliqEfetRegIBSMun = linha.IBSMUN.Aliquota.ParseToString(2),
+                        pAliqEfetRegCBS = linha.CBS.PercentualAliquotaEfetiva.ParseToString(4),
+                        pAliqEfetRegIBSUF = linha.IBSUF.PercentualAliquotaEfetiva.ParseToString(4),
+                        pAliqEfetRegIBSMun = linha.IBSMUN.PercentualAliquotaEfetiva.ParseToString(4),
                         vTribRegCBS = linha.CBS.TribRegular.ParseToString(2),
-                        vTribRegIBSMun = linha.IBSMUN.ValorImposto.ParseToString(2),
+                        vTribRegIBSMun = linha.IBSMUN.TribRegular.ParseToString(2),
                         vTribRegIBSUF = linha.IBSUF.TribRegular.ParseToString(2),
                     };
 
