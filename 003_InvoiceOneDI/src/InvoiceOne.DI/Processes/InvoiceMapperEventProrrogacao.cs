@@ -113,7 +113,7 @@ public class InvoiceMapperEventProrrogacao
     }
     private string ObterIdPedidoCancel()
     {
-        int tipoEvento = _eventoProrrogacao.EventTypeEnum == EventTypeEnum.PedidoProrrogacao1Prazo ? 111502 : 111503;
+        int tipoEvento = (_eventoProrrogacao.EventTypeEnum == EventTypeEnum.PedidoProrrogacao1Prazo) || (_eventoProrrogacao.EventTypeEnum == EventTypeEnum.CancelamentoProrrogacao1Prazo) ? 111502 : 111503;
         return string.Join("", "ID", tipoEvento, _process.KeyNfe, _eventoProrrogacao.NumSeqEvent.ToString("00"));
     }
     private string ObterProtocoloProrrogaAutorizado()
@@ -141,7 +141,7 @@ public class InvoiceMapperEventProrrogacao
     {
         if (_eventoProrrogacao.EhEnvioCancel)
         {
-            if (_eventoProrrogacao.EventTypeEnum == EventTypeEnum.PedidoProrrogacao1Prazo) { return 411502; }
+            if ((_eventoProrrogacao.EventTypeEnum == EventTypeEnum.PedidoProrrogacao1Prazo) || (_eventoProrrogacao.EventTypeEnum == EventTypeEnum.CancelamentoProrrogacao1Prazo)) { return 411502; }
             else { return 411503; }
         }
         else
