@@ -102,8 +102,8 @@ namespace InvoiceOne.DI.Processes
         {
             if (_settingCompany.ConsiderarValorTribIbpt)
             {
-                List<string> cstNacionais = new List<string> { "0", "3", "4", "5" };
-                List<string> cstImportado = new List<string> { "1", "2", "6" };
+                List<string> cstNacionais = new List<string> { "0", "3", "4", "5", "8" };
+                List<string> cstImportado = new List<string> { "1", "2", "6", "7" };
 
                 var cstVpr = (line.CSTCode ?? string.Empty).BeforeOrEmpty(".");
 
