@@ -433,7 +433,7 @@ namespace InvoiceOne.DI.Processes
                 }
             }
 
-            var grupoPorLote = listaInicialDeLintes.GroupBy(x => x.NumeroLote);
+            var grupoPorLote = listaInicialDeLintes.GroupBy(x => new { x.Linha, x.ItemCode, x.NumeroLote });
             foreach (var loteDaNotaFiscal in grupoPorLote)
             {
                 var firstOrDefault = loteDaNotaFiscal.FirstOrDefault();
