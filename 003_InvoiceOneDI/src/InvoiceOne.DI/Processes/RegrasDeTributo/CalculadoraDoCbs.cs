@@ -227,6 +227,7 @@ namespace InvoiceOne.DI.Processes.RegrasDeTributo
             resultado.BaseCalculoCBS = 0;
 
             resultado.ValorIBSUF = 0;
+            resultado.ValorIBSMun = 0;
             resultado.ValorCBS = 0;
         }
     }
