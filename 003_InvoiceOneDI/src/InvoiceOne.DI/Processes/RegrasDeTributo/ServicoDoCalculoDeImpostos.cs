@@ -145,11 +145,11 @@ namespace InvoiceOne.DI.Processes.RegrasDeTributo
         {
             var somaTotalParaCalculo = linha.QuantidadeTrib * linha.ValorUnitarioTrib + linha.ValorFrete + linha.ValorSeguro - linha.ValorDesconto + linha.ValorOutros;
 
-            var valorPis = linha.Pis?.ValorImposto;
+            var valorPis = linha.Pis?.ValorImposto ?? (decimal?)0;
 
             var liquidoPis = somaTotalParaCalculo - valorPis;
 
-            var valorCofins = linha.Cofins?.ValorImposto;
+            var valorCofins = linha.Cofins?.ValorImposto ?? (decimal?)0;
 
             var liquidoCofins = liquidoPis - valorCofins;
 
