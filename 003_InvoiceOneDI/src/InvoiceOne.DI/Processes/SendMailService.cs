@@ -161,10 +161,10 @@ namespace InvoiceOne.DI.Processes
                     this.SendMail(process, setting, envioDeEmailStatusEnum, automatico, retransmissao);
                     break;
                 case TaxOne.Comum.Email.Modelo.ProvedorDeEmailEnum.MicrosoftOutlookApi:
-                    this.SendMailOAuth2(process, setting, envioDeEmailStatusEnum, TaxOne.Comum.Email.Modelo.ProvedorDeEmailEnum.MicrosoftOutlookApi);
+                    this.SendMailOAuth2(process, setting, envioDeEmailStatusEnum, TaxOne.Comum.Email.Modelo.ProvedorDeEmailEnum.MicrosoftOutlookApi, automatico, retransmissao);
                     break;
                 case TaxOne.Comum.Email.Modelo.ProvedorDeEmailEnum.GoogleGmailApi:
-                    this.SendMailOAuth2(process, setting, envioDeEmailStatusEnum, TaxOne.Comum.Email.Modelo.ProvedorDeEmailEnum.GoogleGmailApi);
+                    this.SendMailOAuth2(process, setting, envioDeEmailStatusEnum, TaxOne.Comum.Email.Modelo.ProvedorDeEmailEnum.GoogleGmailApi, automatico, retransmissao);
                     break;
                 default:
                     // código em caso de todos os outros casos não listados acima.
@@ -179,6 +179,22 @@ namespace InvoiceOne.DI.Processes
             var nfeMapper = new NotaFiscalMapper(process);
             var notaFiscal = nfeMapper.GetNotaFiscal(montagemMinimaCanhoto: false);
             Entidade entity = GetEntity((int)setting.CompanyId);
+
+            // Envio automático suprimido quando a política de envio assim determinar (devolução)
+            if (automatico && this._politicaEnvioDeEmail.DeveSuprirAutomatico(process, setting, notaFiscal, process.EmailStatusIdEnum))
+            {
+                this._processService.AddHistoricBy(process.BatchId, "Envio automático suprimido (devolução).",
+                    statusEnum: process.StatusIdEnum, envioDeEmailStatusEnum: EnvioDeEmailStatusEnum.Nenhum, emailsEnviados: null);
+                return;
+            }
+            // Mesma proteção para retransmissão
+            if (retransmissao && this._politicaEnvioDeEmail.DeveSuprirRetransmissao(process, setting, notaFiscal, process.EmailStatusIdEnum))
+            {
+                this._processService.AddHistoricBy(process.BatchId, "Envio suprimido (retransmissão de devolução).",
+                    statusEnum: process.StatusIdEnum, envioDeEmailStatusEnum: EnvioDeEmailStatusEnum.Nenhum, emailsEnviados: null);
+                return;
+            }
+
             var dadosDeEnvio = this.ObterEmailDeEnvio(setting, notaFiscal, process, envioDeEmailStatusEnum);
 
             Dictionary<string, string> toMails = GetToMails(notaFiscal, setting);
@@ -245,9 +261,29 @@ namespace InvoiceOne.DI.Processes
 
             string messageHistoric = "E-mail referente ao documento " + process.KeyNfe + " enviado com sucesso para o(s) e-mail(s): " + emailsEnviados + ".";
 
-            if (setting.EnviarEmailSeparadoTransp)
+            if (setting.EnviarEmailSeparadoTransp && this.VerificarEmailsOnly(notaFiscal, setting))
             {
-                SendMailOnlyTo(process, setting, notaFiscal, entity, process.BatchId, process.EmailStatusIdEnum);
+                try
+                {
+                    var dadosSeparado = this.ObterEmailDeEnvio(setting, notaFiscal, process, process.EmailStatusIdEnum);
+                    var toMailsOnly = GetToMailsOnly(notaFiscal, setting);
+                    configuracaoEmail.Destinatarios = toMailsOnly;
+                    configuracaoEmail.Assunto = dadosSeparado.Item1;
+                    configuracaoEmail.Body = dadosSeparado.Item2;
+                    configuracaoEmail.Anexos = dadosSeparado.Item3;
+                    this._servicoDeEmailOAuth2.EnviarEmail(configuracaoEmail);
+
+                    string emailsSeparados = string.Empty;
+                    foreach (var addressTo in toMailsOnly)
+                    {
+                        emailsSeparados += addressTo.Key + ";";
+                    }
+                    this._processService.AddHistoricBy(process.BatchId, "E-mail separado foi disparado referente ao documento " + process.KeyNfe + " enviado com sucesso para o(s) e-mail(s): " + emailsSeparados + ".", statusEnum: process.StatusIdEnum, envioDeEmailStatusEnum: statusDoEmail, emailsEnviados: emailsSeparados);
+                }
+                catch (Exception err)
+                {
+                    this._processService.AddHistoricBy(process.BatchId, string.Format("Erro ao enviar o e-mail: [{0}] [{1}] \n [{2}]", err.Message, err.InnerException, err.StackTrace), statusEnum: process.StatusIdEnum, envioDeEmailStatusEnum: EnvioDeEmailStatusEnum.Nenhum, emailsEnviados: null);
+                }
             }
 
             // atualiza o retorno para webClient com o PDF gerado         
