@@ -85,7 +85,7 @@ namespace InvoiceOne.DI.Settings
                     var removerPaises = paises.Where(c => c.StateRecord == eState.Removed).ToList();
                     var adicionarPaises = paises.Where(c => c.StateRecord == eState.New).ToList(); ;
 
-                    ValidarPaises(atualizarPaises, adicionarPaises);
+                    ValidarPaises(atualizarPaises.ToList(), adicionarPaises);
 
                     atualizarPaises.ForEach(c => c.Update());
                     removerPaises.ForEach(c => c.Remove());
