@@ -38,7 +38,7 @@ namespace InvoiceOne.DI.Importers
 
                 if (xmlCte.IsTomadorRecebedor)
                 {
-                    return xmlCte.Remetente.TaxId1.RemoverFormatacao().SafeTrim();
+                    return xmlCte.Recebedor.TaxId1.RemoverFormatacao().SafeTrim();
                 }
 
                 if (xmlCte.IsTomadorDestinatario)
@@ -153,14 +153,14 @@ namespace InvoiceOne.DI.Importers
 
                 totalDosAdiantamentos += adiantamento.BalanceDp;
                 docTotal = totalDosAdiantamentos > saldoDocumento ? saldoDocumento : totalDosAdiantamentos;
-                if (saldoDocumento == totalDosAdiantamentos)
+                if (totalDosAdiantamentos >= saldoDocumento)
                 {
                     doc.DownPaymentsToDraw.Add(new DocumentDownPaymentsToDraw
                     {
                         DocEntry = adiantamento.DocEntry,
                         BaseDocNum = adiantamento.DocNum,
                         ObjType = (eDocumentObjectType)adiantamento.ObjType.To<int>(),
-                        DrawnSum = adiantamento.BalanceDp
+                        DrawnSum = adiantamento.BalanceDp - (totalDosAdiantamentos - saldoDocumento)
                     });
                     break;
                 }
