@@ -232,7 +232,7 @@ namespace InvoiceOne.DI.Importers.DFe
                 return docList;
             }
 
-            foreach (var xmlDoc in ConverterModelo4UnitParaNota(resultado.data))
+            foreach (var xmlDoc in ConverterModelo4UnitParaNota(resultado.data, idsComFalha))
             {
                 try
                 {
@@ -358,7 +358,7 @@ namespace InvoiceOne.DI.Importers.DFe
                     "Não foi possível determinar a UF da prestação do serviço da NFS-e [" + nfse.ChaveNfse + "]. A integração não informou a UF nem um código IBGE de município válido.");
             }
 
-            decimal totalIssqn = nfse.Items.Sum(i => nfse.ValorTotal * (i.AliquotaServico / 100m));
+            decimal totalIssqn = nfse.ValorTotal * (nfse.Items.First().AliquotaServico / 100m);
 
             var itensServico = nfse.Items.Select(item =>
                 new XElement(ns + "cServ",
@@ -391,7 +391,7 @@ namespace InvoiceOne.DI.Importers.DFe
                         ),
                         new XElement(ns + "valores",
                             new XElement(ns + "vBC", nfse.ValorTotal.ToString("F2", culture)),
-                            new XElement(ns + "pAliqAplic", nfse.Items.Sum(c => c.AliquotaServico).ToString("F2", culture)),
+                            new XElement(ns + "pAliqAplic", nfse.Items.First().AliquotaServico.ToString("F2", culture)),
                             new XElement(ns + "vISSQN", totalIssqn.ToString("F2", culture)),
                             new XElement(ns + "vTotalRet", "0.00"),
                             new XElement(ns + "vLiq", nfse.ValorTotal.ToString("F2", culture))
@@ -470,6 +470,11 @@ namespace InvoiceOne.DI.Importers.DFe
         }
 
         public List<XmlNfseFromJson> ConverterModelo4UnitParaNota(string json)
+        {
+            return ConverterModelo4UnitParaNota(json, new List<string>());
+        }
+
+        private List<XmlNfseFromJson> ConverterModelo4UnitParaNota(string json, List<string> idsComFalha)
         {
             var documentos4Unit = JsonConvert.DeserializeObject<List<Documento>>(json);
 
@@ -581,6 +586,7 @@ namespace InvoiceOne.DI.Importers.DFe
                 }
                 catch (Exception ex)
                 {
+                    idsComFalha.Add(documento.Id);
                     Log.Error("Não foi possível converter a NFS-e [" + chaveNfse + "] da integração. " + ex.Message, ex);
                 }
             }
