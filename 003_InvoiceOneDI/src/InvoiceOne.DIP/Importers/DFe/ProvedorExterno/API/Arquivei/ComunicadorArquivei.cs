@@ -846,13 +846,13 @@ namespace InvoiceOne.DI.Importers.DFe.ProvedorExterno.Api.Arquivei
 
         /// <summary>
         /// Calcula a próxima página a ser consultada a partir do campo "next" retornado pelo provedor.
-        /// Quando o "next" vem ausente, retorna à primeira página.
+        /// Quando o "next" vem ausente, mantém a página atual.
         /// </summary>
         private long ObterProximaPagina(string next, long paginaAtual)
         {
             if (string.IsNullOrEmpty(next))
             {
-                return 1;
+                return paginaAtual;
             }
 
             try
