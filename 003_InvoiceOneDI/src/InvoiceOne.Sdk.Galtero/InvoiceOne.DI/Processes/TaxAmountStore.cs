@@ -102,6 +102,9 @@ namespace InvoiceOne.DI.Processes
             query.Where.Add(new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, WtTypeEnum.FreightRetention));
             var wTaxes = documentWtTaxQry.FillCollection<DocumentWithholdingTax>(query, null);
 
+            if (lineNum.HasValue)
+                wTaxes = wTaxes.Where(c => c.Doc1LineNo == lineNum.Value).ToList();
+
             if (wTaxes.IsEmpty())
                 return documentWtTax;
 
