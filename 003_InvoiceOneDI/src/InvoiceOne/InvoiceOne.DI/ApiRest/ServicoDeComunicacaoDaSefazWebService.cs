@@ -374,9 +374,11 @@ namespace InvoiceOne.DI.ApiRest
 
             if (string.IsNullOrEmpty(process.XmlSefaz.UnZipStr()))
             {
-                string xmlUlt = string.Format("<protNFe versao=\"4.00\">\r\n\t\t                                <infProt>\r\n\t\t\t                                <tpAmb>{0}</tpAmb>\r\n\t\t\t                                <verAplic>GO4.0</verAplic>\r\n\t\t\t                                <chNFe>{1}</chNFe>\r\n\t\t\t                                <dhRecbto>{2}</dhRecbto>\r\n\t\t\t                                <nProt>{3}</nProt>\r\n\t\t\t                                <digVal>MxBVruZ/p58sTu+QXrhkdIR2tVk=</digVal>\r\n\t\t\t                                <cStat>100</cStat>\r\n\t\t\t                                <xMotivo>{4}</xMotivo>\r\n\t\t                                </infProt>\r\n\t                                </protNFe>"
+                var iDig = xml.IndexOf("<DigestValue>");
+                var digVal = iDig < 0 ? string.Empty : xml.Substring(iDig + 13, xml.IndexOf("</DigestValue>", iDig) - iDig - 13);
+                string xmlUlt = string.Format("<protNFe versao=\"4.00\">\r\n\t\t                                <infProt>\r\n\t\t\t                                <tpAmb>{0}</tpAmb>\r\n\t\t\t                                <verAplic>GO4.0</verAplic>\r\n\t\t\t                                <chNFe>{1}</chNFe>\r\n\t\t\t                                <dhRecbto>{2}</dhRecbto>\r\n\t\t\t                                <nProt>{3}</nProt>\r\n\t\t\t                                <digVal>{5}</digVal>\r\n\t\t\t                                <cStat>100</cStat>\r\n\t\t\t                                <xMotivo>{4}</xMotivo>\r\n\t\t                                </infProt>\r\n\t                                </protNFe>"
 
-                    , history.EnviromentId, history.KeyNfe, history.DateReturn, history.ProtocolNumber, history.Hist);
+                    , history.EnviromentId, history.KeyNfe, history.DateReturn.ToString("yyyy-MM-ddTHH:mm:sszzz", System.Globalization.CultureInfo.InvariantCulture), history.ProtocolNumber, System.Security.SecurityElement.Escape(history.Hist), digVal);
 
                 xml = xml.Replace("<enviNFe versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><idLote>" + nBatch + "</idLote><indSinc>1</indSinc>", "<nfeProc versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\">").Replace("</enviNFe>", "</nfeProc>").Replace("</NFe>", "</NFe>" + xmlUlt);
                 history.XmlAutorizado = xml.ZipStr();
