@@ -163,7 +163,7 @@ namespace InvoiceOne.DI.Events
                     chNFe = _process.KeyNfe,
                     dhEvento = FormatarDeFusoHorario.ObterFormatoW3C(_entidade.DataHoraUsuarioLogado, _entidade.FusoHorarioPersonalizado, _entidade.FusoHorarioId, _entidade.FusoHorarioVerao),
                     tpEvento = _eventoProrrogacao.EventTypeEnum == EventTypeEnum.PedidoProrrogacao1Prazo ? TEventoInfEventoTpEvento.Item111502 : TEventoInfEventoTpEvento.Item111503,
-                    nSeqEvento = 1.To<string>(),
+                    nSeqEvento = _eventoProrrogacao.NumSeqEvent.To<string>(),
                     detEvento = ObterDetEventoCancel(),
                     Id = ObterIdCancelamento(),
                     verEvento = VERSAOINICIAL
