@@ -153,7 +153,7 @@ namespace InvoiceOne.DI.Importers.Modelo
             {
                 var det = new TNFeInfNFeDet
                 {
-                    nItem = $"{i}",
+                    nItem = $"{itens.Count + 1}",
                     prod = new TNFeInfNFeDetProd()
                     {
                         cProd = serv.itemListaServico,
@@ -203,7 +203,7 @@ namespace InvoiceOne.DI.Importers.Modelo
                     vBC = nota?.ValorServicos,
                     vAliq = serv?.iss?.aliquota.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")),
                     vISSQN = serv?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")),
-                    vISSRet = serv?.iss?.retido.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US"))
+                    vISSRet = serv?.iss?.retido == 1 ? serv?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")) : "0.00"
                 });
                 object[] z = imp.ToArray();
                 x.Items = z;
@@ -224,7 +224,7 @@ namespace InvoiceOne.DI.Importers.Modelo
 
             var det = new TNFeInfNFeDet
             {
-                nItem = $"{cont}",
+                nItem = $"{dets.Count + 1}",
                 prod = new TNFeInfNFeDetProd()
                 {
                     cProd = setting.ItemCodeReembolsoNfse,
@@ -272,7 +272,7 @@ namespace InvoiceOne.DI.Importers.Modelo
                 vBC = nota?.ValorServicos,
                 vAliq = servico?.iss?.aliquota.ParseDecimalToStringF2(),
                 vISSQN = servico?.iss?.valor.ParseDecimalToStringF2(),
-                vISSRet = servico?.iss?.retido.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US"))
+                vISSRet = servico?.iss?.retido == 1 ? servico?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")) : "0.00"
             });
             object[] z = imp.ToArray();
             x.Items = z;
