@@ -15,7 +15,7 @@ namespace InvoiceOne.DI.Importers.Xmls.NFCom
         private nfcomProc _nfcomProc;
         public decimal VCargaAverb { get => decimal.Zero; set { } }
         public XmlTypeEnum XmlType => XmlTypeEnum.Nfcom;
-        public string RootTag => "cteSimpProc";
+        public string RootTag => "nfcomProc";
         public string XmlString { get; set; }
         public string EmitCnpj { get => _nfcomProc.NFCom.infNFCom.emit.CNPJ; set { } }
         public string DestCpf { get => _nfcomProc.NFCom.infNFCom.dest.ItemElementName != ItemChoiceType.CPF ? string.Empty : _nfcomProc.NFCom.infNFCom.dest.Item; set { } }
@@ -47,13 +47,13 @@ namespace InvoiceOne.DI.Importers.Xmls.NFCom
         public string EmitNome { get => _nfcomProc.NFCom.infNFCom.emit.xNome; set { } }
         public string EmitterCnpj { get => _nfcomProc.NFCom.infNFCom.emit.CNPJ; set { } }
         public string Nf { get => _nfcomProc.NFCom.infNFCom.ide.nNF; set { } }
-        public string InfAdic { get => _nfcomProc.NFCom.infNFCom.infAdic.infAdFisco; set { } }
+        public string InfAdic { get => _nfcomProc?.NFCom?.infNFCom?.infAdic?.infAdFisco; set { } }
         public List<(string, string)> ObsCont { get => new List<(string, string)>(); set { } }
         public string CodigoProdObs { get => string.Empty; set { } }
         public DateTime DhEmi { get => _nfcomProc.NFCom.infNFCom.ide.dhEmi.Substring(0, 10).To<DateTime>(); set { } }
         public decimal TotalNf { get => _nfcomProc.NFCom.infNFCom.total.vNF.ParseDecimalXml(); set { } }
         public string InfAdFisco { get => _nfcomProc?.NFCom?.infNFCom?.infAdic?.infAdFisco; set { } }
-        public string InfCpl { get => _nfcomProc?.NFCom?.infNFCom?.infAdic?.infCpl[0]; set { } }
+        public string InfCpl { get => _nfcomProc?.NFCom?.infNFCom?.infAdic?.infCpl?.FirstOrDefault(); set { } }
         public int Serial { get => _nfcomProc.NFCom.infNFCom.ide.nNF.To<int>(); set { } }
         public string SeriesStr { get => _nfcomProc.NFCom.infNFCom.ide.serie; set { } }
         public int Model { get => _nfcomProc.NFCom.infNFCom.ide.mod.ParseEnumToString().To<int>(); set { } }
