@@ -307,7 +307,7 @@ namespace InvoiceOne.DI.Processes
                                 valorNFDebitadoIPI += docTaxAmountIpi.TaxSum * (docTaxAmountIpi.NonDdctPrc / 100);
                             }
 
-                            if (docIcmsSt.NonDdctPrc == 100)
+                            if (docIcmsSt.NonDdctPrc > 0)
                             {
                                 var docTaxAmountIcmsSt = GetTaxAmountByLine(docSapLine, icmsStCodigos);
                                 valorNFDebitadoICMS += docTaxAmountIcmsSt.TaxSum * (docTaxAmountIcmsSt.NonDdctPrc / 100);
