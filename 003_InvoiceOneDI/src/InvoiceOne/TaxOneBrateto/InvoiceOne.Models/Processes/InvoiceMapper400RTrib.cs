@@ -84,9 +84,9 @@ namespace InvoiceOne.DI.Processes
             var valorIpi = linha.Ipi.ValorImposto;
             var valIpiDevol = linha.ValIpiDevol;
             decimal valorPisSt;
-            valorPisSt = (linha.PisSt.IndSomaSt == "1") ? linha.Pis.ValorImposto : 0;
+            valorPisSt = (linha.PisSt.IndSomaSt == "1") ? linha.PisSt.ValorImposto : 0;
             decimal valorCofinsSt;
-            valorCofinsSt = (linha.CofinsSt.IndSomaSt == "1") ? linha.Cofins.ValorImposto : 0;
+            valorCofinsSt = (linha.CofinsSt.IndSomaSt == "1") ? linha.CofinsSt.ValorImposto : 0;
 
             return (valorProduto
                 + valorIcmsSt
