@@ -364,6 +364,7 @@ namespace InvoiceOne.DI.Impressao
             if (process.IsEmissaoContigenciaNfce())
             {
                 notaFiscal.infEmissaoParaEstabelecimento = true;
+                stream = ObterLayoutDanfePadrao(layout);
                 var localEstabelecimento = settingCompany.ObterCaminhoDoDanfe(chaveDeAcesso + "_Estab.pdf", process.DataDeAutorizacao, true);
                 _impressaoDanfe.GerarDanfe(localEstabelecimento, stream, parametrosDeImpressao, ajustarDpiNoPdf);
             }
