@@ -477,7 +477,8 @@ namespace InvoiceOne.DI.Importers
                         receiver = xmlProcCte.Outros;
                     }
 
-                    if (string.IsNullOrEmpty(receiver?.BacenCode)) receiver.BacenCode = "1058";
+                    receiver ??= new Receiver();
+                    if (string.IsNullOrEmpty(receiver.BacenCode)) receiver.BacenCode = "1058";
                     if (string.IsNullOrEmpty(receiver.CardCode)) receiver.CardCode = docReceived.CardCode;
                 }
             }
