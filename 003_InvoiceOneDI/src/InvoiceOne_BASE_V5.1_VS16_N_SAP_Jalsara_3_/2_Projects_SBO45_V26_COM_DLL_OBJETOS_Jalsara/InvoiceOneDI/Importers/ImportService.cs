@@ -159,7 +159,7 @@ namespace InvoiceOne.DI.Importers
                 Draft = true
             };
 
-            bool configuraoDocAtiva = recepitSetting.DocNfseInputEnabled || recepitSetting.DocNfseOutputEnabled;
+            bool configuraoDocAtiva = inOrOut == InOrOutEnum.Entrada ? recepitSetting.DocNfseInputEnabled : recepitSetting.DocNfseOutputEnabled;
 
             if (recepitSetting.EntityId == 0 || !configuraoDocAtiva)
             {
