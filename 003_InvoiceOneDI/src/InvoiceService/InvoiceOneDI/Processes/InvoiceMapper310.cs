@@ -777,6 +777,7 @@ namespace InvoiceOne.DI.Processes
                     cofins.Item = GetDetImpostoCofinsQtde(linha);
                     break;
                 case "04":
+                case "05":
                 case "06":
                 case "07":
                 case "08":
@@ -886,6 +887,7 @@ namespace InvoiceOne.DI.Processes
                     pis.Item = GetDetImpostoPisQtde(linha);
                     break;
                 case "04":
+                case "05":
                 case "06":
                 case "07":
                 case "08":
@@ -2212,8 +2214,6 @@ namespace InvoiceOne.DI.Processes
             var refNfe = notaFiscal.NotaReferenciaLista.First();
             var refeNfRef = new NfeOobj310.TNFeInfNFeIdeNFrefRefNF
             {
-                cUF = refNfe.CodigoIbgeDaUfEmitente.Substring(0, 2)
-                .ParseEnumItem<NfeOobj310.TCodUfIBGE>("cUF", notaFiscal.TableName, CompanySource.FieldsName.IbgeCode),
                 AAMM = refNfe.DataEmissao.ToString("yyMM"),
                 CNPJ = string.IsNullOrWhiteSpace(refNfe.CnpjEmitente) ?
                     notaFiscal.Destinatario.FiscalIds.Cnpj.NoSimbols().MaxLength(14) :
@@ -2222,6 +2222,11 @@ namespace InvoiceOne.DI.Processes
                 serie = refNfe.SerieDocumento.ToString(),
                 nNF = refNfe.NumeroDocumento.ToString()
             };
+            if (!string.IsNullOrWhiteSpace(refNfe.CodigoIbgeDaUfEmitente))
+            {
+                refeNfRef.cUF = refNfe.CodigoIbgeDaUfEmitente.Substring(0, 2)
+                .ParseEnumItem<NfeOobj310.TCodUfIBGE>("cUF", notaFiscal.TableName, CompanySource.FieldsName.IbgeCode);
+            }
             return refeNfRef;
         }
 
@@ -2229,8 +2234,11 @@ namespace InvoiceOne.DI.Processes
         {
             var refNfe = notaFiscal.NotaReferenciaLista.First();
             var refNf = new NfeOobj310.TNFeInfNFeIdeNFrefRefNFP();
-            refNf.cUF = refNfe.CodigoIbgeDaUfEmitente.Substring(0, 2)
-                .ParseEnumItem<NfeOobj310.TCodUfIBGE>("cUF", notaFiscal.TableName, CompanySource.FieldsName.IbgeCode);
+            if (!string.IsNullOrWhiteSpace(refNfe.CodigoIbgeDaUfEmitente))
+            {
+                refNf.cUF = refNfe.CodigoIbgeDaUfEmitente.Substring(0, 2)
+                    .ParseEnumItem<NfeOobj310.TCodUfIBGE>("cUF", notaFiscal.TableName, CompanySource.FieldsName.IbgeCode);
+            }
             refNf.AAMM = refNfe.DataEmissao.ToString("yyMM");
 
             if (!string.IsNullOrEmpty(notaFiscal.Destinatario.FiscalIds.Cnpj))
