@@ -43,7 +43,7 @@ namespace InvoiceOne.DI.Events {
             _companySource.CheckIbgeCodeIsEmpty();
             var result = new TEventoInfEvento();
             result.tpAmb = _settingCompany.EnviromentId.ParseEnumItem<TAmb>("tpAmb", SettingCompany.Definition.TableName, SettingCompany.FieldsName.EnviromentId);
-            result.cOrgao = TCOrgaoIBGE._29;
+            result.cOrgao = _companySource.IbgeCode.Substring(0, 2).ParseEnumItem<TCOrgaoIBGE>("cOrgao", _companySource.TableName, CompanySource.FieldsName.IbgeCode);
             result.nSeqEvento = _eventProcess.NumSeqEvent.ToString(CultureInfo.InvariantCulture);
             result.tpEvento = TEventoInfEventoTpEvento.Item110112;
             result.dhEvento = FormatarDeFusoHorario.ObterFormatoW3C(_entidade.DataHoraUsuarioLogado, _entidade.FusoHorarioPersonalizado, _entidade.FusoHorarioId, _entidade.FusoHorarioVerao);
