@@ -161,11 +161,14 @@ namespace InvoiceOne.DI.Events.Econf
             if (string.IsNullOrWhiteSpace(valor))
                 return 0M;
 
-            if (decimal.TryParse(valor, NumberStyles.Any, new CultureInfo("pt-BR"), out var decimalBr))
+            if (valor.Contains(",") && decimal.TryParse(valor, NumberStyles.Any, new CultureInfo("pt-BR"), out var decimalBr))
                 return decimalBr;
 
             if (decimal.TryParse(valor, NumberStyles.Any, CultureInfo.InvariantCulture, out var decimalInv))
                 return decimalInv;
+
+            if (decimal.TryParse(valor, NumberStyles.Any, new CultureInfo("pt-BR"), out var decimalBrSemVirgula))
+                return decimalBrSemVirgula;
 
             return 0M;
         }
