@@ -201,7 +201,7 @@ namespace InvoiceOne.DI.Processes
                         Quantidade = d.Sum(x => x.Quantidade),
                         DataFabricacao = d.Key.DataFabricacao,
                         DataValidade = d.Key.DataValidade,
-                        PrecoMaximoConsumidor = d.Sum(x => x.PrecoMaximoConsumidor),
+                        PrecoMaximoConsumidor = d.Max(x => x.PrecoMaximoConsumidor),
                         CdAgregacao = d.Key.CdAgregacao
                     })
                     .OrderBy(c => c.NumeroLote)
