@@ -370,7 +370,7 @@ namespace InvoiceOne.DI.Processes
                 pAliqEfetRegIBSUF = linha.IBSUF.U_Reducao2 >= 100 ? linha.IBSUF.Aliquota.ParseToString(4) : linha.IBSUF.PercentualAliquotaEfetiva.ParseToString(4),
                 pAliqEfetRegIBSMun = linha.IBSMUN.U_Reducao2 >= 100 ? linha.IBSMUN.Aliquota.ParseToString(4) : linha.IBSMUN.PercentualAliquotaEfetiva.ParseToString(4),
                 vTribRegCBS = linha.CBS.TribRegular.ParseToString(2),
-                vTribRegIBSMun = linha.IBSMUN.ValorImposto.ParseToString(2),
+                vTribRegIBSMun = linha.IBSMUN.TribRegular.ParseToString(2),
                 vTribRegIBSUF = linha.IBSUF.TribRegular.ParseToString(2)
             };
         }
