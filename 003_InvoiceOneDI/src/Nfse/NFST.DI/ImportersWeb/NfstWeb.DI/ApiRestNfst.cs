@@ -32,7 +32,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
             request.AddHeader("cpfCnpjSoftwareHouse", opcoes.cpfCnpjSoftwareHouse);
             request.AddHeader("cpfCnpjTomador", opcoes.cpfCnpjTomador);
             var retorno = apiClient.Execute<RetornoXml>(request);
-            if(retorno?.Data?.erro == null)
+            if(retorno?.Data != null && retorno.Data.erro == null && retorno.ErrorException == null && !IsError(retorno.StatusCode))
             {
                 return new RetornoDownloadXml()
                 {
@@ -48,7 +48,7 @@ namespace InvoiceOne.DI.Importers.NfseWeb
                 {
                     xml = string.Empty,
                     erro = true,
-                    mensagem = retorno?.Data?.erro?.mensagem
+                    mensagem = retorno?.Data?.erro?.mensagem ?? retorno?.ErrorMessage ?? $"Erro ao baixar XML! [Status:{retorno?.StatusCode}] [{retorno?.Content}]"
                 };
             }
         }
