@@ -148,6 +148,7 @@ namespace InvoiceOne.DI.Importers
                     decimal total2 = 100 - proporcao * xmlProc.Cob.Length;
                     if (Math.Abs(total2) > 0)
                         installment.InstPrcnt = installment.InstPrcnt + Math.Abs(total2);
+                    installment.InsTotal = doc.DocTotal - novasParcelas.Sum(p => p.InsTotal);
                 }
 
                 novasParcelas.Add(installment);
