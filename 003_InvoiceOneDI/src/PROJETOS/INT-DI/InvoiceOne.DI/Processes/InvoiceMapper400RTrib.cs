@@ -222,7 +222,7 @@ namespace InvoiceOne.DI.Processes
 
             if (pagtos.Any(c => c != null))
             {
-                foreach (var item in pagtos)
+                foreach (var item in pagtos.Where(c => c != null))
                 {
                     if (!string.IsNullOrEmpty(item.MeioDePagamento))
                     {
