@@ -87,6 +87,7 @@ namespace InvoiceOne.DI.Processes
             catch (Exception e)
             {
                 var error = "Erro ao executar proceduare [GetProdAgro]. Verifique as configurações. Erro: " + e.Message;
+                throw new Exception(error, e);
             }
         }
 
