@@ -94,7 +94,8 @@ namespace InvoiceOne.DI.ApiRest.WebClient
         private void SincronizarInutilizacaoDaNota(Process process)
         {
             var retorno = ObterHistoricoDeRetorno(process.BatchId, ProcessStatusEnum.Disabled);
-            var xml = retorno != null ? StringExtentions.UnZipStr(retorno.XmlDeRetorno) : Extensoes.GetXmlByObject(new ProcessHist());
+            // sem o XML de retorno: um ProcessHist vazio, sem série nem faixa (o XmlSerializer não serializa o ProcessHist sob o Mono)
+            var xml = retorno?.XmlDeRetorno?.Length > 0 ? StringExtentions.UnZipStr(retorno.XmlDeRetorno) : "<ProcessHist />";
 
             var xmlObj = new XmlDocument();
             xmlObj.LoadXml(xml);
@@ -182,6 +183,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
 
         public void SincronizarInutilizacao(DisablingProcess inutilizacao, List<EventosWebClientDto> listaEventos = null)
         {
+            _listParaSincronizacao = new ListaDadosParaSincronizacaoCloud();
             var setting = _settingService.GetSettingByCompanyId(inutilizacao.CompanyId);
             var entidade = AuxiliarCloud.ObterEntidadeById(setting.CompanyId);
             try
@@ -236,6 +238,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
 
         public void SincronizarEventoCancelamentoComDocumento(Process process)
         {
+            _listParaSincronizacao = new ListaDadosParaSincronizacaoCloud();
             var setting = _settingService.GetSettingByCompanyId(process.CompanyId);
             var entidade = AuxiliarCloud.ObterEntidadeById(setting.CompanyId);
 
@@ -279,6 +282,7 @@ namespace InvoiceOne.DI.ApiRest.WebClient
 
         public void SincronizarComRetornoSefazQuandoRejeitado(Process process)
         {
+            _listParaSincronizacao = new ListaDadosParaSincronizacaoCloud();
             var setting = _settingService.GetSettingByCompanyId(process.CompanyId);
             var entidade = AuxiliarCloud.ObterEntidadeById(setting.CompanyId);
 
