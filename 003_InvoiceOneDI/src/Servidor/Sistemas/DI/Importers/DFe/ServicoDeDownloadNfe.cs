@@ -1545,7 +1545,7 @@ namespace InvoiceOne.DI.Importers.DFe
 
                 UpdateStatus(
                     docReceived,
-                    DocReceivedStatusEnum.DocNotFoundSefaz,
+                    retornoDaRequisicao.cStat == 138 ? docReceived.StatusEnum : DocReceivedStatusEnum.DocNotFoundSefaz,
                     retornoDaRequisicao.xMotivo,
                     String.Empty,
                     DocReceivedEventEnum.DowloadChNfe,
@@ -1870,7 +1870,7 @@ namespace InvoiceOne.DI.Importers.DFe
         {
             var docXml = XDocument.Parse(xml.XmlString);
             var xmlns = XNamespace.Get("http://www.portalfiscal.inf.br/nfe");
-            var vFreteString = docXml.Descendants(xmlns + "vFrete").FirstOrDefault()?.Value ?? "0.00";
+            var vFreteString = docXml.Descendants(xmlns + "ICMSTot").Elements(xmlns + "vFrete").FirstOrDefault()?.Value ?? "0.00";
             docReceived.ValorFrete = decimal.Parse(vFreteString, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture);
         }
 
