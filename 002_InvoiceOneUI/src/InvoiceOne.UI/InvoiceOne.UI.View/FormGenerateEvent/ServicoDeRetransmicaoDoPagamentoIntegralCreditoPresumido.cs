@@ -55,7 +55,7 @@ namespace InvoiceOne.UI.Services
                 }
             }
 
-            AnuncieProgressso(primeiroBatchId == brachIds.Last() ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", primeiroBatchId, brachIds);
+            AnuncieProgressso(!_controleDeEnvioManualWorker.CancellationPending ? "... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", primeiroBatchId, brachIds);
         }
 
         private void EnviarParaSefaz(EventProcessNfe evento, List<long> brachIds)
