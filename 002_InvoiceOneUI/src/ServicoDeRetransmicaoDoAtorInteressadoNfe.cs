@@ -66,7 +66,7 @@ namespace InvoiceOne.UI.Services
                 }
             }
 
-            AnuncieProgressso(primeiroLote == todosOsLotes.Last() ? $"... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", primeiroLote, todosOsLotes);
+            AnuncieProgressso(!_controleDeEnvioManualWorker.CancellationPending ? $"... Processo Finalizado ..." : "... Alguns lotes não foram processados ...", primeiroLote, todosOsLotes);
         }
 
         private void EnviarParaSefaz(EventProcessNfe evento, List<long> brachIds)
