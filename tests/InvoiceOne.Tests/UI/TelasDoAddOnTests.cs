@@ -138,6 +138,54 @@ namespace InvoiceOne.Tests.UI
             Esperar(() => Campo<GridView>(lista, "viewDis").RowCount == 1);
         }
 
+        // Retransmitir, numa empresa que envia pela API, uma faixa ainda na fila (Enviar Inutilização): a espera pela SEFAZ não
+        // termina sozinha, e o Cancelar da tela de andamento a encerra.
+        [Fact]
+        public void InutilizacaoRetransmitidaPelaApiParaNoCancelar()
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"NFN1\" SELECT 8, 'NF-e série 2', 39 WHERE NOT EXISTS (SELECT 1 FROM \"{BancoDeTeste.CompanyDb}\".\"NFN1\" WHERE \"SeqCode\" = 8)");
+            var faixa = DBInvOne.CreateObject<DisablingProcess>();
+            faixa.CompanyId = empresa.CompanyId;
+            faixa.ModelId = 8;
+            faixa.Year = DateTime.Today.Year;
+            faixa.SerieStr = "2";
+            faixa.SerialFrom = faixa.SerialTo = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 70;
+            faixa.Reason = "Numeracao pulada por erro no SAP";
+            faixa.UserName = "testes";
+            faixa.StatusEnum = ProcessStatusEnum.SendDisabling;
+            faixa.Add();
+            empresa.ApiEnabled = true;
+            empresa.ProvedorSefazIdEnum = InvoiceOne.DI.Settings.ProvedorSefazEnum.SefazEmMassaSoap;
+            empresa.Update();
+            try
+            {
+                Menu(Raiz, "Inutilização de Numeração");
+                var lista = Tela<InvoiceOne.UI.Disabling.DisablingListForm>();
+                // a tela de andamento de um teste anterior que terminou com erros segue aberta
+                var abertas = Na(() => System.Windows.Forms.Application.OpenForms.OfType<InvoiceOne.UI.Services.StatusDoProgressoForm>().ToList());
+                Na(() =>
+                {
+                    var linhas = Campo<GridView>(lista, "viewDis");
+                    linhas.FocusedRowHandle = Enumerable.Range(0, linhas.RowCount).Single(i => Convert.ToInt32(linhas.GetRowCellValue(i, "Id")) == faixa.Id);
+                    Clicar(lista, "retransmitButton");
+                });
+                var worker = Campo<System.ComponentModel.BackgroundWorker>(lista, "sendDisablingWorker");
+                InvoiceOne.UI.Services.StatusDoProgressoForm andamento = null;
+                Esperar(() => (andamento = Tela<InvoiceOne.UI.Services.StatusDoProgressoForm>()) != null && !abertas.Contains(andamento) && andamento.Visible);
+                Na(() => Clicar(andamento, "cmdCancel"));
+                Esperar(() => !worker.IsBusy, 30);
+            }
+            finally
+            {
+                empresa.ApiEnabled = false;
+                empresa.ProvedorSefazIdEnum = InvoiceOne.DI.Settings.ProvedorSefazEnum.Sefaz;
+                empresa.Update();
+                // a lista da tela de inutilização (outros testes) fica como estava
+                BancoDeTeste.Sql($"DELETE FROM \"DBInvOne\".\"DisablingProcessHist\" WHERE \"DisablingId\" = {faixa.Id}; DELETE FROM \"DBInvOne\".\"DisablingProcess\" WHERE \"Id\" = {faixa.Id}");
+            }
+        }
+
         [Fact]
         public void ConfiguracaoAbreSuasTelasEGravaUmParametro()
         {
