@@ -549,18 +549,16 @@ namespace InvoiceOne.UI.Events
 
             List<string> xmls = _controleDeConsultaXmlCartaCorrecao.Xmls;
 
-            foreach (long batchId in parametros.BatchIds)
+            var pares = parametros.BatchIds.Zip(xmls, (batchId, xml) => new { batchId, xml }).ToList();
+            foreach (var par in pares)
             {
-                foreach (string xml in xmls)
+                if (ReferenceEquals(pares.Last(), par))
                 {
-                    if (Equals(xmls.Last(), xml))
-                    {
-                        ViewXml.ViewfileName(eventosProcessService.SaveXml(xml, parametros.Caminho, batchId));
-                    }
-                    else
-                    {
-                        eventosProcessService.SaveXml(xml, parametros.Caminho, batchId);
-                    }
+                    ViewXml.ViewfileName(eventosProcessService.SaveXml(par.xml, parametros.Caminho, par.batchId));
+                }
+                else
+                {
+                    eventosProcessService.SaveXml(par.xml, parametros.Caminho, par.batchId);
                 }
             }
         }
