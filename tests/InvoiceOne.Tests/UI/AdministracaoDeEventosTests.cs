@@ -63,5 +63,51 @@ namespace InvoiceOne.Tests.UI
             var correcao = DBInvOne.GetAll<EventProcessLetterCorrectionNfe>().Single(c => c.BatchId == evento.BatchId);
             Assert.Equal(evento.Id, correcao.EventId);
         }
+
+        // A janela T que a ação abre (outros testes podem ter deixado abertas outras do mesmo tipo).
+        private static T Aberta<T>(System.Action abrir) where T : System.Windows.Forms.Form
+        {
+            var antes = Na(() => System.Windows.Forms.Application.OpenForms.OfType<T>().ToList());
+            abrir();
+            return Na(() => System.Windows.Forms.Application.OpenForms.OfType<T>().Single(f => !antes.Contains(f)));
+        }
+
+        [Fact]
+        public void InsucessoDeEntregaEditadoGuardaOMotivoGravado()
+        {
+            var nota = NotaDeTeste.Nova();
+            BancoDeTeste.Sql($"UPDATE \"DBInvOne\".\"Process\" SET \"StatusId\" = {(int)ProcessStatusEnum.Authorized}, \"KeyNfe\" = '3526{nota.BatchId:D40}' WHERE \"BatchId\" = {nota.BatchId}");
+            var lista = Aberta<EventListForm>(() => Menu(Raiz, "Administração de Eventos"));
+            var eventos = DBInvOne.GetAll<EventProcessNfe>().Select(e => e.Id).ToList();
+            var novo = Aberta<EventFailureDeliveryForm>(() => Na(() => Clicar(lista, "NewFailureDeliveryBtn")));
+            Na(() =>
+            {
+                Digitar(novo, "txtCompanyId", nota.CompanyId);
+                Digitar(novo, "txtProcessBatchId", nota.BatchId);
+                Campo<Nampula.UI.ComboBox>(novo, "ReasonChoose").Select((int)MotivoInsucessoDeEntregaEnum.EnderecoInexistente);
+                Campo<System.Windows.Forms.Control>(novo, "LatitudeEditText").Text = "-23.550520";
+                Campo<System.Windows.Forms.Control>(novo, "LongitudeEditText").Text = "-46.633308";
+                Clicar(novo, "okButton");
+                novo.Close();
+            });
+            // o número do lote digitado abre a lista das notas autorizadas, onde o respondedor escolhe a primeira
+            var evento = DBInvOne.GetAll<EventProcessNfe>().Single(e => !eventos.Contains(e.Id));
+            // o insucesso aberto da lista e atualizado só na descrição fica com o motivo gravado
+            var edicao = Aberta<EventFailureDeliveryForm>(() => Na(() =>
+            {
+                Clicar(lista, "cmdList");
+                var view = Campo<DevExpress.XtraGrid.Views.Grid.GridView>(lista, "EventDeliveryView");
+                view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(i => System.Convert.ToInt32(view.GetRowCellValue(i, "Id")) == evento.Id);
+                Clicar(lista, "EditFailureDeliveryBtn");
+            }));
+            Na(() =>
+            {
+                Campo<Nampula.UI.EditMemo>(edicao, "DescriptionReasonTxt").Text = "Endereço não localizado pelo entregador";
+                Clicar(edicao, "okButton");
+                edicao.Close();
+            });
+            var insucesso = DBInvOne.GetAll<EventProcessFailureDelivery>().Single(i => i.EventId == evento.Id);
+            Assert.Equal(MotivoInsucessoDeEntregaEnum.EnderecoInexistente, insucesso.ReasonCodeEnum);
+        }
     }
 }
