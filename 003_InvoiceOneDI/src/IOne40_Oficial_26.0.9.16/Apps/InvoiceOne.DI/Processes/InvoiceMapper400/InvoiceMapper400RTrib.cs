@@ -380,8 +380,6 @@ namespace InvoiceOne.DI.Processes
         {
             var refNf = new TNFeInfNFeIdeNFrefRefNF
             {
-                cUF = notaReferencia.CodigoIbgeDaUfEmitente.Substring(0, 2)
-                        .ParseEnumItem<TCodUfIBGE>("cUF", notaFiscal.TableName, CompanySource.FieldsName.IbgeCode),
                 AAMM = notaReferencia.DataEmissao.ToString("yyMM"),
                 CNPJ = string.IsNullOrWhiteSpace(notaReferencia.CnpjEmitente)
                         ? notaFiscal.Destinatario.FiscalIds.Cnpj.NoSimbols().MaxLength(14)
@@ -390,6 +388,12 @@ namespace InvoiceOne.DI.Processes
                 serie = notaReferencia.SerieDocumento.ToString(),
                 nNF = notaReferencia.NumeroDocumento.ToString()
             };
+
+            if (!string.IsNullOrWhiteSpace(notaReferencia.CodigoIbgeDaUfEmitente))
+            {
+                refNf.cUF = notaReferencia.CodigoIbgeDaUfEmitente.Substring(0, 2)
+                        .ParseEnumItem<TCodUfIBGE>("cUF", notaFiscal.TableName, CompanySource.FieldsName.IbgeCode);
+            }
 
             return new TNFeInfNFeIdeNFref()
             {
