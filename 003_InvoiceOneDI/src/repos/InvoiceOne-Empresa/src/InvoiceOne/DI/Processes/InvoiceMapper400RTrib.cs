@@ -297,7 +297,6 @@ namespace InvoiceOne.DI.Processes
                 detImpostoIcmsDiferido.vBCFCPST = linha.ICMSFCombatePobrezaSt.BaseCalculo.ParseToString(2);
                 detImpostoIcmsDiferido.pFCPST = linha.ICMSFCombatePobrezaSt.Aliquota.ParseToString(2);
                 detImpostoIcmsDiferido.vFCPST = linha.ICMSFCombatePobrezaSt.ValorImposto.ParseToString(2);
-                detImpostoIcmsDiferido.motDesICMS = linha.ICMSFCombatePobrezaSt.DescricaoDaDesoneracao;
             }
 
             if (linha.IcmsSt.TemDesoneracaoSt)
