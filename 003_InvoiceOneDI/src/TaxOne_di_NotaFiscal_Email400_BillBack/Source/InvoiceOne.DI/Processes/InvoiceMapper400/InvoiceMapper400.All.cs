@@ -94,12 +94,12 @@ namespace InvoiceOne.DI.Processes
 			var somaPis = decimal.Zero;
 			var pisStIndSolmaSt = linha.PisSt?.IndSomaSt;
 			if (pisStIndSolmaSt == "1")
-				somaPis = linha?.Pis?.ValorImposto.ParseToString(2)?.ParseDecimalXml() ?? 0;
+				somaPis = linha?.PisSt?.ValorImposto.ParseToString(2)?.ParseDecimalXml() ?? 0;
 
 			var somaConfis = decimal.Zero;
 			var cofinsIndSomaSt = linha.CofinsSt?.IndSomaSt;
 			if (cofinsIndSomaSt == "1")
-				somaConfis = linha?.Cofins?.ValorImposto.ParseToString(2)?.ParseDecimalXml() ?? 0;
+				somaConfis = linha?.CofinsSt?.ValorImposto.ParseToString(2)?.ParseDecimalXml() ?? 0;
 
 			var valoDoItem = (valorProduto + icmsSt + icmsMonofasico + icmsCombatePobreza) + frete + seguro + dispesas + ii + ipi + devolucaoIpi + somaPis + somaConfis - desconto;
 
