@@ -23,5 +23,32 @@ namespace InvoiceOne.Tests.NFe
             Assert.Equal("100.00", Valor("ICMSTot", "vNF"));
             Assert.Equal("2", Valor("enviNFe", "tpAmb"));
         }
+
+        // A hora do SAP (DocTime, HHMM) antes da 01:00 tem um ou dois dígitos: os minutos vão para o dhEmi.
+        [Fact]
+        public void NotaLancadaAntesDaUmaHoraLevaOsMinutosNoDhEmi()
+        {
+            var process = NotaDeTeste.Nova();
+            BancoDeTeste.Sql($"UPDATE \"{BancoDeTeste.CompanyDb}\".\"OINV\" SET \"DocTime\" = 5 WHERE \"DocEntry\" = {process.DocEntry}");
+
+            var xml = XDocument.Parse(new InvoiceMapperFactory().CreatInvoiceMapper(process).GetCreatedXml(process, false));
+
+            Assert.Contains("T00:05:", xml.Descendants().First(e => e.Name.LocalName == "dhEmi").Value);
+        }
+
+        // Leiaute 3.10: PIS e COFINS com CST 05 (não tributados) vão nos grupos PISNT e COFINSNT.
+        [Fact]
+        public void PisECofinsComCst05VaoNosGruposNaoTributadosDoLeiaute310()
+        {
+            var process = NotaDeTeste.Nova();
+            process.LayoutVersion = "3.10";
+            process.Update();
+            BancoDeTeste.Sql($"UPDATE \"{BancoDeTeste.CompanyDb}\".\"INV1\" SET \"CSTfPIS\" = '05', \"CSTfCOFINS\" = '05' WHERE \"DocEntry\" = {process.DocEntry}");
+
+            var xml = XDocument.Parse(new InvoiceMapperFactory().CreatInvoiceMapper(process).GetCreatedXml(process, false));
+
+            Assert.Equal("05", xml.Descendants().First(e => e.Name.LocalName == "PISNT").Elements().First(e => e.Name.LocalName == "CST").Value);
+            Assert.Equal("05", xml.Descendants().First(e => e.Name.LocalName == "COFINSNT").Elements().First(e => e.Name.LocalName == "CST").Value);
+        }
     }
 }
