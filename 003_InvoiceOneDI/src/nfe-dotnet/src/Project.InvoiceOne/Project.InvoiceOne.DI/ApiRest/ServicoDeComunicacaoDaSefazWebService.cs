@@ -97,10 +97,10 @@ namespace InvoiceOne.DI.ApiRest
             }
             finally
             {
-                if (sboAttach != null)
+                if (sboAttach != null && System.Runtime.InteropServices.Marshal.IsComObject(sboAttach))
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(sboAttach);
 
-                if (sboDoc != null)
+                if (sboDoc != null && System.Runtime.InteropServices.Marshal.IsComObject(sboDoc))
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(sboDoc);
             }
         }
