@@ -76,6 +76,83 @@ namespace InvoiceOne.Tests.Import
             Assert.Equal("F900", BancoDeTeste.Sql($"SELECT \"CardCode\" FROM \"{entidade.CompanyDb}\".\"OPCH\" WHERE \"DocEntry\" = {documento.DocEntry}"));
         }
 
+        // Com o calendário de feriados do SAP considerado, a parcela que vence num feriado de um dia (o do fornecedor, HLD1)
+        // passa para o dia útil seguinte, e o vencimento do documento com ela.
+        [Fact]
+        public void VencimentoNumFeriadoDoFornecedorPassaParaODiaUtilSeguinte()
+        {
+            var chave = "52250311444777000161550010000012361000012366";
+            var configuracao = ImportarNoSap("34028316000103", "F901", "11444777000161", "P003", chave, c => c.ConsiderarConfigFeriadoSap = true,
+                xml => xml.Replace("<pag>", "<cobr><dup><nDup>001</nDup><dVenc>2025-04-21</dVenc><vDup>100.00</vDup></dup></cobr><pag>"));
+            var banco = BancoDeTeste.CompanyDb;
+            BancoDeTeste.Sql($"UPDATE \"{banco}\".\"OCRD\" SET \"HldCode\" = 'FERIADOS' WHERE \"CardCode\" = 'F901';" +
+                             $"INSERT INTO \"{banco}\".\"HLD1\" VALUES ('FERIADOS', '2025-04-21', '2025-04-21')");
+
+            var indice = 1;
+            new ImportService().ProcessXmlFile(InOrOutEnum.Entrada, configuracao, new DirectoryInfo(_pasta).GetFiles("nfe.xml").Single(), ref indice, "Serviço", true);
+
+            var documento = Recebido(chave);
+            Assert.Equal(DocReceivedStatusEnum.Imported, documento.StatusEnum);
+            Assert.Equal(new System.DateTime(2025, 4, 22), BancoDeTeste.Sql($"SELECT \"DocDueDate\" FROM \"{banco}\".\"OPCH\" WHERE \"DocEntry\" = {documento.DocEntry}"));
+        }
+
+        // Com o XML anexado ao documento recebido, a nota fiscal de entrada é incluída no SAP com ele entre os seus anexos.
+        [Fact]
+        public void XmlAnexadoVaiComANotaFiscalDeEntradaParaOsAnexosDoSap()
+        {
+            var chave = "52250355443322000105550010000012371000012377";
+            var configuracao = ImportarNoSap("66778899000186", "F902", "55443322000105", "P004", chave, c => c.AttachAuthorizedXml = true, xml => xml);
+            var banco = BancoDeTeste.CompanyDb;
+
+            var indice = 1;
+            new ImportService().ProcessXmlFile(InOrOutEnum.Entrada, configuracao, new DirectoryInfo(_pasta).GetFiles("nfe.xml").Single(), ref indice, "Serviço", true);
+
+            var documento = Recebido(chave);
+            Assert.Equal(DocReceivedStatusEnum.Imported, documento.StatusEnum);
+            Assert.Equal("nfe", BancoDeTeste.Sql($"SELECT \"FileName\" FROM \"{banco}\".\"ATC1\" WHERE \"FileExt\" = 'xml'"));
+        }
+
+        // Uma empresa própria com a sua configuração de recebimento (inclusão na nota fiscal de entrada), um fornecedor e um item
+        // do SAP incluídos pela DI e a NF-e deles na pasta de importação.
+        private ReceiptSetting ImportarNoSap(string cnpj, string cardCode, string cnpjFornecedor, string itemCode, string chave,
+            System.Action<ReceiptSetting> configurar, System.Func<string, string> alterarXml)
+        {
+            var entidade = TaxOne.DI.DBTaxOne.GetByKey<TaxOne.DI.Entidades.Entidade>(EmpresaDeTeste.Obter().CompanyId, "Empresa");
+            entidade.ID = 0;
+            entidade.CNPJ = cnpj;
+            entidade.Add();
+            SboCompanyService.Instance.AddCompany(entidade);
+            var sap = SboCompanyService.Instance[entidade.CompanyDb];
+            var fornecedor = (BusinessPartners)sap.GetBusinessObject(BoObjectTypes.oBusinessPartners);
+            fornecedor.CardCode = cardCode;
+            fornecedor.CardName = "FORNECEDOR DE TESTE LTDA";
+            fornecedor.CardType = BoCardTypes.cSupplier;
+            fornecedor.FiscalTaxID.TaxId0 = cnpjFornecedor;
+            Assert.Equal(0, fornecedor.Add());
+            var item = (Items)sap.GetBusinessObject(BoObjectTypes.oItems);
+            item.ItemCode = itemCode;
+            item.ItemName = "PRODUTO " + itemCode;
+            Assert.Equal(0, item.Add());
+            var configuracao = InvoiceOne.DI.DBInvOne.CreateObject<ReceiptSetting>();
+            configuracao.EntityId = entidade.ID;
+            configuracao.FolderEnabled = true;
+            configuracao.FolderXmlPath = _pasta;
+            configuracao.DocInEnabled = true;
+            configuracao.DocInDocTypeId = 18;
+            configurar(configuracao);
+            configuracao.Add();
+            Directory.CreateDirectory(_pasta);
+            File.WriteAllText(Path.Combine(_pasta, "nfe.xml"), alterarXml(NfeDeTeste.NfeProc().Replace(NfeDeTeste.Chave, chave)
+                .Replace(NfeDeTeste.CnpjEmitente, cnpjFornecedor).Replace(NfeDeTeste.CnpjDestinatario, cnpj).Replace("<cProd>P001</cProd>", "<cProd>" + itemCode + "</cProd>")
+                .Replace("<nNF>1234</nNF>", "<nNF>" + chave.Substring(25, 9).TrimStart('0') + "</nNF>").Replace("<cNF>00001234</cNF>", "<cNF>" + chave.Substring(35, 8) + "</cNF>")));
+            return configuracao;
+        }
+
+        private static DocReceived Recebido(string chave)
+        {
+            return InvoiceOne.DI.DBInvOne.GetAll<DocReceived>(new System.Collections.Generic.KeyValuePair<string, object>(DocReceived.FieldsName.KeyNfe, chave)).Single();
+        }
+
         private static DocReceived Recebido()
         {
             return InvoiceOne.DI.DBInvOne.GetAll<DocReceived>(new System.Collections.Generic.KeyValuePair<string, object>(DocReceived.FieldsName.KeyNfe, Chave)).Single();
