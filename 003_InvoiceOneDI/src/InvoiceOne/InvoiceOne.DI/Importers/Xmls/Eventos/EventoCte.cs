@@ -201,7 +201,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Eventos
         public string DestIndIe { get => string.Empty; set => new NotImplementedException(); }
         public string CodigoLayout { get => string.Empty; set => new NotImplementedException(); }
         public string TpCTe { get => string.Empty; set => new NotImplementedException(); }
-        public string NatOp { get => _cteOsProc.CTeOS.infCte.ide.natOp != null ? _cteOsProc.CTeOS.infCte.ide.natOp : string.Empty; set => new NotImplementedException(); }
+        public string NatOp { get => _cteOsProc?.CTeOS?.infCte?.ide?.natOp ?? string.Empty; set => new NotImplementedException(); }
         public string CstForIcms { get => string.Empty; set => new NotImplementedException(); }
         public IXmlReference[] NFref { get => new IXmlReference[] { }; set => new NotImplementedException(); }
         public string CodigoExportador { get => String.Empty; set => new NotImplementedException(); }
