@@ -36,5 +36,43 @@ namespace InvoiceOne.Tests.Import
             Assert.Equal(new[] { "cProd", "Pedido" }, cte.ObsCont.Select(o => o.Item1));
             Assert.Equal("FRETE01\n4500\n", cte.InfCpl);
         }
+
+        // O CT-e simplificado 4.00 guardado como a SEFAZ o devolve, com a raiz cteProcSimp do procCTeSimp_v4.00.xsd.
+        [Fact]
+        public void CteSimplificadoComRaizCteProcSimpEhLido()
+        {
+            BancoDeTeste.Iniciar();
+            File.WriteAllText(_arquivo,
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?><cteProcSimp xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"4.00\"><CTeSimp><infCte versao=\"4.00\" Id=\"CTe52250312345678000195570010000000021000000021\">" +
+                "<ide><CFOP>5353</CFOP><natOp>FRETE</natOp><mod>57</mod><serie>1</serie><nCT>2</nCT><dhEmi>2025-03-14T10:00:00-03:00</dhEmi><tpAmb>2</tpAmb></ide>" +
+                "<emit><CNPJ>12345678000195</CNPJ><IE>101010101</IE></emit><total><vTPrest>150.00</vTPrest><vTRec>150.00</vTRec></total>" +
+                "</infCte></CTeSimp><protCTe versao=\"4.00\"><infProt><chCTe>52250312345678000195570010000000021000000021</chCTe><cStat>100</cStat></infProt></protCTe></cteProcSimp>");
+
+            var cte = new ImportService().GetXml(_arquivo);
+
+            Assert.Equal(XmlTypeEnum.CteSimp, cte.XmlType);
+            Assert.Equal("52250312345678000195570010000000021000000021", cte.ChNFe);
+            Assert.Equal(150m, cte.TotalNf);
+        }
+
+        // Um CT-e OS 4.00 normal lista em infCTeNorm/infDocRef os documentos a que se refere; a importação guarda um
+        // documento referenciado por infDocRef (ImportService.SaveDocReferenced).
+        [Fact]
+        public void CteOsNormalDaOsDocumentosReferenciados()
+        {
+            BancoDeTeste.Iniciar();
+            File.WriteAllText(_arquivo,
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?><cteOSProc xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"4.00\"><CTeOS versao=\"4.00\"><infCte versao=\"4.00\" Id=\"CTe52250312345678000195670010000000031000000031\">" +
+                "<ide><CFOP>5353</CFOP><natOp>TRANSPORTE DE PESSOAS</natOp><mod>67</mod><serie>1</serie><nCT>3</nCT><dhEmi>2025-03-14T10:00:00-03:00</dhEmi><tpAmb>2</tpAmb></ide>" +
+                "<infCTeNorm><infServico><xDescServ>FRETAMENTO</xDescServ></infServico>" +
+                "<infDocRef><nDoc>123</nDoc><serie>1</serie><dEmi>2025-03-01</dEmi><vDoc>10.00</vDoc></infDocRef>" +
+                "<infDocRef><nDoc>456</nDoc><serie>1</serie><dEmi>2025-03-02</dEmi><vDoc>20.00</vDoc></infDocRef></infCTeNorm>" +
+                "</infCte></CTeOS><protCTe versao=\"4.00\"><infProt><chCTe>52250312345678000195670010000000031000000031</chCTe><cStat>100</cStat></infProt></protCTe></cteOSProc>");
+
+            var cte = new ImportService().GetXml(_arquivo);
+
+            Assert.Equal(XmlTypeEnum.CteOs400, cte.XmlType);
+            Assert.Equal(new[] { "123", "456" }, cte.InfDocRef.Select(d => d.KeyDocReferenced));
+        }
     }
 }
