@@ -34,6 +34,8 @@ namespace TaxOne.Nfe.Sefaz.Evento_EntregaNFe_PL_v1_01
     public enum TEventoInfEventoTpEvento
     {
         [XmlEnum("110130")]
-        Item110130
+        Item110130,
+        [XmlEnum("110131")]
+        Item110131
     }
 }
