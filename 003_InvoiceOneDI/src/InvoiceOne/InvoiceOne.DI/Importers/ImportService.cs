@@ -197,7 +197,7 @@ namespace InvoiceOne.DI.Importers
         {
             var xdoc = XDocument.Parse(xml.XmlString);
             XNamespace ns = "http://www.portalfiscal.inf.br/nfe";
-            var vFrete = xdoc.Descendants(ns + "vFrete").FirstOrDefault()?.Value ?? "0.00";
+            var vFrete = xdoc.Descendants(ns + "ICMSTot").Elements(ns + "vFrete").FirstOrDefault()?.Value ?? "0.00";
             docReceived.ValorFrete = Decimal.Parse(vFrete, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture);
         }
 
