@@ -60,6 +60,40 @@ namespace InvoiceOne.Tests.Import
             Assert.True(File.Exists(Path.Combine(_pasta, "XmlInvalido", "pedido.xml")));
         }
 
+        // Uma NF-e de dois itens, cada um com o seu frete (10,00 e 15,00): o frete do documento recebido é o do total (25,00).
+        [Fact]
+        public void NfeComFreteNosItensGuardaOFreteDoTotal()
+        {
+            BancoDeTeste.Iniciar();
+            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
+            entidade.ID = 0;
+            entidade.CNPJ = "11444777000161";
+            entidade.Add();
+            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
+            configuracao.EntityId = entidade.ID;
+            configuracao.FolderEnabled = true;
+            configuracao.FolderXmlPath = _pasta;
+            configuracao.Add();
+            const string chave = "52250312345678000195550010000012351000012347";
+            var nfe = NfeDeTeste.NfeProc().Replace(NfeDeTeste.Chave, chave).Replace("<nNF>1234</nNF>", "<nNF>1235</nNF>")
+                .Replace(NfeDeTeste.CnpjDestinatario, entidade.CNPJ);
+            var item = nfe.Substring(nfe.IndexOf("<det "), nfe.IndexOf("<total>") - nfe.IndexOf("<det "));
+            nfe = nfe.Replace(item, item.Replace("<indTot>", "<vFrete>10.00</vFrete><indTot>") +
+                                    item.Replace("nItem=\"1\"", "nItem=\"2\"").Replace("<indTot>", "<vFrete>15.00</vFrete><indTot>"))
+                .Replace("<vBC>100.00</vBC><vICMS>17.00</vICMS><vICMSDeson>", "<vBC>200.00</vBC><vICMS>34.00</vICMS><vICMSDeson>")
+                .Replace("<vProd>100.00</vProd><vFrete>0.00</vFrete>", "<vProd>200.00</vProd><vFrete>25.00</vFrete>")
+                .Replace("<vNF>100.00</vNF>", "<vNF>225.00</vNF>").Replace("<vPag>100.00</vPag>", "<vPag>225.00</vPag>");
+            Directory.CreateDirectory(_pasta);
+            File.WriteAllText(Path.Combine(_pasta, "nfe-frete.xml"), nfe);
+
+            var indice = 1;
+            new ImportService().ProcessXmlFile(InOrOutEnum.Entrada, configuracao, new FileInfo(Path.Combine(_pasta, "nfe-frete.xml")), ref indice, "Serviço", true);
+
+            var recebido = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.KeyNfe, chave)).Single();
+            Assert.Equal(225m, recebido.DocTotal);
+            Assert.Equal(25m, recebido.ValorFrete);
+        }
+
         // The NFS-e folder import service (--import_doc_nfse_by_xml) started as Program starts it: an NFS-e whose service
         // has no item in SAP stays among the received documents with the program's message, and the next one is imported.
         // A seguinte, cujo serviço é um item sem NCM (incluído pela DI API) de um fornecedor do SAP, vira o documento do SAP
