@@ -260,6 +260,7 @@ namespace InvoiceOne.UI.Services
                             catch (System.Exception exception)
                             {
                                 AnunceProgressso(exception, batchId, batches);
+                                break;
                             }
                             connTrans.Commit();
                         }
