@@ -804,6 +804,8 @@ namespace InvoiceOne.DI.Importers.Xmls
         private void FillAddressProperties(Receiver business, CTe.TEndereco endereco)
         {
             business.AddrType = string.Empty;
+            if (endereco == null)
+                return;
             business.Street = endereco.xLgr;
             business.StreetNo = endereco.nro;
             business.Building = endereco.xCpl;
