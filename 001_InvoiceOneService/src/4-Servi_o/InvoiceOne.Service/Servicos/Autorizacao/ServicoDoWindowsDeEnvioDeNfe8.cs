@@ -149,6 +149,12 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                 if (_backgroundWorker.CancellationPending)
                 {
                     Log.Debug("Parado envio por que há um cancelamento.");
+                    if (balancearEnvio)
+                    {
+                        // no envio balanceado os documentos vieram reservados: libera este e os que restam
+                        _servicoAuxiliar.DesalocarDocumento(process.BatchId);
+                        continue;
+                    }
                     break;
                 }
 
