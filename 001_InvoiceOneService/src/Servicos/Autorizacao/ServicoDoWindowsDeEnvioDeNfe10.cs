@@ -151,6 +151,12 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                 if (this._backgroundWorker.CancellationPending)
                 {
                     Log.Debug("Parado envio por que há um cancelamento.");
+                    if (balancearEnvio)
+                    {
+                        // no envio balanceado os documentos vieram reservados: libera este e os que restam
+                        this._servicoAuxiliar.DesalocarDocumento(nota.BatchId);
+                        continue;
+                    }
                     break;
                 }
 
