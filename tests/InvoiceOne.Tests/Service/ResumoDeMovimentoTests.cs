@@ -62,5 +62,44 @@ namespace InvoiceOne.Tests.Service
                 Assert.Contains(" " + string.Format("{0:N}", 100m) + " ", EnvioDeEmailTests.Texto(relatorio));
             }
         }
+
+        // O último resumo de dias atrás (um dia sem envio: o serviço parado, um feriado): o resumo volta a ser mandado.
+        [Fact]
+        public void ResumoVoltaASerEnviadoDepoisDeDiasSemEnvio()
+        {
+            using (var smtp = new SmtpDeTeste())
+            {
+                var empresa = EmpresaDeTeste.Obter();
+                var email = DBInvOne.CreateObject<EmailDoResumo>();
+                email.CompanyId = empresa.CompanyId;
+                email.Email = "financeiro@empresateste.com.br";
+                email.Add();
+                var status = DBInvOne.CreateObject<StatusDoResumo>();
+                status.CompanyId = empresa.CompanyId;
+                status.StatusId = (int)ProcessStatusEnum.Rejected;
+                status.Descricao = "Rejeitada";
+                status.Add();
+                empresa.EnviarResumoNfe = true;
+                empresa.UltimoResumoNfe = DateTime.Today.AddDays(-3);
+                empresa.MailSmtpAddress = "127.0.0.1";
+                empresa.MailSmtpPort = smtp.Porta;
+                empresa.MailSmtpMail = "nfe@empresateste.com.br";
+                empresa.Update();
+                ServiceConfig.LimiteDeConsumo = "100000";
+                var servico = ApiDeRecebimentoTests.IniciarServico("--servicoenvioresumomovimentos");
+                try
+                {
+                    Assert.NotEmpty(smtp.Conversa);
+                }
+                finally
+                {
+                    typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+                    empresa.EnviarResumoNfe = false;
+                    empresa.Update();
+                }
+
+                Assert.Contains("financeiro@empresateste.com.br", string.Join("\n", smtp.Mensagens));
+            }
+        }
     }
 }
