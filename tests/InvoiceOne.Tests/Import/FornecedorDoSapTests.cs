@@ -112,6 +112,29 @@ namespace InvoiceOne.Tests.Import
             Assert.Equal("nfe", BancoDeTeste.Sql($"SELECT \"FileName\" FROM \"{banco}\".\"ATC1\" WHERE \"FileExt\" = 'xml'"));
         }
 
+        // Uma NF-e recebida pela API REST (ServioApiDfe.AddByApi, como o ModuloApi a chama) numa empresa configurada para incluir no
+        // SAP após o recebimento pela API, e só isso: o --incl_nfe_cte a inclui no SAP.
+        [Fact]
+        public void NfeRecebidaPelaApiEhIncluidaNoSap()
+        {
+            var chave = "52250312123123000107550010000012381000012388";
+            // a IE da empresa no destinatário: a API acha a empresa pelo CNPJ e pela IE
+            ImportarNoSap("66555444000100", "F910", "12123123000107", "P910", chave, c => c.IncluirNoSapAposRecebimentoApi = true,
+                xml => xml.Replace("<IE>202020202</IE>", "<IE>111111111119</IE>"));
+            var resposta = new InvoiceOne.DI.ApiRestDfe.ServioApiDfe().AddByApi(File.ReadAllText(Path.Combine(_pasta, "nfe.xml")), InOrOutEnum.Entrada);
+            Assert.Contains("recebido com sucesso", resposta);
+            Assert.Equal(DocReceivedStatusEnum.DocReceivedApi, Recebido(chave).StatusEnum);
+            ServiceConfig.LimiteDeConsumo = "100000";
+            var servico = ApiDeRecebimentoTests.IniciarServico("--incl_nfe_cte");
+            for (var i = 0; i < 300 && Recebido(chave).StatusEnum == DocReceivedStatusEnum.DocReceivedApi; i++)
+                Thread.Sleep(200);
+            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+
+            var documento = Recebido(chave);
+            Assert.Equal(DocReceivedStatusEnum.Imported, documento.StatusEnum);
+            Assert.Equal("F910", BancoDeTeste.Sql($"SELECT \"CardCode\" FROM \"{BancoDeTeste.CompanyDb}\".\"OPCH\" WHERE \"DocEntry\" = {documento.DocEntry}"));
+        }
+
         // Uma empresa própria com a sua configuração de recebimento (inclusão na nota fiscal de entrada), um fornecedor e um item
         // do SAP incluídos pela DI e a NF-e deles na pasta de importação.
         private ReceiptSetting ImportarNoSap(string cnpj, string cardCode, string cnpjFornecedor, string itemCode, string chave,
