@@ -139,6 +139,33 @@ namespace InvoiceOne.Tests.Import
             Assert.Equal(150m, BancoDeTeste.Sql($"SELECT \"DocTotal\" FROM \"{entidade.CompanyDb}\".\"OPCH\" WHERE \"DocEntry\" = {recebidos[1].DocEntry}"));
         }
 
+        // Uma empresa cuja pasta de NFS-e configurada não existe (ainda não criada, ou apagada) não impede o --import_doc_nfse_by_xml
+        // de importar a pasta da empresa seguinte.
+        [Fact]
+        public void PastaDeNfseInexistenteNaoImpedeAImportacaoDaEmpresaSeguinte()
+        {
+            var entidades = new[] { "22333444000181", "88999000000198" }.Select(cnpj =>
+            {
+                var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
+                entidade.ID = 0;
+                entidade.CNPJ = cnpj;
+                entidade.Add();
+                var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
+                configuracao.EntityId = entidade.ID;
+                configuracao.FolderNfseInputEnabled = true;
+                configuracao.FolderXmlNfsePathEntry = cnpj == "22333444000181" ? Path.Combine(_pasta, "inexistente") : _pasta;
+                configuracao.Add();
+                return entidade;
+            }).ToList();
+            Directory.CreateDirectory(_pasta);
+            File.WriteAllText(Path.Combine(_pasta, "1.xml"), Nfse(13, entidades[1].CNPJ));
+            InvoiceOne.Service.Configuration.ServiceConfig.LimiteDeConsumo = "100000";
+
+            ServidoresExternos.ServidorLocal.ExecutarServico("--import_doc_nfse_by_xml", () => Recebidos(entidades[1].ID).Any());
+
+            Assert.Equal(new[] { "13" }, Recebidos(entidades[1].ID).Select(r => r.Serial.ToString()));
+        }
+
         private static List<DocReceived> Recebidos(int entidadeId)
         {
             return DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidadeId));
