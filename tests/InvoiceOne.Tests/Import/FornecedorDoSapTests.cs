@@ -1,12 +1,8 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.ServiceProcess;
-using System.Threading;
 using InvoiceOne.DI.Importers;
 using InvoiceOne.Service.Configuration;
 using InvoiceOne.Tests.Infra;
-using InvoiceOne.Tests.Service;
 using SAPbobsCOM;
 using TaxOne.DI.Sbo;
 using Xunit;
@@ -66,10 +62,7 @@ namespace InvoiceOne.Tests.Import
             item.ItemName = "PRODUTO DE TESTE";
             Assert.Equal(0, item.Add());
             ServiceConfig.LimiteDeConsumo = "100000";
-            var servico = ApiDeRecebimentoTests.IniciarServico("--incl_nfe_cte");
-            for (var i = 0; i < 300 && Recebido().StatusEnum == DocReceivedStatusEnum.DataFound; i++)
-                Thread.Sleep(200);
-            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+            ServidoresExternos.ServidorLocal.ExecutarServico("--incl_nfe_cte", () => Recebido().StatusEnum != DocReceivedStatusEnum.DataFound);
 
             var documento = Recebido();
             Assert.Equal(DocReceivedStatusEnum.Imported, documento.StatusEnum);
@@ -125,10 +118,7 @@ namespace InvoiceOne.Tests.Import
             Assert.Contains("recebido com sucesso", resposta);
             Assert.Equal(DocReceivedStatusEnum.DocReceivedApi, Recebido(chave).StatusEnum);
             ServiceConfig.LimiteDeConsumo = "100000";
-            var servico = ApiDeRecebimentoTests.IniciarServico("--incl_nfe_cte");
-            for (var i = 0; i < 300 && Recebido(chave).StatusEnum == DocReceivedStatusEnum.DocReceivedApi; i++)
-                Thread.Sleep(200);
-            typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+            ServidoresExternos.ServidorLocal.ExecutarServico("--incl_nfe_cte", () => Recebido(chave).StatusEnum != DocReceivedStatusEnum.DocReceivedApi);
 
             var documento = Recebido(chave);
             Assert.Equal(DocReceivedStatusEnum.Imported, documento.StatusEnum);
@@ -178,7 +168,7 @@ namespace InvoiceOne.Tests.Import
 
         private static DocReceived Recebido()
         {
-            return InvoiceOne.DI.DBInvOne.GetAll<DocReceived>(new System.Collections.Generic.KeyValuePair<string, object>(DocReceived.FieldsName.KeyNfe, Chave)).Single();
+            return Recebido(Chave);
         }
     }
 }

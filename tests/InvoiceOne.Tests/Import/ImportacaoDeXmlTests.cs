@@ -65,15 +65,11 @@ namespace InvoiceOne.Tests.Import
         public void NfeComFreteNosItensGuardaOFreteDoTotal()
         {
             BancoDeTeste.Iniciar();
-            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
-            entidade.ID = 0;
-            entidade.CNPJ = "11444777000161";
-            entidade.Add();
-            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
-            configuracao.EntityId = entidade.ID;
-            configuracao.FolderEnabled = true;
-            configuracao.FolderXmlPath = _pasta;
-            configuracao.Add();
+            var (entidade, configuracao) = NovaEmpresa("11444777000161", c =>
+            {
+                c.FolderEnabled = true;
+                c.FolderXmlPath = _pasta;
+            });
             const string chave = "52250312345678000195550010000012351000012347";
             var nfe = NfeDeTeste.NfeProc().Replace(NfeDeTeste.Chave, chave).Replace("<nNF>1234</nNF>", "<nNF>1235</nNF>")
                 .Replace(NfeDeTeste.CnpjDestinatario, entidade.CNPJ);
@@ -101,17 +97,13 @@ namespace InvoiceOne.Tests.Import
         [Fact]
         public void NfseSemItemNoSapFicaGuardadaEAProximaEhImportada()
         {
-            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
-            entidade.ID = 0;
-            entidade.CNPJ = "77888999000181";
-            entidade.Add();
-            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
-            configuracao.EntityId = entidade.ID;
-            configuracao.FolderNfseInputEnabled = true;
-            configuracao.FolderXmlNfsePathEntry = _pasta;
-            configuracao.DocNfseInputEnabled = true;
-            configuracao.DocInputDocTypeNfseId = 18;
-            configuracao.Add();
+            var entidade = NovaEmpresa("77888999000181", c =>
+            {
+                c.FolderNfseInputEnabled = true;
+                c.FolderXmlNfsePathEntry = _pasta;
+                c.DocNfseInputEnabled = true;
+                c.DocInputDocTypeNfseId = 18;
+            }).entidade;
             Directory.CreateDirectory(_pasta);
             File.WriteAllText(Path.Combine(_pasta, "1.xml"), Nfse(11, entidade.CNPJ));
             File.WriteAllText(Path.Combine(_pasta, "2.xml"), Nfse(12, entidade.CNPJ).Replace("010101", "010102"));
@@ -144,19 +136,11 @@ namespace InvoiceOne.Tests.Import
         [Fact]
         public void PastaDeNfseInexistenteNaoImpedeAImportacaoDaEmpresaSeguinte()
         {
-            var entidades = new[] { "22333444000181", "88999000000198" }.Select(cnpj =>
+            var entidades = new[] { "22333444000181", "88999000000198" }.Select(cnpj => NovaEmpresa(cnpj, c =>
             {
-                var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
-                entidade.ID = 0;
-                entidade.CNPJ = cnpj;
-                entidade.Add();
-                var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
-                configuracao.EntityId = entidade.ID;
-                configuracao.FolderNfseInputEnabled = true;
-                configuracao.FolderXmlNfsePathEntry = cnpj == "22333444000181" ? Path.Combine(_pasta, "inexistente") : _pasta;
-                configuracao.Add();
-                return entidade;
-            }).ToList();
+                c.FolderNfseInputEnabled = true;
+                c.FolderXmlNfsePathEntry = cnpj == "22333444000181" ? Path.Combine(_pasta, "inexistente") : _pasta;
+            }).entidade).ToList();
             Directory.CreateDirectory(_pasta);
             File.WriteAllText(Path.Combine(_pasta, "1.xml"), Nfse(13, entidades[1].CNPJ));
             InvoiceOne.Service.Configuration.ServiceConfig.LimiteDeConsumo = "100000";
@@ -164,6 +148,20 @@ namespace InvoiceOne.Tests.Import
             ServidoresExternos.ServidorLocal.ExecutarServico("--import_doc_nfse_by_xml", () => Recebidos(entidades[1].ID).Any());
 
             Assert.Equal(new[] { "13" }, Recebidos(entidades[1].ID).Select(r => r.Serial.ToString()));
+        }
+
+        // Uma empresa só do teste (a empresa de teste com outro CNPJ) com a sua configuração de recebimento.
+        private static (Entidade entidade, ReceiptSetting configuracao) NovaEmpresa(string cnpj, Action<ReceiptSetting> configurar)
+        {
+            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
+            entidade.ID = 0;
+            entidade.CNPJ = cnpj;
+            entidade.Add();
+            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
+            configuracao.EntityId = entidade.ID;
+            configurar(configuracao);
+            configuracao.Add();
+            return (entidade, configuracao);
         }
 
         private static List<DocReceived> Recebidos(int entidadeId)

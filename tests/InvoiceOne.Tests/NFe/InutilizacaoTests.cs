@@ -67,7 +67,7 @@ namespace InvoiceOne.Tests.NFe
         }
 
         // Uma faixa da sequência de NF-e do SAP (NFN1, modelo 39), salva como a tela a salva.
-        private static DisablingProcess Faixa(int de, int ate)
+        internal static DisablingProcess Faixa(int de, int ate)
         {
             var empresa = EmpresaDeTeste.Obter();
             BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"NFN1\" SELECT 8, 'NF-e série 2', 39 WHERE NOT EXISTS (SELECT 1 FROM \"{BancoDeTeste.CompanyDb}\".\"NFN1\" WHERE \"SeqCode\" = 8)");

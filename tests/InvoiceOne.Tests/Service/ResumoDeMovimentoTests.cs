@@ -24,35 +24,7 @@ namespace InvoiceOne.Tests.Service
             using (var smtp = new SmtpDeTeste())
             {
                 NotaDeTeste.Nova();
-                var empresa = EmpresaDeTeste.Obter();
-                // o que a tela "Configuração do Resumo" grava: um e-mail e um status
-                var email = DBInvOne.CreateObject<EmailDoResumo>();
-                email.CompanyId = empresa.CompanyId;
-                email.Email = "gerente@empresateste.com.br";
-                email.Add();
-                var status = DBInvOne.CreateObject<StatusDoResumo>();
-                status.CompanyId = empresa.CompanyId;
-                status.StatusId = (int)ProcessStatusEnum.Process;
-                status.Descricao = "Em processamento";
-                status.Add();
-                empresa.EnviarResumoNfe = true;
-                empresa.UltimoResumoNfe = DateTime.Today.AddDays(-1);
-                empresa.MailSmtpAddress = "127.0.0.1";
-                empresa.MailSmtpPort = smtp.Porta;
-                empresa.MailSmtpMail = "nfe@empresateste.com.br";
-                empresa.Update();
-                ServiceConfig.LimiteDeConsumo = "100000";
-                try
-                {
-                    var servico = ApiDeRecebimentoTests.IniciarServico("--servicoenvioresumomovimentos");
-                    Assert.NotEmpty(smtp.Conversa);
-                    typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
-                }
-                finally
-                {
-                    empresa.EnviarResumoNfe = false;
-                    empresa.Update();
-                }
+                EnviarResumo(smtp, "gerente@empresateste.com.br", ProcessStatusEnum.Process, "Em processamento", DateTime.Today.AddDays(-1));
 
                 var mensagem = string.Join("\n", smtp.Mensagens);
                 Assert.Contains("gerente@empresateste.com.br", mensagem);
@@ -69,36 +41,43 @@ namespace InvoiceOne.Tests.Service
         {
             using (var smtp = new SmtpDeTeste())
             {
-                var empresa = EmpresaDeTeste.Obter();
-                var email = DBInvOne.CreateObject<EmailDoResumo>();
-                email.CompanyId = empresa.CompanyId;
-                email.Email = "financeiro@empresateste.com.br";
-                email.Add();
-                var status = DBInvOne.CreateObject<StatusDoResumo>();
-                status.CompanyId = empresa.CompanyId;
-                status.StatusId = (int)ProcessStatusEnum.Rejected;
-                status.Descricao = "Rejeitada";
-                status.Add();
-                empresa.EnviarResumoNfe = true;
-                empresa.UltimoResumoNfe = DateTime.Today.AddDays(-3);
-                empresa.MailSmtpAddress = "127.0.0.1";
-                empresa.MailSmtpPort = smtp.Porta;
-                empresa.MailSmtpMail = "nfe@empresateste.com.br";
-                empresa.Update();
-                ServiceConfig.LimiteDeConsumo = "100000";
-                var servico = ApiDeRecebimentoTests.IniciarServico("--servicoenvioresumomovimentos");
-                try
-                {
-                    Assert.NotEmpty(smtp.Conversa);
-                }
-                finally
-                {
-                    typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
-                    empresa.EnviarResumoNfe = false;
-                    empresa.Update();
-                }
+                EnviarResumo(smtp, "financeiro@empresateste.com.br", ProcessStatusEnum.Rejected, "Rejeitada", DateTime.Today.AddDays(-3));
 
                 Assert.Contains("financeiro@empresateste.com.br", string.Join("\n", smtp.Mensagens));
+            }
+        }
+
+        // O que a tela "Configuração do Resumo" grava (um e-mail e um status) e a empresa com o resumo ligado, o último mandado em
+        // `ultimoResumo`; o serviço do resumo (--servicoenvioresumomovimentos) manda o do dia ao SMTP, e o resumo volta a ser desligado.
+        private static void EnviarResumo(SmtpDeTeste smtp, string endereco, ProcessStatusEnum statusId, string descricao, DateTime ultimoResumo)
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            var email = DBInvOne.CreateObject<EmailDoResumo>();
+            email.CompanyId = empresa.CompanyId;
+            email.Email = endereco;
+            email.Add();
+            var status = DBInvOne.CreateObject<StatusDoResumo>();
+            status.CompanyId = empresa.CompanyId;
+            status.StatusId = (int)statusId;
+            status.Descricao = descricao;
+            status.Add();
+            empresa.EnviarResumoNfe = true;
+            empresa.UltimoResumoNfe = ultimoResumo;
+            empresa.MailSmtpAddress = "127.0.0.1";
+            empresa.MailSmtpPort = smtp.Porta;
+            empresa.MailSmtpMail = "nfe@empresateste.com.br";
+            empresa.Update();
+            ServiceConfig.LimiteDeConsumo = "100000";
+            var servico = ApiDeRecebimentoTests.IniciarServico("--servicoenvioresumomovimentos");
+            try
+            {
+                Assert.NotEmpty(smtp.Conversa);
+            }
+            finally
+            {
+                typeof(ServiceBase).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(servico, null);
+                empresa.EnviarResumoNfe = false;
+                empresa.Update();
             }
         }
     }

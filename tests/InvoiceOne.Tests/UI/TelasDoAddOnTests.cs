@@ -144,17 +144,8 @@ namespace InvoiceOne.Tests.UI
         public void InutilizacaoRetransmitidaPelaApiParaNoCancelar()
         {
             var empresa = EmpresaDeTeste.Obter();
-            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"NFN1\" SELECT 8, 'NF-e série 2', 39 WHERE NOT EXISTS (SELECT 1 FROM \"{BancoDeTeste.CompanyDb}\".\"NFN1\" WHERE \"SeqCode\" = 8)");
-            var faixa = DBInvOne.CreateObject<DisablingProcess>();
-            faixa.CompanyId = empresa.CompanyId;
-            faixa.ModelId = 8;
-            faixa.Year = DateTime.Today.Year;
-            faixa.SerieStr = "2";
-            faixa.SerialFrom = faixa.SerialTo = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 70;
-            faixa.Reason = "Numeracao pulada por erro no SAP";
-            faixa.UserName = "testes";
-            faixa.StatusEnum = ProcessStatusEnum.SendDisabling;
-            faixa.Add();
+            var numero = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 70;
+            var faixa = NFe.InutilizacaoTests.Faixa(numero, numero);
             empresa.ApiEnabled = true;
             empresa.ProvedorSefazIdEnum = InvoiceOne.DI.Settings.ProvedorSefazEnum.SefazEmMassaSoap;
             empresa.Update();
