@@ -126,15 +126,23 @@ namespace InvoiceOne.Tests.Import
             return configuracao;
         }
 
-        // Os passos de DownloadDeEventosPorNsu das NF-e que seguem a verificação da licença.
+        // Os passos de DownloadDeEventosPorNsu das NF-e que seguem a verificação da licença, lote a lote (a SEFAZ dá até 50
+        // documentos em cada) até o maior NSU; devolve o último lote com os documentos de todos.
         private static RetornoDistribuicaoDfe Baixar(ServicoDistribuicaoDfeNfe servico, ReceiptSetting configuracao)
         {
-            configuracao = DBInvOne.GetByKey<ReceiptSetting>(configuracao.EntityId);
-            var entidade = DBTaxOne.GetByKey<Entidade>(configuracao.EntityId);
-            var requisicao = (RequisicaoDaDistribuicaoDfe)Passo(servico, "ObterRequisicaoDaDistribuicaoDfe", configuracao, entidade);
-            var retorno = ((IComunicadorDaSefazDaNotaFiscal)Campo(servico, "_servicoDeComunicacao")).ConsultaDFe(requisicao);
-            Passo(servico, "AddPorSchema", configuracao, retorno, entidade, configuracao.CodigoNsu, false);
-            Passo(servico, "SalvarUltimoNsu", configuracao, retorno);
+            var documentos = new List<ArquivoZipDaNfe>();
+            RetornoDistribuicaoDfe retorno;
+            do
+            {
+                configuracao = DBInvOne.GetByKey<ReceiptSetting>(configuracao.EntityId);
+                var entidade = DBTaxOne.GetByKey<Entidade>(configuracao.EntityId);
+                var requisicao = (RequisicaoDaDistribuicaoDfe)Passo(servico, "ObterRequisicaoDaDistribuicaoDfe", configuracao, entidade);
+                retorno = ((IComunicadorDaSefazDaNotaFiscal)Campo(servico, "_servicoDeComunicacao")).ConsultaDFe(requisicao);
+                Passo(servico, "AddPorSchema", configuracao, retorno, entidade, configuracao.CodigoNsu, false);
+                Passo(servico, "SalvarUltimoNsu", configuracao, retorno);
+                documentos.AddRange(retorno.docZip);
+            } while (retorno.ultNSU != retorno.maxNSU);
+            retorno.docZip = documentos;
             return retorno;
         }
 
