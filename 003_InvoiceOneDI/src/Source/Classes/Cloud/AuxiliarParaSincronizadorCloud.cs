@@ -32,7 +32,7 @@ namespace InvoiceOne.DI.ApiRest.Cloud
                 var histCancelavo = histProcess.FirstOrDefault(x => x.XmlProcEvento.Length > 0);
                 return histCancelavo?.XmlProcEvento.UnZipStr() ?? string.Empty;
             }
-            return histProcess.OrderByDescending(c => c.DateAdd).Last().XmlDeRetorno.UnZipStr();
+            return histProcess.OrderByDescending(c => c.DateAdd).First().XmlDeRetorno.UnZipStr();
         }
         public string ObterXmlEnvio(Process process)
         {
