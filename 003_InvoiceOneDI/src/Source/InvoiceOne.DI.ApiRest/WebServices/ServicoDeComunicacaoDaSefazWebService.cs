@@ -393,7 +393,7 @@ namespace InvoiceOne.DI.ApiRest
                     return;
                 }
                 mensagem = "Arquivo DANFe já encontrada no caminho " + this.GetFileName(setting, process) + ".";
-                fileNameDanfe = filePath;
+                fileNameDanfe = this.GetFileName(setting, process);
                 this._processService.AddHistoricBy(process.BatchId, mensagem, ProcessStatusEnum.MaintenanceFile);
             }
             catch (Exception ex)
