@@ -87,8 +87,7 @@ namespace InvoiceOne.DI.Processes
 
 
             // 2. Fallback para Código do Imposto
-            if (!string.IsNullOrWhiteSpace(cClassTribCodigoImposto) ||
-                !string.IsNullOrWhiteSpace(cClassTribRegCodigoImposto))
+            if (!string.IsNullOrWhiteSpace(cClassTribCodigoImposto))
             {
                 resultado.CClassTrib = cClassTribCodigoImposto;
                 resultado.CClassTribReg = cClassTribRegPriorizado;
