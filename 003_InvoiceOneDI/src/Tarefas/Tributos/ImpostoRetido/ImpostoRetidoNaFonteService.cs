@@ -71,7 +71,7 @@ namespace InvoiceOne.DI.Processes
             tableDescricaoDesoneracao.Collumns.Add(fieldDescricaoDesoneracao);
             
             var tableQueryImpostoRetido = new TableQuery(new DocumentWithholdingTax(), true, "T0");
-            var tableQueryDescricaoRetencao = new TableQuery(tableDescricaoDesoneracao, true, "T1");
+            var tableQueryDescricaoRetencao = new TableQuery(tableDescricaoDesoneracao, true, "T0");
 
             var collumns = new TableAdapterFieldCollection();
 
