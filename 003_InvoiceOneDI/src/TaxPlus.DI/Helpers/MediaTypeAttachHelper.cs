@@ -38,7 +38,7 @@ namespace InvoiceOne.DI.Helpers
 				if (IsEnvironment64Bits())
 				{
 					UInt64 mimeType;
-					_ = FindMimeFromData(0, null, data, MimeSampleSize64, null, 0, out mimeType, 0);
+					_ = FindMimeFromData(0, null, data, Math.Min((UInt64)data.Length, MimeSampleSize64), null, 0, out mimeType, 0);
 					var mimeTypePtr = new IntPtr((long)mimeType);
 					string mime = Marshal.PtrToStringUni(mimeTypePtr);
 					Marshal.FreeCoTaskMem(mimeTypePtr);
@@ -47,7 +47,7 @@ namespace InvoiceOne.DI.Helpers
 				else
 				{
 					UInt32 mimeType;
-					_ = FindMimeFromData(0, null, data, MimeSampleSize, null, 0, out mimeType, 0);
+					_ = FindMimeFromData(0, null, data, Math.Min((UInt32)data.Length, MimeSampleSize), null, 0, out mimeType, 0);
 					var mimeTypePtr = new IntPtr((long)mimeType);
 					string mime = Marshal.PtrToStringUni(mimeTypePtr);
 					Marshal.FreeCoTaskMem(mimeTypePtr);
