@@ -143,7 +143,8 @@ namespace InvoiceOne.DI.Importers.Xmls
                 var emptyNamespace = string.IsNullOrWhiteSpace(p.Key);
                 var ns = emptyNamespace ? "xmlns" : "xmlns:" + p.Key;
                 xmlString = xmlString.Replace(string.Format("{0}=\"{1}\"", ns, p.Value), string.Empty);
-                xmlString = xmlString.Replace(p.Key + ":", string.Empty);
+                if (!emptyNamespace)
+                    xmlString = xmlString.Replace(p.Key + ":", string.Empty);
             }
 
             return xmlString;
