@@ -31,7 +31,7 @@ namespace InvoiceOne.DI.Importers.Xmls
 
         private void TryLetIcms()
         {
-            var icms = GetIcmsTag();
+            var icms = GetIcmsTag() ?? new global::Nfe200.ProcNfe.TNFeInfNFeDetImpostoICMS();
             var ipi = GetIpiTag();
 
             TaxForIcms = new DocumentTaxAmount();
