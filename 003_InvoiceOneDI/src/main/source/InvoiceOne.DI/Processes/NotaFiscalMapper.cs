@@ -217,7 +217,7 @@ namespace InvoiceOne.DI.Processes
                 Value1Column = new QueryParam(taxType.Collumns[TaxAuthoritiesType.FieldsName.AbsId])
             })));
             taxAmountQuery.Where.Add(new QueryParam(documentTaxAmount.Collumns[DocumentTaxAmount.FieldsName.DocEntry], _doc.DocEntry));
-            taxAmountQuery.Where.Add(new QueryParam(documentTaxAmount.Collumns[DocumentTaxAmount.FieldsName.RelateType], eCondition.Equal, 11));
+            taxAmountQuery.Where.Add(new QueryParam(documentTaxAmount.Collumns[DocumentTaxAmount.FieldsName.RelateType], eCondition.Equal, 1));
 
             var taxOneTaxCategories = _taxCategories.SelectMany(c => c.Value).ToList();
             WhereCollection whereTaxOne = new WhereCollection();
