@@ -136,7 +136,7 @@ namespace InvoiceOne.DI.ApiRest
             string strMsg;
             try
             {
-                RemoverQuebraDeLinhas(conteudo);
+                conteudo = RemoverQuebraDeLinhas(conteudo);
 
                 strMsg = "Removida quebra de linhas do documento " + chaveAcesso;
                 _log.InfoFormat(strMsg);
