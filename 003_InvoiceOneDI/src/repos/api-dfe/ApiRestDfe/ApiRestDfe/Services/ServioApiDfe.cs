@@ -1002,7 +1002,8 @@ namespace InvoiceOne.DI.ApiRestDfe
 
             var readText = File.ReadAllBytes(nomeArquivo); 
 
-            return Encoding.Default.GetString(readText, 0, readText.Length);
+            // a página de código do Encoding.Default do Windows em português (1252): cada byte vira um caractere, também sob o Mono
+            return Encoding.GetEncoding(1252).GetString(readText, 0, readText.Length);
         }
 
         private DadosDaNfe ObterProcess(SettingCompany company, int numero, int documento)
