@@ -155,9 +155,9 @@ namespace InvoiceOne.DI.Importers.NfseWeb
 
         private void ConverterJsonNfse(IntegracaoNfst integracao, RetornoDaSolicitacao retorno, ReceiptSetting configuracoes, Entidade entidade)
         {
-            try
+            foreach (var retjson in retorno.notas)
             {
-                foreach (var retjson in retorno.notas)
+                try
                 {
                     var xmlConvertido = _servicoDeConversorDeXml.ConverterJson(retjson, configuracoes);
 
@@ -176,13 +176,17 @@ namespace InvoiceOne.DI.Importers.NfseWeb
                     }
                     catch (Exception e)
                     {
-                        Log.Error("Erro ao inserir documento. :: Erro: " + e.Message);
+                        var mensagemInsercao = "Erro ao inserir documento. :: Erro: " + e.Message;
+                        _servicoDeInfraNotaTomada.AddHist(integracao, mensagemInsercao, IntegracaoNfstStatusEnum.ErroInterno, 0);
+                        Log.Error(mensagemInsercao);
                     }
                 }
-            }
-            catch (Exception e)
-            {
-                Log.Error("Erro ao pedir consulta. :: Erro: " + e.Message);
+                catch (Exception e)
+                {
+                    var mensagem = "Erro ao pedir consulta. :: Erro: " + e.Message;
+                    _servicoDeInfraNotaTomada.AddHist(integracao, mensagem, IntegracaoNfstStatusEnum.ErroInterno, 0);
+                    Log.Error(mensagem);
+                }
             }
         }
 
