@@ -73,12 +73,15 @@ namespace Nampula.DI
             // Todas as tabelas primeiro: as sementes e o OnAfterCreate de uma tabela podem gravar em outra.
             var tables = GetTables().ToList();
             var newTables = new HashSet<TableAdapter>();
+            var pending = 0;
             foreach (var table in tables)
                 Try(table.TableName, () =>
                 {
+                    pending++;
                     table.Create();
                     if (table.Created)
                         newTables.Add(table);
+                    pending--;
                 });
             foreach (var table in tables)
                 Try(table.TableName, () =>
@@ -88,7 +91,11 @@ namespace Nampula.DI
                     LoadInicialValues(table, newTables.Contains(table));
                 });
             foreach (var procedure in GetProcedures())
-                Try(procedure.Name, () => CreateProcedure(procedure));
+                Try(procedure.Name, () => { pending++; CreateProcedure(procedure); pending--; });
+
+            // uma tabela ou procedure que não foi criada deixa a versão sem gravar, e o próximo Start tenta de novo
+            if (pending > 0)
+                return;
 
             versionTable.Version = newVersion.ToString();
             versionTable.UpdateDate = DateTime.Now;
