@@ -14,6 +14,10 @@ namespace Nampula.DI
             : this(pField, eCondition.Equal, pValue)
         { }
 
+        public QueryParam(TableAdapterField pField, int pValue)
+            : this(pField, eCondition.Equal, (object)pValue)
+        { }
+
         public QueryParam(TableAdapterField pField, eCondition pCondition)
             : this(pField, pCondition, null)
         { }
@@ -31,6 +35,11 @@ namespace Nampula.DI
         {
             Value2 = pValue2;
         }
+
+        /// <summary>Field entre pValue1 e pValue2 (ambos incluídos).</summary>
+        public QueryParam(TableAdapterField pField, int pValue1, object pValue2)
+            : this(pField, (object)pValue1, pValue2)
+        { }
 
         /// <summary>Uma condição sobre a coluna de nome pFieldName da tabela da consulta.</summary>
         public QueryParam(string pFieldName, System.Data.DbType pDbType, object pValue, eCondition pCondition)
