@@ -43,7 +43,16 @@ namespace Nampula.DI
             }
             if (pAtomic && Root.m_DbTransaction == null)
             {
-                Root.m_DbTransaction = Root.m_DbConnection.BeginTransaction();
+                try
+                {
+                    Root.m_DbTransaction = Root.m_DbConnection.BeginTransaction();
+                }
+                catch
+                {
+                    if (m_Root == null)
+                        Close();
+                    throw;
+                }
                 Root.m_Doomed = false;
                 m_OwnsTransaction = true;
             }
