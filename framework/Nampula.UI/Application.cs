@@ -80,8 +80,10 @@ namespace Nampula.UI
 
         private void SapAppEvent(SAPbouiCOM.BoAppEventTypes pEventType)
         {
-            if (pEventType == SAPbouiCOM.BoAppEventTypes.aet_LanguageChanged) return;
-            ShutDown();
+            if (pEventType == SAPbouiCOM.BoAppEventTypes.aet_ShutDown
+                || pEventType == SAPbouiCOM.BoAppEventTypes.aet_CompanyChanged
+                || pEventType == SAPbouiCOM.BoAppEventTypes.aet_ServerTerminition)
+                ShutDown();
         }
 
         private void ShutDown()
