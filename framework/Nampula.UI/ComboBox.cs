@@ -56,6 +56,7 @@ namespace Nampula.UI
     {
         private readonly System.Windows.Forms.ComboBox _box;
         private bool _filling;
+        private ValidValue _selected;
 
         public ComboBox()
         {
@@ -63,6 +64,7 @@ namespace Nampula.UI
             _box = new System.Windows.Forms.ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
             _box.SelectedIndexChanged += (s, e) =>
             {
+                _selected = Selected;
                 if (_filling) return;
                 SelectedValueChanged?.Invoke(this, EventArgs.Empty);
                 OnEditValueChanged();
@@ -138,7 +140,7 @@ namespace Nampula.UI
 
         private void Fill()
         {
-            var selected = Selected?.Value;
+            var selected = _selected?.Value;
             _filling = true;
             try
             {
@@ -151,6 +153,7 @@ namespace Nampula.UI
                 _filling = false;
             }
             if (selected != null) Select(selected);
+            _selected = Selected;
         }
     }
 }
