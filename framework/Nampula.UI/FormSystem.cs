@@ -78,7 +78,9 @@ namespace Nampula.UI
             {
                 try
                 {
-                    h.Value.Invoke(this, new object[] { pEvent, true });
+                    var args = new object[] { pEvent, true };
+                    h.Value.Invoke(this, args);
+                    if (pEvent.BeforeAction && !(bool)args[1]) return false;
                 }
                 catch (TargetInvocationException ex)
                 {
