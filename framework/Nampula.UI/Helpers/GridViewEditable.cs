@@ -93,6 +93,7 @@ namespace Nampula.UI.Helpers
             if (item == null) return;
             _lines.Remove(item);
             FillAll();
+            _view.RefreshData();
             OnRemoveList?.Invoke(this, new GridViewEditableEventArgs(item));
         }
     }
