@@ -14,6 +14,8 @@ namespace CTe_v300
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
     public class TCTeInfCteComplXObs
     {
+        [XmlText]
+        public string Value { get; set; }
         [XmlElement("ObsCont")]
         public TCTeInfCteComplObsCont[] ObsCont { get; set; }
     }
