@@ -27,6 +27,7 @@ namespace InvoiceOne.DI.Events.Schemes
             public string dhEvento { get; set; }
             public TEventoInfEventoTpEvento tpEvento { get; set; }
             public string nSeqEvento { get; set; }
+            public string verEvento { get; set; }
             public detEvento detEvento { get; set; }
             [XmlAttribute(DataType = "ID")]
             public string Id { get; set; }

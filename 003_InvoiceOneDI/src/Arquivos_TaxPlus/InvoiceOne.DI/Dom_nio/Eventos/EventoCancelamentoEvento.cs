@@ -66,6 +66,7 @@ namespace InvoiceOne.DI.Events
                     .Substring(0, 2)
                     .ParseEnumItem<EventoCancelamentoEvento.TCOrgaoIBGE>("cOrgao", _companySource.TableName, CompanySource.FieldsName.IbgeCode),
                 nSeqEvento = _eventProcess.NumSeqEvent.ToString(CultureInfo.InvariantCulture),
+                verEvento = "1.00",
 
                 tpEvento = EventoCancelamentoEvento.TEventoInfEventoTpEvento._110111,
                 dhEvento = FormatarDeFusoHorario.ObterFormatoW3C(_entidade.DataHoraUsuarioLogado, _entidade.FusoHorarioPersonalizado, _entidade.FusoHorarioId, _entidade.FusoHorarioVerao),
