@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Nampula.DI;
 using Nampula.DI.SqlDialects;
 using SAPbobsCOM;
@@ -59,15 +60,24 @@ namespace TaxOne.Infra.Regularidade.Configuracoes
         private static void CriarCampo(ICompany company, string nome, string descricao, BoFieldTypes tipo, int tamanho)
         {
             var campo = (UserFieldsMD)company.GetBusinessObject(BoObjectTypes.oUserFields);
-            campo.TableName = CamposDeUsuarioDeRegularidade.Tabela;
-            campo.Name = nome;
-            campo.Description = descricao;
-            campo.Type = tipo;
-            if (tamanho > 0)
-                campo.EditSize = tamanho;
-            var retorno = campo.Add();
-            if (retorno != 0 && retorno != CampoJaExiste)
-                throw new Exception($"Erro ao criar o campo [U_{nome}] na tabela [{CamposDeUsuarioDeRegularidade.Tabela}]: {company.GetLastErrorDescription()}");
+            try
+            {
+                campo.TableName = CamposDeUsuarioDeRegularidade.Tabela;
+                campo.Name = nome;
+                campo.Description = descricao;
+                campo.Type = tipo;
+                if (tamanho > 0)
+                    campo.EditSize = tamanho;
+                var retorno = campo.Add();
+                if (retorno != 0 && retorno != CampoJaExiste)
+                    throw new Exception($"Erro ao criar o campo [U_{nome}] na tabela [{CamposDeUsuarioDeRegularidade.Tabela}]: {company.GetLastErrorDescription()}");
+            }
+            finally
+            {
+                // fora do Windows (Mono) o objeto da DI não é COM
+                if (Marshal.IsComObject(campo))
+                    Marshal.ReleaseComObject(campo);
+            }
         }
     }
 }
