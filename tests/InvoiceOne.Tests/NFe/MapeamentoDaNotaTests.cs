@@ -50,5 +50,27 @@ namespace InvoiceOne.Tests.NFe
             Assert.Equal("05", xml.Descendants().First(e => e.Name.LocalName == "PISNT").Elements().First(e => e.Name.LocalName == "CST").Value);
             Assert.Equal("05", xml.Descendants().First(e => e.Name.LocalName == "COFINSNT").Elements().First(e => e.Name.LocalName == "CST").Value);
         }
+
+        // O ICMS que o SAP calculou para a linha (INV4 com RelateType 1, numa categoria ligada ao ICMS da empresa) vai para o ICMS00 do item.
+        [Fact]
+        public void IcmsCalculadoPeloSapParaALinhaVaiParaOXml()
+        {
+            var process = NotaDeTeste.Nova();
+            var s = "\"" + BancoDeTeste.CompanyDb + "\".";
+            BancoDeTeste.Sql($"INSERT INTO \"SBO_TaxOne\".\"EntidadeCategoriaImposto\" (\"EntidadeId\",\"TipoImpostoId\",\"CategoriaImpostoId\") VALUES ({EmpresaDeTeste.Obter().CompanyId},1,901);" +
+                $"INSERT INTO {s}\"OSTT\" (\"AbsId\",\"NfTaxId\") VALUES (901,'901');" +
+                $"INSERT INTO {s}\"INV4\" (\"DocEntry\",\"LineNum\",\"staType\",\"RelateType\",\"TaxRate\",\"TaxSum\",\"BaseSum\",\"TaxInPrice\",\"Exempt\") VALUES ({process.DocEntry},0,901,1,18,18,100,'N','N')");
+            try
+            {
+                var xml = XDocument.Parse(new InvoiceMapperFactory().CreatInvoiceMapper(process).GetCreatedXml(process, false));
+
+                Assert.Equal("18.00", xml.Descendants().First(e => e.Name.LocalName == "ICMS00").Elements().First(e => e.Name.LocalName == "vICMS").Value);
+            }
+            finally
+            {
+                // a categoria vale para a empresa toda: as outras notas dos testes seguem sem ela
+                BancoDeTeste.Sql("DELETE FROM \"SBO_TaxOne\".\"EntidadeCategoriaImposto\" WHERE \"CategoriaImpostoId\" = 901");
+            }
+        }
     }
 }
