@@ -475,7 +475,7 @@ namespace InvoiceOne.DI.Processes
             var volume = new TNFeInfNFeTranspVol
             {
                 qVol = string.IsNullOrEmpty(volumes.QuantidadeVolumes) ? "0" : volumes.QuantidadeVolumes,
-                nVol = volumes.NumeracaoVolumes.ToString(CultureInfo.InvariantCulture).MaxLength(60),
+                nVol = string.IsNullOrEmpty(volumes.NumeracaoVolumes) ? null : volumes.NumeracaoVolumes.ToString(CultureInfo.InvariantCulture).MaxLength(60),
                 pesoB = volumes.PesoBruto.ParseToString(3),
                 pesoL = volumes.PesoLiquido.ParseToString(3)
             };
