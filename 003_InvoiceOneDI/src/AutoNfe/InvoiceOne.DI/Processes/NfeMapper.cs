@@ -207,7 +207,7 @@ namespace InvoiceOne.DI.Processes
             TNFeInfNFeTranspVol volume = new TNFeInfNFeTranspVol()
             {
                 qVol = string.IsNullOrEmpty(notaFiscal.Volumes.QuantidadeVolumes) ? "0" : notaFiscal.Volumes.QuantidadeVolumes,
-                nVol = notaFiscal.Volumes.NumeracaoVolumes.ToString(CultureInfo.InvariantCulture).MaxLength(60),
+                nVol = string.IsNullOrEmpty(notaFiscal.Volumes.NumeracaoVolumes) ? null : notaFiscal.Volumes.NumeracaoVolumes.ToString(CultureInfo.InvariantCulture).MaxLength(60),
                 pesoB = notaFiscal.Volumes.PesoBruto.ParseToString(3),
                 pesoL = notaFiscal.Volumes.PesoLiquido.ParseToString(3)
             };
