@@ -57,6 +57,46 @@ namespace InvoiceOne.Tests.ServidoresExternos
             Assert.Equal(new[] { "NFST0001" }, recebidos.Select(r => r.KeyNfe));
         }
 
+        // O retorno traz duas notas e a primeira, de um prestador do exterior (UF EX), não se converte: a segunda ainda entra
+        // nos documentos recebidos e a consulta fica com erro.
+        [Fact]
+        public void NotaQueNaoSeConverteNaoImpedeAsOutrasDoRetorno()
+        {
+            var api = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nfst-" + Guid.NewGuid().ToString("N"))).FullName;
+            var ontem = DateTime.Today.AddDays(-1);
+            File.WriteAllText(Path.Combine(api, "1.json"), Nota("NFST0003", "55666777000204", ontem).Replace("\"uf\":\"SP\"}},\"Tomador\"", "\"uf\":\"EX\"}},\"Tomador\""));
+            File.WriteAllText(Path.Combine(api, "2.json"), Nota("NFST0004", "55666777000204", ontem));
+            ServidorLocal.Garantir(typeof(NfstLocal.Program).Assembly, 18412, $"--dir \"{api}\"");
+            ServidorLocal.Configurar("InvoiceOne_DI_Tecnospeed_ApiNfse", "http://127.0.0.1:18412");
+            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
+            entidade.ID = 0;
+            entidade.CNPJ = "55666777000204";
+            entidade.IM = "12345678";
+            entidade.Add();
+            CertificadoDeTeste.Cadastrar(entidade.ID);
+            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
+            configuracao.EntityId = entidade.ID;
+            configuracao.HabilitarNfts = true;
+            configuracao.TokenNfts = "token-da-software-house";
+            configuracao.Add();
+            var integracao = DBInvOne.CreateObject<IntegracaoNfst>();
+            integracao.EntidadeId = entidade.ID;
+            integracao.StatusIdEnum = IntegracaoNfstStatusEnum.EmProcessamento;
+            integracao.PeriodoInicio = ontem;
+            integracao.PeriodoFim = ontem;
+            integracao.DateAdd = DateTime.Today;
+            integracao.CodigoIbge = 3550308;
+            integracao.ImTomador = entidade.IM;
+            DBInvOne.Save(integracao);
+            ServiceConfig.LimiteDeConsumo = "100000";
+
+            ServidorLocal.ExecutarServico("--servicotomado_ret_api", () => Status(integracao) == IntegracaoNfstStatusEnum.ErroInterno);
+
+            var recebidos = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidade.ID));
+            Assert.Equal(new[] { "NFST0004" }, recebidos.Select(r => r.KeyNfe));
+            Assert.Equal(IntegracaoNfstStatusEnum.ErroInterno, Status(integracao));
+        }
+
         // --servicotomado_api started as Program starts it: the previous day's query of a company's notes taken is made for
         // each municipality of the company, after reading the providers among the SAP company's partners (TaxOne's OCRD.U_TX_PrestServ).
         [Fact]
