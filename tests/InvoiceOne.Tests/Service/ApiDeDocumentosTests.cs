@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.ServiceProcess;
+using System.Text;
 using InvoiceOne.DI;
 using InvoiceOne.DI.ApiRestDfe;
 using InvoiceOne.DI.Importers;
@@ -74,6 +76,35 @@ namespace InvoiceOne.Tests.Service
             Assert.All(documentos, d => Assert.Equal(100m, d.NfeValue));
             Assert.All(documentos, d => Assert.Equal("CLIENTE TESTE LTDA", d.CardName));
             Assert.Equal(2, documentos.Select(d => d.Serial).Where(n => n > 0).Distinct().Count());
+        }
+
+        // A consulta de uma NF-e autorizada (RetornoDfe, como o ModuloApi a chama) traz o PDF binário da sua DANFE como texto, um
+        // caractere por byte na página de código 1252, de onde o cliente tira de volta os mesmos bytes.
+        [Fact]
+        public void ConsultaTrazOPdfDaDanfeSemPerderBytes()
+        {
+            var nota = CartaDeCorrecaoTests.NotaAutorizada();
+            var empresa = EmpresaDeTeste.Obter();
+            var pasta = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "danfe-api-" + System.Guid.NewGuid().ToString("N"))).FullName;
+            var pdf = Encoding.ASCII.GetBytes("%PDF-1.4\n").Concat(Enumerable.Range(0, 8192).Select(i => (byte)i)).ToArray();
+            var anterior = empresa.PathToDanfe;
+            empresa.PathToDanfe = pasta;
+            empresa.Update();
+            RetornoNfe retorno;
+            try
+            {
+                File.WriteAllBytes(empresa.ObterCaminhoDoDanfe(nota.KeyNfe + ".pdf", nota.DataDeAutorizacao, true), pdf);
+                var consulta = JsonConvert.SerializeObject(new[] { new Parametros { entidadeId = nota.CompanyId, numeroDocumento = nota.DocEntry, tipoDocumento = nota.DocType } });
+                retorno = JsonConvert.DeserializeObject<RetornoNfe>(new ServioApiDfe().RetornoDfe(consulta));
+            }
+            finally
+            {
+                empresa.PathToDanfe = anterior;
+                empresa.Update();
+            }
+
+            Assert.True(retorno.Sucesso, retorno.Menssagem);
+            Assert.Equal(pdf, Encoding.GetEncoding(1252).GetBytes(retorno.ArquivoPdf));
         }
     }
 }
