@@ -17,5 +17,22 @@ namespace InvoiceOne.Tests.NFe
             Assert.True(Convert.ToInt32(BancoDeTeste.Sql("SELECT COUNT(*) FROM \"DBInvOne\".\"MessageReturn\"")) > 500);
             Assert.Equal("Autorizado", DBInvOne.GetByKey<ProcessStatus>((int)ProcessStatusEnum.Authorized).Description);
         }
+
+        [Fact]
+        public void TabelaQueNaoFoiCriadaNaAtualizacaoECriadaNoProximoStart()
+        {
+            BancoDeTeste.Iniciar();
+            const string existe = "SELECT COUNT(*) FROM sys.tables WHERE schema_name = 'SBO_TaxOne' AND table_name = 'CartoesCredito'";
+            // uma atualização (versão gravada mais antiga) em que o CREATE TABLE de uma tabela falha no banco
+            BancoDeTeste.Sql("DROP TABLE \"SBO_TaxOne\".\"CartoesCredito\"; CREATE VIEW \"SBO_TaxOne\".\"CartoesCredito\" AS SELECT 1 AS \"Id\"; " +
+                             "DELETE FROM \"SBO_TaxOne\".\"DataBaseVersion\";");
+            DbTaxOneUpdater.UpdateIfNotExists();
+            Assert.Equal(0, Convert.ToInt32(BancoDeTeste.Sql(existe)));
+
+            BancoDeTeste.Sql("DROP VIEW \"SBO_TaxOne\".\"CartoesCredito\";");
+            DbTaxOneUpdater.UpdateIfNotExists();
+
+            Assert.Equal(1, Convert.ToInt32(BancoDeTeste.Sql(existe)));
+        }
     }
 }
