@@ -19,18 +19,18 @@ namespace InvoiceOne.Tests.ServidoresExternos
     // then its return is read and the note it brings joins the received documents.
     public class NotasTomadasTests
     {
-        [Fact]
-        public void ServicoRegistraAConsultaELeANotaDoRetorno()
+        // A empresa tomadora (cnpj) com a consulta de ontem das notas tomadas em processamento, e a API (na porta) com as notas dadas.
+        private static IntegracaoNfst ConsultaEmProcessamento(string cnpj, int porta, params string[] notas)
         {
             var api = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nfst-" + Guid.NewGuid().ToString("N"))).FullName;
+            for (var i = 0; i < notas.Length; i++)
+                File.WriteAllText(Path.Combine(api, (i + 1) + ".json"), notas[i]);
+            ServidorLocal.Garantir(typeof(NfstLocal.Program).Assembly, porta, $"--dir \"{api}\"");
+            ServidorLocal.Configurar("InvoiceOne_DI_Tecnospeed_ApiNfse", "http://127.0.0.1:" + porta);
             var ontem = DateTime.Today.AddDays(-1);
-            File.WriteAllText(Path.Combine(api, "1.json"), Nota("NFST0001", "55666777000123", ontem));
-            File.WriteAllText(Path.Combine(api, "2.json"), Nota("NFST0002", "33444555000172", ontem)); // another taker's
-            ServidorLocal.Garantir(typeof(NfstLocal.Program).Assembly, 18411, $"--dir \"{api}\"");
-            ServidorLocal.Configurar("InvoiceOne_DI_Tecnospeed_ApiNfse", "http://127.0.0.1:18411");
             var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
             entidade.ID = 0;
-            entidade.CNPJ = "55666777000123";
+            entidade.CNPJ = cnpj;
             entidade.IM = "12345678";
             entidade.Add();
             CertificadoDeTeste.Cadastrar(entidade.ID);
@@ -49,11 +49,20 @@ namespace InvoiceOne.Tests.ServidoresExternos
             integracao.ImTomador = entidade.IM;
             DBInvOne.Save(integracao);
             ServiceConfig.LimiteDeConsumo = "100000";
+            return integracao;
+        }
+
+        [Fact]
+        public void ServicoRegistraAConsultaELeANotaDoRetorno()
+        {
+            var ontem = DateTime.Today.AddDays(-1);
+            var integracao = ConsultaEmProcessamento("55666777000123", 18411,
+                Nota("NFST0001", "55666777000123", ontem), Nota("NFST0002", "33444555000172", ontem)); // the second is another taker's
 
             ServidorLocal.ExecutarServico("--servicotomado_ret_api", () => Status(integracao) == IntegracaoNfstStatusEnum.Processado);
 
             Assert.Equal(IntegracaoNfstStatusEnum.Processado, Status(integracao));
-            var recebidos = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidade.ID));
+            var recebidos = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, integracao.EntidadeId));
             Assert.Equal(new[] { "NFST0001" }, recebidos.Select(r => r.KeyNfe));
         }
 
@@ -62,37 +71,13 @@ namespace InvoiceOne.Tests.ServidoresExternos
         [Fact]
         public void NotaQueNaoSeConverteNaoImpedeAsOutrasDoRetorno()
         {
-            var api = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nfst-" + Guid.NewGuid().ToString("N"))).FullName;
             var ontem = DateTime.Today.AddDays(-1);
-            File.WriteAllText(Path.Combine(api, "1.json"), Nota("NFST0003", "55666777000204", ontem).Replace("\"uf\":\"SP\"}},\"Tomador\"", "\"uf\":\"EX\"}},\"Tomador\""));
-            File.WriteAllText(Path.Combine(api, "2.json"), Nota("NFST0004", "55666777000204", ontem));
-            ServidorLocal.Garantir(typeof(NfstLocal.Program).Assembly, 18412, $"--dir \"{api}\"");
-            ServidorLocal.Configurar("InvoiceOne_DI_Tecnospeed_ApiNfse", "http://127.0.0.1:18412");
-            var entidade = DBTaxOne.GetByKey<Entidade>(EmpresaDeTeste.Obter().CompanyId);
-            entidade.ID = 0;
-            entidade.CNPJ = "55666777000204";
-            entidade.IM = "12345678";
-            entidade.Add();
-            CertificadoDeTeste.Cadastrar(entidade.ID);
-            var configuracao = DBInvOne.CreateObject<ReceiptSetting>();
-            configuracao.EntityId = entidade.ID;
-            configuracao.HabilitarNfts = true;
-            configuracao.TokenNfts = "token-da-software-house";
-            configuracao.Add();
-            var integracao = DBInvOne.CreateObject<IntegracaoNfst>();
-            integracao.EntidadeId = entidade.ID;
-            integracao.StatusIdEnum = IntegracaoNfstStatusEnum.EmProcessamento;
-            integracao.PeriodoInicio = ontem;
-            integracao.PeriodoFim = ontem;
-            integracao.DateAdd = DateTime.Today;
-            integracao.CodigoIbge = 3550308;
-            integracao.ImTomador = entidade.IM;
-            DBInvOne.Save(integracao);
-            ServiceConfig.LimiteDeConsumo = "100000";
+            var integracao = ConsultaEmProcessamento("55666777000204", 18412,
+                Nota("NFST0003", "55666777000204", ontem).Replace("\"uf\":\"SP\"}},\"Tomador\"", "\"uf\":\"EX\"}},\"Tomador\""), Nota("NFST0004", "55666777000204", ontem));
 
             ServidorLocal.ExecutarServico("--servicotomado_ret_api", () => Status(integracao) == IntegracaoNfstStatusEnum.ErroInterno);
 
-            var recebidos = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, entidade.ID));
+            var recebidos = DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.CompanyId, integracao.EntidadeId));
             Assert.Equal(new[] { "NFST0004" }, recebidos.Select(r => r.KeyNfe));
             Assert.Equal(IntegracaoNfstStatusEnum.ErroInterno, Status(integracao));
         }
