@@ -10,52 +10,52 @@ namespace InvoiceOne.DI.Importers
     {
         private readonly TableAdapterField m_FoundById = new TableAdapterField(FieldsName.FoundById, FieldsDescription.FoundById, DbType.Int32);
         public FoundByEnum FoundBy { get => (FoundByEnum)FoundById; set => FoundById = value.To<int>(); }
-        public int FoundById { get => (int)m_FoundById.GetInt32(); set => m_FoundById.Value = value; }
+        public int FoundById { get => m_FoundById.GetInt32(); set => m_FoundById.Value = value; }
 
         private readonly TableAdapterField m_cProd = new TableAdapterField(FieldsName.cProd, FieldsDescription.cProd, 20);
-        public string cProd { get => (string)m_cProd.GetString(); set => m_cProd.Value = value; }
+        public string cProd { get => m_cProd.GetString(); set => m_cProd.Value = value; }
 
         private readonly TableAdapterField m_xProd = new TableAdapterField(FieldsName.xProd, FieldsDescription.xProd, 200);
-        public string xProd { get => (string)m_xProd.GetString(); set => m_xProd.Value = value; }
+        public string xProd { get => m_xProd.GetString(); set => m_xProd.Value = value; }
 
         private readonly TableAdapterField m_Ean = new TableAdapterField(FieldsName.Ean, FieldsDescription.Ean, 200);
-        public string Ean { get => (string)m_Ean.GetString(); set => m_Ean.Value = value; }
+        public string Ean { get => m_Ean.GetString(); set => m_Ean.Value = value; }
 
         private readonly TableAdapterField m_EanTrib = new TableAdapterField(FieldsName.EanTrib, FieldsDescription.EanTrib, 200);
-        public string EanTrib { get => (string)m_EanTrib.GetString(); set => m_EanTrib.Value = value; }
+        public string EanTrib { get => m_EanTrib.GetString(); set => m_EanTrib.Value = value; }
 
         private readonly TableAdapterField m_Ncm = new TableAdapterField(FieldsName.Ncm, FieldsDescription.Ncm, 20);
-        public string Ncm { get => (string)m_Ncm.GetString(); set => m_Ncm.Value = value; }
+        public string Ncm { get => m_Ncm.GetString(); set => m_Ncm.Value = value; }
 
         private readonly TableAdapterField m_vFrete = new TableAdapterField(FieldsName.vFrete, FieldsDescription.vFrete, DbType.Decimal);
-        public decimal vFrete { get => (decimal)m_vFrete.GetDecimal(); set => m_vFrete.Value = value; }
+        public decimal vFrete { get => m_vFrete.GetDecimal(); set => m_vFrete.Value = value; }
 
         private readonly TableAdapterField m_vSeg = new TableAdapterField(FieldsName.vSeg, FieldsDescription.vSeg, DbType.Decimal);
-        public decimal vSeg { get => (decimal)m_vSeg.GetDecimal(); set => m_vSeg.Value = value; }
+        public decimal vSeg { get => m_vSeg.GetDecimal(); set => m_vSeg.Value = value; }
 
         private readonly TableAdapterField m_vOutro = new TableAdapterField(FieldsName.vOutro, FieldsDescription.vOutro, DbType.Decimal);
-        public decimal vOutro { get => (decimal)m_vOutro.GetDecimal(); set => m_vOutro.Value = value; }
+        public decimal vOutro { get => m_vOutro.GetDecimal(); set => m_vOutro.Value = value; }
 
         private readonly TableAdapterField m_ChaveAcesso = new TableAdapterField(FieldsName.ChaveAcesso, FieldsDescription.ChaveAcesso, 44);
-        public string ChaveAcesso { get => (string)m_ChaveAcesso.GetString(); set => m_ChaveAcesso.Value = value; }
+        public string ChaveAcesso { get => m_ChaveAcesso.GetString(); set => m_ChaveAcesso.Value = value; }
 
         private readonly TableAdapterField m_AgruparCusto = new TableAdapterField(FieldsName.AgruparCusto, FieldsDescription.AgruparCusto, DbType.Boolean);
-        public bool AgruparCusto { get => (bool)m_AgruparCusto.GetBoolean(); set => m_AgruparCusto.Value = value; }
+        public bool AgruparCusto { get => m_AgruparCusto.GetBoolean(); set => m_AgruparCusto.Value = value; }
 
         private readonly TableAdapterField m_AgrNo = new TableAdapterField(FieldsName.AgrNo, FieldsDescription.AgrNo, DbType.Int32);
-        public int AgrNo { get => (int)m_AgrNo.GetInt32(); set => m_AgrNo.Value = value; }
+        public int AgrNo { get => m_AgrNo.GetInt32(); set => m_AgrNo.Value = value; }
 
         private readonly TableAdapterField m_CdAnvisa = new TableAdapterField(FieldsName.CdAnvisa, FieldsDescription.CdAnvisa, 20);
-        public string CdAnvisa { get => (string)m_CdAnvisa.GetString(); set => m_CdAnvisa.Value = value; }
+        public string CdAnvisa { get => m_CdAnvisa.GetString(); set => m_CdAnvisa.Value = value; }
 
         private readonly TableAdapterField m_XPed = new TableAdapterField(FieldsName.XPed, FieldsDescription.XPed, 200);
-        public string XPed { get => (string)m_XPed.GetString(); set => m_XPed.Value = value; }
+        public string XPed { get => m_XPed.GetString(); set => m_XPed.Value = value; }
 
         private readonly TableAdapterField m_NItemPed = new TableAdapterField(FieldsName.NItemPed, FieldsDescription.NItemPed, 20);
-        public string NItemPed { get => (string)m_NItemPed.GetString(); set => m_NItemPed.Value = value; }
+        public string NItemPed { get => m_NItemPed.GetString(); set => m_NItemPed.Value = value; }
 
         private readonly TableAdapterField m_ManBtchNum = new TableAdapterField(FieldsName.ManBtchNum, FieldsDescription.ManBtchNum, DbType.Boolean);
-        public bool ManBtchNum { get => (bool)m_ManBtchNum.GetBool(); set => m_ManBtchNum.Value = value; }
+        public bool ManBtchNum { get => m_ManBtchNum.GetBool(); set => m_ManBtchNum.Value = value; }
 
         private readonly TableAdapterField m_NcmCode = new TableAdapterField(FieldsName.NcmCode, FieldsDescription.NcmCode, System.Data.DbType.String);
         public string NcmCode { get => m_NcmCode.GetString(); set => m_NcmCode.Value = value; }
