@@ -141,7 +141,7 @@ namespace InvoiceOne.Service
 
         private static void RemoverDiretoriosDeLogsCasoNecessario()
         {
-            int megabites = (int)(100 * 1024);
+            int megabites = 100 * 1024;
             if (ProcessoDoServico.ObterConsumoInMegaBiteDoDiretorioDeLog() <= 100)
                 return;
 

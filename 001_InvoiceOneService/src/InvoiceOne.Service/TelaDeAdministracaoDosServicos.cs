@@ -219,8 +219,8 @@ namespace InvoiceOne.Service
 
             //por enquanto Hana e MSSQL
             bancoDeDadosCombo.ValidValues.Clear();
-            bancoDeDadosCombo.ValidValues.Add(((DbServerType)DbServerType.dst_HANADB).To<int>(), "HANA");
-            bancoDeDadosCombo.ValidValues.Add(((DbServerType)DbServerType.dst_MSSQL2008).To<int>(), "MS SQL Server");
+            bancoDeDadosCombo.ValidValues.Add(DbServerType.dst_HANADB.To<int>(), "HANA");
+            bancoDeDadosCombo.ValidValues.Add(DbServerType.dst_MSSQL2008.To<int>(), "MS SQL Server");
 
             bancoDeDadosCombo.Select(ServiceConfig.ServerType.To<int>(), BoSearchKey.psk_ByValue);
 
@@ -333,7 +333,7 @@ namespace InvoiceOne.Service
 
         private bool IsHana()
         {
-            return bancoDeDadosCombo.Selected.Value.To<int>() == ((DbServerType)DbServerType.dst_HANADB).To<int>();
+            return bancoDeDadosCombo.Selected.Value.To<int>() == DbServerType.dst_HANADB.To<int>();
         }
 
         private void testarESalvarButton_Click(object sender, EventArgs e)
