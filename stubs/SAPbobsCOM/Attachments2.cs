@@ -9,7 +9,7 @@ namespace SAPbobsCOM
 {
     public class Attachments2 : BusinessObjectBase
     {
-        internal Attachments2(Company company) : base(company, 221, "OATC", "AbsEntry")
+        internal Attachments2(Company company) : base(company, (int)BoObjectTypes.oAttachments2, "OATC", "AbsEntry")
         {
             Lines = new Attachments2_Lines();
             Children.Add(Lines);

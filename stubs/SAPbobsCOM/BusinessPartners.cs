@@ -8,7 +8,7 @@ namespace SAPbobsCOM
 {
     public class BusinessPartners : BusinessObjectBase
     {
-        internal BusinessPartners(Company company) : base(company, 2, "OCRD", "CardCode")
+        internal BusinessPartners(Company company) : base(company, (int)BoObjectTypes.oBusinessPartners, "OCRD", "CardCode")
         {
             Addresses = new BPAddresses();
             BPPaymentMethods = new BPPaymentMethods();

@@ -3,7 +3,7 @@ namespace SAPbobsCOM
 {
     public class Items : BusinessObjectBase
     {
-        internal Items(Company company) : base(company, 4, "OITM", "ItemCode")
+        internal Items(Company company) : base(company, (int)BoObjectTypes.oItems, "OITM", "ItemCode")
         {
         }
 
@@ -30,7 +30,7 @@ namespace SAPbobsCOM
 
     public class AlternateCatNum : BusinessObjectBase
     {
-        internal AlternateCatNum(Company company) : base(company, 73, "OSCN", "ItemCode")
+        internal AlternateCatNum(Company company) : base(company, (int)BoObjectTypes.oAlternateCatNum, "OSCN", "ItemCode")
         {
         }
 
