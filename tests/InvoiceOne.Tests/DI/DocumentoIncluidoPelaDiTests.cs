@@ -87,7 +87,7 @@ namespace InvoiceOne.Tests.DI
             var devolucao = (Documents)sap.GetBusinessObject(BoObjectTypes.oCreditNotes);
             devolucao.CardCode = "C001";
             devolucao.DocDate = DateTime.Today;
-            devolucao.Lines.BaseType = 13;
+            devolucao.Lines.BaseType = (int)BoObjectTypes.oInvoices;
             devolucao.Lines.BaseEntry = fatura;
             devolucao.Lines.BaseLine = 0;
             devolucao.Lines.ItemCode = "I001";
