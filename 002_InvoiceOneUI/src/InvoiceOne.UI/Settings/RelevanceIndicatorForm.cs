@@ -99,7 +99,7 @@ namespace InvoiceOne.UI.Settings
 
         private Entidade GetEntidadeSelecionada()
         {
-            var entidadeId = ((string)txtCompanyId.Text).To<int>();
+            var entidadeId = txtCompanyId.Text.To<int>();
             if (entidadeId == 0) throw new Exception("Selecione uma empresa.");
             var entidade = TaxOne.DI.DBTaxOne.GetByKey<Entidade>(entidadeId, "Empresa");
             return entidade;
@@ -288,7 +288,7 @@ namespace InvoiceOne.UI.Settings
             try
             {
                 var maxOrderId = GetUltimaOrdem();
-                var entidadeId = ((string)txtCompanyId.Text).To<int>();
+                var entidadeId = txtCompanyId.Text.To<int>();
 
                 var newModel = DBInvOne.CreateObject<SettingRelevanceIndicator>();
                 var novoBeneficioFiscalForm = new NovoBeneficioFiscalForm(entidadeId, newModel, maxOrderId, BoFormMode.fm_ADD_MODE);
@@ -345,7 +345,7 @@ namespace InvoiceOne.UI.Settings
                 var maxOrderId = GetUltimaOrdem();
                 var indicator = GetRelevanceIndicator();
                 indicator.StateRecord = eState.EDIT;
-                var novoBeneficioFiscalForm = new NovoBeneficioFiscalForm(((string)txtCompanyId.Text).To<int>(), indicator, maxOrderId, BoFormMode.fm_EDIT_MODE);
+                var novoBeneficioFiscalForm = new NovoBeneficioFiscalForm(txtCompanyId.Text.To<int>(), indicator, maxOrderId, BoFormMode.fm_EDIT_MODE);
                 if (novoBeneficioFiscalForm.ShowDialog(this) != DialogResult.OK) return;
                 FillAll();
                 ShowSucessfullMessage("Operação realizada com sucesso.");
@@ -498,7 +498,7 @@ namespace InvoiceOne.UI.Settings
             var importerAdditionModel = new ImportadorDeExcel().LeituraDeArquivoExcel(diretorio).Where(c => c.TableName != null).FirstOrDefault().AsEnumerable()
                 .Select(linha => new SettingRelevanceIndicator
                 {
-                    CompanyId = ((string)txtCompanyId.Text).To<int>(),
+                    CompanyId = txtCompanyId.Text.To<int>(),
                     ItemCode = linha[SettingRelevanceIndicator.FieldsDescription.ItemCode].To<string>(),
                     ItemName = linha[SettingRelevanceIndicator.FieldsDescription.ItemName].To<string>(),
                     EscalaRelevante = linha[SettingRelevanceIndicator.FieldsDescription.EscalaRelevante].To<int>(),
