@@ -235,9 +235,9 @@ namespace InvoiceOne.DI.Processes
 
         private void SetDecimaisForCompany()
         {
-            int decimaisParaQtd = 4;
+            int decimaisParaQtd = SEFAZ_DECIMAL_FOR_QUANTITY;
             int decimaisParaVlUnit = SEFAZ_DECIMAL_FOR_PRICE;
-            int decimaisParaTotal = 2;
+            int decimaisParaTotal = SEFAZ_DECIMAIAS_FOR_TOTAL;
             if (_settingCompany.UsarCasasDecimaisFixas)
             {
                 decimaisParaQtd = _settingCompany.CasasDecimaisParaQuantidade;
