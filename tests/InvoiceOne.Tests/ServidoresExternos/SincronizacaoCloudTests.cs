@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
@@ -34,7 +35,7 @@ namespace InvoiceOne.Tests.ServidoresExternos
 
             empresa.SecretApiCanhotoDigital = "segredo";
             empresa.Update();
-            ServidorLocal.ExecutarServico("--sinc_cloud_nfe", () => DBInvOne.GetByKey<Process>(notas[1].BatchId, "Processo").StatusWebClientIdEnum == StatusWebClientEnum.SincronizadoAutorizacao);
+            ServidorLocal.ExecutarServico("--sinc_cloud_nfe", () => notas.All(n => DBInvOne.GetByKey<Process>(n.BatchId, "Processo").StatusWebClientIdEnum == StatusWebClientEnum.SincronizadoAutorizacao));
             foreach (var nota in notas)
             {
                 Assert.Equal(StatusWebClientEnum.SincronizadoAutorizacao, DBInvOne.GetByKey<Process>(nota.BatchId, "Processo").StatusWebClientIdEnum);
