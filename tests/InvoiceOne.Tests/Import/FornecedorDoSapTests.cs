@@ -105,7 +105,7 @@ namespace InvoiceOne.Tests.Import
             Assert.Equal("nfe", BancoDeTeste.Sql($"SELECT \"FileName\" FROM \"{banco}\".\"ATC1\" WHERE \"FileExt\" = 'xml'"));
         }
 
-        // Uma NF-e recebida pela API REST (ServioApiDfe.AddByApi, como o ModuloApi a chama) numa empresa configurada para incluir no
+        // Uma NF-e recebida pela API REST (ServicoApiDfe.AddByApi, como o ModuloApi a chama) numa empresa configurada para incluir no
         // SAP após o recebimento pela API, e só isso: o --incl_nfe_cte a inclui no SAP.
         [Fact]
         public void NfeRecebidaPelaApiEhIncluidaNoSap()
@@ -114,7 +114,7 @@ namespace InvoiceOne.Tests.Import
             // a IE da empresa no destinatário: a API acha a empresa pelo CNPJ e pela IE
             ImportarNoSap("66555444000100", "F910", "12123123000107", "P910", chave, c => c.IncluirNoSapAposRecebimentoApi = true,
                 xml => xml.Replace("<IE>202020202</IE>", "<IE>111111111119</IE>"));
-            var resposta = new InvoiceOne.DI.ApiRestDfe.ServioApiDfe().AddByApi(File.ReadAllText(Path.Combine(_pasta, "nfe.xml")), InOrOutEnum.Entrada);
+            var resposta = new InvoiceOne.DI.ApiRestDfe.ServicoApiDfe().AddByApi(File.ReadAllText(Path.Combine(_pasta, "nfe.xml")), InOrOutEnum.Entrada);
             Assert.Contains("recebido com sucesso", resposta);
             Assert.Equal(DocReceivedStatusEnum.DocReceivedApi, Recebido(chave).StatusEnum);
             ServiceConfig.LimiteDeConsumo = "100000";

@@ -34,7 +34,7 @@ namespace InvoiceOne.Tests.Service
             string resposta;
             try
             {
-                resposta = new ServioApiDfe().AddByApi(nota.XmlSefaz.UnZipStr(), InOrOutEnum.Saida);
+                resposta = new ServicoApiDfe().AddByApi(nota.XmlSefaz.UnZipStr(), InOrOutEnum.Saida);
             }
             finally
             {
@@ -95,7 +95,7 @@ namespace InvoiceOne.Tests.Service
             {
                 File.WriteAllBytes(empresa.ObterCaminhoDoDanfe(nota.KeyNfe + ".pdf", nota.DataDeAutorizacao, true), pdf);
                 var consulta = JsonConvert.SerializeObject(new[] { new Parametros { entidadeId = nota.CompanyId, numeroDocumento = nota.DocEntry, tipoDocumento = nota.DocType } });
-                retorno = JsonConvert.DeserializeObject<RetornoNfe>(new ServioApiDfe().RetornoDfe(consulta));
+                retorno = JsonConvert.DeserializeObject<RetornoNfe>(new ServicoApiDfe().RetornoDfe(consulta));
             }
             finally
             {

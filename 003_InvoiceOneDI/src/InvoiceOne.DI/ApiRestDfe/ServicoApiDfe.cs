@@ -26,11 +26,11 @@ using TaxOne.Tipos.Log;
 
 namespace InvoiceOne.DI.ApiRestDfe
 {
-    public class ServioApiDfe
+    public class ServicoApiDfe
     {
         #region Declarações
-        private static readonly ILog LOG = LogFactory.GetLog<ServioApiDfe>();
-        private static readonly ILog Log = LogFactory.GetLog("ServioApiDfe");
+        private static readonly ILog LOG = LogFactory.GetLog<ServicoApiDfe>();
+        private static readonly ILog Log = LogFactory.GetLog("ServicoApiDfe");
         private readonly ProcessFollowUpService _followUpService = new ProcessFollowUpService();
         private readonly FabricaDeServicosDaSefaz _fabricaDeServicos = new FabricaDeServicosDaSefaz();
         private readonly ImportService _importService = new ImportService();

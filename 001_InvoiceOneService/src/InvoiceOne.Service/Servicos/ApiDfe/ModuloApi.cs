@@ -15,7 +15,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe
         private static readonly ILog Log = LogFactory.GetLog(nameof(ModuloApi));
         private readonly JavaScriptSerializer _jsonSerializer = new JavaScriptSerializer();
 
-        private readonly ServioApiDfe _servioApiDfe = new ServioApiDfe();
+        private readonly ServicoApiDfe _servicoApiDfe = new ServicoApiDfe();
         public ModuloApi() : base("api/recepcionar")
         {
 
@@ -32,28 +32,28 @@ namespace InvoiceOne.Service.Servicos.ApiDfe
             {
                 var xmlParams = this.Bind<ArquivoDeRecebimento>();
 
-                return _servioApiDfe.AddByApi(xmlParams.xml,InOrOutEnum.Entrada);
+                return _servicoApiDfe.AddByApi(xmlParams.xml,InOrOutEnum.Entrada);
             });
 
             Post<string>("saida", args =>
             {
                 var xmlParams = this.Bind<ArquivoDeRecebimento>();
 
-                return _servioApiDfe.AddByApi(xmlParams.xml, InOrOutEnum.Saida);
+                return _servicoApiDfe.AddByApi(xmlParams.xml, InOrOutEnum.Saida);
             });
 
             Get<string>("obterdfe", args =>
             {
                 var parametrosBinding = this.Bind<ParametrosJason>();
 
-                return _servioApiDfe.RetornoDfe(parametrosBinding.ArquivoJason);
+                return _servicoApiDfe.RetornoDfe(parametrosBinding.ArquivoJason);
             });
 
             Get<Response>("obterpdfnfe", args =>
             {
                 var parametrosBinding = this.Bind<ParametrosJason>();
 
-                var pdf = _servioApiDfe.ObterPdfNfe(parametrosBinding.ArquivoJason);
+                var pdf = _servicoApiDfe.ObterPdfNfe(parametrosBinding.ArquivoJason);
 
                 var ms = new MemoryStream(pdf);
 
@@ -72,14 +72,14 @@ namespace InvoiceOne.Service.Servicos.ApiDfe
             {
                 var parametrosBinding = this.Bind<ParametrosJason>();
 
-                return _servioApiDfe.CadastrarUnidadeFornecedor(parametrosBinding.ArquivoJason);
+                return _servicoApiDfe.CadastrarUnidadeFornecedor(parametrosBinding.ArquivoJason);
                 
             });
             Post<string>("atualizarcatalogofornecedor", args =>
             {
                 var parametrosBinding = this.Bind<ParametrosJason>();
 
-                return _servioApiDfe.AtualizarUnidadeFornecedor(parametrosBinding.ArquivoJason);
+                return _servicoApiDfe.AtualizarUnidadeFornecedor(parametrosBinding.ArquivoJason);
                 
             });
 

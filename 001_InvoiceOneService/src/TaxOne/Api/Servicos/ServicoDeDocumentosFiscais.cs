@@ -18,13 +18,13 @@ namespace TaxOne.Api.Servicos
     public class ServicoDeDocumentosFiscais
     {
         private static readonly ILog Log = LogFactory.GetLog("ServicoDeDocumentosFiscais");
-        private readonly ServioApiDfe _servicoApiDfe = new ServioApiDfe();
+        private readonly ServicoApiDfe _servicoApiDfe = new ServicoApiDfe();
         private readonly ProcessService _processService = new ProcessService();
         private readonly SettingService _settingService = new SettingService();
 
         public List<NotaFiscalConsultaRetorno> ObterDocumentos(Requisicao requisicao)
         {
-            // total, número, cliente e empresa vêm da consulta do documento no SAP (ServioApiDfe.ObterDocumento); o que ela não
+            // total, número, cliente e empresa vêm da consulta do documento no SAP (ServicoApiDfe.ObterDocumento); o que ela não
             // acha (outros tipos de documento) responde com os dados do processo
             return ObterProcessos(requisicao).Select(p => ObterDocumentoDoSap(p, requisicao) ?? new NotaFiscalConsultaRetorno
             {

@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.ApiRestDfe
 {
-    // Um pedido de cancelamento da API REST (ServioApiDfe.CancelarNotaFiscal).
+    // Um pedido de cancelamento da API REST (ServicoApiDfe.CancelarNotaFiscal).
     public class TransmissaoCancelamento
     {
         public int entidadeId { get; set; }

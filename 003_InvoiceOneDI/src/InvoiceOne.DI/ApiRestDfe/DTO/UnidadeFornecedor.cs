@@ -1,6 +1,6 @@
 namespace InvoiceOne.DI.ApiRestDfe
 {
-    // Um registro de unidade de medida por fornecedor como a API REST o recebe (ServioApiDfe.Cadastrar/AtualizarUnidadeFornecedor).
+    // Um registro de unidade de medida por fornecedor como a API REST o recebe (ServicoApiDfe.Cadastrar/AtualizarUnidadeFornecedor).
     public class UnidadeFornecedor
     {
         public int id { get; set; }

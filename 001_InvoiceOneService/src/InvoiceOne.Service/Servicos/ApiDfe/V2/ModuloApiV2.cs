@@ -20,7 +20,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
         private static readonly TaxOne.Tipos.Log.ILog Log = TaxOne.Tipos.Log.LogFactory.GetLog("ModuloApiV2");
         static readonly object StaticObject = new object();
         private readonly JavaScriptSerializer _jsonSerializer = new JavaScriptSerializer();
-        private readonly InvoiceOne.DI.ApiRestDfe.ServioApiDfe _servioApiDfe = new InvoiceOne.DI.ApiRestDfe.ServioApiDfe();
+        private readonly InvoiceOne.DI.ApiRestDfe.ServicoApiDfe _servicoApiDfe = new InvoiceOne.DI.ApiRestDfe.ServicoApiDfe();
 
         public ModuloApiV2() : base("api/v2")
         {
@@ -59,7 +59,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
 
 
 
-                         var retorno = _servioApiDfe.ObterEntidadesPorUsuario(parametros);
+                         var retorno = _servicoApiDfe.ObterEntidadesPorUsuario(parametros);
                          return Response.AsJson(retorno, HttpStatusCode.OK);
                      }
                      catch (Exception ex)
@@ -92,7 +92,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         parametros.ambiente = bancoDeDados.BancoDeDados;
                         parametros.isCc = ServiceConfig.IsCcc;
 
-                        var retorno = _servioApiDfe.ObterDocumentosPaginados(parametros);
+                        var retorno = _servicoApiDfe.ObterDocumentosPaginados(parametros);
                         return Response.AsJson(retorno, HttpStatusCode.OK);
                     }
                     catch (Exception ex)
@@ -125,7 +125,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         parametros.ambiente = bancoDeDados.BancoDeDados;
                         parametros.isCc = ServiceConfig.IsCcc;
 
-                        var retorno = _servioApiDfe.ObterDocumento(parametros);
+                        var retorno = _servicoApiDfe.ObterDocumento(parametros);
                         return Response.AsJson(retorno, HttpStatusCode.OK);
                     }
                     catch (Exception ex)
@@ -159,7 +159,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         parametros.ambiente = bancoDeDados.BancoDeDados;
                         parametros.isCc = ServiceConfig.IsCcc;
 
-                        var retorno = _servioApiDfe.ObterNotasFiscais(parametros);
+                        var retorno = _servicoApiDfe.ObterNotasFiscais(parametros);
                         return retorno;
                     }
                     catch (Exception ex)
@@ -191,7 +191,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
                         parametros.ambiente = bancoDeDados.BancoDeDados;
                         parametros.isCc = ServiceConfig.IsCcc;
-                        var empresas = _servioApiDfe.ObterEmpresas(parametros);
+                        var empresas = _servicoApiDfe.ObterEmpresas(parametros);
 
                         return empresas;
                     }
@@ -223,7 +223,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.AddByApi(recebido.xml, InOrOutEnum.Entrada);
+                        var retorno = _servicoApiDfe.AddByApi(recebido.xml, InOrOutEnum.Entrada);
                         return retorno;
                     }
                     catch (Exception ex)
@@ -254,7 +254,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.AddByApi(recebido.xml, InOrOutEnum.Saida);
+                        var retorno = _servicoApiDfe.AddByApi(recebido.xml, InOrOutEnum.Saida);
                         return retorno;
                     }
                     catch (Exception ex)
@@ -285,7 +285,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.RetornoDfe(recebido.ArquivoJason);
+                        var retorno = _servicoApiDfe.RetornoDfe(recebido.ArquivoJason);
 
                         return retorno;
                     }
@@ -317,7 +317,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                          Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                          Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                         var retorno = _servioApiDfe.ObterPdfNfe(recebido.ArquivoJason);
+                         var retorno = _servicoApiDfe.ObterPdfNfe(recebido.ArquivoJason);
                          MemoryStream ms = new MemoryStream(retorno);
 
                          return new Response
@@ -355,7 +355,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.CadastrarUnidadeFornecedor(recebido.ArquivoJason);
+                        var retorno = _servicoApiDfe.CadastrarUnidadeFornecedor(recebido.ArquivoJason);
                         return retorno;
                     }
                     catch (Exception ex)
@@ -386,7 +386,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.AtualizarUnidadeFornecedor(recebido.ArquivoJason);
+                        var retorno = _servicoApiDfe.AtualizarUnidadeFornecedor(recebido.ArquivoJason);
                         return retorno;
                     }
                     catch (Exception ex)
@@ -420,7 +420,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.InserirDadosDeImportacao(recebido);
+                        var retorno = _servicoApiDfe.InserirDadosDeImportacao(recebido);
                         return retorno;
                     }
                     catch (Exception ex)
@@ -454,7 +454,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var retorno = _servioApiDfe.InserirDadosDeExportacao(recebido);
+                        var retorno = _servicoApiDfe.InserirDadosDeExportacao(recebido);
                         return retorno;
                     }
                     catch (Exception ex)
@@ -485,7 +485,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var notaCancelada = _servioApiDfe.RestramitirNotaFiscal(parametros.ArquivoJason);
+                        var notaCancelada = _servicoApiDfe.RestramitirNotaFiscal(parametros.ArquivoJason);
                         return notaCancelada;
                     }
                     catch (Exception ex)
@@ -516,7 +516,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var notaCancelada = _servioApiDfe.CancelarNotaFiscal(parametros.ArquivoJason);
+                        var notaCancelada = _servicoApiDfe.CancelarNotaFiscal(parametros.ArquivoJason);
                         return notaCancelada;
                     }
                     catch (Exception ex)
@@ -547,7 +547,7 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var notaInutilizada = _servioApiDfe.InutilizarNotaFiscal(parametros.ArquivoJason);
+                        var notaInutilizada = _servicoApiDfe.InutilizarNotaFiscal(parametros.ArquivoJason);
                         return notaInutilizada;
                     }
                     catch (Exception ex)
