@@ -63,21 +63,21 @@ public class ServicoDistribuicaoDfeNfse
       }
       if (distNSU.LoteDFe == null || !distNSU.LoteDFe.Any<LoteDFe>())
       {
-        bool flag = (distNSU.Erros == null || !distNSU.Erros.Any<Menssagem>()) && (distNSU.erro == null || !distNSU.erro.Any<ErroRet>()) || distNSU.StatusProcessamento == "NENHUM_DOCUMENTO_LOCALIZADO" || distNSU.Erros.Any<Menssagem>((Func<Menssagem, bool>) (c => c.Codigo == "E2220"));
+        bool nenhumDocEncontrado = (distNSU.Erros == null || !distNSU.Erros.Any<Menssagem>()) && (distNSU.erro == null || !distNSU.erro.Any<ErroRet>()) || distNSU.StatusProcessamento == "NENHUM_DOCUMENTO_LOCALIZADO" || distNSU.Erros.Any<Menssagem>((Func<Menssagem, bool>) (c => c.Codigo == "E2220"));
         bool retorno = !this.SucessoSolicitacao(distNSU);
-        List<string> list = (distNSU.Erros ?? new List<Menssagem>()).Select<Menssagem, string>((Func<Menssagem, string>) (c => c.Descricao)).Concat<string>((distNSU.erro ?? new List<ErroRet>()).Select<ErroRet, string>((Func<ErroRet, string>) (c => c.Descricao))).Where<string>((Func<string, bool>) (c => !string.IsNullOrWhiteSpace(c))).ToList<string>();
-        string str = list.Any<string>() ? string.Join(" | ", (IEnumerable<string>) list) : distNSU.StatusProcessamento;
-        if (string.IsNullOrWhiteSpace(str))
-          str = flag ? "Nenhum documento localizado." : "Retorno do ADN sem detalhes.";
-        retornoDaConsultaDfe.Erro = !flag;
+        List<string> descricoesDosErros = (distNSU.Erros ?? new List<Menssagem>()).Select<Menssagem, string>((Func<Menssagem, string>) (c => c.Descricao)).Concat<string>((distNSU.erro ?? new List<ErroRet>()).Select<ErroRet, string>((Func<ErroRet, string>) (c => c.Descricao))).Where<string>((Func<string, bool>) (c => !string.IsNullOrWhiteSpace(c))).ToList<string>();
+        string mensagem = descricoesDosErros.Any<string>() ? string.Join(" | ", (IEnumerable<string>) descricoesDosErros) : distNSU.StatusProcessamento;
+        if (string.IsNullOrWhiteSpace(mensagem))
+          mensagem = nenhumDocEncontrado ? "Nenhum documento localizado." : "Retorno do ADN sem detalhes.";
+        retornoDaConsultaDfe.Erro = !nenhumDocEncontrado;
         retornoDaConsultaDfe.Menssagem = string.Format("[{0}] - [{1}]\n{2}", new object[3]
         {
           (object) entidade.ID,
           (object) entidade.NomeFantasia,
-          (object) str
+          (object) mensagem
         });
-        this.AtualizarTempoDeConsulta(receiptSetting, flag);
-        if (flag)
+        this.AtualizarTempoDeConsulta(receiptSetting, nenhumDocEncontrado);
+        if (nenhumDocEncontrado)
           ServicoDistribuicaoDfeNfse.Log.Info((object) ("Retorno do processo de download por NSU: " + retornoDaConsultaDfe.Menssagem));
         else if (retorno)
           this.ObterErroDoRetornoDaConsulta(receiptSetting, retornoDaConsultaDfe, entidade, distNSU);
@@ -91,8 +91,8 @@ public class ServicoDistribuicaoDfeNfse
         return retornoDaConsultaDfe;
       }
       this.SalvarXmlNoDisco(receiptSetting, distNSU, entidade);
-      List<DocReceived> list1 = this.AddPorSchema(receiptSetting, distNSU, entidade);
-      retornoDaConsultaDfe.DocReceiveds = list1.Where<DocReceived>((Func<DocReceived, bool>) (c => !string.IsNullOrEmpty(c.KeyNfe))).ToList<DocReceived>();
+      List<DocReceived> docsRecebidos = this.AddPorSchema(receiptSetting, distNSU, entidade);
+      retornoDaConsultaDfe.DocReceiveds = docsRecebidos.Where<DocReceived>((Func<DocReceived, bool>) (c => !string.IsNullOrEmpty(c.KeyNfe))).ToList<DocReceived>();
       this.SalvarUltimoNsu(receiptSetting, distNSU);
     }
     catch (Exception ex)
@@ -140,15 +140,15 @@ public class ServicoDistribuicaoDfeNfse
     Entidade entidade,
     RetornoDaRequsicaoDfe retornoDaRequisicao)
   {
-    string str = string.Empty;
+    string erros = string.Empty;
     foreach (Menssagem erro in retornoDaRequisicao.Erros)
-      str = str + erro.Codigo + " - " + erro.Descricao;
+      erros = erros + erro.Codigo + " - " + erro.Descricao;
     retornoDaConsulta.Erro = true;
     retornoDaConsulta.Menssagem = string.Format("[{0}] - [{1}]\n {2}", new object[3]
     {
       (object) entidade.ID,
       (object) entidade.NomeFantasia,
-      (object) str
+      (object) erros
     });
     this.AtualizarTempoDeConsulta(receiptSetting);
     ServicoDistribuicaoDfeNfse.Log.Error((object) ("Falha no processo de download por NSU: " + retornoDaConsulta.Menssagem));
@@ -160,9 +160,9 @@ public class ServicoDistribuicaoDfeNfse
     Entidade entidade)
   {
     List<DocReceived> docReceivedList = new List<DocReceived>();
-    List<LoteDFe> list1 = retornoDaRequisicao.LoteDFe.Where<LoteDFe>((Func<LoteDFe, bool>) (c => c.TipoDocumento.Equals("NFSE"))).ToList<LoteDFe>();
-    List<LoteDFe> list2 = retornoDaRequisicao.LoteDFe.Where<LoteDFe>((Func<LoteDFe, bool>) (c => c.TipoDocumento.Equals("EVENTO"))).ToList<LoteDFe>();
-    foreach (LoteDFe lote in list1)
+    List<LoteDFe> lotesNfse = retornoDaRequisicao.LoteDFe.Where<LoteDFe>((Func<LoteDFe, bool>) (c => c.TipoDocumento.Equals("NFSE"))).ToList<LoteDFe>();
+    List<LoteDFe> lotesEvento = retornoDaRequisicao.LoteDFe.Where<LoteDFe>((Func<LoteDFe, bool>) (c => c.TipoDocumento.Equals("EVENTO"))).ToList<LoteDFe>();
+    foreach (LoteDFe lote in lotesNfse)
     {
       try
       {
@@ -175,7 +175,7 @@ public class ServicoDistribuicaoDfeNfse
         throw;
       }
     }
-    foreach (LoteDFe nfe in list2)
+    foreach (LoteDFe nfe in lotesEvento)
     {
       try
       {
@@ -210,23 +210,23 @@ public class ServicoDistribuicaoDfeNfse
   {
     if (docReceived.StatusEnum == DocReceivedStatusEnum.Canceled)
       return;
-    string cdNsu1 = cdNsu.ToString().PadLeft(15, '0');
+    string nsuComZeros = cdNsu.ToString().PadLeft(15, '0');
     switch (tipo)
     {
       case "Cancelamento de NFS-e":
       case "Cancelamento de NFS-e por Substituição":
       case "Cancelamento de NFS-e Deferido por Análise Fiscal":
       case "Cancelamento de NFS-e por Ofício":
-        this.AtualizarStatusPorManifesto(docReceived, receiptSetting, DocReceivedStatusEnum.Canceled, tipo, cdNsu1, true);
+        this.AtualizarStatusPorManifesto(docReceived, receiptSetting, DocReceivedStatusEnum.Canceled, tipo, nsuComZeros, true);
         break;
       case "Manifestação de NFS-e - Confirmação do Tomador":
-        this.AtualizarStatusPorManifesto(docReceived, receiptSetting, DocReceivedStatusEnum.LinkedManifestConfirmacaoTomador, tipo, cdNsu1);
+        this.AtualizarStatusPorManifesto(docReceived, receiptSetting, DocReceivedStatusEnum.LinkedManifestConfirmacaoTomador, tipo, nsuComZeros);
         break;
       case "Manifestação de NFS-e - Rejeição do Tomador":
-        this.AtualizarStatusPorManifesto(docReceived, receiptSetting, DocReceivedStatusEnum.LinkedManifestRejeicaoTomador, tipo, cdNsu1);
+        this.AtualizarStatusPorManifesto(docReceived, receiptSetting, DocReceivedStatusEnum.LinkedManifestRejeicaoTomador, tipo, nsuComZeros);
         break;
       default:
-        this.AddHistoricoEvento(docReceived, tipo, DocReceivedEventEnum.DowloadNsu, cdNsu1, string.Empty, string.Empty);
+        this.AddHistoricoEvento(docReceived, tipo, DocReceivedEventEnum.DowloadNsu, nsuComZeros, string.Empty, string.Empty);
         break;
     }
   }
@@ -285,12 +285,12 @@ public class ServicoDistribuicaoDfeNfse
 
   private bool EntidadeTomadora(Entidade entidade, IXmlNfse nfeProc)
   {
-    string source = nfeProc.CpfCnpjTomador?.NoSimbols();
-    if (source == null)
+    string cpfCnpjTomador = nfeProc.CpfCnpjTomador?.NoSimbols();
+    if (cpfCnpjTomador == null)
       return false;
-    string del1 = entidade.CNPJ.NoSimbols();
-    string del2 = entidade.CPF.SomenteNumeros();
-    return source.Length == 14 ? source.Equals(del1, StringComparison.OrdinalIgnoreCase) : source.Equals(del2);
+    string cnpjDaEntidade = entidade.CNPJ.NoSimbols();
+    string cpfDaEntidade = entidade.CPF.SomenteNumeros();
+    return cpfCnpjTomador.Length == 14 ? cpfCnpjTomador.Equals(cnpjDaEntidade, StringComparison.OrdinalIgnoreCase) : cpfCnpjTomador.Equals(cpfDaEntidade);
   }
 
   private DocReceived ObterDocumentoPorChave(IXmlNfse xml, short ambiente)
@@ -336,11 +336,11 @@ public class ServicoDistribuicaoDfeNfse
   {
     receiptSetting.GetByKey();
     receiptSetting.SetAutoLog(false);
-    string str = retornoDaRequisicao.LoteDFe.Max<LoteDFe>((Func<LoteDFe, int>) (c => c.NSU)).To<string>();
+    string ultimoNsu = retornoDaRequisicao.LoteDFe.Max<LoteDFe>((Func<LoteDFe, int>) (c => c.NSU)).To<string>();
     receiptSetting.UltimaConsultaAdnPorNsu = DateTime.Now;
-    if (receiptSetting.UltimoNsuAdn.Equals(str) || str.PadLeft(15, '0').Equals("000000000000000"))
+    if (receiptSetting.UltimoNsuAdn.Equals(ultimoNsu) || ultimoNsu.PadLeft(15, '0').Equals("000000000000000"))
       return;
-    receiptSetting.UltimoNsuAdn = str;
+    receiptSetting.UltimoNsuAdn = ultimoNsu;
     receiptSetting.Update();
   }
 
@@ -352,10 +352,10 @@ public class ServicoDistribuicaoDfeNfse
     try
     {
       string path = receiptSetting.CaminhoXmlNsu;
-      List<LoteDFe> list1 = retornoDaRequisicao.LoteDFe.Where<LoteDFe>((Func<LoteDFe, bool>) (c => c.TipoDocumento.Equals("NFSE"))).ToList<LoteDFe>();
-      List<LoteDFe> list2 = retornoDaRequisicao.LoteDFe.Where<LoteDFe>((Func<LoteDFe, bool>) (c => c.TipoDocumento.Equals("EVENTO"))).ToList<LoteDFe>();
-      this.Salvar(list2, entidade, path, "EVENTO");
-      this.Salvar(list1, entidade, path, "NFSE");
+      List<LoteDFe> lotesNfse = retornoDaRequisicao.LoteDFe.Where<LoteDFe>((Func<LoteDFe, bool>) (c => c.TipoDocumento.Equals("NFSE"))).ToList<LoteDFe>();
+      List<LoteDFe> lotesEvento = retornoDaRequisicao.LoteDFe.Where<LoteDFe>((Func<LoteDFe, bool>) (c => c.TipoDocumento.Equals("EVENTO"))).ToList<LoteDFe>();
+      this.Salvar(lotesEvento, entidade, path, "EVENTO");
+      this.Salvar(lotesNfse, entidade, path, "NFSE");
     }
     catch (Exception ex)
     {
@@ -528,18 +528,18 @@ public class ServicoDistribuicaoDfeNfse
     ParametrosDaRejeicaoNfse parametros,
     X509Certificate2 certificado)
   {
-    string str1 = "PRE" + doc.KeyNfe + "203206";
-    bool flag = doc.EnvironmentId == 2;
+    string idEvento = "PRE" + doc.KeyNfe + "203206";
+    bool ehHomologacao = doc.EnvironmentId == 2;
     this._xmlDoc.LoadXml(doc.XmlFile.UnZipStr());
-    string str2 = new TCPedRegEvt()
+    string xmlDoPedido = new TCPedRegEvt()
     {
       versao = "1.00",
-      infPedReg = this.ObterInfPedReg(doc, str1, flag, parametros)
+      infPedReg = this.ObterInfPedReg(doc, idEvento, ehHomologacao, parametros)
     }.GetXmlByObject<TCPedRegEvt>();
-    string oldValue = "<infPedReg Id=\"" + str1 + "\">";
-    string newValue = "<infPedReg xmlns=\"http://www.sped.fazenda.gov.br/nfse\" Id=\"" + str1 + "\">";
-    string str3 = str2.Replace(oldValue, newValue);
-    string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + str3;
+    string oldValue = "<infPedReg Id=\"" + idEvento + "\">";
+    string newValue = "<infPedReg xmlns=\"http://www.sped.fazenda.gov.br/nfse\" Id=\"" + idEvento + "\">";
+    string xmlComNamespace = xmlDoPedido.Replace(oldValue, newValue);
+    string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + xmlComNamespace;
     if (certificado != null)
       xml = this._assinador.Assinar(certificado, xml, "pedRegEvento", "infPedReg");
     return xml;
