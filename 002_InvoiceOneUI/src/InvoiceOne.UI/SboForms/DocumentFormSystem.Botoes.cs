@@ -194,20 +194,20 @@ namespace InvoiceOne.UI.SboForms
                 if (company.CompanyId == 0)
                     throw new Exception(this._t.T("ExceptionCodigoEmpresaNaoDefinido"));
                 Document document = new Document(company.CompanyDb, this.DocType);
-                TableQuery tableQuery1 = new TableQuery();
-                tableQuery1.Fields.Add(document.Collumns[Document.FieldsName.DocEntry]);
-                tableQuery1.Fields.Add(document.Collumns[Document.FieldsName.Serial]);
-                tableQuery1.Fields.Add(document.Collumns[Document.FieldsName.SeriesStr]);
-                tableQuery1.Fields.Add(document.Collumns[Document.FieldsName.CardCode]);
-                tableQuery1.Fields.Add(document.Collumns[Document.FieldsName.CardName]);
-                tableQuery1.Fields.Add(document.Collumns[Document.FieldsName.DocTotal]);
-                tableQuery1.Fields.Add(document.Collumns[Document.FieldsName.ObjType]);
-                tableQuery1.Alias = "T_AL";
-                TableQuery pQuery = tableQuery1;
+                TableQuery queryDosDocumentos = new TableQuery();
+                queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.DocEntry]);
+                queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.Serial]);
+                queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.SeriesStr]);
+                queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.CardCode]);
+                queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.CardName]);
+                queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.DocTotal]);
+                queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.ObjType]);
+                queryDosDocumentos.Alias = "T_AL";
+                TableQuery pQuery = queryDosDocumentos;
                 foreach (eDocumentObjectType complementDoc in this._complementDocs)
                 {
-                    TableQuery tableQuery2 = new TableQuery(new Document(company.CompanyDb, complementDoc), false);
-                    pQuery.InternalQuery.Add(tableQuery2);
+                    TableQuery queryDoComplemento = new TableQuery(new Document(company.CompanyDb, complementDoc), false);
+                    pQuery.InternalQuery.Add(queryDoComplemento);
                 }
                 ChooseFromListForm listForm = new ChooseFromListForm() { Query = pQuery, Text = "Documentos" };
                 listForm.VisbleColumns.Add(Document.FieldsName.DocEntry);
@@ -228,14 +228,14 @@ namespace InvoiceOne.UI.SboForms
                 this._formImportIsOpen = false;
                 if (listForm.DialogResult == DialogResult.OK)
                 {
-                    EditText specific = this.GetItem("txtRef").Specific as EditText;
-                    if (specific == null)
+                    EditText txtRefEdt = this.GetItem("txtRef").Specific as EditText;
+                    if (txtRefEdt == null)
                         throw new Exception(this._t.T("RetornounuloitmItemSpecificasEditText"));
-                    string str1 = listForm.Record[Document.FieldsName.DocEntry].ToString();
-                    string str2 = listForm.Record[Document.FieldsName.ObjType].ToString();
-                    specific.Value = str1;
-                    this.FormBind.DataSources.UserDataSources.Item((object)"m_ref").ValueEx = str1;
-                    this.FormBind.DataSources.UserDataSources.Item((object)"m_refOb").ValueEx = str2;
+                    string docEntry = listForm.Record[Document.FieldsName.DocEntry].ToString();
+                    string objType = listForm.Record[Document.FieldsName.ObjType].ToString();
+                    txtRefEdt.Value = docEntry;
+                    this.FormBind.DataSources.UserDataSources.Item((object)"m_ref").ValueEx = docEntry;
+                    this.FormBind.DataSources.UserDataSources.Item((object)"m_refOb").ValueEx = objType;
                 }
             }
             catch (Exception ex)
@@ -437,8 +437,8 @@ namespace InvoiceOne.UI.SboForms
 
         private static void CheckReasonIsValid(string pReason, Language.Tradutor t)
         {
-            int num = pReason.SafeTrim().Length;
-            if (!string.IsNullOrWhiteSpace(pReason) && num < 15)
+            int tamanhoDaJustificativa = pReason.SafeTrim().Length;
+            if (!string.IsNullOrWhiteSpace(pReason) && tamanhoDaJustificativa < 15)
                 throw new Exception(t.T("ExceptionJustificativaMinCaracteres"));
         }
 
@@ -687,8 +687,8 @@ namespace InvoiceOne.UI.SboForms
                 while (this._formExport.Visible);
                 if (this._formExport.DialogResult != DialogResult.OK && !this._declaracaoExportacao.FillClass)
                     this._formExport = (frmDeclaracaoExportacao)null;
-                var flag = this._formExport != null && this._formExport._isUpdate;
-                if (this.FormBind.Mode == BoFormMode.fm_OK_MODE & flag)
+                var declaracaoAlterada = this._formExport != null && this._formExport._isUpdate;
+                if (this.FormBind.Mode == BoFormMode.fm_OK_MODE & declaracaoAlterada)
                     this.FormBind.Mode = BoFormMode.fm_UPDATE_MODE;
             }
             catch (Exception ex)
