@@ -237,11 +237,11 @@ namespace InvoiceOne.UI.Settings
 				{
 					dictionary.Add(item.ID, item.RazaoSocial);
 				}
-				int num = (list.FirstOrDefault() ?? new Entidade
+				int idDaPrimeiraEntidade = (list.FirstOrDefault() ?? new Entidade
 				{
 					ID = -1
 				}).ID;
-				localPadraoRetiradaMercadoriaComboBox.FillValues(dictionary, num);
+				localPadraoRetiradaMercadoriaComboBox.FillValues(dictionary, idDaPrimeiraEntidade);
 			}
 		}
 
@@ -327,11 +327,11 @@ namespace InvoiceOne.UI.Settings
 			{
 				EmissionTypeEnum emissionTypeEnum = (EmissionTypeEnum)tipoEmissaoCombo.Selected.Value;
 				EmissionTypeNfceEnum emissionTypeNfceEnum = (EmissionTypeNfceEnum)tipoEmissaoNfceCombo.Selected.Value;
-				bool flag = emissionTypeEnum != EmissionTypeEnum.Normal || emissionTypeNfceEnum != EmissionTypeNfceEnum.Normal;
-				dataHoraContingenciaEdit.Visible = flag;
-				dataHoraContingenciaStatic.Visible = flag;
-				justificativaContingenciaEdit.Visible = flag;
-				justificativaContingenciaStatic.Visible = flag;
+				bool emContingencia = emissionTypeEnum != EmissionTypeEnum.Normal || emissionTypeNfceEnum != EmissionTypeNfceEnum.Normal;
+				dataHoraContingenciaEdit.Visible = emContingencia;
+				dataHoraContingenciaStatic.Visible = emContingencia;
+				justificativaContingenciaEdit.Visible = emContingencia;
+				justificativaContingenciaStatic.Visible = emContingencia;
 			}
 			catch (Exception ex)
 			{
@@ -352,13 +352,13 @@ namespace InvoiceOne.UI.Settings
 			try
 			{
 				ProvedorDeEmailEnum provedorDeEmailEnum = (ProvedorDeEmailEnum)autenticacaoCombo.Selected.Value;
-				bool flag = provedorDeEmailEnum != ProvedorDeEmailEnum.Smtp && mailEnabledCheckBox.Checked;
-				clientSecretEdit.Visible = flag;
-				refreshTokenEdit.Visible = flag;
-				refreshTokenStr.Visible = flag;
-				clientSecretStr.Visible = flag;
-				clientIdEdit.Visible = flag;
-				clientIdStr.Visible = flag;
+				bool oauthVisible = provedorDeEmailEnum != ProvedorDeEmailEnum.Smtp && mailEnabledCheckBox.Checked;
+				clientSecretEdit.Visible = oauthVisible;
+				refreshTokenEdit.Visible = oauthVisible;
+				refreshTokenStr.Visible = oauthVisible;
+				clientSecretStr.Visible = oauthVisible;
+				clientIdEdit.Visible = oauthVisible;
+				clientIdStr.Visible = oauthVisible;
 				bool tenantVisible = provedorDeEmailEnum == ProvedorDeEmailEnum.MicrosoftOutlookApi && mailEnabledCheckBox.Checked;
 				tenantIdEdit.Visible = tenantVisible;
 				tenantIdStr.Visible = tenantVisible;
