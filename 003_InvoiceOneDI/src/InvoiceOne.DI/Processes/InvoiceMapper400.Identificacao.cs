@@ -70,16 +70,16 @@ namespace InvoiceOne.DI.Processes
 
     private NfeOobj400.TNFeInfNFeIde GetIde(NotaFiscal notaFiscal, Process process)
     {
-      NfeOobj400.TNFeInfNFeIde tnfeInfNfeIde1 = new NfeOobj400.TNFeInfNFeIde();
-      tnfeInfNfeIde1.cUF = notaFiscal.CodigoIbge.Substring(0, 2).ParseEnumItem<NfeOobj400.TCodUfIBGE>("cUF", notaFiscal.TableName, CompanySource.FieldsName.IbgeCode);
-      NotaFiscalCFOP notaFiscalCfop1 = new NotaFiscalCFOP();
+      NfeOobj400.TNFeInfNFeIde ide = new NfeOobj400.TNFeInfNFeIde();
+      ide.cUF = notaFiscal.CodigoIbge.Substring(0, 2).ParseEnumItem<NfeOobj400.TCodUfIBGE>("cUF", notaFiscal.TableName, CompanySource.FieldsName.IbgeCode);
+      NotaFiscalCFOP cfopPredominante = new NotaFiscalCFOP();
       if (notaFiscal.Opcoes.IsNfeEstornoAvulso || notaFiscal.Opcoes.IsChargeBack || (notaFiscal.Opcoes.IsNfeAjusteCiapOuDifal || notaFiscal.Opcoes.IsRessarcimentoIcmsSt && !notaFiscal.Opcoes.IsDescUtilizacaoNatOp) || (notaFiscal.Opcoes.IsDescUtilizacaoNatOp || notaFiscal.Opcoes.ConsiderarNatOperacaoManual || (notaFiscal.Opcoes.IsNfeComplemento || notaFiscal.Opcoes.IsTaxComplOrTransf)))
       {
-        tnfeInfNfeIde1.natOp = notaFiscal.NatOp.NoAccents().NoSimbols().MaxLength(60).SafeTrim();
+        ide.natOp = notaFiscal.NatOp.NoAccents().NoSimbols().MaxLength(60).SafeTrim();
       }
       else
       {
-        notaFiscalCfop1 = notaFiscal.Linhas.GroupBy(l => new
+        cfopPredominante = notaFiscal.Linhas.GroupBy(l => new
         {
           Cfop = l.Cfop
         }).Select(lCfop => new
@@ -87,79 +87,79 @@ namespace InvoiceOne.DI.Processes
           Cfop = lCfop.Key.Cfop,
           Total = lCfop.Sum(c => c.ValorProduto - c.ValorDesconto)
         }).OrderByDescending(i => i.Total).FirstOrDefault()?.Cfop ?? new NotaFiscalCFOP();
-        tnfeInfNfeIde1.natOp = notaFiscalCfop1.Descrip.NoAccents().NoSimbols().MaxLength(60).SafeTrim();
+        ide.natOp = cfopPredominante.Descrip.NoAccents().NoSimbols().MaxLength(60).SafeTrim();
       }
-      tnfeInfNfeIde1.modSpecified = true;
-      tnfeInfNfeIde1.mod = notaFiscal.Opcoes.IsNfce ? NfeOobj400.TMod.Item65 : NfeOobj400.TMod.Item55;
-      tnfeInfNfeIde1.serie = notaFiscal.Serie.MaxLength(3);
-      tnfeInfNfeIde1.nNF = notaFiscal.NumeroNf.ToString(CultureInfo.InvariantCulture).MaxLength(9);
-      tnfeInfNfeIde1.cMunFG = notaFiscal.CodigoIbge;
-      SetFinNfe(notaFiscal, notaFiscalCfop1, tnfeInfNfeIde1);
-      RemoverNFrefNaoReferenciadoNoXml(notaFiscal, tnfeInfNfeIde1);
-      AplicarRegraDFeReferenciado(notaFiscal, tnfeInfNfeIde1);
-      this.SetRefSigilo(notaFiscal, tnfeInfNfeIde1);
-      DateTime dateTime = tnfeInfNfeIde1.mod == NfeOobj400.TMod.Item65 ? notaFiscal.DataEmissaoNfce : notaFiscal.DataEmissaoNfe;
-      tnfeInfNfeIde1.dhEmi = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(dateTime, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
+      ide.modSpecified = true;
+      ide.mod = notaFiscal.Opcoes.IsNfce ? NfeOobj400.TMod.Item65 : NfeOobj400.TMod.Item55;
+      ide.serie = notaFiscal.Serie.MaxLength(3);
+      ide.nNF = notaFiscal.NumeroNf.ToString(CultureInfo.InvariantCulture).MaxLength(9);
+      ide.cMunFG = notaFiscal.CodigoIbge;
+      SetFinNfe(notaFiscal, cfopPredominante, ide);
+      RemoverNFrefNaoReferenciadoNoXml(notaFiscal, ide);
+      AplicarRegraDFeReferenciado(notaFiscal, ide);
+      this.SetRefSigilo(notaFiscal, ide);
+      DateTime dataDeEmissao = ide.mod == NfeOobj400.TMod.Item65 ? notaFiscal.DataEmissaoNfce : notaFiscal.DataEmissaoNfe;
+      ide.dhEmi = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(dataDeEmissao, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
       if (notaFiscal.Opcoes.IsNfce && notaFiscal.Opcoes.NaoEnviarDataNfce)
-        tnfeInfNfeIde1.dhEmi = (string) null;
+        ide.dhEmi = (string) null;
       if (process.StatusEpecIdEnum == StatusEpecEnum.PendenteDeConciliacaoEPEC && !string.IsNullOrEmpty(notaFiscal.DhEmissaoEpec))
-        tnfeInfNfeIde1.dhEmi = notaFiscal.DhEmissaoEpec;
+        ide.dhEmi = notaFiscal.DhEmissaoEpec;
       if (notaFiscal.Opcoes.IsNfce && notaFiscal.Opcoes.NaoEnviarDataNfce)
       {
         if (notaFiscal.ProvedorSefazIdEnum == ProvedorSefazEnum.Sefaz || notaFiscal.ProvedorSefazIdEnum == ProvedorSefazEnum.CloudFiori)
         {
-          dateTime = DataBaseAdapter.GetServerDate();
-          tnfeInfNfeIde1.dhEmi = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(dateTime, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
+          dataDeEmissao = DataBaseAdapter.GetServerDate();
+          ide.dhEmi = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(dataDeEmissao, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
         }
         else
-          tnfeInfNfeIde1.dhEmi = (string) null;
+          ide.dhEmi = (string) null;
       }
       if (notaFiscal.Opcoes.CreateDateOutTag && notaFiscal.ModeloFiscal == "55")
       {
         if (!notaFiscal.Opcoes.NaoFoiInformadoHorarioSaida)
-          tnfeInfNfeIde1.dhSaiEnt = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(notaFiscal.DataManualSaida, false, notaFiscal.FusoHorarioId, false, false);
+          ide.dhSaiEnt = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(notaFiscal.DataManualSaida, false, notaFiscal.FusoHorarioId, false, false);
         else
-          tnfeInfNfeIde1.dhSaiEnt = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(notaFiscal.DataManualSaida, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
+          ide.dhSaiEnt = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(notaFiscal.DataManualSaida, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
       }
       if (notaFiscal.DataEntrega > DateTime.MinValue && notaFiscal.DataEntrega.Year > 1900 && !notaFiscal.Opcoes.IsNfce)
-        tnfeInfNfeIde1.dPrevEntrega = notaFiscal.DataEntrega.ToString("yyyy-MM-dd");
-      tnfeInfNfeIde1.tpNF = !(notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada) ? NfeOobj400.TNFeInfNFeIdeTpNF.Item1 : NfeOobj400.TNFeInfNFeIdeTpNF.Item0;
-      tnfeInfNfeIde1.tpNFSpecified = true;
+        ide.dPrevEntrega = notaFiscal.DataEntrega.ToString("yyyy-MM-dd");
+      ide.tpNF = !(notaFiscal.TipoNf == TipoDocumentoFiscalEnum.Entrada) ? NfeOobj400.TNFeInfNFeIdeTpNF.Item1 : NfeOobj400.TNFeInfNFeIdeTpNF.Item0;
+      ide.tpNFSpecified = true;
       if (notaFiscal.DestinoOperacao != (int)NotaFiscalDestinoOperacaoEnum.Vazio)
       {
-        tnfeInfNfeIde1.idDestSpecified = true;
+        ide.idDestSpecified = true;
         if (notaFiscal.DestinoOperacao == (int)NotaFiscalDestinoOperacaoEnum.OperacaoInterna)
-          tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item1;
+          ide.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item1;
         else if (notaFiscal.DestinoOperacao == (int)NotaFiscalDestinoOperacaoEnum.OperacaoInterestadual)
-          tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item2;
+          ide.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item2;
         else
-          tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item3;
+          ide.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item3;
       }
       else
       {
-        tnfeInfNfeIde1.idDestSpecified = true;
+        ide.idDestSpecified = true;
         if (notaFiscal.Destinatario.Endereco.State == "EX")
-          tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item3;
+          ide.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item3;
         else if (notaFiscal.Emitente.Endereco.State == notaFiscal.Destinatario.Endereco.State)
-          tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item1;
+          ide.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item1;
         else
-          tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item2;
+          ide.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item2;
       }
       if (notaFiscal.Destinatario.FiscalIds.IsConsumidor() && notaFiscal.Destinatario.FiscalIds.IndicadorIeEnum == IndicadorIeEnum.NaoContribuiente && (notaFiscal.IsIndPresPresencial() && notaFiscal.IsCfopInterno()))
-        tnfeInfNfeIde1.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item1;
-      tnfeInfNfeIde1.tpImp = notaFiscal.Opcoes.IsNfce ? NfeOobj400.TNFeInfNFeIdeTpImp.Item4 : NfeOobj400.TNFeInfNFeIdeTpImp.Item1;
-      InvoiceMapper400.SetIndFinalIndPres(notaFiscal, tnfeInfNfeIde1);
+        ide.idDest = NfeOobj400.TNFeInfNFeIdeIdDest.Item1;
+      ide.tpImp = notaFiscal.Opcoes.IsNfce ? NfeOobj400.TNFeInfNFeIdeTpImp.Item4 : NfeOobj400.TNFeInfNFeIdeTpImp.Item1;
+      InvoiceMapper400.SetIndFinalIndPres(notaFiscal, ide);
       if (notaFiscal.Opcoes.IsContingencia)
       {
-        tnfeInfNfeIde1.dhCont = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(notaFiscal.DataHoraContingencia, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
-        tnfeInfNfeIde1.xJust = notaFiscal.JustificativaContingencia;
+        ide.dhCont = InvoiceMapper400._formatarDeFusoHorario.ObterFormatoW3C(notaFiscal.DataHoraContingencia, notaFiscal.FusoHorarioPersonalizado, notaFiscal.FusoHorarioId, notaFiscal.FusoHorarioDeVerao, notaFiscal.DataHoraUsuarilLogado);
+        ide.xJust = notaFiscal.JustificativaContingencia;
       }
-      InvoiceMapper400.PreencherGrupoDeCompraGovernamental(notaFiscal, tnfeInfNfeIde1);
-      this.SetCarrierEmailCopiaIfExists(tnfeInfNfeIde1, notaFiscal);
-      this.SetContactEmailCopiaIfExists(tnfeInfNfeIde1, notaFiscal);
-      this.SetSalesEmailCopyIfExists(tnfeInfNfeIde1, notaFiscal);
-      this.SetEmitenteEmailCopyIfExists(tnfeInfNfeIde1, notaFiscal);
-      return tnfeInfNfeIde1;
+      InvoiceMapper400.PreencherGrupoDeCompraGovernamental(notaFiscal, ide);
+      this.SetCarrierEmailCopiaIfExists(ide, notaFiscal);
+      this.SetContactEmailCopiaIfExists(ide, notaFiscal);
+      this.SetSalesEmailCopyIfExists(ide, notaFiscal);
+      this.SetEmitenteEmailCopyIfExists(ide, notaFiscal);
+      return ide;
     }
 
     private static void PreencherGrupoDeCompraGovernamental(
