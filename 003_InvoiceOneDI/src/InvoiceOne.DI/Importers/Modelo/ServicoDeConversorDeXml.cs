@@ -195,7 +195,7 @@ namespace InvoiceOne.DI.Importers.Modelo
                     }
                 };
 
-                var x = det.imposto;
+                var imposto = det.imposto;
                 var imp = new List<TNFeInfNFeDetImpostoISSQN>();
                 var y = imp;
                 y.Add(new TNFeInfNFeDetImpostoISSQN
@@ -205,8 +205,8 @@ namespace InvoiceOne.DI.Importers.Modelo
                     vISSQN = serv?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")),
                     vISSRet = serv?.iss?.retido == 1 ? serv?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")) : "0.00"
                 });
-                object[] z = imp.ToArray();
-                x.Items = z;
+                object[] itensDoImposto = imp.ToArray();
+                imposto.Items = itensDoImposto;
 
                 itens.Add(det);
                 if (setting != null && setting.ReembolsoNfse)
@@ -264,7 +264,7 @@ namespace InvoiceOne.DI.Importers.Modelo
                 }
             };
 
-            var x = det.imposto;
+            var imposto = det.imposto;
             var imp = new List<TNFeInfNFeDetImpostoISSQN>();
             var y = imp;
             y.Add(new TNFeInfNFeDetImpostoISSQN
@@ -274,8 +274,8 @@ namespace InvoiceOne.DI.Importers.Modelo
                 vISSQN = servico?.iss?.valor.ParseDecimalToStringF2(),
                 vISSRet = servico?.iss?.retido == 1 ? servico?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")) : "0.00"
             });
-            object[] z = imp.ToArray();
-            x.Items = z;
+            object[] itensDoImposto = imp.ToArray();
+            imposto.Items = itensDoImposto;
 
             dets.Add(det);
 
