@@ -98,8 +98,8 @@ namespace InvoiceOne.DI.Importers.NfseWeb.ApiInvent
             }
             catch (Exception ex)
             {
-                string x1 = "O certificado deverá ser reiniciado.\r\n Retire o certificado.\r\nAguarde o LED terminar de piscar.\r\n Recoloque o certificado e informe o PIN novamente.\r\n";
-                throw new Exception(x1 + ex);
+                string mensagem = "O certificado deverá ser reiniciado.\r\n Retire o certificado.\r\nAguarde o LED terminar de piscar.\r\n Recoloque o certificado e informe o PIN novamente.\r\n";
+                throw new Exception(mensagem + ex);
             }
         }
 
