@@ -411,14 +411,14 @@ namespace InvoiceOne.DI.Impressao
                 throw new Exception($"Foram encontrados [{listaResources.Count}] arquivos de recurso com o nome [{arquivo}]");
             }
 
-            var s = Assembly.GetExecutingAssembly().GetManifestResourceStream(listaResources[0].ToString(CultureInfo.InvariantCulture));
-            return new MemoryStream(new BinaryReader(s).ReadBytes(s.Length.To<int>()));
+            var recurso = Assembly.GetExecutingAssembly().GetManifestResourceStream(listaResources[0].ToString(CultureInfo.InvariantCulture));
+            return new MemoryStream(new BinaryReader(recurso).ReadBytes(recurso.Length.To<int>()));
         }
 
         private MemoryStream ObterLayoutDanfePadraoDoBanco(LayoutImpressao layoutImpressao)
         {
-            var s2 = new MemoryStream(layoutImpressao.Arquivo);
-            return new MemoryStream(new BinaryReader(s2).ReadBytes(s2.Length.To<int>()));
+            var arquivoDoLayout = new MemoryStream(layoutImpressao.Arquivo);
+            return new MemoryStream(new BinaryReader(arquivoDoLayout).ReadBytes(arquivoDoLayout.Length.To<int>()));
         }
 
         public LayoutImpressao ObterLayoutDanfePorProcess(Process process)
