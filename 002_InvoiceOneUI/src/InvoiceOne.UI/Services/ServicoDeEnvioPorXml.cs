@@ -170,16 +170,16 @@ namespace InvoiceOne.UI.Services
 
         private void ValidarXml(Process process, string xml)
         {
-            var x = new XmlDocument();
-            x.XmlResolver = null;
-            x.LoadXml(xml);
+            var xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
+            xmlDoc.LoadXml(xml);
 
-            if (x.GetElementsByTagName("enviNFe").Count <= 0)
+            if (xmlDoc.GetElementsByTagName("enviNFe").Count <= 0)
             {
                 throw new Exception("Arquivo informado não é um Xml de envio NF-e válido.");
             }
 
-            var idLoteDoXml = x.GetElementsByTagName("idLote").Item(0)?.InnerText ?? string.Empty;
+            var idLoteDoXml = xmlDoc.GetElementsByTagName("idLote").Item(0)?.InnerText ?? string.Empty;
 
             if (process.BatchId.To<string>() != idLoteDoXml.To<long>().To<string>())
             {
