@@ -20,17 +20,17 @@ public partial class EventFormList : Nampula.UI.Form
 {
 	private void ViewXmlReturnSefaz(DataRow processDataRow)
 	{
-		long num = processDataRow[EventProcessHistNfe.FieldsName.Id].To<long>();
-		EventProcessHistNfe eventProcessHistNfe = DBInvOne.GetAll<EventProcessHistNfe>(new KeyValuePair<string, object>(EventProcessHistNfe.FieldsName.EventId, num), new KeyValuePair<string, object>(EventProcessHistNfe.FieldsName.StatusId, 4)).FirstOrDefault();
-		string text = ((eventProcessHistNfe != null) ? eventProcessHistNfe.XmlDeRetorno?.UnZipStr() : null);
-		if (string.IsNullOrEmpty(text))
+		long eventId = processDataRow[EventProcessHistNfe.FieldsName.Id].To<long>();
+		EventProcessHistNfe eventProcessHistNfe = DBInvOne.GetAll<EventProcessHistNfe>(new KeyValuePair<string, object>(EventProcessHistNfe.FieldsName.EventId, eventId), new KeyValuePair<string, object>(EventProcessHistNfe.FieldsName.StatusId, 4)).FirstOrDefault();
+		string xmlDeRetorno = ((eventProcessHistNfe != null) ? eventProcessHistNfe.XmlDeRetorno?.UnZipStr() : null);
+		if (string.IsNullOrEmpty(xmlDeRetorno))
 		{
 			throw new Exception("XML não encontrado!");
 		}
 		string folderPathOrNull = GetFolderPathOrNull();
 		if (folderPathOrNull != null)
 		{
-			ViewXml.ViewfileName(Path.Combine(folderPathOrNull, $"Ret{eventProcessHistNfe.BatchId}.xml"), text);
+			ViewXml.ViewfileName(Path.Combine(folderPathOrNull, $"Ret{eventProcessHistNfe.BatchId}.xml"), xmlDeRetorno);
 		}
 	}
 
