@@ -159,9 +159,9 @@ namespace InvoiceOne.DI.Importers
                 Draft = true
             };
 
-            bool configuraoDocAtiva = inOrOut == InOrOutEnum.Entrada ? recepitSetting.DocNfseInputEnabled : recepitSetting.DocNfseOutputEnabled;
+            bool configuracaoDocAtiva = inOrOut == InOrOutEnum.Entrada ? recepitSetting.DocNfseInputEnabled : recepitSetting.DocNfseOutputEnabled;
 
-            if (recepitSetting.EntityId == 0 || !configuraoDocAtiva)
+            if (recepitSetting.EntityId == 0 || !configuracaoDocAtiva)
             {
                 return result;
             }
