@@ -485,8 +485,8 @@ namespace InvoiceOne.Service.Servicos.ApiDfe.V2
                         Log.Info($"Conectando no banco de dados [{bancoDeDados.BancoDeDados}]");
                         Program.SetSetupConnectionAndConncted(ServicoDeRecebimentoApi.DefinicaoDeServico.NomeDoServico, true, bancoDeDados.BancoDeDados);
 
-                        var notaCancelada = _servicoApiDfe.RestramitirNotaFiscal(parametros.ArquivoJason);
-                        return notaCancelada;
+                        var notaRetransmitida = _servicoApiDfe.RestramitirNotaFiscal(parametros.ArquivoJason);
+                        return notaRetransmitida;
                     }
                     catch (Exception ex)
                     {
