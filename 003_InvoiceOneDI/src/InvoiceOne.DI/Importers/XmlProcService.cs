@@ -174,17 +174,17 @@ namespace InvoiceOne.DI.Importers
         public IXmlNfse ObterNfseEmitidaEmLote(string xmlString, int ibgeCode)
         {
             Log.DebugFormat("[XML] Verificando se arquivo de XML validado e convertendo em classe");
-            var notaCanceladas = XmlNfseFactory.ObterNfseEmitidaEmLote(ibgeCode);
-            notaCanceladas.XmlString = xmlString;
+            var notasDoLote = XmlNfseFactory.ObterNfseEmitidaEmLote(ibgeCode);
+            notasDoLote.XmlString = xmlString;
 
-            if (!notaCanceladas.IsValidXml())
+            if (!notasDoLote.IsValidXml())
             {
                 return null;
             }
 
             Log.DebugFormat("[XML] DESERIALIZANDO o XML");
-            notaCanceladas.Deserializer();
-            return notaCanceladas;
+            notasDoLote.Deserializer();
+            return notasDoLote;
         }
 
         public bool IsXmlNfseSuported(string fileName, int ibgeCode)
