@@ -203,13 +203,12 @@ namespace InvoiceOne.UI.SboForms
                 queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.DocTotal]);
                 queryDosDocumentos.Fields.Add(document.Collumns[Document.FieldsName.ObjType]);
                 queryDosDocumentos.Alias = "T_AL";
-                TableQuery pQuery = queryDosDocumentos;
                 foreach (eDocumentObjectType complementDoc in this._complementDocs)
                 {
                     TableQuery queryDoComplemento = new TableQuery(new Document(company.CompanyDb, complementDoc), false);
-                    pQuery.InternalQuery.Add(queryDoComplemento);
+                    queryDosDocumentos.InternalQuery.Add(queryDoComplemento);
                 }
-                ChooseFromListForm listForm = new ChooseFromListForm() { Query = pQuery, Text = "Documentos" };
+                ChooseFromListForm listForm = new ChooseFromListForm() { Query = queryDosDocumentos, Text = "Documentos" };
                 listForm.VisbleColumns.Add(Document.FieldsName.DocEntry);
                 listForm.VisbleColumns.Add(Document.FieldsName.Serial);
                 listForm.VisbleColumns.Add(Document.FieldsName.SeriesStr);

@@ -181,19 +181,18 @@ namespace InvoiceOne.DI.ApiRest
                 return firstUpdate;
             }
 
-            var dateTime = horaServidor;
             var secondUpdate = Connection.Instance.IsHana ?
                 ConvertExtension.ConvertSql($@"
                         UPDATE [{dbName}]..[Process]
                         SET [StatusDeTransmissaoId] = {ProcessStatusEnum.EmTransmissao.To<int>()},
-                            [UltimaAlocacao] = TO_TIMESTAMP('{dateTime:dd/MM/yyyy HH:mm:ss}', 'DD/MM/YYYY HH24:MI:SS')
+                            [UltimaAlocacao] = TO_TIMESTAMP('{horaServidor:dd/MM/yyyy HH:mm:ss}', 'DD/MM/YYYY HH24:MI:SS')
                         WHERE [BatchId] = {process.BatchId}
                         AND ([StatusDeTransmissaoId] IS NULL OR [StatusDeTransmissaoId] <> {ProcessStatusEnum.EmTransmissao.To<int>()})
                         ")
                 : ConvertExtension.ConvertSql($@"
                         UPDATE [{dbName}]..[Process]
                         SET [StatusDeTransmissaoId] = {ProcessStatusEnum.EmTransmissao.To<int>()},
-                            [UltimaAlocacao] = CONVERT(DATETIME, '{dateTime:dd-MM-yyyy HH:mm:ss}', 103)
+                            [UltimaAlocacao] = CONVERT(DATETIME, '{horaServidor:dd-MM-yyyy HH:mm:ss}', 103)
                         WHERE [BatchId] = {process.BatchId}
                         AND ([StatusDeTransmissaoId] IS NULL OR [StatusDeTransmissaoId] <> {ProcessStatusEnum.EmTransmissao.To<int>()})
                     ");

@@ -197,16 +197,14 @@ namespace InvoiceOne.DI.Importers.Modelo
 
                 var imposto = det.imposto;
                 var imp = new List<TNFeInfNFeDetImpostoISSQN>();
-                var y = imp;
-                y.Add(new TNFeInfNFeDetImpostoISSQN
+                imp.Add(new TNFeInfNFeDetImpostoISSQN
                 {
                     vBC = nota?.ValorServicos,
                     vAliq = serv?.iss?.aliquota.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")),
                     vISSQN = serv?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")),
                     vISSRet = serv?.iss?.retido == 1 ? serv?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")) : "0.00"
                 });
-                object[] itensDoImposto = imp.ToArray();
-                imposto.Items = itensDoImposto;
+                imposto.Items = imp.ToArray();
 
                 itens.Add(det);
                 if (setting != null && setting.ReembolsoNfse)
@@ -266,16 +264,14 @@ namespace InvoiceOne.DI.Importers.Modelo
 
             var imposto = det.imposto;
             var imp = new List<TNFeInfNFeDetImpostoISSQN>();
-            var y = imp;
-            y.Add(new TNFeInfNFeDetImpostoISSQN
+            imp.Add(new TNFeInfNFeDetImpostoISSQN
             {
                 vBC = nota?.ValorServicos,
                 vAliq = servico?.iss?.aliquota.ParseDecimalToStringF2(),
                 vISSQN = servico?.iss?.valor.ParseDecimalToStringF2(),
                 vISSRet = servico?.iss?.retido == 1 ? servico?.iss?.valor.ToString("0.00", CultureInfo.CreateSpecificCulture("en-US")) : "0.00"
             });
-            object[] itensDoImposto = imp.ToArray();
-            imposto.Items = itensDoImposto;
+            imposto.Items = imp.ToArray();
 
             dets.Add(det);
 
