@@ -90,6 +90,10 @@ namespace Nampula.DI
                         table.RaiseOnAfterCreate();
                     LoadInicialValues(table, newTables.Contains(table));
                 });
+            // a semente de uma tabela pode ler a de outra (StatusConfigNfe lê ProcessStatus), e a ordem dos tipos no Assembly
+            // é a dos arquivos: uma segunda volta inclui as linhas que faltaram na primeira
+            foreach (var table in tables)
+                Try(table.TableName, () => LoadInicialValues(table, false));
             foreach (var procedure in GetProcedures())
                 Try(procedure.Name, () => { pending++; CreateProcedure(procedure); pending--; });
 
