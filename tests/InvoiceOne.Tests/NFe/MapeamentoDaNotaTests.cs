@@ -72,5 +72,17 @@ namespace InvoiceOne.Tests.NFe
                 BancoDeTeste.Sql("DELETE FROM \"SBO_TaxOne\".\"EntidadeCategoriaImposto\" WHERE \"CategoriaImpostoId\" = 901");
             }
         }
+
+        // Uma retenção de um tipo que não é PIS, COFINS, CSLL, IR, INSS nem ISS (INV5 com código de tipo federal no OWHT) vai para as outras retenções.
+        [Fact]
+        public void RetencaoDeOutroTipoVaiParaAsOutrasRetencoes()
+        {
+            var process = NotaDeTeste.Nova();
+            var s = "\"" + BancoDeTeste.CompanyDb + "\".";
+            BancoDeTeste.Sql($"INSERT INTO {s}\"OWHT\" (\"WTCode\",\"WTTypeId\") VALUES ('RF9',9);" +
+                $"INSERT INTO {s}\"INV5\" (\"AbsEntry\",\"LineNum\",\"WTCode\",\"Rate\",\"TaxbleAmnt\",\"WTAmnt\",\"Category\",\"Doc1LineNo\") VALUES ({process.DocEntry},0,'RF9',1.5,100,1.5,'P',0)");
+
+            Assert.Equal(1.5m, new NotaFiscalMapper(process).GetNotaFiscal().ValorOutrasRetencoes);
+        }
     }
 }

@@ -94,12 +94,8 @@ namespace InvoiceOne.DI.Processes
             query.Joins.Add(new Join(new TableQuery(taxAutType, false, "T1"), new WhereCollection { new QueryParam(documentWtTaxQry.Collumns[DocumentWithholdingTax.FieldsName.WTCode]) { Value1Column = new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTCode]) } })); 
             query.Where.Add(new QueryParam(documentWtTaxQry.Collumns[DocumentWithholdingTax.FieldsName.AbsEntry], _docEntry));
 
-            query.Where.Add(new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, WtTypeEnum.FederalTax));
-            query.Where.Add(new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, WtTypeEnum.StateTax));
-            query.Where.Add(new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, WtTypeEnum.CityTax));
-            query.Where.Add(new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, WtTypeEnum.RetailOperations));
-            query.Where.Add(new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, WtTypeEnum.Deferral));
-            query.Where.Add(new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.Equal, WtTypeEnum.FreightRetention));
+            query.Where.Add(new QueryParam(taxAutType.Collumns[WithholdingTax.FieldsName.WTTypeId], eCondition.In, new[] { WtTypeEnum.FederalTax, WtTypeEnum.StateTax,
+                WtTypeEnum.CityTax, WtTypeEnum.RetailOperations, WtTypeEnum.Deferral, WtTypeEnum.FreightRetention }));
             var wTaxes = documentWtTaxQry.FillCollection<DocumentWithholdingTax>(query, null);
 
             if (lineNum.HasValue)
