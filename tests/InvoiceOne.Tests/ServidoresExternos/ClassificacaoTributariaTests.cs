@@ -46,6 +46,20 @@ namespace InvoiceOne.Tests.ServidoresExternos
             Assert.Equal(new[] { "000001", "200001" }, new ServicoTributacaoCclass().ObterTributacaoCclassLinha().Select(l => l.cClassTrib).OrderBy(c => c));
         }
 
+        // Uma alíquota por NBS guarda a descrição do serviço inteira (mais longa que o código NBS).
+        [Fact]
+        public void AliquotaNbsGuardaADescricaoDoServico()
+        {
+            BancoDeTeste.Iniciar();
+            var aliquota = DBInvOne.CreateObject<AliquotaNbs>();
+            aliquota.TipoAliquotaId = 2;
+            aliquota.NbsCode = "1.0101.11.00";
+            aliquota.NbsName = "Serviços de construção de edificações residenciais de um e dois pavimentos";
+            aliquota.Add();
+
+            Assert.Equal(aliquota.NbsName, new ServicoTributacaoCclass().ObterAliquotaNbs(2).Single(a => a.Id == aliquota.Id).NbsName);
+        }
+
         private static string Cst(string cst, string descricao, string classificacoes)
         {
             return "{\"CST\":\"" + cst + "\",\"DescricaoCST\":\"" + descricao + "\",\"IndIBSCBS\":true,\"IndRedBC\":false,\"IndRedAliq\":" + (cst == "200" ? "true" : "false") +

@@ -7,7 +7,7 @@ namespace InvoiceOne.DI.Processes.DeterminacaoCclass
     private Nampula.DI.TableAdapterField m_Id = new Nampula.DI.TableAdapterField(AliquotaNbs.FieldsName.Id, AliquotaNbs.FieldsDescription.Id, System.Data.DbType.Int32, 11, 0, true, true);
     private Nampula.DI.TableAdapterField m_TipoAliquotaId = new Nampula.DI.TableAdapterField(AliquotaNbs.FieldsName.TipoAliquotaId, AliquotaNbs.FieldsDescription.TipoAliquotaId, System.Data.DbType.Int32);
     private Nampula.DI.TableAdapterField m_NbsCode = new Nampula.DI.TableAdapterField(AliquotaNbs.FieldsName.NbsCode, AliquotaNbs.FieldsDescription.NbsCode, 30);
-    private Nampula.DI.TableAdapterField m_NbsName = new Nampula.DI.TableAdapterField(AliquotaNbs.FieldsName.NbsName, AliquotaNbs.FieldsDescription.NbsName, 30);
+    private Nampula.DI.TableAdapterField m_NbsName = new Nampula.DI.TableAdapterField(AliquotaNbs.FieldsName.NbsName, AliquotaNbs.FieldsDescription.NbsName, 200);
     private Nampula.DI.TableAdapterField m_VigenciaInicio = new Nampula.DI.TableAdapterField(AliquotaNbs.FieldsName.VigenciaInicio, AliquotaNbs.FieldsDescription.VigenciaInicio, System.Data.DbType.DateTime);
     private Nampula.DI.TableAdapterField m_VigenciaFim = new Nampula.DI.TableAdapterField(AliquotaNbs.FieldsName.VigenciaFim, AliquotaNbs.FieldsDescription.VigenciaFim, System.Data.DbType.DateTime);
     private Nampula.DI.TableAdapterField m_Ativo = new Nampula.DI.TableAdapterField(AliquotaNbs.FieldsName.Ativo, AliquotaNbs.FieldsDescription.Ativo, System.Data.DbType.Boolean);
