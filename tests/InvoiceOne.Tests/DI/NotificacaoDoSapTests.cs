@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using InvoiceOne.DI;
+using InvoiceOne.DI.Processes;
 using InvoiceOne.DI.Settings;
 using InvoiceOne.Tests.Infra;
 using SAPbobsCOM;
@@ -73,6 +75,33 @@ namespace InvoiceOne.Tests.DI
             Assert.Equal(0, fatura.CreateCancellationDocument().Add());
             _faturas.Add(int.Parse(_sap.GetNewObjectKey()));
             Assert.Equal("8/55/true", Fila(fatura.DocEntry));
+        }
+
+        // Entradas na fila incluídas sem lote, de documentos cujos tipo e número juntos dão os mesmos dígitos
+        // (recebimento 20 nº 35 e adiantamento 203 nº 5), recebem lotes diferentes.
+        [Fact]
+        public void DocumentosDeTipoENumeroComOsMesmosDigitosRecebemLotesDiferentes()
+        {
+            var empresa = EmpresaDeTeste.Obter();
+            var lotes = new List<long>();
+            try
+            {
+                foreach (var (tipo, numero) in new[] { (20, 35), (203, 5) })
+                {
+                    var process = DBInvOne.CreateObject<Process>();
+                    process.CompanyId = empresa.CompanyId;
+                    process.DocType = tipo;
+                    process.DocEntry = numero;
+                    process.CreateDate = DateTime.Now;
+                    process.Add();
+                    lotes.Add(process.BatchId);
+                }
+                Assert.NotEqual(lotes[0], lotes[1]);
+            }
+            finally
+            {
+                BancoDeTeste.Sql("DELETE FROM \"DBInvOne\".\"Process\" WHERE \"DocType\" IN (20, 203)");
+            }
         }
     }
 }

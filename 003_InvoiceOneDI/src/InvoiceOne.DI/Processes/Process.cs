@@ -116,11 +116,11 @@ namespace InvoiceOne.DI.Processes
         #region Métodos
 
         /// <summary>
-        /// Retorna o valor do campo de numeração do Processo. Composto por CompanyId, DocType e DocEntry.
+        /// Retorna o valor do campo de numeração do Processo. Composto por CompanyId, DocType e DocEntry (este com 10 dígitos, para que dois documentos não deem o mesmo número).
         /// </summary>
         private long GetBatchId()
         {
-            return $"{CompanyId}{DocType}{DocEntry}".To<long>();
+            return $"{CompanyId}{DocType}{DocEntry:D10}".To<long>();
         }
         #endregion
 

@@ -1130,7 +1130,7 @@ namespace InvoiceOne.DI.Processes
 
         private long GetBatchId(int companyId, eDocumentObjectType docType, int docEntryDev)
         {
-            return string.Format("{0}{1}{2}", companyId, docType.To<int>(), docEntryDev).To<long>();
+            return string.Format("{0}{1}{2:D10}", companyId, docType.To<int>(), docEntryDev).To<long>();
         }
 
         public void ValidateChargebackTime(Process pProcesses)
