@@ -10,7 +10,10 @@ namespace InvoiceOne.DI
 {
     public class DBInvOne : DataBaseAdapter
     {
-        public static readonly DBInvOne Instance = new DBInvOne();
+        // criada no primeiro uso, e não na iniciação do tipo: IsTest definido antes vale para ela
+        private static readonly Lazy<DBInvOne> _instance = new Lazy<DBInvOne>(() => new DBInvOne());
+
+        public static DBInvOne Instance => _instance.Value;
 
         public static bool IsTest;
 

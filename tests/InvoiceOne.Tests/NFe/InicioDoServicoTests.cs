@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Processes;
 using InvoiceOne.Tests.Infra;
@@ -33,6 +34,27 @@ namespace InvoiceOne.Tests.NFe
             DbTaxOneUpdater.UpdateIfNotExists();
 
             Assert.Equal(1, Convert.ToInt32(BancoDeTeste.Sql(existe)));
+        }
+
+        // IsTest ligado antes do primeiro uso do DBInvOne vale para a instância compartilhada (num domínio novo, em que ela
+        // ainda não foi usada: neste, os outros testes já a usaram).
+        [Fact]
+        public void IsTestLigadoAntesDoPrimeiroUsoValeParaAInstancia()
+        {
+            var dominio = AppDomain.CreateDomain("IsTest", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(GetType().Assembly.Location) });
+            try
+            {
+                dominio.DoCallBack(() =>
+                {
+                    DBInvOne.IsTest = true;
+                    AppDomain.CurrentDomain.SetData("banco", DBInvOne.Instance.DataBaseName);
+                });
+                Assert.Equal("DBInvOneTest", dominio.GetData("banco"));
+            }
+            finally
+            {
+                AppDomain.Unload(dominio);
+            }
         }
     }
 }
