@@ -48,6 +48,8 @@ namespace TaxOne.Nfe.Sefaz.EventoEconfSefaz
         public string verAplic { get; set; }
         [XmlElement("detPag")]
         public detEventoDetPag[] detPag { get; set; }
+        // Protocolo do evento ECONF que o cancelamento (110751) cancela.
+        public string nProtEvento { get; set; }
         [XmlAttribute]
         public detEventoVersao versao { get; set; }
     }
@@ -89,7 +91,9 @@ namespace TaxOne.Nfe.Sefaz.EventoEconfSefaz
     public enum detEventoDescEvento
     {
         [XmlEnum("ECONF")]
-        ConfirmacaoPagtoIntegral
+        ConfirmacaoPagtoIntegral,
+        [XmlEnum("Cancelamento Conciliação Financeira")]
+        CancelamentoConciliacaoFinanceira
     }
 
     [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]

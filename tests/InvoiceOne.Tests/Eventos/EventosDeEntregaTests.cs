@@ -88,5 +88,32 @@ namespace InvoiceOne.Tests.Eventos
             Assert.Equal(ProcessStatusEnum.Authorized, insucesso.StatusEnum);
             Assert.Equal(ProcessStatusEnum.Authorized, canhoto.StatusEnum);
         }
+
+        // O XML do cancelamento (110751) da conciliação financeira, como o botão Ver XML da aba o grava: leva o protocolo
+        // da conciliação autorizada que cancela.
+        [Fact]
+        public void CancelamentoDaConciliacaoLevaOProtocoloDoEventoCancelado()
+        {
+            var nota = CartaDeCorrecaoTests.NotaAutorizada();
+            var evento = DBInvOne.CreateObject<EventProcessNfe>();
+            evento.CompanyId = nota.CompanyId;
+            evento.ProcessBatchId = nota.BatchId;
+            evento.NumSeqEvent = 1;
+            evento.SetBatchId();
+            evento.EventTypeEnum = EventTypeEnum.CancelEventEconf;
+            var pagamento = DBInvOne.CreateObject<EventProcessEconfPag>();
+            pagamento.PaymentType = 1;
+            pagamento.PaymentValue = 100m;
+            pagamento.PaymentDate = System.DateTime.Today;
+            pagamento.ProtocolNumber = "135260000000077";
+            var servico = new EventProcessService();
+            servico.AddEventEconf(evento, new System.Collections.Generic.List<EventProcessEconfPag> { pagamento });
+
+            var xml = System.IO.File.ReadAllText(servico.CreateXmlEconf(evento.BatchId, evento.Id, System.IO.Path.GetTempPath()));
+
+            Assert.Contains("<tpEvento>110751</tpEvento>", xml);
+            Assert.Contains("<descEvento>Cancelamento Conciliação Financeira</descEvento>", xml);
+            Assert.Contains("<nProtEvento>135260000000077</nProtEvento>", xml);
+        }
     }
 }

@@ -31,7 +31,7 @@ namespace InvoiceOne.DI.Events
             _process = DBInvOne.GetByKey<Process>(_eventProcess.ProcessBatchId, "Processo");
             _settingCompany = SettService.GetSettingByCompanyId(_eventProcess.CompanyId);
             _entidade = TaxOneDITaxOne.GetByKey<TaxOne.DI.Entidades.Entidade>(_settingCompany.CompanyId, "Entidade");
-            _IsCancel = _eventProcess?.EventTypeEnum == EventTypeEnum.CancelEventFailureDelivery;
+            _IsCancel = _eventProcess?.EventTypeEnum == EventTypeEnum.CancelEventEconf;
         }
 
         public EventoEconf.TEnvEvento GetSendingEvent()
@@ -105,8 +105,9 @@ namespace InvoiceOne.DI.Events
         {
             EventoEconf.detEvento detEvento = new()
             {
-                descEvento = EventoEconf.detEventoDescEvento.ConfirmacaoPagtoIntegral,
+                descEvento = EventoEconf.detEventoDescEvento.CancelamentoConciliacaoFinanceira,
                 verAplic = "TaxPlus NFE",
+                nProtEvento = _ListEconf.FirstOrDefault()?.ProtocolNumber,
                 versao = EventoEconf.detEventoVersao.Item100
             };
             return detEvento;
