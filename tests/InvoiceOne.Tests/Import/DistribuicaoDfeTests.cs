@@ -107,6 +107,32 @@ namespace InvoiceOne.Tests.Import
             Assert.Equal("000000000000007", DBInvOne.GetByKey<ReceiptSetting>(configuracao.EntityId).CodigoNsuCte);
         }
 
+        // A mesma chave de CT-e já guardada por outra empresa não impede que a empresa que o recebe guarde o seu.
+        [Fact]
+        public void CteJaGuardadoPorOutraEmpresaEhGuardadoTambemParaAEmpresa()
+        {
+            SefazDeTeste.Garantir();
+            var configuracao = Recebedora("55666777000181", "SP");
+            var chave = ChaveDoCte(8);
+            var deOutra = DBInvOne.CreateObject<DocReceived>();
+            deOutra.KeyNfe = chave;
+            deOutra.CompanyId = EmpresaDeTeste.Obter().CompanyId;
+            deOutra.EnvironmentId = 2;
+            deOutra.Modelo = "57";
+            deOutra.DateAdd = DateTime.Now;
+            deOutra.StatusEnum = DocReceivedStatusEnum.DocFoundSefaz;
+            deOutra.Add();
+            File.WriteAllText(Path.Combine(SefazDeTeste.PastaDeCte, "cte-8.xml"), Cte(chave, "55666777000181"));
+            var servico = new ServicoDistribuicaoDfeCte();
+            var entidade = DBTaxOne.GetByKey<Entidade>(configuracao.EntityId);
+
+            var requisicao = Passo(servico, "ObterRequisicaoDaDistribuicaoDfe", configuracao, entidade);
+            var retorno = ((IComunicadorDaSefazDoCte)Campo(servico, "_servicoDeComunicacao")).ConsultaDFe((RequisicaoDaDistribuicaoDfe)requisicao);
+            Passo(servico, "AddPorSchema", configuracao, retorno, entidade, configuracao.CodigoNsuCte);
+
+            Assert.Contains(DBInvOne.GetAll<DocReceived>(new KeyValuePair<string, object>(DocReceived.FieldsName.KeyNfe, chave)), d => d.CompanyId == entidade.ID);
+        }
+
         // Uma empresa só do teste (cópia da de teste com outro CNPJ), seu certificado e sua configuração de recebimento.
         private static ReceiptSetting Recebedora(string cnpj, string uf)
         {

@@ -864,6 +864,7 @@ namespace InvoiceOne.DI.Importers.DFe
             var query = new TableQuery(tableAdapter);
             query.Where.Add(new QueryParam(tableAdapter.Collumns[DocReceived.FieldsName.KeyNfe], keyCte));
             query.Where.Add(new QueryParam(tableAdapter.Collumns[DocReceived.FieldsName.EnvironmentId], ambiente));
+            query.Where.Add(new QueryParam(tableAdapter.Collumns[DocReceived.FieldsName.CompanyId], entidadeId));
 
             var invoices = tableAdapter.FillCollection(query);
 
