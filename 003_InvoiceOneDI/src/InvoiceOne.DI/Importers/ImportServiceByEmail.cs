@@ -490,11 +490,11 @@ namespace InvoiceOne.DI.Importers
         {
             return uidsInf.GroupBy(c => new { c.Number, c.Identifier, c.Size })
                         .Select(d => new MessageInfo(d.Key.Number, d.Key.Identifier, d.Key.Size))
+                            .Where(x => !seenUids.Contains(x.Identifier))
                             .OrderByDescending(c => c.Number)
                             .Take(maxRegistroEmail)
                         .ToList()
                         .Select(x => x)
-                            .Where(x => !seenUids.Contains(x.Identifier))
                             .OrderBy(c => c.Number)
                         .ToList();
         }
