@@ -74,5 +74,21 @@ namespace InvoiceOne.Tests.Import
             Assert.Equal(XmlTypeEnum.CteOs400, cte.XmlType);
             Assert.Equal(new[] { "123", "456" }, cte.InfDocRef.Select(d => d.KeyDocReferenced));
         }
+
+        // O tomador de um CT-e OS de entrada identificado só pelo CPF é a empresa que a importação procura por esse CPF.
+        [Fact]
+        public void CteOsDeTomadorComCpfEhProcuradoPeloCpf()
+        {
+            BancoDeTeste.Iniciar();
+            var xml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><cteOSProc xmlns=\"http://www.portalfiscal.inf.br/cte\" versao=\"4.00\"><CTeOS versao=\"4.00\"><infCte versao=\"4.00\" Id=\"CTe52250312345678000195670010000000041000000041\">" +
+                "<ide><CFOP>5353</CFOP><natOp>TRANSPORTE DE PESSOAS</natOp><mod>67</mod><serie>1</serie><nCT>4</nCT><dhEmi>2025-03-14T10:00:00-03:00</dhEmi><tpAmb>2</tpAmb></ide>" +
+                "<toma><CPF>12345678909</CPF><xNome>TOMADOR PESSOA FISICA</xNome><enderToma><xLgr>RUA B</xLgr><nro>2</nro><xBairro>CENTRO</xBairro>" +
+                "<cMun>5208707</cMun><xMun>GOIANIA</xMun><UF>GO</UF></enderToma></toma>" +
+                "</infCte></CTeOS><protCTe versao=\"4.00\"><infProt><chCTe>52250312345678000195670010000000041000000041</chCTe><cStat>100</cStat></infProt></protCTe></cteOSProc>";
+
+            var parametros = new ImportService().ObterDadosEmpresa(xml, InOrOutEnum.Entrada);
+
+            Assert.Equal("12345678909", parametros.CpfCnpj);
+        }
     }
 }

@@ -71,7 +71,7 @@ namespace InvoiceOne.DI.Importers
                 if (inOrOut == InOrOutEnum.Entrada)
                 {
                     parametrosDeConsultaEntidade.Nome = string.IsNullOrEmpty(xmlCarta.TomaNome) ? string.Empty : xmlCarta.TomaNome;
-                    parametrosDeConsultaEntidade.CpfCnpj = string.IsNullOrEmpty(xmlCarta.TomaCnpj) ? xmlCarta.TomaCnpj : xmlCarta.TomaCnpj;
+                    parametrosDeConsultaEntidade.CpfCnpj = string.IsNullOrEmpty(xmlCarta.TomaCnpj) ? xmlCarta.TomaCpf : xmlCarta.TomaCnpj;
                     parametrosDeConsultaEntidade.InscricaoEstadual = string.IsNullOrEmpty(xmlCarta.TomaIe) ? string.Empty : xmlCarta.TomaIe;
                     parametrosDeConsultaEntidade.Logradouro = string.IsNullOrEmpty(xmlCarta.TomaXLgr) ? string.Empty : xmlCarta.TomaXLgr;
                     parametrosDeConsultaEntidade.Cep = string.IsNullOrEmpty(xmlCarta.TomaCep) ? string.Empty : xmlCarta.TomaCep;
