@@ -71,6 +71,7 @@ namespace InvoiceOne.DI.Settings
         public List<Importer> GetByLineBySbo(eDocumentObjectType pObjId, int pDocEntry, int pLineNum, SettingCompany company)
         {
             var Imps = DBInvOne.GetAll<Importer>(
+                new KeyValuePair<string, object>(Importer.FieldsName.CompanyId, company.CompanyId),
                 new KeyValuePair<string, object>(Importer.FieldsName.ObjType, pObjId.ToInt32()),
                 new KeyValuePair<string, object>(Importer.FieldsName.DocEntry, pDocEntry),
                 new KeyValuePair<string, object>(Importer.FieldsName.LineNum, pLineNum));
