@@ -84,5 +84,22 @@ namespace InvoiceOne.Tests.NFe
 
             Assert.Equal(1.5m, new NotaFiscalMapper(process).GetNotaFiscal().ValorOutrasRetencoes);
         }
+
+        // Nota paga no contas a receber com um cartão de modalidade crédito (cadastro de cartões): o detPag vai com tPag 03.
+        [Fact]
+        public void PagamentoComCartaoDeCreditoVaiComTPag03()
+        {
+            var process = NotaDeTeste.Nova();
+            var s = "\"" + BancoDeTeste.CompanyDb + "\".";
+            BancoDeTeste.Sql($"INSERT INTO {s}\"ORCT\" (\"DocEntry\",\"DocNum\",\"CashSum\",\"CheckSum\",\"CreditSum\",\"TrsfrSum\",\"BoeSum\",\"Canceled\") VALUES ({process.DocEntry},{process.DocEntry},0,0,100,0,0,'N');" +
+                $"INSERT INTO {s}\"RCT2\" (\"DocNum\",\"InvoiceId\",\"DocEntry\",\"InvType\",\"SumApplied\") VALUES ({process.DocEntry},0,{process.DocEntry},13,100);" +
+                $"INSERT INTO {s}\"RCT3\" (\"DocNum\",\"LineID\",\"CreditCard\",\"CreditSum\",\"VoucherNum\") VALUES ({process.DocEntry},0,901,100,'123456');" +
+                $"INSERT INTO \"SBO_TaxOne\".\"CartoesCredito\" (\"EntidadeId\",\"CreditCardId\",\"BandeiraOperadoraId\",\"ModalidadeId\",\"TipoOperacaoId\",\"TipoIntegracaoId\",\"Cnpj\") " +
+                $"SELECT {EmpresaDeTeste.Obter().CompanyId},901,1,1,0,2,'11222333000181' WHERE NOT EXISTS (SELECT 1 FROM \"SBO_TaxOne\".\"CartoesCredito\" WHERE \"CreditCardId\" = 901)");
+
+            var xml = XDocument.Parse(new InvoiceMapperFactory().CreatInvoiceMapper(process).GetCreatedXml(process, false));
+
+            Assert.Equal("03", xml.Descendants().First(e => e.Name.LocalName == "detPag").Elements().First(e => e.Name.LocalName == "tPag").Value);
+        }
     }
 }

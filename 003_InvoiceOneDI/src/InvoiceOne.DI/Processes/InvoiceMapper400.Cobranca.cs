@@ -199,7 +199,7 @@ namespace InvoiceOne.DI.Processes
         {
             switch (pagamento.Modalidade)
             {
-                case CartoesCreditoModalidadeEnum.Credito:
+                case CartoesCreditoModalidadeEnum.Debito:
                     return TNFeInfNFePagDetPagTPag.Item04;
                 default:
                     return TNFeInfNFePagDetPagTPag.Item03;
