@@ -101,5 +101,26 @@ namespace InvoiceOne.Tests.NFe
 
             Assert.Equal("03", xml.Descendants().First(e => e.Name.LocalName == "detPag").Elements().First(e => e.Name.LocalName == "tPag").Value);
         }
+
+        // Leiaute da reforma (schemas da SEFAZ): nota sem pagamento lançado leva só o detPag 99 com o total, sem o 91 (pagamento posterior).
+        [Fact]
+        public void NotaSemPagamentoNoLeiauteDaReformaNaoLevaPagamentoPosterior()
+        {
+            var process = NotaDeTeste.Nova();
+            var empresa = EmpresaDeTeste.Obter();
+            empresa.ConsiderarSchemasSefaz = true;
+            empresa.Update();
+            try
+            {
+                var xml = XDocument.Parse(new InvoiceMapperFactory().CreatInvoiceMapper(process).GetCreatedXml(process, false));
+
+                Assert.Equal(new[] { "99" }, xml.Descendants().Where(e => e.Name.LocalName == "tPag").Select(e => e.Value).ToArray());
+            }
+            finally
+            {
+                empresa.ConsiderarSchemasSefaz = false;
+                empresa.Update();
+            }
+        }
     }
 }

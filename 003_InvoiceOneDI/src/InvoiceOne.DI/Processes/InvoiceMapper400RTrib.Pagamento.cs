@@ -178,7 +178,7 @@ namespace InvoiceOne.DI.Processes
                 }
                 else
                 {
-                    AddPagamento(pagamento, totalNfe, TNFeInfNFePagDetPagTPag.Item91, notaFiscal.Pagamentos);
+                    AddPagamento(pagamento, 0, TNFeInfNFePagDetPagTPag.Item91, notaFiscal.Pagamentos);
 
 
                     AddPagamento(pagamento, notaFiscal.Pagamentos.TotalDinheiro, TNFeInfNFePagDetPagTPag.Item01, notaFiscal.Pagamentos);
