@@ -439,7 +439,8 @@ namespace InvoiceOne.DI.Processes
             _notaFiscal.Opcoes.IsFinancial =
                 !Models.Consts.ObjectTypesSemFinanceiro.Exists(pC => pC == _doc.ObjType);
 
-            _notaFiscal.Opcoes.IsNfDevolucaoEntrada = _notaFiscal.Opcoes.IsNfDevolucao &&
+            // devolução de entrada: devolução ou nota de crédito de compra com linha de CFOP de devolução (IsNfDevolucao só é preenchido mais abaixo)
+            _notaFiscal.Opcoes.IsNfDevolucaoEntrada = _doc.Lines.Any(l => Models.Consts.CfopsDevolucao.Contains(l.CFOPCode.NoSimbols())) &&
                                                       Models.Consts.ObjectTypesDevolucaoEntrada.Exists(pC => pC == _doc.ObjType);
 
             SetDecimaisForCompany();
