@@ -159,6 +159,8 @@ namespace InvoiceOne.Service.Servicos
                     catch (Exception exception)
                     {
                         Log.Error($"Houve um erro ao tentar inserir o documento [{idDoc}] no SAP.", exception);
+                        // sem o Commit, o using desfaz o que a inclusão gravou antes do erro
+                        continue;
                     }
                     trans.Commit();
                 }
