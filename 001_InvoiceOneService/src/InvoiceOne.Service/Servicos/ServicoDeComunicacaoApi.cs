@@ -152,10 +152,9 @@ namespace InvoiceOne.Service.Servicos
                     continue;
                 }
 
-                var empresa = _settingService.GetSettingByCompanyId(processo.CompanyId);
-
                 try
                 {
+                    var empresa = _settingService.GetSettingByCompanyId(processo.CompanyId);
 
                     if (StatusDeEnvio.Contains(processo.StatusIdEnum))
                     {

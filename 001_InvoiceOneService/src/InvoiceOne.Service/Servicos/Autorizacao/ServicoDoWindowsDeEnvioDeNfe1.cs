@@ -155,9 +155,9 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                         Log.Debug($"Documento {process.BatchId} já está em transmissão.");
                         continue;
                     }
-                    SettingCompany settingCompany = _settingService.GetSettingByCompanyId(process.CompanyId);
                     try
                     {
+                        SettingCompany settingCompany = _settingService.GetSettingByCompanyId(process.CompanyId);
                         if (StatusDeEnvio.Contains(process.StatusIdEnum))
                         {
                             Log.DebugFormat($"Enviano o Lote [{process.BatchId}]");

@@ -154,9 +154,9 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     Log.Debug($"Documento {process.BatchId} já está em transmissão.");
                     continue;
                 }
-                var settingCompany = _settingService.GetSettingByCompanyId(process.CompanyId);
                 try
                 {
+                    var settingCompany = _settingService.GetSettingByCompanyId(process.CompanyId);
                     if (!StatusDeEnvio.Contains(process.StatusIdEnum))
                     {
                         Log.DebugFormat($"Lote {process.BatchId} não possui Status de envio.");

@@ -172,10 +172,10 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     }
                 }
 
-                var empresa = this._settingService.GetSettingByCompanyId(nota.CompanyId);
-
                 try
                 {
+                    var empresa = this._settingService.GetSettingByCompanyId(nota.CompanyId);
+
                     if (!this.StatusDeEnvio.Contains(nota.StatusIdEnum))
                     {
                         Log.DebugFormat($"Lote {nota.BatchId} não possui Status de envio.");

@@ -163,10 +163,10 @@ namespace InvoiceOne.Service.Servicos.Autorizacao
                     continue;
                 }
 
-                var settings = _settingService.GetSettingByCompanyId(process.CompanyId);
-
                 try
                 {
+                    var settings = _settingService.GetSettingByCompanyId(process.CompanyId);
+
                     if (StatusDeEnvio.Contains(process.StatusIdEnum))
                     {
                         Log.DebugFormat($"Enviano o Lote [{process.BatchId}]");
