@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Events;
@@ -8,7 +9,8 @@ using static InvoiceOne.Tests.UI.AddOnDeTeste;
 namespace InvoiceOne.Tests.Eventos
 {
     // Insucesso de entrega e comprovante de entrega (canhoto) incluídos pelas telas da aba Entregas da Administração de
-    // Eventos, com a posição GPS e a imagem, e enviados como o serviço de eventos os envia à SEFAZ local.
+    // Eventos, com a posição GPS e a imagem, e enviados como o serviço de eventos os envia à SEFAZ local; a retransmissão
+    // do ECONF pelo worker da mesma tela.
     public class EventosDeEntregaTests
     {
         private static EventProcessNfe IncluirEEnviar(Process nota, string botao, EventTypeEnum tipo, System.Action<System.Windows.Forms.Form> preencher)
@@ -114,6 +116,44 @@ namespace InvoiceOne.Tests.Eventos
             Assert.Contains("<tpEvento>110751</tpEvento>", xml);
             Assert.Contains("<descEvento>Cancelamento Conciliação Financeira</descEvento>", xml);
             Assert.Contains("<nProtEvento>135260000000077</nProtEvento>", xml);
+        }
+
+        // O evento já registrado na SEFAZ, posto pelo usuário em erro fatal, é retransmitido como o worker da tela o faz: a SEFAZ
+        // o recusa por duplicidade. Devolve o status do evento quando a retransmissão termina (falha se ela não termina em 30 s).
+        private static ProcessStatusEnum Retransmitir(EventProcessNfe evento, System.Action<System.ComponentModel.BackgroundWorker> retransmissao)
+        {
+            evento.StatusEnum = ProcessStatusEnum.ErroFatal;
+            evento.Update();
+            var worker = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            var envio = System.Threading.Tasks.Task.Run(() => retransmissao(worker));
+            var terminou = envio.Wait(30000);
+            worker.CancelAsync();
+            envio.Wait();
+            Assert.True(terminou, "a retransmissão não terminou");
+            return DBInvOne.GetByKey<EventProcessNfe>(evento.Id).StatusEnum;
+        }
+
+        [Fact]
+        public void EconfRecusadoNaRetransmissaoEncerraOEnvio()
+        {
+            var nota = CartaDeCorrecaoTests.NotaAutorizada();
+            var econf = DBInvOne.CreateObject<EventProcessNfe>();
+            econf.EventTypeEnum = EventTypeEnum.Econf;
+            econf.CompanyId = nota.CompanyId;
+            econf.ProcessBatchId = nota.BatchId;
+            econf.NumSeqEvent = 1;
+            econf.SetBatchId();
+            var pagamento = DBInvOne.CreateObject<EventProcessEconfPag>();
+            pagamento.PaymentType = 1;
+            pagamento.PaymentIndicator = "0";
+            pagamento.PaymentValue = 100m;
+            pagamento.PaymentDate = System.DateTime.Today;
+            new EventProcessService().AddEventEconf(econf, new List<EventProcessEconfPag> { pagamento });
+            new EventProcessService().TrySendEvent(econf.Id, econf.BatchId);
+            econf = DBInvOne.GetByKey<EventProcessNfe>(econf.Id);
+            Assert.Equal(ProcessStatusEnum.Authorized, econf.StatusEnum);
+            Assert.Equal(ProcessStatusEnum.Rejected, Retransmitir(econf, w =>
+                new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoEconf(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { econf })));
         }
     }
 }
