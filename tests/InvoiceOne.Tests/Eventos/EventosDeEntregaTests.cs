@@ -10,7 +10,7 @@ namespace InvoiceOne.Tests.Eventos
 {
     // Insucesso de entrega e comprovante de entrega (canhoto) incluídos pelas telas da aba Entregas da Administração de
     // Eventos, com a posição GPS e a imagem, e enviados como o serviço de eventos os envia à SEFAZ local; a retransmissão
-    // do ECONF pelo worker da mesma tela.
+    // deles e do ECONF pelo worker da mesma tela.
     public class EventosDeEntregaTests
     {
         private static EventProcessNfe IncluirEEnviar(Process nota, string botao, EventTypeEnum tipo, System.Action<System.Windows.Forms.Form> preencher)
@@ -131,6 +131,22 @@ namespace InvoiceOne.Tests.Eventos
             envio.Wait();
             Assert.True(terminou, "a retransmissão não terminou");
             return DBInvOne.GetByKey<EventProcessNfe>(evento.Id).StatusEnum;
+        }
+
+        [Fact]
+        public void ComprovanteRecusadoNaRetransmissaoEncerraOEnvio()
+        {
+            var canhoto = IncluirEEnviar(CartaDeCorrecaoTests.NotaAutorizada(), "NewProofDeliveryBtn", EventTypeEnum.CanhotoDigital, tela =>
+            {
+                Digitar(tela, "ResponsibleDocTxt", "Maria da Silva");
+                Digitar(tela, "DocumentNumberResponsibleTxt", "12345678909");
+                var comprovante = Campo<EventProcessProofDelivery>(tela, "_eventProcessProofDelivery");
+                comprovante.ImageFileName = "canhoto.png";
+                comprovante.ImageFile = System.Text.Encoding.ASCII.GetBytes("iVBORw0KGgo=");
+            });
+            Assert.Equal(ProcessStatusEnum.Authorized, canhoto.StatusEnum);
+            Assert.Equal(ProcessStatusEnum.Rejected, Retransmitir(canhoto, w =>
+                new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoComprovanteDeEntrega(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { canhoto })));
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace InvoiceOne.UI.Services
                     ProcessStatusEnum.RecebidoRetorno, ProcessStatusEnum.RecebidoRetornoValidado, ProcessStatusEnum.ValidandoRetorno, ProcessStatusEnum.Novo};
                 var statusParaSair = new[] { ProcessStatusEnum.Canceled, ProcessStatusEnum.RecebidoRetornoValidado,
                     ProcessStatusEnum.Authorized, ProcessStatusEnum.ErroRejeicaoPrecisaReenviar, ProcessStatusEnum.RecebidoRetorno, ProcessStatusEnum.EnviadoSefazFS,
-                    ProcessStatusEnum.EnviadoParaSefaz, ProcessStatusEnum.Denegaded, ProcessStatusEnum.Novo, ProcessStatusEnum.DadosComProblemas};
+                    ProcessStatusEnum.EnviadoParaSefaz, ProcessStatusEnum.Denegaded, ProcessStatusEnum.Novo, ProcessStatusEnum.DadosComProblemas, ProcessStatusEnum.Rejected};
                 var evt = ObterEvento(evento.Id);
                 _fabricaDeServicos.VerificaSeEnviarApiEstaHabilitadoParaEmpresa(evento.CompanyId);
                 var company = _fabricaDeServicos.GetSettingByCompanyId(evt.CompanyId);
