@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using InvoiceOne.DI;
@@ -62,6 +63,29 @@ namespace InvoiceOne.Tests.UI
             var evento = DBInvOne.GetAll<EventProcessNfe>().Single(e => e.ProcessBatchId == nota.BatchId);
             var correcao = DBInvOne.GetAll<EventProcessLetterCorrectionNfe>().Single(c => c.BatchId == evento.BatchId);
             Assert.Equal(evento.Id, correcao.EventId);
+        }
+
+        // O cancelamento de um pedido de prorrogação deferido, como o worker do botão Cancelar o roda: a tela de andamento mostra
+        // a última mensagem do próprio evento.
+        [Fact]
+        public void CancelamentoDaProrrogacaoMostraAUltimaMensagemDoEvento()
+        {
+            var nota = NotaDeTeste.Nova();
+            var pedido = DBInvOne.CreateObject<EventProcessNfe>();
+            pedido.EventTypeEnum = EventTypeEnum.PedidoProrrogacao1Prazo;
+            pedido.CompanyId = nota.CompanyId;
+            pedido.ProcessBatchId = nota.BatchId;
+            pedido.NumSeqEvent = 1;
+            pedido.SetBatchId();
+            pedido.StatusEnum = ProcessStatusEnum.Deferido;
+            DBInvOne.Save(pedido);
+            new EventProcessService().AddHistoric(pedido, "Pedido de prorrogação incluído");
+            new EventProcessService().AddHistoric(pedido, "Cód. 135 - Pedido de prorrogação deferido");
+            var worker = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true };
+            var mensagens = new List<string>();
+            worker.ProgressChanged += (s, e) => mensagens.Add(((InvoiceOne.UI.Services.StatusDoProgressoDeEnvio)e.UserState).Mensagem);
+            new InvoiceOne.UI.Services.SerivicoDeCancelamentoProrrogacao(worker).IniciarCancelmentoProrroga(new List<EventProcessNfe> { pedido });
+            Assert.Contains("[Cód. 135 - Pedido de prorrogação deferido]", mensagens.Last());
         }
 
         // A janela T que a ação abre (outros testes podem ter deixado abertas outras do mesmo tipo).

@@ -110,16 +110,16 @@ namespace InvoiceOne.UI.Services
                     return;
                 }
 
-                var historico = ObterUltimosHistorico();
+                var historico = ObterUltimosHistorico(evento);
                 AnuncieProgressso($"[{count}] Mensagem retornada ... [{historico}] ", evento);
             }
             while (!statusParaAbort.Contains(evento.StatusEnum));
         }
 
-        private string ObterUltimosHistorico()
+        private string ObterUltimosHistorico(EventProcessNfe evento)
         {
-            var lista = DBInvOne.GetAll<EventProcessHistNfe>();
-            return lista.OrderBy(c => c.DateAdd).LastOrDefault().Hist;
+            var lista = DBInvOne.GetAll<EventProcessHistNfe>(new KeyValuePair<string, object>(EventProcessHistNfe.FieldsName.EventId, evento.Id));
+            return lista.OrderBy(c => c.DateAdd).LastOrDefault()?.Hist;
         }
 
         private void AnuncieProgressso(string mensagem, EventProcessNfe evento)

@@ -121,7 +121,7 @@ namespace InvoiceOne.UI.Services
                         return;
                     }
 
-                    var ultimoHistorico = ObterUltimosHistorico();
+                    var ultimoHistorico = ObterUltimosHistorico(evento);
 
                     AnuncieProgressso($"[{etapa}] Mensagem retornada ... [{ultimoHistorico}] ", evento);
 
@@ -133,9 +133,9 @@ namespace InvoiceOne.UI.Services
             }
         }
 
-        private string ObterUltimosHistorico()
+        private string ObterUltimosHistorico(EventProcessNfe evento)
         {
-            return DBInvOne.GetAll<EventProcessHistNfe>().OrderBy(c => c.DataRetorno).FirstOrDefault()?.Hist;
+            return DBInvOne.GetAll<EventProcessHistNfe>(new KeyValuePair<string, object>(EventProcessHistNfe.FieldsName.EventId, evento.Id)).OrderBy(c => c.DateAdd).LastOrDefault()?.Hist;
         }
 
         private void AnuncieProgressso(string mensagem, EventProcessNfe evento)
