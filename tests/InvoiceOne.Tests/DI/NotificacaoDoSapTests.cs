@@ -77,6 +77,23 @@ namespace InvoiceOne.Tests.DI
             Assert.Equal("8/55/true", Fila(fatura.DocEntry));
         }
 
+        // A entrada que o SAP põe na fila tem o lote que o Process dá ao documento (empresa, tipo e DocEntry com 10 dígitos),
+        // pelo qual o estorno acha a devolução que incluiu no SAP.
+        [Fact]
+        public void FaturaIncluidaNoSapRecebeOLoteQueOProcessDa()
+        {
+            var docEntry = NovaFatura(39).DocEntry;
+            var lote = Convert.ToInt64(BancoDeTeste.Sql($"SELECT \"BatchId\" FROM \"DBInvOne\".\"Process\" WHERE \"DocType\" = 13 AND \"DocEntry\" = {docEntry}"));
+            BancoDeTeste.Sql($"DELETE FROM \"DBInvOne\".\"Process\" WHERE \"BatchId\" = {lote}");
+            var process = DBInvOne.CreateObject<Process>();
+            process.CompanyId = EmpresaDeTeste.Obter().CompanyId;
+            process.DocType = 13;
+            process.DocEntry = docEntry;
+            process.CreateDate = DateTime.Now;
+            process.Add();
+            Assert.Equal(lote, process.BatchId);
+        }
+
         // Entradas na fila incluídas sem lote, de documentos cujos tipo e número juntos dão os mesmos dígitos
         // (recebimento 20 nº 35 e adiantamento 203 nº 5), recebem lotes diferentes.
         [Fact]

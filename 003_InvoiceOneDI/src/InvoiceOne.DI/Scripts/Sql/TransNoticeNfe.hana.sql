@@ -79,7 +79,7 @@ BEGIN
             RETURN;
         END IF;
 
-        SELECT IFNULL(MAX("BatchId"), 0) + 1 INTO batch_id FROM "Process";
+        batch_id := TO_BIGINT(TO_NVARCHAR(:company_id) || TO_NVARCHAR(:obj_type) || LPAD(TO_NVARCHAR(:doc_entry), 10, '0'));
 
         INSERT INTO "Process" ("BatchId", "CompanyId", "DocType", "DocEntry", "CreateDate", "StatusId", "IsManual",
                                "IsCanceled", "IsChargeBack", "IsDisabling", "IsExtemporaneous", "ModelId",

@@ -49,7 +49,7 @@ BEGIN
             WHERE "CompanyId" = v_company_id AND "DocType" = v_obj_type AND "DocEntry" = v_doc_entry) THEN
             RETURN;
         END IF;
-        SELECT COALESCE(MAX("BatchId"), 0) + 1 INTO v_batch_id FROM "Process";
+        v_batch_id := (v_company_id::text || v_obj_type::text || lpad(v_doc_entry::text, 10, '0'))::bigint;
         INSERT INTO "Process" ("BatchId", "CompanyId", "DocType", "DocEntry", "CreateDate", "StatusId", "IsManual",
                                "IsCanceled", "IsChargeBack", "IsDisabling", "IsExtemporaneous", "ModelId",
                                "LayoutVersionId", "LayoutVersion", "EmissionTypeId", "ProvedorSefazId",

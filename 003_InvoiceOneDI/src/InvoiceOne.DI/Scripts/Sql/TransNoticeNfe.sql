@@ -62,7 +62,7 @@ BEGIN
         IF EXISTS (SELECT 1 FROM dbo.Process WHERE CompanyId = @companyId AND DocType = @objType AND DocEntry = @docEntry)
             RETURN;
 
-        SELECT @batchId = ISNULL(MAX(BatchId), 0) + 1 FROM dbo.Process WITH (UPDLOCK, HOLDLOCK);
+        SET @batchId = CAST(CONCAT(@companyId, @objType, RIGHT(CONCAT(REPLICATE(N'0', 10), @docEntry), 10)) AS bigint);
 
         INSERT INTO dbo.Process (BatchId, CompanyId, DocType, DocEntry, CreateDate, StatusId, IsManual, IsCanceled,
                                  IsChargeBack, IsDisabling, IsExtemporaneous, ModelId, LayoutVersionId, LayoutVersion,
