@@ -174,6 +174,9 @@ namespace SAPbobsCOM
                 Header["Serial"] = Convert.ToInt32(Company.Database.Scalar(connection, "SELECT COALESCE(MAX(\"Serial\"), 0) + 1 FROM " + Company.Database.Table(HeaderTable) + " WHERE \"SeqCode\" = @p0", Header.I("SeqCode")));
             }
 
+            // o documento sem modelo de nota fiscal (ONFM) leva o da sua sequência (NFN1)
+            Default(Header, "Model", Company.Database.Scalar(connection, "SELECT \"Model\" FROM " + Company.Database.Table("NFN1") + " WHERE \"SeqCode\" = @p0", Header.I("SeqCode")));
+
             var parceiro = Company.Database.Select(connection, "OCRD", "\"CardCode\" = @p0", Header.S("CardCode")).FirstOrDefault() ?? new SboRow();
             Default(Header, "CardName", parceiro["CardName"]);
             var entrega = Company.Database.Select(connection, "CRD1", "\"CardCode\" = @p0 AND \"Address\" = @p1 AND \"AdresType\" = 'S'",

@@ -94,6 +94,32 @@ namespace InvoiceOne.Tests.DI
             Assert.Equal(lote, process.BatchId);
         }
 
+        // O estorno da NF-e autorizada (tela de acompanhamento) inclui no SAP a devolução na sequência da fatura, sem modelo;
+        // o SAP a põe na fila com o modelo da sequência (NFN1) e o estorno a marca como pedido de estorno.
+        [Fact]
+        public void EstornoDaFaturaAutorizadaPoeADevolucaoNaFilaComoPedidoDeEstorno()
+        {
+            BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"NFN1\" VALUES ({Sequencia}, 'NF-e série 70', 39)");
+            var fatura = NovaFatura(39).DocEntry;
+            BancoDeTeste.Sql($"UPDATE \"DBInvOne\".\"Process\" SET \"StatusId\" = 4 WHERE \"DocType\" = 13 AND \"DocEntry\" = {fatura}");
+            var empresa = EmpresaDeTeste.Obter();
+            empresa.NfeGenerateChargeBack = true;
+            empresa.Update();
+            try
+            {
+                var lote = DBInvOne.GetByKey<Process>(Convert.ToInt64(BancoDeTeste.Sql($"SELECT \"BatchId\" FROM \"DBInvOne\".\"Process\" WHERE \"DocType\" = 13 AND \"DocEntry\" = {fatura}")));
+                new ProcessService().SendToChargeBack(new List<Process> { lote }, "Estorno pedido pelo cliente");
+                var devolucao = $"FROM \"DBInvOne\".\"Process\" WHERE \"DocType\" = 14 AND \"DocEntry\" = {_sap.GetNewObjectKey()}";
+                Assert.Equal("21/true", BancoDeTeste.Sql("SELECT \"StatusId\" || '/' || \"IsChargeBack\" " + devolucao));
+                BancoDeTeste.Sql($"DELETE FROM \"DBInvOne\".\"ProcessHist\" WHERE \"BatchId\" IN (SELECT \"BatchId\" {devolucao}); DELETE {devolucao}");
+            }
+            finally
+            {
+                empresa.NfeGenerateChargeBack = false;
+                empresa.Update();
+            }
+        }
+
         // Entradas na fila incluídas sem lote, de documentos cujos tipo e número juntos dão os mesmos dígitos
         // (recebimento 20 nº 35 e adiantamento 203 nº 5), recebem lotes diferentes.
         [Fact]
