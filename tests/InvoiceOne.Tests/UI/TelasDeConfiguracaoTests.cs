@@ -285,9 +285,43 @@ namespace InvoiceOne.Tests.UI
             var arquivo = Path.Combine(Path.GetTempPath(), "TabelaIBPTaxSP26.1.A.csv");
             File.WriteAllText(arquivo, "codigo;ex;tipo;descricao;nacionalfederal;importadosfederal;estadual;municipal;vigenciainicio;vigenciafim;chave;versao;fonte\n" +
                 "22021000;;0;\"Águas; minerais\";13,45;15,45;18,00;0,00;01/12/2026;15/01/2027;A1B2C3;26.1.A;IBPT/empresometro.com.br\n");
+            var tela = ImportarNoIbpt(arquivo);
+            // a pergunta "Deseja efetuar a importação" é respondida Sim e a importação corre em segundo plano
+            Esperar(() => DBInvOne.GetAll<CargaTributariaIbpt>().Any(c => c.UF == "SP") && !Campo<System.ComponentModel.BackgroundWorker>(tela, "importExelWorker").IsBusy);
+            File.Delete(arquivo);
+            var carga = DBInvOne.GetAll<CargaTributariaIbpt>().Single(c => c.UF == "SP");
+            Assert.Equal(new object[] { 22021000, "Águas; minerais", new DateTime(2026, 12, 1), new DateTime(2027, 1, 15) },
+                new object[] { carga.Codigo, carga.Descricao, carga.VigenciaInicio, carga.VigenciaFim });
+            Na(() => tela.Close());
+        }
+
+        // Uma planilha que não se lê (só três colunas) deixa a importação falhar: a tela mostra o erro e não o sucesso.
+        [Fact]
+        public void CargaIbptComPlanilhaQueFalhaMostraOErroENaoOSucesso()
+        {
+            EmpresaDeTeste.Obter();
+            var arquivo = Path.Combine(Path.GetTempPath(), "TabelaIBPTaxRJ26.1.A.csv");
+            File.WriteAllText(arquivo, "codigo;ex;tipo\n22021000;;0\n");
+            // as mensagens de outra tela já respondidas, as desta importação são as que vêm depois
+            Esperar(() => !Application.OpenForms.Cast<Form>().Any(f => f.Modal));
+            var antes = Mensagens.Count;
+            var tela = ImportarNoIbpt(arquivo);
+            Func<string[]> novas = () => { lock (Mensagens) return Mensagens.Skip(antes).ToArray(); };
+            Esperar(() => !Campo<System.ComponentModel.BackgroundWorker>(tela, "importExelWorker").IsBusy
+                && novas().Any(m => m.Contains("Index was outside") || m.Contains("Processo de importação foi finalizado")));
+            File.Delete(arquivo);
+            Assert.DoesNotContain(novas(), m => m.Contains("Processo de importação foi finalizado"));
+            Assert.Contains(novas(), m => m.Contains("Index was outside"));
+            Na(() => Application.OpenForms.OfType<InvoiceOne.UI.Services.StatusDoProgressoForm>().ToList().ForEach(f => f.Close()));
+            Na(() => tela.Close());
+        }
+
+        // Abre a Carga Tributária (IBPT) e importa o arquivo: "Importar", no menu do botão Excel, pede o arquivo no
+        // diálogo de abrir arquivo, onde o teste digita o caminho e abre.
+        private static InvoiceOne.UI.Settings.CargaTributariaIbptForm ImportarNoIbpt(string arquivo)
+        {
             Menu(Raiz, "Configuração", "Cadastro de Carga Tributária (IBPT)");
             var tela = Tela<InvoiceOne.UI.Settings.CargaTributariaIbptForm>();
-            // "Importar", no menu do botão Excel, pede o arquivo no diálogo de abrir arquivo: o teste digita o caminho e abre
             OutroPrograma = true;
             try
             {
@@ -304,13 +338,7 @@ namespace InvoiceOne.Tests.UI
             {
                 OutroPrograma = false;
             }
-            // a pergunta "Deseja efetuar a importação" é respondida Sim e a importação corre em segundo plano
-            Esperar(() => DBInvOne.GetAll<CargaTributariaIbpt>().Any(c => c.UF == "SP") && !Campo<System.ComponentModel.BackgroundWorker>(tela, "importExelWorker").IsBusy);
-            File.Delete(arquivo);
-            var carga = DBInvOne.GetAll<CargaTributariaIbpt>().Single(c => c.UF == "SP");
-            Assert.Equal(new object[] { 22021000, "Águas; minerais", new DateTime(2026, 12, 1), new DateTime(2027, 1, 15) },
-                new object[] { carga.Codigo, carga.Descricao, carga.VigenciaInicio, carga.VigenciaFim });
-            Na(() => tela.Close());
+            return tela;
         }
     }
 }

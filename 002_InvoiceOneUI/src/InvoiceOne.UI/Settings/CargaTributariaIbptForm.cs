@@ -118,7 +118,6 @@ namespace InvoiceOne.UI.Settings
 
                 ExcluirCargasTributariasAtuais(ufs);
                 importExelWorker.RunWorkerAsync(new DadosDeImportacao { Diretorios = diretorios, Ufs = ufs });
-                ShowSucessfullMessage("Operação realizada com sucesso.");
                 cargaTribView.BestFitColumns();
                 cargaTribView.ClearSelection();
             }
@@ -289,6 +288,7 @@ namespace InvoiceOne.UI.Settings
             {
                 var dadosDeImportacao = e.Argument as DadosDeImportacao;
                 _controleDeImportacaoExel.IniciarImportacao(dadosDeImportacao);
+                e.Cancel = importExelWorker.CancellationPending;
             }
             catch (Exception ex)
             {
@@ -307,8 +307,6 @@ namespace InvoiceOne.UI.Settings
 
                 FillAll();
 
-                ShowSucessfullMessage("Operação realizada com sucesso.");
-
                 if (e.Cancelled)
                 {
                     MessageBox("O processo de importação foi cancelado pelo usuário", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -321,6 +319,7 @@ namespace InvoiceOne.UI.Settings
                     return;
                 }
 
+                ShowSucessfullMessage("Operação realizada com sucesso.");
                 ShowSucessfullMessage("Processo de importação foi finalizado");
             }
             catch (Exception ex)

@@ -52,6 +52,8 @@ namespace InvoiceOne.UI.Settings.Excel
             {
                 AnunceProgressso(exception, tick, total);
                 Thread.Sleep(3000);
+                // a falha chega ao fim do trabalho (RunWorkerCompleted), que a mostra no lugar do sucesso
+                throw;
             }
         }
 
