@@ -10,6 +10,7 @@ using InvoiceOne.DI;
 using InvoiceOne.DI.Disabling;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Settings;
 using InvoiceOne.Tests.Infra;
 using InvoiceOne.UI.FollowUp;
 using Xunit;
@@ -264,6 +265,28 @@ namespace InvoiceOne.Tests.UI
                 }).ToArray();
             });
             Assert.Equal(new[] { Color.Red.ToArgb(), Color.Aqua.ToArgb() }, fundos);
+        }
+
+        // A situação WebClient de uma nota pendente de cancelamento e a de uma sincronizada de carta de correção, como a grade as mostra.
+        [Fact]
+        public void FollowUpMostraASituacaoWebClientDeCadaNota()
+        {
+            var cancelamento = NotaDeTeste.Nova();
+            var carta = NotaDeTeste.Nova();
+            BancoDeTeste.Sql($"UPDATE \"DBInvOne\".\"Process\" SET \"StatusWebClientId\" = {(int)StatusWebClientEnum.PendenteCancelamento} WHERE \"BatchId\" = {cancelamento.BatchId}");
+            BancoDeTeste.Sql($"UPDATE \"DBInvOne\".\"Process\" SET \"StatusWebClientId\" = {(int)StatusWebClientEnum.SincronizadoCartaDeCorrecao} WHERE \"BatchId\" = {carta.BatchId}");
+            Menu(Raiz, "Acompanhamento de Documentos (Follow-Up)");
+            var followUp = Tela<FollowUpForm>();
+            var situacoes = Na(() =>
+            {
+                Clicar(followUp, "cmdList");
+                var lista = Campo<GridView>(followUp, "ViewNfe");
+                var coluna = lista.GridControl.InnerGrid.Columns.Cast<DataGridViewColumn>().Single(c => ((GridColumn)c.Tag).FieldName == "StatusWebClientId").Index;
+                return new[] { cancelamento, carta }.Select(n => lista.GridControl.InnerGrid
+                    .Rows[Enumerable.Range(0, lista.RowCount).Single(i => Convert.ToInt64(lista.GetRowCellValue(i, "BatchId")) == n.BatchId)]
+                    .Cells[coluna].FormattedValue).ToArray();
+            });
+            Assert.Equal(new object[] { "Pendente, Pedido de Cancelamento", "Sincronizado, Carta de Correção" }, situacoes);
         }
 
         // Clica na célula Cor do status e, no seletor de cores que se abre, na cor daquela posição da paleta e em OK.

@@ -2157,7 +2157,7 @@ namespace InvoiceOne.UI.Language.FollowUpForm {
         }
         
         /// <summary>
-        ///   Procura uma cadeia de caracteres localizada semelhante a Pendente, Pedido de Prorrogação.
+        ///   Procura uma cadeia de caracteres localizada semelhante a Pendente, Ator Interessado.
         /// </summary>
         internal static string PendenteAtorInteressado {
             get {
@@ -2166,7 +2166,7 @@ namespace InvoiceOne.UI.Language.FollowUpForm {
         }
         
         /// <summary>
-        ///   Procura uma cadeia de caracteres localizada semelhante a Pendente, Pedido de Carta De Correção.
+        ///   Procura uma cadeia de caracteres localizada semelhante a Pendente, Pedido de Autorização.
         /// </summary>
         internal static string PendenteAutorizacao {
             get {
@@ -2175,7 +2175,7 @@ namespace InvoiceOne.UI.Language.FollowUpForm {
         }
         
         /// <summary>
-        ///   Procura uma cadeia de caracteres localizada semelhante a Pendente, Ator Interessado.
+        ///   Procura uma cadeia de caracteres localizada semelhante a Pendente, Pedido de Cancelamento.
         /// </summary>
         internal static string PendenteCancelamento {
             get {
@@ -2184,7 +2184,7 @@ namespace InvoiceOne.UI.Language.FollowUpForm {
         }
         
         /// <summary>
-        ///   Procura uma cadeia de caracteres localizada semelhante a Pendente, Pedido de Cancelamento.
+        ///   Procura uma cadeia de caracteres localizada semelhante a Pendente, Pedido de Carta De Correção.
         /// </summary>
         internal static string PendenteCartaDeCorrecao {
             get {
@@ -2490,7 +2490,7 @@ namespace InvoiceOne.UI.Language.FollowUpForm {
         }
         
         /// <summary>
-        ///   Procura uma cadeia de caracteres localizada semelhante a Sincronizado, Carta de Correção.
+        ///   Procura uma cadeia de caracteres localizada semelhante a Sincronizado, Cancelamento.
         /// </summary>
         internal static string SincronizadoCancelamento {
             get {
@@ -2499,7 +2499,7 @@ namespace InvoiceOne.UI.Language.FollowUpForm {
         }
         
         /// <summary>
-        ///   Procura uma cadeia de caracteres localizada semelhante a Sincronizado, Cancelamento.
+        ///   Procura uma cadeia de caracteres localizada semelhante a Sincronizado, Carta de Correção.
         /// </summary>
         internal static string SincronizadoCartaDeCorrecao {
             get {
