@@ -3,6 +3,7 @@ using System.Linq;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
+using TaxOne.Tipos;
 using Xunit;
 using static InvoiceOne.Tests.UI.AddOnDeTeste;
 
@@ -149,8 +150,8 @@ namespace InvoiceOne.Tests.Eventos
                 new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoComprovanteDeEntrega(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { canhoto })));
         }
 
-        [Fact]
-        public void EconfRecusadoNaRetransmissaoEncerraOEnvio()
+        // Uma conciliação financeira (ECONF) de uma nota autorizada, enviada e autorizada pela SEFAZ local.
+        private static EventProcessNfe EconfAutorizado()
         {
             var nota = CartaDeCorrecaoTests.NotaAutorizada();
             var econf = DBInvOne.CreateObject<EventProcessNfe>();
@@ -168,8 +169,38 @@ namespace InvoiceOne.Tests.Eventos
             new EventProcessService().TrySendEvent(econf.Id, econf.BatchId);
             econf = DBInvOne.GetByKey<EventProcessNfe>(econf.Id);
             Assert.Equal(ProcessStatusEnum.Authorized, econf.StatusEnum);
+            return econf;
+        }
+
+        [Fact]
+        public void EconfRecusadoNaRetransmissaoEncerraOEnvio()
+        {
+            var econf = EconfAutorizado();
             Assert.Equal(ProcessStatusEnum.Rejected, Retransmitir(econf, w =>
                 new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoEconf(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { econf })));
+        }
+
+        // A conciliação autorizada cancelada pelo botão Cancelar da aba ECONF, como a tela o faz: o worker da aba envia o
+        // cancelamento (110751) e termina com o evento cancelado.
+        [Fact]
+        public void EconfCanceladoPelaAbaTerminaCancelado()
+        {
+            var econf = EconfAutorizado();
+            Menu("TaxPlus NF-e / NFC-e", "Administração de Eventos");
+            var lista = Tela<InvoiceOne.UI.Events.EventListForm>();
+            Na(() =>
+            {
+                Campo<Nampula.UI.ComboBox>(lista, "cboStatus").Select((int)ProcessStatusEnum.Authorized);
+                Clicar(lista, "cmdList");
+                var view = Campo<DevExpress.XtraGrid.Views.Grid.GridView>(lista, "EventEconfView");
+                view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(i => System.Convert.ToInt32(view.GetRowCellValue(i, "Id")) == econf.Id);
+                Clicar(lista, "CancelEconfBtn");
+            });
+            Esperar(() => !Campo<System.ComponentModel.BackgroundWorker>(lista, "SendEconfWorker").IsBusy);
+            var cancelado = DBInvOne.GetByKey<EventProcessNfe>(econf.Id);
+            Assert.Equal(ProcessStatusEnum.Canceled, cancelado.StatusEnum);
+            Assert.Contains(DBInvOne.GetAll<EventProcessHistNfe>().Where(h => h.EventId == econf.Id && h.StatusIdEnum == ProcessStatusEnum.Canceled),
+                h => h.XmlDeEnvio.UnZipStr().Contains("<tpEvento>110751</tpEvento>"));
         }
     }
 }

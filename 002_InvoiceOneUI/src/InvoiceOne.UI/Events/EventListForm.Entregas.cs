@@ -319,7 +319,7 @@ namespace InvoiceOne.UI.Events
                 if (MessageBox("Deseja realmente cancelar o evento selecionado na SEFAZ?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                     return;
                 evento.EventTypeEnum = cancelType;
-                evento.StatusEnum = ProcessStatusEnum.Process;
+                evento.StatusEnum = ProcessStatusEnum.WaitingCancel;
                 evento.Update();
                 _procService.AddHistoric(evento, "Pedido de cancelamento do evento");
                 _formularioStatusDoProgresso = new StatusDoProgressoForm(worker);
