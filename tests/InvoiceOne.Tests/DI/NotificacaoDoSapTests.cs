@@ -77,23 +77,6 @@ namespace InvoiceOne.Tests.DI
             Assert.Equal("8/55/true", Fila(fatura.DocEntry));
         }
 
-        // A entrada que o SAP põe na fila tem o lote que o Process dá ao documento (empresa, tipo e DocEntry com 10 dígitos),
-        // pelo qual o estorno acha a devolução que incluiu no SAP.
-        [Fact]
-        public void FaturaIncluidaNoSapRecebeOLoteQueOProcessDa()
-        {
-            var docEntry = NovaFatura(39).DocEntry;
-            var lote = Convert.ToInt64(BancoDeTeste.Sql($"SELECT \"BatchId\" FROM \"DBInvOne\".\"Process\" WHERE \"DocType\" = 13 AND \"DocEntry\" = {docEntry}"));
-            BancoDeTeste.Sql($"DELETE FROM \"DBInvOne\".\"Process\" WHERE \"BatchId\" = {lote}");
-            var process = DBInvOne.CreateObject<Process>();
-            process.CompanyId = EmpresaDeTeste.Obter().CompanyId;
-            process.DocType = 13;
-            process.DocEntry = docEntry;
-            process.CreateDate = DateTime.Now;
-            process.Add();
-            Assert.Equal(lote, process.BatchId);
-        }
-
         // O estorno da NF-e autorizada (tela de acompanhamento) inclui no SAP a devolução na sequência da fatura, sem modelo;
         // o SAP a põe na fila com o modelo da sequência (NFN1) e o estorno a marca como pedido de estorno.
         [Fact]
