@@ -66,8 +66,18 @@ namespace InvoiceOne.Tests.NFe
             }
         }
 
+        // A justificativa vai para o xJust do pedido (no máximo 255 caracteres): uma mais longa é recusada ao incluir.
+        [Fact]
+        public void JustificativaMaiorQueOXJustEhRecusadaAoIncluir()
+        {
+            var inicio = (int)DateTime.Now.TimeOfDay.TotalSeconds * 100 + 60;
+            var justificativa = string.Concat(Enumerable.Repeat("Numeracao pulada por erro no SAP. ", 9));
+            Assert.Equal("A justificativa deve conter no mínimo 15 e no máximo 255 caracteres.",
+                Assert.Throws<Exception>(() => Faixa(inicio, inicio, justificativa)).Message);
+        }
+
         // Uma faixa da sequência de NF-e do SAP (NFN1, modelo 39), salva como a tela a salva.
-        internal static DisablingProcess Faixa(int de, int ate)
+        internal static DisablingProcess Faixa(int de, int ate, string justificativa = "Numeracao pulada por erro no SAP")
         {
             var empresa = EmpresaDeTeste.Obter();
             BancoDeTeste.Sql($"INSERT INTO \"{BancoDeTeste.CompanyDb}\".\"NFN1\" SELECT 8, 'NF-e série 2', 39 WHERE NOT EXISTS (SELECT 1 FROM \"{BancoDeTeste.CompanyDb}\".\"NFN1\" WHERE \"SeqCode\" = 8)");
@@ -78,7 +88,7 @@ namespace InvoiceOne.Tests.NFe
             faixa.SerieStr = "2";
             faixa.SerialFrom = de;
             faixa.SerialTo = ate;
-            faixa.Reason = "Numeracao pulada por erro no SAP";
+            faixa.Reason = justificativa;
             faixa.UserName = "testes";
             faixa.CheckIfDisabliginIsDuplicate();
             faixa.StatusEnum = ProcessStatusEnum.SendDisabling;

@@ -127,7 +127,7 @@ namespace InvoiceOne.Tests.UI
                 Clicar(inutilizacao, "cmdOk");
             });
             // a justificativa curta é recusada pela própria inutilização (Validar)
-            Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("A justificativa deve conter no mínimo 15 e no máximo 1000 caracteres.")));
+            Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("A justificativa deve conter no mínimo 15 e no máximo 255 caracteres.")));
             Na(() =>
             {
                 Campo<Nampula.UI.EditMemo>(inutilizacao, "txtReason").Text = "Numeração pulada por falha do sistema";

@@ -60,8 +60,8 @@ namespace InvoiceOne.DI.Disabling
             if (SerialTo.To<int>() < SerialFrom.To<int>())
                 throw new Exception("O número final deve ser maior que o número inicial.");
 
-            if (Reason.Length < 15 || Reason.Length > 1000)
-                throw new Exception("A justificativa deve conter no mínimo 15 e no máximo 1000 caracteres.");
+            if (Reason.Length < 15 || Reason.Length > 255)
+                throw new Exception("A justificativa deve conter no mínimo 15 e no máximo 255 caracteres.");
 
             Reason = Reason.Replace("\r", "");
             Reason = Reason.Replace("\n", "");
