@@ -7,7 +7,10 @@ using System.Threading;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Events;
 using InvoiceOne.DI.Processes;
+using InvoiceOne.DI.Processes.DeterminacaoCclass;
+using InvoiceOne.DI.Processes.RegrasDeTributo;
 using InvoiceOne.Service.Configuration;
+using InvoiceOne.Tests.Infra;
 using InvoiceOne.Tests.Service;
 using InvoiceOne.UI.Services;
 using Xunit;
@@ -42,6 +45,32 @@ namespace InvoiceOne.Tests.Eventos
             }
 
             Assert.Equal(ProcessStatusEnum.Authorized, DBInvOne.GetByKey<EventProcessNfe>(evento.Id).StatusEnum);
+        }
+
+        // Imposto Seletivo de 10% sobre 1000 com CST 515: 40% diferido (40,00) e 10% de crédito presumido sobre o restante (6,00).
+        [Fact]
+        public void ImpostoSeletivoComDiferimentoECreditoPresumidoTemOValorReduzido()
+        {
+            BancoDeTeste.Iniciar();
+            new ServicoTributacaoCclass().AddTipoAliquota(9515, "Seletivo diferido");
+            var aliquota = DBInvOne.CreateObject<AliquotaNcm>();
+            aliquota.TipoAliquotaId = 9515;
+            aliquota.NcmCode = "22030000";
+            aliquota.Ativo = true;
+            aliquota.VigenciaInicio = DateTime.Today.AddDays(-1);
+            aliquota.VigenciaFim = DateTime.Today.AddDays(1);
+            aliquota.AliquotaIS = 10;
+            aliquota.PercentualDiferimento = 40;
+            aliquota.PercentualCredPresumido = 10;
+            aliquota.Add();
+            new ServicoTributacaoCclass().CadastrarPorArquivo("[{\"CST\":\"515\",\"DescricaoCST\":\"Diferimento\",\"classificacoesTributarias\":[{\"cClassTrib\":\"515001\"," +
+                "\"DescricaoClassTrib\":\"Diferimento\",\"pRedIBS\":0,\"pRedCBS\":0,\"TipoAliquota\":\"9515\",\"IndNFe\":true}]}]");
+
+            var calculadora = new CalculadoraDoIbs();
+            calculadora.CarregarRegras();
+            var imposto = calculadora.CalcularImposto("515", "515001", 1000m, "22030000", "");
+
+            Assert.Equal(new[] { 40m, 54m }, new[] { imposto.ValorDiferidoIBS, imposto.ValorIBS });
         }
     }
 }

@@ -108,9 +108,13 @@ namespace InvoiceOne.DI.Processes.RegrasDeTributo
             var valorDiferidoIBSMun = resultado.ValorIBSMun * (percentualDiferimento / 100);
             resultado.ValorDiferidoIBSMun = Math.Round(valorDiferidoIBSMun, 2);
 
+            var valorDiferidoIbs = resultado.ValorIBS * (percentualDiferimento / 100);
+            resultado.ValorDiferidoIBS = Math.Round(valorDiferidoIbs, 2);
+
             resultado.ValorCBS = Math.Round(resultado.ValorCBS - resultado.ValorDiferidoCBS, 2);
             resultado.ValorIBSUF = Math.Round(resultado.ValorIBSUF - resultado.ValorDiferidoIBSUF, 2);
             resultado.ValorIBSMun = Math.Round(resultado.ValorIBSMun - resultado.ValorDiferidoIBSMun, 2);
+            resultado.ValorIBS = Math.Round(resultado.ValorIBS - resultado.ValorDiferidoIBS, 2);
         }
 
         private void AplicarCreditoPresumido(ConfiguracaoDeAliquota configuracaoDeAliquota, ImpostoCalculado resultado)
@@ -135,13 +139,17 @@ namespace InvoiceOne.DI.Processes.RegrasDeTributo
             var valorCredPresumidoIBSMun = resultado.ValorIBSMun * (percentualCredPresumido / 100);
             resultado.ValorCreditoPresumidoIBSMun = Math.Round(valorCredPresumidoIBSMun, 2);
 
+            var valorCredPresumidoIbs = resultado.ValorIBS * (percentualCredPresumido / 100);
+
             resultado.ValorCBS = Math.Round(resultado.ValorCBS - resultado.ValorCreditoPresumidoCBS, 2);
             resultado.ValorIBSUF = Math.Round(resultado.ValorIBSUF - resultado.ValorCreditoPresumidoIBSUF, 2);
             resultado.ValorIBSMun = Math.Round(resultado.ValorIBSMun - resultado.ValorCreditoPresumidoIBSMun, 2);
+            resultado.ValorIBS = Math.Round(resultado.ValorIBS - Math.Round(valorCredPresumidoIbs, 2), 2);
 
             resultado.ValorCBS = Math.Max(resultado.ValorCBS, 0);
             resultado.ValorIBSUF = Math.Max(resultado.ValorIBSUF, 0);
             resultado.ValorIBSMun = Math.Max(resultado.ValorIBSMun, 0);
+            resultado.ValorIBS = Math.Max(resultado.ValorIBS, 0);
         }
     }
 }
