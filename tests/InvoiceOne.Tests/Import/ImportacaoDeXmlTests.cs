@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using InvoiceOne.DI;
 using InvoiceOne.DI.Importers;
+using InvoiceOne.DI.Importers.Xmls;
 using InvoiceOne.Tests.Infra;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
@@ -148,6 +149,28 @@ namespace InvoiceOne.Tests.Import
             ServidoresExternos.ServidorLocal.ExecutarServico("--import_doc_nfse_by_xml", () => Recebidos(entidades[1].ID).Any());
 
             Assert.Equal(new[] { "13" }, Recebidos(entidades[1].ID).Select(r => r.Serial.ToString()));
+        }
+
+        // Uma NF3e com dois grupos NFdet (um item em cada) e um terceiro só com um item de nota anterior (detItemAnt):
+        // a importação lê os itens dos dois grupos.
+        [Fact]
+        public void Nf3eComDoisGruposNFdetDaOsItensDeTodos()
+        {
+            BancoDeTeste.Iniciar();
+            Func<string, string> grupo = c => "<NFdet><det nItem=\"1\"><detItem><prod><cProd>" + c + "</cProd><xProd>ENERGIA</xProd><CFOP>5258</CFOP>" +
+                "<qFaturada>100</qFaturada><vItem>0.50</vItem><vProd>50.00</vProd></prod><imposto><ICMS40><CST>40</CST></ICMS40></imposto></detItem></det></NFdet>";
+            Directory.CreateDirectory(_pasta);
+            var arquivo = Path.Combine(_pasta, "nf3e.xml");
+            File.WriteAllText(arquivo, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><nf3eProc xmlns=\"http://www.portalfiscal.inf.br/nf3e\" versao=\"1.00\"><NF3e>" +
+                "<infNF3e versao=\"1.00\" Id=\"NF3e52250312345678000195660010000000011000000011\"><ide><tpAmb>2</tpAmb><mod>66</mod><serie>1</serie><nNF>1</nNF>" +
+                "<dhEmi>2025-03-14T10:00:00-03:00</dhEmi></ide><emit><CNPJ>12345678000195</CNPJ><xNome>DISTRIBUIDORA</xNome></emit>" +
+                grupo("E001") + grupo("E002") + "<NFdet chNF3eAnt=\"52250212345678000195660010000000011000000011\"><det nItem=\"1\"><detItemAnt nItemAnt=\"1\">" +
+                "<vItem>0.50</vItem><qFaturada>100</qFaturada><vProd>50.00</vProd><cClass>0100101</cClass></detItemAnt></det></NFdet><total><vNF>100.00</vNF></total></infNF3e></NF3e></nf3eProc>");
+
+            var nf3e = new ImportService().GetXml(arquivo);
+
+            Assert.Equal(XmlTypeEnum.Nf3e100, nf3e.XmlType);
+            Assert.Equal(new[] { "E001", "E002" }, nf3e.Det.Select(d => d.cProd));
         }
 
         // Uma empresa só do teste (a empresa de teste com outro CNPJ) com a sua configuração de recebimento.

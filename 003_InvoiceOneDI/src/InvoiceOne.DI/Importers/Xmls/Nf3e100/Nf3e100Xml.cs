@@ -203,7 +203,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Nf3e100
 
         public object[] Items { get => new object[0]; set => new NotImplementedException(); }
 
-        public IXmlDet[] Det { get => _nfeProc.NF3e.infNF3e.NFdet[0].det.Select(c => new Nf3e100DetXml(c)).ToArray(); set => new NotImplementedException(); }
+        public IXmlDet[] Det { get => _nfeProc.NF3e.infNF3e.NFdet.SelectMany(g => g.det).Where(c => c.Item is TNF3eInfNF3eNFdetDetDetItem).Select(c => new Nf3e100DetXml(c)).ToArray(); set => new NotImplementedException(); }
 
         public IXmlVol[] Vol { get => new IXmlVol[] { }; set => new NotImplementedException(); }
 
