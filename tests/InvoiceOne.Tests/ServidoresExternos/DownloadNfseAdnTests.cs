@@ -8,6 +8,7 @@ using InvoiceOne.DI.Importers;
 using InvoiceOne.DI.Importers.DFe;
 using InvoiceOne.DI.Importers.DFe.NFSe;
 using InvoiceOne.DI.Importers.DFe.NFSe.Modelo;
+using InvoiceOne.DI.Importers.Xmls.NFSe.Nacional;
 using InvoiceOne.Tests.Infra;
 using TaxOne.DI;
 using TaxOne.DI.Entidades;
@@ -66,6 +67,26 @@ namespace InvoiceOne.Tests.ServidoresExternos
                 Assert.True(File.Exists(Path.Combine(adn, "ENTIDADE_" + entidade.ID, "NFSE", "NFSE" + chave + ".xml")));
             }
             Assert.Equal(3, int.Parse(DBInvOne.GetByKey<ReceiptSetting>(entidade.ID).UltimoNsuAdn));
+        }
+
+        // A NFS-e nacional convertida para a impressão (ConversorParaNotaDeServicoNacional): o serviço prestado num município
+        // (cLocPrestacao) tem esse local e o país Brasil; o prestado no exterior (cPaisPrestacao) tem o país informado.
+        [Fact]
+        public void ConversaoDaNfseDaOLocalEOPaisDaPrestacao()
+        {
+            var recebido = DBInvOne.CreateObject<DocReceived>();
+            recebido.CompanyId = EmpresaDeTeste.Obter().CompanyId;
+            recebido.KeyNfe = Chave(4);
+            Func<string, TaxOne.Dominio.Nfse.Impressao.DadosServico> servico = local => new ConversorParaNotaDeServicoNacional().ConverterPara(
+                Nfse(recebido.KeyNfe, Tomador).Replace("<toma>", "<prest><regTrib><opSimpNac>1</opSimpNac></regTrib></prest><toma>")
+                    .Replace("</vServPrest>", "</vServPrest><trib><tribMun><tribISSQN>1</tribISSQN><tpRetISSQN>1</tpRetISSQN></tribMun></trib>")
+                    .Replace("<cLocPrestacao>3106200</cLocPrestacao>", local), recebido).DadosServico;
+
+            var noBrasil = servico("<cLocPrestacao>3106200</cLocPrestacao>");
+            var noExterior = servico("<cPaisPrestacao>US</cPaisPrestacao>");
+
+            Assert.Equal(new[] { "3106200", "Brasil" }, new[] { noBrasil.LocalPrestacao, noBrasil.PaisPrestacao });
+            Assert.Equal(new[] { null, "US" }, new[] { noExterior.LocalPrestacao, noExterior.PaisPrestacao });
         }
 
         private const string Tomador = "66777888000181";

@@ -80,8 +80,8 @@ namespace InvoiceOne.DI.Importers.Xmls.NFSe.Nacional
             };
             nfse.DadosServico = new DadosServico
             {
-                LocalPrestacao = nfeProc.infNFSe.DPS.infDPS?.serv?.locPrest?.Item,
-                PaisPrestacao = nfeProc.infNFSe.DPS.infDPS?.serv?.locPrest?.Item ?? "Brasil",
+                LocalPrestacao = nfeProc.infNFSe.DPS.infDPS?.serv?.locPrest?.ItemElementName == ItemChoiceType1.cLocPrestacao ? nfeProc.infNFSe.DPS.infDPS.serv.locPrest.Item : null,
+                PaisPrestacao = nfeProc.infNFSe.DPS.infDPS?.serv?.locPrest?.ItemElementName == ItemChoiceType1.cPaisPrestacao ? nfeProc.infNFSe.DPS.infDPS.serv.locPrest.Item : "Brasil",
                 DescricaoCodigoTributacaoNacional = string.Empty,
                 DescricaoCodigoTributacaoMunicipal = codigoServico.DescricaoServico,
                 DescricaoDoServico = nfeProc.infNFSe.DPS?.infDPS?.serv?.cServ?.xDescServ,
