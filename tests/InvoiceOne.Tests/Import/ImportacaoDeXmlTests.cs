@@ -152,7 +152,7 @@ namespace InvoiceOne.Tests.Import
         }
 
         // Uma NF3e com dois grupos NFdet (um item em cada) e um terceiro só com um item de nota anterior (detItemAnt):
-        // a importação lê os itens dos dois grupos.
+        // a importação lê os itens dos dois grupos, e o CFOP é o do primeiro item.
         [Fact]
         public void Nf3eComDoisGruposNFdetDaOsItensDeTodos()
         {
@@ -171,6 +171,7 @@ namespace InvoiceOne.Tests.Import
 
             Assert.Equal(XmlTypeEnum.Nf3e100, nf3e.XmlType);
             Assert.Equal(new[] { "E001", "E002" }, nf3e.Det.Select(d => d.cProd));
+            Assert.Equal("5258", nf3e.Cfop);
         }
 
         // Uma empresa só do teste (a empresa de teste com outro CNPJ) com a sua configuração de recebimento.

@@ -68,7 +68,7 @@ namespace InvoiceOne.DI.Importers.Xmls.Nf3e100
                         if (detTeste != null && !string.IsNullOrEmpty(detTeste.prod.CFOP))
                         {
                             cfop = detTeste.prod.CFOP;
-                            break;
+                            return cfop;
                         }
                         if(detAnt != null)
                         {
