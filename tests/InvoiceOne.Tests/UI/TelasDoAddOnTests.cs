@@ -87,6 +87,25 @@ namespace InvoiceOne.Tests.UI
             Assert.Equal(0L, BancoDeTeste.Sql($"SELECT COUNT(*) FROM \"{BancoDeTeste.CompanyDb}\".\"RIN1\" WHERE \"BaseEntry\" = {nota.DocEntry} AND \"BaseType\" = 13"));
         }
 
+        // O item Insucesso na Entrega do botão Eventos do Follow-Up abre a administração de eventos na aba do insucesso de entrega.
+        [Fact]
+        public void FollowUpAbreOInsucessoDeEntregaNaSuaAba()
+        {
+            var nota = NotaDeTeste.Nova();
+            Menu(Raiz, "Acompanhamento de Documentos (Follow-Up)");
+            var tela = Tela<FollowUpForm>();
+            var abertas = Na(() => Application.OpenForms.OfType<InvoiceOne.UI.Events.EventListForm>().ToList());
+            Na(() =>
+            {
+                Clicar(tela, "cmdList");
+                var lista = Campo<GridView>(tela, "ViewNfe");
+                lista.FocusedRowHandle = Enumerable.Range(0, lista.RowCount).Single(i => Convert.ToInt64(lista.GetRowCellValue(i, "BatchId")) == nota.BatchId);
+                Campo<Control>(tela, "eventosButton").ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Insucesso na Entrega").PerformClick();
+            });
+            var aba = Na(() => Campo<DevExpress.XtraTab.XtraTabControl>(Application.OpenForms.OfType<InvoiceOne.UI.Events.EventListForm>().Single(f => !abertas.Contains(f)), "EventTabControl").SelectedTabPage.Name);
+            Assert.Equal("DeliveryFailureEventTab", aba);
+        }
+
         [Fact]
         public void AdministracaoDeEventosIncluiCartaDeCorrecao()
         {

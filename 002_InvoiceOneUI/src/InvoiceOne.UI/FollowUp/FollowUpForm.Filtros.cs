@@ -85,7 +85,7 @@ namespace InvoiceOne.UI.FollowUp
         {
             try
             {
-                AcessarEventoListForm(TabSelectEventEnum.AtorInteressado);
+                AcessarEventoListForm(TabSelectEventEnum.DeliveryFailure);
             }
             catch (Exception ex)
             {
