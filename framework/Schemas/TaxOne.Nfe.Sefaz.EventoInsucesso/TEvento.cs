@@ -53,7 +53,9 @@ namespace TaxOne.Nfe.Sefaz.EventoInsucesso
     public enum TEventoInfEventoTpEvento
     {
         [XmlEnum("110192")]
-        Item0
+        Item0,
+        [XmlEnum("110193")]
+        Item1
     }
 
     [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]

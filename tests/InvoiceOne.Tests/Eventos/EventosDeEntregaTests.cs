@@ -119,6 +119,30 @@ namespace InvoiceOne.Tests.Eventos
             Assert.Contains("<nProtEvento>135260000000077</nProtEvento>", xml);
         }
 
+        // O XML do cancelamento (110193) de um insucesso de entrega autorizado, posto como cancelamento pelo botão Cancelar da
+        // aba, como o botão Ver XML o grava: leva o tipo do cancelamento e o protocolo do insucesso que cancela.
+        [Fact]
+        public void CancelamentoDoInsucessoLevaOTipoDoCancelamento()
+        {
+            var insucesso = IncluirEEnviar(CartaDeCorrecaoTests.NotaAutorizada(), "NewFailureDeliveryBtn", EventTypeEnum.FailureDelivery, tela =>
+            {
+                Digitar(tela, "NumFailureTxt", 1);
+                Digitar(tela, "ReasonChoose", 1);
+                var falha = Campo<EventProcessFailureDelivery>(tela, "_eventProcessFailureDelivery");
+                falha.ImageFileName = "tentativa.png";
+                falha.ImageFile = System.Text.Encoding.ASCII.GetBytes("iVBORw0KGgo=");
+            });
+            Assert.Equal(ProcessStatusEnum.Authorized, insucesso.StatusEnum);
+            insucesso.EventTypeEnum = EventTypeEnum.CancelEventFailureDelivery;
+            insucesso.Update();
+
+            var xml = System.IO.File.ReadAllText(new EventProcessService().CreateXmlInsucessoEntrega(insucesso.BatchId, insucesso.Id, System.IO.Path.GetTempPath()));
+
+            Assert.Contains("<tpEvento>110193</tpEvento>", xml);
+            Assert.Contains("<descEvento>Cancelamento Insucesso na Entrega da NF-e</descEvento>", xml);
+            Assert.Contains($"<nProtEvento>{DBInvOne.GetAll<EventProcessFailureDelivery>().Single(i => i.EventId == insucesso.Id).NProt}</nProtEvento>", xml);
+        }
+
         // O evento já registrado na SEFAZ, posto pelo usuário em erro fatal, é retransmitido como o worker da tela o faz: a SEFAZ
         // o recusa por duplicidade. Devolve o status do evento quando a retransmissão termina (falha se ela não termina em 30 s).
         private static ProcessStatusEnum Retransmitir(EventProcessNfe evento, System.Action<System.ComponentModel.BackgroundWorker> retransmissao)

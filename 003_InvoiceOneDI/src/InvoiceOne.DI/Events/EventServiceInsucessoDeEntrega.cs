@@ -58,7 +58,7 @@ namespace InvoiceOne.DI.Events
 
             infoEvento.cOrgao = GetOrgaoIbge();
             infoEvento.nSeqEvento = _eventProcess.NumSeqEvent.ToString(CultureInfo.InvariantCulture);
-            infoEvento.tpEvento = EventoInsucesso.TEventoInfEventoTpEvento.Item0;
+            infoEvento.tpEvento = _IsCancel ? EventoInsucesso.TEventoInfEventoTpEvento.Item1 : EventoInsucesso.TEventoInfEventoTpEvento.Item0;
             infoEvento.dhEvento = FormatarDeFusoHorario.ObterFormatoW3C(_entidade.DataHoraUsuarioLogado, _entidade.FusoHorarioPersonalizado, _entidade.FusoHorarioId, _entidade.FusoHorarioVerao);
             infoEvento.ItemElementName = _companySource.PessoaFisica ? EventoInsucesso.ItemChoiceType.CPF : EventoInsucesso.ItemChoiceType.CNPJ;
             infoEvento.Item = _companySource.PessoaFisica ? _companySource.TaxIdCpf.NoSimbols().MaxLength(11) : _companySource.TaxId1.NoSimbols().MaxLength(14);
