@@ -119,10 +119,8 @@ namespace InvoiceOne.Tests.Eventos
             Assert.Contains("<nProtEvento>135260000000077</nProtEvento>", xml);
         }
 
-        // O XML do cancelamento (110193) de um insucesso de entrega autorizado, posto como cancelamento pelo botão Cancelar da
-        // aba, como o botão Ver XML o grava: leva o tipo do cancelamento e o protocolo do insucesso que cancela.
-        [Fact]
-        public void CancelamentoDoInsucessoLevaOTipoDoCancelamento()
+        // Um insucesso de entrega de uma nota autorizada, incluído pela aba e autorizado pela SEFAZ local.
+        private static EventProcessNfe InsucessoAutorizado()
         {
             var insucesso = IncluirEEnviar(CartaDeCorrecaoTests.NotaAutorizada(), "NewFailureDeliveryBtn", EventTypeEnum.FailureDelivery, tela =>
             {
@@ -133,6 +131,15 @@ namespace InvoiceOne.Tests.Eventos
                 falha.ImageFile = System.Text.Encoding.ASCII.GetBytes("iVBORw0KGgo=");
             });
             Assert.Equal(ProcessStatusEnum.Authorized, insucesso.StatusEnum);
+            return insucesso;
+        }
+
+        // O XML do cancelamento (110193) de um insucesso de entrega autorizado, posto como cancelamento pelo botão Cancelar da
+        // aba, como o botão Ver XML o grava: leva o tipo do cancelamento e o protocolo do insucesso que cancela.
+        [Fact]
+        public void CancelamentoDoInsucessoLevaOTipoDoCancelamento()
+        {
+            var insucesso = InsucessoAutorizado();
             insucesso.EventTypeEnum = EventTypeEnum.CancelEventFailureDelivery;
             insucesso.Update();
 
@@ -143,11 +150,13 @@ namespace InvoiceOne.Tests.Eventos
             Assert.Contains($"<nProtEvento>{DBInvOne.GetAll<EventProcessFailureDelivery>().Single(i => i.EventId == insucesso.Id).NProt}</nProtEvento>", xml);
         }
 
-        // O evento já registrado na SEFAZ, posto pelo usuário em erro fatal, é retransmitido como o worker da tela o faz: a SEFAZ
-        // o recusa por duplicidade. Devolve o status do evento quando a retransmissão termina (falha se ela não termina em 30 s).
-        private static ProcessStatusEnum Retransmitir(EventProcessNfe evento, System.Action<System.ComponentModel.BackgroundWorker> retransmissao)
+        // O evento já registrado na SEFAZ, posto em erro fatal pelo usuário (ou no status dado), é retransmitido como o worker da
+        // tela o faz: a SEFAZ o recusa por duplicidade. Devolve o status do evento quando a retransmissão termina (falha se ela
+        // não termina em 30 s).
+        private static ProcessStatusEnum Retransmitir(EventProcessNfe evento, System.Action<System.ComponentModel.BackgroundWorker> retransmissao,
+            ProcessStatusEnum status = ProcessStatusEnum.ErroFatal)
         {
-            evento.StatusEnum = ProcessStatusEnum.ErroFatal;
+            evento.StatusEnum = status;
             evento.Update();
             var worker = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
             var envio = System.Threading.Tasks.Task.Run(() => retransmissao(worker));
@@ -158,8 +167,8 @@ namespace InvoiceOne.Tests.Eventos
             return DBInvOne.GetByKey<EventProcessNfe>(evento.Id).StatusEnum;
         }
 
-        [Fact]
-        public void ComprovanteRecusadoNaRetransmissaoEncerraOEnvio()
+        // Um comprovante de entrega de uma nota autorizada, incluído pela aba e autorizado pela SEFAZ local.
+        private static EventProcessNfe CanhotoAutorizado()
         {
             var canhoto = IncluirEEnviar(CartaDeCorrecaoTests.NotaAutorizada(), "NewProofDeliveryBtn", EventTypeEnum.CanhotoDigital, tela =>
             {
@@ -170,6 +179,13 @@ namespace InvoiceOne.Tests.Eventos
                 comprovante.ImageFile = System.Text.Encoding.ASCII.GetBytes("iVBORw0KGgo=");
             });
             Assert.Equal(ProcessStatusEnum.Authorized, canhoto.StatusEnum);
+            return canhoto;
+        }
+
+        [Fact]
+        public void ComprovanteRecusadoNaRetransmissaoEncerraOEnvio()
+        {
+            var canhoto = CanhotoAutorizado();
             Assert.Equal(ProcessStatusEnum.Rejected, Retransmitir(canhoto, w =>
                 new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoComprovanteDeEntrega(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { canhoto })));
         }
@@ -202,6 +218,22 @@ namespace InvoiceOne.Tests.Eventos
             var econf = EconfAutorizado();
             Assert.Equal(ProcessStatusEnum.Rejected, Retransmitir(econf, w =>
                 new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoEconf(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { econf })));
+        }
+
+        // O evento cuja transmissão terminou em erro interno (ErrorInternal, o que o envio grava quando falha) é retransmitido pelos
+        // workers das abas de entrega e do ECONF: cada um o envia, e a retransmissão termina com a recusa da SEFAZ.
+        [Fact]
+        public void EventoEmErroInternoRetransmitidoEncerraOEnvio()
+        {
+            var insucesso = InsucessoAutorizado();
+            var canhoto = CanhotoAutorizado();
+            var econf = EconfAutorizado();
+            Assert.Equal(ProcessStatusEnum.Rejected, Retransmitir(insucesso, w =>
+                new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoInsucessoDeEntrega(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { insucesso }), ProcessStatusEnum.ErrorInternal));
+            Assert.Equal(ProcessStatusEnum.Rejected, Retransmitir(canhoto, w =>
+                new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoComprovanteDeEntrega(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { canhoto }), ProcessStatusEnum.ErrorInternal));
+            Assert.Equal(ProcessStatusEnum.Rejected, Retransmitir(econf, w =>
+                new InvoiceOne.UI.Services.ServicoDeRetransmicaoDoEconf(w).IniciaEnvioManualEmLote(new List<EventProcessNfe> { econf }), ProcessStatusEnum.ErrorInternal));
         }
 
         // A conciliação autorizada cancelada pelo botão Cancelar da aba ECONF, como a tela o faz: o worker da aba envia o

@@ -65,7 +65,7 @@ namespace InvoiceOne.UI.Services
             {
                 var count = 0;
                 var statusDeEnvio = new[] { ProcessStatusEnum.DadosComProblemas, ProcessStatusEnum.AssinandoXML, ProcessStatusEnum.ErroFatal, ProcessStatusEnum.ErroRejeicao, ProcessStatusEnum.ErroRejeicaoPrecisaReenviar, ProcessStatusEnum.EnviadoParaSefaz,
-                    ProcessStatusEnum.RecebidoRetorno, ProcessStatusEnum.RecebidoRetornoValidado, ProcessStatusEnum.ValidandoRetorno, ProcessStatusEnum.Novo};
+                    ProcessStatusEnum.RecebidoRetorno, ProcessStatusEnum.RecebidoRetornoValidado, ProcessStatusEnum.ValidandoRetorno, ProcessStatusEnum.Novo, ProcessStatusEnum.ErrorInternal};
                 var statusParaSair = new[] { ProcessStatusEnum.Canceled, ProcessStatusEnum.RecebidoRetornoValidado,
                     ProcessStatusEnum.Authorized, ProcessStatusEnum.ErroRejeicaoPrecisaReenviar, ProcessStatusEnum.RecebidoRetorno, ProcessStatusEnum.EnviadoSefazFS,
                     ProcessStatusEnum.EnviadoParaSefaz, ProcessStatusEnum.Denegaded, ProcessStatusEnum.Novo, ProcessStatusEnum.DadosComProblemas, ProcessStatusEnum.Rejected};
