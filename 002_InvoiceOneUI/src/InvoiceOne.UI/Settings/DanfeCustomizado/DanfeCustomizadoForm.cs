@@ -77,8 +77,9 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
         private void FormatarLayouts()
         {
             CriarMenuExcelUnidadeFornecedor();
+            // sem layouts carregados, as colunas da grade vêm dos campos da tabela
             if (gridViewLayouts.RowCount == 0)
-                return;
+                gridViewLayouts.FormatGrid<LayoutImpressao>(new DBInvOne());
 
             gridViewLayouts.OptionsDetail.EnableMasterViewMode = false;
             gridViewLayouts.SetVisbleOnly(new List<string> { LayoutImpressao.FieldsName.Nome, LayoutImpressao.FieldsName.NomeArquivo });
