@@ -830,20 +830,27 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
 
         private void button1_Click(object sender, EventArgs e)
         {
-            var i = this.gridViewEntidades.GetFocusedDataRow();
-            int id = string.IsNullOrEmpty(editTextEmpresaId.Text) ? (i[Entidade.FieldsName.ID]).To<int>() : ((string)editTextEmpresaId.Text).To<int>();
-
-            if (id.Equals(0))
+            try
             {
-                throw new Exception("Nenhuma entidade Selecionada");
-            }
+                var i = this.gridViewEntidades.GetFocusedDataRow();
+                int id = string.IsNullOrEmpty(editTextEmpresaId.Text) ? (i?[Entidade.FieldsName.ID]).To<int>() : ((string)editTextEmpresaId.Text).To<int>();
 
-            List<LayoutImpressao> objects = DBInvOne.GetAll<LayoutImpressao>(new KeyValuePair<string, object>(LayoutImpressao.FieldsName.EntidadeId, id));
-            if (objects.Count == 0)
-            {
-                throw new Exception("Nenhuma alteração encontrada");
+                if (id.Equals(0))
+                {
+                    throw new Exception("Nenhuma entidade Selecionada");
+                }
+
+                List<LayoutImpressao> objects = DBInvOne.GetAll<LayoutImpressao>(new KeyValuePair<string, object>(LayoutImpressao.FieldsName.EntidadeId, id));
+                if (objects.Count == 0)
+                {
+                    throw new Exception("Nenhuma alteração encontrada");
+                }
+                ShowChangeLogForm(objects.FirstOrDefault(), id);
             }
-            ShowChangeLogForm(objects.FirstOrDefault(), id);
+            catch (Exception ex)
+            {
+                ShowMessageError(ex, false);
+            }
         }
 
         private static void ShowChangeLogForm(LayoutImpressao setting, int id)
