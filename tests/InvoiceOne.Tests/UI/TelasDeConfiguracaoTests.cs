@@ -316,6 +316,22 @@ namespace InvoiceOne.Tests.UI
             Na(() => tela.Close());
         }
 
+        // Sem empresa na lista (filtrada por um código sem DANFe customizado), o Log e a importação avisam e a tela segue aberta.
+        [Fact]
+        public void DanfeCustomizadoSemEmpresaAvisaNoLogENaImportacao()
+        {
+            EmpresaDeTeste.Obter();
+            Menu(Raiz, "Configuração", "DANFe Customizado");
+            var tela = Tela<InvoiceOne.UI.Settings.DanfeCustomizado.DanfeCustomizadoForm>();
+            var antes = Mensagens.Count;
+            Na(() => Campo<DevExpress.XtraEditors.BaseEdit>(tela, "editTextEmpresaId").EditValue = "999999");
+            Na(() => Clicar(tela, "button1"));
+            Na(() => Campo<Control>(tela, "buttonImportar").ContextMenuStrip.Items[0].PerformClick());
+            Assert.Contains(Mensagens.Skip(antes), m => m.Contains("Nenhuma alteração encontrada"));
+            Assert.Contains(Mensagens.Skip(antes), m => m.Contains("Nenhuma empresa selecionada."));
+            Na(() => tela.Close());
+        }
+
         // Abre a Carga Tributária (IBPT) e importa o arquivo: "Importar", no menu do botão Excel, pede o arquivo no
         // diálogo de abrir arquivo, onde o teste digita o caminho e abre.
         private static InvoiceOne.UI.Settings.CargaTributariaIbptForm ImportarNoIbpt(string arquivo)

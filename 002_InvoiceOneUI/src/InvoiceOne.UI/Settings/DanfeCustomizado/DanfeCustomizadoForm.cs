@@ -150,9 +150,9 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                ShowMessageError(ex, false);
             }
             finally
             {
