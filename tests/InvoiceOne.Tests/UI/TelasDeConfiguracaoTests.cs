@@ -316,6 +316,57 @@ namespace InvoiceOne.Tests.UI
             Na(() => tela.Close());
         }
 
+        // Matriz e filial (mesma raiz de CNPJ) com DANFe customizado e a opção de aplicar às filiais, abertas pela primeira vez
+        // (a tela cria os layouts padrão); a filial tem também um layout só dela.
+        [Fact]
+        public void DanfeCustomizadoDefineOPadraoNaMatrizENasFiliais()
+        {
+            EmpresaDeTeste.Obter();
+            var ids = new[] { "55444333000101", "55444333000282" }.Select(cnpj =>
+            {
+                var entidade = DBTaxOne.CreateObject<Entidade>();
+                entidade.RazaoSocial = "DANFE " + cnpj;
+                entidade.CNPJ = cnpj;
+                entidade.CompanyDb = BancoDeTeste.CompanyDb;
+                entidade.Add();
+                var empresa = DBInvOne.CreateObject<SettingCompany>();
+                empresa.CompanyId = entidade.ID;
+                empresa.CompanyDb = BancoDeTeste.CompanyDb;
+                empresa.UsarDanfeCustomizado = true;
+                empresa.AtualizarDanfeCustomizadoParaFiliais = true;
+                empresa.Add();
+                return entidade.ID;
+            }).ToList();
+            Menu(Raiz, "Configuração", "DANFe Customizado");
+            var tela = Tela<InvoiceOne.UI.Settings.DanfeCustomizado.DanfeCustomizadoForm>();
+            var proprio = DBInvOne.CreateObject<LayoutImpressao>();
+            proprio.EntidadeId = ids[1];
+            proprio.Nome = proprio.NomeArquivo = "proprio.frx";
+            proprio.Modelo = "55";
+            proprio.DataAdicao = DateTime.Now;
+            proprio.Add();
+            var layouts = Campo<GridView>(tela, "gridViewLayouts");
+            Func<int, string, bool> padrao = (id, arquivo) => Na(() =>
+            {
+                var entidades = Campo<GridView>(tela, "gridViewEntidades");
+                entidades.FocusedRowHandle = Enumerable.Range(0, entidades.RowCount).Single(i => Convert.ToInt32(entidades.GetRowCellValue(i, "ID")) == id);
+                layouts.FocusedRowHandle = Enumerable.Range(0, layouts.RowCount).Single(i => (string)layouts.GetRowCellValue(i, "NomeArquivo") == arquivo);
+                // a grade mostra só o nome e o arquivo, e o nome de um layout original não se edita
+                var formatada = layouts.VisibleColumns.Select(c => c.FieldName).SequenceEqual(new[] { "Nome", "NomeArquivo" })
+                    && layouts.Columns["Nome"].OptionsColumn.AllowEdit == (arquivo == "proprio.frx");
+                Clicar(tela, "buttonDefinirComoPadrao");
+                return formatada;
+            });
+            Func<int, string> padraoDe = id => string.Join(",", DBInvOne.GetAll<LayoutImpressao>()
+                .Where(l => l.EntidadeId == id && l.Modelo == "55" && l.Padrao).Select(l => l.NomeArquivo));
+            Assert.True(padrao(ids[0], "danfe_nfe400_paisagem_simples_v001.frx"));
+            Assert.Equal(new[] { "danfe_nfe400_paisagem_simples_v001.frx", "danfe_nfe400_paisagem_simples_v001.frx" }, ids.Select(padraoDe));
+            // o layout que a matriz não tem muda só o padrão da filial
+            Assert.True(padrao(ids[1], "proprio.frx"));
+            Assert.Equal(new[] { "danfe_nfe400_paisagem_simples_v001.frx", "proprio.frx" }, ids.Select(padraoDe));
+            Na(() => tela.Close());
+        }
+
         // Sem empresa na lista (filtrada por um código sem DANFe customizado), o Log e a importação avisam e a tela segue aberta.
         [Fact]
         public void DanfeCustomizadoSemEmpresaAvisaNoLogENaImportacao()

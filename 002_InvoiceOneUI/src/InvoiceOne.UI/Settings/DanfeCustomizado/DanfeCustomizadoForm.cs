@@ -558,16 +558,22 @@ namespace InvoiceOne.UI.Settings.DanfeCustomizado
 
         private static void AutalizarLayouts(List<LayoutImpressao> todosOsLayouts, LayoutImpressao layout)
         {
-            todosOsLayouts.Where(c => c.Modelo == layout.Modelo).ToList().ForEach(c =>
+            // só as entidades que têm o arquivo do layout trocam o padrão do modelo
+            List<int> entidadesComOArquivo = todosOsLayouts.Where(c => c.NomeArquivo == layout.NomeArquivo && c.Modelo == layout.Modelo).Select(c => c.EntidadeId).ToList();
+
+            todosOsLayouts.Where(c => c.Modelo == layout.Modelo && entidadesComOArquivo.Contains(c.EntidadeId)).ToList().ForEach(c =>
             {
                 c.Padrao = false;
             });
 
-            todosOsLayouts.Where(c => c.Modelo == layout.Modelo).ToList().ForEach(c => c.Update());
+            todosOsLayouts.Where(c => c.Modelo == layout.Modelo && entidadesComOArquivo.Contains(c.EntidadeId)).ToList().ForEach(c => c.Update());
 
-            LayoutImpressao layoutSelecionado = todosOsLayouts.Where(c => c.NomeArquivo == layout.NomeArquivo && c.Modelo == layout.Modelo).FirstOrDefault();
-            layoutSelecionado.Padrao = true;
-            layoutSelecionado.Update();
+            // em cada uma delas, o layout desse arquivo passa a ser o padrão
+            todosOsLayouts.Where(c => c.NomeArquivo == layout.NomeArquivo && c.Modelo == layout.Modelo).ToList().ForEach(layoutSelecionado =>
+            {
+                layoutSelecionado.Padrao = true;
+                layoutSelecionado.Update();
+            });
         }
 
         private void buttonImportar_Click(object sender, EventArgs e)
