@@ -64,7 +64,7 @@ namespace InvoiceOne.DI.Companies
 
         private TableAdapterField m_Fone = new TableAdapterField(FieldsName.Fone, 
                                                                  FieldsDescription.Fone, 
-                                                                 size: 2);
+                                                                 size: 20);
 
         private TableAdapterField m_Street = new TableAdapterField(FieldsName.Street, 
                                                                    FieldsDescription.Street, 
