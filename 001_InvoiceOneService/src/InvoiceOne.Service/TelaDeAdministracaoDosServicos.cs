@@ -292,8 +292,6 @@ namespace InvoiceOne.Service
                 PersistirParametrosDeTodosServicosDaInterface();
                 PreencherConfiguracaoETestar();
 
-                ServiceConfig.Save();
-
                 RefreshControlesServicos();
 
                 MessageBox("O Teste de Conexão foi realizado com sucesso !", MessageBoxButtons.OK, MessageBoxIcon.Information);

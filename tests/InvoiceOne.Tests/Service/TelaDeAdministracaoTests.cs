@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -47,6 +48,22 @@ namespace InvoiceOne.Tests.Service
             Assert.True(dialogos.Count == 2, string.Join("\n", dialogos));
             Assert.Contains("password authentication failed", dialogos[0]);
             Assert.StartsWith("MessageBoxForm", dialogos[1]);
+        }
+
+        // "Testar Conexão" só testa: o arquivo de configuração fica como estava (o limite digitado não é gravado)
+        [Fact]
+        public void TestarConexaoNaoGravaOArquivoDeConfiguracao()
+        {
+            var dialogos = new List<string>();
+            var senha = ServiceConfig.DBPassword;
+            NaTela(dialogos, tela =>
+            {
+                Todos(tela).Single(c => c.Name == "editTextLimiteDeConsumo").Text = "4321";
+                TestarConexao(tela, senha);
+            });
+
+            Assert.StartsWith("MessageBoxForm", dialogos.Single());
+            Assert.DoesNotContain("limiteDeConsumo=\"4321\"", File.ReadAllText(ServiceConfig.CaminhoDoArquivo));
         }
 
         private static void TestarConexao(Form tela, string senha)
