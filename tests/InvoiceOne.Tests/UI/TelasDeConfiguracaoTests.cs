@@ -191,6 +191,42 @@ namespace InvoiceOne.Tests.UI
             Na(() => tela.Close());
         }
 
+        // Uma linha que falha na validação ao gravar não descarta as outras linhas editadas: corrigida, as duas são gravadas.
+        [Fact]
+        public void RelacaoCstCsosnComUmaLinhaInvalidaMantemAsOutrasEdicoes()
+        {
+            EmpresaDeTeste.Obter();
+            Menu(Raiz, "Configuração", "Relação CST Para CSOSN");
+            var tela = Tela<InvoiceOne.UI.Settings.RelationCstCsosnForm>();
+            var view = Na(() => Campo<GridView>(tela, "viewCsosn"));
+            Na(() =>
+            {
+                foreach (var linhaNova in new[] { new[] { "60", "500" }, new[] { "70", "90" } })
+                {
+                    view.GridControl.ContextMenuStrip.Items[0].PerformClick();
+                    var linha = view.RowCount - 1;
+                    Celula(view, linha, "SourceId", "1");
+                    Celula(view, linha, "CstSuffix", linhaNova[0]);
+                    Celula(view, linha, "CsosnSuffix", linhaNova[1]);
+                    Celula(view, linha, "CsonCfop", "5949");
+                }
+            });
+            Func<int> linhas60 = () => Na(() => ((System.Collections.IList)view.GridControl.DataSource).Cast<SettingRelationCstCsosn>().Count(r => r.CstSuffix == "60"));
+            // o CSOSN de dois dígitos e depois a linha igual à do CST 60 são recusados
+            Na(() => Clicar(tela, "cmdOK"));
+            Assert.Equal(1, linhas60());
+            Na(() => { Celula(view, view.RowCount - 1, "CsosnSuffix", "900"); Celula(view, view.RowCount - 1, "CstSuffix", "60"); });
+            Na(() => Clicar(tela, "cmdOK"));
+            Assert.Equal(2, linhas60());
+            var antes = Mensagens.Count;
+            Na(() => Celula(view, view.RowCount - 1, "CstSuffix", "70"));
+            Na(() => Clicar(tela, "cmdOK"));
+            Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("sucesso")), 20);
+            Assert.Contains(DBInvOne.GetAll<SettingRelationCstCsosn>(), r => r.CstSuffix == "60" && r.CsosnSuffix == "500");
+            Assert.Contains(DBInvOne.GetAll<SettingRelationCstCsosn>(), r => r.CstSuffix == "70" && r.CsosnSuffix == "900");
+            Na(() => tela.Close());
+        }
+
         [Fact]
         public void BeneficioFiscalPorUfGravaUmBeneficioNovo()
         {

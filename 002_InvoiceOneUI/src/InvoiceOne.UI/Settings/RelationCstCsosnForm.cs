@@ -185,7 +185,6 @@ namespace InvoiceOne.UI.Settings
                     {
                         SetTextOnStatusBar("Código CSOSN deve conter três dígitos.",
                             BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
-                        _relationCson = new List<SettingRelationCstCsosn>();
                         FillAll();
                         return;
                     }
@@ -194,7 +193,6 @@ namespace InvoiceOne.UI.Settings
                     {
                         SetTextOnStatusBar("Já existe um registro com estes dados.",
                             BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
-                        _relationCson = new List<SettingRelationCstCsosn>();
                         FillAll();
                         return;
                     }
@@ -240,7 +238,6 @@ namespace InvoiceOne.UI.Settings
                 
                 if (currentRow == null) return true;
 
-                _relationCson.Remove(currentRow);
                 return false;
             }
             catch (Exception ex)
