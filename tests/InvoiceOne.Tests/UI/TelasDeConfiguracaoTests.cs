@@ -227,6 +227,38 @@ namespace InvoiceOne.Tests.UI
             Na(() => tela.Close());
         }
 
+        // Uma linha gravada e depois removida da grade ("Remover linha") sai do banco ao gravar.
+        [Fact]
+        public void RelacaoCstCsosnRemoveUmaLinhaGravada()
+        {
+            EmpresaDeTeste.Obter();
+            Menu(Raiz, "Configuração", "Relação CST Para CSOSN");
+            var tela = Tela<InvoiceOne.UI.Settings.RelationCstCsosnForm>();
+            var view = Na(() => Campo<GridView>(tela, "viewCsosn"));
+            Na(() =>
+            {
+                view.GridControl.ContextMenuStrip.Items[0].PerformClick();
+                Celula(view, view.RowCount - 1, "SourceId", "1");
+                Celula(view, view.RowCount - 1, "CstSuffix", "80");
+                Celula(view, view.RowCount - 1, "CsosnSuffix", "800");
+                Celula(view, view.RowCount - 1, "CsonCfop", "5949");
+            });
+            var antes = Mensagens.Count;
+            Na(() => Clicar(tela, "cmdOK"));
+            Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("sucesso")), 20);
+            Assert.Contains(DBInvOne.GetAll<SettingRelationCstCsosn>(), r => r.CstSuffix == "80");
+            Na(() =>
+            {
+                view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(i => Convert.ToString(view.GetRowCellValue(i, "CstSuffix")) == "80");
+                view.GridControl.ContextMenuStrip.Items[1].PerformClick();
+            });
+            antes = Mensagens.Count;
+            Na(() => Clicar(tela, "cmdOK"));
+            Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("sucesso")), 20);
+            Assert.DoesNotContain(DBInvOne.GetAll<SettingRelationCstCsosn>(), r => r.CstSuffix == "80");
+            Na(() => tela.Close());
+        }
+
         [Fact]
         public void BeneficioFiscalPorUfGravaUmBeneficioNovo()
         {

@@ -60,7 +60,7 @@ namespace InvoiceOne.UI.Settings
             if (_relationCson.IsEmpty())
                 _relationCson = DBInvOne.GetAll<SettingRelationCstCsosn>();
 
-            _gridViewEditRelationCstCsosn.Lines = _relationCson;
+            _gridViewEditRelationCstCsosn.Lines = _relationCson.Where(c => c.StateRecord != Nampula.DI.eState.Deleted).ToList();
             _gridViewEditRelationCstCsosn.FillAll();
         }
 
@@ -77,6 +77,7 @@ namespace InvoiceOne.UI.Settings
                 new GridViewEditable<SettingRelationCstCsosn>
                     (viewCsosn, _relationCson, fieldAlterateCsson);
 
+            _gridViewEditRelationCstCsosn.OnAddList += (s, e) => _relationCson.Add((SettingRelationCstCsosn)e.item);
             _gridViewEditRelationCstCsosn.OnRemoveList += gridViewEditRelationCstCsosn_OnRemoveList;
             _gridViewEditRelationCstCsosn.OnChangeList += gridViewEditRelationCstCsosn_ChangeList;
 
@@ -136,6 +137,7 @@ namespace InvoiceOne.UI.Settings
             if (!(e.item is SettingRelationCstCsosn relationCstCsosn)) return;
             relationCstCsosn.StateRecord = Nampula.DI.eState.Deleted;
             relationCstCsosn.SetModifyState();
+            base.UpdateFormMode(cmdOK, BoFormMode.fm_UPDATE_MODE);
         }
 
         private void viewCsosn_CellValueChanged(object sender, CellValueChangedEventArgs e)
