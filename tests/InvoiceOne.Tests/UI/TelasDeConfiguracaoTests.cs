@@ -390,6 +390,8 @@ namespace InvoiceOne.Tests.UI
         public void DanfeCustomizadoDefineOPadraoNaMatrizENasFiliais()
         {
             EmpresaDeTeste.Obter();
+            // uma entidade sem configuração antes: o id da configuração da empresa não é o da entidade
+            DBTaxOne.CreateObject<Entidade>().Add();
             var ids = new[] { "55444333000101", "55444333000282" }.Select(cnpj =>
             {
                 var entidade = DBTaxOne.CreateObject<Entidade>();

@@ -258,7 +258,7 @@ namespace InvoiceOne.DI.Impressao
 
         public void AlterarLayoutSemDeletarPadrao(IEnumerable<SettingCompany> companyId)
         {
-            var companyIds = companyId.Select(x => x.Id);
+            var companyIds = companyId.Select(x => x.CompanyId);
             var danfes = PegarLayoutsPadrao();
 
             var layouts = PegarLayoutsPadraoBanco(companyIds, danfes);
@@ -277,7 +277,7 @@ namespace InvoiceOne.DI.Impressao
 
             foreach (var company in companyId)
             {
-                AdicionarLayoutsDanfePadrao(company.Id, layouts.Where(x => x.EntidadeId == company.Id));
+                AdicionarLayoutsDanfePadrao(company.CompanyId, layouts.Where(x => x.EntidadeId == company.CompanyId));
             }
         }
 
