@@ -435,6 +435,9 @@ namespace InvoiceOne.Tests.UI
             Assert.True(padrao(ids[1], "proprio.frx"));
             Assert.Equal(new[] { "danfe_nfe400_paisagem_simples_v001.frx", "proprio.frx" }, ids.Select(padraoDe));
             Na(() => tela.Close());
+            // as telas dos outros testes seguem com a empresa de teste como a única do SBO_TESTE
+            BancoDeTeste.Sql($"DELETE FROM \"DBInvOne\".\"SettingCompany\" WHERE \"CompanyId\" IN ({string.Join(",", ids)})");
+            BancoDeTeste.Sql($"DELETE FROM \"SBO_TaxOne\".\"Entidade\" WHERE \"ID\" IN ({string.Join(",", ids)})");
         }
 
         // Sem empresa na lista (filtrada por um código sem DANFe customizado), o Log e a importação avisam e a tela segue aberta.
