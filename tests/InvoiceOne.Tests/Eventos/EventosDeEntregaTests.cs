@@ -36,7 +36,7 @@ namespace InvoiceOne.Tests.Eventos
         }
 
         // O lote digitado abre a lista de notas autorizadas quando há mais de uma linha dele: o usuário escolhe a da nota.
-        private static void EscolherANota(System.Windows.Forms.Form tela, Process nota)
+        internal static void EscolherANota(System.Windows.Forms.Form tela, Process nota)
         {
             OutroPrograma = true;
             try

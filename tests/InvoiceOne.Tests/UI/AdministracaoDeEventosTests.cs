@@ -104,17 +104,16 @@ namespace InvoiceOne.Tests.UI
             var lista = Aberta<EventListForm>(() => Menu(Raiz, "Administração de Eventos"));
             var eventos = DBInvOne.GetAll<EventProcessNfe>().Select(e => e.Id).ToList();
             var novo = Aberta<EventFailureDeliveryForm>(() => Na(() => Clicar(lista, "NewFailureDeliveryBtn")));
+            Na(() => Digitar(novo, "txtCompanyId", nota.CompanyId));
+            Eventos.EventosDeEntregaTests.EscolherANota(novo, nota);
             Na(() =>
             {
-                Digitar(novo, "txtCompanyId", nota.CompanyId);
-                Digitar(novo, "txtProcessBatchId", nota.BatchId);
                 Campo<Nampula.UI.ComboBox>(novo, "ReasonChoose").Select((int)MotivoInsucessoDeEntregaEnum.EnderecoInexistente);
                 Campo<System.Windows.Forms.Control>(novo, "LatitudeEditText").Text = "-23.550520";
                 Campo<System.Windows.Forms.Control>(novo, "LongitudeEditText").Text = "-46.633308";
                 Clicar(novo, "okButton");
                 novo.Close();
             });
-            // o número do lote digitado abre a lista das notas autorizadas, onde o respondedor escolhe a primeira
             var evento = DBInvOne.GetAll<EventProcessNfe>().Single(e => !eventos.Contains(e.Id));
             // o insucesso aberto da lista e atualizado só na descrição fica com o motivo gravado
             var edicao = Aberta<EventFailureDeliveryForm>(() => Na(() =>
