@@ -61,6 +61,8 @@ namespace InvoiceOne.Tests.Service
                 try
                 {
                     SefazDeTeste.Garantir();
+                    // as notas que outros testes autorizaram sem o retorno não têm os seus arquivos e e-mails gerados antes destas
+                    BancoDeTeste.Sql("UPDATE \"DBInvOne\".\"Process\" SET \"GerarArquivos\" = false");
                     var notas = new[] { NotaDeTeste.Nova(), NotaDeTeste.Nova() };
                     Process Lote(Process n) => DBInvOne.GetByKey<Process>(n.BatchId);
                     Rodar("--send1_nfe", () => notas.All(n => Lote(n).StatusIdEnum == ProcessStatusEnum.Authorized));
