@@ -168,6 +168,17 @@ namespace InvoiceOne.Tests.UI
             Na(() => parametros.Close());
         }
 
+        // "Adicionar linha" no menu da grade da Relação CST Para CSOSN e a linha nova preenchida (origem 1, CFOP 5949).
+        private static void NovaLinhaCstCsosn(GridView view, string cst, string csosn)
+        {
+            view.GridControl.ContextMenuStrip.Items[0].PerformClick();
+            var linha = view.RowCount - 1;
+            Celula(view, linha, "SourceId", "1");
+            Celula(view, linha, "CstSuffix", cst);
+            Celula(view, linha, "CsosnSuffix", csosn);
+            Celula(view, linha, "CsonCfop", "5949");
+        }
+
         [Fact]
         public void RelacaoCstCsosnGravaUmaLinhaNova()
         {
@@ -175,16 +186,7 @@ namespace InvoiceOne.Tests.UI
             Menu(Raiz, "Configuração", "Relação CST Para CSOSN");
             var tela = Tela<InvoiceOne.UI.Settings.RelationCstCsosnForm>();
             var antes = Mensagens.Count;
-            Na(() =>
-            {
-                var view = Campo<GridView>(tela, "viewCsosn");
-                view.GridControl.ContextMenuStrip.Items[0].PerformClick();
-                var linha = view.RowCount - 1;
-                Celula(view, linha, "SourceId", "1");
-                Celula(view, linha, "CstSuffix", "41");
-                Celula(view, linha, "CsosnSuffix", "400");
-                Celula(view, linha, "CsonCfop", "5949");
-            });
+            Na(() => NovaLinhaCstCsosn(Campo<GridView>(tela, "viewCsosn"), "41", "400"));
             Na(() => Clicar(tela, "cmdOK"));
             Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("sucesso")), 20);
             Assert.Contains(DBInvOne.GetAll<SettingRelationCstCsosn>(), r => r.CstSuffix == "41" && r.CsosnSuffix == "400");
@@ -201,15 +203,8 @@ namespace InvoiceOne.Tests.UI
             var view = Na(() => Campo<GridView>(tela, "viewCsosn"));
             Na(() =>
             {
-                foreach (var linhaNova in new[] { new[] { "60", "500" }, new[] { "70", "90" } })
-                {
-                    view.GridControl.ContextMenuStrip.Items[0].PerformClick();
-                    var linha = view.RowCount - 1;
-                    Celula(view, linha, "SourceId", "1");
-                    Celula(view, linha, "CstSuffix", linhaNova[0]);
-                    Celula(view, linha, "CsosnSuffix", linhaNova[1]);
-                    Celula(view, linha, "CsonCfop", "5949");
-                }
+                NovaLinhaCstCsosn(view, "60", "500");
+                NovaLinhaCstCsosn(view, "70", "90");
             });
             Func<int> linhas60 = () => Na(() => ((System.Collections.IList)view.GridControl.DataSource).Cast<SettingRelationCstCsosn>().Count(r => r.CstSuffix == "60"));
             // o CSOSN de dois dígitos e depois a linha igual à do CST 60 são recusados
@@ -235,14 +230,7 @@ namespace InvoiceOne.Tests.UI
             Menu(Raiz, "Configuração", "Relação CST Para CSOSN");
             var tela = Tela<InvoiceOne.UI.Settings.RelationCstCsosnForm>();
             var view = Na(() => Campo<GridView>(tela, "viewCsosn"));
-            Na(() =>
-            {
-                view.GridControl.ContextMenuStrip.Items[0].PerformClick();
-                Celula(view, view.RowCount - 1, "SourceId", "1");
-                Celula(view, view.RowCount - 1, "CstSuffix", "80");
-                Celula(view, view.RowCount - 1, "CsosnSuffix", "800");
-                Celula(view, view.RowCount - 1, "CsonCfop", "5949");
-            });
+            Na(() => NovaLinhaCstCsosn(view, "80", "800"));
             var antes = Mensagens.Count;
             Na(() => Clicar(tela, "cmdOK"));
             Esperar(() => Mensagens.Skip(antes).Any(m => m.Contains("sucesso")), 20);
